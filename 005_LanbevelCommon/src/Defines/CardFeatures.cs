@@ -1,0 +1,13 @@
+namespace Lanbevel.Common.Defines
+{
+    public enum CardFeatures
+    {
+        /// <summary>
+        /// Members are implicit from 0; appending keeps stored values stable.
+        /// </summary>
+        A,
+        B,
+        C,
+        D
+    }
+}

@@ -1,0 +1,106 @@
+namespace Lanbevel.Communication.Common.Cct
+{
+    using Lanbevel.Common.DataTypes;
+    using log4net;
+    using System;
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Adds SIS key MAC lines to the SIS master keyed by the number in the line, creating that
+    /// master when it is missing.
+    /// </summary>
+    internal class DataLineSisKeyMacData : ICCTLine
+    {
+        #region Local fields and constants
+
+        private static readonly ILog logger = LogManager.GetLogger(typeof(DataLineSisKeyMacData));
+        private readonly string datalineSisKeyMac = "SISKEY=43";
+
+        #endregion
+
+        #region Implementation of ICCTLine
+
+        public string LineCode { get { return this.datalineSisKeyMac; } }
+
+        #endregion
+
+        #region Public static methods
+
+        public static bool IsSisMaster(string line)
+        {
+            DataLineSisKeyMacData temp = new DataLineSisKeyMacData();
+            return temp.CheckLine(line);
+        }
+
+        #endregion
+
+        #region Public methods
+
+        public bool CheckLine(string line)
+        {
+            return line.StartsWith(this.LineCode);
+        }
+
+        public bool ProcessLine(string line, CCTStorage storage, IDictionary<string, string> sisVersions = null)
+        {
+            try
+            {
+                // A null storage or master list gives false without logging.
+                if (storage == null || storage.SisMasters == null)
+                {
+                    return false;
+                }
+
+                // SIS number at 19..20 and master number at 22..30 with spaces removed; bad input
+                // throws and returns false.
+                IISNr currentIntercomServerClientNr = new ISNr(line.Substring(19, 2));
+                uint currentIntercomServerClientNumber =
+                    Convert.ToUInt32(line.Substring(22, 9).Replace(" ", string.Empty));
+
+                StorageSisMaster intercomServerClient =
+                    storage.SisMasters.GetSisMaster(currentIntercomServerClientNumber);
+                if (intercomServerClient == null)
+                {
+                    // CurrentSisMaster changes only when a master is created here.
+                    storage.SisMasters.CurrentSisMaster =
+                        new StorageSisMaster(currentIntercomServerClientNumber, currentIntercomServerClientNr);
+                    storage.SisMasters.Add(storage.SisMasters.CurrentSisMaster);
+                    // The lookup is repeated so a failed Add is caught as null.
+                    intercomServerClient =
+                        storage.SisMasters.GetSisMaster(currentIntercomServerClientNumber);
+                    if (intercomServerClient == null)
+                    {
+                        logger.ErrorFormat("No SIS Master object available to store SIS Key Mac data. Line {0:s}", line);
+                        return false;
+                    }
+                }
+
+                // A failed add is only logged.
+                if (!intercomServerClient.AddIntercomServer(currentIntercomServerClientNr))
+                {
+                    logger.Error("DataLineSisKeyMacData.ProcessLine: Couldn't add SIS No. " + currentIntercomServerClientNr.Number +
+                        " to the list of SIS Master with the number \"" + currentIntercomServerClientNumber + "\"!");
+                }
+
+                // Registration above stays in place even when this check rejects the line.
+                if (!line.EndsWith("/"))
+                {
+                    logger.ErrorFormat("SIS Key Mac object line doesn't end with '/'. Line: {0:s}", line);
+                    return false;
+                }
+                else
+                {
+                    intercomServerClient.AddLine(line, currentIntercomServerClientNumber);
+                    return true;
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.Error("EXCEPTION in DataLineSisKeyMacData.ProcessLine: " + ex);
+            }
+            return false;
+        }
+
+        #endregion
+    }
+}

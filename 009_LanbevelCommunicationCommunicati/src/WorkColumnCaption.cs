@@ -1,0 +1,37 @@
+namespace Lanbevel.Communication.CommunicationCCT {
+	/// <summary>
+	/// This enumeration describes all possible caption texts of the work state counter 
+	/// (with the spinning wheel) of a station icon.
+	/// </summary>
+	public enum WorkColumnCaption {
+		/// <summary>
+		/// Updating
+		/// </summary>
+		Updating,
+
+		/// <summary>
+		/// Sending
+		/// </summary>
+		Sending,
+
+		/// <summary>
+		/// Receiving
+		/// </summary>
+		Receiving,
+
+		/// <summary>
+		/// Downloading
+		/// </summary>
+		Downloading,
+
+		/// <summary>
+		/// Uploading
+		/// </summary>
+		Uploading,
+
+		/// <summary>
+		/// Erasing
+		/// </summary>
+		Erasing
+	}
+}

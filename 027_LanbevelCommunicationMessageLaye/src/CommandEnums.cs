@@ -1,0 +1,20 @@
+namespace Lanbevel.Communication.MessageLayer
+{
+    /// <summary>
+    /// The source of a SendRecCommand
+    /// </summary>
+    public enum CommandSource
+    {
+        IntercomServer,
+        Block
+    }
+
+    /// <summary>
+    /// The destination of a SendRecCommand
+    /// </summary>
+    public enum CommandDestination
+    {
+        File,
+        Network
+    }
+}

@@ -1,0 +1,19 @@
+namespace Lanbevel.Communication.MessageLayer
+{
+    public enum ISPasswordError
+    {
+        /// <summary>
+        /// NoError is zero so a default value reads as success; the remaining members name the step
+        /// that failed.
+        /// </summary>
+        NoError = 0,
+        Run,
+        ReadISInfo,
+        GetPassword,
+        CheckPassword,
+        CalculateNewPassword,
+        WritePassword,
+        PasswordInputCanceled,
+        WrongPassword
+    }
+}

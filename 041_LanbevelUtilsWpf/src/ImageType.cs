@@ -1,0 +1,13 @@
+namespace Lanbevel.Utils.Wpf
+{
+    /// <summary>
+    /// Image encodings that can be chosen.
+    /// </summary>
+    public enum ImageType
+    {
+        Jpeg,
+        Png,
+        Bmp,
+        Gif
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lanbevel.Communication.MessageLayer 
+{
+    /// <summary>
+    /// Handler without arguments for cancel notifications.
+    /// </summary>
+    public delegate void CancelEventHandler();
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Lanbevel.Communication.ProtocolLayer
+{
+    /// <summary>
+    ///   Interface for the Protocol layer. Defines events for sending and receiving data
+    /// </summary>
+    public interface IProtocolLayer : IDisposable
+    {
+        event EventHandler<ProtocolDataReceivedEventArgs> DataReceived;
+        bool Send(string msg);
+        /// <summary>
+        /// Returns nothing, so the outcome is read from the message's ReceivedEvent and MessageOK.
+        /// </summary>
+        void ExecuteMessage(IProtocolMessage message);
+    }
+}

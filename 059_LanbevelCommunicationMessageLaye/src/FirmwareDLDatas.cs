@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+using Lanbevel.Communication.MessageLayerAddInInterface;
+
+namespace Lanbevel.Communication.MessageLayer
+{
+	/// <summary>
+	/// List of per-device download records attached to one firmware file.
+	/// </summary>
+	public class FirmwareDLDatas : List<IFirmwareDLData>, IFirmwareDLDatas
+	{
+		public FirmwareDLDatas()
+		{
+		}
+	}
+}
