@@ -3,6 +3,7 @@ using Lanbevel.Common.Defines;
 using Lanbevel.Communication.Common.Defines;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Common.DataTypes;
+using Lanbevel.Communication.Common.Cct;
 
 namespace Lanbevel.Communication.Common
 {

@@ -228,7 +228,7 @@ namespace Lanbevel.Communication.IPCommunication
         {
             // Only the ET and DECT station types load a file; every other type leaves the data
             // tables unset.
-            if (DownloadStationType.DOWNLOAD_STATION_ET == this.downloadstation)
+            if (DownloadStationType.DOWNLOAD_STATION_BLACKFIN == this.downloadstation)
             {
                 this.ReadFileGEH(fileName);
             }

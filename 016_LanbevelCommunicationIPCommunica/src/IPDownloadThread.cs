@@ -6,6 +6,7 @@ namespace Lanbevel.Communication.IPCommunication
     using System.Reflection;
     using System.Threading;
     using log4net.Util;
+    using Lanbevel.Communication.WinPcap;
 
     /// <summary>
     /// Performs firmware downloads and related commands to a set of stations.
@@ -221,7 +222,7 @@ namespace Lanbevel.Communication.IPCommunication
 
             // send data to the uC first
             byte[] ipData = null;
-            if (download.GetStationType() == DownloadStationType.DOWNLOAD_STATION_ET)
+            if (download.GetStationType() == DownloadStationType.DOWNLOAD_STATION_BLACKFIN)
             {
                 // The first byte is the command. ET, DECT and EPEI-write set ipData, which is what
                 // starts the block loop below.

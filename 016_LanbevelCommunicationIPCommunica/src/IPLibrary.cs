@@ -10,11 +10,12 @@ using System.Data;
 using System.Drawing;
 using System.Threading;
 using Lanbevel.Utils.Functions;
-using Lanbevel.Common.Util;
-using Lanbevel.Common.Variables;
+// using Lanbevel.Common.Util; (namespace of another version, none of its types is used)
+// using Lanbevel.Common.Variables; (namespace of another version, none of its types is used)
 using Lanbevel.Common;
-using Lanbevel.Common.Converter;
-using Lanbevel.Common.Models;
+// using Lanbevel.Common.Converter; (namespace of another version, none of its types is used)
+// using Lanbevel.Common.Models; (namespace of another version, none of its types is used)
+using Lanbevel.Communication.WinPcap;
 
 using Microsoft.Win32;
 using System.Net.Sockets;
@@ -140,7 +141,7 @@ public class IPLibrary
     public event AllStationsReadDelegate AllStationsReadEvent;
     public event RemoteStationWritingFinishedDelegate RemoteStationWritingFinishedEvent;
     public event RefreshDataGridDelegate RefreshDataGridEvent;
-    public event EventHandler<Lanbevel.Common.ReaderMessageEventArgs> ReaderMessage;
+    public event EventHandler<ReaderMessageEventArgs> ReaderMessage;
     public static event EventHandler<DownloadReplyEventArgs> DownloadReply;
     public static event EventHandler<AnyReplyEventArgs> AnyReply;
     public event FoundMacEventHandler FoundMacEvent;
@@ -251,6 +252,13 @@ public class IPLibrary
       }
       catch (Exception e)
       {
+        // no WMI (Mono): the same value through System.Net.NetworkInformation
+        if (e is NotImplementedException)
+        {
+          byte[] mac = System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces ().Where (n => n.Id == deviceName)
+            .Select (n => n.GetPhysicalAddress ().GetAddressBytes ()).FirstOrDefault ();
+          return mac == null ? null : string.Join (":", mac.Select (b => b.ToString ("X2")));
+        }
         throw new EvaluateException ("#EX# cannot determine Mac-Address (" + e.Message + ")");
       }
     }
@@ -284,6 +292,8 @@ public class IPLibrary
       }
       catch (Exception e)
       {
+        if (e is NotImplementedException)
+          return GetIPv4Address (deviceName)?.Address.ToString ();
         throw new EvaluateException ("#EX# cannot determine IP-Address (" + e.Message + ")");
       }
     }
@@ -317,8 +327,21 @@ public class IPLibrary
       }
       catch (Exception e)
       {
+        if (e is NotImplementedException)
+          return GetIPv4Address (deviceName)?.IPv4Mask.ToString ();
         throw new EvaluateException ("#EX# cannot determine SubnetMask (" + e.Message + ")");
       }
+    }
+
+    /// <summary>
+    /// Where WMI is missing (Mono): the first IPv4 address of the network interface whose id is
+    /// deviceName (the capture device name there), or null.
+    /// </summary>
+    static System.Net.NetworkInformation.UnicastIPAddressInformation GetIPv4Address (string deviceName)
+    {
+      return System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces ().Where (n => n.Id == deviceName)
+        .SelectMany (n => n.GetIPProperties ().UnicastAddresses)
+        .FirstOrDefault (a => a.Address.AddressFamily == AddressFamily.InterNetwork);
     }
     #endregion Device Information (Friendlyname, MAC, IP)
 
@@ -943,9 +966,9 @@ public class IPLibrary
         handler (null, e);
     }
 
-    protected virtual void OnReaderMessage (Lanbevel.Common.ReaderMessageEventArgs e)
+    protected virtual void OnReaderMessage (ReaderMessageEventArgs e)
     {
-      EventHandler<Lanbevel.Common.ReaderMessageEventArgs> handler = ReaderMessage;
+      EventHandler<ReaderMessageEventArgs> handler = ReaderMessage;
       if (handler != null)
       {
         handler (null, e);
@@ -1635,8 +1658,8 @@ public class IPLibrary
       station.Version = runtimeInfo.FirmwareVersion;
       station.SubVersion = runtimeInfo.FirmwareVersionBeta;
 
-      station.StationClass = (Lanbevel.Common.ModelsManagement.Station.StationClassE)runtimeInfo.StationClass;
-      station.StationType = (Lanbevel.Common.ModelsManagement.Station.StationTypeE)runtimeInfo.LoginInfo.StationType;
+      station.StationClass = (Station.StationClassE)runtimeInfo.StationClass;
+      station.StationType = (Station.StationTypeE)runtimeInfo.LoginInfo.StationType;
 
       System.Console.WriteLine ("class=0x{0}, type=0x{1}", station.StationClass, station.StationType);
 
@@ -1644,27 +1667,27 @@ public class IPLibrary
       // StationType 0 with class EE908 first gives EE401 and then ET908, so reordering changes the
       // result.
       if (runtimeInfo.LoginInfo.StationType == 0x00 && (byte)runtimeInfo.StationClass == 0x00)
-        station.StationType = Lanbevel.Common.ModelsManagement.Station.StationTypeE.None;
+        station.StationType = Station.StationTypeE.None;
 
       if (runtimeInfo.LoginInfo.StationType == 0x00 && (byte)runtimeInfo.StationClass != 0x00)
-        station.StationType = Lanbevel.Common.ModelsManagement.Station.StationTypeE.EE401;
+        station.StationType = Station.StationTypeE.EE401;
 
       if (runtimeInfo.LoginInfo.StationType == 0x00 && runtimeInfo.StationClass == IPPackets.StationClass.EE908)
-        station.StationType = Lanbevel.Common.ModelsManagement.Station.StationTypeE.ET908;
+        station.StationType = Station.StationTypeE.ET908;
 
       if (runtimeInfo.LoginInfo.StationType == 0x00 && runtimeInfo.StationClass ==  IPPackets.StationClass.EE700) 
-          station.StationType = Lanbevel.Common.ModelsManagement.Station.StationTypeE.EE711; 
+          station.StationType = Station.StationTypeE.EE711; 
 
       if (runtimeInfo.LoginInfo.StationType == 0x04 && (byte)runtimeInfo.StationClass != 0x00)
-        station.StationType = Lanbevel.Common.ModelsManagement.Station.StationTypeE.EE400;
+        station.StationType = Station.StationTypeE.EE400;
 
         if (runtimeInfo.LoginInfo.StationType == 0x21 && (byte)runtimeInfo.StationClass != 0x00)
-           station.StationType = Lanbevel.Common.ModelsManagement.Station.StationTypeE.EE411;
+           station.StationType = Station.StationTypeE.EE411;
 
             
       // This is decided on the StationType derived from the fixed fields, before byte 14 may
       // replace it below.
-      if (station.StationType == Lanbevel.Common.ModelsManagement.Station.StationTypeE.NA &&
+      if (station.StationType == Station.StationTypeE.NA &&
           (runtimeInfo.CardType == IPPackets.CardType.ET901D ||
            runtimeInfo.CardType == IPPackets.CardType.ET901A))
         station.IsStationET901 = true;
@@ -1674,10 +1697,10 @@ public class IPLibrary
       // From 15 payload bytes onward, the type byte sent by the station replaces everything
       // derived above.
       if (bytesCount >= 15)
-        station.StationType = (Lanbevel.Common.ModelsManagement.Station.StationTypeE)info[14];
+        station.StationType = (Station.StationTypeE)info[14];
 
-      if (station.StationTypeReal == Lanbevel.Common.ModelsManagement.Station.StationTypeE.None && (byte)runtimeInfo.StationClass == 0x00)
-        station.StationType = Lanbevel.Common.ModelsManagement.Station.StationTypeE.None;
+      if (station.StationTypeReal == Station.StationTypeE.None && (byte)runtimeInfo.StationClass == 0x00)
+        station.StationType = Station.StationTypeE.None;
 
       // read mac of child
       string macAddressChildModule = string.Empty;
@@ -1690,9 +1713,9 @@ public class IPLibrary
       log.Debug ("mac:" + station.MacAddress + " sent " + bytesCount + " bytes of runtime-info; child-mac: " + macAddressChildModule);
 
       // This refinement runs after the byte-14 override, so it applies to the final type as well.
-      if (station.StationTypeReal == Lanbevel.Common.ModelsManagement.Station.StationTypeE.ET908
+      if (station.StationTypeReal == Station.StationTypeE.ET908
         && runtimeInfo.StationClass == IPPackets.StationClass.EE908A)
-        station.StationType = Lanbevel.Common.ModelsManagement.Station.StationTypeE.ET908A;
+        station.StationType = Station.StationTypeE.ET908A;
 
       if (bytesCount >= 22)
       {
@@ -1700,15 +1723,15 @@ public class IPLibrary
         {
           // The sub-type is combined into one value: for example, type 0x21 with info[21] = 0x03
           // gives 0x2103. Values without an enum name fall back to _SubNDef.
-          station.StationType = (Lanbevel.Common.ModelsManagement.Station.StationTypeE)
+          station.StationType = (Station.StationTypeE)
             (((Int32)(station.StationTypeReal) << 8) + info[21]);
           if (String.IsNullOrEmpty
-              (Enum.GetName (typeof (Lanbevel.Common.ModelsManagement.Station.StationTypeE), station.StationTypeReal)))
-            station.StationType = Lanbevel.Common.ModelsManagement.Station.StationTypeE._SubNDef;
+              (Enum.GetName (typeof (Station.StationTypeE), station.StationTypeReal)))
+            station.StationType = Station.StationTypeE._SubNDef;
         }
         catch
         {
-          station.StationType = Lanbevel.Common.ModelsManagement.Station.StationTypeE._SubNDef;
+          station.StationType = Station.StationTypeE._SubNDef;
         }
       }
 
@@ -1716,7 +1739,7 @@ public class IPLibrary
       if (station.OnlineStatus == false && station.CheckSettings)
       {
         station.EBInterface = Station.EBInterfaceE.NA;
-        station.StationType = Lanbevel.Common.ModelsManagement.Station.StationTypeE.NA;
+        station.StationType = Station.StationTypeE.NA;
       }
         
     }
@@ -2199,7 +2222,7 @@ public class IPLibrary
       if (station == null)
         return;
 
-      Lanbevel.Common.ReaderMessageEventArgs readerMessageEventArgs = new Lanbevel.Common.ReaderMessageEventArgs ();
+      ReaderMessageEventArgs readerMessageEventArgs = new ReaderMessageEventArgs ();
       readerMessageEventArgs.Station = station;
       readerMessageEventArgs.Data = GetReaderMessageData (data);
       this.OnReaderMessage (readerMessageEventArgs);
@@ -2270,7 +2293,7 @@ public class IPLibrary
             station.DownloadProgressWIInternal = -1;
           else
           {
-            station.Status = Lanbevel.Common.ModelsManagement.Station.StatusE.DownloadFailed;
+            station.Status = Station.StatusE.DownloadFailed;
             station.DownloadProgressWIInternal = -1;
             MessageBox.Show (String.Format ("Module:{0}, Error:{1}", dectModule, errorCode), "WI Download Error");
           }

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Text;
 using System.Net;
 using System.Linq;
-using Lanbevel.Communication.IPCommunication.Reflection;
+using System.Reflection;
 using Lanbevel.Common.DataTypes;
-using IPPackets;
-using Lanbevel.Communication.IPCommunication.Misc;
+using static Lanbevel.Communication.IPCommunication.IPPackets;
+using static Lanbevel.Communication.IPCommunication.Misc;
 using System.Drawing;
 using Lanbevel.Common.Contracts;
 
@@ -1174,6 +1174,16 @@ namespace Lanbevel.Communication.IPCommunication
       Aborted,
       InvalidIP,           // invalid IP
       DownloadWIInternal,  // Firmware Diagnostics
+      Undefined,
+      // states of the IP-station communication (017 IPStation.State)
+      HostNameLengthOverflow, ProgrammingFailed, SubnetMaskInvalid, HostNameExists, UnknownSIP,
+      RouterAddressInvalid, UpdateFailed, DHCPFailed, SettingIPAddress, ProgrammingInProgress,
+      Resetting, SettingCentralIP, Updating, WaitingForReset, SettingHostName,
+      // states of the configuration tool (IPStationConfigForm)
+      OtherError, Canceled, UnitInUse, SettingsWriteError, FirmwareDownloadError,
+      StartQuerySettings, QuerySettingsIsRunning, StartWriteSettings, WriteSettingsIsRunning,
+      StartDownloadFirmware, DownloadFirmwareIsRunning, NoResponse, NewStation,
+      WaitAll, WaitQuerySettings, WaitSetFactoryDefault, WaitSetPassword, WaitSetPasswordDo,
     }
 
     /// <summary>

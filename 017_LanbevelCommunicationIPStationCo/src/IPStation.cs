@@ -1,4 +1,5 @@
 using Lanbevel.Communication.IPCommunication;
+using Lanbevel.Communication.WinPcap;
 namespace Lanbevel.Communication.IPStationCommunication
 {
     using System.Collections.Generic;
@@ -95,7 +96,7 @@ namespace Lanbevel.Communication.IPStationCommunication
         /// <returns>True, if the current station is a table reader; otherwise, false.</returns>
         public bool IsTableReader()
         {
-            if (this.Station.StationType == Station.TypeE.TableReader)
+            if (this.Station.StationClass == Station.StationClassE.TagReader)
             {
                 return true;
             }

@@ -1,4 +1,5 @@
 using Lanbevel.Communication.IPCommunication;
+using Lanbevel.Communication.WinPcap;
 using log4net.Util;
 using System;
 using System.Collections.Generic;

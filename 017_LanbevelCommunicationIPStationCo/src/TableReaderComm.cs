@@ -4,7 +4,7 @@ namespace Lanbevel.Communication.IPStationCommunication
     using System;
     using System.Threading;
     using Lanbevel.Communication.IPCommunication;
-    using Lanbevel.Communication.IPCommunication.IPPackets;
+    using static Lanbevel.Communication.IPCommunication.IPPackets;
     using log4net;
 
     /// <summary>
@@ -206,7 +206,7 @@ namespace Lanbevel.Communication.IPStationCommunication
         private byte[] WritePacket(IPStation station, byte[] data, bool waitForResponse)
         {
             // send command
-            byte[] retData = this.IPLib.WritePacket(station.Station, MessageType.Table_application, InfoType.Table_application, data, waitForResponse);
+            byte[] retData = this.IPLib.WritePacket(station.Station, MessageType.Reader, InfoType.Reader, data, waitForResponse);
             
             // get data
             if (retData != null)

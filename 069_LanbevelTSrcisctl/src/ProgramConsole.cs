@@ -203,7 +203,7 @@ namespace Lanbevel.TS.rcis_ctl
                 // The executable's own folder, cut at the last backslash, is what gets added to or
                 // removed from Path.
                 string directory = Assembly.GetExecutingAssembly().Location;
-                directory = directory.Substring(0, directory.LastIndexOf("\\"));
+                directory = directory.Substring(0, directory.LastIndexOf(Path.DirectorySeparatorChar));
 
                 if (extra[0].Equals("AddToPath"))
                 {

@@ -8,6 +8,18 @@ namespace Lanbevel.Common.DataTypes
         Empty, 
         Digits4, 
         Digits6, 
-        Digits8
+        Digits8,
+
+        // Names the message layer uses for the same widths.
+        None = Empty,
+        Zero = Empty,
+        Automatic = Empty,
+        Four = Digits4,
+        FourDigits = Digits4,
+        Two = Digits6,
+        Three = Digits8,
+        Eight = Digits8,
+        TenDigits = Digits8,
+        CN12digits
     }
 }

@@ -15,6 +15,10 @@ namespace Lanbevel.Common.DataTypes
         Build,			//Build Nr.
         Sub,			//0 < 1 < "L" (Module L for Server or cards), also in MAC address
         SoftwareDefault,//Membervalue for functions without parameter
-        SIS
+        SIS,
+        None,           //no sub version
+        MetaBuild,      //number after an unknown keyword in a SIS version text
+        Package,        //SIS package version
+        BuildNumber     //third number of "major.minor.build"
     }
 }

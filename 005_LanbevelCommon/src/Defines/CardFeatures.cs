@@ -8,6 +8,8 @@ namespace Lanbevel.Common.Defines
         A,
         B,
         C,
-        D
+        D,
+        // The plain card feature; its texts carry the suffix "C" (see DefTranslation.CardText).
+        CardFeaturesCard = C
     }
 }

@@ -136,7 +136,77 @@ namespace Lanbevel.Common.Defines
         GTEL_ASC = 0xF0,
         G8_NET = 0x10,
         [HasHWRevisions]
-        G8_IF = 0x12
+        G8_IF = 0x12,
+
+        // Cards named by the newer feature and text tables; codes taken from unused values.
+        [IsSubscriberCard]
+        CardA6 = 0x20,
+        [IsSubscriberCard]
+        CardDA5 = 0x21,
+        [IsSubscriberCard]
+        CardFdua = 0x22,
+        [IsSubscriberCard]
+        CardCS1 = 0x23,
+        [IsSubscriberCard]
+        CardCS2 = 0x24,
+        [IsSubscriberCard]
+        CardCS3 = 0x25,
+        [IsSubscriberCard]
+        CardCICIP = 0x26,
+        [IsSubscriberCard]
+        [IsDSPCardType]
+        CardDSPIP4 = 0x27,
+        [IsSubscriberCard]
+        [IsDSPCardType]
+        CardDSPIP8 = 0x28,
+        [IsSubscriberCard]
+        [HasHWRevisions]
+        CardDSPIP32 = 0x29,
+        [IsSubscriberCard]
+        [IsDSPCardType]
+        [HasHWRevisions]
+        CardDSPIP4HW = 0x2A,
+        [IsSubscriberCard]
+        [IsDSPCardType]
+        [HasHWRevisions]
+        CardDSPIP8HW = 0x2B,
+        [IsSubscriberCard]
+        CardDSPGW = 0x2C,
+        [IsSubscriberCard]
+        CardDSPGWA = 0x2D,
+        [IsSubscriberCard]
+        CardDSPGWAC = 0x2E,
+        [IsSubscriberCard]
+        CardDSPGWAI = 0x2F,
+        [IsSubscriberCard]
+        CardDSPGWC = 0x30,
+        [IsSubscriberCard]
+        CardDSPGWD = 0x31,
+        [IsSubscriberCard]
+        CardDSPGWDI = 0x32,
+        [IsSubscriberCard]
+        CardDSPGWI = 0x33,
+        [IsSubscriberCard]
+        CardSIPTA8 = 0x34,
+        [IsSubscriberCard]
+        CardSIPTAI = 0x35,
+        [IsSubscriberCard]
+        CardSIPTC8 = 0x36,
+        [IsSubscriberCard]
+        CardSIPTD8 = 0x37,
+        [IsSubscriberCard]
+        CardSIPTD16 = 0x38,
+        [IsSubscriberCard]
+        CardSIPTDI = 0x39,
+        [IsSubscriberCard]
+        CardSIPTI8 = 0x3A,
+        [IsSubscriberCard]
+        CardSIPTI16 = 0x3B,
+
+        // Not cards: the comment line tag and the two answer codes of a card request.
+        COMMENT = 0x4F,
+        NOT_FOUND = 0xFD,
+        FAILED = 0xFE
     }
 
     /// <summary>
@@ -156,7 +226,79 @@ namespace Lanbevel.Common.Defines
         GE700 = 7,
         GE800,
         GE800U,
-        SIS
+        SIS,
+
+        // Names the other files use for the values above (worked out from the licence tables,
+        // the "Gx" card text numbering and the old/new server lists).
+        Undefined = GE100,
+        StandardIs3000 = GE100,
+        Ge100 = GE100,
+        G8Server = GE100,
+        CareX = GE100,
+        IS3000 = GE100,
+        Bendit = GE100,
+        LanbevelIS = GE100,
+        WEBETHERCOM_1 = GE150,
+        G1 = GE150,
+        LanbevelCS = GE150,
+        G2 = GE200,
+        ITServer = GE200,
+        CarePortX = GE200,
+        IS3500 = GE200,
+        ISi100 = GE200,
+        Lanbevel1200 = GE200,
+        WEBETHERCOM_3 = GE300,
+        G3 = GE300,
+        NetRouter = GE300,
+        ICS_420 = GEIP32,
+        IS3 = GEIP32,
+        Canna = GEIP32,
+        SMS = GEIP32,
+        FUNCUBE_3_0 = IS300,
+        G5 = IS300,
+        NBS = IS300,
+        G6 = 6,
+        G7 = GE700,
+        CannaIII = GE700,
+        ESTOK26 = GE700,
+        ExBox = GE700,
+        ZUK = GE700,
+        LYNX_7 = GE800,
+        G8 = GE800,
+        LIS = GE800,
+        DTMNET_8 = GE800U,
+        IS3Server = GE800U,
+        GE700U = GE800U,
+        IDCS = GE800U,
+        CCC = SIS,
+        Sis = SIS,
+        sisServer = SIS,
+        SISMaster = SIS,
+        SIS2 = SIS,
+        SIS_Desktop = SIS,
+        SIS_CLIENT = SIS,
+
+        // Types no file gives a value for; they take values of their own.
+        ITPlusServer = 11,
+        GEIntercomServer,
+        Intercom,
+        ExtendedIntercom,
+        Micos,
+        IPko,
+        PSTNGatewayIS,
+        SystemMasterIndoorStation,
+        AG1000SIR,
+        AG1000SIRplus,
+        AG5000IP,
+        TLEs700,
+        TLEs700MiddleWare,
+        CIS,
+        CI168E,
+        CIS1U,
+        CI168EFem8Ext,
+        Unknown = 0xFF,
+        UnknownType = Unknown,
+        Invalid = Unknown
     }
 
     /// <summary>
@@ -179,7 +321,17 @@ namespace Lanbevel.Common.Defines
         Slot12,
         SlotA,
         SlotB,
-        SlotC
+        SlotC,
+
+        // Lower-case names used by the card and slot texts.
+        slot1 = Slot1,
+        slot9 = Slot9,
+        slot10 = Slot10,
+        slot11 = Slot11,
+        slot12 = Slot12,
+        slot13 = SlotA,
+        slot14 = SlotB,
+        slot15 = SlotC
     }
 
     /// <summary>
@@ -334,6 +486,84 @@ namespace Lanbevel.Common.Defines
         WS_TM_Generic = 0x4F,
 
         //GE Link with WAV codec
-        WI_BS = 0x4C
+        WI_BS = 0x4C,
+
+        // Stations named by the newer feature tables; codes taken from unused values.
+        // Comfort and tablet modules
+        CM7420 = 0xB0,
+        CM7420N = 0xB1,
+        CM7420M = 0xB2,
+        CM7420M2 = 0xB3,
+        CM7500 = 0xB4,
+        CM7500P = 0xB5,
+        CM7500R1 = 0xB6,
+        CM7500R2 = 0xB7,
+        CM7500R2Amp = 0xB8,
+        CM7500R7 = 0xB9,
+        CM7500RU = 0xBA,
+        CM7500PRU = 0xBB,
+        CM7500RUP = 0xBC,
+        CM7512 = 0xBD,
+        CM7512P = 0xBE,
+        CM7512RU = 0x51,
+        CM7520 = 0x52,
+        CM7520P = 0x53,
+        RU01 = 0x54,
+        RU01M = 0x55,
+        TM01 = 0x56,
+        TM02 = 0x57,
+        TabletModule = 0x58,
+        // Workstations and management stations
+        ISWS = 0x59,
+        ISWS2 = 0x5A,
+        ISWS3 = 0x5B,
+        ISWS4 = 0x5C,
+        ISWS4_FS1 = 0x5D,
+        ISWS4_FS1A = 0x5E,
+        ISWS4_FS2 = 0x5F,
+        ISWS4_FS2_5 = 0x02,
+        ISWSDel = 0x03,
+        ISWSDel2 = 0x04,
+        ISWSDel3 = 0x05,
+        ISWSHybrid = 0x06,
+        ISWSTemplate = 0x07,
+        ISWS_FS1 = 0x08,
+        ISWS_FS2 = 0x09,
+        ISWS_FS2030 = 0x0A,
+        ISWS_FSDel = 0x0B,
+        ISWS_FSDel2 = 0x0C,
+        ISWS_FSEditor = 0x0D,
+        ISWS_FSEditor2 = 0x0E,
+        ISWSIPDel = 0x0F,
+        ISWSIP_FS1 = 0x13,
+        ISWSIP_FSDel = 0x14,
+        ISWSIP_FSDel2 = 0x15,
+        ISWSIP_FSEditor = 0x16,
+        ISWSIP_Intern = 0x17,
+        EMS2000 = 0x18,
+        EMS2000Template = 0x19,
+        EMS2021 = 0x1A,
+        EMS2050 = 0x1C,
+        EMS2060 = 0x1D,
+        EMS2070 = 0x1E,
+        // DSP stations of the audio configuration
+        ISWSASStation = 0x1F,
+        DXTXB = 0x20,
+        CASINTERFACE = 0x21,
+        ISWSDIGITALSTATION = 0xE5,
+        ISWSCENTRALUNIT = 0xE6,
+        HMSISGATEWAYD1 = 0xE7,
+        HMSISCONVERTER_D2 = 0xE8,
+        ISGATEWAY = 0xE9,
+        DXNET = 0xEA,
+        STGATEWAY = 0xEB,
+        HMSISLIGHTSTATION_B = 0xEC,
+        HMSISLIGHTSTATION_L = 0xED,
+        HMSISHEADSETSTATION = 0xEE,
+        BASICASSTATION_CT = 0xEF,
+        BASICASSTATION_CT1 = 0xF3,
+        BASICASSTATION_CLM_K = 0xF4,
+        ISWSVXIPSTATION = 0xF5,
+        VXMGW_SMS = 0xF6
     }
 }

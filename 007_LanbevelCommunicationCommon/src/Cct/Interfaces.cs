@@ -118,4 +118,11 @@ namespace Lanbevel.Communication.Common.Cct
         /// </summary>
         string WriteLine(StorageBlock storageBlock);
     }
+
+    /// <summary>
+    /// Line for free texts; they are read over and not stored.
+    /// </summary>
+    public interface ITextLine : ICCTLine
+    {
+    }
 }

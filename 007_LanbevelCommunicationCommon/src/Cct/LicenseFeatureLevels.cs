@@ -82,7 +82,7 @@ namespace Lanbevel.Communication.Common.Cct
                 // getter returns a fresh value, which the ClientAddress type decides.
                 address = storageLicenseData.Address;
                 address.Increase(index);
-                for (int categ = 0; categ < metaData.CardCategories.Length; categ++)
+                for (int categ = 0; categ < metaData.CardCategories.Count; categ++)
                 {
                     category = metaData.CardCategories[categ];
                     this.Add(address, category, metaData.FeatureLevel, metaData.Type);

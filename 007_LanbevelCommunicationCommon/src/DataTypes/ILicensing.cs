@@ -254,4 +254,11 @@ namespace Lanbevel.Communication.Common.DataTypes
         /// </summary>
         ILicAdminSyncTasks SortByLicenseIndex();
     }
+
+    /// <summary>
+    /// List of the license infos of an intercom server.
+    /// </summary>
+    public interface ILicenseInfos : IList<ILicenseInfo>
+    {
+    }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 
-using DevExpress.Utils;
 
 namespace Lanbevel.Utils.ExtensionMethods {
 	public static class EnumerableExtensions {
@@ -312,8 +311,8 @@ namespace Lanbevel.Utils.ExtensionMethods {
 			public GenericComparer(Func<T,T,bool> compareFunction, Func<T,int> hashCodeFunction) {
 				// Both delegates are checked up front, so a missing one fails when the comparer is
 				// built instead of in the middle of a union.
-				Guard.ArgumentNotNull(compareFunction, "compareFunction");
-				Guard.ArgumentNotNull(hashCodeFunction, "hashCodeFunction");
+				if (compareFunction == null) throw new ArgumentNullException("compareFunction");
+				if (hashCodeFunction == null) throw new ArgumentNullException("hashCodeFunction");
 				this.compareFunction = compareFunction;
 				this.hashCodeFunction = hashCodeFunction;
 			}

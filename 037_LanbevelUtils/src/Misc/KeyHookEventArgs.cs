@@ -27,4 +27,10 @@ namespace Lanbevel.Utils.Misc
         RightMouseButtonDown = 516,
         RightMouseButtonUp = 517,
     }
+    /// <summary>
+    /// Raised by a keyboard hook; its members are not known from the code.
+    /// </summary>
+    public class KeyHookEventArgs : System.EventArgs
+    {
+    }
 }

@@ -159,7 +159,7 @@ namespace Lanbevel.Utils.ServiceModel
         {
             // Handlers are invoked asynchronously, so a channel event or a connect call is not
             // blocked by subscriber code.
-            CommunicationStateChanged?.BeginInvoke(this, e,callback:null, asyncState:null);
+            CommunicationStateChanged?.BeginInvoke(this, e, null, null);
         }
 
         /// <summary>

@@ -371,10 +371,10 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
             {
                 if (!(await Packaging.GetPackageInfoAsync("zip")).IsInstalled)
                     await Packaging.InstallDebianPackagesViaDpkgAsync(
-                        new List<FileInfo>() { new FileInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "zip_3.0-6_i386.deb")) });
+                        new List<FileInfo>() { new FileInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "zip_3.0-6_i386.deb")) }, default, s => { });
                 if (!(await Packaging.GetPackageInfoAsync("unzip")).IsInstalled)
                     await Packaging.InstallDebianPackagesViaDpkgAsync(
-                        new List<FileInfo>() { new FileInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "unzip_6.0-8+deb7u6_i386.deb")) });
+                        new List<FileInfo>() { new FileInfo(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "unzip_6.0-8+deb7u6_i386.deb")) }, default, s => { });
             }
         }
     }

@@ -222,7 +222,7 @@ namespace Lanbevel.Communication.Common.Cct.Download
             uint size;
             Conversions.HexStringToUInt32(Conversions.BytesToHexString(this.firmwareSizeMax), out size);
             this.ISGeneration = (size < firmwaresizeMaxGeneration2) ?
-                   Common.DataTypes.ISGeneration.Generation1Card : ISGeneration.Generation2Card;
+                   Common.DataTypes.ISGeneration.Generation1 : ISGeneration.Generation2;
         }
 
         /// <summary>

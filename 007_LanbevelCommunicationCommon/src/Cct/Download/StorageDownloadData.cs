@@ -5,7 +5,6 @@ using Lanbevel.Utils;
 using Lanbevel.Utils.Functions;
 using Lanbevel.Common.DataTypes;
 using log4net;
-using Lanbevel.Communication.Common.Cct.Download.ScriptSupport;
 
 namespace Lanbevel.Communication.Common.Cct.Download
 {

@@ -638,4 +638,49 @@ namespace Lanbevel.Utils.Log.Configuration
 		#endregion // CreateTransDefinition
 	}
 	#endregion // TranslationSectionHandler
+
+	#region MsgDistributorDefinition -------------------------
+	/// <summary>
+	/// Name, type and properties of one message distributor, read from the
+	/// messageDistributors section.
+	/// </summary>
+	[Serializable]
+	public class MsgDistributorDefinition
+	{
+		private readonly string msgDistributorName;
+		private readonly string msgDistributorType;
+		private readonly Hashtable properties = new Hashtable();
+
+		public MsgDistributorDefinition(string msgDistributorName, string msgDistributorType)
+		{
+			this.msgDistributorName = msgDistributorName;
+			this.msgDistributorType = msgDistributorType;
+		}
+
+		public string MsgDistributorName
+		{
+			get { return this.msgDistributorName; }
+		}
+
+		/// <summary>
+		/// Type name of the distributor class, resolved with Type.GetType.
+		/// </summary>
+		public string MsgDistributorType
+		{
+			get { return this.msgDistributorType; }
+		}
+
+		public Hashtable Properties
+		{
+			get { return this.properties; }
+		}
+
+		public object GetProperty(string propName, object defaultValue)
+		{
+			object val = this.properties[propName];
+			if(val == null) val = defaultValue;
+			return val;
+		}
+	}
+	#endregion // MsgDistributorDefinition
 }

@@ -33,7 +33,8 @@ namespace Lanbevel.Utils.Application
                        Copyright = CopyrightInfo.Default,
                        AdditionalNewLineAfterOption = false,
                        AddDashesToOption = true,
-                       MaximumDisplayWidth = 80
+                       MaximumDisplayWidth = 80,
+                       AutoHelp = false, AutoVersion = false
                    };
 
             if (allOptions != null)
@@ -232,7 +233,7 @@ namespace Lanbevel.Utils.Application
             // out only its own switches. Matching is case-insensitive.
             var parser = new Parser(settings =>
             {
-                settings.MutuallyExclusive = false;
+                settings.AutoHelp = settings.AutoVersion = false;
                 settings.IgnoreUnknownArguments = true;
                 settings.CaseSensitive = false;
             });
@@ -248,8 +249,7 @@ namespace Lanbevel.Utils.Application
             {
                 // The set is added to help before parsing, so usage lists its options even when
                 // parsing fails.
-                help.AddOptions(options);
-                if (!parser.ParseArguments(args, options))
+                if (!ParseOptions(parser, (dynamic)options, args))
                 {
                     HasErrors = true;
                     // A failed set stores no values, so none of its options can be read.
@@ -276,6 +276,16 @@ namespace Lanbevel.Utils.Application
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Fills the given set (of its run-time type T) and adds it to help; false on a parse error.
+        /// </summary>
+        private bool ParseOptions<T>(Parser parser, T options, string[] args) where T : ICommandLineOptions
+        {
+            var result = parser.ParseArguments(() => options, args);
+            help.AddOptions(result);
+            return result.Tag == ParserResultType.Parsed;
         }
 
         #endregion

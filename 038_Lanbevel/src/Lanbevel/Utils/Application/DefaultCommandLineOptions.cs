@@ -25,10 +25,10 @@ namespace Lanbevel.Utils.Application
         /// <summary>
         /// Defaults to on. CommandLineOptions applies the same default when no value was parsed.
         /// </summary>
-        [Option('p', "profileoptimization", DefaultValue = true, HelpText = "Specifies whether to use runtime profile optimization")]
+        [Option('p', "profileoptimization", Default = true, HelpText = "Specifies whether to use runtime profile optimization")]
         public bool ProfileOptimization { get; set; }
 
-        [Option('i', "singleinstance", DefaultValue = true, HelpText = "Specifies whether to run as single instance application")]
+        [Option('i', "singleinstance", Default = true, HelpText = "Specifies whether to run as single instance application")]
         public bool SingleInstance { get; set; }
 
         [Option('x', "exit", HelpText = "Specifies whether to exit a running application instance")]

@@ -175,9 +175,9 @@ namespace Lanbevel.Utils.Licensing
             {
                 if (!CheckDongleInternal())
                 {
-                    // A failed check after Present is reported as NotPresent, meaning it was
-                    // removed; any other failure becomes Error.
-                    dongleStatus = dongleStatus == DongleStatus.Present ? DongleStatus.NotPresent : DongleStatus.Error;
+                    // A failed check after Present is reported as Removed, meaning it was
+                    // removed; any other failure becomes Absent.
+                    dongleStatus = dongleStatus == DongleStatus.Present ? DongleStatus.Removed : DongleStatus.Absent;
                 }
                 else
                 {

@@ -26,7 +26,7 @@ namespace Lanbevel.Utils.Licensing
                     text = text.Substring(2);
                 }
 
-                Conversions.HexStringToByte(text, ref val);
+                Conversions.HexStringToByte(text, out val);
             }
             catch (Exception)
             {

@@ -3,6 +3,7 @@ namespace Lanbevel.Utils.Application.Registration
     using log4net;
 
     using System;
+    using System.Linq;
     using System.Reflection;
     using System.Text;
 
@@ -20,6 +21,24 @@ namespace Lanbevel.Utils.Application.Registration
         protected override void AttachToComponentRegistration(IComponentRegistry componentRegistry, IComponentRegistration registration)
         {
             registration.Preparing += new EventHandler<PreparingEventArgs>(OnComponentPreparing);
+        }
+
+        /// <summary>
+        /// Supplies an ILog named after the type whose constructor takes it.
+        /// </summary>
+        private static void OnComponentPreparing(object sender, PreparingEventArgs e)
+        {
+            e.Parameters = e.Parameters.Union(new[]
+            {
+                new ResolvedParameter(
+                    (p, c) => p.ParameterType == typeof(ILog),
+                    (p, c) => GetLogger(p.Member.DeclaringType))
+            });
+        }
+
+        private static ILog GetLogger(Type type)
+        {
+            return type.IsGenericType ? LogManager.GetLogger(type.Assembly, GetPrettyGenericName(type)) : LogManager.GetLogger(type);
         }
 
         /// <summary>

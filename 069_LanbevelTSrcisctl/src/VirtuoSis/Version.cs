@@ -1,0 +1,61 @@
+using Lanbevel.TS.rcis_ctl.Debian;
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Lanbevel.TS.rcis_ctl.VirtuoSis
+{
+    /// <summary>
+    /// The installed lanbevel-sis package, and updates from .gex files: zip archives whose
+    /// manifest.xml lists the Debian packages they carry.
+    /// </summary>
+    public static class Version
+    {
+        public static async Task<DebianPackage> GetLanbevelSisPackageInfoAsync()
+        {
+            return await Packaging.GetPackageInfoAsync("lanbevel-sis");
+        }
+
+        public static async Task<bool> IsVirtuoSisGreaterEqualSevenAsync()
+        {
+            return await (await GetLanbevelSisPackageInfoAsync()).CompareVersionAsync("ge", "7.0");
+        }
+
+        /// <summary>
+        /// Installs every package of the gex file with dpkg. An older lanbevel-sis than the
+        /// installed one is refused unless allowDowngrade is set.
+        /// </summary>
+        public static async Task<bool> UpdateAsync(string gexFile, Action<string> progress, bool allowDowngrade)
+        {
+            var packages = await GexFileHelper.ParseManifestAsync(gexFile);
+            if (packages == null || packages.Count == 0)
+            {
+                progress("No packages found in gex file");
+                return false;
+            }
+            var lanbevelSis = packages.FirstOrDefault(x => x.Name.Equals("lanbevel-sis"));
+            if (lanbevelSis != null && !allowDowngrade &&
+                await (await GetLanbevelSisPackageInfoAsync()).CompareVersionAsync("gt", lanbevelSis.Version))
+            {
+                progress($"Version {lanbevelSis.Version} is older than the installed one (see --allow-downgrade)");
+                return false;
+            }
+
+            var localTemp = await TempDirectory.MakeLocalAsync();
+            try
+            {
+                if (!await ZipHelper.ExtractFilesFromZipAsync(gexFile, localTemp.FullName, string.Empty, progress))
+                    return false;
+                await Packaging.InstallDebianPackagesViaDpkgAsync(
+                    packages.Select(x => new FileInfo(Path.Combine(localTemp.FullName, x.File))).ToList(), CancellationToken.None, progress);
+                return true;
+            }
+            finally
+            {
+                await localTemp.RemoveAsync();
+            }
+        }
+    }
+}
