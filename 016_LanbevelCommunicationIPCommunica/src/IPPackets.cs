@@ -707,7 +707,7 @@ namespace Lanbevel.Communication.IPCommunication
             var ip_head = new byte []{
                 // IPv4 uncompressed header
                 69,					// Version = 4, IHL (Internet Header Length) = 5
-                0,	0,       	// Type of service (TOS)= 0 , total length of IP datagram
+                0,	0, 0,    	// Type of service (TOS)= 0 , total length of IP datagram
                 0,	1,     		// identification
                 0,	0,			// flag bits and fragment offset
                 32,				// TTL

@@ -2,9 +2,10 @@
 # Stand-in for a VirtuoSis intercom server (Debian with the lanbevel-sis service) reached over SSH.
 # Run as root. Starts a separate OpenSSH server on 127.0.0.1:$VIRTUOSIS_PORT with its own config and
 # host key in $VIRTUOSIS_DIR (the machine's own ssh service is neither started nor touched), for a
-# non-root user made for the run (password login). That user's PATH starts with the box commands of
-# bin/ (cis-ctl, dpkg, systemctl, sudo), which keep the box state (service state, installed package
-# versions, data dir) in ~/vs. Prints the sshd PID; stop.sh ends it.
+# non-root user made for the run (password login). That user's PATH starts with the box commands
+# (commands/: cis-ctl, dpkg, systemctl, sudo, copied to $VIRTUOSIS_DIR/bin), which keep the box
+# state (service state, installed package versions, data dir) in ~/vs. Prints the sshd PID;
+# stop.sh ends it.
 set -e
 PORT=${VIRTUOSIS_PORT:-2022}
 DIR=${VIRTUOSIS_DIR:-/tmp/virtuosis-box}
@@ -29,7 +30,7 @@ fi
 [ -f "$DIR/sshd.pid" ] && kill "$(cat "$DIR/sshd.pid")" 2>/dev/null && sleep 0.5
 mkdir -p "$DIR/bin" "$DIR/home" /run/sshd
 chmod 755 "$DIR"
-cp "$HERE"/bin/* "$DIR/bin/"
+cp "$HERE"/commands/* "$DIR/bin/"
 chmod 755 "$DIR"/bin/*
 id -u "$BOXUSER" >/dev/null 2>&1 || useradd -M -s /bin/bash "$BOXUSER"
 usermod -d "$DIR/home" "$BOXUSER"

@@ -1,0 +1,11 @@
+using System.Configuration;
+
+namespace Lanbevel.Utils.AppConfig
+{
+    /// <summary>
+    /// Common base of the application's configuration sections.
+    /// </summary>
+    public abstract class BaseConfigurationSection : ConfigurationSection
+    {
+    }
+}
