@@ -13,7 +13,6 @@ namespace Lanbevel.ComLog
     using System.Windows.Forms;
     using Lanbevel.ComLog.Connection;
     using Lanbevel.ComLog.EventLog;
-    using Lanbevel.ComLog.Model;
     using DevExpress.LookAndFeel;
     using DevExpress.Utils;
     using DevExpress.XtraBars;

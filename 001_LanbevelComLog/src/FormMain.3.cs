@@ -11,7 +11,6 @@ using Lanbevel.ComLog.Connection;
 using DevExpress.XtraEditors;
 using DevExpress.XtraBars;
 using Lanbevel.ComLog.Scripting;
-using Lanbevel.ComLog.Helpers;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraPrintingLinks;
 using System.Reflection;
@@ -24,7 +23,6 @@ using Microsoft.Office.Interop.Excel;
 using System.Runtime.InteropServices;
 using static Lanbevel.ComLog.Connection.SerialIO;
 using Lanbevel.ComLog.MessageBoxExLib;
-using DataSource = Lanbevel.ComLog.ColorRules.DataSource;
 using Cursor = System.Windows.Forms.Cursor;
 using Cursors = System.Windows.Forms.Cursors;
 

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows.Forms;
 using Lanbevel.ComLog.Connection;
-using Lanbevel.ComLog.Connection.Interfaces;
 using Lanbevel.ComLog.Scripting;
 using Lanbevel.Utils.Misc;
 using DevExpress.Data.ExpressionEditor;
@@ -20,7 +19,6 @@ using DevExpress.XtraTab.ViewInfo;
 using DevExpress.XtraTabbedMdi;
 using Excel = Microsoft.Office.Interop.Excel;
 using log4net;
-using Lanbevel.Icx;
 using System.Threading;
 using MethodInvoker = System.Windows.Forms.MethodInvoker;
 

@@ -11,7 +11,6 @@ using System.Security.Cryptography;
 
 using Lanbevel.Utils;
 using Lanbevel.ComLog.Properties;
-using Lanbevel.ComLog.XmlSchema;
 using Lanbevel.ComLog.EventLog;
 using Lanbevel.ComLog.Scripting;
 

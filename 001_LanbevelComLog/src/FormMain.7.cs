@@ -13,6 +13,8 @@ namespace Lanbevel.ComLog
         private static readonly ILog Logger = LogManager.GetLogger(typeof(FormMain));
 
         // Events --------------------------------------------------------------------------------
+        // These delegates (but the byte-array one) stand again in FormMain.5.cs; that copy is built.
+        #if DUPLICATE_DELEGATES
         public delegate void EventLogStringEventHandler(string text);
 
         /// <summary>
@@ -24,12 +26,15 @@ namespace Lanbevel.ComLog
         public delegate void LogStatusEventHandler(string text, EventLog.LogEventClasses logEventClasses);
 
         public delegate void NvRamObjectEventHandler(string text, EventLog.NvRamObjectTypes nvRamObjectType);
+        #endif
 
         public delegate void EventLogByteArrayEventHandler(byte[] data);
 
+        #if DUPLICATE_DELEGATES
         public delegate void EventLogInt32EventHandler(int value);
 
         public delegate void EventLogBoolEventHandler(bool boolValue);
+        #endif
 
         // Definitions ---------------------------------------------------------------------------
         /// <summary>

@@ -1893,6 +1893,8 @@ namespace Lanbevel.ComLog
 
         #endregion
 
+        // These fields stand again (with more) in FormMain.cs; that copy is built.
+        #if DUPLICATE_FIELDS
         private DevExpress.XtraBars.BarManager barManager;
         private DevExpress.XtraBars.Bar barToolbar;
         private DevExpress.XtraBars.BarButtonItem barBILoadData;
@@ -2049,5 +2051,6 @@ namespace Lanbevel.ComLog
         private System.Windows.Forms.Timer timerUpdate;
         private DevExpress.XtraBars.BarCheckItem barCheckItemTCPAutoReconnect;
         private DevExpress.LookAndFeel.DefaultLookAndFeel defaultLookAndFeel;
+        #endif
     }
 }

@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Timers;
-using Lanbevel.ComLog.Configuration;
 using log4net;
 using Timer = System.Timers.Timer;
 

@@ -10,7 +10,6 @@ using Lanbevel.Communication.ProtocolLayer;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Common.Defines;
 using Lanbevel.Utils.Functions;
-using Lanbevel.Communication.MessageInterface;
 
 
 namespace Lanbevel.Communication.MessageLayer

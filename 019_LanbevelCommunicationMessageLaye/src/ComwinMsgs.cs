@@ -78,7 +78,7 @@ namespace Lanbevel.Communication.MessageLayer
             // A message already matched to this group is handed to DataReceiveEvent before the
             // event lookup below. Messages marked as not belonging here stop the handler, and any
             // other state is reset to NotChecked.
-            if (this.EventState == EventState.CheckedCorrespond)
+            if (this.EventState == EventState.CheckedAndMy)
                 DataReceiveEvent(receive);
             if (this.EventState == EventState.CheckedNotMy)
                 return;

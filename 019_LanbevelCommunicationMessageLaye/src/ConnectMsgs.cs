@@ -1,8 +1,6 @@
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.InterfaceFilesInterface;
-using Lanbevel.Communication.Protocol;
-using Lanbevel.Communication.Protocol.CorrelatedMessages;
 using Lanbevel.Utils.Functions;
 using log4net;
 using System;

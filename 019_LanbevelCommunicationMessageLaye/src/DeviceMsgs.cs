@@ -4,7 +4,6 @@ using log4net;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.InterfaceFilesInterface;
-using Lanbevel.Communication.MessageLayer.Helpers;
 using Lanbevel.Communication.ProtocolLayer;
 
 namespace Lanbevel.Communication.MessageLayer

@@ -1,9 +1,7 @@
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.InterfaceFilesInterface;
-using Lanbevel.Communication.MessageInterface;
 using Lanbevel.Communication.ProtocolLayer;
-using Lanbevel.Utils.DataTypes;
 using Lanbevel.Utils.Functions;
 using log4net;
 using System.Reflection;

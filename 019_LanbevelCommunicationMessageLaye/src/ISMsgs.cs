@@ -6,8 +6,6 @@ using Lanbevel.Common.Defines;
 using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.InterfaceFilesInterface;
-using Lanbevel.Communication.MessageInterface.Interfaces;
-using Lanbevel.Communication.ProtocolInterface.Interfaces;
 using Lanbevel.Communication.ProtocolLayer;
 using Lanbevel.Utils.Functions;
 using log4net;

@@ -38,16 +38,6 @@ namespace Lanbevel.Communication.MessageLayer
         CheckedNotMy = 2
     }
 
-    public enum MessageType: byte
-    {
-        Short = 0x18,
-        ShortWithExtendedClients = 0x10,
-        Long40 = 0x1C,
-        Long40WithExtendedClients = 0x14,
-        Long41 = 0x1E,
-        Long41WithExtendedClients = 0x16
-    }
-
     ///  Settings changed event.
     ///  This event is fired every time, when a settings property has changed.
     public delegate void SettingsChangedEventHandler();

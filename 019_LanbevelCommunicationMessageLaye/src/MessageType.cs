@@ -27,6 +27,26 @@ namespace Lanbevel.Communication.MessageLayer
         /// Long Message receive
         /// </summary>
         Long41 = 0x41,
+
+        // Members below come from the second copy in MessageLayerTypes.cs (left out there) and
+        // from the calls in ISMsgs (NV directory and online data reads).
+        Short = 0x18,
+
+        ShortWithExtendedClients = 0x10,
+
+        NVDirectoryShortReadPositive = 0x19,
+
+        NVDirectoryLongReadPositive = 0x44,
+
+        NVDirectoryExtendedReadPositive = 0x46,
+
+        NVDirectoryLongReadPositive40 = 0x45,
+
+        NVDirectoryExtendedReadPositive40 = 0x47,
+
+        ReadOnlineData = 0x60,
+
+        ReadOnlineDataExtended = 0x80,
     }
 
     /// <summary>

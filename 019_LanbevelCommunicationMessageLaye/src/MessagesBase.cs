@@ -7,11 +7,6 @@ using Lanbevel.Common.DataTypes;
 
 namespace Lanbevel.Communication.MessageLayer
 {
-    enum EventState
-    {
-        CheckedNotMy,
-        CheckedAndMy
-    }
     /// <summary>
     /// Base for each message group: it runs commands through the owning message layer and decides
     /// whether an incoming event belongs to this group.

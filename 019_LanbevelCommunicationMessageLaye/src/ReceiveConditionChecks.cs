@@ -1,5 +1,4 @@
 using Lanbevel.Communication.Common;
-using Lanbevel.Communication.MessageInterface;
 using Lanbevel.Utils;
 
 namespace Lanbevel.Communication.MessageLayer

@@ -3,9 +3,7 @@ namespace Lanbevel.Communication.MessageLayer
     using Lanbevel.Common;
     using Lanbevel.Common.DataTypes;
     using Lanbevel.Communication.InterfaceFilesInterface;
-    using Lanbevel.Communication.MessageLayerAddIn;
     using Lanbevel.Communication.ProtocolLayer;
-    using Lanbevel.Communication.Protocol.InterfaceFiles.Defines;
     using Common.Defines;
     using Communication.Common.Defines;
     using System;

@@ -6,7 +6,6 @@ using Lanbevel.Communication.InterfaceFilesInterface;
 using Lanbevel.Communication.ProtocolLayer;
 using Lanbevel.Communication.Transform;
 using log4net;
-using Lanbevel.Communication.Message.Model;
 
 namespace Lanbevel.Communication.MessageLayer
 {
@@ -134,7 +133,7 @@ namespace Lanbevel.Communication.MessageLayer
         {
             // In the Undefined state, DataReceiveEvent decides whether this data belongs to this
             // message group before anything is dispatched.
-            if (EventState == EventState.Undefined)
+            if (EventState == EventState.NotChecked)
             {
                 DataReceiveEvent(receive);
             }

@@ -1,6 +1,4 @@
-using Lanbevel.Common.NameSpaceMapper;
 using Lanbevel.Communication.Common;
-using Lanbevel.Communication.IconItAdapter;
 using Lanbevel.Communication.InterfaceFilesInterface;
 using Lanbevel.Communication.ProtocolLayer;
 using System;

@@ -1,7 +1,5 @@
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Common.NameSpaceMapper;
 using Lanbevel.Communication.Common;
-using Lanbevel.Communication.IconItAdapter;
 using Lanbevel.Communication.InterfaceFilesInterface;
 using Lanbevel.Communication.ProtocolLayer;
 using log4net;

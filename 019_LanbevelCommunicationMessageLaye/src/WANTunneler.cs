@@ -1,5 +1,4 @@
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Communication.IconItAdapter;
 using Lanbevel.Communication.InterfaceFilesInterface;
 using log4net;
 using System;

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Common.Configuration;
 using Lanbevel.Communication.Common.DataTypes;
-using Lanbevel.Communication.Common.Configuration;
 using Lanbevel.Utils.Functions;
-using Lanbevel.Communication.Common.Interfaces;
 
 namespace Lanbevel.Communication.MessageLayer
 {

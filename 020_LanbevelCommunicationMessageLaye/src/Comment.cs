@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using Lanbevel.Common.Interfaces;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.Transform;
 using Lanbevel.Utils.Functions;

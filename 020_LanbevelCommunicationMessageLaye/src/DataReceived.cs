@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Lanbevel.Utils.Functions;
 using Lanbevel.Communication.Transform;
-using Lanbevel.Communication.Common.Interfaces;
 using Lanbevel.Communication.Common.DataTypes;
 using log4net;
 

@@ -1,10 +1,6 @@
-using Lanbevel.Common.Configuration;
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Common.Interfaces;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Utils.Functions;
-using Lanbevel.Utils.Types;
-using Lanbevel.Communication.Common.Configuration;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -2,7 +2,6 @@ using System;
 
 using Lanbevel.Communication.Transform;
 using Lanbevel.Utils.Functions;
-using Lanbevel.Communication.Common.Interfaces;
 
 namespace Lanbevel.Communication.MessageLayer
 {

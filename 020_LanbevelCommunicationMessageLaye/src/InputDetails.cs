@@ -3,7 +3,6 @@ using System.Diagnostics.Contracts;
 using Com = Lanbevel.Communication;
 using ComDef = Lanbevel.Communication.Common.Defines;
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Common.ExtensionMethods;
 using Lanbevel.Utils.Functions;
 
 namespace Lanbevel.Communication.MessageLayer

@@ -1,4 +1,3 @@
-using Lanbevel.Common.Interfaces;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.Transform;
 using Lanbevel.Utils.Functions;

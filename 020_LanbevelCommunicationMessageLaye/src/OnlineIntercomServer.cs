@@ -1,5 +1,4 @@
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Common.Interfaces;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Common.Interfaces;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -1,7 +1,5 @@
-using Lanbevel.Common.Interfaces;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.Common.DataTypes;
-using Lanbevel.Communication.Common.Interfaces;
 
 namespace Lanbevel.Communication.MessageLayer
 {

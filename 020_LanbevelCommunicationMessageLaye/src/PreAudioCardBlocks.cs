@@ -1,10 +1,6 @@
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Common.Interfaces;
-using Lanbevel.Communication.Common.Configuration;
-using Lanbevel.Common.Configuration;
 using Lanbevel.Utils.Functions;
-using Lanbevel.Utils.Types;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -20,7 +20,7 @@ namespace Lanbevel.IcxMessageStorage
                 return string.Empty;
             }
 
-            if (level == LevelType.Default)
+            if (level == LevelType.Icx)
             {
                 return text;
             }
@@ -30,7 +30,7 @@ namespace Lanbevel.IcxMessageStorage
 
         public static string Decrypt(string text, LevelType level)
         {
-            if (level == LevelType.Default)
+            if (level == LevelType.Icx)
             {
                 return text;
             }

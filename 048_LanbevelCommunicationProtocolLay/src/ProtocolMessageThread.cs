@@ -5,12 +5,10 @@ using System.Reflection;
 
 using log4net;
 
-using Lanbevel.Communication.InterfaceFiles;
 using Lanbevel.Communication.MessageLayer;
 using Lanbevel.Utils.Messages;
 
 
-using Lanbevel.Communication.MessageInterface;
 
 
 namespace Lanbevel.Communication.ProtocolLayer

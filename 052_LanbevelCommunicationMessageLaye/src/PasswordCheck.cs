@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Lanbevel.Communication.Common;
-using Lanbevel.Communication.Common.Isc;
-using Lanbevel.Communication.MessageInterface;
 using Lanbevel.Common.DataTypes;
 using log4net;
 using Lanbevel.Utils;

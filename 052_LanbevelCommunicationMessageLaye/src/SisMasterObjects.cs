@@ -1,7 +1,5 @@
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.MessageLayer.Structs;
-using Lanbevel.Communication.Utils;
 using System;
 using Lanbevel.Common.DataTypes;
 using System.Threading;

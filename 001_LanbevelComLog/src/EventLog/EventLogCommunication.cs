@@ -1,8 +1,6 @@
 namespace Lanbevel.ComLog.EventLog
 {
     using System;
-    using Lanbevel.Temp;
-    using Lanbevel.Temp.DataType;
 
     /// <summary>
     /// Singleton that turns request calls into events for the main form and decodes the form's

@@ -63,6 +63,7 @@ namespace DevExpress.XtraGrid.Columns
         public string ToolTip { get; set; }
         public object Tag { get; set; }
         public int MaxWidth { get; set; }
+        public int MinWidth { get; set; }
         public UnboundColumnType UnboundType { get; set; }
         public ColumnSortMode SortMode { get; set; }
         public ColumnFilterMode FilterMode { get; set; }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
@@ -92,7 +93,7 @@ namespace DevExpress.XtraGrid
         }
 
         public ItemList<BaseView> ViewCollection { get; } = new ItemList<BaseView>();
-        public ItemList<BaseView> Views => ViewCollection;
+        public List<ColumnView> Views => ViewCollection.OfType<ColumnView>().ToList();
         public GridLevelNode LevelTree { get; } = new GridLevelNode();
         public DevExpress.XtraEditors.Repository.RepositoryItemCollection RepositoryItems { get; } = new DevExpress.XtraEditors.Repository.RepositoryItemCollection();
         public object MenuManager { get; set; }
@@ -146,7 +147,7 @@ namespace DevExpress.XtraGrid
         public BaseView FocusedView
         {
             get { return focusedView ?? mainView; }
-            set { focusedView = value; value?.Host.Focus(); }
+            set { focusedView = value; value?.Focus(); }
         }
         internal void SetFocusedView(BaseView v) { focusedView = v; }
 

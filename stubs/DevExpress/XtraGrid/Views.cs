@@ -166,8 +166,10 @@ namespace DevExpress.XtraGrid.Views.Base
         public void BeginDataUpdate() { BeginUpdate(); }
         public void EndDataUpdate() { EndUpdate(); }
         public abstract void RefreshData();
+        /// <summary>Lays the view's columns out again (after settings changed).</summary>
+        public void LayoutChanged() { (this as ColumnView)?.LayoutColumns(); }
         public abstract int RowCount { get; }
-        public bool Focus() { Host.Focus(); return Host.Focused; }
+        public bool Focus() { Control c = Host.Controls.Count > 0 ? Host.Controls[0] : Host; c.Focus(); return c.Focused; }
 
         /// <summary>A copy of this view (columns, options, handlers) for a detail level.</summary>
         internal BaseView CloneView()
@@ -187,7 +189,7 @@ namespace DevExpress.XtraGrid.Views.Base
         List<int> rows = new List<int>();
         int lastFocused = GridControl.InvalidRowHandle;
         int selectionLock;
-        bool rebuildPending, rebuilding;
+        bool rebuilding;
         string activeFilter = "";
 
         public ColumnView() { Init(); }
@@ -232,6 +234,14 @@ namespace DevExpress.XtraGrid.Views.Base
             grid.KeyDown += (s, e) => RaiseKeyDown(e);
             grid.CellMouseClick += (s, e) => { if (e.RowIndex >= 0) RowClick?.Invoke(this, new RowClickEventArgs(ToControl(new MouseEventArgs(e.Button, e.Clicks, e.X + CellOrigin(e).X, e.Y + CellOrigin(e).Y, e.Delta)), e.RowIndex)); };
             grid.DataError += (s, e) => { e.ThrowException = false; };
+            host = new Panel();
+            filterBar = new Panel { Dock = DockStyle.Top, Height = 22, Visible = false };
+            grid.Dock = DockStyle.Fill;
+            host.Controls.Add(grid);
+            host.Controls.Add(filterBar);
+            grid.ColumnWidthChanged += (s, e) => PlaceFilterBoxes();
+            grid.Scroll += (s, e) => PlaceFilterBoxes();
+            grid.SizeChanged += (s, e) => PlaceFilterBoxes();
         }
 
         Point CellOrigin(DataGridViewCellMouseEventArgs e) => grid.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, false).Location;
@@ -257,7 +267,39 @@ namespace DevExpress.XtraGrid.Views.Base
             LayoutColumns();
         }
 
-        internal override Control Host => grid;
+        Panel host, filterBar;
+        internal override Control Host => host;
+
+        /// <summary>The auto filter row: a box over each column; its text filters the column (AutoFilterCondition).</summary>
+        void BuildFilterBoxes()
+        {
+            filterBar.Controls.Clear();
+            filterBar.Visible = OptionsView.ShowAutoFilterRow;
+            if (!OptionsView.ShowAutoFilterRow) return;
+            foreach (DataGridViewColumn dc in grid.Columns)
+            {
+                if (!(dc.Tag is GridColumn c) || !c.OptionsFilter.AllowAutoFilter) continue;
+                var box = new TextBox { Tag = dc };
+                box.TextChanged += (s, e) =>
+                {
+                    string v = box.Text.Replace("'", "''");
+                    c.FilterInfo = new ColumnFilterInfo(v.Length == 0 ? "" : c.OptionsFilter.AutoFilterCondition == AutoFilterCondition.Equals ? $"[{c.FieldName}] = '{v}'"
+                        : c.OptionsFilter.AutoFilterCondition == AutoFilterCondition.Contains ? $"[{c.FieldName}] like '%{v}%'" : $"[{c.FieldName}] like '{v}%'");
+                };
+                filterBar.Controls.Add(box);
+            }
+            PlaceFilterBoxes();
+        }
+
+        void PlaceFilterBoxes()
+        {
+            foreach (TextBox b in filterBar.Controls.OfType<TextBox>())
+            {
+                Rectangle r = grid.GetColumnDisplayRectangle(((DataGridViewColumn)b.Tag).Index, false);
+                b.Visible = r.Width > 0;
+                b.SetBounds(r.X, 0, r.Width, filterBar.Height);
+            }
+        }
         public GridColumnCollection Columns { get; private set; }
         public GridColumnSortInfoCollection SortInfo { get; private set; }
         public ItemList<StyleFormatCondition> FormatConditions { get; private set; }
@@ -326,11 +368,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
         void OnListChanged(object sender, ListChangedEventArgs e)
         {
-            if (grid.IsHandleCreated && grid.InvokeRequired)
-            {
-                if (!rebuildPending) { rebuildPending = true; grid.BeginInvoke((Action)(() => { rebuildPending = false; RefreshData(); })); }
-                return;
-            }
+            if (grid.IsHandleCreated && grid.InvokeRequired) { grid.BeginInvoke((Action)(() => OnListChanged(sender, e))); return; }
             if (e.ListChangedType == ListChangedType.PropertyDescriptorChanged) props = ListBindingHelper.GetListItemProperties(list);
             if (e.ListChangedType == ListChangedType.ItemChanged) { grid.Invalidate(); return; }
             RefreshData();
@@ -349,7 +387,7 @@ namespace DevExpress.XtraGrid.Views.Base
             rebuilding = true;
             try
             {
-                if (grid.RowCount != rows.Count) { grid.RowCount = 0; grid.RowCount = rows.Count; }
+                if (grid.RowCount != rows.Count) grid.RowCount = rows.Count;
                 grid.ClearSelection();
                 if (focusedIndex >= 0) SetFocusedRow(GetRowHandle(focusedIndex));
                 if (grid.MultiSelect)
@@ -619,7 +657,7 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 grid.Columns.Clear();
                 if (HasDetailLevels && OptionsView.ShowDetailButtons)
-                    grid.Columns.Add(new DataGridViewButtonColumn { Name = "__detail", HeaderText = "", Width = 22, Resizable = DataGridViewTriState.False });
+                    grid.Columns.Add(new DataGridViewButtonColumn { Name = "__detail", HeaderText = "", Width = 22, Resizable = DataGridViewTriState.False, AutoSizeMode = DataGridViewAutoSizeColumnMode.None });
                 foreach (GridColumn c in VisibleColumns)
                 {
                     Type t = props?.Find(c.FieldName, true)?.PropertyType;
@@ -636,11 +674,13 @@ namespace DevExpress.XtraGrid.Views.Base
                     dc.SortMode = DataGridViewColumnSortMode.Programmatic;
                     dc.ToolTipText = c.ToolTip;
                     if (c.MaxWidth > 0) dc.Width = Math.Min(dc.Width, c.MaxWidth);
+                    if (c.MinWidth > 0) dc.MinimumWidth = c.MinWidth;
                     if (c.OptionsColumn.FixedWidth) dc.Resizable = DataGridViewTriState.False;
                     grid.Columns.Add(dc);
                 }
                 grid.ColumnHeadersVisible = OptionsView.ShowColumnHeaders;
                 grid.RowHeadersVisible = OptionsView.ShowIndicator;
+                BuildFilterBoxes();
                 grid.AutoSizeColumnsMode = OptionsView.ColumnAutoWidth ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
                 grid.AllowUserToResizeColumns = OptionsCustomization.AllowColumnResizing;
                 grid.AllowUserToOrderColumns = OptionsCustomization.AllowColumnMoving;

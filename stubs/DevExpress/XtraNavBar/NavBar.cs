@@ -14,7 +14,6 @@ namespace DevExpress.XtraNavBar
     {
         public string Caption { get; set; } = "";
         public string Name { get; set; } = "";
-        public System.Drawing.Image SmallImage { get; set; }
         public event EventHandler LinkClicked;
         internal void RaiseLinkClicked() { LinkClicked?.Invoke(this, EventArgs.Empty); }
     }

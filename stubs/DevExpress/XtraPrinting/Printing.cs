@@ -120,7 +120,6 @@ namespace DevExpress.XtraPrinting
         public List<string> Content { get; } = new List<string>();
         public BrickAlignment LineAlignment { get; set; }
     }
-    public class PageHeaderArea : PageArea { }
     public class PageFooterArea : PageArea { }
 
     public class PageHeaderFooter
@@ -147,7 +146,6 @@ namespace DevExpress.XtraPrinting
         public void BeginInit() { }
         public void EndInit() { }
         public void ExportToPdf(string fileName) { File.WriteAllBytes(fileName, DevExpress.XtraPrinting.Export.PdfTableWriter.Write(Document)); }
-        public void ExportToHtml(string fileName) { File.WriteAllText(fileName, DevExpress.XtraExport.TableFormats.Html(Document.Table), Encoding.UTF8); }
     }
 
     /// <summary>Prints a component that shows rows (a GridControl: its main view's rows as shown).</summary>
@@ -185,11 +183,6 @@ namespace DevExpress.XtraPrinting
                 dlg.ShowDialog();
         }
 
-        public void Print()
-        {
-            Sync();
-            using (var doc = new DevExpress.XtraPrintingLinks.TablePrintDocument(PrintingSystem.Document)) doc.Print();
-        }
     }
 }
 

@@ -30,8 +30,6 @@ namespace DevExpress.XtraTab
     public class TabPageAppearance
     {
         public DevExpress.Utils.AppearanceObject Header { get; } = new DevExpress.Utils.AppearanceObject();
-        public DevExpress.Utils.AppearanceObject HeaderActive { get; } = new DevExpress.Utils.AppearanceObject();
-        public DevExpress.Utils.AppearanceObject PageClient { get; } = new DevExpress.Utils.AppearanceObject();
     }
 
     public class XtraTabHitInfo
@@ -44,9 +42,7 @@ namespace DevExpress.XtraTab
     {
         bool pageEnabled = true;
         public Image Image { get; set; }
-        public string Tooltip { get; set; }
         public TabPageAppearance Appearance { get; } = new TabPageAppearance();
-        public bool PageVisible { get; set; } = true;
         public bool PageEnabled
         {
             get { return pageEnabled; }
@@ -224,7 +220,6 @@ namespace DevExpress.XtraTabbedMdi
         public object Controller { get; set; }
         public TabPageAppearance AppearancePage { get; } = new TabPageAppearance();
         public event EventHandler SelectedPageChanged;
-        public event MdiTabPageEventHandler PageAdded;
         public event MdiTabPageEventHandler PageRemoved;
         public event MouseEventHandler MouseUp;
         public event MouseEventHandler MouseDown;
@@ -289,7 +284,6 @@ namespace DevExpress.XtraTabbedMdi
                 child.Dock = DockStyle.Fill;
                 child.TextChanged += (s, a) => page.Text = child.Text;
                 child.FormClosed += (s, a) => Remove(page);
-                PageAdded?.Invoke(this, new MdiTabPageEventArgs(page));
             }
             SelectedPage = page;
         }

@@ -67,10 +67,6 @@ namespace DevExpress.XtraTreeList.Nodes
         public TreeList TreeList { get; }
         public TreeListNodes Nodes { get; }
         public TreeListNode ParentNode => node.Parent?.Tag as TreeListNode;
-        public int Id => TreeList.GetNodeList().IndexOf(this);
-        public object Tag { get; set; }
-        public bool HasChildren => Nodes.Count > 0;
-        public int Level => node.Level;
         public bool Expanded
         {
             get { return node.IsExpanded; }
@@ -123,7 +119,6 @@ namespace DevExpress.XtraTreeList.Nodes
         public TreeListNode ParentNode { get; }
         public int Count => nodes.Count;
         public TreeListNode this[int index] => (TreeListNode)nodes[index].Tag;
-        public TreeListNode FirstNode => Count > 0 ? this[0] : null;
         public void Remove(TreeListNode node) { tree.Selection.Remove(node); nodes.Remove(node.node); }
         public void Clear() { tree.Selection.Clear(); nodes.Clear(); }
         internal void Add(TreeListNode node) { nodes.Add(node.node); }
@@ -175,7 +170,6 @@ namespace DevExpress.XtraTreeList
     public class TreeListOptionsSelection { public bool MultiSelect { get; set; } public bool EnableAppearanceFocusedCell { get; set; } = true; }
     public class TreeListOptionsDragAndDrop { public DragNodesMode DragNodesMode { get; set; } }
     public class TreeListOptionsMenu { public bool EnableColumnMenu { get; set; } = true; public bool EnableFooterMenu { get; set; } = true; }
-    public class TreeListOptionsView { public bool ShowColumns { get; set; } = true; public bool ShowIndicator { get; set; } = true; public bool ShowHorzLines { get; set; } = true; public bool ShowVertLines { get; set; } = true; }
     public class TreeListAppearances
     {
         public DevExpress.Utils.AppearanceObject Row { get; } = new DevExpress.Utils.AppearanceObject();
@@ -207,7 +201,6 @@ namespace DevExpress.XtraTreeList
         public TreeListOptionsSelection OptionsSelection { get; } = new TreeListOptionsSelection();
         public TreeListOptionsDragAndDrop OptionsDragAndDrop { get; } = new TreeListOptionsDragAndDrop();
         public TreeListOptionsMenu OptionsMenu { get; } = new TreeListOptionsMenu();
-        public TreeListOptionsView OptionsView { get; } = new TreeListOptionsView();
         public TreeListAppearances Appearance { get; } = new TreeListAppearances();
         public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel(null);
         public DevExpress.XtraEditors.Repository.RepositoryItemCollection RepositoryItems { get; } = new DevExpress.XtraEditors.Repository.RepositoryItemCollection();

@@ -1,0 +1,12 @@
+
+
+namespace Lanbevel.Communication.MessageLayer
+{
+    /// <summary>
+    /// Members of SisDeviceRuntimeKey that its callers use.
+    /// </summary>
+    public interface ISisDeviceRuntimeKey : ISisErrorCode
+    {
+        uint Key { get; }
+    }
+}

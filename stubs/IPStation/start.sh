@@ -1,0 +1,21 @@
+#!/bin/bash
+# Stands in for a LAN with IP intercom stations: makes a network namespace "ipstation" and a veth
+# pair (host side vipst0, 192.168.1.10/24; the stations' side vipst1 inside the namespace, with no
+# address of its own), starts two stand-in stations (station.py) on vipst1 and prints the host-side
+# interface name, the adapter to choose in the program. Needs root. stop.sh undoes it.
+set -e
+dir="$(cd "$(dirname "$0")" && pwd)"
+"$dir/stop.sh" 2>/dev/null || true
+ip netns add ipstation
+ip link add vipst0 type veth peer name vipst1
+ip link set vipst1 netns ipstation
+sysctl -qw net.ipv6.conf.vipst0.disable_ipv6=1
+ip netns exec ipstation sysctl -qw net.ipv6.conf.vipst1.disable_ipv6=1
+ip addr add 192.168.1.10/24 dev vipst0
+ip link set vipst0 up
+ip netns exec ipstation ip link set vipst1 up
+ip netns exec ipstation python3 -u "$dir/station.py" vipst1 00:0C:AB:10:00:01 00:0C:AB:10:00:02=192.168.1.22 \
+  > /tmp/ipstation.log 2>&1 &
+echo $! > /tmp/ipstation.pid
+sleep 0.5
+echo vipst0
