@@ -737,7 +737,7 @@ namespace Lanbevel.ComLog
                     // is shown. It is hidden only if a handler matches and hideErrInLog is set.
                     // The error handler runs first, and the event handler runs only if the message
                     // was not already hidden.
-                    if (errorLogHandler.CheckErrorLogResponse(dataSource, DataConverter.GetHexString(data, data.GetLength(0), false)) && hideErrInLog) {
+                    if (errorLogHandler.CheckEventLogResponse(dataSource, DataConverter.GetHexString(data, data.GetLength(0), false)) && hideErrInLog) {
                         return false;
                     }
                 }

@@ -97,7 +97,7 @@ namespace Lanbevel.ComLog
                 return;
             }
             ActiveDataForm.ProgressCancelled = false;
-            errorLogHandler.ReadingErrorLog = true;
+            errorLogHandler.ReadingEventLog = true;
             byte intercomServer = errorLogHandler.IntercomServer;
             Random random = new Random();
             // A random tag byte in the range 0..255 goes into each request and its expected-reply
@@ -108,7 +108,7 @@ namespace Lanbevel.ComLog
             uint fromID = 0;
             if(errorLogHandler.From != null)
             {
-                uint calculatedTime = ErrorLogHandler.CalcSNTPFromDate(errorLogHandler.From.Value);
+                uint calculatedTime = EventLogHandler.CalcSntpFromDate(errorLogHandler.From.Value);
                 // Request layout: server address (2 hex digits), "A800", command code 25, tag (2
                 // hex), SNTP time (8 hex), then "00". For example, server 0x05, tag 0x3C and time
                 // 0x12345678 give "05A800253C1234567800".
@@ -125,7 +125,7 @@ namespace Lanbevel.ComLog
                 // the beginning of the log instead of failing.
                 if(errorLogHandler.CommandReceived.WaitOne(1000))
                 {
-                    fromID = errorLogHandler.ReceivedLogID;
+                    fromID = errorLogHandler.ReceivedLogId;
                 }
             }            
             // Each pass asks for the entries after fromID and advances fromID to the last ID
@@ -150,18 +150,18 @@ namespace Lanbevel.ComLog
                 {
                     // A returned ID that is not greater than fromID means nothing newer was
                     // delivered. Without this break the same request would repeat forever.
-                    if(fromID >= errorLogHandler.ReceivedLogID)
+                    if(fromID >= errorLogHandler.ReceivedLogId)
                     {
                         break;
                     }
-                    if(fromID == errorLogHandler.ReceivedLogID)
+                    if(fromID == errorLogHandler.ReceivedLogId)
                     {
                         WriteInfo("No log message found!");
                         break;
                     }
                     // Advanced before the entries are added so the next request continues after
                     // this batch even if the Until cutoff stops this batch early.
-                    fromID = errorLogHandler.ReceivedLogID;
+                    fromID = errorLogHandler.ReceivedLogId;
                     if(errorLogHandler.LogMessages != null)
                     {
                         foreach(LogMessage msg2 in errorLogHandler.LogMessages)
@@ -173,7 +173,7 @@ namespace Lanbevel.ComLog
                                 // never shown.
                                 if(msg2.Timestamp > errorLogHandler.Until.Value)
                                 {
-                                    errorLogHandler.EndReadingLog = true;
+                                    errorLogHandler.EndReadingEventLog = true;
                                     break;
                                 }
                             }
@@ -186,15 +186,15 @@ namespace Lanbevel.ComLog
                     WriteInfo("No valid answer received from Intercom Server!");
                     break;
                 }
-            }while (!errorLogHandler.EndReadingLog);
+            }while (!errorLogHandler.EndReadingEventLog);
             // Cleared before the optional clear request, which sets the flag again itself.
-            errorLogHandler.ReadingErrorLog = false;
+            errorLogHandler.ReadingEventLog = false;
             WriteInfo("End of Log");
             if(errorLogHandler.ClearLog)
             {
                 // Clears only up to the last ID that was read, so entries logged after reading
                 // began are kept. If there was no answer, this is whatever ReceivedLogID holds.
-                ClearErrorLog(errorLogHandler.ReceivedLogID);
+                ClearErrorLog(errorLogHandler.ReceivedLogId);
             }
             if(errorLogHandler.SaveOutput)
             {
@@ -215,7 +215,7 @@ namespace Lanbevel.ComLog
         {
             if(errorLogHandler == null)
                 return;
-            errorLogHandler.ReadingErrorLog = true;
+            errorLogHandler.ReadingEventLog = true;
             WriteInfo("Clearing Error and Event Log...");
             byte intercomServer = errorLogHandler.IntercomServer;
             byte command = (byte)new Random().Next(0x100);
@@ -231,7 +231,7 @@ namespace Lanbevel.ComLog
             if(errorLogHandler.CommandReceived.WaitOne(500))
             {
                 WriteInfo("Error and Event Log cleared!");
-                errorLogHandler.ReadingErrorLog = false;
+                errorLogHandler.ReadingEventLog = false;
             }
             else
             {

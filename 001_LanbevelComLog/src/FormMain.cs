@@ -48,7 +48,7 @@ namespace Lanbevel.ComLog
     // Name of the file given in the command line to open at startup of the program
     private string fileToOpen = null;
 
-    private ErrorLogHandler errorLogHandler = new ErrorLogHandler();
+    private EventLogHandler errorLogHandler = new EventLogHandler(_serialIO);
     private bool hideErrInLog = true;
 
     /// <summary>

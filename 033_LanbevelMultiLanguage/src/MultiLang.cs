@@ -187,7 +187,7 @@ namespace Lanbevel.MultiLanguage
 
                     // Walks up to the neutral culture, for example de-AT to de. An invariant UI
                     // culture is itself neutral, so the loop stops.
-                    while (!culture.IsNeutralCulture)
+                    while (!culture.IsNeutralCulture && !culture.Equals(CultureInfo.InvariantCulture))
                     {
                         culture = culture.Parent;
                     }

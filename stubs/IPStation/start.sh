@@ -1,7 +1,8 @@
 #!/bin/bash
 # Stands in for a LAN with IP intercom stations: makes a network namespace "ipstation" and a veth
 # pair (host side vipst0, 192.168.1.10/24; the stations' side vipst1 inside the namespace, with no
-# address of its own), starts two stand-in stations (station.py) on vipst1 and prints the host-side
+# address of its own), starts five stand-in stations (station.py) on vipst1
+# (four with the vendor OUI 00:0C:AB, one without) and prints the host-side
 # interface name, the adapter to choose in the program. Needs root. stop.sh undoes it.
 set -e
 dir="$(cd "$(dirname "$0")" && pwd)"
@@ -15,6 +16,7 @@ ip addr add 192.168.1.10/24 dev vipst0
 ip link set vipst0 up
 ip netns exec ipstation ip link set vipst1 up
 ip netns exec ipstation python3 -u "$dir/station.py" vipst1 00:0C:AB:10:00:01 00:0C:AB:10:00:02=192.168.1.22 \
+  00:0C:AB:10:00:03=192.168.1.23 00:0C:AB:10:00:04=192.168.1.24 02:00:00:10:00:05=192.168.1.25 \
   > /tmp/ipstation.log 2>&1 &
 echo $! > /tmp/ipstation.pid
 sleep 0.5

@@ -90,16 +90,6 @@ namespace DevExpress.Data.Filtering
     }
 }
 
-namespace DevExpress.Data.Filtering.Helpers
-{
-    /// <summary>Criteria text of an operator (null for none).</summary>
-    public static class CriteriaToStringHelper
-    {
-        public static string ToString(CriteriaOperator op) => CriteriaOperator.ToString(op);
-    }
-}
+namespace DevExpress.Data.Filtering.Helpers { internal static class NamespaceMarker { } }
 
-namespace DevExpress.Data.ExpressionEditor
-{
-    public enum ExpressionEditorMode { Unbound, Filter }
-}
+namespace DevExpress.Data.ExpressionEditor { internal static class NamespaceMarker { } }

@@ -361,14 +361,6 @@ namespace DevExpress.Utils
     }
 }
 
-namespace DevExpress.Utils.Localization
-{
-    /// <summary>Base of the localizers giving the built-in texts of the controls.</summary>
-    public abstract class XtraLocalizer { }
-}
+namespace DevExpress.Utils.Localization { internal static class NamespaceMarker { } }
 
-namespace DevExpress.Utils.ViewInfo
-{
-    /// <summary>Base of the layout information of painted elements.</summary>
-    public class ObjectInfoArgs { }
-}
+namespace DevExpress.Utils.ViewInfo { internal static class NamespaceMarker { } }

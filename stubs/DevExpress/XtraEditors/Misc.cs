@@ -7,8 +7,7 @@ using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.XtraEditors.ViewInfo
 {
-    public class BaseEditViewInfo { }
-    public class TextEditViewInfo : BaseEditViewInfo { }
+    public class TextEditViewInfo { }
     public class ButtonEditViewInfo : TextEditViewInfo { }
 }
 
@@ -27,8 +26,7 @@ namespace DevExpress.XtraEditors.DXErrorProvider
 
 namespace DevExpress.Accessibility
 {
-    public class BaseAccessible { }
-    public class PopupEditAccessible : BaseAccessible { }
+    public class PopupEditAccessible { }
 }
 
 namespace DevExpress.Utils.Drawing

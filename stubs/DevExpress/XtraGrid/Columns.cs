@@ -59,7 +59,7 @@ namespace DevExpress.XtraGrid.Columns
         public ColumnView View => view;
         public string Name { get; set; } = "";
         public string FieldName { get; set; } = "";
-        public string Caption { get { return caption; } set { caption = value ?? ""; view?.LayoutColumns(); } }
+        public string Caption { get { return caption; } set { caption = value ?? ""; view?.ColumnChanged(this); } }
         public string ToolTip { get; set; }
         public object Tag { get; set; }
         public int MaxWidth { get; set; }
@@ -102,7 +102,7 @@ namespace DevExpress.XtraGrid.Columns
         public int Width
         {
             get { return width; }
-            set { width = value; view?.LayoutColumns(); }
+            set { width = value; view?.ColumnChanged(this); }
         }
 
         public ColumnSortOrder SortOrder

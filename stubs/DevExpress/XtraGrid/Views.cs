@@ -550,6 +550,7 @@ namespace DevExpress.XtraGrid.Views.Base
         public int DataRowCount => rows.Count;
         public bool IsDataRow(int rowHandle) => rowHandle >= 0 && rowHandle < rows.Count;
         public bool IsGroupRow(int rowHandle) => false;
+        public bool IsFilterRow(int rowHandle) => rowHandle == GridControl.AutoFilterRowHandle;
         public int GetChildRowCount(int rowHandle) => 0;
         public int GetChildRowHandle(int rowHandle, int childIndex) => GridControl.InvalidRowHandle;
         public int GetDataSourceRowIndex(int rowHandle) => IsDataRow(rowHandle) ? rows[rowHandle] : -1;
@@ -691,6 +692,17 @@ namespace DevExpress.XtraGrid.Views.Base
             finally { layingOut = false; }
             SortChanged();
             RaiseLayout();
+        }
+
+        /// <summary>Caption or width of a shown column changed: its grid column follows.</summary>
+        internal void ColumnChanged(GridColumn c)
+        {
+            DataGridViewColumn dc = grid.Columns.Cast<DataGridViewColumn>().FirstOrDefault(x => x.Tag == c);
+            if (dc == null) return;
+            layingOut = true;
+            dc.HeaderText = c.Caption.Length > 0 ? c.Caption : c.FieldName;
+            dc.Width = Math.Max(5, c.Width);
+            layingOut = false;
         }
 
         void SyncVisibleIndexes()

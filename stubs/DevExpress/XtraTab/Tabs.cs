@@ -235,10 +235,17 @@ namespace DevExpress.XtraTabbedMdi
                 mdiParent = value;
                 if (mdiParent == null) return;
                 mdiParent.MdiChildActivate += OnChildActivate;
-                MdiClient client = mdiParent.Controls.OfType<MdiClient>().FirstOrDefault();
+                mdiParent.ControlAdded += (s, e) => { if (e.Control is MdiClient) PlaceTabs(); };
                 mdiParent.Controls.Add(tabs);
-                if (client != null) mdiParent.Controls.SetChildIndex(tabs, mdiParent.Controls.GetChildIndex(client));
+                PlaceTabs();
             }
+        }
+
+        /// <summary>The tab strip docks right before the MDI client (just behind it in z-order), so it sits on top of it.</summary>
+        void PlaceTabs()
+        {
+            MdiClient client = mdiParent.Controls.OfType<MdiClient>().FirstOrDefault();
+            if (client != null) mdiParent.Controls.SetChildIndex(tabs, mdiParent.Controls.GetChildIndex(client) + 1);
         }
 
         public XtraMdiTabPage SelectedPage

@@ -1,0 +1,15 @@
+using System;
+using Lanbevel.ComAdapter.Client;
+
+namespace Lanbevel.Communication.MessageLayer
+{
+    /// <summary>
+    /// The message layer as CommunicationCCT holds it: groups, connection to the ComHub, settings.
+    /// </summary>
+    public interface IMessageLayerEx : IMessageLayer, IComAdapterMain, IDisposable
+    {
+        IMsgLayerSettings Settings { get; }
+
+        ComAdapterConfigClient ConfigClient { get; }
+    }
+}

@@ -1,0 +1,163 @@
+namespace Lanbevel.Communication.MessageLayer
+{
+    // Enums that the message layer and its callers use but that are defined nowhere in the
+    // parts; the members are the ones the code names.
+
+    /// <summary>
+    /// Error of the last call of a message group (read-once through Error).
+    /// </summary>
+    public enum CommunicationError
+    {
+        NoError = 0,
+        None = NoError,
+        OK = NoError,
+        Success = NoError,
+        NONE = NoError,
+        Timeout,
+        NoResponse,
+        BadResponse,
+        InvalidMessage,
+        InvalidParameters,
+        WrongArguments,
+        InvalidDataLength,
+        Lenght,
+        ConversionError,
+        InterfaceFileError,
+        CanNotGetSendOrReceiveMessage,
+        InternalError,
+        GeneralError,
+        UnknownError,
+        Canceled,
+        NothingFound,
+        NoConnectionToTarget,
+        NO_CONNECTION,
+        NO_COMMUNICATION_POSSIBLE,
+        ONLINE_INTERFACE_DEAD,
+        INVALID_PROTOCOLLAYER,
+        ProtocolReceiveError,
+        IncorrectTransmission,
+        DeviceOpenedByMoreThanOneProcess,
+        ErrInconsistency,
+        ErrNoLicense,
+        GetLicenseInfoData,
+        NoTunnel,
+        WANNoTunnel,
+        Access,
+        Execute,
+        Interface,
+        System,
+        SystemExists,
+        SysEvents
+    }
+
+    /// <summary>
+    /// How the protocol layer reaches the ComHub: Direct = the external hub service, Tunneled =
+    /// the hub hosted in this process. Local (what CommunicationCCT passes) is the in-process hub.
+    /// </summary>
+    public enum ComAdapterConnection
+    {
+        Direct,
+        Tunneled,
+        Local = Tunneled
+    }
+
+    /// <summary>
+    /// Which received messages that no group claims are passed on as events.
+    /// </summary>
+    public enum UnknownMsgEvent
+    {
+        None = 0,
+        FireNone = None,
+        FireAll,
+        FireKnowMessages,
+        FireOnErrorOrTimeout
+    }
+
+    public enum ConnectionFailedDetail
+    {
+        None,
+        InOfflineDownload,
+        OtherReasonCanceled
+    }
+
+    public enum ISLoudness : byte
+    {
+        Off = 0,
+        On = 1
+    }
+
+    public enum NVDirectoryType
+    {
+        Generation1,
+        Generation2,
+        Extended,
+        WithGeoAreaTypeAddressPreGen3,
+        WithGeoAreaTypeAddress,
+        Dir0,
+        Download41,
+        Download50,
+        Low,
+        SMART
+    }
+
+    public enum OutputState : byte
+    {
+        Off = 0,
+        On = 1,
+        SlowBlinking = 2,
+        Invalid = 0xFF
+    }
+
+    public enum ProgFlashTypes : byte
+    {
+        ProgFlashCard,
+        ProgFlashCardWoRestart,
+        ProgFlashStation,
+        ProgFlashExtendedClient
+    }
+
+    public enum SisSetupState : byte
+    {
+        Unknown = 0,
+        ActivationWaiting,
+        ActivationCompleted,
+        DeactivationWaiting,
+        DeactivationCompleted,
+        WaitForRestart,
+        Expiring1,
+        Expiring2,
+        Expiring3
+    }
+
+    public enum SisSubscriberState : byte
+    {
+        Offline = 0
+    }
+
+    /// <summary>
+    /// Key of a subscriber station; the value is the low nibble of the key byte on the wire.
+    /// </summary>
+    public enum SubscriberKey : byte
+    {
+        Key0 = 0, Key1, Key2, Key3, Key4, Key5, Key6, Key7, Key8, Key9, KeyT, KeyX
+    }
+
+    public enum CallType : byte
+    {
+        Invalid = 0xFF
+    }
+
+    public enum BrightnessVolume : byte { }
+
+    public enum MemSize : byte { }
+
+    public enum PreAudioBlockSize : byte { }
+
+    public enum ReaderFlashingRate : byte { }
+
+    public enum RemoteStationDialMode : byte { }
+
+    public enum TestToneCommands : byte { }
+
+    public enum TonePlaybackPriority : byte { }
+}

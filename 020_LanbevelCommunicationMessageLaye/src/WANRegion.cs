@@ -1,0 +1,38 @@
+using Lanbevel.Common.DataTypes;
+
+namespace Lanbevel.Communication.MessageLayer
+{
+    /// <summary>
+    /// WAN region of an intercom server, read from the answer of WANMsgs.GetWANRegion:
+    /// byte 0 WAN IS number, byte 1 region number, byte 2 number of intercom servers in the region.
+    /// </summary>
+    public class WANRegion : IWANRegion
+    {
+        public WANRegion(IDataReceived data)
+        {
+            byte[] bytes = data.Messages[0].Data;
+            WanISNr = new ISNr(bytes[0]);
+            ISNr = WanISNr;
+            RegionNr = bytes.Length > 1 ? bytes[1] : (byte)0;
+            NumberOfISs = bytes.Length > 2 ? bytes[2] : (byte)0;
+            Name = string.Format("WAN {0} / {1}", WanISNr.Number, RegionNr);
+        }
+
+        public IISNr ISNr { get; set; }
+        public IISNr WanISNr { get; private set; }
+        public byte RegionNr { get; private set; }
+        public byte NumberOfISs { get; private set; }
+        public string Name { get; private set; }
+        public ushort Password { get; set; }
+
+        public int CompareTo(IWANRegion other)
+        {
+            if (other == null)
+            {
+                return 1;
+            }
+            int res = WanISNr.Number.CompareTo(other.WanISNr.Number);
+            return res != 0 ? res : RegionNr.CompareTo(other.RegionNr);
+        }
+    }
+}
