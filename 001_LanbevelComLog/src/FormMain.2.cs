@@ -43,7 +43,7 @@ namespace Lanbevel.ComLog
             m.Source = "serial";
             m.Status = MessageStatus.Error;
 
-            this._serialIO.Status = Lanbevel.ComLog.Connection.SerialIO.ComStatus.Error;
+            _serialIO.Status = Lanbevel.ComLog.Connection.SerialIO.ComStatus.Unknown;
             ShowCurrentInterfaceInfo();
 
             this.AddDataLog(m);
@@ -154,7 +154,7 @@ namespace Lanbevel.ComLog
                 case Connection.SerialIO.RawDataDirection.In:
                     rawDataColor = Color.DarkGreen;
                     break;
-                case Connection.SerialIO.RawDataDirection.Niu:
+                case Connection.SerialIO.RawDataDirection.Info:
                     rawDataColor = Color.Magenta;
                     break;
             }
@@ -531,7 +531,7 @@ namespace Lanbevel.ComLog
         {
             try
             {
-                this._serialIO.OpenSerial(false);
+                _serialIO.OpenSerial(false);
                 this.SetConnectionInfo("SerialIO: connected!", StatusE.OK);
             }
             catch (Exception ex)
@@ -739,7 +739,7 @@ namespace Lanbevel.ComLog
                 if (this.eventLogHandler != null && this.eventLogHandler.IsReadingEventLog)
                 {
 
-                    if (this.eventLogHandler.LogEventClass == EventLog.LogEventClasses.IcsClass)
+                    if (this.eventLogHandler.LogEventClass == EventLog.LogEventClasses.IcxClass)
                     {
                         if (IsSystemEventLogData(m) == false)
                         {
@@ -1041,13 +1041,13 @@ namespace Lanbevel.ComLog
                     try
                     {
                         // Opens the TCP link on demand, then waits 300 ms before sending.
-                        if (!this._tcpIO.Connected)
+                        if (!_tcpIO.Connected)
                         {
-                            this.OpenTcpIO();
+                            OpenTcpIO();
 
                             Thread.Sleep(300);
                         }
-                        this._tcpIO.Send(cmd.ToUpperInvariant(), hideInLog);
+                        _tcpIO.Send(cmd.ToUpperInvariant(), hideInLog);
                     }
 
                     catch (Exception e)

@@ -557,18 +557,18 @@ namespace Lanbevel.ComLog
                     // comes separately from SerialPort.IsOpen, and only when a port name is set.
                     switch (_serialIO.Status)
                     {
-                        case SerialIO.ComStatus.Sleeping:
-                        case SerialIO.ComStatus.Waiting:
-                        case SerialIO.ComStatus.Closing:
+                        case SerialIO.ComStatus.Open:
+                        case SerialIO.ComStatus.Receiving:
+                        case SerialIO.ComStatus.Sending:
                             strPort = "Serial: " + _serialIO.PortName + " - [OPEN]";
                             break;
-                        case SerialIO.ComStatus.Sending:
+                        case SerialIO.ComStatus.Closed:
                             strPort = "Serial: " + _serialIO.PortName + " - [CLOSED]";
                             break;
-                        case SerialIO.ComStatus.Failed:
+                        case SerialIO.ComStatus.Disabled:
                             strPort = "Serial: " + _serialIO.PortName + " - [DISABLED]: ";
                             break;
-                        case SerialIO.ComStatus.Opening:
+                        case SerialIO.ComStatus.Unknown:
                             strPort = "Serial: " + _serialIO.PortName + " - [???]: ";
                             break;
                     }
@@ -578,7 +578,7 @@ namespace Lanbevel.ComLog
                     }
                     else
                     {
-                        SetConnectionInfo(strPort, _serialIO.SerialPort.IsOpen ? StatusE.Open : StatusE.Closed);
+                        SetConnectionInfo(strPort, _serialIO.SerialPort.IsOpen ? StatusE.OK : StatusE.Error);
                     }
                     barCheckItemCloseWhenIdle.Visibility = BarItemVisibility.Always;
                     barCheckItemTCPAutoReconnect.Visibility = BarItemVisibility.Never;
@@ -589,7 +589,7 @@ namespace Lanbevel.ComLog
                         SetConnectionInfo("TCP: ", StatusE.Unknown);
                     }
                     else {
-                        SetConnectionInfo("TCP: " + _tcpIO.Server + ":" + _tcpIO.Port, _tcpIO.Connected ? StatusE.Open : StatusE.Closed);
+                        SetConnectionInfo("TCP: " + _tcpIO.Server + ":" + _tcpIO.Port, _tcpIO.Connected ? StatusE.OK : StatusE.Error);
                     }
                         
                     barCheckItemCloseWhenIdle.Visibility = BarItemVisibility.Never;

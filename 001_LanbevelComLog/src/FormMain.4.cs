@@ -48,11 +48,11 @@ namespace Lanbevel.ComLog
             {
                 // Running is treated as the paused-capable state here: clicking while Running sets
                 // Active and shows image 5; otherwise the script is paused and image 6 is shown.
-                if(_CurrentScript.CurrentStatus == Lanbevel.ComLog.Scripting.Script.Status.Running){
+                if(_CurrentScript.CurrentStatus == Lanbevel.ComLog.Scripting.Script.Status.Paused){
                     script_LogCallback(null, new Script.LogCallbackArgs("SCRIPT: resume"));
                     Logger.Info("SCRIPT: resuming");
                     repositoryItemButtonEdit1.Buttons[0].Image = imageListStatusInfo.Images[5];
-                    _CurrentScript.CurrentStatus = Lanbevel.ComLog.Scripting.Script.Status.Active;
+                    _CurrentScript.CurrentStatus = Lanbevel.ComLog.Scripting.Script.Status.Started;
 
                 }
                 else{
@@ -146,7 +146,7 @@ namespace Lanbevel.ComLog
                 {
                     // While a script is Active or Running every other row is marked "disabled";
                     // any other status clears them to an empty string.
-                    if (e.Status == Script.Status.Active || e.Status == Script.Status.Running)
+                    if (e.Status == Script.Status.Started || e.Status == Script.Status.Paused)
                     {
                         s.Status = "disabled";
                     }

@@ -131,7 +131,7 @@ namespace Lanbevel.ComLog {
                         if(eventLogHandler.IsLegacySystem) {
                             DisplayInfo("Reading Event log cancelled!");
                         } else {
-                            DisplayInfo(eventLogHandler.LogEventClass == EventLogDefines.EVENT_LOGGING_TYPE_OF_EVENT ? "Reading System events cancelled!" : "Reading ICX events cancelled!");
+                            DisplayInfo(eventLogHandler.LogEventClass == LogEventClasses.SystemClass ? "Reading System events cancelled!" : "Reading ICX events cancelled!");
                         }
                         CancelCurrentAction = false;
                         ActiveDataForm.ProgressCancelled = false;                        
@@ -218,7 +218,7 @@ namespace Lanbevel.ComLog {
                 if(eventLogHandler.IsLegacySystem) {
                     DisplayInfo("Clearing Event log...");
                 } else {
-                    DisplayInfo(eventLogHandler.LogEventClass == EventLogDefines.EVENT_LOGGING_TYPE_OF_EVENT ? "Clearing System events..." : "Clearing ICX events...");
+                    DisplayInfo(eventLogHandler.LogEventClass == LogEventClasses.SystemClass ? "Clearing System events..." : "Clearing ICX events...");
                 }
                 this.frmEventLog.RefreshingStatusOfCertainLog = true;
                 FireOnEventLogRefreshStatusOfCertainLog(eventLogHandler.LogEventClass);
@@ -279,7 +279,7 @@ namespace Lanbevel.ComLog {
                             if(eventLogHandler.IsLegacySystem) {
                                 DisplayInfo("Clearing Event log cancelled!");
                             } else {
-                                DisplayInfo(eventLogHandler.LogEventClass == EventLogDefines.EVENT_LOGGING_TYPE_OF_EVENT ? "Clearing System events cancelled!" : "Clearing ICX events cancelled!");
+                                DisplayInfo(eventLogHandler.LogEventClass == LogEventClasses.SystemClass ? "Clearing System events cancelled!" : "Clearing ICX events cancelled!");
                             }
                             CancelCurrentAction = false;
                             ActiveDataForm.ProgressCancelled = false;
@@ -306,7 +306,7 @@ namespace Lanbevel.ComLog {
                 eventLogHandler.ReadingEventLog = false;
                 FireOnEventLogRefreshStatusOfCertainLog(eventLogHandler.LogEventClass);
                 if(!eventLogHandler.IsLegacySystem) {
-                    DisplayInfo(eventLogHandler.LogEventClass == EventLogDefines.EVENT_LOGGING_TYPE_OF_EVENT ? "System events cleared." : "ICX events cleared.");
+                    DisplayInfo(eventLogHandler.LogEventClass == LogEventClasses.SystemClass ? "System events cleared." : "ICX events cleared.");
                 } else {
                     DisplayInfo("Event Log cleared.");
                 }

@@ -584,18 +584,18 @@ namespace Lanbevel.ComLog
       //tcpIO
       barCheckItemTCPAutoReconnect.Checked = Settings.Current.Interfaces.Tcp.AutoReconnect;
       SetBarCheckItemTCPAutoReconectImage();
-      this._tcpIO.Server = Settings.Current.Interfaces.Tcp.ServerAddress;
-      this._tcpIO.Port = Settings.Current.Interfaces.Tcp.ServerPort;
-      this._tcpIO.Password = Settings.Current.Interfaces.Tcp.Password;
+      _tcpIO.Server = Settings.Current.Interfaces.Tcp.ServerAddress;
+      _tcpIO.Port = Settings.Current.Interfaces.Tcp.ServerPort;
+      _tcpIO.Password = Settings.Current.Interfaces.Tcp.Password;
       
       //Events for TCP object
-      this._tcpIO.ClientError += _tcpIO_ClientError;
-      this._tcpIO.NewDataReceived += TcpDataReceivedEventHandler;
-      this._tcpIO.NewDataSent += TcpDataSentEventHandler;
-      this._tcpIO.ConnectedChanged += _tcpIO_ConnectedChanged;
+      _tcpIO.ClientError += _tcpIO_ClientError;
+      _tcpIO.NewDataReceived += TcpDataReceivedEventHandler;
+      _tcpIO.NewDataSent += TcpDataSentEventHandler;
+      _tcpIO.ConnectedChanged += _tcpIO_ConnectedChanged;
 
       // The value is in milliseconds: 10 * 1000 = 10000, i.e. 10 seconds.
-      this._tcpIO.SendIdleInterval = 10 * 1000;
+      _tcpIO.SendIdleInterval = 10 * 1000;
 
       //xtraTabbedMdiManager Events
       if (xtraTabbedMdiManager != null)
@@ -762,9 +762,9 @@ namespace Lanbevel.ComLog
       // OPEN, DATA_OUT and DATA_IN count as one connected state. Moving between them, as happens
       // on every message, does not refresh the interface info; only entering or leaving that state
       // does.
-      if (e.NewStatus == Lanbevel.ComLog.Connection.SerialIO.ComStatus.OPEN
-        || e.NewStatus == Lanbevel.ComLog.Connection.SerialIO.ComStatus.DATA_OUT
-        || e.NewStatus == Lanbevel.ComLog.Connection.SerialIO.ComStatus.DATA_IN)
+      if (e.NewStatus == Lanbevel.ComLog.Connection.SerialIO.ComStatus.Open
+        || e.NewStatus == Lanbevel.ComLog.Connection.SerialIO.ComStatus.Sending
+        || e.NewStatus == Lanbevel.ComLog.Connection.SerialIO.ComStatus.Receiving)
       {
         if (!_LastStatusWasOpenReceivingSending)
         {

@@ -586,7 +586,7 @@ namespace Lanbevel.ComAdapter.Client
         private void RaiseConnectionStateChanged(ConnectionState state)
         {
             //// Surface to client
-            if (state == ConnectionState.Disposed)
+            if (state == ConnectionState.Closed)
             {
                 Logger.Debug("server connection disposed.");
 

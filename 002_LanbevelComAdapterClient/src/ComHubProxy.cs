@@ -37,7 +37,7 @@ namespace Lanbevel.ComAdapter.Client
         /// </summary>
         /// <param name="callbackInstance">Callback instance.</param>
         /// <param name="endpointName">The endpoint name.</param>
-        public ComHubProxy(object callbackInstance, string endpointName)
+        public ComHubProxy(IComHubCallbackV03 callbackInstance, string endpointName)
             : base(callbackInstance)
         {
             this.endpointName = endpointName;

@@ -311,7 +311,7 @@ namespace Lanbevel.Communication
             {
                 // Only inbound ComADAPT message types may be written to the link; anything else is
                 // logged and dropped.
-                if (message.MsgType != MessageType.ComAdaptIn && message.MsgType != MessageType.ComAdaptInOut)
+                if (message.MsgType != MessageType.ShortIcx && message.MsgType != MessageType.Long)
                 {
                     Logger.InfoFormatExt(
                         "Invalid message: message={0}, type={1}", message, message.MsgType);

@@ -16,6 +16,7 @@ namespace Lanbevel.Communication
     using Lanbevel.Utils.ServiceModel;
 
     using log4net;
+    using log4net.Util;
 
     /// <summary>
     /// The ComHubSingleton provides basic functionality for interfacing with
@@ -44,8 +45,10 @@ namespace Lanbevel.Communication
         /// <summary>The comhub singleton</summary>
         private static ComHubSingleton comHub;
 
+#if MESSAGE_FORWARDER // MSMQ forwarder of another version (037 Log/MessageForwarder.cs is left out); never created here
         /// <summary>The message forwarder</summary>
         private static MessageForwarder messageForwarder;
+#endif
 
         /// <summary>The communication host</summary>
         private CustomServiceHost<ServiceModelSectionProvider> communicationHost;
@@ -168,10 +171,12 @@ namespace Lanbevel.Communication
             Logger.InfoFormatExt("{0}{1}{0}{2}{3}", Environment.NewLine, "---  SETTINGS ---", AdapterSettings.ComAdapterSettingsString, "--- /SETTINGS ---");
             // Only an existing forwarder is renewed with the new reporter host; none is created
             // here.
+#if MESSAGE_FORWARDER
             if (messageForwarder != null)
             {
                 messageForwarder = new MessageForwarder(AdapterSettings.ReporterHost);
             }
+#endif
 
             this.UpdateConnections();
         }
@@ -589,11 +594,13 @@ namespace Lanbevel.Communication
                 this.configurationHost.Abort();
             }
 
+#if MESSAGE_FORWARDER
             if (messageForwarder != null)
             {
                 messageForwarder.Dispose();
                 messageForwarder = null;
             }
+#endif
         }
     }
 }

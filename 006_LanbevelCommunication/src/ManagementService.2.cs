@@ -10,6 +10,7 @@ namespace Lanbevel.Communication
 
     using log4net;
 
+#if MANAGEMENT_SERVICE // management service of a separate service product: left out of the build (README)
     /// <summary>
     /// The PropertyChangedEventArgs.
     /// </summary>
@@ -43,6 +44,7 @@ namespace Lanbevel.Communication
         /// </value>
         public Lanbevel.ComAdapter.Management.Contract.PropertyInfo PropertyChangedInfo { get; private set; }
     }
+#endif
 
     /// <summary>
     /// The service model section provider.

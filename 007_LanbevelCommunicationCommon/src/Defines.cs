@@ -8,7 +8,11 @@ namespace Lanbevel.Communication.Common
         IntercomServers,
         Cards,
         Stations,
-        SisMasters
+        SisMasters,
+        // The device kinds ISMsgs and AddInBaseISEvents ask versions for.
+        MasterBoard,
+        Amplifier,
+        ExtendedClient
     }
 
     /// <summary>
@@ -18,6 +22,7 @@ namespace Lanbevel.Communication.Common
     {
         False,
         True,
-        Default
+        Default,
+        Unknown
     }
 }

@@ -12,6 +12,12 @@ namespace Lanbevel.Communication.Connection
         Disconnecting,
         Disconnected,
         Faulted,
-        Disposing
+        Disposing,
+        // names used by the hub connection (006 ComHubConnection) for the states above
+        Opening = Connecting,
+        Open = Connected,
+        Closing = Disconnecting,
+        Closed = Disconnected,
+        Disposed = Disposing
     }
 }

@@ -11,7 +11,7 @@ namespace Lanbevel.Communication.Connection
     /// Adapter for a TCP link: frames inbound bytes into messages and waits on send
     /// acknowledgements through two ValidationHandling instances.
     /// </summary>
-    internal class TcpAdapter : AbstractAdapter
+    internal class TcpAdapter : AbstractAdapter, IAdapter
     {
         private static readonly ILog Logger = LogManager.GetLogger(typeof(TcpAdapter));
 

@@ -7,7 +7,9 @@ namespace Lanbevel.Communication.Connection
     {
         Ok,
         NotOk,
-        Timeout
+        Timeout,
+        Okay = Ok,
+        Successful = Ok
     }
 
 }

@@ -9,6 +9,13 @@ namespace Lanbevel.Communication.Contract
        Connecting,
        Connected,
        Disconnecting,
-       Disposing
+       Disposing,
+       // states of a hub connection to the intercom server (ComHubConnection)
+       Opening,
+       Up,
+       Closing,
+       Failed,
+       Closed,
+       ConnectionDisconnected
    }
 }

@@ -10,6 +10,14 @@ namespace Lanbevel.Communication.Contract {
         Error,
         NewData,
         Finished,
-        FreeIPQuery
+        FreeIPQuery,
+        TimedOut,
+        WriteCompletion,
+        // names used by ISQuery (032) and the configuration forms (011) for the states above
+        Busy = Progress,
+        IPsReceived = Finished,
+        Complete = Finished,
+        Done = FreeIPQuery,
+        FreeIPAddress = FreeIPQuery
     }
 }

@@ -255,6 +255,19 @@ namespace Lanbevel.Communication.InterfaceFilesInterface
         /// <summary>
         ///     Condition contains a TimeoutEndsMessage condition and is part of a receive block with ReceiveConditionId
         /// </summary>
-        Retries = 6
+        Retries = 6,
+
+        // The names the receive conditions of the interface files and ProtocolMessage use.
+        Default = 7,
+        MessageBased = 8,
+        ExpressionBased = 9,
+        EndOfRegEx = 10,
+        EndOfCount = 11,
+        ExternalCondition = 12,
+        ResponseTimeoutBased = 13,
+        AckMessageBased = 14,
+        TimeoutEndsMessages = 15,
+        DefaultTimeout = 16,
+        DefaultManualRetry = 17
     }
 }

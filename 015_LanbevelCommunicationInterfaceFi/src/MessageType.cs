@@ -18,6 +18,11 @@ namespace Lanbevel.Communication.InterfaceFilesInterface
         /// <summary>
         ///     The message is used when event data are received
         /// </summary>
-        Event = 2
+        Event = 2,
+
+        // Names the interface definition files and InterfaceDefinition/Message use.
+        EventMessage = 3,
+
+        RawMessage = 4
     }
 }

@@ -139,7 +139,10 @@ namespace Lanbevel.Communication.IPCommunication
             /// <summary>
             /// Radio frequency part identifiers (RFPI), serves also as Multicast address
             /// </summary>
-            RFPI = 0x07
+            RFPI = 0x07,
+
+            // tunnel address and mask of the station (used by 032 ISQuery); value assumed
+            TunnelIP = 0x08
         }
 
         /// <summary>

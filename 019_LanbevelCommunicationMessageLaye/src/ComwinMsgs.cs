@@ -442,7 +442,7 @@ namespace Lanbevel.Communication.MessageLayer
                     ICallNr outputCallNr = new CallNr(bytes.ToWord(2));
 
                     // Only the low nibble is kept, so 0x25 gives call type 5.
-                    CallType callType = (Communication.Common.CallType)(bytes[4] & 0x0F);//The lower 4 bits of this byte are used to describe the type of the call
+                    CallType callType = (CallType)(bytes[4] & 0x0F);//The lower 4 bits of this byte are used to describe the type of the call
                     OnInputMessage(this, new InputMessageEventArgs(inputCallNr, outputCallNr, callType));
                 }
             }

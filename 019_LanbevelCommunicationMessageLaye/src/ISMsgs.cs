@@ -38,6 +38,10 @@ namespace Lanbevel.Communication.MessageLayer
         /// </summary>
         public const byte NV_EXTENDED = 34; //0x22
 
+        // Reply length of GetOnlineSubscribers: servers with internal messages answer shorter.
+        private const byte INTERNAL_MSG_LENGTH = 0x20;
+        private const byte LONG_MSG_LENGTH = 0x40;
+
         #region LockObjects
 
         /// <summary>

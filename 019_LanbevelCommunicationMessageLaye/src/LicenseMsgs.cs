@@ -5,6 +5,7 @@ namespace Lanbevel.Communication.MessageLayer
     using Lanbevel.Communication.Common;
     using Lanbevel.Communication.Common.DataTypes;
     using Lanbevel.Utils;
+    using Functions = Lanbevel.Utils.Functions;
     using log4net;
 
 
@@ -126,7 +127,7 @@ namespace Lanbevel.Communication.MessageLayer
                         out msgSend,
                         out msgReceive))
                 {
-                    Error = Lanbevel.Communication.Common.CommunicationError.ErrInconsistency;
+                    Error = CommunicationError.ErrInconsistency;
                     return null;
                 }
 
@@ -190,7 +191,7 @@ namespace Lanbevel.Communication.MessageLayer
                         out msgSend,
                         out msgReceive))
                 {
-                    Error = Lanbevel.Communication.Common.CommunicationError.ErrInconsistency;
+                    Error = CommunicationError.ErrInconsistency;
                     return null;
                 }
 
@@ -236,7 +237,7 @@ namespace Lanbevel.Communication.MessageLayer
                         out msgSend,
                         out msgReceive))
                 {
-                    Error = Lanbevel.Communication.Common.CommunicationError.ErrInconsistency;
+                    Error = CommunicationError.ErrInconsistency;
                     return null;
                 }
 
@@ -281,7 +282,7 @@ namespace Lanbevel.Communication.MessageLayer
                         out msgSend,
                         out msgReceive))
                 {
-                    Error = Lanbevel.Communication.Common.CommunicationError.ErrInconsistency;
+                    Error = CommunicationError.ErrInconsistency;
                     return null;
                 }
 
@@ -322,7 +323,7 @@ namespace Lanbevel.Communication.MessageLayer
                         out msgSend,
                         out msgReceive))
                 {
-                    Error = Lanbevel.Communication.Common.CommunicationError.ErrInconsistency;
+                    Error = CommunicationError.ErrInconsistency;
                     return null;
                 }
 
@@ -362,7 +363,7 @@ namespace Lanbevel.Communication.MessageLayer
                         out msgSend,
                         out msgReceive))
                 {
-                    Error = Lanbevel.Communication.Common.CommunicationError.ErrInconsistency;
+                    Error = CommunicationError.ErrInconsistency;
                     return null;
                 }
 
@@ -401,7 +402,7 @@ namespace Lanbevel.Communication.MessageLayer
                         out msgSend,
                         out msgReceive))
                 {
-                    Error = Lanbevel.Communication.Common.CommunicationError.ErrInconsistency;
+                    Error = CommunicationError.ErrInconsistency;
                     return null;
                 }
 
@@ -441,7 +442,7 @@ namespace Lanbevel.Communication.MessageLayer
                         out msgSend,
                         out msgReceive))
                 {
-                    Error = Lanbevel.Communication.Common.CommunicationError.ErrInconsistency;
+                    Error = CommunicationError.ErrInconsistency;
                     return null;
                 }
 
@@ -486,7 +487,7 @@ namespace Lanbevel.Communication.MessageLayer
                         out msgSend,
                         out msgReceive))
                 {
-                    Error = Lanbevel.Communication.Common.CommunicationError.ErrInconsistency;
+                    Error = CommunicationError.ErrInconsistency;
                     return null;
                 }
 
@@ -532,7 +533,7 @@ namespace Lanbevel.Communication.MessageLayer
                         out msgSend,
                         out msgReceive))
                 {
-                    Error = Lanbevel.Communication.Common.CommunicationError.ErrInconsistency;
+                    Error = CommunicationError.ErrInconsistency;
                     return null;
                 }
 
@@ -577,7 +578,7 @@ namespace Lanbevel.Communication.MessageLayer
                         out msgSend,
                         out msgReceive))
                 {
-                    Error = Lanbevel.Communication.Common.CommunicationError.ErrInconsistency;
+                    Error = CommunicationError.ErrInconsistency;
                     return null;
                 }
 

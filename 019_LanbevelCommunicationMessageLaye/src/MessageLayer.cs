@@ -13,7 +13,6 @@ using Lanbevel.Common.DataTypes;
 using Lanbevel.Common.Contracts;
 using Lanbevel.Communication.InterfaceFilesInterface;
 using Lanbevel.Communication.ProtocolLayer;
-using Lanbevel.Communication.Configuration.Editor;
 using Lanbevel.ComAdapter.Client;
 using Lanbevel.Communication.Contract;
 using Lanbevel.Utils.Functions;

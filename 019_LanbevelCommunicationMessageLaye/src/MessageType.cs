@@ -2,6 +2,7 @@ namespace Lanbevel.Communication.MessageLayer
 {
     using System;
     using Lanbevel.Utils;
+    using Functions = Lanbevel.Utils.Functions;
 
     /// <summary>
     /// The different message types

@@ -99,7 +99,7 @@ namespace Lanbevel.Communication.MessageLayer
                         out parValues,
                         out msgGrp))
                 {
-                    Error = Common.CommunicationError.ErrInconsistency;
+                    Error = CommunicationError.ErrInconsistency;
                     return null;
                 }
 

@@ -1,4 +1,5 @@
 using System;
+using Lanbevel.Utils.Functions;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Utils.Functions;
 

@@ -1,4 +1,5 @@
 using System;
+using ComDef = Lanbevel.Communication.Common.Defines;
 using System.Diagnostics.Contracts;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Utils.Functions;

@@ -1,6 +1,7 @@
 using System;
 using Lanbevel.Utils.Functions;
 using Lanbevel.Common;
+using Lanbevel.Communication.IPStationCommunication;
 using log4net;
 using Lanbevel.Communication.Common.DataTypes;
 
@@ -12,7 +13,7 @@ namespace Lanbevel.Communication.MessageLayer
     public interface IReaderModeDetails
     {
         ReaderMode Mode { get; set; }
-        ReaderColour? Colour { get; set; }
+        ReaderLED? Colour { get; set; }
         ReaderBrightness? Brightness { get; set; }
         byte? FlashingRate { get; set; }
         byte? OfflineTimeout { get; set; }

@@ -1,3 +1,4 @@
+using Com = Lanbevel.Common.DataTypes;
 using System;
 using System.Diagnostics.Contracts;
 using Lanbevel.Common;

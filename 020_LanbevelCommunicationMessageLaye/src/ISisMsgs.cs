@@ -2,15 +2,15 @@ using Lanbevel.Common;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.InterfaceFilesInterface;
 using Lanbevel.Communication.ProtocolLayer;
-using Common.Defines;
-using Communication.Common.Defines;
+using Lanbevel.Common.Defines;
+using Lanbevel.Communication.Common.Defines;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.Net.NetworkInformation;
 using System.Reflection;
-using Utils.Functions;
+using Lanbevel.Utils.Functions;
 using log4net;
 using System.Windows.Forms;
 

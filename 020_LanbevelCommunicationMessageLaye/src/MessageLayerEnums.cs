@@ -47,7 +47,8 @@ namespace Lanbevel.Communication.MessageLayer
         Interface,
         System,
         SystemExists,
-        SysEvents
+        SysEvents,
+        noInterfaceDefinition
     }
 
     /// <summary>
@@ -71,6 +72,33 @@ namespace Lanbevel.Communication.MessageLayer
         FireAll,
         FireKnowMessages,
         FireOnErrorOrTimeout
+    }
+
+    /// <summary>
+    /// Packet layout of device answers as ReceiveConditionChecks reads it.
+    /// </summary>
+    public enum PacketOffsets
+    {
+        Command = 3,
+        Payload = 6
+    }
+
+    public enum ECommand : byte
+    {
+        NvDirRead = 0x1B,
+        NvFlyBdl = 0x1D,
+        NvRecordReadLong = 0x2B
+    }
+
+    public enum ENvDir : byte
+    {
+        NvDirEntrySize = 4
+    }
+
+    public enum ConnectionStateEnum
+    {
+        Failed,
+        Established
     }
 
     public enum ConnectionFailedDetail

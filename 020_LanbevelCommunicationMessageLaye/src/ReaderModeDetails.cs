@@ -2,6 +2,7 @@ using System;
 using Lanbevel.Utils.Functions;
 
 using Lanbevel.Common;
+using Lanbevel.Communication.IPStationCommunication;
 using log4net;
 using Lanbevel.Communication.Common.DataTypes;
 
@@ -24,12 +25,12 @@ namespace Lanbevel.Communication.MessageLayer
       this.Mode = mode;
     }
 
-    public ReaderModeDetails(ReaderMode mode, ReaderColour colour, ReaderBrightness brightness, ReaderFlashingRate flashingRate, byte offlineTimeout)
+    public ReaderModeDetails(ReaderMode mode, ReaderLED colour, ReaderBrightness brightness, ReaderFlashingRate flashingRate, byte offlineTimeout)
       : this(mode, colour, brightness, (byte)flashingRate, offlineTimeout)
     {
     }
 
-    public ReaderModeDetails(ReaderMode mode, ReaderColour colour, ReaderBrightness brightness, byte flashingRate, byte offlineTimeout)
+    public ReaderModeDetails(ReaderMode mode, ReaderLED colour, ReaderBrightness brightness, byte flashingRate, byte offlineTimeout)
     {
       this.Mode = mode;
       this.Colour = colour;
@@ -49,7 +50,7 @@ namespace Lanbevel.Communication.MessageLayer
       {
         // The wire colour is one-based, so the enum value is the byte minus 1; ToString adds the 1
         // back.
-        this.Colour = (ReaderColour)(m[1] - 1);
+        this.Colour = (ReaderLED)(m[1] - 1);
         // Brightness sits in the high nibble of byte 2 and the low nibble is ignored; ToString
         // writes it back with a low nibble of 0.
         this.Brightness = (ReaderBrightness)((m[2] >> 4) & 0x0F);
@@ -63,7 +64,7 @@ namespace Lanbevel.Communication.MessageLayer
     }
 
     public ReaderMode Mode { get; set; }
-    public ReaderColour? Colour { get; set; }
+    public ReaderLED? Colour { get; set; }
     public ReaderBrightness? Brightness { get; set; }
     public byte? FlashingRate { get; set; }
     public byte? OfflineTimeout { get; set; }

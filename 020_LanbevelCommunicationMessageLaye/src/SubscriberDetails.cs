@@ -1,4 +1,5 @@
 using Lanbevel.Common.DataTypes;
+using Lanbevel.Communication.Common.DataTypes;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -1,3 +1,4 @@
+using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.Common.Cct.Download;
 using Lanbevel.Communication.Common.DataTypes;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using Lanbevel.Communication.Contract;
 using Lanbevel.Communication.IPCommunication;
+using Lanbevel.Communication.WinPcap;
 using Lanbevel.Utils.Functions;
 using QueryProperties = Lanbevel.Communication.Contract.QueryProperties;
 using IPServerDetail = Lanbevel.Common.Contracts.IPServerDetail;

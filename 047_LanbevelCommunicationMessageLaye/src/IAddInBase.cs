@@ -43,7 +43,14 @@ namespace Lanbevel.Communication.MessageLayer
         /// <summary>
         /// Not defined state
         /// </summary>
-        Unknown = 0x63
+        Unknown = 0x63,
+
+        // The answers AddInBase and AddInBaseISEvents give.
+        BreakCurrent,
+
+        BreakAll,
+
+        InitConnection
     }
 
     /// <summary>
@@ -246,7 +253,14 @@ namespace Lanbevel.Communication.MessageLayer
         /// <summary>
         /// The password input was canceled.
         /// </summary>
-        InputCanceled
+        InputCanceled,
+
+        // The names PasswordCheck uses.
+        NO_ERROR = NoError,
+
+        DIFFERS = Wrong,
+
+        REQUEST_FAILED
     }
 
     /// <summary>
@@ -289,6 +303,12 @@ namespace Lanbevel.Communication.MessageLayer
         /// Unknown has every low 16 bits set, so any flag test against it succeeds; compare it for
         /// equality before testing bits.
         /// </summary>
-        Unknown = 0xffff
+        Unknown = 0xffff,
+
+        // The names AddInBaseISEvents uses: the restart bits of the state word and its own results.
+        RestartNeeded = ConfigChangesNeedsRestart,
+        NoRestartNeeded = ConfigChangedWithoutRestart,
+        Init = 0x10000,
+        ErrorProcessingComRestartMessage = 0x10001
     }
 }

@@ -10,7 +10,7 @@ namespace Lanbevel.Communication.ProtocolLayer
         /// Set to NoError when data matches and to the retry reason on a retry.
         /// </summary>
         ProtocolError ProtocolError { get; set; }
-        int Retries { get; set; }
+        int Retries { set; }
 
         void Clear();
         

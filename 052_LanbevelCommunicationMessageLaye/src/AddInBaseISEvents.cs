@@ -573,7 +573,7 @@ namespace Lanbevel.Communication.MessageLayer
             }
             try
             {
-                var sisResult = this.MessageLayer.SisMsgs.GetSpecificSisObject(isNr, masterId, DataLineTag.SISVER, 0, 1);
+                var sisResult = this.MessageLayer.SisMsgs.GetSpecificSisObject(isNr, masterId, DataLineTag.SISVersion, 0, 1);
                 if (sisResult != null)
                 {
                     // The packet structure is defined bei Link-SIS package

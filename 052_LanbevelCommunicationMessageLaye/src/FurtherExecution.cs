@@ -13,5 +13,10 @@ namespace Lanbevel.Communication.MessageLayer
         RestartNeeded,
         Continue,
         ConfigHasNotChanged,
+
+        // The names MonitorFuncMsgs uses.
+        furtherExecutionPossible = RepeatLastFunction,
+        nextMethodCanBeExecuted = GoOn,
+        nextISIsToHandle = BreakCurrent,
     }
 }

@@ -120,7 +120,7 @@ namespace Lanbevel.Communication.MessageLayer
                 // patterns should come later in the file.
                 foreach (IMessage msg in this)
                 {
-                    if (msg.Type == MessageType.EventMessage)
+                    if (msg.Type == InterfaceFilesInterface.MessageType.EventMessage)
                     {
                         // GetCommand prefixes non-raw expressions with \A, so the pattern must
                         // match at the start of the string but may be followed by anything.
@@ -243,7 +243,7 @@ namespace Lanbevel.Communication.MessageLayer
                     bool checkParamCount = true;
                     // Event methods are matched by name only because their argument count is not
                     // tied to the declared parameters.
-                    if (msg.Type == MessageType.EventMessage)
+                    if (msg.Type == InterfaceFilesInterface.MessageType.EventMessage)
                     {
                         checkParamCount = false;
                     }
@@ -256,7 +256,7 @@ namespace Lanbevel.Communication.MessageLayer
                 }
 
                 // Event messages leave methodParams null, so callers must not index it for events.
-                if (msg.Type != MessageType.EventMessage)
+                if (msg.Type != InterfaceFilesInterface.MessageType.EventMessage)
                 {
                     // Every parameter is converted through ObjectConverter, which must have been
                     // set beforehand or this throws.
@@ -280,7 +280,7 @@ namespace Lanbevel.Communication.MessageLayer
                 {
                     // Only event messages are returned; a send or receive message with the same
                     // name gives null.
-                    if (msg.Type == MessageType.EventMessage &&
+                    if (msg.Type == InterfaceFilesInterface.MessageType.EventMessage &&
                         msg.Name.CompareTo(messageName) == 0)
                     {
                         return msg;
@@ -332,7 +332,7 @@ namespace Lanbevel.Communication.MessageLayer
             {
                 foreach (IMessage msg in this)
                 {
-                    if (msg.Type == MessageType.EventMessage)
+                    if (msg.Type == InterfaceFilesInterface.MessageType.EventMessage)
                     {
                         msg.MessageParameters.Reset();
                     }

@@ -24,7 +24,7 @@ namespace Lanbevel.Communication.MessageLayer
 
         private string name = "";
         private string receiveMsg = "";
-        private MessageType type;
+        private InterfaceFilesInterface.MessageType type;
         private string expression = "";
         private string usedMessage = "";
         private string usedInterface = "";
@@ -196,7 +196,7 @@ namespace Lanbevel.Communication.MessageLayer
         }
 
         [XmlAttribute]
-        public MessageType Type
+        public InterfaceFilesInterface.MessageType Type
         {
             get
             {
@@ -323,7 +323,7 @@ namespace Lanbevel.Communication.MessageLayer
         {
             string retString = Expression;
 
-            if (Type != MessageType.RawMessage)
+            if (Type != InterfaceFilesInterface.MessageType.RawMessage)
             {
                 // Raw messages are left unanchored so they can match anywhere in the data.
                 retString = @"\A" + retString;

@@ -1,11 +1,14 @@
 using System;
+using Lanbevel.ComAdapter.Client;
+using Lanbevel.Common.Contracts;
+using Lanbevel.Communication.MessageLayer;
 
 namespace Lanbevel.Communication.ProtocolLayer
 {
     /// <summary>
     ///   Interface for the Protocol layer. Defines events for sending and receiving data
     /// </summary>
-    public interface IProtocolLayer : IDisposable
+    public interface IProtocolLayer : IComAdapterMain, IDisposable
     {
         event EventHandler<ProtocolDataReceivedEventArgs> DataReceived;
         bool Send(string msg);
@@ -13,5 +16,11 @@ namespace Lanbevel.Communication.ProtocolLayer
         /// Returns nothing, so the outcome is read from the message's ReceivedEvent and MessageOK.
         /// </summary>
         void ExecuteMessage(IProtocolMessage message);
+
+        ComAdapterConfigClient ConfigClient { get; }
+
+        bool SetupIPTunnel(IPServerDetail server);
+
+        bool DiscardIPTunnel(IPServerDetail server);
     }
 }

@@ -1,4 +1,5 @@
 using System.Threading;
+using Lanbevel.Communication.MessageLayer;
 
 namespace Lanbevel.Communication.ProtocolLayer
 {
@@ -24,5 +25,10 @@ namespace Lanbevel.Communication.ProtocolLayer
         /// If it's ready to receive data
         /// </summary>
         bool CanReceiveData();
+
+        /// <summary>
+        /// The data received for this message.
+        /// </summary>
+        IDataReceived DataReceived { get; }
     }
 }

@@ -15,5 +15,7 @@ namespace Lanbevel.Communication.ProtocolLayer
         {
             this.Message = message;
         }
+
+        public IDataReceived Message { get; private set; }
     }
 }

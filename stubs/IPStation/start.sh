@@ -1,9 +1,9 @@
 #!/bin/bash
 # Stands in for a LAN with IP intercom stations: makes a network namespace "ipstation" and a veth
 # pair (host side vipst0, 192.168.1.10/24; the stations' side vipst1 inside the namespace, with no
-# address of its own), starts five stand-in stations (station.py) on vipst1
-# (four with the vendor OUI 00:0C:AB, one without) and prints the host-side
-# interface name, the adapter to choose in the program. Needs root. stop.sh undoes it.
+# address of its own), starts five stand-in stations (station.py; four with the vendor OUI
+# 00:0C:AB, one without) on vipst1 and prints the host-side interface name, the adapter to choose
+# in the program. Needs root. stop.sh undoes it. The stations log to /tmp/ipstation.log.
 set -e
 dir="$(cd "$(dirname "$0")" && pwd)"
 "$dir/stop.sh" 2>/dev/null || true

@@ -145,6 +145,7 @@ namespace Lanbevel.Tests
                 Station.StringToIP(s.IPAddressOld), IPPackets.MessageType.SetFactoryDefault, IPPackets.InfoType.Password, new byte[0], IPLibrary.SendRawEther), "set factory default");
             IPStations.WaitFor(() => s.Status == Station.StatusE.Success, 5);
             Assert.Equal(Station.StatusE.Success, s.Status);
+            s.Status = Station.StatusE.WaitAll;
             s.IPAddress = "192.168.001.021";
             IPLibrary.QuerySettingsDo(net.Lib.Pcap, s, net.Lib.MyMac, net.Lib.MyIP);
             IPStations.WaitFor(() => s.Status == Station.StatusE.Ready, 5);

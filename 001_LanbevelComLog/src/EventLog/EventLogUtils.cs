@@ -662,7 +662,7 @@ namespace Lanbevel.ComLog.EventLog
                 // name.
                 var outpuFilefMame = "#" + intercomServerNo.ToString("D3") + "_" + actTime.Year.ToString("D4") + actTime.Month.ToString("D2") + actTime.Day.ToString("D2") + "_" + actTime.Hour.ToString("D2") + actTime.Minute.ToString("D2") + actTime.Second.ToString("D2") + ".comlog";
 
-                if (logEventClass == LogEventClasses.SystemEvent)
+                if (logEventClass == LogEventClasses.SystemClass)
                 {
                     outpuFilefMame = "System_events_" + outpuFilefMame;
                 }

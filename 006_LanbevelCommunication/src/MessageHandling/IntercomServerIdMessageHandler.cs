@@ -27,7 +27,7 @@ namespace Lanbevel.Communication.MessageHandling
         {
             // Only acknowledged replies with task B8 and type 20 are inspected; every other
             // message goes straight on to the successor.
-            if (message.MsgType == MessageType.Acknowledged && message.Task == "B8" && message.Type == "20")
+            if (message.MsgType == MessageType.Long && message.Task == "B8" && message.Type == "20")
             {
                 // If the Data starts with 00FF 40 it is a logon req command
                 if ((message.Data.StartsWith("00FF40")))

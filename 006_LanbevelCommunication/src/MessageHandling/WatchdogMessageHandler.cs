@@ -73,7 +73,7 @@ namespace Lanbevel.Communication.MessageHandling
         [SuppressMessage("StyleCop.CSharp.ReadabilityRules", "SA1122:Use string.Empty for empty strings", Justification = "Reviewed.")]
         public override void HandleRequest(Message message)
         {
-            if (message.MsgType == MessageType.ApplicationLevel
+            if (message.MsgType == MessageType.ShortIcx
                 && message.Task == "42"
                 && message.Type == "A4")
             {

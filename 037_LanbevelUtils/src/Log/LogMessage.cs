@@ -74,6 +74,7 @@ namespace Lanbevel.Utils.Log
 		/// Logs certain status of the application.
 		/// </summary>
 		Log = 3,
+		Debug = 4,
         /// <summary>
         /// Not allowed
         /// </summary>

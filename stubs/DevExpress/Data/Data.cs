@@ -34,7 +34,6 @@ namespace DevExpress.Data.Filtering
     /// <summary>A filter condition; ToString gives its criteria text, e.g. [Name] = 'x'.</summary>
     public abstract class CriteriaOperator
     {
-        public static bool ReferenceEqualsNull(CriteriaOperator op) => ReferenceEquals(op, null);
         public static string ToString(CriteriaOperator op) => ReferenceEquals(op, null) ? "" : op.ToString();
         internal static CriteriaOperator Wrap(object value) => value as CriteriaOperator ?? new OperandValue(value);
     }

@@ -16,17 +16,13 @@ namespace DevExpress.LookAndFeel
         public UserLookAndFeel(object owner) { Owner = owner; }
         public static UserLookAndFeel Default { get; } = new UserLookAndFeel(null) { UseDefaultLookAndFeel = false };
         public object Owner { get; }
-        public event EventHandler StyleChanged;
         public bool UseDefaultLookAndFeel { get; set; } = true;
-        public bool UseWindowsXPTheme { get; set; }
-        public string SkinName { get => skinName; set { skinName = value; OnStyleChanged(); } }
-        public LookAndFeelStyle Style { get => style; set { style = value; OnStyleChanged(); } }
+        public string SkinName { get => skinName; set => skinName = value; }
+        public LookAndFeelStyle Style { get => style; set => style = value; }
         public UserLookAndFeel ActiveLookAndFeel => UseDefaultLookAndFeel && this != Default ? Default.ActiveLookAndFeel : this;
         public string ActiveSkinName => ActiveLookAndFeel.skinName;
         public ActiveLookAndFeelStyle ActiveStyle => (ActiveLookAndFeelStyle)Enum.Parse(typeof(ActiveLookAndFeelStyle), ActiveLookAndFeel.style.ToString());
-        public void SetSkinStyle(string skin) { skinName = skin; style = LookAndFeelStyle.Skin; UseDefaultLookAndFeel = false; OnStyleChanged(); }
-        public void SetDefaultStyle() { UseDefaultLookAndFeel = true; OnStyleChanged(); }
-        internal void OnStyleChanged() => StyleChanged?.Invoke(this, EventArgs.Empty);
+        public void SetSkinStyle(string skin) { skinName = skin; style = LookAndFeelStyle.Skin; UseDefaultLookAndFeel = false; }
     }
 
     /// <summary>The application-wide look and feel, set on a form's designer surface.</summary>
@@ -39,7 +35,8 @@ namespace DevExpress.LookAndFeel
 
     public static class LookAndFeelHelper
     {
-        public static void ForceDefaultLookAndFeelChanged() => UserLookAndFeel.Default.OnStyleChanged();
+        /// <summary>The controls keep the system look, so there is nothing to paint again.</summary>
+        public static void ForceDefaultLookAndFeelChanged() { }
     }
 }
 

@@ -28,7 +28,6 @@ namespace DevExpress.Utils
         public bool UseForeColor { get; set; }
         public bool UseBorderColor { get; set; }
         public bool UseTextOptions { get; set; }
-        public bool UseImage { get; set; }
     }
 
     public class TextOptions
@@ -71,20 +70,9 @@ namespace DevExpress.Utils
             if (BackColor2.IsEmpty) { using (var b = new SolidBrush(backColor)) g.FillRectangle(b, r); }
             else { using (var b = new LinearGradientBrush(r, backColor, BackColor2, GradientMode)) g.FillRectangle(b, r); }
         }
-
-        public TextFormatFlags GetTextFlags()
-        {
-            var f = TextFormatFlags.EndEllipsis;
-            f |= TextOptions.HAlignment == HorzAlignment.Center ? TextFormatFlags.HorizontalCenter : TextOptions.HAlignment == HorzAlignment.Far ? TextFormatFlags.Right : TextFormatFlags.Left;
-            f |= TextOptions.VAlignment == VertAlignment.Top ? TextFormatFlags.Top : TextOptions.VAlignment == VertAlignment.Bottom ? TextFormatFlags.Bottom : TextFormatFlags.VerticalCenter;
-            f |= TextOptions.WordWrap == WordWrap.Wrap ? TextFormatFlags.WordBreak : TextFormatFlags.SingleLine;
-            return f;
-        }
     }
 
     public class SerializableAppearanceObject : AppearanceObject { }
-
-    public class AppearanceDefault { }
 
     /// <summary>Formats a value with FormatString according to FormatType.</summary>
     public class FormatInfo
@@ -118,7 +106,6 @@ namespace DevExpress.Utils
         public ToolTipIconType IconType { get; set; }
         public ToolTipType ToolTipType { get; set; }
         public ToolTipLocation ToolTipLocation { get; set; }
-        public Point ToolTipPosition { get; set; } = new Point(-10000, -10000);
         public bool Interval { get; set; }
     }
 
@@ -144,7 +131,6 @@ namespace DevExpress.Utils
         public bool Rounded { get; set; }
         public ToolTipType ToolTipType { get; set; }
         public DefaultBoolean AllowHtmlText { get; set; }
-        public object SelectedObject { get; set; }
         public Control SelectedControl { get; set; }
     }
 
@@ -182,7 +168,6 @@ namespace DevExpress.Utils
         public ToolTipIconSize IconSize { get; set; }
         public ToolTipIconType IconType { get; set; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
-        public AppearanceObject AppearanceTitle { get; } = new AppearanceObject();
 
         /// <summary>Starts tracking the mouse over a control so that its hints are shown.</summary>
         public void AddClientControl(Control control)
@@ -235,7 +220,7 @@ namespace DevExpress.Utils
             if (location == ToolTipLocation.Default) location = ToolTipLocation;
             text = text ?? "";
             var size = TextRenderer.MeasureText(text, Appearance.Font);
-            size.Height += string.IsNullOrEmpty(title) ? 8 : 8 + TextRenderer.MeasureText(title, AppearanceTitle.Font).Height;
+            size.Height += string.IsNullOrEmpty(title) ? 8 : 8 + TextRenderer.MeasureText(title, Appearance.Font).Height;
             var calc = new ToolTipControllerCalcSizeEventArgs(size);
             CalcSize?.Invoke(this, calc);
             if (control == null) control = Form.ActiveForm;
@@ -328,15 +313,12 @@ namespace DevExpress.Utils
         public ImageCollection(IContainer container) { container?.Add(this); }
         public ImageList.ImageCollection Images => list.Images;
         public ImageList ImageList => list;
-        public Size ImageSize { get => list.ImageSize; set => list.ImageSize = value; }
         public Color TransparentColor { get => list.TransparentColor; set => list.TransparentColor = value; }
         public ImageCollectionStreamer ImageStream
         {
             get { var s = new ImageCollectionStreamer(); foreach (Image i in list.Images) s.Images.Add(i); return s; }
             set { list.Images.Clear(); if (value != null) foreach (var i in value.Images) list.Images.Add(i); }
         }
-        public void AddImage(Image image) => list.Images.Add(image);
-        public void AddImage(Image image, string name) => list.Images.Add(name, image);
         public void BeginInit() { }
         public void EndInit() { }
         protected override void Dispose(bool disposing) { if (disposing) list.Dispose(); base.Dispose(disposing); }
@@ -348,7 +330,6 @@ namespace DevExpress.Utils
         public KeyShortcut(Keys key) { Key = key; }
         public static readonly KeyShortcut Empty = new KeyShortcut(Keys.None);
         public Keys Key { get; }
-        public bool IsExist => Key != Keys.None;
         public override string ToString() => Key == Keys.None ? "" : new KeysConverter().ConvertToString(Key);
     }
 

@@ -169,7 +169,7 @@ namespace DevExpress.XtraBars.Docking
         void Redock()
         {
             floatForm.Hide();
-            Parent = DockManager?.Form;
+            DockManager?.AddInside(this);
             caption.Visible = !Controls.OfType<DockPanel>().Any();
             DockManager?.AddSplitter(this);
         }
@@ -185,7 +185,7 @@ namespace DevExpress.XtraBars.Docking
                 if (old == DockVisibility.AutoHide && Parent == null)
                 {
                     DockManager.AutoHideFor(this).Release(this);
-                    DockManager.Form.Controls.Add(this);
+                    DockManager.AddInside(this);
                     Dock = SavedDock;
                     DockManager.AddSplitter(this);
                 }
@@ -268,7 +268,7 @@ namespace DevExpress.XtraBars.Docking
             {
                 p.DockManager = this;
                 foreach (DockPanel c in p.Controls.OfType<DockPanel>()) c.DockManager = this;
-                if (p.Parent == null && p.Dock != DockingStyle.Float) form.Controls.Add(p);
+                if (p.Parent == null && p.Dock != DockingStyle.Float) AddInside(p);
                 AddSplitter(p);
                 p.Dock = p.Dock;
                 p.Visibility = HiddenPanels.Contains(p) ? DockVisibility.Hidden : p.Visibility;
@@ -283,9 +283,17 @@ namespace DevExpress.XtraBars.Docking
             {
                 a = new AutoHideContainer { Dock = side, AutoSize = true, manager = this };
                 AutoHideContainers.Add(a);
-                form.Controls.Add(a);
+                AddInside(a);
             }
             return a;
+        }
+
+        /// <summary>Adds a control to the form docked inside the bars (bar dock controls keep docking first).</summary>
+        internal void AddInside(Control c)
+        {
+            form.Controls.Add(c);
+            int bars = form.Controls.OfType<Control>().Where(x => x is BarDockControl && !(x is StandaloneBarDockControl)).Select(x => form.Controls.GetChildIndex(x)).DefaultIfEmpty(-1).Min();
+            if (bars >= 0 && form.Controls.GetChildIndex(c) > bars) form.Controls.SetChildIndex(c, bars);
         }
 
         /// <summary>A splitter next to a docked root panel lets the user size it.</summary>

@@ -30,7 +30,7 @@ namespace DevExpress.XtraEditors.Controls
             object tag, SuperToolTip superTip, bool enableImageTransparency)
         {
             Kind = kind; Caption = caption; Width = width; Enabled = enabled; Visible = visible; IsLeft = isLeft;
-            Image = image; Shortcut = shortcut; ToolTip = toolTip; Tag = tag; SuperTip = superTip;
+            Image = image; ToolTip = toolTip; Tag = tag; SuperTip = superTip;
             if (appearance != null) Appearance.Assign(appearance);
         }
         public ButtonPredefines Kind { get; set; }
@@ -40,7 +40,6 @@ namespace DevExpress.XtraEditors.Controls
         public bool Visible { get; set; } = true;
         public bool IsLeft { get; set; }
         public Image Image { get; set; }
-        public KeyShortcut Shortcut { get; set; }
         public string ToolTip { get; set; }
         public object Tag { get; set; }
         public SuperToolTip SuperTip { get; set; }
@@ -87,7 +86,6 @@ namespace DevExpress.XtraEditors.Controls
 
     public class EditorButtonCollection : NotifyingCollection<EditorButton>
     {
-        public int VisibleCount { get { int n = 0; foreach (var b in this) if (b.Visible) n++; return n; } }
     }
 
     public class ComboBoxItemCollection : NotifyingCollection<object>
@@ -173,7 +171,6 @@ namespace DevExpress.XtraEditors.Controls
         public string ErrorText { get; set; }
         public object Value { get; }
         public ExceptionMode ExceptionMode { get; set; } = ExceptionMode.DisplayError;
-        public string WindowCaption { get; set; } = "Error";
     }
     public delegate void InvalidValueExceptionEventHandler(object sender, InvalidValueExceptionEventArgs e);
 
@@ -204,7 +201,6 @@ namespace DevExpress.XtraEditors.Mask
         public bool IgnoreMaskBlank { get; set; } = true;
         public char PlaceHolder { get; set; } = '_';
         public bool SaveLiteral { get; set; } = true;
-        public bool ShowPlaceHolders { get; set; } = true;
         public bool UseMaskAsDisplayFormat { get; set; }
         public System.Globalization.CultureInfo Culture { get; set; }
     }

@@ -41,7 +41,6 @@ namespace DevExpress.XtraEditors
         public XtraForm() { LookAndFeel = new FormUserLookAndFeel(this); }
         public FormUserLookAndFeel LookAndFeel { get; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
-        public bool AllowFormSkin { get; set; } = true;
     }
 
     public class XtraUserControl : UserControl
@@ -101,15 +100,12 @@ namespace DevExpress.XtraEditors
     public class DropDownButton : SimpleButton
     {
         public object DropDownControl { get; set; }
-        public bool ActAsDropDown { get; set; }
-        public event EventHandler ArrowButtonClick;
         protected override void OnClick(EventArgs e)
         {
             base.OnClick(e);
-            ArrowButtonClick?.Invoke(this, e);
             ShowDropDown();
         }
-        public void ShowDropDown()
+        void ShowDropDown()
         {
             var p = PointToScreen(new Point(0, Height));
             if (DropDownControl is IDXDropDownControl dx) dx.Show(null, this, new Point(0, Height));
@@ -141,8 +137,6 @@ namespace DevExpress.XtraEditors
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public object StyleController { get; set; }
-        public bool AllowHtmlString { get; set; }
-        public bool LineVisible { get; set; }
         public new BorderStyles BorderStyle { get; set; }
         public string ToolTip { get; set; }
         public string ToolTipTitle { get; set; }
@@ -183,7 +177,6 @@ namespace DevExpress.XtraEditors
     public class GroupControl : PanelControl
     {
         Locations captionLocation;
-        bool showCaption = true;
         public GroupControl()
         {
             base.BorderStyle = BorderStyles.Simple;
@@ -193,8 +186,7 @@ namespace DevExpress.XtraEditors
         }
         public AppearanceObject AppearanceCaption { get; } = new AppearanceObject();
         public Locations CaptionLocation { get => captionLocation; set { captionLocation = value; UpdatePadding(); Invalidate(); } }
-        public bool ShowCaption { get => showCaption; set { showCaption = value; UpdatePadding(); Invalidate(); } }
-        int CaptionHeight => showCaption ? (AppearanceCaption.Options.UseFont ? AppearanceCaption.Font : Font).Height + 6 : 0;
+        int CaptionHeight => (AppearanceCaption.Options.UseFont ? AppearanceCaption.Font : Font).Height + 6;
         void UpdatePadding()
         {
             int h = CaptionHeight;
@@ -205,7 +197,6 @@ namespace DevExpress.XtraEditors
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            if (!showCaption) return;
             int h = CaptionHeight;
             var r = captionLocation == Locations.Bottom ? new Rectangle(0, Height - h, Width, h) : new Rectangle(0, 0, Width, h);
             using (var b = new SolidBrush(SystemColors.ControlLight)) e.Graphics.FillRectangle(b, r);
@@ -251,7 +242,6 @@ namespace DevExpress.XtraEditors
         public string Text { get => panel.Text; set => panel.Text = value; }
         bool IsFirst => ReferenceEquals(panel, ((SplitContainer)owner).Panel1);
         public int MinSize { get => IsFirst ? owner.Panel1MinSize : owner.Panel2MinSize; set { if (IsFirst) owner.Panel1MinSize = value; else owner.Panel2MinSize = value; } }
-        public static implicit operator SplitterPanel(SplitGroupPanel p) => p.panel;
     }
 
     /// <summary>Keeps appearance settings shared by several editors.</summary>

@@ -39,34 +39,22 @@ namespace DevExpress.XtraEditors.Repository
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public AppearanceObject AppearanceFocused { get; } = new AppearanceObject();
         public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
-        public AppearanceObject AppearanceReadOnly { get; } = new AppearanceObject();
         public FormatInfo DisplayFormat { get; } = new FormatInfo();
         public FormatInfo EditFormat { get; } = new FormatInfo();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
-        public string NullText { get; set; } = "";
-        public bool IsLockUpdate => updateCount > 0;
 
         public event EventHandler EditValueChanged;
         public event ChangingEventHandler EditValueChanging;
         public event ConvertEditValueEventHandler FormatEditValue;
-        public event ConvertEditValueEventHandler ParseEditValue;
         public event CustomDisplayTextEventHandler CustomDisplayText;
         public event EventHandler Click;
-        public event EventHandler PropertiesChanged;
 
         internal void RaiseEditValueChanged(object sender) => EditValueChanged?.Invoke(sender, EventArgs.Empty);
         internal bool RaiseEditValueChanging(object sender, ChangingEventArgs e) { EditValueChanging?.Invoke(sender, e); return !e.Cancel; }
         internal void RaiseClick(object sender) => Click?.Invoke(sender, EventArgs.Empty);
-        internal object RaiseParseEditValue(object sender, object value)
-        {
-            if (ParseEditValue == null) return value;
-            var e = new ConvertEditValueEventArgs(value); ParseEditValue(sender, e); return e.Value;
-        }
 
         internal void AddOwner(BaseEdit edit) { if (!owners.Contains(edit)) owners.Add(edit); }
         internal void RemoveOwner(BaseEdit edit) => owners.Remove(edit);
-        /// <summary>The editor that shows these settings, or null for settings of grid cells.</summary>
-        public BaseEdit OwnerEdit => owners.Count > 0 ? owners[0] : null;
 
         public void BeginUpdate() => updateCount++;
         public void EndUpdate() { if (--updateCount <= 0) { updateCount = 0; OnPropertiesChanged(); } }
@@ -78,7 +66,6 @@ namespace DevExpress.XtraEditors.Repository
         {
             if (updateCount > 0) return;
             foreach (var o in owners.ToArray()) o.ApplyProperties();
-            PropertiesChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Copies the settings (not the events) of another item.</summary>
@@ -86,7 +73,7 @@ namespace DevExpress.XtraEditors.Repository
         {
             if (item == null) return;
             BeginUpdate();
-            readOnly = item.readOnly; AutoHeight = item.AutoHeight; AllowFocused = item.AllowFocused; BorderStyle = item.BorderStyle; NullText = item.NullText;
+            readOnly = item.readOnly; AutoHeight = item.AutoHeight; AllowFocused = item.AllowFocused; BorderStyle = item.BorderStyle;
             Appearance.Assign(item.Appearance); AppearanceFocused.Assign(item.AppearanceFocused); AppearanceDisabled.Assign(item.AppearanceDisabled);
             DisplayFormat.FormatType = item.DisplayFormat.FormatType; DisplayFormat.FormatString = item.DisplayFormat.FormatString; DisplayFormat.Format = item.DisplayFormat.Format;
             EditFormat.FormatType = item.EditFormat.FormatType; EditFormat.FormatString = item.EditFormat.FormatString; EditFormat.Format = item.EditFormat.Format;
@@ -153,8 +140,6 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemMemoEdit : RepositoryItemTextEdit
     {
         public override string EditorTypeName => "MemoEdit";
-        public ScrollBars ScrollBars { get; set; } = ScrollBars.Vertical;
-        public bool WordWrap { get; set; } = true;
     }
 
     public class RepositoryItemButtonEdit : RepositoryItemTextEdit
@@ -170,12 +155,7 @@ namespace DevExpress.XtraEditors.Repository
         public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
         public TextEditStyles TextEditStyle { get => textEditStyle; set { textEditStyle = value; OnPropertiesChanged(); } }
         public event ButtonPressedEventHandler ButtonClick;
-        public event ButtonPressedEventHandler ButtonPressed;
-        internal void RaiseButtonPressed(object sender, EditorButton b)
-        {
-            ButtonPressed?.Invoke(sender, new ButtonPressedEventArgs(b));
-            ButtonClick?.Invoke(sender, new ButtonPressedEventArgs(b));
-        }
+        internal void RaiseButtonClick(object sender, EditorButton b) => ButtonClick?.Invoke(sender, new ButtonPressedEventArgs(b));
         public override void Assign(RepositoryItem item)
         {
             BeginUpdate();
@@ -197,7 +177,6 @@ namespace DevExpress.XtraEditors.Repository
         public bool PopupSizeable { get; set; } = true;
         public Size PopupFormSize { get; set; }
         public Size PopupFormMinSize { get; set; }
-        public bool ShowPopupCloseButton { get; set; } = true;
         public event CancelEventHandler QueryPopUp;
         public event EventHandler Popup;
         public event CloseUpEventHandler CloseUp;
@@ -216,8 +195,7 @@ namespace DevExpress.XtraEditors.Repository
         public bool Sorted { get; set; }
         public int DropDownRows { get; set; } = 7;
         public event EventHandler SelectedIndexChanged;
-        public event EventHandler SelectedValueChanged;
-        internal void RaiseSelectedIndexChanged(object sender) { SelectedIndexChanged?.Invoke(sender, EventArgs.Empty); SelectedValueChanged?.Invoke(sender, EventArgs.Empty); }
+        internal void RaiseSelectedIndexChanged(object sender) { SelectedIndexChanged?.Invoke(sender, EventArgs.Empty); }
         public override void Assign(RepositoryItem item)
         {
             BeginUpdate();
@@ -233,7 +211,6 @@ namespace DevExpress.XtraEditors.Repository
         public override string EditorTypeName => "ImageComboBoxEdit";
         public new ImageComboBoxItemCollection Items { get; } = new ImageComboBoxItemCollection();
         public object SmallImages { get; set; }
-        public object LargeImages { get; set; }
         public HorzAlignment GlyphAlignment { get; set; }
         /// <summary>The description of the item whose value is shown.</summary>
         public override string GetDisplayText(FormatInfo format, object editValue)
@@ -258,9 +235,6 @@ namespace DevExpress.XtraEditors.Repository
         public CheckStyles CheckStyle { get => checkStyle; set { checkStyle = value; OnPropertiesChanged(); } }
         public int RadioGroupIndex { get; set; } = -1;
         public bool AllowGrayed { get; set; }
-        public object ValueChecked { get; set; } = true;
-        public object ValueUnchecked { get; set; } = false;
-        public object ValueGrayed { get; set; }
         public Image PictureChecked { get; set; }
         public Image PictureUnchecked { get; set; }
         public HorzAlignment GlyphAlignment { get; set; }
@@ -274,7 +248,7 @@ namespace DevExpress.XtraEditors.Repository
         {
             BeginUpdate();
             base.Assign(item);
-            if (item is RepositoryItemCheckEdit c) { caption = c.caption; checkStyle = c.checkStyle; AllowGrayed = c.AllowGrayed; ValueChecked = c.ValueChecked; ValueUnchecked = c.ValueUnchecked; }
+            if (item is RepositoryItemCheckEdit c) { caption = c.caption; checkStyle = c.checkStyle; AllowGrayed = c.AllowGrayed; }
             EndUpdate();
         }
     }
@@ -319,8 +293,6 @@ namespace DevExpress.XtraEditors.Repository
         public RepositoryItemTimeEdit CalendarTimeProperties { get; } = new RepositoryItemTimeEdit();
         public DateTime MinValue { get; set; }
         public DateTime MaxValue { get; set; }
-        public DefaultBoolean VistaDisplayMode { get; set; }
-        public DefaultBoolean VistaEditTime { get; set; }
         public override string GetDisplayText(FormatInfo format, object editValue)
         {
             if (editValue is DateTime d && (format ?? DisplayFormat).FormatType == FormatType.None)
@@ -333,20 +305,6 @@ namespace DevExpress.XtraEditors.Repository
     {
         public override string EditorTypeName => "PopupContainerEdit";
         public PopupContainerControl PopupControl { get; set; }
-        public bool CloseOnOuterMouseClick { get; set; } = true;
-        public event QueryResultValueEventHandler QueryResultValue;
-        public event QueryDisplayTextEventHandler QueryDisplayText;
-        internal object RaiseQueryResultValue(object sender, object value)
-        {
-            if (QueryResultValue == null) return value;
-            var e = new QueryResultValueEventArgs(value); QueryResultValue(sender, e); return e.Value;
-        }
-        public override string GetDisplayText(FormatInfo format, object editValue)
-        {
-            string text = base.GetDisplayText(format, editValue);
-            if (QueryDisplayText == null) return text;
-            var e = new QueryDisplayTextEventArgs(editValue, text); QueryDisplayText(this, e); return e.DisplayText;
-        }
     }
 
     public class RepositoryItemProgressBar : RepositoryItem
@@ -361,7 +319,6 @@ namespace DevExpress.XtraEditors.Repository
         public ProgressViewStyle ProgressViewStyle { get; set; }
         public Color StartColor { get; set; }
         public Color EndColor { get; set; }
-        public bool FlowAnimationEnabled { get; set; }
         /// <summary>The title shown on the bar: the percentage or the position.</summary>
         public override string GetDisplayText(FormatInfo format, object editValue)
         {
@@ -396,8 +353,6 @@ namespace DevExpress.XtraEditors.Repository
     {
         public override string EditorTypeName => "PictureEdit";
         public PictureSizeMode SizeMode { get; set; }
-        public bool ShowMenu { get; set; } = true;
-        public HorzAlignment PictureAlignment { get; set; }
         public override string GetDisplayText(FormatInfo format, object editValue) => "";
     }
 
@@ -423,34 +378,14 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemTrackBar : RepositoryItem
     {
-        int minimum, maximum = 10, tickFrequency = 1, largeChange = 5, smallChange = 1;
+        int minimum, maximum = 10, tickFrequency = 1, largeChange = 5;
         public override string EditorTypeName => "TrackBarControl";
         public int Minimum { get => minimum; set { minimum = value; OnPropertiesChanged(); } }
         public int Maximum { get => maximum; set { maximum = value; OnPropertiesChanged(); } }
         public int TickFrequency { get => tickFrequency; set { tickFrequency = value; OnPropertiesChanged(); } }
         public int LargeChange { get => largeChange; set { largeChange = value; OnPropertiesChanged(); } }
-        public int SmallChange { get => smallChange; set { smallChange = value; OnPropertiesChanged(); } }
         public TickStyle TickStyle { get; set; } = TickStyle.BottomRight;
-        public Orientation Orientation { get; set; }
     }
-}
-
-namespace DevExpress.XtraEditors.Controls
-{
-    public class QueryResultValueEventArgs : EventArgs
-    {
-        public QueryResultValueEventArgs(object value) { Value = value; }
-        public object Value { get; set; }
-    }
-    public delegate void QueryResultValueEventHandler(object sender, QueryResultValueEventArgs e);
-
-    public class QueryDisplayTextEventArgs : EventArgs
-    {
-        public QueryDisplayTextEventArgs(object editValue, string displayText) { EditValue = editValue; DisplayText = displayText; }
-        public object EditValue { get; }
-        public string DisplayText { get; set; }
-    }
-    public delegate void QueryDisplayTextEventHandler(object sender, QueryDisplayTextEventArgs e);
 }
 
 namespace DevExpress.XtraEditors.Registrator
@@ -459,17 +394,12 @@ namespace DevExpress.XtraEditors.Registrator
     public class EditorClassInfo
     {
         public EditorClassInfo(string name, Type editorType, Type propertiesType, Type viewInfoType, DevExpress.XtraEditors.Drawing.BaseEditPainter painter, bool designTimeVisible, Image image)
-        { Name = name; EditorType = editorType; PropertiesType = propertiesType; ViewInfoType = viewInfoType; Painter = painter; DesignTimeVisible = designTimeVisible; Image = image; }
+        { Name = name; EditorType = editorType; PropertiesType = propertiesType; }
         public EditorClassInfo(string name, Type editorType, Type propertiesType, Type viewInfoType, DevExpress.XtraEditors.Drawing.BaseEditPainter painter, bool designTimeVisible, Image image, Type accessibleType)
-            : this(name, editorType, propertiesType, viewInfoType, painter, designTimeVisible, image) { AccessibleType = accessibleType; }
+            : this(name, editorType, propertiesType, viewInfoType, painter, designTimeVisible, image) { }
         public string Name { get; }
         public Type EditorType { get; }
         public Type PropertiesType { get; }
-        public Type ViewInfoType { get; }
-        public Type AccessibleType { get; }
-        public DevExpress.XtraEditors.Drawing.BaseEditPainter Painter { get; }
-        public bool DesignTimeVisible { get; }
-        public Image Image { get; }
         public Repository.RepositoryItem CreateRepositoryItem() => (Repository.RepositoryItem)Activator.CreateInstance(PropertiesType);
     }
 
@@ -521,7 +451,6 @@ namespace DevExpress.XtraEditors.Registrator
     [AttributeUsage(AttributeTargets.Class)]
     public class UserRepositoryItemAttribute : Attribute
     {
-        public UserRepositoryItemAttribute(string registerMethodName) { RegisterMethodName = registerMethodName; }
-        public string RegisterMethodName { get; }
+        public UserRepositoryItemAttribute(string registerMethodName) { }
     }
 }

@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using Lanbevel.Common.DataTypes;
+using Lanbevel.Communication.Common.DataTypes;
+
+namespace Lanbevel.Communication.MessageLayer
+{
+    // Data objects of SubscriberMsgs and AccessMsgs that the device answers are turned into.
+
+    public interface ISubscriberData
+    {
+    }
+
+    public interface IVolumeInfo
+    {
+        byte ActLevel { get; set; }
+        byte MaxLevel { get; set; }
+    }
+
+    /// <summary>
+    /// Actual and maximum volume: the last data byte of the answers to the two GetVolumeInfo requests.
+    /// </summary>
+    public class VolumeInfo : IVolumeInfo
+    {
+        public VolumeInfo(IDataReceived actVolume, IDataReceived maxVolume)
+        {
+            byte[] act = actVolume.Messages[0].Data;
+            byte[] max = maxVolume.Messages[0].Data;
+            ActLevel = act[act.Length - 1];
+            MaxLevel = max[max.Length - 1];
+        }
+
+        public byte ActLevel { get; set; }
+        public byte MaxLevel { get; set; }
+    }
+
+    /// <summary>
+    /// One identity value of a station: the offset it is read from and written to, and its value.
+    /// </summary>
+    public class IdentityInfoValue
+    {
+        private byte value;
+
+        public IdentityInfoValue(byte offset)
+        {
+            Offset = offset;
+        }
+
+        public byte Offset { get; private set; }
+
+        public bool IsValid { get; private set; }
+
+        public byte Value
+        {
+            get { return value; }
+            set { this.value = value; IsValid = true; }
+        }
+    }
+
+    public interface IIdentityInfo
+    {
+        IdentityInfoValue IDGainMicInt { get; }
+    }
+
+    public class IdentityInfo : IIdentityInfo
+    {
+        public IdentityInfo()
+        {
+            IDGainMicInt = new IdentityInfoValue(0x00);
+        }
+
+        public IdentityInfoValue IDGainMicInt { get; private set; }
+    }
+
+    /// <summary>
+    /// Desk data as GetDesk reads it; SetDesk writes the same bytes back.
+    /// </summary>
+    public class DeskData : IDeskData
+    {
+        private byte[] bytes;
+
+        public DeskData(byte[] bytes)
+        {
+            this.bytes = bytes;
+        }
+
+        public byte[] VolumesEx { get; set; }
+
+        public byte GetVolumeEx(int index)
+        {
+            return VolumesEx[index];
+        }
+
+        public IVolumeInfo HeadsetVolume { get; set; }
+        public ICallNr CallNr { get; set; }
+        public byte TagDriverDefault { get; set; }
+        public string LongText { get; set; }
+        public ICallNr CallNrLong { get; set; }
+
+        public byte[] ToBytes()
+        {
+            return bytes;
+        }
+    }
+
+    /// <summary>
+    /// Sequence of keys for SubscriberMsgs.KeySequence, sent as one word.
+    /// </summary>
+    public class SubscriberKeys
+    {
+        public ushort Sequence { get; set; }
+    }
+
+    /// <summary>
+    /// An access subscriber of the GetAccessSubscribers answer (4 byte record: type, address, tag).
+    /// </summary>
+    public class SubscriberInfo
+    {
+        public SubscriberInfo(byte type, IAddress address, byte tag)
+        {
+            Type = type;
+            Address = address;
+            Tag = tag;
+        }
+
+        public byte Type { get; private set; }
+        public IAddress Address { get; private set; }
+        public byte Tag { get; private set; }
+    }
+
+    public interface ISubscriberInfos : IList<SubscriberInfo>
+    {
+    }
+
+    public class SubscriberInfos : List<SubscriberInfo>, ISubscriberInfos
+    {
+    }
+
+    public interface ISisCopyProtectionStateInfo
+    {
+        IISNr ISNr { get; }
+        SisSetupState State { get; }
+    }
+
+    /// <summary>
+    /// State info of the SIS copy protection: the first byte from index is the state.
+    /// </summary>
+    public class SisCopyProtectionStateInfo : ISisCopyProtectionStateInfo
+    {
+        public SisCopyProtectionStateInfo(IISNr isNr, byte[] bytes, int index)
+        {
+            ISNr = isNr;
+            if (bytes.Length > index)
+            {
+                State = (SisSetupState)bytes[index];
+            }
+        }
+
+        public IISNr ISNr { get; private set; }
+        public SisSetupState State { get; private set; }
+    }
+}
