@@ -41,6 +41,7 @@ namespace Lanbevel.ComAdapter.Client
             : base(callbackInstance)
         {
             this.endpointName = endpointName;
+            base.CommunicationStateChanged += this.OnCommunicationStateChanged;
         }
 
         /// <summary>

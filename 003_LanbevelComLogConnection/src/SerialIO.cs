@@ -171,6 +171,36 @@ namespace Lanbevel.ComLog.Connection
 			Thread sendThread = new Thread(SendThread);
 			sendThread.IsBackground = true;
 			sendThread.Start();
+
+			// Mono never raises SerialPort.DataReceived: there a thread polls the port and hands the
+			// received characters to the same handler.
+			if (Type.GetType("Mono.Runtime") != null)
+			{
+				Thread receiveThread = new Thread(PollReceivedThread);
+				receiveThread.IsBackground = true;
+				receiveThread.Start();
+			}
+		}
+
+		private void PollReceivedThread()
+		{
+			SerialDataReceivedEventArgs chars = (SerialDataReceivedEventArgs)Activator.CreateInstance(typeof(SerialDataReceivedEventArgs), System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { SerialData.Chars }, null);
+			while (!this.abortSendThread)
+			{
+				try
+				{
+					if (this.serialPort.IsOpen && this.serialPort.BytesToRead > 0)
+					{
+						this.SerialPortDataReceived(this.serialPort, chars);
+						continue;
+					}
+				}
+				catch (Exception e)
+				{
+					Logger.Debug("EX in PollReceivedThread: " + e.Message);
+				}
+				Thread.Sleep(5);
+			}
 		}
 
 		~SerialIO()

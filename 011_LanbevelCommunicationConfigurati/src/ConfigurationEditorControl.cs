@@ -7,13 +7,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using Lanbevel.Common;
-using Lanbevel.Common.Configuration;
-using Lanbevel.Common.Interfaces;
 using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Contract;
 using Lanbevel.Utils.AppConfig;
-using Lanbevel.Utils.EventArguments;
-using Lanbevel.Utils.Forms;
 using Lanbevel.MultiLanguage;
 using Lanbevel.Utils.UI;
 using Lanbevel.Utils.UI.Forms;
@@ -659,7 +655,7 @@ namespace Lanbevel.Communication.Configuration.Editor {
             if(serialConnections == null) { return;}
             if(e.ConnectionName == null) { return;}
 
-            var connection = serialConnections[e.ConnectionName];
+            ConnectionElement connection = serialConnections[e.ConnectionName];
             GridView view = null;
             int handle = -1;
 

@@ -74,10 +74,10 @@ namespace Lanbevel.Communication.Configuration.Editor
             // initialize gui with multi language strings
             MultiLang.Translate(this);
 
-            _trackedCols.Add(colIPAddress, QueryProperties.ipAddress);
-            _trackedCols.Add(colSubnetMask, QueryProperties.subnetMask);
-            _trackedCols.Add(colRouterIP, QueryProperties.routerIPAddress);
-            _trackedCols.Add(colDescription, QueryProperties.conferenceCaption);
+            _trackedCols.Add(colIPAddress, QueryProperties.IPAddress);
+            _trackedCols.Add(colSubnetMask, QueryProperties.SubnetMask);
+            _trackedCols.Add(colRouterIP, QueryProperties.RouterIP);
+            _trackedCols.Add(colDescription, QueryProperties.Name);
 
             _config = config;
             CurrentNetworkInterface = currentNetworkInterface;

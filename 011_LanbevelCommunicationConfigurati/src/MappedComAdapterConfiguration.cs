@@ -8,7 +8,6 @@ using System.ServiceModel;
 using System.Xml;
 using log4net;
 using Lanbevel.Communication.Common;
-using Lanbevel.Communication.Configuration.ComAdapter;
 using Lanbevel.Communication.Contract;
 using Lanbevel.Communication.Proxy.ComHubConfig;
 using Lanbevel.Utils.AppConfig;

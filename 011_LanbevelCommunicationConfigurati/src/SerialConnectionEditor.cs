@@ -54,7 +54,7 @@ namespace Lanbevel.Communication.Configuration.Editor
                             }
 
                             var serializedConfig = BaseConfigurationElement.ToXml(Config);
-                            e.Result = InformationProvider.TestConnection(serializedConfig, ConnectionType.TcpClient);
+                            e.Result = InformationProvider.TestConnection(serializedConfig, ConnectionType.Serial);
                         };
             _testWorker.RunWorkerCompleted += (sender, e) =>
                                     {

@@ -77,7 +77,7 @@ namespace Lanbevel.Communication.Configuration.Editor
 			                      			BaseConfigurationElement.ToXml(Config);
 			                      	e.Result =
 			                      		InformationProvider.TestConnection(
-			                      			serializedConfig, ConnectionType.TcpClient);
+			                      			serializedConfig, ConnectionType.Tcp);
 			                      };
 			_testWorker.RunWorkerCompleted += (sender, e) =>
 			                                  {

@@ -16,6 +16,9 @@ namespace Lanbevel.Communication.Contract
        Closing,
        Failed,
        Closed,
-       ConnectionDisconnected
+       ConnectionDisconnected,
+       // names used by the serial connection editor (011) for Up and Failed
+       AtWork = Up,
+       Fault = Failed
    }
 }

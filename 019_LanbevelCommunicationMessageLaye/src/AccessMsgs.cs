@@ -111,7 +111,7 @@ namespace Lanbevel.Communication.MessageLayer
 
 			MethodInfo methodInfo = null;
 			object[] parameters = null;
-			foreach (byte[] b in receive.Messages)
+			foreach (ICMessage b in receive.Messages)
 			{
 				string sData = receive.MessageToString(b);
 				IMessage msg = this.InterfaceDefinition.GetEventMessage(sData);

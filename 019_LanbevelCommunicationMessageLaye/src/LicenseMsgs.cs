@@ -663,7 +663,7 @@ namespace Lanbevel.Communication.MessageLayer
                             { // Not equipped
                                 // Indexes from 0xE0 to 0xFE set ErrNoLicense, but the entry is
                                 // still decoded and returned.
-                                Error = Common.CommunicationError.ErrNoLicense;
+                                Error = CommunicationError.ErrNoLicense;
                             }
 
                             licDat.Address = bytes[1];

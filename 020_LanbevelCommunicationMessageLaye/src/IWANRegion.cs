@@ -1,8 +1,9 @@
+using System;
 using Lanbevel.Common.DataTypes;
 
 namespace Lanbevel.Communication.MessageLayer
 {
-    public interface IWANRegion
+    public interface IWANRegion : ICloneable
     {
         IISNr ISNr { get; }
         IISNr WanISNr { get; }

@@ -75,6 +75,14 @@ namespace Lanbevel.Communication.MessageLayer
     }
 
     /// <summary>
+    /// Logger names.
+    /// </summary>
+    internal static class Loggers
+    {
+        public const string Communication = "Communication";
+    }
+
+    /// <summary>
     /// Packet layout of device answers as ReceiveConditionChecks reads it.
     /// </summary>
     public enum PacketOffsets

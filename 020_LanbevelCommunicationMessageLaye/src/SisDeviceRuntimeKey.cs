@@ -23,6 +23,18 @@ namespace Lanbevel.Communication.MessageLayer
         {
         }
 
+        /// <summary>
+        /// The key is the 4 bytes from index; withErrorCode: the byte before them is the SIS error code.
+        /// </summary>
+        public SisDeviceRuntimeKey(byte[] bytes, int index, bool withErrorCode)
+            : base(withErrorCode && index > 0 ? bytes[index - 1] : (byte)0x00)
+        {
+            if (bytes.Length >= index + 4)
+            {
+                this.Key = ((uint)bytes[index] << 24) + ((uint)bytes[index + 1] << 16) + ((uint)bytes[index + 2] << 8) + bytes[index + 3];
+            }
+        }
+
         public uint Key { get; private set; }
     }
 }

@@ -140,10 +140,11 @@ namespace Lanbevel.Communication.MessageLayer
     {
         IISNr ISNr { get; }
         SisSetupState State { get; }
+        TimeSpan MaxRetentionTime { get; }
     }
 
     /// <summary>
-    /// State info of the SIS copy protection: the first byte from index is the state.
+    /// State info of the SIS copy protection: the byte at index is the state, then the retention time.
     /// </summary>
     public class SisCopyProtectionStateInfo : ISisCopyProtectionStateInfo
     {
@@ -153,10 +154,12 @@ namespace Lanbevel.Communication.MessageLayer
             if (bytes.Length > index)
             {
                 State = (SisSetupState)bytes[index];
+                MaxRetentionTime = SisCountdownTime.BytesToTimeSpan(bytes, index + 1);
             }
         }
 
         public IISNr ISNr { get; private set; }
         public SisSetupState State { get; private set; }
+        public TimeSpan MaxRetentionTime { get; private set; }
     }
 }

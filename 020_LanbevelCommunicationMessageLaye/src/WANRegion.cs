@@ -25,6 +25,11 @@ namespace Lanbevel.Communication.MessageLayer
         public string Name { get; private set; }
         public ushort Password { get; set; }
 
+        public object Clone()
+        {
+            return MemberwiseClone();
+        }
+
         public int CompareTo(IWANRegion other)
         {
             if (other == null)

@@ -1,3 +1,4 @@
+using Lanbevel.Common.Defines;
 using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.Common.Cct.Download;
@@ -59,7 +60,7 @@ namespace Lanbevel.Communication.MessageLayer
                     StorageCardData sdCard;
                     // SIS cards get the derived storage type so that their serial number and
                     // software version can be kept.
-                    if (dCard.IntercomServerType == IntercomServerTypes.SIS)
+                    if (dCard.IntercomServerType == (byte)IntercomServerTypes.SIS)
                     {
                         var sdSisCard = new StorageSisCardData { Tag = dCard.Tag, IsType = Lanbevel.Common.Defines.IntercomServerTypes.SIS };
 

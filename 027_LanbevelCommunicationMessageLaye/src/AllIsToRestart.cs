@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Threading;
 using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Communication.ProtocolAddInBaseInterface;
-using Lanbevel.Communication.VirtuoSisJsonParser;
 
 // ReSharper disable once CheckNamespace
 namespace Lanbevel.Communication.MessageLayer

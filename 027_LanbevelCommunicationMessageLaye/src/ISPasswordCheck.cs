@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.InterfaceFilesInterface;
-using Lanbevel.Communication.MessageInterface;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -8,13 +8,10 @@ using System.Threading;
 using log4net;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Common.Defines;
-using Lanbevel.Communication.AccessProtocol;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.Common.Defines;
-using Lanbevel.Communication.DataProtocol;
 using Lanbevel.Communication.InterfaceFilesInterface;
-using Lanbevel.Communication.MessageInterface;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -2,8 +2,6 @@ using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.InterfaceFilesInterface;
-using Lanbevel.Communication.MessageInterface;
-using Lanbevel.Communication.ProtocolAddInBaseInterface;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Common.Defines;
 using log4net;

@@ -9,7 +9,6 @@ namespace Lanbevel.Communication.MessageLayer
     using Lanbevel.Common.DataTypes;
     using Lanbevel.Communication.Common.Cct;
     using Lanbevel.Communication.Common.DataTypes;
-    using Lanbevel.Communication.Common.Entities;
 
     /// <summary>Messagegroup for all send und receive messages for InterfaceSystems.</summary>
     public abstract class ISSendRecMsgs : AddInBaseISEvents, IISSendRecMsgs

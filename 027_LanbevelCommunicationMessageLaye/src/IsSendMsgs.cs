@@ -4,11 +4,8 @@ using System.Threading;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.Common.DataTypes;
-using Lanbevel.Communication.MessageLayer.Network;
-using Lanbevel.Communication.Protocol.Ssh;
 using log4net;
 using Lanbevel.Utils.Functions;
-using Lanbevel.Utils.DataTypes;
 
 namespace Lanbevel.Communication.MessageLayer
 {

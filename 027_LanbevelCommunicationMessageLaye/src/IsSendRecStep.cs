@@ -6,7 +6,6 @@ namespace Lanbevel.Communication.MessageLayer
     using Lanbevel.Common.DataTypes;
     using Lanbevel.Communication.Common.Cct;
     using Lanbevel.Communication.Common.DataTypes;
-    using Lanbevel.Communication.Common.Entities;
 
     /// <summary>Object to control send and receive operations for one InterfaceSystem.</summary>
     public class IsSendRecStep

@@ -1,21 +1,11 @@
 using System;
-using Lanbevel.Communication.MessageInterface;
-using Lanbevel.Communication.ProtocolAddInBase;
 using System.Collections.Generic;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.InterfaceFilesInterface;
-using com.lanbevel.cctProtocolProxy;
-using Lanbevel.Utils.Serialization;
-using Lanbevel.Communication.Common.DataTypes.ISDeviceItems;
-using Lanbevel.Communication.Common.DataTypes.LIALDeviceItems;
-using Lanbevel.Communication.Common.Mac;
 using Lanbevel.Communication.Common.Utils;
 using log4net;
 using Lanbevel.Communication.Common;
-using Lanbevel.Communication.CommunicationCCT.UI;
-using Lanbevel.Communication.Common.PubSub;
-using Lanbevel.Communication.LicenseAdminAddIn;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -100,7 +100,7 @@ namespace Lanbevel.Communication.ProtocolLayer
                         if (protMsg.DataReceived != null)
                         {
                             // A match clears any error left by an earlier timeout retry.
-                            protMsg.DataReceived.ProtocolError = ProtocolError.NoError;
+                            ((IProtocolDataReceived)protMsg.DataReceived).ProtocolError = ProtocolError.NoError;
                         }
 
                         received = new ProtocolDataReceived(message);
@@ -266,7 +266,7 @@ namespace Lanbevel.Communication.ProtocolLayer
         {
             if (protMsg.DataReceived != null)
             {
-                protMsg.DataReceived.ProtocolError = protocolError;
+                ((IProtocolDataReceived)protMsg.DataReceived).ProtocolError = protocolError;
             }
 
             protMsg.Retry();

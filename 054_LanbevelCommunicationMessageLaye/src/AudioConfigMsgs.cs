@@ -5,8 +5,6 @@ using Lanbevel.Common.DataTypes;
 using log4net;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.InterfaceFilesInterface;
-using Lanbevel.Communication.ProtocolAddInBaseInterface;
-using Lanbevel.Communication.InternalMessageLayer;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -1,7 +1,6 @@
 using Lanbevel.Common.Defines;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.Common.Defines;
-using Lanbevel.Communication.MessageLayerAddInInterface;
 using Lanbevel.Communication.Common.DataTypes;
 
 namespace Lanbevel.Communication.MessageLayer

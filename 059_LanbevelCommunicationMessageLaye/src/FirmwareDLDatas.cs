@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Lanbevel.Communication.MessageLayerAddInInterface;
 
 namespace Lanbevel.Communication.MessageLayer
 {

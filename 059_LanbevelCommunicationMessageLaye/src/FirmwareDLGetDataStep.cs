@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Lanbevel.Communication.Common.Cct.Download;
-using Lanbevel.Communication.MessageLayerAddInInterface;
 
 namespace Lanbevel.Communication.MessageLayer
 {

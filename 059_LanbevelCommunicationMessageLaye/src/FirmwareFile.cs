@@ -1,5 +1,4 @@
 using Lanbevel.Communication.Common.Cct.Download;
-using Lanbevel.Communication.MessageLayerAddInInterface;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Lanbevel.Communication.Common.Cct.Download;
 
-using Lanbevel.Communication.MessageLayerAddInInterface;
 
 namespace Lanbevel.Communication.MessageLayer
 {

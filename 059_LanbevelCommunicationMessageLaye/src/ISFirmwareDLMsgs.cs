@@ -11,11 +11,6 @@ using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.InterfaceFilesInterface;
-using Lanbevel.Communication.MessageLayerAddIn;
-using Lanbevel.Communication.ProtocolAddInBase;
-using Lanbevel.Communication.ProtocolAddInCCTBase;
-using Lanbevel.Message;
-using Lanbevel.Communication.CommunicationCCT.UI;
 using Lanbevel.Utils.Functions;
 using Renci.SshNet.Common;
 

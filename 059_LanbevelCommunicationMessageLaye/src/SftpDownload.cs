@@ -4,7 +4,6 @@ using log4net;
 
 using Renci.SshNet;
 using Renci.SshNet.Common;
-using Lanbevel.Communication.MessageLayerAddInInterface;
 using Lanbevel.Common.DataTypes;
 
 namespace Lanbevel.Communication.MessageLayer

@@ -1,4 +1,3 @@
-using Lanbevel.Communication.MessageLayerAddInInterface;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -3,7 +3,6 @@ using Lanbevel.Common.DataTypes;
 using Lanbevel.Common.Defines;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.InterfaceFilesInterface;
-using Lanbevel.Communication.MessageInterface;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -10,6 +10,7 @@ using System.Net.NetworkInformation;
 using System.Security.Principal;
 using Lanbevel.Communication.IPCommunication;
 using Lanbevel.Communication.IPStationCommunication;
+using Lanbevel.Communication.WinPcap;
 using DevExpress.XtraEditors;
 using DevExpress.XtraPrinting.Export;
 using DevExpress.XtraGrid;

@@ -16,10 +16,9 @@ using System.Xml;
 using System.Xml.Serialization;
 using CSCrypto;
 using Lanbevel.Communication.IPCommunication;
-using Lanbevel.IPStation;
+using Lanbevel.Utils.Misc;
 using Lanbevel.Utils;
 using Lanbevel.Utils.ExtensionMethods;
-using Lanbevel.Utils.Fs;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
@@ -593,7 +592,7 @@ namespace IPStationConfig.IPStation
 						{
 							var sOld = _ipLib.StationListOld.Values.ElementAt(i);
 							// set old setting for the other station
-							if(sOld != null && sOld.MacAddress.CompareTo(LanbevelDefaultMac) != 0)
+							if(sOld != null && sOld.MacAddress.CompareTo(CommendDefaultMac) != 0)
 							{
 								if(s.StationListOld == null)
 								{

@@ -19,7 +19,7 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using IPStationConfig.Controls;
+using IPStationConfig.IPStation.Controls;
 using Station = Lanbevel.Communication.IPCommunication.Station;
 
 namespace IPStationConfig.IPStation

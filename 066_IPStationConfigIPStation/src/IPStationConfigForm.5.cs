@@ -19,6 +19,7 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraPrinting;
 using IPStationConfig.IPStation.Controls;
 using IPCommunication = Lanbevel.Communication.IPCommunication;
+using Lanbevel.Communication.WinPcap;
 
 namespace IPStationConfig.IPStation
 {
@@ -459,14 +460,14 @@ namespace IPStationConfig.IPStation
 							// The packet is addressed with IPAddressOld, the address last read
 							// from the station, because the IPAddress cell may already hold an
 							// edited, unsent value. The password is sent as UTF-16 bytes.
-							var packet = IPCommunication.IPPackets.BuildWriteInfoPacket(_myMac, IPCommunication.Station.StringToMac(station.MacAddress), myIP, IPCommunication.Station.StringToIP(station.IPAddressOld), IPCommunication.IPPackets.InfoType.RegularStation, new UnicodeEncoding().GetBytes(newPassword), IPCommunication.IPLibrary.SendRawEther);
+							var packet = IPCommunication.IPPackets.BuildWriteInfoPacket(_myMac, IPCommunication.Station.StringToMac(station.MacAddress), myIP, IPCommunication.Station.StringToIP(station.IPAddressOld), IPCommunication.IPPackets.InfoType.Password, new UnicodeEncoding().GetBytes(newPassword), IPCommunication.IPLibrary.SendRawEther);
 							_ipLib.Pcap.SendPacket(packet, "write password");
 							station.StoredPassword = newPassword;
 							station.Password = newPassword;
 							// This gives the station half a second to store the password before it
 							// is queried again. The UI thread blocks for 500 ms per station.
 							Thread.Sleep(500);
-							packet = IPCommunication.IPPackets.BuildQueryInfoPacket(_myMac, IPCommunication.Station.StringToMac(station.MacAddress), myIP, IPCommunication.Station.StringToIP(station.IPAddressOld), IPCommunication.IPPackets.InfoType.RegularStation, IPCommunication.IPLibrary.SendRawEther);
+							packet = IPCommunication.IPPackets.BuildQueryInfoPacket(_myMac, IPCommunication.Station.StringToMac(station.MacAddress), myIP, IPCommunication.Station.StringToIP(station.IPAddressOld), IPCommunication.IPPackets.InfoType.Password, IPCommunication.IPLibrary.SendRawEther);
 							_ipLib.Pcap.SendPacket(packet, "query password");
 							station.Status = IPCommunication.Station.StatusE.WaitQuerySettings;
 						}
@@ -533,7 +534,7 @@ namespace IPStationConfig.IPStation
 						{
 							station.Status = IPCommunication.Station.StatusE.WaitSetFactoryDefault;
 							log.Info($"--- setting factory defaults for {station.MacAddress} (IP={station.IPAddress})---");
-							var packet = IPCommunication.IPPackets.BuildWritePacket(_myMac, IPCommunication.Station.StringToMac(station.MacAddress), myIP, IPCommunication.Station.StringToIP(station.IPAddressOld), IPCommunication.IPPackets.MessageType.ipSetInfo, IPCommunication.IPPackets.InfoType.RegularStation, new byte[]{}, IPCommunication.IPLibrary.SendRawEther);
+							var packet = IPCommunication.IPPackets.BuildWritePacket(_myMac, IPCommunication.Station.StringToMac(station.MacAddress), myIP, IPCommunication.Station.StringToIP(station.IPAddressOld), IPCommunication.IPPackets.MessageType.SetFactoryDefault, IPCommunication.IPPackets.InfoType.Free, new byte[]{}, IPCommunication.IPLibrary.SendRawEther);
 							_ipLib.Pcap.SendPacket(packet, "set factory default");
 							sentSet = true;
 						}

@@ -7,7 +7,7 @@ using Lanbevel.Utils.Setup;
 
 using Lanbevel.Communication.IPCommunication;
 using Lanbevel.Communication.IPStationCommunication;
-using Lanbevel.UserSkins;
+using DevExpress.UserSkins;
 
 using DevExpress.LookAndFeel;
 using DevExpress.XtraEditors;

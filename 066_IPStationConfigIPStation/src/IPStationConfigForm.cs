@@ -346,7 +346,7 @@ namespace IPStationConfig.IPStation
         public IPStationConfigForm()
         {
             SkinManager.EnableFormSkins();
-            SkinManager.Default.RegisterAssembly(typeof(CommendBlack).Assembly);
+            SkinManager.Default.RegisterAssembly(typeof(LanbevelBlack).Assembly);
             InitializeComponent();
 
             _ipLib = new IPLibrary(false);
@@ -369,7 +369,7 @@ namespace IPStationConfig.IPStation
             iconNetStatusError2 = imageListNetStatus.Images[6];
             // Restricts discovery to devices whose MAC carries the vendor prefix shown in
             // CommendDefaultMac.
-            IPLibrary.OnlyCommendMac = true;
+            IPLibrary.OnlyLanbevelMac = true;
         }
 
         private void ipLib_ReaderMessage(object sender, ReaderMessageEventArgs e)

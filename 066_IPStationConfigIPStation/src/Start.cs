@@ -12,6 +12,7 @@ using Lanbevel.Communication.IPCommunication;
 
 using Lanbevel.Utils;
 using Lanbevel.Utils.Setup;
+using Lanbevel.Utils.Misc;
 
 using IPStationConfig.IPStation;
 

@@ -15,7 +15,7 @@ namespace Lanbevel.Communication.ProtocolLayer.Settings
 
     public static class ProtocolSettings
     {
-        private static Configuration _appConfig;
+        private static System.Configuration.Configuration _appConfig;
         private static readonly ILog _log = LogManager.GetLogger("CommunicLowLevel");
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace Lanbevel.Communication.ProtocolLayer.Settings
         private static bool configUpdated = false;
         public static event ProtocolSettingsLoadCheckHandler OnLoadWorks;
 
-        public static Configuration AppConfig { get { return _appConfig; } }
+        public static System.Configuration.Configuration AppConfig { get { return _appConfig; } }
 
         static ProtocolSettings()
         {

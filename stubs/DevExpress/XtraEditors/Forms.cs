@@ -30,15 +30,16 @@ namespace DevExpress.XtraEditors
         public static ContentAlignment Align(AppearanceObject a, ContentAlignment def)
         {
             if (!a.Options.UseTextOptions && a.TextOptions.HAlignment == HorzAlignment.Default && a.TextOptions.VAlignment == VertAlignment.Default) return def;
-            int col = a.TextOptions.HAlignment == HorzAlignment.Center ? 1 : a.TextOptions.HAlignment == HorzAlignment.Far ? 2 : a.TextOptions.HAlignment == HorzAlignment.Near ? 0 : ((int)Math.Log((int)def, 2)) % 4;
-            int row = a.TextOptions.VAlignment == VertAlignment.Top ? 0 : a.TextOptions.VAlignment == VertAlignment.Bottom ? 2 : 1;
+            int bit = (int)Math.Log((int)def, 2);
+            int col = a.TextOptions.HAlignment == HorzAlignment.Center ? 1 : a.TextOptions.HAlignment == HorzAlignment.Far ? 2 : a.TextOptions.HAlignment == HorzAlignment.Near ? 0 : bit % 4;
+            int row = a.TextOptions.VAlignment == VertAlignment.Top ? 0 : a.TextOptions.VAlignment == VertAlignment.Center ? 1 : a.TextOptions.VAlignment == VertAlignment.Bottom ? 2 : bit / 4;
             return (ContentAlignment)(1 << (row * 4 + col));
         }
     }
 
     public class XtraForm : Form
     {
-        public XtraForm() { LookAndFeel = new FormUserLookAndFeel(this); }
+        public XtraForm() { LookAndFeel = new FormUserLookAndFeel(this); AppearanceHelper.Bind(this, Appearance); }
         public FormUserLookAndFeel LookAndFeel { get; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
     }
@@ -143,7 +144,7 @@ namespace DevExpress.XtraEditors
         public SuperToolTip SuperTip { get; set; }
         string IToolTipOwner.ToolTipText => SuperTip != null ? SuperTip.ToString() : ToolTip;
         /// <summary>Vertical: the width stays and the text wraps; None: the size stays.</summary>
-        public new LabelAutoSizeMode AutoSizeMode
+        public LabelAutoSizeMode AutoSizeMode
         {
             get => autoSizeMode;
             set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Default || value == LabelAutoSizeMode.Horizontal; if (value == LabelAutoSizeMode.Vertical) FitHeight(); }

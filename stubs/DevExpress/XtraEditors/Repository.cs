@@ -124,17 +124,6 @@ namespace DevExpress.XtraEditors.Repository
         internal bool RaiseSpin(object sender, bool up) { var e = new SpinEventArgs(up); Spin?.Invoke(sender, e); return e.Handled; }
         public EditValueChangedFiringMode EditValueChangedFiringMode { get; set; }
 
-        public override void Assign(RepositoryItem item)
-        {
-            BeginUpdate();
-            base.Assign(item);
-            if (item is RepositoryItemTextEdit t)
-            {
-                maxLength = t.maxLength; passwordChar = t.passwordChar; casing = t.casing; ValidateOnEnterKey = t.ValidateOnEnterKey;
-                Mask.MaskType = t.Mask.MaskType; Mask.EditMask = t.Mask.EditMask; Mask.UseMaskAsDisplayFormat = t.Mask.UseMaskAsDisplayFormat;
-            }
-            EndUpdate();
-        }
     }
 
     public class RepositoryItemMemoEdit : RepositoryItemTextEdit
@@ -156,18 +145,6 @@ namespace DevExpress.XtraEditors.Repository
         public TextEditStyles TextEditStyle { get => textEditStyle; set { textEditStyle = value; OnPropertiesChanged(); } }
         public event ButtonPressedEventHandler ButtonClick;
         internal void RaiseButtonClick(object sender, EditorButton b) => ButtonClick?.Invoke(sender, new ButtonPressedEventArgs(b));
-        public override void Assign(RepositoryItem item)
-        {
-            BeginUpdate();
-            base.Assign(item);
-            if (item is RepositoryItemButtonEdit b)
-            {
-                textEditStyle = b.textEditStyle;
-                Buttons.Clear();
-                foreach (var x in b.Buttons) Buttons.Add(x);
-            }
-            EndUpdate();
-        }
     }
 
     public class RepositoryItemPopupBase : RepositoryItemButtonEdit
@@ -196,13 +173,6 @@ namespace DevExpress.XtraEditors.Repository
         public int DropDownRows { get; set; } = 7;
         public event EventHandler SelectedIndexChanged;
         internal void RaiseSelectedIndexChanged(object sender) { SelectedIndexChanged?.Invoke(sender, EventArgs.Empty); }
-        public override void Assign(RepositoryItem item)
-        {
-            BeginUpdate();
-            base.Assign(item);
-            if (item is RepositoryItemComboBox c) { Items.Clear(); foreach (var i in c.Items) Items.Add(i); Sorted = c.Sorted; }
-            EndUpdate();
-        }
     }
 
     public class RepositoryItemImageComboBox : RepositoryItemComboBox
@@ -217,13 +187,6 @@ namespace DevExpress.XtraEditors.Repository
         {
             var i = Items.GetItem(editValue);
             return i != null ? i.Description : base.GetDisplayText(format, editValue);
-        }
-        public override void Assign(RepositoryItem item)
-        {
-            BeginUpdate();
-            base.Assign(item);
-            if (item is RepositoryItemImageComboBox c) { Items.Clear(); foreach (var i in c.Items) Items.Add(i); SmallImages = c.SmallImages; }
-            EndUpdate();
         }
     }
 
@@ -244,13 +207,6 @@ namespace DevExpress.XtraEditors.Repository
         internal void RaiseCheckedChanged(object sender) { CheckedChanged?.Invoke(sender, EventArgs.Empty); CheckStateChanged?.Invoke(sender, EventArgs.Empty); }
         /// <summary>Check boxes show no text in a cell.</summary>
         public override string GetDisplayText(FormatInfo format, object editValue) => "";
-        public override void Assign(RepositoryItem item)
-        {
-            BeginUpdate();
-            base.Assign(item);
-            if (item is RepositoryItemCheckEdit c) { caption = c.caption; checkStyle = c.checkStyle; AllowGrayed = c.AllowGrayed; }
-            EndUpdate();
-        }
     }
 
     public class RepositoryItemBaseSpinEdit : RepositoryItemButtonEdit
@@ -267,13 +223,6 @@ namespace DevExpress.XtraEditors.Repository
         public decimal MaxValue { get => maxValue; set { maxValue = value; OnPropertiesChanged(); } }
         public decimal Increment { get => increment; set { increment = value; OnPropertiesChanged(); } }
         public bool IsFloatValue { get => isFloatValue; set { isFloatValue = value; OnPropertiesChanged(); } }
-        public override void Assign(RepositoryItem item)
-        {
-            BeginUpdate();
-            base.Assign(item);
-            if (item is RepositoryItemSpinEdit s) { minValue = s.minValue; maxValue = s.maxValue; increment = s.increment; isFloatValue = s.isFloatValue; }
-            EndUpdate();
-        }
     }
 
     public class RepositoryItemTimeEdit : RepositoryItemBaseSpinEdit
@@ -326,13 +275,6 @@ namespace DevExpress.XtraEditors.Repository
             double v; try { v = Convert.ToDouble(editValue); } catch { return base.GetDisplayText(format, editValue); }
             if (!PercentView) return ((int)v).ToString();
             return maximum == minimum ? "0%" : ((int)Math.Round((v - minimum) * 100.0 / (maximum - minimum))) + "%";
-        }
-        public override void Assign(RepositoryItem item)
-        {
-            BeginUpdate();
-            base.Assign(item);
-            if (item is RepositoryItemProgressBar p) { minimum = p.minimum; maximum = p.maximum; step = p.step; ShowTitle = p.ShowTitle; PercentView = p.PercentView; ProgressViewStyle = p.ProgressViewStyle; StartColor = p.StartColor; EndColor = p.EndColor; }
-            EndUpdate();
         }
     }
 
