@@ -97,6 +97,6 @@ namespace Lanbevel.Communication.InterfaceFilesInterface
         /// <summary>
         ///     The event, which will be fired when the connection status is changed
         /// </summary>
-        event EventHandler<ConnectionStateChangedEventArgs> ConnectionStateChanged;
+        event EventHandler<Lanbevel.ComAdapter.Client.ConnectionStateChangedEventArgs> ConnectionStateChanged;
     }
 }

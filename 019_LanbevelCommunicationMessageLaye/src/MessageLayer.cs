@@ -13,6 +13,7 @@ using Lanbevel.Common.DataTypes;
 using Lanbevel.Common.Contracts;
 using Lanbevel.Communication.InterfaceFilesInterface;
 using Lanbevel.Communication.ProtocolLayer;
+using Lanbevel.Communication.Configuration.Editor;
 using Lanbevel.ComAdapter.Client;
 using Lanbevel.Communication.Contract;
 using Lanbevel.Utils.Functions;
@@ -123,7 +124,7 @@ namespace Lanbevel.Communication.MessageLayer
         /// <summary>
         /// Fires the event when the connection has changed.
         /// </summary>
-        public event EventHandler<ConnectionStateChangedEventArgs> ConnectionStateChanged;
+        public event EventHandler<Lanbevel.ComAdapter.Client.ConnectionStateChangedEventArgs> ConnectionStateChanged;
 
         /// <summary>
         /// Returns the configuration client object.
@@ -156,7 +157,7 @@ namespace Lanbevel.Communication.MessageLayer
 
             protocol = new ProtocolLayer.ProtocolLayer(comAdapterConnection, settings.FireUnknownMsgReceiveEvent);
             protocol.DataReceived += new EventHandler<ProtocolLayer.ProtocolDataReceivedEventArgs>(protocol_DataReceived);
-            protocol.ConnectionStateChanged += new EventHandler<ConnectionStateChangedEventArgs>(protocol_ConnectionStateChanged);
+            protocol.ConnectionStateChanged += new EventHandler<Lanbevel.ComAdapter.Client.ConnectionStateChangedEventArgs>(protocol_ConnectionStateChanged);
 
             // Message groups are created last, after the protocol layer exists, because each group
             // is created with a reference to it.
@@ -241,7 +242,7 @@ namespace Lanbevel.Communication.MessageLayer
             
         }
 
-        private void protocol_ConnectionStateChanged(object sender, ConnectionStateChangedEventArgs e)
+        private void protocol_ConnectionStateChanged(object sender, Lanbevel.ComAdapter.Client.ConnectionStateChangedEventArgs e)
         {
             if (ConnectionStateChanged != null)
             {

@@ -91,10 +91,20 @@ namespace Lanbevel.Communication.MessageLayer
             {
                 assembly = Assembly.LoadFrom(System.IO.Path.Combine(path, File));
             }
-            foreach (Type type in assembly.GetTypes())
+            Type[] types;
+            try
             {
-                if (!type.IsAbstract && typeof(IMessageGroupInternals).IsAssignableFrom(type) &&
-                    string.Compare(type.Name, Name + "Msgs", StringComparison.OrdinalIgnoreCase) == 0)
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                // A type the runtime cannot load does not keep the others out.
+                types = ex.Types;
+            }
+            foreach (Type type in types)
+            {
+                if (type != null && string.Compare(type.Name, Name + "Msgs", StringComparison.OrdinalIgnoreCase) == 0 &&
+                    !type.IsAbstract && typeof(IMessageGroupInternals).IsAssignableFrom(type))
                 {
                     IMessageGroupInternals group = (IMessageGroupInternals)Activator.CreateInstance(type);
                     group.MessageLayer = msgLayer;

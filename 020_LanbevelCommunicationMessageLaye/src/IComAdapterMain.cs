@@ -14,7 +14,7 @@ namespace Lanbevel.Communication.MessageLayer
         /// This is raised when ConnectionState changes; read IsConnectedToComAdapter for the
         /// current link.
         /// </summary>
-        event EventHandler<ConnectionStateChangedEventArgs> ConnectionStateChanged;
+        event EventHandler<Lanbevel.ComAdapter.Client.ConnectionStateChangedEventArgs> ConnectionStateChanged;
 
         ConnectionState ConnectionState { get; }
 

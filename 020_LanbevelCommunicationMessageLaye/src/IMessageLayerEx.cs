@@ -1,5 +1,5 @@
 using System;
-using Lanbevel.ComAdapter.Client;
+using Lanbevel.Communication.Configuration.Editor;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -37,6 +37,14 @@ namespace Lanbevel.Communication.MessageLayer
             }
         }
 
+        /// <summary>
+        /// Parameters for a station that has none yet (headsets and the DSP station types): all zero.
+        /// </summary>
+        public static DSPParam CreateDefaultDSPParam(IISNr isNr)
+        {
+            return new DSPParam(new byte[Length]);
+        }
+
         public bool IsEmpty { get; private set; }
         public byte AVCVolume { get; set; }
         public byte Levels { get; set; }

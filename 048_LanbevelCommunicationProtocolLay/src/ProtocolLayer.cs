@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Threading;
 using Lanbevel.Common.Contracts;
+using Lanbevel.Communication.Configuration.Editor;
 using Lanbevel.Communication.Contract;
 using Lanbevel.Communication.InterfaceFilesInterface;
 using Lanbevel.Communication.MessageLayer;

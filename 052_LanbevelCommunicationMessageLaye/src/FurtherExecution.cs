@@ -18,5 +18,11 @@ namespace Lanbevel.Communication.MessageLayer
         furtherExecutionPossible = RepeatLastFunction,
         nextMethodCanBeExecuted = GoOn,
         nextISIsToHandle = BreakCurrent,
+
+        // The names AudioConfigMsgs uses.
+        Yes = GoOn,
+        RetryIfPossible = RepeatLastFunction,
+        No = BreakCurrent,
+        AbortingIsNotPossible = BreakAll,
     }
 }

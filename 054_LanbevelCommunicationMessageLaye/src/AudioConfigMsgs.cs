@@ -13,7 +13,7 @@ namespace Lanbevel.Communication.MessageLayer
     /// steps, writes as ordered lists of set steps, and after each step the shared
     /// further-execution state decides whether to continue, retry once or stop.
     /// </summary>
-    public class AudioConfigMsgs : AddInBase, IAudioConfigMsgs
+    public class AudioConfigMsgs : AddInBase, IAudioConfigMsgs, IMessageGroupInternals
     {
         private static readonly ILog Logger = LogManager.GetLogger (typeof (AudioConfigMsgs));
 

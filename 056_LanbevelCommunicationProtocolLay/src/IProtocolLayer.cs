@@ -1,5 +1,5 @@
 using System;
-using Lanbevel.ComAdapter.Client;
+using Lanbevel.Communication.Configuration.Editor;
 using Lanbevel.Common.Contracts;
 using Lanbevel.Communication.MessageLayer;
 

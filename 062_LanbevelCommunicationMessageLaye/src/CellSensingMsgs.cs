@@ -9,7 +9,7 @@ namespace Lanbevel.Communication.MessageLayer
     /// <summary>
     /// Provides all methods to communicate with CellSensing messages.
     /// </summary>
-    public class CellSensingMsgs : AddInBaseISEvents, ICellSensingMsgs
+    public class CellSensingMsgs : AddInBaseISEvents, ICellSensingMsgs, IMessageGroupInternals
     {
         // ReSharper disable once UnusedMember.Local
         private static readonly log4net.ILog Logger = log4net.LogManager.GetLogger("Communication");
@@ -128,7 +128,7 @@ namespace Lanbevel.Communication.MessageLayer
         /// </summary>
         private IAddress DetermineICXAddress(IISNr isNr)
         {
-            IntercomServerTypes isType = MessageLayer.ISMessages.GetCPUObject(isNr).ISType;
+            IntercomServerTypes isType = (IntercomServerTypes)MessageLayer.ISMessages.GetCPUObject(isNr).ISType;
             IAddress friendOrFoeAdr = new Address((byte)Addresses.FriendOrFoeIC); // NonLocking for CIS, CI168, CI168E, CI168EFem8Ext
             switch (isType)
             {

@@ -49,7 +49,7 @@ namespace IPStationConfig.IPStation
 
 		private MyBandedGridColumn NewColumn(string name, string fieldName, string caption, GridBand band, bool allowEdit = true)
 		{
-			var column = new MyBandedGridColumn { Name = name, FieldName = fieldName, Caption = caption, OwnerBand = band, Visible = true };
+			var column = new MyBandedGridColumn { Name = name, FieldName = fieldName, Caption = caption, OwnerBand = band, Visible = true, Width = 90 };
 			column.OptionsColumn.AllowEdit = allowEdit;
 			band.Columns.Add(column);
 			gvStations.Columns.Add(column);
@@ -229,10 +229,19 @@ namespace IPStationConfig.IPStation
 			gridBandInvisible = new GridBand { Name = "gridBandInvisible", Caption = "CI", Visible = false };
 			gvStations.Bands.AddRange(new[] { gridBandMain, gridBandGeneral, gridBandAddress, gridBandFallback, gridBandVlan, gridBandSNMP, gridBandInvisible });
 
+			gvStations.OptionsSelection.MultiSelect = true;
+			gvStations.OptionsView.ShowAutoFilterRow = true;
+			gvStations.OptionsView.ShowGroupPanel = false;
+			gvStations.OptionsView.ColumnAutoWidth = false;
 			colStatus = NewColumn("colStatus", "Status", "Status", gridBandMain, false);
 			colColor = NewColumn("colColor", "MarkColor", "Color", gridBandMain);
 			colColor.ColumnEdit = repositoryItemColorEditMarkEdit;
 			colMac = NewColumn("colMac", "MacAddress", "Mac", gridBandMain, false);
+			colIpAddress = NewColumn("colIpAddress", "IPAddress", "IP-Address", gridBandAddress);
+			colSubnetMask = NewColumn("colSubnetMask", "SubnetMask", "Subnet mask", gridBandAddress);
+			colRouterIp = NewColumn("colRouterIp", "RouterIP", "Router-IP", gridBandAddress);
+			colCardIp = NewColumn("colCardIp", "CentralIP", "Central-IP", gridBandAddress);
+			colPort = NewColumn("colPort", "FirstPort", "Port", gridBandAddress);
 			colStation = NewColumn("colStation", "StationTypeString", "Station", gridBandMain, false);
 			colVersion = NewColumn("colVersion", "VersionString", "Version", gridBandMain, false);
 			colOnline = NewColumn("colOnline", "OnlineStatus", "Online", gridBandMain, false);
@@ -264,11 +273,6 @@ namespace IPStationConfig.IPStation
 			colConnectionState1 = NewColumn("colConnectionState1", "Connection1", "Connection 1", gridBandGeneral, false);
 			colConnectionState2 = NewColumn("colConnectionState2", "Connection2", "Connection 2", gridBandGeneral, false);
 			colConnectionState3 = NewColumn("colConnectionState3", "Connection3", "Connection 3", gridBandGeneral, false);
-			colIpAddress = NewColumn("colIpAddress", "IPAddress", "IP-Address", gridBandAddress);
-			colSubnetMask = NewColumn("colSubnetMask", "SubnetMask", "Subnet mask", gridBandAddress);
-			colRouterIp = NewColumn("colRouterIp", "RouterIP", "Router-IP", gridBandAddress);
-			colCardIp = NewColumn("colCardIp", "CentralIP", "Central-IP", gridBandAddress);
-			colPort = NewColumn("colPort", "FirstPort", "Port", gridBandAddress);
 			colCardIp2 = NewColumn("colCardIp2", "FallbackIP", "Fallback-IP", gridBandFallback);
 			colPort2 = NewColumn("colPort2", "FallbackPort", "Fallback port", gridBandFallback);
 			colCardIp3 = NewColumn("colCardIp3", "FallbackIP3", "Fallback-IP 2", gridBandFallback);
@@ -292,14 +296,12 @@ namespace IPStationConfig.IPStation
 			colConverter = NewColumn("colConverter", "FirmwareTypeString", "Firmware", gridBandInvisible, false);
 			myBandedGridColumn1 = NewColumn("myBandedGridColumn1", "RFPI0", "RFPI", gridBandInvisible, false);
 
-			gvStations.OptionsSelection.MultiSelect = true;
-			gvStations.OptionsView.ShowAutoFilterRow = true;
-			gvStations.OptionsView.ShowGroupPanel = false;
 			gvStations.CellValueChanged += gvStations_CellValueChanged;
 			gvStations.CellValueChanging += gvStations_CellValueChanging;
 			gvStations.FocusedRowChanged += gvStations_FocusedRowChanged;
 			gvStations.SelectionChanged += gvStations_SelectionChanged;
 			gvStations.RowStyle += gvStations_RowStyle;
+			gvStations.RowCellStyle += gvStations_RowCellStyle;
 			gvStations.ShownEditor += gvStations_ShownEditor;
 			gvStations.HiddenEditor += gvStations_HiddenEditor;
 			gvStations.ValidatingEditor += gvStations_ValidatingEditor;

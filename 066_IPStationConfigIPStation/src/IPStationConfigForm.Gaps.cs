@@ -5,6 +5,7 @@ using System.Net;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraGrid.Views.Base;
+using DevExpress.XtraGrid.Views.Grid;
 using Lanbevel.Communication.IPCommunication;
 
 namespace IPStationConfig.IPStation
@@ -44,6 +45,20 @@ namespace IPStationConfig.IPStation
 			_ipLib.SetUdpSocket(_lastRemoteIp, _lastRemoteFirstPort);
 			_ipLib.QueryStations(int.Parse(tbPlaceholderStart.Text), int.Parse(tbPlaceholderIncrement.Text), IPAddress.Parse(_lastRemoteIp).GetAddressBytes());
 			_ipLib.QuerySettings(true);
+		}
+
+		/// <summary>
+		/// Paints a cell whose value differs from the one last read from the station in the
+		/// changed colour; IsStationParamModified finds edited rows by that colour.
+		/// </summary>
+		private void gvStations_RowCellStyle(object sender, RowCellStyleEventArgs e)
+		{
+			var station = gvStations.GetRow(e.RowHandle) as Station;
+			var stationOld = station == null ? null : GetStationOldByRowHandle(e.RowHandle);
+			if (stationOld != null && station.FieldChanged(e.Column.FieldName, stationOld))
+			{
+				e.Appearance.BackColor = _changedColor;
+			}
 		}
 
 		private void bbiDownloadFirmware_ItemClick(object sender, ItemClickEventArgs e)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Configuration;
 using System.IO;
@@ -21,7 +22,9 @@ namespace Lanbevel.Utils.AppConfig
         }
 
         /// <summary>
-        /// Writes the element with all its set values and nested elements to an XML string.
+        /// Writes the element with all its values and nested elements to an XML string (written
+        /// here from the element information, as the configuration system serializes only while
+        /// saving a configuration file on Mono).
         /// </summary>
         public static string ToXml(BaseConfigurationElement element)
         {
@@ -29,10 +32,26 @@ namespace Lanbevel.Utils.AppConfig
             {
                 using (var writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
                 {
-                    element.SerializeToXmlElement(writer, XmlElementName);
+                    Write(writer, XmlElementName, element);
                 }
                 return text.ToString();
             }
+        }
+
+        private static void Write(XmlWriter writer, string name, ConfigurationElement element)
+        {
+            writer.WriteStartElement(name);
+            var children = new List<PropertyInformation>();
+            foreach (PropertyInformation property in element.ElementInformation.Properties)
+            {
+                if (property.Value is ConfigurationElement)
+                    children.Add(property);
+                else if (property.Value != null)
+                    writer.WriteAttributeString(property.Name, property.Converter.ConvertToInvariantString(property.Value));
+            }
+            foreach (var child in children)
+                Write(writer, child.Name, (ConfigurationElement)child.Value);
+            writer.WriteEndElement();
         }
 
         /// <summary>

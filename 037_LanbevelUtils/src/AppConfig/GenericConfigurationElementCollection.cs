@@ -52,6 +52,15 @@ namespace Lanbevel.Utils.AppConfig
                 yield return element;
         }
 
+        /// <summary>
+        /// A collection is always written when its configuration is saved (Mono's Modified save
+        /// mode writes only modified collections and would drop the others from the file).
+        /// </summary>
+        protected override bool IsModified()
+        {
+            return true;
+        }
+
         private void OnListChanged(ListChangedType type, int index)
         {
             ListChanged?.Invoke(this, new ListChangedEventArgs(type, index));

@@ -1,18 +1,17 @@
 using System;
 using System.Drawing;
-using System.Threading;
 using System.Windows.Forms;
 
 namespace Lanbevel.Utils.Misc
 {
     /// <summary>
     /// Start-up splash of the programs (ComLog, IPStationConfig) and their About box: product name and
-    /// version, a status line, copyright and trademark. The splash runs on a thread of its own, so it
-    /// keeps painting while the main form loads; it stays at least MinDisplayTime milliseconds.
+    /// version, a status line, copyright and trademark. The splash is a plain top-most window of the
+    /// thread that shows it (Mono's WinForms does not share windows between UI threads); it stays at
+    /// least MinDisplayTime milliseconds.
     /// </summary>
     public static class SplashScreen
     {
-        private static Thread splashThread;
         private static DateTime shownAt;
         private static string copyright = string.Empty;
         private static string trademark = string.Empty;
@@ -24,24 +23,15 @@ namespace Lanbevel.Utils.Misc
 
         public static void ShowSplashScreen()
         {
-            if (splashThread != null)
+            if (SplashForm != null)
             {
                 return;
             }
             shownAt = DateTime.Now;
-            ManualResetEvent created = new ManualResetEvent(false);
-            splashThread = new Thread(() =>
-            {
-                SplashForm = CreateForm(false);
-                SplashForm.HandleCreated += (s, e) => created.Set();
-                System.Windows.Forms.Application.Run(SplashForm);
-                SplashForm = null;
-                splashThread = null;
-            });
-            splashThread.IsBackground = true;
-            splashThread.SetApartmentState(ApartmentState.STA);
-            splashThread.Start();
-            created.WaitOne(2000);
+            SplashForm = CreateForm(false);
+            SplashForm.FormClosed += (s, e) => SplashForm = null;
+            SplashForm.Show();
+            SplashForm.Refresh();
         }
 
         public static void SetCopyright(string text)
@@ -64,10 +54,9 @@ namespace Lanbevel.Utils.Misc
 
         public static void CloseForm()
         {
-            Form form = SplashForm;
-            if (form != null && form.IsHandleCreated)
+            if (SplashForm != null)
             {
-                form.BeginInvoke(new MethodInvoker(form.Close));
+                SplashForm.Close();
             }
         }
 
@@ -82,7 +71,9 @@ namespace Lanbevel.Utils.Misc
                 CloseForm();
                 return;
             }
-            new Thread(() => { Thread.Sleep(wait); CloseForm(); }) { IsBackground = true }.Start();
+            var timer = new System.Windows.Forms.Timer { Interval = wait };
+            timer.Tick += (s, e) => { timer.Dispose(); CloseForm(); };
+            timer.Start();
         }
 
         /// <summary>
@@ -98,10 +89,10 @@ namespace Lanbevel.Utils.Misc
 
         private static void Refresh()
         {
-            Form form = SplashForm;
-            if (form != null && form.IsHandleCreated)
+            if (SplashForm != null)
             {
-                form.BeginInvoke(new MethodInvoker(() => Fill(form)));
+                Fill(SplashForm);
+                SplashForm.Refresh();
             }
         }
 

@@ -1,0 +1,106 @@
+// Stand-in for the intercom server's serial port (ComLog's SerialIO, 19200 7E1): one end of a pseudo-terminal
+// pair (made with socat) stands in for the cable. A message is STX, upper-case hex, 2 hex checksum
+// (0xFF - byte sum), ETX; it is acknowledged with ACK (NAK when the checksum is wrong). Answers are sent
+// the same way and repeated up to twice when no ACK comes within 600 ms.
+using System;
+using System.IO;
+using System.Text;
+using System.Threading;
+
+namespace IntercomServerStandIn
+{
+    public class SerialLink
+    {
+        public const byte STX = 0x02, ETX = 0x03, ACK = 0x06, NAK = 0x15;
+
+        private readonly IntercomServerDevice device;
+        private readonly string path;
+        private readonly AutoResetEvent acknowledged = new AutoResetEvent(false);
+        private FileStream port;
+
+        public SerialLink(IntercomServerDevice device, string path)
+        {
+            this.device = device;
+            this.path = path;
+        }
+
+        public static string Checksum(string hex)
+        {
+            int sum = 0;
+            for (int i = 0; i + 1 < hex.Length; i += 2)
+            {
+                sum += Convert.ToByte(hex.Substring(i, 2), 16);
+            }
+            return ((0xFF - sum) & 0xFF).ToString("X2");
+        }
+
+        public void Start()
+        {
+            port = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+            new Thread(Receive) { IsBackground = true }.Start();
+        }
+
+        private void Write(byte[] bytes)
+        {
+            lock (port)
+            {
+                port.Write(bytes, 0, bytes.Length);
+                port.Flush();
+            }
+        }
+
+        private void Receive()
+        {
+            var message = new StringBuilder();
+            bool inMessage = false;
+            int b;
+            while ((b = port.ReadByte()) >= 0)
+            {
+                b &= 0x7F;
+                if (b == ACK)
+                {
+                    acknowledged.Set();
+                }
+                else if (b == STX)
+                {
+                    message.Length = 0;
+                    inMessage = true;
+                }
+                else if (b == ETX && inMessage)
+                {
+                    inMessage = false;
+                    string text = message.ToString();
+                    if (text.Length < 4 || Checksum(text.Substring(0, text.Length - 2)) != text.Substring(text.Length - 2))
+                    {
+                        Write(new[] { NAK });
+                        continue;
+                    }
+                    Write(new[] { ACK });
+                    string hex = text.Substring(0, text.Length - 2);
+                    new Thread(() => Answer(hex)) { IsBackground = true }.Start();
+                }
+                else if (inMessage)
+                {
+                    message.Append((char)b);
+                }
+            }
+        }
+
+        private void Answer(string hex)
+        {
+            foreach (string answer in device.Handle(hex))
+            {
+                byte[] frame = Encoding.ASCII.GetBytes("\u0002" + answer + Checksum(answer) + "\u0003");
+                for (int attempt = 0; attempt < 3; attempt++)
+                {
+                    acknowledged.Reset();
+                    Write(frame);
+                    if (acknowledged.WaitOne(600))
+                    {
+                        break;
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,294 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using IntercomServerStandIn;
+using Lanbevel.ComAdapter.Client;
+using Lanbevel.Common.Contracts;
+using Lanbevel.Communication;
+using Lanbevel.Communication.Configuration;
+using Lanbevel.Communication.Configuration.Editor;
+using Lanbevel.Communication.Contract;
+using Lanbevel.ISQuery;
+using Lanbevel.Utils.AppConfig;
+using Lanbevel.Utils.Messages;
+using Lanbevel.Utils.Misc;
+using Xunit;
+
+namespace Lanbevel.Tests
+{
+    /// <summary>
+    /// The ComHub service hosted in this process by ComHubSingleton (once), with the intercom server
+    /// stand-in (stubs/IntercomServer) on 127.0.0.1 and on a socat pseudo-terminal pair, joined the
+    /// way the hub's settings file joins them: ICX_IP_1 (TCP, answers the watchdog) and ICX_1 (serial).
+    /// </summary>
+    public static class ComHub
+    {
+        public const string HubPty = "/tmp/comhub-hub", DevicePty = "/tmp/comhub-dev";
+        public static readonly IntercomServerDevice Device = new IntercomServerDevice { Number = 5 };
+        public static TcpLink Tcp;
+        private static bool started;
+
+        public static void Start()
+        {
+            lock (Device)
+            {
+                if (started) return;
+                started = true;
+                Tcp = new TcpLink(Device, 0);
+                Tcp.Start();
+                Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={HubPty} pty,raw,echo=0,link={DevicePty}") { UseShellExecute = false });
+                Wait(() => File.Exists(HubPty) && File.Exists(DevicePty), 5);
+                new SerialLink(Device, DevicePty).Start();
+
+                ApplicationEnvironment.GetApplicationCommonAppDataPath();
+                File.Delete(AdapterSettings.ComAdapterSettingsPath);
+                ComHubSingleton.Instance.Startup();
+                var tcp = AdapterSettings.Section.TcpConnections[0];
+                tcp.Tcp.RemoteEndpoint.Host = "127.0.0.1";
+                tcp.Tcp.RemoteEndpoint.Port = Tcp.Port;
+                tcp.RespondToWatchdogInput = "*";
+                AdapterSettings.Section.SerialConnections[0].Serial.Port = HubPty;
+                AdapterSettings.Save();
+            }
+        }
+
+        public static bool Wait(Func<bool> done, int seconds)
+        {
+            for (var end = DateTime.Now.AddSeconds(seconds); !done() && DateTime.Now < end;)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            return done();
+        }
+
+        /// <summary>A client of the hub as CommunicationCCT's protocol layer makes it (external, own settings file).</summary>
+        public static ComAdapterClient Client(ConcurrentQueue<IMessage> received)
+        {
+            var map = new ExeConfigurationFileMap { ExeConfigFilename = Path.GetTempFileName() };
+            File.WriteAllText(map.ExeConfigFilename, "<?xml version=\"1.0\"?><configuration/>");
+            var client = new ComAdapterClient(null, ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None));
+            client.MessageReceived += (s, e) => received.Enqueue(e.Message);
+            Assert.True(Wait(() => client.IsComAdapterAvailable, 15));
+            return client;
+        }
+    }
+
+    public class ComHubTests
+    {
+        public ComHubTests()
+        {
+            ComHub.Start();
+        }
+
+        private static object Field(object o, string name) =>
+            o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+
+        [Fact]
+        public void Tcp_LinkUpIdentifiesTheServerAndMessagesAndWatchdogGoBothWays()
+        {
+            var received = new ConcurrentQueue<IMessage>();
+            var states = new ConcurrentQueue<ConnectionState>();
+            using (var client = ComHub.Client(received))
+            {
+                client.ConnectionStateChanged += (s, e) => states.Enqueue(e.State);
+                Assert.Contains("ICX_IP_1", client.Connections);
+                Assert.True(client.UseConnection("ICX_IP_1", false));
+                // link-up: the hub's address query is answered with the server's number
+                Assert.True(ComHub.Wait(() => received.Any(m => m.Task == "B8" && m.Data == "00FF4005"), 10));
+                var hubConnection = ((Dictionary<string, ComHubConnection>)typeof(ComHubSingleton).GetProperty("Connections", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(ComHubSingleton.Instance))["ICX_IP_1"];
+                Assert.Equal("05", typeof(ComHubConnection).GetProperty("IntercomServerId", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hubConnection));
+                Assert.Contains(ConnectionState.Up, states);
+
+                client.Send("05A1000300112233");
+                Assert.True(ComHub.Wait(() => received.Any(m => m.Task == "B1" && m.Data == "00112233"), 10));
+
+                ComHub.Device.SendWatchdog(0x1234, 0x0042);
+                Assert.True(ComHub.Wait(() => ComHub.Device.WatchdogAnswers.Contains("12340042"), 10));
+            }
+        }
+
+        [Fact]
+        public void Serial_MessageGoesOverV24AndTheAnswerComesBack()
+        {
+            var received = new ConcurrentQueue<IMessage>();
+            using (var client = ComHub.Client(received))
+            {
+                Assert.True(client.UseConnection("ICX_1", false));
+                Assert.True(ComHub.Wait(() => received.Any(m => m.Task == "B8" && m.Data == "00FF4005"), 10));
+                client.Send("05A20007ABCD");
+                Assert.True(ComHub.Wait(() => received.Any(m => m.Task == "B2" && m.Data == "ABCD"), 10));
+            }
+        }
+
+        [Fact]
+        public void ConfigurationEditor_AddTestSaveAndRemoveATcpConnection()
+        {
+            using (var configClient = new ComAdapterConfigClient(null))
+            using (var form = new Form())
+            {
+                var editor = new ConfigurationEditorControl { Config = configClient.ComAdapterConfig, Dock = DockStyle.Fill };
+                form.Controls.Add(editor);
+                form.Show();
+                Assert.True(ComHub.Wait(() => editor.Connections.Contains("ICX_IP_1"), 15));
+
+                var tabs = Field(editor, "tgrConnections");
+                tabs.GetType().GetProperty("SelectedTabPage").SetValue(tabs, Field(editor, "lgrTcpConnections"));
+                editor.GetType().GetMethod("sbAdd_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { null, EventArgs.Empty });
+                var added = configClient.ComAdapterConfig.GetTcpConnectionElement("ICX_IP_2");
+                Assert.NotNull(added);
+                added.Tcp.RemoteEndpoint.Host = "127.0.0.1";
+                added.Tcp.RemoteEndpoint.Port = ComHub.Tcp.Port;
+
+                // the Test button of the TCP connection editor asks the hub to open the connection
+                string tested = null;
+                editor.SuccessfullyTestedConnection += (s, e) => tested = e.Data;
+                var tcpEditor = editor.GetType().GetProperty("CurrentEditor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+                ((Control)Field(tcpEditor, "btnTest")).GetType().GetMethod("PerformClick").Invoke(Field(tcpEditor, "btnTest"), null);
+                Assert.True(ComHub.Wait(() => tested != null, 15));
+                Assert.Equal("ICX_IP_2", tested);
+
+                editor.Save();
+                Assert.True(ComHub.Wait(() => AdapterSettings.TcpConnections.Any(t => t.Name == "ICX_IP_2" && t.Tcp.RemoteEndpoint.Port == ComHub.Tcp.Port), 10));
+                Assert.Contains("ICX_IP_2", ComHubSingleton.Instance.GetType().GetMethod("ListConnections", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null) as List<string>);
+
+                var list = (System.ComponentModel.IBindingList)configClient.ComAdapterConfig.GetType().GetMethod("GetTcpConnections", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(configClient.ComAdapterConfig, null);
+                list.RemoveAt(list.IndexOf(configClient.ComAdapterConfig.GetTcpConnectionElement("ICX_IP_2")));
+                editor.Save();
+                Assert.True(ComHub.Wait(() => AdapterSettings.TcpConnections.All(t => t.Name != "ICX_IP_2"), 10));
+            }
+        }
+
+        [Fact]
+        public void TestConnection_OverTheConfigurationServiceFailsWithoutADevice()
+        {
+            var proxy = new Lanbevel.Communication.Proxy.ComHubConfig.ComHubConfigProxy(new Lanbevel.Communication.Proxy.ComHubConfig.ComHubConfigCallback(), "ComHubConfig");
+            try
+            {
+                Assert.True(proxy.Connect());
+                var connection = new TcpConnectionElement();
+                connection.Tcp.RemoteEndpoint.Host = "127.0.0.1";
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                connection.Tcp.RemoteEndpoint.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+                Assert.False(proxy.TestConnection(BaseConfigurationElement.ToXml(connection), ConnectionType.Tcp));
+                connection.Tcp.RemoteEndpoint.Port = ComHub.Tcp.Port;
+                Assert.True(proxy.TestConnection(BaseConfigurationElement.ToXml(connection), ConnectionType.Tcp));
+            }
+            finally
+            {
+                proxy.Dispose();
+            }
+        }
+
+        [Fact]
+        public void V24_FramesCarryTheChecksumAndANakedFrameIsSentAgain()
+        {
+            const string hub = "/tmp/comhub-hub2", raw = "/tmp/comhub-raw2";
+            Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={hub} pty,raw,echo=0,link={raw}") { UseShellExecute = false });
+            Assert.True(ComHub.Wait(() => File.Exists(hub) && File.Exists(raw), 5));
+            using (var line = new FileStream(raw, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1))
+            {
+                if (!AdapterSettings.SerialConnections.Any(x => x.Name == "ICX_2"))
+                {
+                    var element = (SerialConnectionElement)AdapterSettings.Section.SerialConnections.AddNew();
+                    element.Serial.Port = hub;
+                    AdapterSettings.Save();
+                }
+                var received = new ConcurrentQueue<IMessage>();
+                using (var client = ComHub.Client(received))
+                {
+                    Assert.True(client.UseConnection("ICX_2", false));
+                    Func<string> readFrame = () =>
+                    {
+                        var frame = new List<byte>();
+                        for (int b; (b = line.ReadByte() & 0x7F) != 0x03;) frame.Add((byte)b);
+                        return System.Text.Encoding.ASCII.GetString(frame.ToArray());
+                    };
+                    // the link-up query: STX, hex, checksum (0xFF minus the byte sum), ETX; NAK makes the hub repeat it
+                    string first = readFrame();
+                    Assert.Equal("\u000200A8002000FF4020" + SerialLink.Checksum("00A8002000FF4020"), first);
+                    line.WriteByte(0x15);
+                    Assert.Equal(first, readFrame());
+                    line.WriteByte(0x06);
+
+                    byte[] bad = System.Text.Encoding.ASCII.GetBytes("\u000207B8002000FF400700\u0003");
+                    line.Write(bad, 0, bad.Length);
+                    Assert.Equal(0x15, line.ReadByte() & 0x7F);
+                    byte[] good = System.Text.Encoding.ASCII.GetBytes("\u000207B8002000FF4007" + SerialLink.Checksum("07B8002000FF4007") + "\u0003");
+                    line.Write(good, 0, good.Length);
+                    Assert.Equal(0x06, line.ReadByte() & 0x7F);
+                    Assert.True(ComHub.Wait(() => received.Any(m => m.Data == "00FF4007"), 10));
+                }
+            }
+        }
+
+        [Fact]
+        public void ConnectionNames_AreUniqueAndNotEmpty()
+        {
+            var connections = new TcpConnectionElementCollection();
+            var first = connections.AddNew();
+            var second = connections.AddNew();
+            Assert.Equal(new[] { "ICX_IP_1", "ICX_IP_2" }, new[] { first.Name, second.Name });
+            Assert.Throws<ConfigurationErrorsException>(() => second.Name = "ICX_IP_1");
+            Assert.Throws<ConfigurationErrorsException>(() => second.Name = "");
+            second.Name = "ICX_IP_7";
+            Assert.Equal("ICX_IP_7", connections["ICX_IP_7"].Name);
+        }
+
+        [Fact]
+        public void SerialSettings_AreValidatedAndSurviveTheXmlRoundTrip()
+        {
+            var serial = new SerialConnectionElement();
+            Assert.Throws<ConfigurationErrorsException>(() => serial.Serial.Speed = 1234);
+            serial.Serial.Port = "/dev/no-such-port";
+            Assert.False(serial.Serial.IsPortValid);
+            serial.Serial.Port = ComHub.HubPty;
+            serial.Serial.Speed = 9600;
+            Assert.True(serial.Serial.IsPortValid);
+
+            var copy = BaseConfigurationElement.FromXml<SerialConnectionElement>(BaseConfigurationElement.ToXml(serial));
+            Assert.Equal(new object[] { ComHub.HubPty, 9600, 7 }, new object[] { copy.Serial.Port, copy.Serial.Speed, copy.Serial.ByteSize });
+        }
+    }
+
+    /// <summary>The IS query of the configuration forms, through the hub's configuration service, on the IP station stand-in's LAN.</summary>
+    [Collection("ipstations")]
+    public class ISQueryTests
+    {
+        public ISQueryTests(IPStations net)
+        {
+            ComHub.Start();
+        }
+
+        [Fact]
+        public void QueryIntercomServers_ListsTheVendorStationsOnTheAdapter()
+        {
+            using (var configClient = new ComAdapterConfigClient(null))
+            {
+                var config = configClient.ComAdapterConfig;
+                IPServerDetails servers = null;
+                config.QueryState += (s, e) => { if (e.State == QueryStates.Complete && ((IPServerDetails)e.Value).Count > 0) servers = (IPServerDetails)e.Value; };
+                config.Connect();
+                Assert.True(ComHub.Wait(() => config.ComAdapterConfigState == System.ServiceModel.CommunicationState.Opened, 15));
+                NetDevice device = config.GetNetworkDevices().First(d => d.Name == "vipst0");
+                Assert.Equal("192.168.1.10", device.Address);
+                config.QueryIntercomServers(device);
+                Assert.True(ComHub.Wait(() => servers != null, 30));
+                Assert.Equal(new[] { "00:0C:AB:10:00:01", "00:0C:AB:10:00:02", "00:0C:AB:10:00:03", "00:0C:AB:10:00:04" }, servers.Select(x => x.MacAddress).OrderBy(x => x));
+                Assert.Contains(servers, x => x.IPAddress == "192.168.1.24" && x.FirstPort == 5000);
+            }
+        }
+    }
+}

@@ -1,0 +1,217 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using IntercomServerStandIn;
+using Lanbevel.ComLog;
+using Lanbevel.ComLog.Connection;
+using Lanbevel.ComLog.Scripting;
+using Lanbevel.Utils.Misc;
+using Xunit;
+
+namespace Lanbevel.Tests
+{
+    /// <summary>ComLog's main form on a UI thread of its own, pointed at the intercom server stand-in on 127.0.0.1.</summary>
+    public sealed class ComLogFixture : IDisposable
+    {
+        public readonly IntercomServerDevice Device = new IntercomServerDevice();
+        public readonly TcpLink Tcp;
+        public FormMain Form;
+
+        public ComLogFixture()
+        {
+            Tcp = new TcpLink(Device, 0);
+            Tcp.Start();
+            Directory.CreateDirectory(ApplicationEnvironment.ApplicationAppDataPath);
+            Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Tcp;
+            Settings.Current.Interfaces.Tcp.ServerAddress = "127.0.0.1";
+            Settings.Current.Interfaces.Tcp.ServerPort = Tcp.Port;
+            Settings.Current.Interfaces.Tcp.AutoReconnect = false;
+            Settings.Current.General.SuspendDataIO = true;
+            Settings.Save();
+            var shown = new ManualResetEvent(false);
+            var ui = new Thread(() =>
+            {
+                Form = new FormMain(new string[0]);
+                Form.Shown += (s, e) => { SplashScreen.CloseForm(); shown.Set(); };
+                Application.Run(Form);
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            Assert.True(shown.WaitOne(60000));
+        }
+
+        public T Ui<T>(Func<T> f) => (T)Form.Invoke(f);
+
+        public void Ui(Action a) => Form.Invoke(a);
+
+        public object Call(string name, params object[] args) => Ui(() => typeof(FormMain).GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+            .First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(Form, args));
+
+        public T Field<T>(string name) => (T)typeof(FormMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(Form);
+
+        public BindingList<LogMessage> Rows => Field<BindingList<LogMessage>>("_activeDataLog");
+
+        public static bool WaitFor(Func<bool> condition, int ms = 5000)
+        {
+            for (var end = DateTime.Now.AddMilliseconds(ms); DateTime.Now < end; Thread.Sleep(50))
+            {
+                if (condition())
+                {
+                    return true;
+                }
+            }
+            return condition();
+        }
+
+        public bool HasRow(string hex) => WaitFor(() => Ui(() => Rows.Any(r => r.Data != null && IntercomServerDevice.ToHex(r.Data) == hex)));
+
+        public void Dispose()
+        {
+            Tcp.Stop();
+        }
+    }
+
+    public class ComLogTests : IClassFixture<ComLogFixture>
+    {
+        private readonly ComLogFixture f;
+
+        public ComLogTests(ComLogFixture fixture)
+        {
+            f = fixture;
+            f.Call("ResumeDataIO");
+            Assert.True(ComLogFixture.WaitFor(() => f.Field<TcpIO>("_tcpIO").Connected));
+        }
+
+        private XtraMdiChild Tab => f.Field<XtraMdiChild>("_ActiveDataForm");
+
+        private int TabCount => f.Ui(() => f.Field<DevExpress.XtraTabbedMdi.XtraTabbedMdiManager>("xtraTabbedMdiManager").Pages.Count);
+
+        private static string Temp(string name) => Path.Combine(Path.GetTempPath(), "comlogtest_" + name);
+
+        [Fact]
+        public void Settings_DialogAppliesSavesAndUsesTheInterface()
+        {
+            f.Call("ShowProperties", -1);
+            var dialog = f.Field<FormProperties>("formProperties");
+            f.Ui(() => { dialog.editInterfaceControl.SelectedInterface = "serial"; Settings.Changed.Interfaces.Serial.SerialPort = "/tmp/comlog-none"; dialog.Apply(); });
+            Assert.Equal(Interfaces.Interface.Serial, Settings.Current.Interfaces.ActiveInterface);
+            Assert.Contains("/tmp/comlog-none", File.ReadAllText(Path.Combine(ApplicationEnvironment.ApplicationAppDataPath, "settings.xml")));
+            f.Ui(() => { dialog.editInterfaceControl.SelectedInterface = "tcp"; dialog.Apply(); dialog.Close(); });
+            Assert.Equal(Interfaces.Interface.Tcp, Settings.Current.Interfaces.ActiveInterface);
+            f.Call("SendCommand", "01400010 0300 0400 80");
+            Assert.True(f.HasRow("015000100300040080"));
+        }
+
+        [Fact]
+        public void PauseAndResume_Tcp()
+        {
+            f.Call("SuspendDataIO");
+            Assert.True(f.HasRow(null) || f.Ui(() => f.Rows.Last().Info == "Paused"));
+            f.Field<TcpIO>("_tcpIO").Disconnect();
+            Assert.True((bool)f.Call("ResumeDataIO"));
+            Assert.True(ComLogFixture.WaitFor(() => f.Field<TcpIO>("_tcpIO").Connected));
+        }
+
+        [Fact]
+        public void EditorSend_ThenHistoryResends()
+        {
+            var editor = f.Field<Lanbevel.IcxEditor.UI.Editor>("icxEditor");
+            f.Ui(() => editor.Text = "014000100500060080");
+            f.Call("buttonSend_Click", null, null);
+            Assert.True(f.HasRow("015000100500060080"));
+            int before = f.Ui(() => f.Rows.Count);
+            var history = f.Field<DevExpress.XtraEditors.ListBoxControl>("listBoxHistory");
+            f.Ui(() => history.SelectedIndex = history.Items.Count - 1);
+            f.Call("listBoxHistory_DoubleClick", null, null);
+            Assert.True(ComLogFixture.WaitFor(() => f.Ui(() => f.Rows.Count) >= before + 2));
+        }
+
+        [Fact]
+        public void Tabs_NewRenameCloseOthersCloseAll()
+        {
+            f.Call("barButtonItem13_ItemClick", null, null);
+            f.Call("barButtonItem13_ItemClick", null, null);
+            int count = TabCount;
+            string dbg = f.Ui(() => string.Join(",", f.Field<DevExpress.XtraTabbedMdi.XtraTabbedMdiManager>("xtraTabbedMdiManager").Pages.Select(p => p.Text + (p.MdiChild == Tab ? "!" : "")).ToArray())) + " active=" + f.Ui(() => Tab.Text + Tab.IsDisposed + Tab.IsHandleCreated + Tab.Visible + f.Form.IsHandleCreated);
+            f.Call("closeToolStripMenuItem_Click", null, null);
+            Assert.True(count - 1 == TabCount, dbg);
+            f.Call("renameToolStripMenuItem_Click", null, null);
+            var edit = f.Ui(() => f.Form.Controls.OfType<DevExpress.XtraEditors.TextEdit>().Last());
+            f.Ui(() => edit.Text = "Renamed");
+            f.Call("textEdit1_Leave", edit, EventArgs.Empty);
+            Assert.Equal("Renamed", f.Ui(() => Tab.Text));
+            f.Call("closeAllButThisToolStripMenuItem_Click", null, null);
+            Assert.Equal(1, TabCount);
+            f.Call("closeAllToolStripMenuItem_Click", null, null);
+            Assert.Equal(1, TabCount);
+            Assert.Equal("New 1", f.Ui(() => Tab.Text));
+        }
+
+        [Fact]
+        public void ComlogFile_SavedAndOpenedFromMenuDropAndCommandLine()
+        {
+            f.Call("SendCommand", "01400010 0700 0800 80");
+            Assert.True(f.HasRow("015000100700080080"));
+            string file = Temp("save.comlog");
+            f.Ui(() => Tab.SaveData(file));
+            f.Call("OpenFile", file, "NewTab");
+            Assert.True(f.HasRow("015000100700080080"));
+            Assert.Contains("comlogtest_save", f.Ui(() => Tab.Text));
+        }
+
+        [Fact]
+        public void Export_HtmlHasTheRows()
+        {
+            f.Call("SendCommand", "01400010 0900 0A00 80");
+            Assert.True(f.HasRow("015000100900 0A0080".Replace(" ", "")));
+            string file = Temp("export.html");
+            f.Ui(() => Tab.PrintCustomHtml(file, false));
+            Assert.Contains("<div>0150001009000A0080</div>", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void LogToFile_RollsAfterMaxEntries()
+        {
+            Settings.Current.General.LogFileMode = FormProperties.LogFileMode.MaxEntries;
+            Settings.Current.General.MaxLogEntriesPerFile = 2;
+            Settings.Current.General.MaxLogFiles = 0;
+            f.Ui(() => f.Field<DevExpress.XtraBars.BarCheckItem>("barCILogToFile").Checked = true);
+            f.Call("barCILogToFile_CheckedChanged", null, null);
+            string first = f.Field<string>("_CurrentLogFileName");
+            f.Call("SendCommand", "01400010 0B00 0C00 80");
+            f.Call("SendCommand", "01400010 0D00 0E00 80");
+            Assert.True(f.HasRow("015000100D000E0080"));
+            f.Ui(() => f.Field<DevExpress.XtraBars.BarCheckItem>("barCILogToFile").Checked = false);
+            f.Call("barCILogToFile_CheckedChanged", null, null);
+            Assert.True(File.Exists(first));
+            Assert.True(File.Exists(first.Replace(".log", "_0001.log")));
+        }
+
+        [Fact]
+        public void Script_SendsLoopsAndUsesVariables()
+        {
+            string script = Path.Combine(Lanbevel.ComLog.Program.ScriptsPath, "test.clscript");
+            File.WriteAllText(script, "VARIABLE(NR=0F)\nLOOP(2)\nSEND(01400010[NR]000000)\nVARIABLEADD(NR,1)\nSLEEP(100)\nENDLOOP\nLOG(done)\n");
+            var run = new Script();
+            run.SendCallback += (s, e) => f.Call("SendCommand", e.Msg);
+            run.LoadScript(script);
+            run.StartScript();
+            Assert.True(f.HasRow("01500010" + "0F" + "000000"));
+            Assert.True(f.HasRow("01500010" + "10" + "000000"));
+        }
+
+        [Fact]
+        public void Send_MessageAndDeviceAnswerAppearInGrid()
+        {
+            f.Call("SendCommand", "01400010 0100 0200 80");
+            bool ok = f.HasRow("014000100100020080");
+            Assert.True(ok, string.Join("|", f.Ui(() => f.Rows.Select(r => r.Status + ":" + (r.Data == null ? "-" : IntercomServerDevice.ToHex(r.Data)) + ":" + r.Info).ToArray())));
+            Assert.True(f.HasRow("015000100100020080"));
+        }
+    }
+}
