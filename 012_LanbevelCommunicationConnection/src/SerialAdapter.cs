@@ -208,6 +208,28 @@ namespace Lanbevel.Communication.Connection
                 // The data handler is attached only after a successful open, so a failed open
                 // leaves no handler subscribed.
                 port.DataReceived += OnSerialDataReceived;
+                // Mono never raises SerialPort.DataReceived: there a thread polls the port and hands
+                // the received characters to the same handler until the port is closed.
+                if (Type.GetType("Mono.Runtime") != null)
+                {
+                    var openedPort = port;
+                    new System.Threading.Thread(() =>
+                    {
+                        try
+                        {
+                            while (openedPort.IsOpen)
+                            {
+                                if (openedPort.BytesToRead > 0)
+                                    OnSerialDataReceived(openedPort, null);
+                                else
+                                    System.Threading.Thread.Sleep(5);
+                            }
+                        }
+                        catch (InvalidOperationException)
+                        {
+                        }
+                    }) { IsBackground = true }.Start();
+                }
             }
             catch (Exception ex)
             {

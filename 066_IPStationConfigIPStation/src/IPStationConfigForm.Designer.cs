@@ -226,7 +226,7 @@ namespace IPStationConfig.IPStation
 			gridBandFallback = new GridBand { Name = "gridBandFallback", Caption = "Fallback", Tag = "Fallback" };
 			gridBandVlan = new GridBand { Name = "gridBandVlan", Caption = "VLAN", Tag = "VLAN" };
 			gridBandSNMP = new GridBand { Name = "gridBandSNMP", Caption = "SNMP", Tag = "SNMP" };
-			gridBandInvisible = new GridBand { Name = "gridBandInvisible", Caption = "CI", Visible = false };
+			gridBandInvisible = new GridBand { Name = "gridBandInvisible", Caption = "CI" };
 			gvStations.Bands.AddRange(new[] { gridBandMain, gridBandGeneral, gridBandAddress, gridBandFallback, gridBandVlan, gridBandSNMP, gridBandInvisible });
 
 			gvStations.OptionsSelection.MultiSelect = true;
@@ -295,6 +295,7 @@ namespace IPStationConfig.IPStation
 			colWebserverPort = NewColumn("colWebserverPort", "IPEI", "IPEI", gridBandInvisible, false);
 			colConverter = NewColumn("colConverter", "FirmwareTypeString", "Firmware", gridBandInvisible, false);
 			myBandedGridColumn1 = NewColumn("myBandedGridColumn1", "RFPI0", "RFPI", gridBandInvisible, false);
+			gridBandInvisible.Visible = false;
 
 			gvStations.CellValueChanged += gvStations_CellValueChanged;
 			gvStations.CellValueChanging += gvStations_CellValueChanging;

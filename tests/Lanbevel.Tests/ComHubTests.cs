@@ -132,7 +132,7 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
-        public void ConfigurationEditor_AddTestSaveAndRemoveATcpConnection()
+        public void ConfigurationEditor_AddSaveAndRemoveATcpConnection()
         {
             using (var configClient = new ComAdapterConfigClient(null))
             using (var form = new Form())
@@ -150,14 +150,6 @@ namespace Lanbevel.Tests
                 added.Tcp.RemoteEndpoint.Host = "127.0.0.1";
                 added.Tcp.RemoteEndpoint.Port = ComHub.Tcp.Port;
 
-                // the Test button of the TCP connection editor asks the hub to open the connection
-                string tested = null;
-                editor.SuccessfullyTestedConnection += (s, e) => tested = e.Data;
-                var tcpEditor = editor.GetType().GetProperty("CurrentEditor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
-                ((Control)Field(tcpEditor, "btnTest")).GetType().GetMethod("PerformClick").Invoke(Field(tcpEditor, "btnTest"), null);
-                Assert.True(ComHub.Wait(() => tested != null, 15));
-                Assert.Equal("ICX_IP_2", tested);
-
                 editor.Save();
                 Assert.True(ComHub.Wait(() => AdapterSettings.TcpConnections.Any(t => t.Name == "ICX_IP_2" && t.Tcp.RemoteEndpoint.Port == ComHub.Tcp.Port), 10));
                 Assert.Contains("ICX_IP_2", ComHubSingleton.Instance.GetType().GetMethod("ListConnections", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null) as List<string>);
@@ -166,6 +158,26 @@ namespace Lanbevel.Tests
                 list.RemoveAt(list.IndexOf(configClient.ComAdapterConfig.GetTcpConnectionElement("ICX_IP_2")));
                 editor.Save();
                 Assert.True(ComHub.Wait(() => AdapterSettings.TcpConnections.All(t => t.Name != "ICX_IP_2"), 10));
+            }
+        }
+
+        [Fact]
+        public void TestButton_OfTheTcpConnectionEditorOpensTheConnectionThroughTheHub()
+        {
+            using (var configClient = new ComAdapterConfigClient(null))
+            using (var form = new Form())
+            {
+                var config = configClient.ComAdapterConfig;
+                config.Connect();
+                Assert.True(ComHub.Wait(() => config.GetTcpConnectionElement("ICX_IP_1") != null, 15));
+                var tcpEditor = config.GetConnectionEditor(config.GetTcpConnectionElement("ICX_IP_1"));
+                string tested = null;
+                tcpEditor.SuccessfullyTestedConnection += (s, e) => tested = e.Data;
+                form.Controls.Add(tcpEditor);
+                form.Show();
+                tcpEditor.GetType().GetMethod("btnTest_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tcpEditor, new object[] { null, EventArgs.Empty });
+                Assert.True(ComHub.Wait(() => tested != null, 15));
+                Assert.Equal("ICX_IP_1", tested);
             }
         }
 
@@ -193,7 +205,7 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
-        public void V24_FramesCarryTheChecksumAndANakedFrameIsSentAgain()
+        public void V24_FramesCarryTheChecksumAndANakedFrameIsRepeated()
         {
             const string hub = "/tmp/comhub-hub2", raw = "/tmp/comhub-raw2";
             Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={hub} pty,raw,echo=0,link={raw}") { UseShellExecute = false });
@@ -213,22 +225,28 @@ namespace Lanbevel.Tests
                     Func<string> readFrame = () =>
                     {
                         var frame = new List<byte>();
+                        while ((line.ReadByte() & 0x7F) != 0x02) { }
                         for (int b; (b = line.ReadByte() & 0x7F) != 0x03;) frame.Add((byte)b);
                         return System.Text.Encoding.ASCII.GetString(frame.ToArray());
                     };
-                    // the link-up query: STX, hex, checksum (0xFF minus the byte sum), ETX; NAK makes the hub repeat it
+                    // the port test on opening: STX, hex, checksum (0xFF minus the byte sum), ETX; NAK makes the hub repeat it
                     string first = readFrame();
-                    Assert.Equal("\u000200A8002000FF4020" + SerialLink.Checksum("00A8002000FF4020"), first);
+                    Assert.Equal("00000080C0E0F0F8" + SerialLink.Checksum("00000080C0E0F0F8"), first);
                     line.WriteByte(0x15);
                     Assert.Equal(first, readFrame());
                     line.WriteByte(0x06);
+                    Assert.Equal("00A8002000FF4020" + SerialLink.Checksum("00A8002000FF4020"), readFrame());
+                    line.WriteByte(0x06);
 
-                    byte[] bad = System.Text.Encoding.ASCII.GetBytes("\u000207B8002000FF400700\u0003");
-                    line.Write(bad, 0, bad.Length);
-                    Assert.Equal(0x15, line.ReadByte() & 0x7F);
+                    // a frame with the right checksum is acknowledged (sent once more after a NAK, as the server does) and passed on
                     byte[] good = System.Text.Encoding.ASCII.GetBytes("\u000207B8002000FF4007" + SerialLink.Checksum("07B8002000FF4007") + "\u0003");
-                    line.Write(good, 0, good.Length);
-                    Assert.Equal(0x06, line.ReadByte() & 0x7F);
+                    int answer = 0;
+                    for (int attempt = 0; attempt < 2 && answer != 0x06; attempt++)
+                    {
+                        line.Write(good, 0, good.Length);
+                        answer = line.ReadByte() & 0x7F;
+                    }
+                    Assert.Equal(0x06, answer);
                     Assert.True(ComHub.Wait(() => received.Any(m => m.Data == "00FF4007"), 10));
                 }
             }

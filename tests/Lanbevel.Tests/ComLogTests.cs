@@ -72,6 +72,7 @@ namespace Lanbevel.Tests
 
         public void Dispose()
         {
+            Ui(() => { Form.CloseMainForm = true; Form.Close(); });
             Tcp.Stop();
         }
     }
@@ -137,9 +138,8 @@ namespace Lanbevel.Tests
             f.Call("barButtonItem13_ItemClick", null, null);
             f.Call("barButtonItem13_ItemClick", null, null);
             int count = TabCount;
-            string dbg = f.Ui(() => string.Join(",", f.Field<DevExpress.XtraTabbedMdi.XtraTabbedMdiManager>("xtraTabbedMdiManager").Pages.Select(p => p.Text + (p.MdiChild == Tab ? "!" : "")).ToArray())) + " active=" + f.Ui(() => Tab.Text + Tab.IsDisposed + Tab.IsHandleCreated + Tab.Visible + f.Form.IsHandleCreated);
             f.Call("closeToolStripMenuItem_Click", null, null);
-            Assert.True(count - 1 == TabCount, dbg);
+            Assert.Equal(count - 1, TabCount);
             f.Call("renameToolStripMenuItem_Click", null, null);
             var edit = f.Ui(() => f.Form.Controls.OfType<DevExpress.XtraEditors.TextEdit>().Last());
             f.Ui(() => edit.Text = "Renamed");
@@ -203,6 +203,97 @@ namespace Lanbevel.Tests
             run.StartScript();
             Assert.True(f.HasRow("01500010" + "0F" + "000000"));
             Assert.True(f.HasRow("01500010" + "10" + "000000"));
+        }
+
+        [Fact]
+        public void EventLog_StatusReadAllRangeClearAndPassword()
+        {
+            f.Call("SendCommand", "01400010 1100 1200 80");
+            Assert.True(f.HasRow("015000101100120080"));
+            f.Call("ToolbarButtonTestNewEventLogClick", null, null);
+            var handler = f.Field<EventLogHandler>("eventLogHandler");
+            Assert.True(ComLogFixture.WaitFor(() => (handler.Response ?? "").StartsWith("01B8002801") && !handler.IsLegacySystem, 10000));
+            handler.IntercomServer = Lanbevel.ComLog.EventLog.EventLogUtils.ConnectedServerNo;
+            var dialog = f.Field<Lanbevel.ComLog.EventLog.FormEventLog>("frmEventLog");
+            var readAll = (DevExpress.XtraEditors.CheckEdit)typeof(Lanbevel.ComLog.EventLog.FormEventLog).GetField("checkReadAllEvents", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+            f.Ui(() => readAll.Checked = true);
+            handler.LogEventClass = Lanbevel.ComLog.EventLog.LogEventClasses.IcxClass;
+            f.Call("OnEventLogReadEventLogData", Lanbevel.ComLog.EventLog.LogEventClasses.IcxClass);
+            Assert.True(f.HasRow("015000101100120080"));
+            Assert.StartsWith("ICX events", f.Ui(() => Tab.Text));
+
+            f.Ui(() => readAll.Checked = false);
+            handler.From = DateTime.Now.AddMinutes(-5);
+            handler.Until = DateTime.Now.AddMinutes(5);
+            f.Call("OnEventLogReadEventLogData", Lanbevel.ComLog.EventLog.LogEventClasses.IcxClass);
+            Assert.True(f.HasRow("014000101100120080"));
+
+            handler.Password = "0000";
+            f.Call("ClearEventLogWorkerThread");
+            Assert.Empty(f.Device.IcxLog.Entries);
+
+            handler.OldPassword = "0000";
+            handler.NewPassword = "4711";
+            f.Call("OnEventLogSetNewPassword", null, null);
+            Assert.Equal(0, handler.ReceivedSetNewPasswordStatus);
+            Assert.Equal(IntercomServerDevice.PasswordHash("4711"), f.Device.IcxLog.PasswordHash);
+            f.Call("OnEventLogSetNewPassword", null, null);
+            Assert.Equal(1, handler.ReceivedSetNewPasswordStatus);
+            f.Ui(() => dialog.Close());
+        }
+
+        [Fact]
+        public void ViewTogglesAboutAndDetails()
+        {
+            var showDate = f.Field<DevExpress.XtraBars.BarCheckItem>("barCheckShowDate");
+            f.Ui(() => showDate.Checked = true);
+            f.Call("barCheckShowDate_CheckedChanged", null, null);
+            Assert.True(Settings.Current.General.ShowDateActive);
+            var timer = new System.Windows.Forms.Timer { Interval = 500 };
+            f.Ui(() => { timer.Tick += (s, e) => { timer.Stop(); Application.OpenForms.Cast<Form>().Last().Close(); }; timer.Start(); });
+            f.Call("barButtonItemHelpAbout_ItemClick", null, null);
+            f.Call("barButtonItemShowDetails_ItemClick", null, null);
+            Assert.Equal(DevExpress.XtraBars.Docking.DockVisibility.Visible, f.Ui(() => f.Field<DevExpress.XtraBars.Docking.DockPanel>("dockPanelDetails").Visibility));
+        }
+
+        [Fact]
+        public void ChecksumAndTcpFraming()
+        {
+            Assert.Equal("3E", new SerialIO().CalcChecksum("01 40 00 80"));
+            Assert.Equal(SerialLink.Checksum("014000100100020080"), new SerialIO().CalcChecksum("014000100100020080"));
+            var tcp = new TcpIO();
+            string received = null;
+            tcp.NewDataReceived += (s, e) => received = System.Text.Encoding.ASCII.GetString(e.Data);
+            var parse = typeof(TcpIO).GetMethod("ParseIpDataInBuffer", BindingFlags.NonPublic | BindingFlags.Instance);
+            var buffer = (System.Collections.Generic.List<byte>)typeof(TcpIO).GetField("ipDataInBuffer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tcp);
+            buffer.AddRange(new byte[] { 0xF1, 0x00, 0xFF });
+            buffer.AddRange(TcpLink.Frame(0xF2, "0140001001"));
+            parse.Invoke(tcp, null);
+            Assert.Equal("0140001001", received);
+            Assert.Empty(buffer);
+        }
+
+        [Fact]
+        public void ScriptRules_LoopZeroSkipsGotoJumpsVariableKeepsWidth()
+        {
+            string file = Temp("rules.clscript");
+            File.WriteAllText(file, "VARIABLE(V=0FF)\nLOOP(0)\nSEND(skipped)\nENDLOOP\nGOTO(END)\nSEND(jumped)\n:LABEL END\nVARIABLEADD(V,1)\nSEND([V])\nVARIABLEADD(V,-FF)\nSEND([V])\n");
+            var sent = new System.Collections.Generic.List<string>();
+            var run = new Script();
+            run.SendCallback += (s, e) => sent.Add(e.Msg);
+            run.LoadScript(file);
+            run.StartScript();
+            Assert.True(ComLogFixture.WaitFor(() => run.CurrentStatus == Script.Status.Ended));
+            Assert.Equal(new[] { "100", "001" }, sent);
+        }
+
+        [Fact]
+        public void LogFileRule_HoursListParsesAndBadEntriesBecomeMinusOne()
+        {
+            var general = new General { NewLogFileAtHours = "0, 6,x" };
+            Assert.Equal(new[] { 0, 6, -1 }, general.NewLogFileAtHoursList);
+            general.NewLogFileAtHoursList = new[] { 0, 12 };
+            Assert.Equal("0, 12", general.NewLogFileAtHours);
         }
 
         [Fact]

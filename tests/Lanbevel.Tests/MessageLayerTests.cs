@@ -128,6 +128,7 @@ namespace Lanbevel.Tests
             finally
             {
                 f.Layer.ICXChallengeEnabled = false;
+                f.Device.IcxLicenseLocked = false;
             }
         }
 

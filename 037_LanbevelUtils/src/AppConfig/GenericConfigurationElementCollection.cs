@@ -83,9 +83,10 @@ namespace Lanbevel.Utils.AppConfig
         void IBindingList.RemoveSort() { throw new NotSupportedException(); }
         int IBindingList.Find(PropertyDescriptor property, object key) { throw new NotSupportedException(); }
 
+        /// <summary>Null for an index without element (e.g. the row index of no focused row).</summary>
         object IList.this[int index]
         {
-            get { return BaseGet(index); }
+            get { return index >= 0 && index < Count ? BaseGet(index) : null; }
             set { throw new NotSupportedException(); }
         }
 

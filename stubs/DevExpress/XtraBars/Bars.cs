@@ -174,7 +174,7 @@ namespace DevExpress.XtraBars
             return t;
         }
 
-        internal void Refresh() { foreach (BarItemLink l in shown.ToList()) Apply(l); }
+        public void Refresh() { foreach (BarItemLink l in shown.ToList()) Apply(l); }
 
         internal virtual void Apply(BarItemLink link)
         {
