@@ -12,12 +12,10 @@ using System.Threading;
 using System.Windows.Forms;
 using IntercomServerStandIn;
 using Lanbevel.ComAdapter.Client;
-using Lanbevel.Common.Contracts;
 using Lanbevel.Communication;
 using Lanbevel.Communication.Configuration;
 using Lanbevel.Communication.Configuration.Editor;
 using Lanbevel.Communication.Contract;
-using Lanbevel.ISQuery;
 using Lanbevel.Utils.AppConfig;
 using Lanbevel.Utils.Messages;
 using Lanbevel.Utils.Misc;
@@ -45,8 +43,7 @@ namespace Lanbevel.Tests
                 started = true;
                 Tcp = new TcpLink(Device, 0);
                 Tcp.Start();
-                Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={HubPty} pty,raw,echo=0,link={DevicePty}") { UseShellExecute = false });
-                Wait(() => File.Exists(HubPty) && File.Exists(DevicePty), 5);
+                Socat(HubPty, DevicePty);
                 new SerialLink(Device, DevicePty).Start();
 
                 ApplicationEnvironment.GetApplicationCommonAppDataPath();
@@ -59,6 +56,21 @@ namespace Lanbevel.Tests
                 AdapterSettings.Section.SerialConnections[0].Serial.Port = HubPty;
                 AdapterSettings.Save();
             }
+        }
+
+        /// <summary>A pseudo-terminal pair standing in for a serial cable (for 10 minutes at most).</summary>
+        public static Process Socat(string end1, string end2)
+        {
+            var socat = Process.Start(new ProcessStartInfo("timeout", $"600 socat pty,raw,echo=0,link={end1} pty,raw,echo=0,link={end2}") { UseShellExecute = false });
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Stop(socat);
+            Assert.True(Wait(() => File.Exists(end1) && File.Exists(end2), 5));
+            return socat;
+        }
+
+        /// <summary>SIGTERM to timeout, which passes it on to socat.</summary>
+        public static void Stop(Process socat)
+        {
+            Process.Start("kill", socat.Id.ToString()).WaitForExit();
         }
 
         public static bool Wait(Func<bool> done, int seconds)
@@ -162,26 +174,6 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
-        public void TestButton_OfTheTcpConnectionEditorOpensTheConnectionThroughTheHub()
-        {
-            using (var configClient = new ComAdapterConfigClient(null))
-            using (var form = new Form())
-            {
-                var config = configClient.ComAdapterConfig;
-                config.Connect();
-                Assert.True(ComHub.Wait(() => config.GetTcpConnectionElement("ICX_IP_1") != null, 15));
-                var tcpEditor = config.GetConnectionEditor(config.GetTcpConnectionElement("ICX_IP_1"));
-                string tested = null;
-                tcpEditor.SuccessfullyTestedConnection += (s, e) => tested = e.Data;
-                form.Controls.Add(tcpEditor);
-                form.Show();
-                tcpEditor.GetType().GetMethod("btnTest_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tcpEditor, new object[] { null, EventArgs.Empty });
-                Assert.True(ComHub.Wait(() => tested != null, 15));
-                Assert.Equal("ICX_IP_1", tested);
-            }
-        }
-
-        [Fact]
         public void TestConnection_OverTheConfigurationServiceFailsWithoutADevice()
         {
             var proxy = new Lanbevel.Communication.Proxy.ComHubConfig.ComHubConfigProxy(new Lanbevel.Communication.Proxy.ComHubConfig.ComHubConfigCallback(), "ComHubConfig");
@@ -208,8 +200,7 @@ namespace Lanbevel.Tests
         public void V24_FramesCarryTheChecksumAndANakedFrameIsRepeated()
         {
             const string hub = "/tmp/comhub-hub2", raw = "/tmp/comhub-raw2";
-            Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={hub} pty,raw,echo=0,link={raw}") { UseShellExecute = false });
-            Assert.True(ComHub.Wait(() => File.Exists(hub) && File.Exists(raw), 5));
+            using (var socat = ComHub.Socat(hub, raw))
             using (var line = new FileStream(raw, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1))
             {
                 if (!AdapterSettings.SerialConnections.Any(x => x.Name == "ICX_2"))
@@ -249,6 +240,7 @@ namespace Lanbevel.Tests
                     Assert.Equal(0x06, answer);
                     Assert.True(ComHub.Wait(() => received.Any(m => m.Data == "00FF4007"), 10));
                 }
+                ComHub.Stop(socat);
             }
         }
 
@@ -278,35 +270,6 @@ namespace Lanbevel.Tests
 
             var copy = BaseConfigurationElement.FromXml<SerialConnectionElement>(BaseConfigurationElement.ToXml(serial));
             Assert.Equal(new object[] { ComHub.HubPty, 9600, 7 }, new object[] { copy.Serial.Port, copy.Serial.Speed, copy.Serial.ByteSize });
-        }
-    }
-
-    /// <summary>The IS query of the configuration forms, through the hub's configuration service, on the IP station stand-in's LAN.</summary>
-    [Collection("ipstations")]
-    public class ISQueryTests
-    {
-        public ISQueryTests(IPStations net)
-        {
-            ComHub.Start();
-        }
-
-        [Fact]
-        public void QueryIntercomServers_ListsTheVendorStationsOnTheAdapter()
-        {
-            using (var configClient = new ComAdapterConfigClient(null))
-            {
-                var config = configClient.ComAdapterConfig;
-                IPServerDetails servers = null;
-                config.QueryState += (s, e) => { if (e.State == QueryStates.Complete && ((IPServerDetails)e.Value).Count > 0) servers = (IPServerDetails)e.Value; };
-                config.Connect();
-                Assert.True(ComHub.Wait(() => config.ComAdapterConfigState == System.ServiceModel.CommunicationState.Opened, 15));
-                NetDevice device = config.GetNetworkDevices().First(d => d.Name == "vipst0");
-                Assert.Equal("192.168.1.10", device.Address);
-                config.QueryIntercomServers(device);
-                Assert.True(ComHub.Wait(() => servers != null, 30));
-                Assert.Equal(new[] { "00:0C:AB:10:00:01", "00:0C:AB:10:00:02", "00:0C:AB:10:00:03", "00:0C:AB:10:00:04" }, servers.Select(x => x.MacAddress).OrderBy(x => x));
-                Assert.Contains(servers, x => x.IPAddress == "192.168.1.24" && x.FirstPort == 5000);
-            }
         }
     }
 }

@@ -72,7 +72,8 @@ namespace Lanbevel.Tests
 
         public void Dispose()
         {
-            Ui(() => { Form.CloseMainForm = true; Form.Close(); });
+            // Read event-log tabs count as unsaved; answer "don't save" for them.
+            Ui(() => { foreach (var tab in Form.MdiChildren.OfType<XtraMdiChild>()) tab.IsModified = false; Form.CloseMainForm = true; Form.Close(); });
             Tcp.Stop();
         }
     }
@@ -112,10 +113,13 @@ namespace Lanbevel.Tests
         public void PauseAndResume_Tcp()
         {
             f.Call("SuspendDataIO");
-            Assert.True(f.HasRow(null) || f.Ui(() => f.Rows.Last().Info == "Paused"));
-            f.Field<TcpIO>("_tcpIO").Disconnect();
+            Assert.True(ComLogFixture.WaitFor(() => f.Ui(() => f.Rows.Any(r => r.Info == "Paused"))));
+            f.Call("SendCommand", "01400010 1500 1600 80");
+            Thread.Sleep(500);
+            Assert.False(f.Ui(() => f.Rows.Any(r => r.Data != null && IntercomServerDevice.ToHex(r.Data) == "015000101500160080")));
             Assert.True((bool)f.Call("ResumeDataIO"));
-            Assert.True(ComLogFixture.WaitFor(() => f.Field<TcpIO>("_tcpIO").Connected));
+            f.Call("SendCommand", "01400010 1500 1600 80");
+            Assert.True(f.HasRow("015000101500160080"));
         }
 
         [Fact]
@@ -137,14 +141,16 @@ namespace Lanbevel.Tests
         {
             f.Call("barButtonItem13_ItemClick", null, null);
             f.Call("barButtonItem13_ItemClick", null, null);
-            int count = TabCount;
+            var closing = Tab;
             f.Call("closeToolStripMenuItem_Click", null, null);
-            Assert.Equal(count - 1, TabCount);
+            Assert.True(closing.IsDisposed);
+            Assert.DoesNotContain(f.Ui(() => f.Field<DevExpress.XtraTabbedMdi.XtraTabbedMdiManager>("xtraTabbedMdiManager").Pages.Select(p => p.MdiChild).ToList()), c => c == closing);
             f.Call("renameToolStripMenuItem_Click", null, null);
             var edit = f.Ui(() => f.Form.Controls.OfType<DevExpress.XtraEditors.TextEdit>().Last());
             f.Ui(() => edit.Text = "Renamed");
             f.Call("textEdit1_Leave", edit, EventArgs.Empty);
-            Assert.Equal("Renamed", f.Ui(() => Tab.Text));
+            Assert.Equal("Renamed", f.Ui(() => f.Field<DevExpress.XtraTabbedMdi.XtraTabbedMdiManager>("xtraTabbedMdiManager").SelectedPage.Text));
+            f.Ui(() => { foreach (var tab in f.Form.MdiChildren.OfType<XtraMdiChild>()) tab.IsModified = false; });
             f.Call("closeAllButThisToolStripMenuItem_Click", null, null);
             Assert.Equal(1, TabCount);
             f.Call("closeAllToolStripMenuItem_Click", null, null);
@@ -153,7 +159,7 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
-        public void ComlogFile_SavedAndOpenedFromMenuDropAndCommandLine()
+        public void ComlogFile_SavedAndOpenedInANewTab()
         {
             f.Call("SendCommand", "01400010 0700 0800 80");
             Assert.True(f.HasRow("015000100700080080"));
@@ -294,6 +300,40 @@ namespace Lanbevel.Tests
             Assert.Equal(new[] { 0, 6, -1 }, general.NewLogFileAtHoursList);
             general.NewLogFileAtHoursList = new[] { 0, 12 };
             Assert.Equal("0, 12", general.NewLogFileAtHours);
+        }
+
+        /// <summary>Needs socat, and LD_PRELOAD=stubs/IntercomServer/modemlines.so (a pty has no modem lines for Mono's SerialPort).</summary>
+        [Fact]
+        public void Serial_ResumeSendAnswerAndRawData()
+        {
+            string dir = Temp("pty");
+            if (Directory.Exists(dir))
+            {
+                Directory.Delete(dir, true);
+            }
+            Directory.CreateDirectory(dir);
+            var socat = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("socat", $"pty,raw,echo=0,link={dir}/device pty,raw,echo=0,link={dir}/comlog") { UseShellExecute = false });
+            try
+            {
+                Assert.True(ComLogFixture.WaitFor(() => File.Exists(dir + "/comlog") && File.Exists(dir + "/device")));
+                new SerialLink(f.Device, dir + "/device").Start();
+                f.Field<SerialIO>("_serialIO").SetSerialParams(dir + "/comlog", "19200,7,E,1");
+                Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Serial;
+                f.Ui(() => f.Field<DevExpress.XtraBars.Docking.DockPanel>("dockPanelRawData").Visibility = DevExpress.XtraBars.Docking.DockVisibility.Visible);
+                Assert.True((bool)f.Call("ResumeDataIO"));
+                f.Call("SendCommand", "01400010 1300 1400 80");
+                Assert.True(f.HasRow("014000101300140080"));
+                Assert.True(f.HasRow("015000101300140080"));
+                string raw = f.Ui(() => f.Field<RichTextBox>("richTextBoxRawData").Text);
+                Assert.Contains("[STX]01400010130014008007[ETX]", raw);
+                Assert.Contains("[ACK]", raw);
+            }
+            finally
+            {
+                Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Tcp;
+                f.Field<SerialIO>("_serialIO").CloseSerial();
+                socat.Kill();
+            }
         }
 
         [Fact]

@@ -54,7 +54,7 @@ namespace Lanbevel.Tests
 
         public void Dispose()
         {
-            Ui(() => Form.Close());
+            if (Form.IsHandleCreated) Ui(() => Form.Close());
             ui.Join(5000);
         }
 
@@ -62,7 +62,11 @@ namespace Lanbevel.Tests
         {
             foreach (Form d in Application.OpenForms.Cast<Form>().Where(d => d != Form && d.Visible).ToList())
             {
-                if (!Answers.TryDequeue(out string a)) return;
+                if (!Answers.TryDequeue(out string a))
+                {
+                    d.Close(); // an unexpected dialog: the test then fails on what it checks
+                    continue;
+                }
                 List<Control> all = Flatten(d).ToList();
                 if (d is SetPasswordForm)
                 {
@@ -110,69 +114,67 @@ namespace Lanbevel.Tests
     }
 
     [Collection("ipstations")]
-    public class IPStationConfigTests
+    public class IPStationConfigTests : IClassFixture<ConfigForm>
     {
         const string S1 = "00:0C:AB:10:00:01", S2 = "00:0C:AB:10:00:02", S3 = "00:0C:AB:10:00:03", S4 = "00:0C:AB:10:00:04";
 
-        public IPStationConfigTests(IPStations net) { }
+        // one form for all tests: a second form's window does not outlive the first one's message loop under Mono
+        private readonly ConfigForm c;
+
+        public IPStationConfigTests(IPStations net, ConfigForm form)
+        {
+            c = form;
+            while (c.Answers.TryDequeue(out _)) { }
+        }
 
         private static string Temp(string name) => Path.Combine(Path.GetTempPath(), "ipsc-test-" + name);
 
         [Fact]
         public void ChooseAdapterAndScan_ListsTheVendorStationsWithTheirSettings()
         {
-            using (var c = new ConfigForm())
-            {
-                Assert.Equal(NetStatusE.Ok, c.Get<NetStatusE>("_NetStatus"));
-                c.Scan();
-                Assert.Equal(new[] { S1, S2, S3, S4 }, c.Rows.Select(s => s.MacAddress).OrderBy(m => m));
-                Assert.All(c.Rows.Where(s => s.PasswordMatches), s => Assert.Equal("255.255.255.0", s.SubnetMask));
-            }
+            Assert.Equal(NetStatusE.Ok, c.Get<NetStatusE>("_NetStatus"));
+            c.Scan();
+            Assert.Equal(new[] { S1, S2, S3, S4 }, c.Rows.Select(s => s.MacAddress).OrderBy(m => m));
+            Assert.All(c.Rows.Where(s => s.PasswordMatches), s => Assert.Equal("255.255.255.0", s.SubnetMask));
         }
 
         [Fact]
         public void DefaultValueButtons_FillTheSelectedRows_AndUndoRestoresACell()
         {
-            using (var c = new ConfigForm())
-            {
-                c.Scan();
-                string oldIp = c.Rows[c.Row(S4)].IPAddress;
-                c.Select(S1, S4);
-                c.Type("tbDefaultIP", "10.0.0.50");
-                c.Type("tbDefaultSubnet", "255.255.0.0");
-                c.Type("tbDefaultRouterIP", "10.0.0.1");
-                c.Type("tbDefaultCallNr", "1{ip4}");
-                c.Type("tbDefaultDesc", "Box {n:000}");
-                foreach (string b in new[] { "btSetDefaultIP", "btSetDefaultSubnet", "btSetDefaultRouterIP", "btSetDefaultCallNr", "btSetDefaultDesc" }) c.Press(b);
-                Station s1 = c.Rows[c.Row(S1)], s4 = c.Rows[c.Row(S4)];
-                Assert.Equal(new[] { "10.0.0.50", "10.0.0.51" }, new[] { s1.IPAddress, s4.IPAddress });
-                Assert.Equal(new[] { "255.255.0.0", "10.0.0.1", "151", "Box 101" }, new[] { s4.SubnetMask, s4.RouterIP, s4.CallNr, s4.Description });
-                Assert.True((bool)c.Call("IsStationParamModified", c.Row(S4)));
+            c.Scan();
+            string oldIp = c.Rows[c.Row(S4)].IPAddress;
+            c.Select(S1, S4);
+            c.Type("tbDefaultIP", "10.0.0.50");
+            c.Type("tbDefaultSubnet", "255.255.0.0");
+            c.Type("tbDefaultRouterIP", "10.0.0.1");
+            c.Type("tbDefaultCallNr", "1{ip4}");
+            c.Type("tbDefaultDesc", "Box {n:000}");
+            foreach (string b in new[] { "btSetDefaultIP", "btSetDefaultSubnet", "btSetDefaultRouterIP", "btSetDefaultCallNr", "btSetDefaultDesc" }) c.Press(b);
+            Station s1 = c.Rows[c.Row(S1)], s4 = c.Rows[c.Row(S4)];
+            Assert.Equal(new[] { "10.0.0.50", "10.0.0.51" }, new[] { s1.IPAddress, s4.IPAddress });
+            Assert.Equal(new[] { "255.255.0.0", "10.0.0.1", "151", "Box 101" }, new[] { s4.SubnetMask, s4.RouterIP, s4.CallNr, s4.Description });
+            Assert.True((bool)c.Call("IsStationParamModified", c.Row(S4)));
 
-                // Ctrl+Z in the IP cell of the focused row
-                c.Ui(() =>
-                {
-                    c.View.FocusedRowHandle = c.Row(S4);
-                    c.View.FocusedColumn = c.Get<DevExpress.XtraGrid.Columns.GridColumn>("colIpAddress");
-                    c.Call("gvStations_KeyDown", c.View, new KeyEventArgs(Keys.Control | Keys.Z));
-                });
-                Assert.Equal(oldIp, c.Rows[c.Row(S4)].IPAddress);
-            }
+            // Ctrl+Z in the IP cell of the focused row
+            c.Ui(() =>
+            {
+                c.View.FocusedRowHandle = c.Row(S4);
+                c.View.FocusedColumn = c.Get<DevExpress.XtraGrid.Columns.GridColumn>("colIpAddress");
+                c.Call("gvStations_KeyDown", c.View, new KeyEventArgs(Keys.Control | Keys.Z));
+            });
+            Assert.Equal(oldIp, c.Rows[c.Row(S4)].IPAddress);
         }
 
         [Fact]
         public void PortPreset_IsClampedToAPort_AndTextIsRefused()
         {
-            using (var c = new ConfigForm())
-            {
-                var e = new CancelEventArgs();
-                c.Type("tbDefaultFirstPort", "70000");
-                c.Ui(() => c.Call("tbDefaultFirstPort_Validating", null, e));
-                Assert.Equal(new object[] { "65535", false }, new object[] { c.Get<TextEdit>("tbDefaultFirstPort").Text, e.Cancel });
-                c.Type("tbDefaultFirstPort", "port");
-                c.Ui(() => c.Call("tbDefaultFirstPort_Validating", null, e));
-                Assert.True(e.Cancel);
-            }
+            var e = new CancelEventArgs();
+            c.Type("tbDefaultFirstPort", "70000");
+            c.Ui(() => c.Call("tbDefaultFirstPort_Validating", null, e));
+            Assert.Equal(new object[] { "65535", false }, new object[] { c.Get<TextEdit>("tbDefaultFirstPort").Text, e.Cancel });
+            c.Type("tbDefaultFirstPort", "port");
+            c.Ui(() => c.Call("tbDefaultFirstPort_Validating", null, e));
+            Assert.True(e.Cancel);
         }
 
         [Theory]
@@ -180,131 +182,113 @@ namespace Lanbevel.Tests
         [InlineData("popMwsSelected", S1)]
         public void WriteSettings_WritesOnlyTheChosenStations_AndTheyAreReadBack(string writeType, string selected)
         {
-            using (var c = new ConfigForm())
-            {
-                c.Scan();
-                int port = c.Rows[c.Row(S1)].FirstPort + 1;
-                c.Select(S1);
-                c.Type("tbDefaultFirstPort", port.ToString());
-                c.Press("btSetDefaultFirstPort");
-                if (selected != null) c.Select(selected);
-                c.Click(writeType + "_ItemClick");
-                c.Click("bbiWriteSettings_ItemClick");
-                IPStations.WaitFor(() => c.Rows[c.Row(S1)].Status == Station.StatusE.Success, 20);
-                Assert.Equal(Station.StatusE.Success, c.Rows[c.Row(S1)].Status);
-                Assert.NotEqual(Station.StatusE.Success, c.Rows[c.Row(S2)].Status);
+            c.Scan();
+            int port = c.Rows[c.Row(S1)].FirstPort + 1;
+            c.Select(S1);
+            c.Type("tbDefaultFirstPort", port.ToString());
+            c.Press("btSetDefaultFirstPort");
+            if (selected != null) c.Select(selected);
+            c.Click(writeType + "_ItemClick");
+            c.Click("bbiWriteSettings_ItemClick");
+            IPStations.WaitFor(() => c.Rows[c.Row(S1)].Status == Station.StatusE.Success, 20);
+            Assert.Equal(Station.StatusE.Success, c.Rows[c.Row(S1)].Status);
+            Assert.NotEqual(Station.StatusE.Success, c.Rows[c.Row(S2)].Status);
 
-                c.Scan();
-                Assert.Equal(port, c.Rows[c.Row(S1)].FirstPort);
-            }
+            c.Scan();
+            Assert.Equal(port, c.Rows[c.Row(S1)].FirstPort);
         }
 
         [Fact]
         public void WriteAll_RefusesStationsWhoseSettingsWereNotRead()
         {
-            using (var c = new ConfigForm())
-            {
-                c.Scan();
-                c.Rows[c.Row(S1)].SettingsRead = false;
-                c.Answers.Enqueue("OK");
-                c.Click("popMwsAll_ItemClick");
-                c.Click("bbiWriteSettings_ItemClick");
-                Thread.Sleep(2000);
-                Assert.DoesNotContain(c.Rows, s => s.Status == Station.StatusE.Success);
-                Assert.True(c.Answers.IsEmpty);
-            }
+            c.Scan();
+            c.Rows[c.Row(S1)].SettingsRead = false;
+            c.Answers.Enqueue("OK");
+            c.Click("popMwsAll_ItemClick");
+            c.Click("bbiWriteSettings_ItemClick");
+            Thread.Sleep(2000);
+            Assert.DoesNotContain(c.Rows, s => s.Status == Station.StatusE.Success);
+            Assert.True(c.Answers.IsEmpty);
         }
 
         [Fact]
         public void SetPassword_LocksTheStation_AndFactoryResetRestoresIt()
         {
-            using (var c = new ConfigForm())
-            {
-                c.Scan();
-                c.Select(S3);
-                c.Answers.Enqueue("geheim");
-                c.Click("bbiSetPassword_ItemClick");
-                c.Scan();
-                Assert.False(c.Rows[c.Row(S3)].PasswordMatches);
+            c.Scan();
+            c.Select(S3);
+            c.Answers.Enqueue("geheim");
+            c.Click("bbiSetPassword_ItemClick");
+            c.Scan();
+            Assert.False(c.Rows[c.Row(S3)].PasswordMatches);
 
-                c.Select(S3);
-                c.Answers.Enqueue("Yes");
-                c.Click("bbiSetFactoryDefault_ItemClick");
-                IPStations.WaitFor(() => c.Rows[c.Row(S3)].Status == Station.StatusE.Success, 10);
-                c.Scan();
-                Station s3 = c.Rows[c.Row(S3)];
-                Assert.Equal(new object[] { true, "192.168.1.21" }, new object[] { s3.PasswordMatches, s3.IPAddress });
-            }
+            c.Select(S3);
+            c.Answers.Enqueue("Yes");
+            c.Click("bbiSetFactoryDefault_ItemClick");
+            IPStations.WaitFor(() => c.Rows[c.Row(S3)].Status == Station.StatusE.Success, 10);
+            c.Scan();
+            Station s3 = c.Rows[c.Row(S3)];
+            Assert.Equal(new object[] { true, "192.168.1.21" }, new object[] { s3.PasswordMatches, s3.IPAddress });
         }
 
         [Fact]
         public void StationListFiles_SaveEncryptsPasswords_LoadMergeAndRecentFiles()
         {
             string file = Temp("list.xml");
-            using (var c = new ConfigForm())
-            {
-                c.Scan();
-                c.Rows[c.Row(S1)].Password = "pw-in-file";
-                c.Answers.Enqueue(file);
-                c.Click("bbiSave_ItemClick");
-                Assert.Contains("EncryptedData", File.ReadAllText(file));
-                Assert.DoesNotContain("pw-in-file", File.ReadAllText(file));
+            c.Scan();
+            c.Rows[c.Row(S1)].Password = "pw-in-file";
+            c.Answers.Enqueue(file);
+            c.Click("bbiSave_ItemClick");
+            Assert.Contains("EncryptedData", File.ReadAllText(file));
+            Assert.DoesNotContain("pw-in-file", File.ReadAllText(file));
 
-                c.Click("btnClearSettings_ItemClick");
-                Assert.Empty(c.Rows);
-                c.Answers.Enqueue(file);
-                c.Click("bbiLoad_ItemClick");
-                Assert.Equal(4, c.Rows.Count);
-                Assert.Equal("pw-in-file", c.Rows[c.Row(S1)].Password);
-                Assert.Equal(file, Global.Settings.MruRecentSettings.Entries[0].FileName);
+            c.Click("btnClearSettings_ItemClick");
+            Assert.Empty(c.Rows);
+            c.Answers.Enqueue(file);
+            c.Click("bbiLoad_ItemClick");
+            Assert.Equal(4, c.Rows.Count);
+            Assert.Equal("pw-in-file", c.Rows[c.Row(S1)].Password);
+            Assert.Equal(file, Global.Settings.MruRecentSettings.Entries[0].FileName);
 
-                c.Answers.Enqueue(file);
-                c.Answers.Enqueue("Yes");
-                c.Click("bbiLoad_ItemClick");
-                Assert.Equal(4, c.Rows.Count);
-            }
+            c.Answers.Enqueue(file);
+            c.Answers.Enqueue("Yes");
+            c.Click("bbiLoad_ItemClick");
+            Assert.Equal(4, c.Rows.Count);
         }
 
         [Fact]
         public void Export_WritesTheGridAsTextHtmlAndExcel()
         {
-            using (var c = new ConfigForm())
+            c.Scan();
+            foreach (string kind in new[] { "TXT", "HTML", "EXCEL" })
             {
-                c.Scan();
-                foreach (string kind in new[] { "TXT", "HTML", "EXCEL" })
-                {
-                    string file = Temp("export." + kind);
-                    c.Answers.Enqueue(file);
-                    c.Click("btnto" + kind + "_ItemClick");
-                    Assert.Contains(S1, File.ReadAllText(file));
-                }
+                string file = Temp("export." + kind);
+                c.Answers.Enqueue(file);
+                c.Click("btnto" + kind + "_ItemClick");
+                Assert.Contains(S1, File.ReadAllText(file));
             }
         }
 
         [Fact]
         public void DownloadFirmware_SendsTheFileToTheSelectedStation()
         {
-            // a GEH file of 16 lines of 16 bytes; its second line is skipped by the reader
+            // a GEH file of 16 lines of 16 bytes (line 0xC0 all zero); its second line is skipped by the reader
             var lines = new List<string>();
             for (int a = 0; a < 0x100; a += 0x10)
             {
                 byte[] line = new byte[21];
                 line[2] = (byte)a;
-                for (int i = 0; i < 16; i++) line[4 + i] = (byte)(a + i);
+                for (int i = 0; i < 16; i++) line[4 + i] = (byte)(a == 0xC0 ? 0 : a + i);
                 line[20] = (byte)-line.Take(20).Sum(b => b);
                 lines.Add(":" + BitConverter.ToString(line).Replace("-", ""));
                 if (a == 0) lines.Add(":00");
             }
             lines.Add(":00000001FF");
             File.WriteAllLines(Temp("fw.geh"), lines);
-            using (var c = new ConfigForm())
-            {
-                c.Scan();
-                c.Select(S1);
-                c.Ui(() => c.Call("DownloadFirmware", Temp("fw.geh")));
-                IPStations.WaitFor(() => File.ReadAllText("/tmp/ipstation.log").Contains("00:0c:ab:10:00:01 restart"), 20);
-                Assert.Contains("00:0c:ab:10:00:01 restart (firmware 256 bytes)", File.ReadAllText("/tmp/ipstation.log"));
-            }
+            c.Scan();
+            c.Select(S1);
+            c.Ui(() => c.Call("DownloadFirmware", Temp("fw.geh")));
+            IPStations.WaitFor(() => File.ReadAllText("/tmp/ipstation.log").Contains("00:0c:ab:10:00:01 restart"), 20);
+            Assert.Contains("00:0c:ab:10:00:01 restart (firmware 256 bytes)", File.ReadAllText("/tmp/ipstation.log"));
         }
     }
 }

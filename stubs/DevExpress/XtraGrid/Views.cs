@@ -387,6 +387,8 @@ namespace DevExpress.XtraGrid.Views.Base
             rebuilding = true;
             try
             {
+                // Rows need a column (Mono throws where .NET adds one): a hidden one stands in until the view's columns come.
+                if (grid.ColumnCount == 0) grid.Columns.Add(new DataGridViewTextBoxColumn { Visible = false });
                 if (grid.RowCount != rows.Count) grid.RowCount = rows.Count;
                 grid.ClearSelection();
                 if (focusedIndex >= 0) SetFocusedRow(GetRowHandle(focusedIndex));

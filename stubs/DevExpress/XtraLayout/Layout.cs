@@ -143,10 +143,17 @@ namespace DevExpress.XtraLayout
             }
         }
 
+        int pendingTabPageIndex = -1;
+
+        /// <summary>The designer may set it before the pages are added: it then takes effect at layout.</summary>
         public int SelectedTabPageIndex
         {
-            get { return TabPages.IndexOf(SelectedTabPage); }
-            set { SelectedTabPage = TabPages[value] as LayoutGroup; }
+            get { return SelectedTabPage != null ? TabPages.IndexOf(SelectedTabPage) : pendingTabPageIndex; }
+            set
+            {
+                if (value < TabPages.Count) SelectedTabPage = TabPages[value] as LayoutGroup;
+                else pendingTabPageIndex = value;
+            }
         }
     }
 
