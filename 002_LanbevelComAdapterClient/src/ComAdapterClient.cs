@@ -494,7 +494,8 @@ namespace Lanbevel.ComAdapter.Client
             {
                 // need internal endpoint
                 isInternal = true;
-                ComHubSingleton.Instance.InternalAddressSuffix = internalAddressSuffix;
+                // Mono has no net.pipe: the in-process hub keeps its net.tcp default service endpoints.
+                ////ComHubSingleton.Instance.InternalAddressSuffix = internalAddressSuffix;
                 ServiceModelProperties.InternalAddressSuffix = internalAddressSuffix;
                 ComHubSingleton.Instance.DisableIcxLoggingToReporter = true;
             }

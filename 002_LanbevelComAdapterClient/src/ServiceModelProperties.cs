@@ -107,9 +107,8 @@ namespace Lanbevel.ComAdapter.Client
                     DefaultComAdapterAddress,
                     ComAdapterClientEndpointName);
 
-                var namedPipeComAdapterAddress = string.IsNullOrEmpty(InternalAddressSuffix)
-                    ? NamedPipeComAdapterAddress
-                    : string.Format("{0}_{1}", NamedPipeComAdapterAddress, InternalAddressSuffix);
+                // Mono has no net.pipe: the internal endpoint reaches the in-process hub on its net.tcp default.
+                var namedPipeComAdapterAddress = DefaultComAdapterAddress;
                 addressChanged |= SectionGroupUtils.AddOrUpgradeClientEndpointConfiguration(
                     sectionGroup,
                     typeof(IComHubV03).FullName,

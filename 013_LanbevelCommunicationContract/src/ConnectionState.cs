@@ -12,11 +12,12 @@ namespace Lanbevel.Communication.Contract
        Disposing,
        // states of a hub connection to the intercom server (ComHubConnection)
        Opening,
-       Up,
        Closing,
        Failed,
        Closed,
        ConnectionDisconnected,
+       // the hub sets Up (ComHubConnection) where the message layer and the editors read Connected
+       Up = Connected,
        // names used by the serial connection editor (011) for Up and Failed
        AtWork = Up,
        Fault = Failed

@@ -44,7 +44,7 @@ namespace IPStationConfig.IPStation
             // Settings live in the shared application data folder, so every user on the machine
             // reads and writes the same file.
             string path = Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), "Lanbevel", "IPStationConfig");
-            string filename = ".\\settings.xml";
+            string filename = "\\settings.xml";
 
             // read from application data
             try
@@ -97,7 +97,7 @@ namespace IPStationConfig.IPStation
             // This must stay the same folder that ReadSettings reads first, or saved changes will
             // not be found on the next start.
             string path = Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData), "Lanbevel", "IPStationConfig");
-            string filename = ".\\settings.xml";
+            string filename = "\\settings.xml";
 
             try
             {

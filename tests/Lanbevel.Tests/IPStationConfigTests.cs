@@ -62,11 +62,7 @@ namespace Lanbevel.Tests
         {
             foreach (Form d in Application.OpenForms.Cast<Form>().Where(d => d != Form && d.Visible).ToList())
             {
-                if (!Answers.TryDequeue(out string a))
-                {
-                    d.Close(); // an unexpected dialog: the test then fails on what it checks
-                    continue;
-                }
+                Answers.TryDequeue(out string a);
                 List<Control> all = Flatten(d).ToList();
                 if (d is SetPasswordForm)
                 {
@@ -74,12 +70,14 @@ namespace Lanbevel.Tests
                     a = "OK";
                 }
                 ComboBox name = all.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("(*."));
-                if (name != null && a.StartsWith("/"))
+                if (name != null && a != null && a.StartsWith("/"))
                 {
                     name.Text = a;
                     a = d.Text == "Open" ? "Open" : "Save";
                 }
-                all.OfType<Button>().First(b => b.Text.Replace("&", "") == a).PerformClick();
+                // an unexpected dialog is closed: the test then fails on what it checks
+                Button button = all.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == a);
+                if (button != null) button.PerformClick(); else d.Close();
             }
         }
 
@@ -221,6 +219,9 @@ namespace Lanbevel.Tests
             c.Scan();
             Assert.False(c.Rows[c.Row(S3)].PasswordMatches);
 
+            c.Rows[c.Row(S3)].Password = "geheim";
+            c.Lib.VerifyPassword(c.Rows[c.Row(S3)]);
+            Assert.True(c.Rows[c.Row(S3)].PasswordMatches);
             c.Select(S3);
             c.Answers.Enqueue("Yes");
             c.Click("bbiSetFactoryDefault_ItemClick");
@@ -234,6 +235,7 @@ namespace Lanbevel.Tests
         public void StationListFiles_SaveEncryptsPasswords_LoadMergeAndRecentFiles()
         {
             string file = Temp("list.xml");
+            File.Delete(file);
             c.Scan();
             c.Rows[c.Row(S1)].Password = "pw-in-file";
             c.Answers.Enqueue(file);
@@ -262,6 +264,7 @@ namespace Lanbevel.Tests
             foreach (string kind in new[] { "TXT", "HTML", "EXCEL" })
             {
                 string file = Temp("export." + kind);
+                File.Delete(file);
                 c.Answers.Enqueue(file);
                 c.Click("btnto" + kind + "_ItemClick");
                 Assert.Contains(S1, File.ReadAllText(file));

@@ -50,10 +50,12 @@ namespace DevExpress.XtraTab
         }
     }
 
-    public class XtraTabControl : TabControl
+    public class XtraTabControl : TabControl, ISupportInitialize
     {
         XtraTabPage prev;
         public XtraTabControl() { }
+        public void BeginInit() { }
+        public void EndInit() { }
         public TabPageAppearance AppearancePage { get; } = new TabPageAppearance();
         public new DevExpress.Utils.AppearanceObject Appearance { get; } = new DevExpress.Utils.AppearanceObject();
         public ClosePageButtonShowMode ClosePageButtonShowMode { get; set; }
