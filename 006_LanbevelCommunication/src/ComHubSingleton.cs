@@ -197,6 +197,8 @@ namespace Lanbevel.Communication
         /// </summary>
         public void Startup()
         {
+            // Mono: internal (ComAdapterClient) and external hub share the net.tcp addresses, so a running hub is reused
+            if (this.configurationHost != null && this.configurationHost.State == CommunicationState.Opened) return;
             // The suffix and default port must be set before AdapterSettings.Init, which reads
             // them.
             AdapterSettings.InternalSuffix = this.InternalAddressSuffix;

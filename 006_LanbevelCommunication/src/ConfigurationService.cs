@@ -243,7 +243,8 @@ namespace Lanbevel.Communication
             {
                 if (System.ServiceModel.OperationContext.Current != null)
                 {
-                    this.callbackChannel = System.ServiceModel.OperationContext.Current.GetCallbackChannel<IComHubConfigCallbackV03>();
+                    // within another service's call (a ComHub client's UseConnection) the current callback is not a config callback
+                    this.callbackChannel = System.ServiceModel.OperationContext.Current.GetCallbackChannel<object>() as IComHubConfigCallbackV03;
                 }
 
                 Logger.DebugFormatExt("new callback cannel1: {0}", this.callbackChannel != null);
@@ -263,7 +264,8 @@ namespace Lanbevel.Communication
             {
                 if (System.ServiceModel.OperationContext.Current != null)
                 {
-                    this.callbackChannel = System.ServiceModel.OperationContext.Current.GetCallbackChannel<IComHubConfigCallbackV03>();
+                    // within another service's call (a ComHub client's UseConnection) the current callback is not a config callback
+                    this.callbackChannel = System.ServiceModel.OperationContext.Current.GetCallbackChannel<object>() as IComHubConfigCallbackV03;
                 }
 
                 Logger.DebugFormatExt("new callback cannel1: {0}", this.callbackChannel != null);

@@ -219,9 +219,10 @@ namespace Lanbevel.Communication.ProtocolLayer
             {
                 recData.Retries = GetRequiredRetries();
             }
-            // The message counts as OK when a timeout ends it or when no acknowledgement is
-            // pending.
-            if (HasTimeoutEndsMessageReceiveCondition() || !needToSendStateMessage)
+            // A timeout that ends the message by its receive condition counts as OK unless an
+            // acknowledgement is pending; otherwise the callers' MessageOK stands (was ||, which
+            // made every timed-out or unsent message OK).
+            if (HasTimeoutEndsMessageReceiveCondition() && !needToSendStateMessage)
             {
                 MessageOK = true;
             }

@@ -74,7 +74,7 @@ namespace IntercomServerStandIn
             };
             Action<byte, string> unsolicited = (type, payload) => send(type, payload);
             device.Unsolicited += unsolicited;
-            var idle = new Timer(_ => { try { send(0xF1, string.Empty); } catch (Exception) { } }, null, 10000, 10000);
+            var idle = new Timer(_ => { try { send(0xF1, string.Empty); } catch (Exception) { } }, null, 0, 10000); // first idle at once: the hub holds data frames until it sees one
             var buffer = new List<byte>();
             var read = new byte[4096];
             try

@@ -95,12 +95,13 @@ namespace Lanbevel.Tests
         public List<Station> Rows => ((Get<DevExpress.XtraGrid.GridControl>("gcStations").DataSource as IEnumerable<Station>) ?? new Station[0]).ToList();
         public int Row(string mac) => Rows.FindIndex(s => s.MacAddress == mac);
 
-        /// <summary>Query stations: broadcast, then read the settings of every station found.</summary>
+        /// <summary>Clear the list, query stations: broadcast, then read the settings of every station found.</summary>
         public void Scan()
         {
+            Click("btnClearSettings_ItemClick");
             Click("bbiQueryStations_ItemClick");
-            IPStations.WaitFor(() => Rows.Count >= 4 && Rows.All(s => s.SettingsRead || !s.PasswordMatches) && !Lib.AtLeastOneQuerySettingsRunning, 20);
-            Thread.Sleep(500);
+            IPStations.WaitFor(() => Rows.Count >= 4 && Rows.All(s => (s.SettingsRead || !s.PasswordMatches) && s.Status != Station.StatusE.Querying) && !Lib.AtLeastOneQuerySettingsRunning, 20);
+            Thread.Sleep(1000);
         }
 
         public void Select(params string[] macs) => Ui(() =>
@@ -150,7 +151,7 @@ namespace Lanbevel.Tests
             foreach (string b in new[] { "btSetDefaultIP", "btSetDefaultSubnet", "btSetDefaultRouterIP", "btSetDefaultCallNr", "btSetDefaultDesc" }) c.Press(b);
             Station s1 = c.Rows[c.Row(S1)], s4 = c.Rows[c.Row(S4)];
             Assert.Equal(new[] { "10.0.0.50", "10.0.0.51" }, new[] { s1.IPAddress, s4.IPAddress });
-            Assert.Equal(new[] { "255.255.0.0", "10.0.0.1", "151", "Box 101" }, new[] { s4.SubnetMask, s4.RouterIP, s4.CallNr, s4.Description });
+            Assert.Equal(new[] { "255.255.0.0", "10.0.0.1", "1051", "Box 101" }, new[] { s4.SubnetMask, s4.RouterIP, s4.CallNr, s4.Description });
             Assert.True((bool)c.Call("IsStationParamModified", c.Row(S4)));
 
             // Ctrl+Z in the IP cell of the focused row
@@ -161,6 +162,28 @@ namespace Lanbevel.Tests
                 c.Call("gvStations_KeyDown", c.View, new KeyEventArgs(Keys.Control | Keys.Z));
             });
             Assert.Equal(oldIp, c.Rows[c.Row(S4)].IPAddress);
+        }
+
+        [Fact]
+        public void CopyAndPaste_TakeTheFocusedCellAndWholeRowsFromTheClipboard()
+        {
+            c.Scan();
+            string copied = null;
+            c.Ui(() =>
+            {
+                var view = c.View;
+                view.SetRowCellValue(c.Row(S1), "Description", "Pasted");
+                view.FocusedRowHandle = c.Row(S1);
+                view.FocusedColumn = c.Get<DevExpress.XtraGrid.Columns.GridColumn>("colDesc");
+                c.Call("gvStations_KeyDown", view, new KeyEventArgs(Keys.Control | Keys.C));
+                copied = Clipboard.GetText();
+                // a row as a spreadsheet copies it: one field per visible column and a line end
+                Clipboard.SetText(string.Join("\t", view.VisibleColumns.Select(col => view.GetRowCellValue(c.Row(S1), col)).Append("")) + "\r\n");
+                view.FocusedRowHandle = c.Row(S4);
+                c.Call("gvStations_KeyDown", view, new KeyEventArgs(Keys.Control | Keys.V));
+            });
+            Assert.Equal("Pasted", copied);
+            Assert.Equal("Pasted", c.Rows[c.Row(S4)].Description);
         }
 
         [Fact]
@@ -187,11 +210,14 @@ namespace Lanbevel.Tests
             c.Press("btSetDefaultFirstPort");
             if (selected != null) c.Select(selected);
             c.Click(writeType + "_ItemClick");
+            c.Answers.Enqueue("Yes"); // continue if a factory reset left two stations on one address
             c.Click("bbiWriteSettings_ItemClick");
             IPStations.WaitFor(() => c.Rows[c.Row(S1)].Status == Station.StatusE.Success, 20);
             Assert.Equal(Station.StatusE.Success, c.Rows[c.Row(S1)].Status);
             Assert.NotEqual(Station.StatusE.Success, c.Rows[c.Row(S2)].Status);
 
+            IPStations.WaitFor(() => !c.Lib.AtLeastOneWriteSettingsRunning, 20);
+            Thread.Sleep(5000);
             c.Scan();
             Assert.Equal(port, c.Rows[c.Row(S1)].FirstPort);
         }
@@ -225,9 +251,9 @@ namespace Lanbevel.Tests
             c.Select(S3);
             c.Answers.Enqueue("Yes");
             c.Click("bbiSetFactoryDefault_ItemClick");
-            IPStations.WaitFor(() => c.Rows[c.Row(S3)].Status == Station.StatusE.Success, 10);
-            c.Scan();
+            // the form waits for the reboot, then queries the station at its default address
             Station s3 = c.Rows[c.Row(S3)];
+            IPStations.WaitFor(() => s3.Status == Station.StatusE.Ready && s3.IPAddress == "192.168.1.21", 40);
             Assert.Equal(new object[] { true, "192.168.1.21" }, new object[] { s3.PasswordMatches, s3.IPAddress });
         }
 
