@@ -592,7 +592,7 @@ namespace IPStationConfig.IPStation
 						{
 							var sOld = _ipLib.StationListOld.Values.ElementAt(i);
 							// set old setting for the other station
-							if(sOld != null && sOld.MacAddress.CompareTo(CommendDefaultMac) != 0)
+							if(sOld != null && sOld.MacAddress.CompareTo(LanbevelDefaultMac) != 0)
 							{
 								if(s.StationListOld == null)
 								{

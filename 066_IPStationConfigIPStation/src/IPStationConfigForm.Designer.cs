@@ -155,8 +155,7 @@ namespace IPStationConfig.IPStation
 			bbiSetPassword = NewButton("bbiSetPassword", "Set &password...", bbiSetPassword_ItemClick);
 			bbiSetFactoryDefault = NewButton("bbiSetFactoryDefault", "Set &factory default", bbiSetFactoryDefault_ItemClick);
 			bbiDownloadFirmware = NewButton("bbiDownloadFirmware", "&Download firmware...", bbiDownloadFirmware_ItemClick);
-			bbiAbort = NewButton("bbiAbort", "&Abort", null);
-			bbiAbort.Visibility = BarItemVisibility.Never;
+			bbiAbort = NewButton("bbiAbort", "&Abort", bbiAbort_ItemClick);
 			btnClearSettings = NewButton("btnClearSettings", "&Clear list", btnClearSettings_ItemClick);
 			bbiShowSendCustomCommand = NewButton("bbiShowSendCustomCommand", "Send &custom message...", bbiShowSendCustomCommand_ItemClick);
 			bbiEditIpeiTable = NewButton("bbiEditIpeiTable", "Edit IPEI table", null);

@@ -92,6 +92,19 @@ namespace IPStationConfig.IPStation
 			}
 		}
 
+		/// <summary>
+		/// Stops a running firmware download or query: stations still waiting for their turn are
+		/// marked Aborted, which the library's download and query loops skip.
+		/// </summary>
+		private void bbiAbort_ItemClick(object sender, ItemClickEventArgs e)
+		{
+			foreach (Station station in _ipLib.StationList.Values)
+			{
+				if (station.Status == Station.StatusE.DownloadFirmware || station.Status == Station.StatusE.Querying)
+					station.Status = Station.StatusE.Aborted;
+			}
+		}
+
 		private void bbiShowSendCustomCommand_ItemClick(object sender, ItemClickEventArgs e)
 		{
 			if (sendCustomMessageForm == null || sendCustomMessageForm.IsDisposed)

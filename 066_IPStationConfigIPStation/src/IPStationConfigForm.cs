@@ -30,7 +30,7 @@ namespace IPStationConfig.IPStation
 
     public partial class IPStationConfigForm : DevExpress.XtraEditors.XtraForm
     {
-        private const string CommendDefaultMac = "00:0C:AB:00:00:00";
+        private const string LanbevelDefaultMac = "00:0C:AB:00:00:00";
         
         private const string CommendDefaultMacWithoutColon = "000CAB000000";
         
@@ -368,7 +368,7 @@ namespace IPStationConfig.IPStation
             iconNetStatusError1 = imageListNetStatus.Images[5];
             iconNetStatusError2 = imageListNetStatus.Images[6];
             // Restricts discovery to devices whose MAC carries the vendor prefix shown in
-            // CommendDefaultMac.
+            // LanbevelDefaultMac.
             IPLibrary.OnlyLanbevelMac = true;
         }
 

@@ -62,22 +62,21 @@ namespace Lanbevel.Tests
         {
             foreach (Form d in Application.OpenForms.Cast<Form>().Where(d => d != Form && d.Visible).ToList())
             {
-                Answers.TryDequeue(out string a);
+                Answers.TryPeek(out string a);
                 List<Control> all = Flatten(d).ToList();
-                if (d is SetPasswordForm)
-                {
-                    foreach (TextEdit t in all.OfType<TextEdit>()) t.EditValue = a;
-                    a = "OK";
-                }
                 ComboBox name = all.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("(*."));
-                if (name != null && a != null && a.StartsWith("/"))
+                string button = d is SetPasswordForm ? "OK" : name != null && a != null && a.StartsWith("/") ? (d.Text == "Open" ? "Open" : "Save") : a;
+                Button b = a == null ? null : all.OfType<Button>().FirstOrDefault(x => x.Text.Replace("&", "") == button);
+                if (b == null)
                 {
-                    name.Text = a;
-                    a = d.Text == "Open" ? "Open" : "Save";
+                    d.Close(); // an unexpected dialog: the test then fails on what it checks
+                    continue;
                 }
-                // an unexpected dialog is closed: the test then fails on what it checks
-                Button button = all.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == a);
-                if (button != null) button.PerformClick(); else d.Close();
+                Answers.TryDequeue(out a);
+                if (d is SetPasswordForm)
+                    foreach (TextEdit t in all.OfType<TextEdit>()) t.EditValue = a;
+                if (name != null && button != a) name.Text = a;
+                b.PerformClick();
             }
         }
 
@@ -123,6 +122,10 @@ namespace Lanbevel.Tests
         public IPStationConfigTests(IPStations net, ConfigForm form)
         {
             c = form;
+            // let the reboot, reset and query rounds of an earlier test end
+            var busy = new[] { Station.StatusE.Querying, Station.StatusE.Rebooting, Station.StatusE.DownloadFirmware, Station.StatusE.WaitAll, Station.StatusE.WaitQuerySettings, Station.StatusE.WaitSetFactoryDefault };
+            IPStations.WaitFor(() => !c.Lib.AtLeastOneWriteSettingsRunning && !c.Lib.AtLeastOneDownloadRunning && !c.Lib.AtLeastOneQuerySettingsRunning
+                && !c.Rows.Any(s => busy.Contains(s.Status)), 40);
             while (c.Answers.TryDequeue(out _)) { }
         }
 
@@ -245,14 +248,14 @@ namespace Lanbevel.Tests
             c.Scan();
             Assert.False(c.Rows[c.Row(S3)].PasswordMatches);
 
-            c.Rows[c.Row(S3)].Password = "geheim";
-            c.Lib.VerifyPassword(c.Rows[c.Row(S3)]);
-            Assert.True(c.Rows[c.Row(S3)].PasswordMatches);
+            Station s3 = c.Rows[c.Row(S3)];
+            s3.Password = "geheim";
+            IPStations.WaitFor(() => { c.Lib.VerifyPassword(s3); return s3.PasswordMatches; }, 10);
+            Assert.True(s3.PasswordMatches);
             c.Select(S3);
             c.Answers.Enqueue("Yes");
             c.Click("bbiSetFactoryDefault_ItemClick");
             // the form waits for the reboot, then queries the station at its default address
-            Station s3 = c.Rows[c.Row(S3)];
             IPStations.WaitFor(() => s3.Status == Station.StatusE.Ready && s3.IPAddress == "192.168.1.21", 40);
             Assert.Equal(new object[] { true, "192.168.1.21" }, new object[] { s3.PasswordMatches, s3.IPAddress });
         }
@@ -315,9 +318,13 @@ namespace Lanbevel.Tests
             File.WriteAllLines(Temp("fw.geh"), lines);
             c.Scan();
             c.Select(S1);
+            Station s1 = c.Rows[c.Row(S1)];
             c.Ui(() => c.Call("DownloadFirmware", Temp("fw.geh")));
             IPStations.WaitFor(() => File.ReadAllText("/tmp/ipstation.log").Contains("00:0c:ab:10:00:01 restart"), 20);
             Assert.Contains("00:0c:ab:10:00:01 restart (firmware 256 bytes)", File.ReadAllText("/tmp/ipstation.log"));
+            // the library queries the rebooted station again
+            IPStations.WaitFor(() => s1.Status == Station.StatusE.Ready, 30);
+            Assert.Equal(Station.StatusE.Ready, s1.Status);
         }
     }
 }

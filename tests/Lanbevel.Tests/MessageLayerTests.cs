@@ -29,6 +29,7 @@ namespace Lanbevel.Tests
             AdapterSettings.Init(17000);
             var tcp = AdapterSettings.TcpConnections.First();
             tcp.Tcp.RemoteEndpoint.Host = "127.0.0.1";
+            tcp.Tcp.RemoteEndpoint.Port = 17000; // the settings file may exist already (ComHubTests point it at their device)
             AdapterSettings.Save();
             Layer = new MessageLayer(ComAdapterConnection.Local);
             Layer.UseConnection(tcp.Name);
