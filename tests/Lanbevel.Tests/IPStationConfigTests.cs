@@ -317,14 +317,14 @@ namespace Lanbevel.Tests
             lines.Add(":00000001FF");
             File.WriteAllLines(Temp("fw.geh"), lines);
             c.Scan();
-            c.Select(S1);
-            Station s1 = c.Rows[c.Row(S1)];
+            c.Select(S4);
+            Station s4 = c.Rows[c.Row(S4)];
             c.Ui(() => c.Call("DownloadFirmware", Temp("fw.geh")));
-            IPStations.WaitFor(() => File.ReadAllText("/tmp/ipstation.log").Contains("00:0c:ab:10:00:01 restart"), 20);
-            Assert.Contains("00:0c:ab:10:00:01 restart (firmware 256 bytes)", File.ReadAllText("/tmp/ipstation.log"));
+            IPStations.WaitFor(() => File.ReadAllText("/tmp/ipstation.log").Contains("00:0c:ab:10:00:04 restart"), 20);
+            Assert.Contains("00:0c:ab:10:00:04 restart (firmware 256 bytes)", File.ReadAllText("/tmp/ipstation.log"));
             // the library queries the rebooted station again
-            IPStations.WaitFor(() => s1.Status == Station.StatusE.Ready, 30);
-            Assert.Equal(Station.StatusE.Ready, s1.Status);
+            IPStations.WaitFor(() => s4.Status == Station.StatusE.Ready, 30);
+            Assert.Equal(Station.StatusE.Ready, s4.Status);
         }
     }
 }
