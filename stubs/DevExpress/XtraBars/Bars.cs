@@ -51,6 +51,7 @@ namespace DevExpress.XtraBars
     public class ItemCollection<T> : List<T>
     {
         public void AddRange(T[] items) { base.AddRange(items); }
+        public T this[string name] => this.FirstOrDefault(i => (i as BarItem)?.Name == name);
     }
 
     public class LinkPersistInfo
@@ -339,7 +340,7 @@ namespace DevExpress.XtraBars
     /// <summary>A menu entry whose sub-entries are the Strings; clicking one raises ListItemClick.</summary>
     public class BarListItem : BarItem
     {
-        public List<string> Strings { get; } = new StringList();
+        public StringList Strings { get; } = new StringList();
         public int ItemIndex { get; set; } = -1;
         public event ListItemClickEventHandler ListItemClick;
 
@@ -366,7 +367,7 @@ namespace DevExpress.XtraBars
 
     public class StringList : List<string>
     {
-        public void AddRange(string[] items) { base.AddRange(items); }
+        public void AddRange(object[] items) { foreach (object item in items) Add(item?.ToString()); }
     }
 
     /// <summary>A menu listing the MDI children of the manager's form; clicking one activates it.</summary>
