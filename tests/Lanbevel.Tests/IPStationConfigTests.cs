@@ -322,9 +322,10 @@ namespace Lanbevel.Tests
             c.Ui(() => c.Call("DownloadFirmware", Temp("fw.geh")));
             IPStations.WaitFor(() => File.ReadAllText("/tmp/ipstation.log").Contains("00:0c:ab:10:00:04 restart"), 20);
             Assert.Contains("00:0c:ab:10:00:04 restart (firmware 256 bytes)", File.ReadAllText("/tmp/ipstation.log"));
-            // the library queries the rebooted station again
+            // the library queries the rebooted station again; its download round ends 37 s after the upload
             IPStations.WaitFor(() => s4.Status == Station.StatusE.Ready, 30);
             Assert.Equal(Station.StatusE.Ready, s4.Status);
+            Thread.Sleep(30000);
         }
     }
 }

@@ -108,7 +108,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
     {
         readonly ColumnView view;
         public GridViewInfo(ColumnView view) { this.view = view; }
-        public GridCellInfo GetGridCellInfo(int rowHandle, GridColumn column) => new GridCellInfo();
+        public GridCellInfo GetGridCellInfo(int rowHandle, GridColumn column) => new GridCellInfo { Appearance = view.CellAppearance(rowHandle, column) };
     }
 }
 

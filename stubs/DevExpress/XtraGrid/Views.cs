@@ -751,7 +751,7 @@ namespace DevExpress.XtraGrid.Views.Base
         }
 
         /// <summary>The row's look: view row appearance, column cell appearance, format conditions, RowStyle, RowCellStyle.</summary>
-        AppearanceObject CellAppearance(int rowHandle, GridColumn column)
+        internal AppearanceObject CellAppearance(int rowHandle, GridColumn column)
         {
             var ap = new AppearanceObject();
             Merge(Appearance.Row, ap);
