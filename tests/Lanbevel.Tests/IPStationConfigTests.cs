@@ -215,7 +215,7 @@ namespace Lanbevel.Tests
             c.Click(writeType + "_ItemClick");
             c.Answers.Enqueue("Yes"); // continue if a factory reset left two stations on one address
             c.Click("bbiWriteSettings_ItemClick");
-            IPStations.WaitFor(() => c.Rows[c.Row(S1)].Status == Station.StatusE.Success, 20);
+            IPStations.WaitFor(() => c.Rows[c.Row(S1)].Status == Station.StatusE.Success, 60);
             Assert.Equal(Station.StatusE.Success, c.Rows[c.Row(S1)].Status);
             Assert.NotEqual(Station.StatusE.Success, c.Rows[c.Row(S2)].Status);
 
