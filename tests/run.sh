@@ -1,0 +1,13 @@
+#!/usr/bin/env bash
+# Builds everything and runs all tests, each test class in a process of its own: the classes share
+# fixed ports, the in-process ComHub and the stand-ins, and Mono's WinForms takes one UI thread per
+# process. Run as root (the stand-ins make a user, a network namespace and pseudo-terminals).
+cd "$(dirname "$0")/.."
+gcc -shared -fPIC -o stubs/IntercomServer/modemlines.so stubs/IntercomServer/modemlines.c -ldl || exit 1
+export MONO_IOMAP=all LD_PRELOAD=$PWD/stubs/IntercomServer/modemlines.so
+dotnet build Lanbevel.sln || exit 1
+rc=0
+for cls in $(grep -ho "public class [A-Za-z]*Tests\b" tests/Lanbevel.Tests/*.cs | awk '{print $3}'); do
+  xvfb-run -a dotnet test Lanbevel.sln --no-build --filter "FullyQualifiedName~Lanbevel.Tests.$cls" || rc=1
+done
+exit $rc
