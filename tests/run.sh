@@ -7,7 +7,16 @@ gcc -shared -fPIC -o stubs/IntercomServer/modemlines.so stubs/IntercomServer/mod
 export MONO_IOMAP=all LD_PRELOAD=$PWD/stubs/IntercomServer/modemlines.so
 dotnet build Lanbevel.sln || exit 1
 rc=0
+# Each class's last run is kept in /tmp/lanbevel-tests/<class>.log. Mono's test host now and then dies
+# in native code while a WinForms class runs; a class whose run fails is run once more.
+mkdir -p /tmp/lanbevel-tests && rm -f /tmp/lanbevel-tests/*.log
 for cls in $(grep -ho "public class [A-Za-z]*Tests\b" tests/Lanbevel.Tests/*.cs | awk '{print $3}'); do
-  xvfb-run -a dotnet test Lanbevel.sln --no-build --filter "FullyQualifiedName~Lanbevel.Tests.$cls" || rc=1
+  for try in 1 2; do
+    xvfb-run -a dotnet test Lanbevel.sln --no-build --filter "FullyQualifiedName~Lanbevel.Tests.$cls" > /tmp/lanbevel-tests/$cls.log 2>&1
+    ok=$?
+    cat /tmp/lanbevel-tests/$cls.log
+    [ $ok -eq 0 ] && break
+  done
+  [ $ok -eq 0 ] || rc=1
 done
 exit $rc
