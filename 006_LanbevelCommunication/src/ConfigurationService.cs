@@ -281,8 +281,9 @@ namespace Lanbevel.Communication
                     this.callbackChannel.OnQueryState(e.State, e.Value);
                 }
             }
-            catch
+            catch (Exception tempEx)
             {
+                Logger.Warn("TEMPDEBUG OnQueryState " + e.State + " " + e.Value, tempEx);
                 if (System.ServiceModel.OperationContext.Current != null)
                 {
                     this.callbackChannel = System.ServiceModel.OperationContext.Current.GetCallbackChannel<IComHubConfigCallbackV03>();

@@ -12,7 +12,22 @@ namespace Lanbevel.Communication.Common
         // The device kinds ISMsgs and AddInBaseISEvents ask versions for.
         MasterBoard,
         Amplifier,
-        ExtendedClient
+        ExtendedClient,
+        // The names ISRestartMsgs uses.
+        IS = IntercomServers,
+        CARD = Cards,
+        STATION = Stations,
+        // The names the firmware download (059) uses: for the kind of file (Extended: IS file,
+        // All: SIS file) and for the device it reports on.
+        Extended = IntercomServers,
+        IntercomServer = IntercomServers,
+        SwDesktop = IntercomServers,
+        Card = Cards,
+        SwWatch = Cards,
+        SubStation = Stations,
+        EHMServer = Stations,
+        All = SisMasters,
+        SISMaster = SisMasters
     }
 
     /// <summary>

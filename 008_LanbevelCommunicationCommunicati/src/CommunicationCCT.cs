@@ -11,17 +11,13 @@ using Lanbevel.MultiLanguage;
 using Lanbevel.Communication;
 using Lanbevel.Communication.MessageLayer;
 using Lanbevel.Communication.Common.DataTypes;
-using Lanbevel.Communication.Common.DataTypes.Extensions;
 using Lanbevel.Communication.Common.Logic;
 using Lanbevel.Communication.Configuration.Editor;
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Common.Wan;
-using Lanbevel.Communication.MessageLayer.Logic.JsonHandling;
 
 using Lanbevel.Utils.Misc;
 using Lanbevel.Utils.Licensing;
 using Lanbevel.Utils.UI;
-using Lanbevel.Utils.UI.Expander;
 using Lanbevel.Utils.UI.Forms;
 
 using System.IO;
@@ -34,7 +30,7 @@ namespace Lanbevel.Communication.CommunicationCCT
     [System.Runtime.InteropServices.ComVisible(true)]
     [System.Runtime.InteropServices.Guid("443799A2-AC40-48e6-A231-771298146A74")]
     [System.Runtime.InteropServices.ComSourceInterfaces(typeof(ICommunicationCCTEvents))]
-    public class CommunicationCCT : Lanbevel.Communication.ICommunicationCCT,
+    public class CommunicationCCT : ICommunicationCCT,
         IConnect, ISettingsCCT, Lanbevel.Communication.ProxyCCT.IProxyCCT
     {
         private static readonly ILog Logger = LogManager.GetLogger( "Communication" );
@@ -612,14 +608,14 @@ namespace Lanbevel.Communication.CommunicationCCT
                     dongle.PeriodicalCheckEnabled = true;
                 }
 
-                if (dongle.DongleStatus == DongleStatus.mhfDngPresent)
+                if (dongle.DongleStatus == DongleStatus.Present)
                 {
                     Dictionary<string, int> BasicFeaturesDictionary = new Dictionary<string, int>();
                     LicenseDefinition licDef = LicenseDefinition.Load();
                     int usb_key_id = 0;
                     // The key is read into the dictionary using the loaded license definition. Any
                     // result other than success counts as no dongle.
-                    if (dongle.ReadDongle(BasicFeaturesDictionary, licDef, out usb_key_id) == (int)DongleError.Mhf4_Succeeded)
+                    if (dongle.ReadDongle(BasicFeaturesDictionary, licDef, ref usb_key_id) == 0)
                     {
                         if (BasicFeaturesDictionary.Count > 0)
                         {
@@ -645,7 +641,7 @@ namespace Lanbevel.Communication.CommunicationCCT
         public void InitCommunication(string applicationSubPath, string versionCCT)
         {            
             // Only the first three characters are used, and the input must have at least three.
-            // For example, "112rc" becomes "02.0112".
+            // For example, "5.12" becomes "02.05.1"; without a dot there is no version and Init fails.
             CCTVersion = ISVersion.GetISSoftwareVersionFromText("02.0" + versionCCT.Substring(0, 3));
             CCTLogic.Instance.Version = CCTVersion;
             // Initialization only happens for exactly two backslash-separated parts, as in
@@ -5088,7 +5084,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                             {
                                 // The entry's relative folders are recreated under the target, and
                                 // an existing file there is replaced.
-                                entry.WriteToDirectory(pathToExtractTo, new SharpCompress.Readers.ExtractionOptions()
+                                entry.WriteToDirectory(pathToExtractTo, new SharpCompress.Common.ExtractionOptions()
                                                                         {
                                                                             ExtractFullPath = true,
                                                                             Overwrite = true
@@ -5131,7 +5127,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                         // entry still yields NoError.
                         if (entry.IsDirectory == false && entry.Key == NameOfCctFileInArchive)
                         {
-                            entry.WriteToDirectory(pathToExtractTo, new SharpCompress.Readers.ExtractionOptions()
+                            entry.WriteToDirectory(pathToExtractTo, new SharpCompress.Common.ExtractionOptions()
                                                                     {
                                                                         ExtractFullPath = true,
                                                                         Overwrite = true

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Lanbevel.Common;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.Common;
-using Lanbevel.Communication.Message;
 using Lanbevel.Communication.MessageLayer;
 using Lanbevel.Communication.Configuration;
 using Lanbevel.Communication.Configuration.Editor;

@@ -2,8 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.MessageInterface;
-using Lanbevel.Communication.Message;
 using Lanbevel.Communication.Configuration.Editor;
 using Lanbevel.MultiLanguage;
 

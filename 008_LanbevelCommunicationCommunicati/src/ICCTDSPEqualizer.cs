@@ -3,9 +3,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.Message;
 using Lanbevel.MultiLanguage;
-using Lanbevel.Communication.MessageInterface;
 
 namespace Lanbevel.Communication.CommunicationCCT
 {

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.Message;
 using System.Windows.Forms;
 using Lanbevel.MultiLanguage;
 

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using Lanbevel.Common;
 using Lanbevel.Communication.MessageLayer;
 using Lanbevel.Communication.ProxyCCT;
-using Lanbevel.Communication.Message;
 using Lanbevel.Communication.Configuration.Editor;
 using Lanbevel.MultiLanguage;
 

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.Message;
 using Lanbevel.MultiLanguage;
 
 namespace Lanbevel.Communication.CommunicationCCT

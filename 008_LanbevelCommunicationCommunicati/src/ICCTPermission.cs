@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.Message;
 using System.Windows.Forms;
 using Lanbevel.MultiLanguage;
 

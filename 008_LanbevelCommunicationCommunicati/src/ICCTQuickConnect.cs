@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System.Net;
 
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.Message;
 using Lanbevel.MultiLanguage;
 
 namespace Lanbevel.Communication.CommunicationCCT

@@ -3,11 +3,8 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using Lanbevel.Common;
-using Lanbevel.Common.CommFile;
 using Lanbevel.Communication.Common;
 using Lanbevel.Communication.ProxyCCT;
-using Lanbevel.Communication.MessageInterface;
-using Lanbevel.Communication.Message;
 using Lanbevel.Communication.MessageLayer;
 using Lanbevel.Communication.Configuration;
 using Lanbevel.Communication.Configuration.Editor;

@@ -1,18 +1,10 @@
 namespace Lanbevel.Communication.CommunicationCCT
 {
-    using Lanbevel.Communication.CommunicationBase;
     using Lanbevel.Communication.MessageLayer;
-    using Lanbevel.Communication.ErrorInfo;
     using Lanbevel.Common;
     using Lanbevel.Common.DataTypes;
     using Lanbevel.Communication.Common;
     using Lanbevel.Communication.Common.DataTypes;
-    using Lanbevel.Communication.CommunicationCCT.Cfg;
-    using Lanbevel.Communication.CommunicationCCT.Settings;
-    using Lanbevel.Communication.ErrorInfo.AddInErrorHandling;
-    using Lanbevel.Communication.MessageInterface;
-    using Lanbevel.Communication.ProtocolAddInBaseInterface;
-    using Lanbevel.Communication.UtilityCCT;
     using System.Collections.Generic;
     using System.Runtime.CompilerServices;
 

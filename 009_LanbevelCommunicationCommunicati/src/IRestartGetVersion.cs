@@ -1,8 +1,6 @@
 namespace Lanbevel.Communication.CommunicationCCT
 {
     using Lanbevel.Common.DataTypes;
-    using Lanbevel.Communication.ErrorInfo;
-    using Lanbevel.Communication.ErrorInfo.AddInErrorHandling;
     using Lanbevel.Communication.Common.DataTypes;
     using Lanbevel.Communication.Common;
 

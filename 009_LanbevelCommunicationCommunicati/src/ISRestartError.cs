@@ -43,6 +43,15 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		/// <summary>
 		/// Error while restarting an IS in the managed restart mode.
 		/// </summary>
-		ManagedRestarting
+		ManagedRestarting,
+
+		// The errors ISRestartMsgs reports.
+		None,
+		InternalError,
+		ISCommunicationNotStarted,
+		SetVerificationNrFailed,
+		RestartFailed,
+		RestartCanceled,
+		CheckVerificationNrFailed
 	}
 }

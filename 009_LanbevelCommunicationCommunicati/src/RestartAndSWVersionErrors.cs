@@ -57,7 +57,16 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		/// <summary>
 		/// The caller of the procedure is not known or is not set with a valid value.
 		/// </summary>
-		Unknown
+		Unknown,
+
+		// The callers the message groups and the download form name.
+		None,
+		IntercomServer,
+		ManagedRestartClient,
+		ManagedRestartClientAndIntercomServer,
+		Client,
+		Station,
+		GUIStartAllManaged
 	};
 
 	/// <summary>

@@ -76,7 +76,8 @@ namespace Lanbevel.Communication.Proxy.ComHubConfig
         {
             try
             {
-                return call(this.Client);
+                Logger.Debug("TEMPDEBUG call " + call.Method.Name);
+                try { return call(this.Client); } finally { Logger.Debug("TEMPDEBUG done " + call.Method.Name); }
             }
             catch (Exception ex)
             {

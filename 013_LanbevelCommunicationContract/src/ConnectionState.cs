@@ -16,10 +16,15 @@ namespace Lanbevel.Communication.Contract
        Failed,
        Closed,
        ConnectionDisconnected,
+       // state of the SFTP connection of the firmware download (059 SftpDownload)
+       AuthenticationFailed,
        // the hub sets Up (ComHubConnection) where the message layer and the editors read Connected
        Up = Connected,
        // names used by the serial connection editor (011) for Up and Failed
        AtWork = Up,
-       Fault = Failed
+       Fault = Failed,
+       // names used by the SFTP download (059) for Connected and Failed
+       Ok = Connected,
+       Error = Failed
    }
 }

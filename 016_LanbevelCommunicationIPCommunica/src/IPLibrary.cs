@@ -421,6 +421,11 @@ public class IPLibrary
             myIP, Station.StringToIP (station.IPAddressReal), IPPackets.InfoType.RFPI, SendRawEther);
           SendPacket (pcap, rfpiPacket, "RFPI");
 
+          // IP tunnel (intercom servers)
+          byte[] tunnelPacket = IPPackets.BuildQueryInfoPacket (myMac, Station.StringToMac (station.MacAddress),
+            myIP, Station.StringToIP (station.IPAddressReal), IPPackets.InfoType.TunnelIP, SendRawEther);
+          SendPacket (pcap, tunnelPacket, "tunnel IP");
+
           // query software version (Verison string)
           byte[] svPacket = IPPackets.BuildQuery (myMac, Station.StringToMac (station.MacAddress),
                                myIP, Station.StringToIP (station.IPAddressReal),
@@ -1841,6 +1846,16 @@ public class IPLibrary
 
             station.RFPI0 = _rfpi0;
             station.RFPI1 = _rfpi1;
+          }
+          break;
+
+        case IPPackets.InfoType.TunnelIP:
+          // address, mask, owner MAC; address 0.0.0.0 = no tunnel
+          if (info.Length >= 14)
+          {
+            station.TunnelIPAddress = Station.IPToString (new byte[] { info[0], info[1], info[2], info[3] });
+            station.TunnelSubnetMask = Station.IPToString (new byte[] { info[4], info[5], info[6], info[7] });
+            station.TunnelOwnerMac = Station.MacToString (new byte[] { info[8], info[9], info[10], info[11], info[12], info[13] });
           }
           break;
       }

@@ -2046,6 +2046,19 @@ namespace Lanbevel.Communication.IPCommunication
 
     public string InternalCommunicationIpAddress { get; set; }
 
+    /// <summary>
+    /// IP tunnel of an intercom server (info entry TunnelIP): its extra address and mask, and the
+    /// MAC of the PC that set it (read by 032 ISQuery).
+    /// </summary>
+    [System.Xml.Serialization.XmlIgnore]
+    public string TunnelIPAddress { get; set; }
+
+    [System.Xml.Serialization.XmlIgnore]
+    public string TunnelSubnetMask { get; set; }
+
+    [System.Xml.Serialization.XmlIgnore]
+    public string TunnelOwnerMac { get; set; }
+
     [CheckModifiedAttribute]
     public int FirstPort
     {

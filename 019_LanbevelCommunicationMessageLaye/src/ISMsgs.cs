@@ -1753,14 +1753,17 @@ namespace Lanbevel.Communication.MessageLayer
                 switch (type)
                 {
                     case NVDirectoryType.Generation1:
+                    case NVDirectoryType.Low:
                         attributeType = MessageType.Short.GetMessageType();
                         receiveAttributeType = MessageType.NVDirectoryShortReadPositive.GetMessageTypeReceive();
                         break;
                     case NVDirectoryType.Generation2:
+                    case NVDirectoryType.Dir0:
                         attributeType = MessageType.Long40.GetMessageType();
                         receiveAttributeType = MessageType.NVDirectoryLongReadPositive.GetMessageTypeReceive(MessageType.NVDirectoryExtendedReadPositive);
                         break;
                     case NVDirectoryType.Extended:
+                    case NVDirectoryType.SMART:
                         attributeType = MessageType.Long41.GetMessageType();
                         receiveAttributeType = MessageType.NVDirectoryLongReadPositive40.GetMessageTypeReceive(MessageType.NVDirectoryExtendedReadPositive40);
                         break;

@@ -48,6 +48,12 @@ namespace Lanbevel.Communication.MessageLayer
         ReadOnlineData = 0x60,
 
         ReadOnlineDataExtended = 0x80,
+
+        // Online download data (059 DLWorkerOnline): data lines and the first line of a server's
+        // boot part (the offline download sends types 30/32).
+        DAT = 0x31,
+
+        DATBOOT = 0x33,
     }
 
     /// <summary>

@@ -6,7 +6,8 @@ namespace Lanbevel.Communication.MessageLayer
     public enum CommandSource
     {
         IntercomServer,
-        Block
+        Block,
+        IS = IntercomServer
     }
 
     /// <summary>
@@ -15,6 +16,7 @@ namespace Lanbevel.Communication.MessageLayer
     public enum CommandDestination
     {
         File,
-        Network
+        Network,
+        Storage = File
     }
 }

@@ -9,7 +9,7 @@ using System.Threading;
 
 namespace Lanbevel.Communication.MessageLayer
 {
-    public class ISPasswordMsgs : AddInBaseISEvents, IISPasswordMsgs
+    public class ISPasswordMsgs : AddInBaseISEvents, IISPasswordMsgs, IMessageGroupInternals
     {
         private static readonly ILog Logger = LogManager.GetLogger("Communication");
 

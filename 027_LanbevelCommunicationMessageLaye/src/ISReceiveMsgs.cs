@@ -8,6 +8,7 @@ using System.Threading;
 using log4net;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Common.Defines;
+using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.Common.Defines;
@@ -1181,7 +1182,7 @@ namespace Lanbevel.Communication.MessageLayer
                         {
                             if (dataLogic == null)
                             {
-                                dataLogic = new DataLogic(MessageLayer.SisMsgs, new Version(1, 0));
+                                dataLogic = new DataLogic(MessageLayer.SisMsgs, new System.Version(1, 0));
                             }
                             // The SSH connection that worked last time for this serial number is
                             // tried first. The one reported after the request is stored for the

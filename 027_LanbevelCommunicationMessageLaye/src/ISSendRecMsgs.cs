@@ -7,6 +7,7 @@ namespace Lanbevel.Communication.MessageLayer
     using log4net;
     using Lanbevel.Common.Defines;
     using Lanbevel.Common.DataTypes;
+    using Lanbevel.Communication.Common;
     using Lanbevel.Communication.Common.Cct;
     using Lanbevel.Communication.Common.DataTypes;
 

@@ -11,7 +11,7 @@ namespace Lanbevel.Communication.MessageLayer
     /// regions and connects to one. Outcomes come back through the progress and finished events,
     /// not return values.
     /// </summary>
-    public class ISWanMsgs : AddInBaseISEvents, IISWanMsgs
+    public class ISWanMsgs : AddInBaseISEvents, IISWanMsgs, IMessageGroupInternals
     {
         private static readonly ILog Logger =
             LogManager.GetLogger("Communication");

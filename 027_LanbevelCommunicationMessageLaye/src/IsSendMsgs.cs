@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Lanbevel.Common.DataTypes;
+using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.Common.DataTypes;
 using log4net;
@@ -128,7 +129,7 @@ namespace Lanbevel.Communication.MessageLayer
         // With 30 commands and 10 desk lines, the 40 units share the range from 25 to 99.
         var progress = new SendRecProgress(25, 99, (uint) (cmds.Count + step.CountEE880));
 
-        if (cmds.Execute(step.IntercomServer.Number, progress) == CommunicationError.NoError)
+        if (cmds.Execute(step.IntercomServer.Number, progress) == SendRecCmdExecuteResult.Ok)
         {
           step.RestartNeeded = cmds.RestartNeeded;
           step.SetPasswordNeeded = cmds.SetPasswordNeeded;
@@ -848,7 +849,7 @@ namespace Lanbevel.Communication.MessageLayer
             {
               if (dataLogic == null)
               {
-                dataLogic = new DataLogic(MessageLayer.SisMsgs, new Version(1, 0));
+                dataLogic = new DataLogic(MessageLayer.SisMsgs, new System.Version(1, 0));
               }
               
               // The last working SSH connection for this serial number is kept between transfers

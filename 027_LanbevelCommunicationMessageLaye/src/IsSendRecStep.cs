@@ -4,6 +4,7 @@ namespace Lanbevel.Communication.MessageLayer
     using System.Collections.Generic;
     using Lanbevel.Common.Defines;
     using Lanbevel.Common.DataTypes;
+    using Lanbevel.Communication.Common;
     using Lanbevel.Communication.Common.Cct;
     using Lanbevel.Communication.Common.DataTypes;
 

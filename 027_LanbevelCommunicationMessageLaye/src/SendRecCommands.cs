@@ -111,7 +111,7 @@ namespace Lanbevel.Communication.MessageLayer
                         // Command failed
                         bool retWasTrue = false;
                         // Check further execution
-                        FurtherExecution furtherExecution = sendRecExec.GetFurtherExecution(isNr, true);
+                        FurtherExecution furtherExecution = sendRecExec.GetFurtherExecution(isNr, true, true);
                         // A failed command is retried once, and only after Retry or Continue.
                         if ((furtherExecution == FurtherExecution.RetryByUser) ||
                             (furtherExecution == FurtherExecution.Continue))
@@ -122,7 +122,7 @@ namespace Lanbevel.Communication.MessageLayer
                         if (retWasTrue == false)
                         {
                             // Further execution should be checked again
-                            furtherExecution = sendRecExec.GetFurtherExecution(isNr, true);
+                            furtherExecution = sendRecExec.GetFurtherExecution(isNr, true, true);
                             // If execution would still continue after the second failure, Timeout
                             // is recorded as the error before Error is returned.
                             if (furtherExecution == FurtherExecution.Continue)

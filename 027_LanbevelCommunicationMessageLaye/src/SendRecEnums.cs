@@ -8,6 +8,7 @@ namespace Lanbevel.Communication.MessageLayer
         Ok = 0,
         Canceled,
         Error = 2,
+        OK = Ok,
     }
 
     public enum VerificationResult

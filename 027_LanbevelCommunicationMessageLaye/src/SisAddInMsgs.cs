@@ -12,7 +12,7 @@ namespace Lanbevel.Communication.MessageLayer
     /// Runs create and remove requests for system instances on a background thread and reports each
     /// instance through SisFinished or SisFailed.
     /// </summary>
-    public class SisAddInMsgs : AddInBase, ISisAddInMsgs
+    public class SisAddInMsgs : AddInBase, ISisAddInMsgs, IMessageGroupInternals
     {
         public event SisActionEventHandler SisFinished;
 

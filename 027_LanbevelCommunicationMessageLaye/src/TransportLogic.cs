@@ -26,7 +26,7 @@ namespace Lanbevel.Communication.MessageLayer
         }
 
         /// <param name="connectionDetailsServer">List of IP addresses</param>
-        public DataTransportResult Transmit(List<ConnectionDetailsServer> connectionDetailsServer, byte serverId, string filePath, TransportType type, Version version, bool forceIcxConnection, ConnectionDetailsServer lastWorkingSshConnection)
+        public DataTransportResult Transmit(List<ConnectionDetailsServer> connectionDetailsServer, byte serverId, string filePath, TransportType type, System.Version version, bool forceIcxConnection, ConnectionDetailsServer lastWorkingSshConnection)
         {
             if (sshDataTransport == null || legacyDataTransport == null)
                 return DataTransportResult.TransmitFailed;
@@ -122,7 +122,7 @@ namespace Lanbevel.Communication.MessageLayer
         }
 
 
-        public DataTransportResult Request(List<ConnectionDetailsServer> connectionDetailsServer, byte serverId, string filePath, TransportType type, Version version, bool forceIcxConnection, ConnectionDetailsServer lastWorkingSshConnection)
+        public DataTransportResult Request(List<ConnectionDetailsServer> connectionDetailsServer, byte serverId, string filePath, TransportType type, System.Version version, bool forceIcxConnection, ConnectionDetailsServer lastWorkingSshConnection)
         {
             if (sshDataTransport == null || legacyDataTransport == null)
                 return DataTransportResult.RequestFailed;

@@ -14,6 +14,13 @@ namespace Lanbevel.Communication.MessageLayer
         CalculateNewPassword,
         WritePassword,
         PasswordInputCanceled,
-        WrongPassword
+        WrongPassword,
+
+        // The errors ISPasswordMsgs reports.
+        Exception,
+        ReadData,
+        ParseData,
+        EmptyPassword,
+        Convert
     }
 }

@@ -48,7 +48,12 @@ namespace Lanbevel.Communication.MessageLayer
         ToAdd = 10,
         Added = 11,
         ToRemove = 20,
-        Removed = 21
+        Removed = 21,
+        // The names SisAddInMsgs uses.
+        CreateInstance = ToAdd,
+        CreateInstanceFinished = Added,
+        RemoveInstance = ToRemove,
+        RemoveInstanceFinished = Removed
     }
 
     /// <summary>

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Lanbevel.Common.DataTypes;
+using Lanbevel.Common.Defines;
 using Lanbevel.Communication.Contract;
 using Lanbevel.Communication.IPCommunication;
 using Lanbevel.Communication.WinPcap;
@@ -35,7 +37,9 @@ namespace Lanbevel.ISQuery
         /// </summary>
         private ISQuerySingleton()
         {
-            this.iplib = new IPLibrary();
+            // MAC-only station keys: with MAC and IP keys the library takes only the first ARP
+            // answer (IPLibrary.Pcap_OnReceivePacket), so only one intercom server would be listed.
+            this.iplib = new IPLibrary(false);
             this.iplib.NewStationEvent += this.IpLibNewStationEvent;
             this.iplib.AllStationsReadEvent += this.IpLibAllStationsReadEvent;
             this.iplib.RefreshDataGridEvent += this.IpLibRefreshDataGridEvent;
@@ -412,7 +416,15 @@ namespace Lanbevel.ISQuery
         {
             var termList = new Common.Contracts.IPServerDetails();
             // Each StationList value becomes one IPServerDetail.
-            this.iplib.StationList.ToList().ForEach(raw => termList.Add(new IPServerDetail(raw.Value)));
+            // An intercom server answers its number as call number, its type as firmware type.
+            this.iplib.StationList.ToList().ForEach(raw => termList.Add(new IPServerDetail(raw.Value)
+            {
+                ISNr = byte.TryParse(raw.Value.CallNr, out var isNr) ? new ISNr(isNr) : null,
+                Type = (IntercomServerTypes)raw.Value.FirmwareType,
+                TunnelIPAddress = raw.Value.TunnelIPAddress,
+                TunnelSubnetMask = raw.Value.TunnelSubnetMask,
+                TunnelOwnerMac = raw.Value.TunnelOwnerMac
+            }));
             this.OnQueryState(new QueryStateEventArgs(QueryStates.IPsReceived, termList));
         }
 
@@ -470,6 +482,9 @@ namespace Lanbevel.ISQuery
             this.iplib.MyMac = curNetDevice.MacAddress;
             this.iplib.QueryStations(0, 0, new byte[] { 255, 255, 255, 254 });
             this.iplib.QuerySettings(true);
+            // Quiet means no message box here. The library also takes it as a remote (UDP) query,
+            // which ignores ARP answers, and the servers are found by their ARP answers.
+            this.iplib.IsQueryingRemoteStations = false;
         }
 
         /// <summary>

@@ -29,7 +29,7 @@
   this.ignorediffpasswords = ignoreDiffPasswords;
 
   progress = 0;
-  licenseAdminError = LicenseAdminError.NoError;
+  licenseAdminError = LicenseAdminError.NONE;
   }
   #endregion
 

@@ -99,7 +99,7 @@ namespace Lanbevel.Communication.MessageLayer
             this.syncTasks = syncTasks;
             this.progress = 0;
             // A new step starts with no error and zero progress.
-            this.licenseAdminError = LicenseAdminError.None;
+            this.licenseAdminError = LicenseAdminError.NONE;
         }
 
         public ILicAdminSyncTasks SyncTasks

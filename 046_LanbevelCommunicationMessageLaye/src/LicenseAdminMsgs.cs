@@ -13,6 +13,7 @@ using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.Common.Defines;
 using Lanbevel.Communication.Common.FeatureDefinitions;
 using Lanbevel.Communication.InterfaceFilesInterface;
+using Lanbevel.Communication.MessageLayer.LicenseServer.Transaction;
 using Lanbevel.Utils.Functions;
 using Lanbevel.Utils.Security.Cryptography;
 using log4net;
@@ -459,14 +460,14 @@ namespace Lanbevel.Communication.MessageLayer {
                     byte dataAsByte = Convert.ToByte(data.Value.Data.Substring(2, 2), 16);
                     //comment
                     if (dataAsInt == (int)Cards.COMMENT && dataAsByte == 0) {
-                        IComment c = new Comment(data.Value.Data.Substring(16).HexStringToBytes());
+                        IComment c = new Comment(Conversions.HexStringToBytes(data.Value.Data.Substring(16)));
                         name = c.Comment;
                     }
                     //contains card data
                     else if ((dataAsByte & MAX_SLOT) == 0 && Enum.IsDefined(typeof(Cards), dataAsInt)
                         && dataAsInt != (int)Cards.FAILED && dataAsInt != (int)Cards.NOT_FOUND) {
 
-                        IDownloadDataCard cardData = new DownloadDataCard(data.Value.Data.HexStringToBytes()
+                        IDownloadDataCard cardData = new DownloadDataCard(Conversions.HexStringToBytes(data.Value.Data)
                             , storageIS.Number, dataAsByte, storageIS.Type);
                         cardsData.Add(cardData);
                     }
@@ -627,9 +628,9 @@ namespace Lanbevel.Communication.MessageLayer {
                 }
 
                 // for 5000 and 7000 systems the first remaining task becomes an activation task
-                if (step.SyncTasks.SyncTasks.Count > 0) {
+                if (step.SyncTasks.Count > 0) {
                     if (currentPlatform == Platforms.PLATFORM_SERIES5000 || currentPlatform == Platforms.PLATFORM_SERIES7000) {
-                        step.SyncTasks.SyncTasks[0].SyncCommand = SyncCommandTypes.LicenseActivate;
+                        step.SyncTasks[0].SyncCommand = SyncCommandTypes.LicenseActivate;
                     }
                 }
             }            

@@ -186,7 +186,7 @@ namespace Lanbevel.Communication.MessageLayer
         /// set the hardware serienumer of the intercomserver for identification later AP01 #1183
         /// </summary>
         /// <remarks>value = 0 is a special value = as not set (initial value)</remarks>
-        int ISSerialNo { get; set; }
+        uint ISSerialNo { get; set; }
         
         /// <summary>
         /// Callers test this before using Password or ISSerialNo.
@@ -304,11 +304,23 @@ namespace Lanbevel.Communication.MessageLayer
         /// equality before testing bits.
         /// </summary>
         Unknown = 0xffff,
+        unknown = Unknown, // the name the firmware download (059) uses
 
         // The names AddInBaseISEvents uses: the restart bits of the state word and its own results.
         RestartNeeded = ConfigChangesNeedsRestart,
         NoRestartNeeded = ConfigChangedWithoutRestart,
         Init = 0x10000,
-        ErrorProcessingComRestartMessage = 0x10001
+        ErrorProcessingComRestartMessage = 0x10001,
+
+        // The names ISRestartMsgs uses for the bits of the state word; the last four are clear
+        // mask answers of another version that ISSendRecMsgs still compares (never given here).
+        ConfigDataEqual = ConfigHasNotChanged,
+        ChangedNeedsRestart = ConfigChangesNeedsRestart,
+        ChangedWithoutRestart = ConfigChangedWithoutRestart,
+        ChangedByClientRestart = ConfigChangedByClientRestart,
+        InvalidRequest = 0x10002,
+        OpenMessageLayer,
+        Accepted,
+        CanRestart
     }
 }

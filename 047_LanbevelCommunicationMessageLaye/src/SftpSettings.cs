@@ -37,7 +37,10 @@ namespace Lanbevel.Communication.MessageLayer
         /// Ok is 0, so a new SftpSettings reports Ok until Error is set.
         /// </summary>
         Ok = 0,  // Authorization went fine
-        Cancel // User has pressed cancel, so no authorization
+        Cancel, // User has pressed cancel, so no authorization
+        // the names the firmware download (059) uses: cancelled, or new settings to try again
+        Canceled = Cancel,
+        Retry
     }
 
     /// <summary>

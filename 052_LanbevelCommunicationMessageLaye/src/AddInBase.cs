@@ -301,6 +301,12 @@ namespace Lanbevel.Communication.MessageLayer
             return this.GetFurtherExecution(isNr, cancelBreaksAll, true);
         }
 
+        // The form the firmware download (059) calls: there a cancel stops the whole run.
+        protected FurtherExecution GetFurtherExecution(IISNr isNr)
+        {
+            return this.GetFurtherExecution(isNr, true);
+        }
+
         protected bool HasBeenCanceled()
         {
             return this.HasBeenCanceled(null);

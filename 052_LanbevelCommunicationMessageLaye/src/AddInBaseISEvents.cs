@@ -751,7 +751,7 @@ namespace Lanbevel.Communication.MessageLayer
         /// <summary>
         /// Current Index within ISCollection/configuration.
         /// </summary>
-        public Int32 ISSerialNo { get; set; }
+        public UInt32 ISSerialNo { get; set; }
 
         /// <summary>
         /// Nr der IS

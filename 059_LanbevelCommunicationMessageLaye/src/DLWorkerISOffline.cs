@@ -1,4 +1,5 @@
 using System.IO;
+using Lanbevel.Communication.Common;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.Common.Cct.Download;
@@ -63,7 +64,7 @@ namespace Lanbevel.Communication.MessageLayer
 			{
 				PageType pageType = GEHFile.GetPageType(data);
 
-				if (pageType == PageType.Unknown)
+				if (pageType == PageType.Data)
 				{
 					// Data records before the first page record have no line to join and are
 					// dropped.
@@ -133,7 +134,7 @@ namespace Lanbevel.Communication.MessageLayer
 
 					// Memory page 1 records start no new line, so data after them is dropped until
 					// another page record.
-					if (pageType != PageType.MemoryPage1)
+					if (pageType != PageType.End)
 					{
 						//
 						// Create new line for all 

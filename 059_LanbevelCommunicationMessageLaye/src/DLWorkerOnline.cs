@@ -1,6 +1,8 @@
 using System;
 using System.Text;
 using Lanbevel.Utils;
+using Lanbevel.Communication.Common;
+using Functions = Lanbevel.Utils.Functions;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.Common.Cct.Download;
@@ -48,8 +50,8 @@ namespace Lanbevel.Communication.MessageLayer
 			{
 				PageType pageType = GEHFile.GetPageType(data);
 
-				// Late Start (memory page 1) is PageType.ESC_1
-				if ((pageType == PageType.Unknown) || (pageType == PageType.ESC_1))
+				// Late Start (memory page 1) is PageType.DataEncrypted
+				if ((pageType == PageType.Data) || (pageType == PageType.DataEncrypted))
 				{
 					if (loadedGEHDataLine != null)
 					{
@@ -83,7 +85,7 @@ namespace Lanbevel.Communication.MessageLayer
 
 						loadedGEHDataLine.AddCounterValue(length);
 
-						if (pageType == PageType.Unknown)
+						if (pageType == PageType.Data)
 						{
 							if ((isDLClass.SkipLongSequences) &&
 								(dlClassConnected.SkipLongSequences) &&
@@ -110,7 +112,7 @@ namespace Lanbevel.Communication.MessageLayer
 						}
 						else 
 						{
-							// ESC_1 records are already encrypted; they are decrypted only for
+							// DataEncrypted records are already encrypted; they are decrypted only for
 							// skip check and checksum, then sent as they are.
 							decryptData = GEHFile.Decrypt(dataTemp, restOfAddress);
 
@@ -164,7 +166,7 @@ namespace Lanbevel.Communication.MessageLayer
 						}
 					}
 				}
-				else if (pageType == PageType.FIL)
+				else if (pageType == PageType.Unknown)
 				{
 					if (prevLoadedGEHDataLine != null)
 					{

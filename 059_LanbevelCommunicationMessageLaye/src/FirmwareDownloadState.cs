@@ -14,16 +14,6 @@ namespace Lanbevel.Communication.MessageLayer
         int maxIntercomItems
         );
 
-    /// <summary>
-    /// The explicit values keep this enum stable if it is stored or exchanged as a number.
-    /// </summary>
-    public enum ConnectionState
-    {
-        Ok = 0,
-        AuthenticationFailed = 1,
-        Error = 2
-    }
-
     internal enum DLClass
     {
         /// <summary>

@@ -722,6 +722,21 @@ namespace Lanbevel.Communication.MessageLayer
       set { base.MessageLayer = value; }
     }
 
+    // Like ISFirmwareDLMsgs: no events subscribed, no interface definition file, nothing to dispose.
+    public bool DataReceiveEvent(IDataReceived dataReceived)
+    {
+      return false;
+    }
+
+    public Lanbevel.Communication.InterfaceFilesInterface.IMessage GetInterfaceDefinitionMessage(string methodName)
+    {
+      return null;
+    }
+
+    public void Dispose()
+    {
+    }
+
     #endregion
   }
 }

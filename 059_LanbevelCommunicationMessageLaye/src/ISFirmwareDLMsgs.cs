@@ -10,13 +10,16 @@ using Lanbevel.Communication.Common.Cct.Download;
 using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.CommunicationCCT;
+using Lanbevel.Communication.Contract;
 using Lanbevel.Communication.InterfaceFilesInterface;
 using Lanbevel.Utils.Functions;
 using Renci.SshNet.Common;
+using Defines = Lanbevel.Common.Defines;
+using Lanbevel.Communication.Common.Defines;
 
 namespace Lanbevel.Communication.MessageLayer
 {
-    public class ISFirmwareDLMsgs : AddInBaseISEvents, IISFirmwareDLMsgs
+    public class ISFirmwareDLMsgs : AddInBaseISEvents, IISFirmwareDLMsgs, IMessageGroupInternals, IRestartHandling
     {
         #region Constants
 
@@ -1308,7 +1311,7 @@ namespace Lanbevel.Communication.MessageLayer
 
                 // The whole step list is repeated until every item is downloaded. Items that
                 // failed are set back to their starting state by ResetItems on the next pass.
-                while (!downloadStep.KindOfDL.AllItemsDownloaded())
+                while (!downloadStep.KindOfDL.AllItemsDownloaded(true))
                 {
                     ClearFurtherExecution();
 
@@ -1832,9 +1835,9 @@ namespace Lanbevel.Communication.MessageLayer
                 {
                     // SIS stations of the additional-CCT subtype are marked as not used so the
                     // download does not target them.
-                    if (station.StationType == (byte)Defines.StationTypes.ST_SIS && station.SubStationType == (byte)Defines.SubStationTypes.SUB_ADDITIONAL_CCT)
+                    if (station.StationType == (byte)Defines.StationTypes.ST_SIS && station.SubStationType == (byte)SubStationTypes.SUB_ADDITIONAL_CCT)
                     {
-                        station.SubStationType = (byte)Defines.SubStationTypes.NOT_USED;
+                        station.SubStationType = (byte)SubStationTypes.NOT_USED;
                     }
                 }
             }

@@ -5,6 +5,7 @@ using log4net;
 using Renci.SshNet;
 using Renci.SshNet.Common;
 using Lanbevel.Common.DataTypes;
+using Lanbevel.Communication.Contract;
 
 namespace Lanbevel.Communication.MessageLayer
 {

@@ -790,7 +790,7 @@ namespace IPStationConfig.IPStation
 
 				Invalidate();
 
-				var s_path = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + ".\\Lanbevel\\IPStationConfig";
+				var s_path = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Lanbevel\\IPStationConfig";
 				// load saved layout
 				try
 				{
@@ -800,7 +800,7 @@ namespace IPStationConfig.IPStation
 					var cp = new Version(Global.Settings.ProgramVersion);
 					if(cp.Major == ci.Major && cp.Minor == ci.Minor)
 					{
-						gvStations.RestoreLayoutFromXml(s_path + ".\\gridLayout.xml");
+						gvStations.RestoreLayoutFromXml(s_path + "\\gridLayout.xml");
 						UpdateShowBandToolbarButtons();
 					}
 				}

@@ -89,12 +89,11 @@ namespace IPStationConfig.IPStation
 
 		private void bbiResetGridLayout_ItemClick(object sender, ItemClickEventArgs e)
 		{
-			string appDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "." + "\\" + "Intervox" + "\\" + "IPStationConfig";
+			string appDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + "Lanbevel" + "\\" + "IPStationConfig";
 			try
 			{
-				// The file name is the folder path plus ".\gridLayout.xml". The restart message is
-				// shown even if the delete failed.
-				File.Delete(appDataFolder + "." + "\\" + "gridLayout.xml");
+				// The restart message is shown even if the delete failed.
+				File.Delete(appDataFolder + "\\" + "gridLayout.xml");
 			}
 			catch(Exception ex)
 			{
@@ -105,11 +104,11 @@ namespace IPStationConfig.IPStation
 
 		private void bbiResetMenuLayout_ItemClick(object sender, ItemClickEventArgs e)
 		{
-			string appDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "." + "\\" + "Intervox" + "\\" + "IPStationConfig";
+			string appDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\" + "Lanbevel" + "\\" + "IPStationConfig";
 			try
 			{
 				// Any error while deleting is ignored, and the restart message is shown anyway.
-				File.Delete(appDataFolder + "." + "\\" + "menuLayout.xml");
+				File.Delete(appDataFolder + "\\" + "menuLayout.xml");
 			}
 			catch(Exception)
 			{

@@ -6,7 +6,13 @@ IP and for 255.255.255.255 (the discovery broadcast) and the UDP 16399 protocol 
 type, then data) from settings kept in memory: what is written is kept and read back, a factory
 reset restores the defaults.
 
-usage: station.py IFACE MAC[=IP] [MAC[=IP] ...]   (IP: the address it starts with, else the default)
+An intercom server (IntercomServer, argument "is:MAC=IP,NR,TYPE") answers the same protocol, but the
+IS query's ARP who-has 255.255.255.254 instead of the station scan's 255.255.255.255; it answers its
+number as call number and its type as firmware type, and keeps an IP tunnel (an extra address set
+by InfoWrite TunnelIP, with the writer's MAC as owner) that it answers ARP for and reads back.
+
+usage: station.py IFACE MAC[=IP] [MAC[=IP] ...] [is:MAC=IP,NR,TYPE ...]
+       (IP: the address it starts with, else the default)
 """
 import socket
 import struct
@@ -61,11 +67,16 @@ class Station:
         head = head[:10] + struct.pack('!H', ip_checksum(head)) + head[12:]
         return dst_mac + self.mac + b'\x08\x00' + head + udp
 
+    def arp_answer(self, target_ip):
+        """The address an ARP who-has target_ip is answered with, or None."""
+        return self.ip if target_ip in (self.ip, b'\xff\xff\xff\xff') else None
+
     def handle_arp(self, frame):
         op, sender_mac, sender_ip, target_ip = struct.unpack('!6xH6s4s6x4s', frame[14:42])
-        if op != 1 or target_ip not in (self.ip, b'\xff\xff\xff\xff'):
+        answer_ip = self.arp_answer(target_ip)
+        if op != 1 or answer_ip is None:
             return None
-        arp = struct.pack('!HHBBH6s4s6s4s', 1, 0x0800, 6, 4, 2, self.mac, self.ip, sender_mac, sender_ip)
+        arp = struct.pack('!HHBBH6s4s6s4s', 1, 0x0800, 6, 4, 2, self.mac, answer_ip, sender_mac, sender_ip)
         return sender_mac + self.mac + b'\x08\x06' + arp
 
     def handle_udp(self, frame):
@@ -123,9 +134,36 @@ class Station:
         return None
 
 
+class IntercomServer(Station):
+    def __init__(self, mac, address):
+        ip, self.number, self.type = address.split(',')
+        self.tunnel = bytes(14)   # tunnel IP, its mask, owner MAC; 0.0.0.0 = none
+        Station.__init__(self, mac, ip)
+        self.info[1] = ('IS %s' % self.number).encode('utf-16-le')
+        self.info[2] = self.number.encode('utf-16-le')
+
+    def arp_answer(self, target_ip):
+        if any(self.tunnel[0:4]) and target_ip == self.tunnel[0:4]:
+            return target_ip
+        return self.ip if target_ip in (self.ip, b'\xff\xff\xff\xfe') else None
+
+    def handle_udp(self, frame):
+        msg_type, data = struct.unpack('!H', frame[42:44])[0], frame[44:]
+        if msg_type == 0x40 and data[0] == 8:   # InfoRead TunnelIP
+            return self.udp_frame(frame[6:12], frame[26:30], 0x41, bytes([8, 14]) + self.tunnel)
+        if msg_type == 0x50 and data[0] == 8:   # InfoWrite TunnelIP: address, mask (0.0.0.0 closes it)
+            self.tunnel = bytes(data[2:10]) + frame[6:12] if any(data[2:6]) else bytes(14)
+            print('%s tunnel %s' % (self.mac.hex(':'), socket.inet_ntoa(self.tunnel[0:4])), flush=True)
+            return None
+        if msg_type == 0xC0:    # FirmwareTypeName: the server type
+            return self.udp_frame(frame[6:12], frame[26:30], 0xC1, bytes([0, 1 + 2, int(self.type)]) + b'IS')
+        return Station.handle_udp(self, frame)
+
+
 def main():
     iface = sys.argv[1]
-    stations = [Station(*arg.split('=')) for arg in sys.argv[2:]]
+    stations = [IntercomServer(*arg[3:].split('=')) if arg.startswith('is:') else Station(*arg.split('='))
+                for arg in sys.argv[2:]]
     sock = socket.socket(socket.AF_PACKET, socket.SOCK_RAW, socket.htons(0x0003))
     sock.bind((iface, 0))
     print('stations on %s: %s' % (iface, ', '.join('%s %s' % (s.mac.hex(':'), socket.inet_ntoa(s.ip)) for s in stations)), flush=True)

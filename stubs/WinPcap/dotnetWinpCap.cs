@@ -55,6 +55,10 @@ namespace Lanbevel.Communication.WinPcap
       ArrayList list = new ArrayList ();
       foreach (LibPcapLiveDevice d in LibPcapLiveDeviceList.New ())
       {
+        // the network cards, as WinPcap lists them: up, no loopback, with a MAC address (not
+        // libpcap's pseudo devices "any", nflog, dbus, ...)
+        if ((d.Interface.Flags & 3) != 2 || d.MacAddress == null)
+          continue;
         PcapAddress ip = d.Addresses.FirstOrDefault (a => a.Addr != null && a.Addr.ipAddress != null &&
                                                         a.Addr.ipAddress.AddressFamily == AddressFamily.InterNetwork);
         list.Add (new Device
@@ -75,12 +79,21 @@ namespace Lanbevel.Communication.WinPcap
       device = LibPcapLiveDeviceList.New ().FirstOrDefault (d => d.Name == source);
       if (device == null)
         return false;
-      device.Open (new DeviceConfiguration
+      try
       {
-        Snaplen = snaplen,
-        Mode = ((flags & 1) != 0 ? DeviceModes.Promiscuous : DeviceModes.None) | DeviceModes.MaxResponsiveness,
-        ReadTimeout = readTimeout
-      });
+        device.Open (new DeviceConfiguration
+        {
+          Snaplen = snaplen,
+          Mode = ((flags & 1) != 0 ? DeviceModes.Promiscuous : DeviceModes.None) | DeviceModes.MaxResponsiveness,
+          ReadTimeout = readTimeout
+        });
+      }
+      catch (PcapException)
+      {
+        // an adapter that cannot be opened is reported by the result, as WinPcap does
+        device = null;
+        return false;
+      }
       device.OnPacketArrival += Device_OnPacketArrival;
       return device.Opened;
     }

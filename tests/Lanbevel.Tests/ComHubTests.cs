@@ -41,6 +41,7 @@ namespace Lanbevel.Tests
             {
                 if (started) return;
                 started = true;
+                log4net.Config.XmlConfigurator.Configure(new FileInfo("/tmp/hub/log4net.config")); // TEMPDEBUG
                 Tcp = new TcpLink(Device, 0);
                 Tcp.Start();
                 Socat(HubPty, DevicePty);
@@ -130,7 +131,7 @@ namespace Lanbevel.Tests
             }
         }
 
-        [Fact(Skip = "flaky under Mono: the pty pair drops or delays frames when the class runs alone; to be mended")]
+        [Fact]
         public void Serial_MessageGoesOverV24AndTheAnswerComesBack()
         {
             var received = new ConcurrentQueue<IMessage>();
@@ -174,6 +175,26 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void ConfigurationEditor_TestButtonReachesTheDevice()
+        {
+            using (var configClient = new ComAdapterConfigClient(null))
+            using (var form = new Form())
+            {
+                var editor = new ConfigurationEditorControl { Config = configClient.ComAdapterConfig, Dock = DockStyle.Fill };
+                form.Controls.Add(editor);
+                form.Show();
+                Assert.True(ComHub.Wait(() => editor.Connections.Contains("ICX_IP_1"), 15));
+                var tabs = Field(editor, "tgrConnections");
+                tabs.GetType().GetProperty("SelectedTabPage").SetValue(tabs, Field(editor, "lgrTcpConnections"));
+                Assert.True(ComHub.Wait(() => editor.CurrentEditor?.GetType().Name == "TcpConnectionEditor", 10));
+                var tcpEditor = editor.CurrentEditor;
+                tcpEditor.GetType().GetMethod("btnTest_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tcpEditor, new object[] { null, EventArgs.Empty });
+                var status = Field(tcpEditor, "lciTestStatus");
+                Assert.True(ComHub.Wait(() => (int)status.GetType().GetProperty("ImageIndex").GetValue(status) == 4, 20));
+            }
+        }
+
+        [Fact]
         public void TestConnection_OverTheConfigurationServiceFailsWithoutADevice()
         {
             var proxy = new Lanbevel.Communication.Proxy.ComHubConfig.ComHubConfigProxy(new Lanbevel.Communication.Proxy.ComHubConfig.ComHubConfigCallback(), "ComHubConfig");
@@ -196,7 +217,7 @@ namespace Lanbevel.Tests
             }
         }
 
-        [Fact(Skip = "flaky under Mono: the pty pair drops or delays frames when the class runs alone; to be mended")]
+        [Fact]
         public void V24_FramesCarryTheChecksumAndANakedFrameIsRepeated()
         {
             const string hub = "/tmp/comhub-hub2", raw = "/tmp/comhub-raw2";

@@ -56,6 +56,34 @@ namespace Lanbevel.Tests
 
         public BindingList<LogMessage> Rows => Field<BindingList<LogMessage>>("_activeDataLog");
 
+        public void SetField(string name, object value) => typeof(FormMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Form, value);
+
+        public static System.Collections.Generic.IEnumerable<Control> Descendants(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        /// <summary>Answers the next modal dialogs in turn, each step "button" or "button|file name" (Mono's file dialog).</summary>
+        public void Answer(params string[] steps)
+        {
+            var left = new System.Collections.Generic.Queue<string>(steps);
+            Form last = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(o => o.Modal && o.Visible);
+                if (dialog == null || dialog == last || left.Count == 0)
+                {
+                    return;
+                }
+                last = dialog;
+                string[] step = left.Dequeue().Split('|');
+                if (step.Length > 1)
+                {
+                    Descendants(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = step[1];
+                }
+                Descendants(dialog).OfType<Button>().First(c => c.Text == step[0]).PerformClick();
+            };
+            Ui(() => timer.Start());
+        }
+
         public static bool WaitFor(Func<bool> condition, int ms = 5000)
         {
             for (var end = DateTime.Now.AddMilliseconds(ms); DateTime.Now < end; Thread.Sleep(50))
@@ -159,6 +187,44 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void Tabs_SaveAllSavesTheModifiedTab()
+        {
+            f.Call("SendCommand", "01400010 2500 2600 80");
+            Assert.True(f.HasRow("015000102500260080"));
+            string file = Temp("saveall.comlog");
+            File.Delete(file);
+            f.Ui(() => { foreach (var tab in f.Form.MdiChildren.OfType<XtraMdiChild>()) tab.IsModified = tab == Tab; });
+            f.Ui(() => f.Field<DevExpress.XtraTabbedMdi.XtraTabbedMdiManager>("xtraTabbedMdiManager").SelectedPage.Text += " *");
+            f.Answer("Save|" + file);
+            f.Call("OnSaveAllToolBarItemClick", null, null);
+            Assert.Contains(Convert.ToBase64String(IntercomServerDevice.FromHex("015000102500260080")), File.ReadAllText(file));
+            Assert.False(f.Ui(() => Tab.IsModified));
+            Assert.Equal("comlogtest_saveall", f.Ui(() => Tab.Text));
+        }
+
+        [Fact]
+        public void ComlogFile_OpenedFromTheMenuAndByDrop()
+        {
+            f.Call("SendCommand", "01400010 2700 2800 80");
+            Assert.True(f.HasRow("015000102700280080"));
+            string file = Temp("open.comlog");
+            f.Ui(() => Tab.SaveData(file));
+            f.Call("ClearDataLog");
+            f.Call("SendCommand", "01400010 2900 2A00 80");
+            Assert.True(f.HasRow("015000102900 2A0080".Replace(" ", "")));
+            f.Answer("Append new data", "Open|" + file);
+            f.Call("barBILoadData_ItemClick", null, null);
+            Assert.True(f.HasRow("015000102700280080"));
+            Assert.True(f.HasRow("0150001029002A0080"));
+            var before = Tab;
+            f.Answer("Load data in new tab");
+            f.Call("FormMain_DragDrop", null, new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { file }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+            Assert.NotSame(before, Tab);
+            Assert.Equal("comlogtest_open", f.Ui(() => Tab.Text));
+            Assert.True(f.HasRow("015000102700280080"));
+        }
+
+        [Fact]
         public void ComlogFile_SavedAndOpenedInANewTab()
         {
             f.Call("SendCommand", "01400010 0700 0800 80");
@@ -181,6 +247,34 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void Export_TxtXlsPdfHaveTheRows()
+        {
+            f.Call("SendCommand", "01400010 2300 2400 80");
+            Assert.True(f.HasRow("015000102300240080"));
+            foreach (var export in new[] { "popupMenuText_ItemClick|export.txt", "popupMenuExportExcel_ItemClick|export.xls", "popupMenuPdf_ItemClick|export.pdf" })
+            {
+                string file = Temp(export.Split('|')[1]);
+                File.Delete(file);
+                f.Answer("Save|" + file);
+                f.Call(export.Split('|')[0], null, null);
+                Assert.Contains("015000102300240080", File.ReadAllText(file));
+            }
+        }
+
+        [Fact]
+        public void RefreshLog_NewGridShowsTheLog()
+        {
+            var old = f.Ui(() => Tab.GridControl);
+            f.Call("barButtonItemHelpFixBCOD_ItemClick", null, null);
+            Assert.NotSame(old, f.Ui(() => Tab.GridControl));
+            Assert.False(f.Ui(() => Tab.Controls.Contains(old)));
+            f.Call("SendCommand", "01400010 2B00 2C00 80");
+            Assert.True(f.HasRow("015000102B002C0080"));
+            var grid = f.Ui(() => ComLogFixture.Descendants(Tab.GridControl).OfType<DataGridView>().First());
+            Assert.True(ComLogFixture.WaitFor(() => f.Ui(() => grid.RowCount == f.Rows.Count)));
+        }
+
+        [Fact]
         public void LogToFile_RollsAfterMaxEntries()
         {
             Settings.Current.General.LogFileMode = FormProperties.LogFileMode.MaxEntries;
@@ -196,6 +290,49 @@ namespace Lanbevel.Tests
             f.Call("barCILogToFile_CheckedChanged", null, null);
             Assert.True(File.Exists(first));
             Assert.True(File.Exists(first.Replace(".log", "_0001.log")));
+        }
+
+        [Fact]
+        public void LogToFile_RollsWhenAListedHourBegins()
+        {
+            Settings.Current.General.LogFileMode = FormProperties.LogFileMode.PerHour;
+            Settings.Current.General.NewLogFileAtHours = DateTime.Now.Hour.ToString();
+            Settings.Current.General.MaxLogFiles = 0;
+            f.SetField("_previousLogFileHour", (DateTime.Now.Hour + 23) % 24);
+            f.Ui(() => f.Field<DevExpress.XtraBars.BarCheckItem>("barCILogToFile").Checked = true);
+            f.Call("barCILogToFile_CheckedChanged", null, null);
+            string first = f.Field<string>("_CurrentLogFileName");
+            f.Call("SendCommand", "01400010 1F00 2F00 80");
+            Assert.True(f.HasRow("015000101F002F0080"));
+            f.Ui(() => f.Field<DevExpress.XtraBars.BarCheckItem>("barCILogToFile").Checked = false);
+            f.Call("barCILogToFile_CheckedChanged", null, null);
+            Assert.Contains("ToIS;01 40 00 10 1F 00 2F 00 80", File.ReadAllText(first.Replace(".log", "_0001.log")));
+        }
+
+        [Fact]
+        public void Script_GridPlayPauseResumeStop()
+        {
+            File.WriteAllText(Path.Combine(Lanbevel.ComLog.Program.ScriptsPath, "pause.clscript"), "VARIABLE(N=30)\nLOOP(50)\nSEND(01400010[N]000000)\nVARIABLEADD(N,1)\nSLEEP(200)\nENDLOOP\n");
+            var grid = f.Field<DevExpress.XtraGrid.Views.Grid.GridView>("gridViewScripts");
+            Assert.True(ComLogFixture.WaitFor(() => f.Ui(() => Enumerable.Range(0, grid.RowCount).Any(i => grid.GetRowCellValue(i, "Name") as string == "pause.clscript"))));
+            f.Ui(() => grid.FocusedRowHandle = Enumerable.Range(0, grid.RowCount).First(i => grid.GetRowCellValue(i, "Name") as string == "pause.clscript"));
+            f.Call("repositoryItemButtonEdit1_ButtonClick", null, null);
+            Assert.True(f.HasRow("0150001030000000"));
+            var script = f.Field<Script>("_CurrentScript");
+            f.Call("repositoryItemButtonEdit1_ButtonClick", null, null);
+            Assert.Equal(Script.Status.Paused, script.CurrentStatus);
+            Thread.Sleep(400);
+            int paused = f.Ui(() => f.Rows.Count);
+            Thread.Sleep(700);
+            Assert.Equal(paused, f.Ui(() => f.Rows.Count));
+            f.Call("repositoryItemButtonEdit1_ButtonClick", null, null);
+            Assert.True(ComLogFixture.WaitFor(() => f.Ui(() => f.Rows.Count) > paused + 1));
+            f.Call("repositoryItemButtonEdit2_ButtonClick", null, null);
+            Assert.Equal(Script.Status.Stopped, script.CurrentStatus);
+            Thread.Sleep(400);
+            int stopped = f.Ui(() => f.Rows.Count);
+            Thread.Sleep(700);
+            Assert.Equal(stopped, f.Ui(() => f.Rows.Count));
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using Lanbevel.Communication.IPCommunication;
@@ -40,9 +41,10 @@ namespace Lanbevel.Tests
             Sh("stop.sh");
         }
 
-        public static string Sh(string script)
+        public static string Sh(string script, [CallerFilePath] string source = "")
         {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            // the repository above the calling test source (the test output may lie elsewhere)
+            string dir = Path.GetDirectoryName(source);
             while (!File.Exists(Path.Combine(dir, "stubs/IPStation/start.sh"))) dir = Path.GetDirectoryName(dir);
             var p = Process.Start(new ProcessStartInfo("bash", Path.Combine(dir, "stubs/IPStation", script)) { UseShellExecute = false, RedirectStandardOutput = true });
             string output = p.StandardOutput.ReadToEnd();

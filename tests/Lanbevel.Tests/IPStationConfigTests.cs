@@ -25,6 +25,8 @@ namespace Lanbevel.Tests
         const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
         public IPStationConfigForm Form;
         public readonly ConcurrentQueue<string> Answers = new ConcurrentQueue<string>();
+        /// <summary>The dialogs seen: title and number of pictures (pages of a print preview).</summary>
+        public readonly List<string> Seen = new List<string>();
         private readonly Thread ui;
 
         public ConfigForm()
@@ -64,6 +66,7 @@ namespace Lanbevel.Tests
             {
                 Answers.TryPeek(out string a);
                 List<Control> all = Flatten(d).ToList();
+                Seen.Add(d.Text + ": " + all.OfType<PictureBox>().Count());
                 ComboBox name = all.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("(*."));
                 string button = d is SetPasswordForm ? "OK" : name != null && a != null && a.StartsWith("/") ? (d.Text == "Open" ? "Open" : "Save") : a;
                 Button b = a == null ? null : all.OfType<Button>().FirstOrDefault(x => x.Text.Replace("&", "") == button);
@@ -202,11 +205,15 @@ namespace Lanbevel.Tests
         }
 
         [Theory]
-        [InlineData("popMwsModified", null, Skip = "flaky: depends on whether an earlier test left the stations in the library's requery round; writing is tested through IPLibrary in IPLibraryTests; to be mended")]
-        [InlineData("popMwsSelected", S1, Skip = "flaky: right after the modified write the station is still in the library's requery round; to be mended")]
+        [InlineData("popMwsModified", null)]
+        [InlineData("popMwsSelected", S1)]
         public void WriteSettings_WritesOnlyTheChosenStations_AndTheyAreReadBack(string writeType, string selected)
         {
             c.Scan();
+            c.Seen.Clear();
+            File.AppendAllText("/tmp/ipsc/status.log", DateTime.Now.ToString("HH:mm:ss.fff ") + "test " + writeType + "\n");
+            Station st1 = c.Rows[c.Row(S1)];
+            Station.StatusChanged += (o, ev) => { if (ev.Station == st1) File.AppendAllText("/tmp/ipsc/status.log", DateTime.Now.ToString("HH:mm:ss.fff ") + ev.Station.Status + " " + ev.Station.CheckSettings + "\n" + new System.Diagnostics.StackTrace(2, false).ToString().Split('\n').Take(3).Aggregate((a, b) => a + b) + "\n"); };
             int port = c.Rows[c.Row(S1)].FirstPort + 1;
             c.Select(S1);
             c.Type("tbDefaultFirstPort", port.ToString());
@@ -215,7 +222,9 @@ namespace Lanbevel.Tests
             c.Click(writeType + "_ItemClick");
             c.Answers.Enqueue("Yes"); // continue if a factory reset left two stations on one address
             c.Click("bbiWriteSettings_ItemClick");
+            File.AppendAllText("/tmp/ipsc/status.log", DateTime.Now.ToString("HH:mm:ss.fff ") + "clicked; seen " + string.Join(" / ", c.Seen) + " rows " + string.Join(",", c.Rows.Select(r => r.MacAddress + "=" + r.IPAddress + ":" + r.Status + ":" + r.SettingsRead)) + "\n");
             IPStations.WaitFor(() => c.Rows[c.Row(S1)].Status == Station.StatusE.Success, 60);
+            File.AppendAllText("/tmp/ipsc/status.log", DateTime.Now.ToString("HH:mm:ss.fff ") + "waited; seen " + string.Join(" / ", c.Seen) + " rows " + string.Join(",", c.Rows.Select(r => r.MacAddress + "=" + r.IPAddress + ":" + r.Status + ":" + r.SettingsRead)) + "\n");
             Assert.Equal(Station.StatusE.Success, c.Rows[c.Row(S1)].Status);
             Assert.NotEqual(Station.StatusE.Success, c.Rows[c.Row(S2)].Status);
 
@@ -223,6 +232,15 @@ namespace Lanbevel.Tests
             Thread.Sleep(5000);
             c.Scan();
             Assert.Equal(port, c.Rows[c.Row(S1)].FirstPort);
+        }
+
+        [Fact]
+        public void Ping_ShowsTheRoundTripOfFourEchoes()
+        {
+            c.Type("tbPingTargetIP", "192.168.1.10");
+            c.Press("btPing");
+            IPStations.WaitFor(() => c.Get<MemoEdit>("mePingError").Text.Split('\n').Length > 4, 15);
+            Assert.Equal(4, c.Get<MemoEdit>("mePingError").Text.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries).Count(l => l.StartsWith("time = ")));
         }
 
         [Fact]
@@ -301,13 +319,51 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
-        public void DownloadFirmware_SendsTheFileToTheSelectedStation()
+        public void PrintPreview_ShowsTheGridOnAPageWithoutAPrinter()
         {
-            // a GEH file of 16 lines of 16 bytes (line 0xC0 all zero); its second line is skipped by the reader
+            c.Scan();
+            c.Seen.Clear();
+            c.Click("bbiPrint_ItemClick");
+            Assert.Equal(new[] { "Print preview: 1" }, c.Seen);
+        }
+
+        [Fact]
+        public void ResetGridLayout_DeletesTheSavedLayout()
+        {
+            string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Lanbevel", "IPStationConfig", "gridLayout.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "<XtraSerializer />");
+            c.Answers.Enqueue("OK"); // "please restart the application"
+            c.Click("bbiResetGridLayout_ItemClick");
+            Assert.False(File.Exists(file));
+        }
+
+        [Fact]
+        public void SendCustomMessage_ReachesTheFocusedStation()
+        {
+            c.Scan();
+            c.Select(S2);
+            c.Ui(() =>
+            {
+                c.Call("bbiShowSendCustomCommand_ItemClick", null, null);
+                Form f = Application.OpenForms.OfType<SendCustomMessageForm>().Single();
+                // InfoWrite (type 0x0050) of the description (info type 1, 4 bytes): "Hi" in UTF-16
+                f.Controls["teMessage"].Text = "00 50 01 04 48 00 69 00";
+                ((Button)f.Controls["sbSend"]).PerformClick();
+                f.Close();
+            });
+            c.Scan();
+            Assert.Equal("Hi", c.Rows[c.Row(S2)].Description);
+        }
+
+        /// <summary>A GEH file of lines of 16 bytes (line 0xC0 all zero); its second line is skipped by the reader.</summary>
+        private static List<string> Geh(int size)
+        {
             var lines = new List<string>();
-            for (int a = 0; a < 0x100; a += 0x10)
+            for (int a = 0; a < size; a += 0x10)
             {
                 byte[] line = new byte[21];
+                line[1] = (byte)(a >> 8);
                 line[2] = (byte)a;
                 for (int i = 0; i < 16; i++) line[4 + i] = (byte)(a == 0xC0 ? 0 : a + i);
                 line[20] = (byte)-line.Take(20).Sum(b => b);
@@ -315,7 +371,31 @@ namespace Lanbevel.Tests
                 if (a == 0) lines.Add(":00");
             }
             lines.Add(":00000001FF");
-            File.WriteAllLines(Temp("fw.geh"), lines);
+            return lines;
+        }
+
+        [Fact]
+        public void Abort_SkipsTheStationsStillWaitingForTheirFirmware()
+        {
+            File.WriteAllLines(Temp("big.geh"), Geh(0x10000));
+            c.Scan();
+            c.Select(S1, S4);
+            Station last = null;
+            c.Ui(() => last = c.Rows[c.View.GetSelectedRows().Last()]); // the order the download takes
+            long logStart = new FileInfo("/tmp/ipstation.log").Length;
+            c.Ui(() => c.Call("DownloadFirmware", Temp("big.geh")));
+            IPStations.WaitFor(() => last.Status == Station.StatusE.DownloadFirmware, 10);
+            c.Click("bbiAbort_ItemClick");
+            var busy = new[] { Station.StatusE.DownloadFirmware, Station.StatusE.VerifyPassword, Station.StatusE.PasswordOk, Station.StatusE.Rebooting };
+            IPStations.WaitFor(() => !c.Rows.Any(s => busy.Contains(s.Status)), 30);
+            Assert.Equal(Station.StatusE.Aborted, last.Status);
+            Assert.DoesNotContain(last.MacAddress.ToLower() + " restart", File.ReadAllText("/tmp/ipstation.log").Substring((int)logStart));
+        }
+
+        [Fact]
+        public void DownloadFirmware_SendsTheFileToTheSelectedStation()
+        {
+            File.WriteAllLines(Temp("fw.geh"), Geh(0x100));
             c.Scan();
             c.Select(S4);
             Station s4 = c.Rows[c.Row(S4)];

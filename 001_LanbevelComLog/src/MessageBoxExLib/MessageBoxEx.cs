@@ -67,27 +67,26 @@ namespace Lanbevel.ComLog.MessageBoxExLib
 				form.FormBorderStyle = FormBorderStyle.FixedDialog;
 				form.StartPosition = FormStartPosition.CenterParent;
 				form.MinimizeBox = form.MaximizeBox = form.ShowInTaskbar = false;
-				form.AutoSize = true;
-				form.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-				FlowLayoutPanel panel = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Padding = new Padding(10) };
-				Label label = new Label { Text = this.Text, AutoSize = true, Margin = new Padding(3, 3, 3, 12) };
+				// Laid out by hand: Mono's auto-sizing flow panels cut buttons off.
+				int left = 12;
 				if (this.Icon != MessageBoxExIcon.None)
 				{
-					label.Image = this.GetIcon().ToBitmap();
-					label.ImageAlign = ContentAlignment.MiddleLeft;
-					label.Padding = new Padding(36, 0, 0, 0);
+					form.Controls.Add(new PictureBox { Image = this.GetIcon().ToBitmap(), Location = new Point(12, 12), Size = new Size(32, 32) });
+					left = 56;
 				}
-				panel.Controls.Add(label);
-				FlowLayoutPanel buttonPanel = new FlowLayoutPanel { AutoSize = true };
+				Label label = new Label { Text = this.Text, AutoSize = true, Location = new Point(left, 12) };
+				form.Controls.Add(label);
+				int top = 24 + System.Math.Max(32, label.PreferredHeight);
+				int x = 12;
 				foreach (KeyValuePair<string, string> button in this.buttons)
 				{
 					string value = button.Value;
-					Button control = new Button { Text = button.Key, AutoSize = true };
+					Button control = new Button { Text = button.Key, Location = new Point(x, top), Size = new Size(TextRenderer.MeasureText(button.Key, form.Font).Width + 24, 26) };
 					control.Click += (s, e) => { result = value; form.Close(); };
-					buttonPanel.Controls.Add(control);
+					form.Controls.Add(control);
+					x += control.Width + 6;
 				}
-				panel.Controls.Add(buttonPanel);
-				form.Controls.Add(panel);
+				form.ClientSize = new Size(System.Math.Max(x + 6, left + label.PreferredWidth + 12), top + 38);
 				form.ShowDialog(owner);
 			}
 			return result;

@@ -45,6 +45,8 @@ namespace Lanbevel.Common.Contracts
         [DataMember] public string HostName { get; set; }
         [DataMember] public int MarkColor { get; set; }
         [DataMember] public string CallNr { get; set; }
+        [DataMember] public Lanbevel.Common.DataTypes.ISNr ISNr { get; set; }
+        [DataMember] public Lanbevel.Common.Defines.IntercomServerTypes Type { get; set; }
 
         [DataMember] public string TunnelIPAddress { get; set; }
         [DataMember] public string TunnelSubnetMask { get; set; }
@@ -52,6 +54,9 @@ namespace Lanbevel.Common.Contracts
         [DataMember] public NetDevice TunnelNetDevice { get; set; }
 
         public TranslateIntercomServerTypeCallback TypeTranslationCallback { get; set; }
+
+        public string ISNrString => ISNr?.ToString();
+        public string TypeText => TypeTranslationCallback != null ? TypeTranslationCallback(Type) : Type.ToString();
 
         public IDictionary<QueryProperties, string> ChangedProperties => changedProperties ?? (changedProperties = new Dictionary<QueryProperties, string>());
 

@@ -206,7 +206,12 @@ namespace Lanbevel.Common.Defines
         // Not cards: the comment line tag and the two answer codes of a card request.
         COMMENT = 0x4F,
         NOT_FOUND = 0xFD,
-        FAILED = 0xFE
+        FAILED = 0xFE,
+        // the names the firmware download (059) uses: subscriber (E), dispatcher (A) and loudspeaker cards
+        CARD_SUBSCR_CARD = GE16E,
+        CARD_VIRTUAL_SUBSCR_CARD = GE16E_Virtual,
+        CARD_DISPAT_CARD = GE16A,
+        CARD_LS_LC = GEL
     }
 
     /// <summary>
@@ -356,6 +361,8 @@ namespace Lanbevel.Common.Defines
         EE380 = 0x88,
         EE311xx = 0x2F,
         ET706 = 0x50,
+        ST_ET706 = ET706, // the names the firmware download (059) uses
+        ST_SIS = SISDongle,
         ET708 = 0x32,
         ET808 = 0x38,
         ET861 = 0x39,

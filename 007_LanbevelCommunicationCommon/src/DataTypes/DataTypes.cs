@@ -69,7 +69,11 @@ namespace Lanbevel.Communication.Common.DataTypes
         /// <summary>
         /// address firmware version is smaller than selected version
         /// </summary>
-        Lower = 4
+        Lower = 4,
+
+        // The names the firmware download (059) uses for "this version or later".
+        GreaterEqual = SameOrHigher,
+        SoftwareOnly = SameOrHigher
     }
 
     #endregion Enums

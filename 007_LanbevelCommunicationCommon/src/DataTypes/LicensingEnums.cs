@@ -44,7 +44,12 @@ namespace Lanbevel.Communication.Common.DataTypes
         /// <summary>
         /// Timeout for demo license
         /// </summary>
-        RuntimeKey = 4
+        RuntimeKey = 4,
+
+        // The names LicenseAdminMsgs (046) uses.
+        LIVELICENSE = LicenseLiveData,
+        ACTIVATIONCODE = ActivationCode,
+        DEACTIVATIONCODE = DeactivationCode
     }
 
     /// <summary>
@@ -102,7 +107,18 @@ namespace Lanbevel.Communication.Common.DataTypes
         /// <summary>
         /// Central flags
         /// </summary>
-        SetCentralFlags = 7
+        SetCentralFlags = 7,
+
+        // The names LicenseAdminMsgs (046) uses (worked out from what it does with each task).
+        NONE = Unknown,
+        LicenseDeactivate = GetDeactKeyFromIS,
+        FinishDeactivate = SendDeactKeyToLicSrv,
+        LicenseActivate = GetActKeyFromLicSrv,
+        FinishActivate = SendActKeyToIS,
+        ChangeAddress = MoveLicToAddress,
+        RenewSerialNumber = CreateSerialNumber,
+        LicenseMove = MoveLicToIS,
+        NVAccess = SetCentralFlags
     }
 
     /// <summary>
@@ -154,7 +170,13 @@ namespace Lanbevel.Communication.Common.DataTypes
         /// <summary>
         /// 255 is the highest value that fits in one byte.
         /// </summary>
-        EndOfLicenseList = 255
+        EndOfLicenseList = 255,
+
+        // The names LicenseAdminMsgs (046) uses; the two site-licence codes are not known from
+        // the code, so they take two of the unnamed values.
+        SerialNumberReading = CantCreateSerialNumber,
+        SyncSiteLicIntercomCode = UndefinedE1,
+        SyncSiteLicSwCode = UndefinedE2
     }
 
     /// <summary>
@@ -211,6 +233,11 @@ namespace Lanbevel.Communication.Common.DataTypes
         /// runs.
         /// </summary>
         NoAction = 0,
-        Detach = 1
+        Detach = 1,
+
+        // The names LicenseAdminMsgs (046) uses: ComeBackLater marks a deactivation that the
+        // licence server is still to finish.
+        NONE = NoAction,
+        ComeBackLater = 2
     }
 }

@@ -50,5 +50,10 @@ namespace Lanbevel.Communication.Common.Defines
         DSP = 55,
         DSP_Tel = 58,
         EE900 = 59,
+
+        // The bus drivers whose addresses are the sources of control desk messages (ISReceiveMsgs).
+        Bus1RecMSG = 60,
+        Bus2RecMSG,
+        Bus1ACKRec,
     }
 }

@@ -11,6 +11,12 @@ namespace Lanbevel.Communication.Common.Defines
         LANBEVELS3 = 3,
         LANBEVELS6 = 4,
         CCTInternal = 254,
-        Unknown = 255
+        Unknown = 255,
+
+        // The intercom platforms LicenseAdminMsgs (046) reads from the last two digits of a new
+        // serial number ("255" when there are none); the two series codes are not known from the code.
+        NO_PLATFORM = Unknown,
+        PLATFORM_SERIES5000 = 50,
+        PLATFORM_SERIES7000 = 70
     }
 }

@@ -14,5 +14,8 @@ namespace Lanbevel.Communication.Common.Defines
         /// </summary>
         CDDD = 5, // Main station EF212S4, EF214S7, EF211S4, EF394S3, EF957P7
         EB8E4A = 6,
+        // the names the firmware download (059) uses: no sub station, and the unused value 4
+        NOT_USED = 0,
+        SUB_ADDITIONAL_CCT = 4,
     }
 }

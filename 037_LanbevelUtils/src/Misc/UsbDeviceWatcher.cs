@@ -75,9 +75,9 @@ namespace Lanbevel.Utils.Misc {
         }
 
         private void AddUsbAddHandler() {
+            try {
             ManagementScope scope = new ManagementScope("root\\CIMV2");
             scope.Options.EnablePrivileges = true;
-            try {
                 WqlEventQuery query = new WqlEventQuery();
                 query.EventClassName = "__InstanceCreationEvent";
                 query.WithinInterval = new TimeSpan(0, 0, 3);
@@ -95,9 +95,9 @@ namespace Lanbevel.Utils.Misc {
         }
 
         private void AddUsbRemoveHandler() {
+            try {
             ManagementScope scope = new ManagementScope("root\\CIMV2");
             scope.Options.EnablePrivileges = true;
-            try {
                 WqlEventQuery query2 = new WqlEventQuery();
                 query2.EventClassName = "__InstanceDeletionEvent";
                 query2.WithinInterval = new TimeSpan(0, 0, 3);

@@ -521,13 +521,14 @@ namespace DevExpress.XtraGrid.Views.Base
         object GetListValue(int listIndex, GridColumn column)
         {
             object item = list[listIndex];
-            if (column.IsUnbound)
+            PropertyDescriptor p = props?.Find(column.FieldName, true);
+            // An unbound column named like a field of the source shows that field.
+            if (column.IsUnbound && p == null)
             {
                 var e = new CustomColumnDataEventArgs(column, listIndex, item, null, true);
                 CustomUnboundColumnData?.Invoke(this, e);
                 return e.Value;
             }
-            PropertyDescriptor p = props?.Find(column.FieldName, true);
             return p?.GetValue(item);
         }
 
@@ -550,7 +551,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public override int RowCount => rows.Count;
         public int DataRowCount => rows.Count;
-        public bool IsDataRow(int rowHandle) => rowHandle >= 0 && rowHandle < rows.Count;
+        public bool IsDataRow(int rowHandle) => rowHandle >= 0 && rowHandle < rows.Count && list != null && rows[rowHandle] < list.Count;
         public bool IsGroupRow(int rowHandle) => false;
         public bool IsFilterRow(int rowHandle) => rowHandle == GridControl.AutoFilterRowHandle;
         public int GetChildRowCount(int rowHandle) => 0;
@@ -668,12 +669,14 @@ namespace DevExpress.XtraGrid.Views.Base
                     DataGridViewColumn dc;
                     if (editor.Contains("CheckEdit") || t == typeof(bool) || t == typeof(bool?)) dc = new DataGridViewCheckBoxColumn();
                     else if (editor.Contains("Picture") || editor.Contains("ImageEdit") || (t != null && typeof(Image).IsAssignableFrom(t))) dc = new DataGridViewImageColumn();
+                    // A button editor shown always (text editor off) is a button in every row: one click is its ButtonClick.
+                    else if (c.ColumnEdit is DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit be && !(be is DevExpress.XtraEditors.Repository.RepositoryItemPopupBase) && c.ShowButtonMode == ShowButtonModeEnum.ShowAlways && be.TextEditStyle != DevExpress.XtraEditors.Controls.TextEditStyles.Standard) dc = new DataGridViewButtonColumn { Text = c.Caption, UseColumnTextForButtonValue = true };
                     else dc = new DataGridViewTextBoxColumn();
                     dc.Tag = c;
                     dc.Name = c.Name;
                     dc.HeaderText = c.Caption.Length > 0 ? c.Caption : c.FieldName;
                     dc.Width = Math.Max(5, c.Width);
-                    dc.ReadOnly = !OptionsBehavior.Editable || !c.OptionsColumn.AllowEdit || c.OptionsColumn.ReadOnly || OptionsBehavior.ReadOnly;
+                    dc.ReadOnly = !OptionsBehavior.Editable || !c.OptionsColumn.AllowEdit || c.OptionsColumn.ReadOnly || OptionsBehavior.ReadOnly || dc is DataGridViewButtonColumn;
                     dc.SortMode = DataGridViewColumnSortMode.Programmatic;
                     dc.ToolTipText = c.ToolTip;
                     if (c.MaxWidth > 0) dc.Width = Math.Min(dc.Width, c.MaxWidth);
@@ -746,6 +749,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
         void OnCellContentClick(object sender, DataGridViewCellEventArgs e)
         {
+            if (e.RowIndex >= 0 && grid.Columns[e.ColumnIndex] is DataGridViewButtonColumn && ColumnAt(e.ColumnIndex)?.ColumnEdit is DevExpress.XtraEditors.Repository.RepositoryItemButtonEdit be && be.Buttons.Count > 0) be.RaiseButtonClick(this, be.Buttons[0]);
             if (e.RowIndex < 0 || e.ColumnIndex < 0 || grid.Columns[e.ColumnIndex].Name != "__detail") return;
             if (details.ContainsKey(e.RowIndex)) CollapseMasterRow(e.RowIndex); else ExpandMasterRow(e.RowIndex);
         }
@@ -784,6 +788,7 @@ namespace DevExpress.XtraGrid.Views.Base
             if (ap.Options.UseFont && ap.Font != null) e.CellStyle.Font = ap.Font;
             if (!Appearance.SelectedRow.BackColor.IsEmpty) e.CellStyle.SelectionBackColor = Appearance.SelectedRow.BackColor;
             if (!Appearance.SelectedRow.ForeColor.IsEmpty) e.CellStyle.SelectionForeColor = Appearance.SelectedRow.ForeColor;
+            if (!OptionsSelection.EnableAppearanceFocusedRow) { e.CellStyle.SelectionBackColor = e.CellStyle.BackColor; e.CellStyle.SelectionForeColor = e.CellStyle.ForeColor; }
         }
 
         void OnCellPainting(object sender, DataGridViewCellPaintingEventArgs e)
@@ -807,6 +812,7 @@ namespace DevExpress.XtraGrid.Views.Base
             var a = new RowCellCustomDrawEventArgs(e.Graphics, e.CellBounds, ap, e.RowIndex, c, GetRowCellValue(e.RowIndex, c), text);
             e.PaintBackground(e.ClipBounds, selected);
             CustomDrawCell(this, a);
+            if (!a.Handled && grid.Columns[e.ColumnIndex] is DataGridViewButtonColumn) return;
             if (!a.Handled)
                 TextRenderer.DrawText(e.Graphics, a.DisplayText, ap.Font, e.CellBounds, ap.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left | TextFormatFlags.EndEllipsis);
             e.Handled = true;

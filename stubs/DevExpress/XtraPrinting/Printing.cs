@@ -1,6 +1,6 @@
 // Stand-in for DevExpress XtraPrinting, XtraPrintingLinks and XtraExport (not served): a grid's rows
 // (as shown: visible columns, display text) are written as HTML, Excel XML spreadsheet, text, XML or
-// PDF, or previewed and printed through System.Drawing.Printing.
+// PDF, or previewed (pages drawn on bitmaps, no printer needed) and printed through System.Drawing.Printing.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -179,7 +179,7 @@ namespace DevExpress.XtraPrinting
         {
             Sync();
             using (var doc = new DevExpress.XtraPrintingLinks.TablePrintDocument(PrintingSystem.Document))
-            using (var dlg = new PrintPreviewDialog { Document = doc, Width = 900, Height = 700 })
+            using (var dlg = new DevExpress.XtraPrintingLinks.PreviewForm(doc))
                 dlg.ShowDialog();
         }
 
@@ -209,6 +209,8 @@ namespace DevExpress.XtraPrintingLinks
         }
 
         protected override void OnBeginPrint(PrintEventArgs e) { next = 1; page = 0; base.OnBeginPrint(e); }
+        internal void BeginPage() => OnBeginPrint(new PrintEventArgs());
+        internal void DrawPage(PrintPageEventArgs e) => OnPrintPage(e);
 
         protected override void OnPrintPage(PrintPageEventArgs e)
         {
@@ -240,6 +242,44 @@ namespace DevExpress.XtraPrintingLinks
                     e.Graphics.DrawString(string.Join(" ", footer.Content).Replace("[Page #]", page.ToString()), font, Brushes.Black, m.Left, m.Bottom);
             }
             e.HasMorePages = next < t.Count;
+        }
+    }
+}
+
+namespace DevExpress.XtraPrintingLinks
+{
+    /// <summary>The print preview: the document's pages drawn on A4 bitmaps at 100 dpi (Mono's own preview
+    /// asks the printer for its pages and needs one installed); Print sends the document to the printer.</summary>
+    public class PreviewForm : Form
+    {
+        public PreviewForm(TablePrintDocument doc)
+        {
+            Text = "Print preview";
+            Size = new Size(900, 700);
+            var pages = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Color.Gray };
+            var print = new Button { Text = "Print", Dock = DockStyle.Top };
+            print.Click += (s, e) =>
+            {
+                try { doc.Print(); }
+                catch (Exception ex) { MessageBox.Show(this, ex.Message, "Print"); }
+            };
+            Controls.Add(pages);
+            Controls.Add(print);
+            PrintPageEventArgs page;
+            doc.BeginPage();
+            do
+            {
+                var b = new Bitmap(doc.DefaultPageSettings.Landscape ? 1169 : 827, doc.DefaultPageSettings.Landscape ? 827 : 1169);
+                b.SetResolution(100, 100);
+                Margins m = doc.DefaultPageSettings.Margins;
+                using (Graphics g = Graphics.FromImage(b))
+                {
+                    g.Clear(Color.White);
+                    page = new PrintPageEventArgs(g, new Rectangle(m.Left, m.Top, b.Width - m.Left - m.Right, b.Height - m.Top - m.Bottom), new Rectangle(Point.Empty, b.Size), doc.DefaultPageSettings);
+                    doc.DrawPage(page);
+                }
+                pages.Controls.Add(new PictureBox { Image = b, SizeMode = PictureBoxSizeMode.Zoom, Size = new Size(b.Width * 3 / 4, b.Height * 3 / 4), Margin = new Padding(10) });
+            } while (page.HasMorePages);
         }
     }
 }

@@ -86,6 +86,7 @@ namespace IntercomServerStandIn
             {
                 Array.Copy(CpuObject(), data, Math.Min(count, 75));
             }
+            ApplyWrittenMemory(address, data);
             return data;
         }
 
@@ -195,6 +196,7 @@ namespace IntercomServerStandIn
                 yield break;
             }
             NVRecords[m.Groups["tt"].Value + m.Groups["aa"].Value] = FromHex(m.Groups["data"].Value);
+            ConfigState |= ConfigChangedNeedsRestart;
             yield return Answer(m, "38", m.Groups["rnd"].Value + m.Groups["tt"].Value + m.Groups["aa"].Value);
         }
 
@@ -233,6 +235,12 @@ namespace IntercomServerStandIn
             }
             string key = m.Groups["aa"].Value + m.Groups["tt"].Value;
             int position = Convert.ToInt32(m.Groups["po"].Value, 16);
+            if (position == DeletePosition)
+            {
+                DeleteObject(m.Groups["aa"].Value, m.Groups["tt"].Value);
+                yield return Answer(m, "33", m.Groups["aa"].Value + m.Groups["tt"].Value + m.Groups["po"].Value);
+                yield break;
+            }
             byte[] data = FromHex(m.Groups["data"].Value);
             byte[] stored;
             NVRam.TryGetValue(key, out stored);
@@ -243,6 +251,7 @@ namespace IntercomServerStandIn
             }
             Array.Copy(data, 0, merged, position, data.Length);
             NVRam[key] = merged;
+            CpuDataWritten(key, position, data);
             yield return Answer(m, "33", m.Groups["aa"].Value + m.Groups["tt"].Value + m.Groups["po"].Value);
         }
 
@@ -258,11 +267,13 @@ namespace IntercomServerStandIn
             byte type = Convert.ToByte(m.Groups["tt"].Value, 16);
             byte answerType = type == 0x18 ? (byte)0x19 : type == 0x40 || type == 0x41 ? (byte)(type + 4) : type;
             var entries = new StringBuilder();
-            foreach (string key in NVRam.Keys.OrderBy(k => k))
+            // the directories 40 and 41 list the NV records (SendReceiveHandlers.cs)
+            IEnumerable<string> keys = type == 0x40 || type == 0x41 ? NVRecordDirectory() : NVRam.Keys.OrderBy(k => k);
+            foreach (string key in keys)
             {
                 entries.Append(key);
             }
-            yield return Answer(m, answerType.ToString("X2"), m.Groups["rn"].Value + "0001" + entries);
+            yield return Answer(m, answerType.ToString("X2"), m.Groups["rn"].Value + "01" + entries);
         }
     }
 }

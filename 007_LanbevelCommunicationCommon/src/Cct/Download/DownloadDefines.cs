@@ -11,7 +11,10 @@ namespace Lanbevel.Communication.Common.Cct.Download
         /// </summary>
         GEH = 0,
         GTEL_ASC = 1,
-        SIS = 2
+        SIS = 2,
+        // the names the firmware download (059) uses
+        Sis = SIS,
+        HexSis = SIS
     }
 
     /// <summary>

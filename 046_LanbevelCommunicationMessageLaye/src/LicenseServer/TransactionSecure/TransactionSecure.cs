@@ -1,6 +1,7 @@
 #pragma warning disable 1591
 
 namespace Lanbevel.Communication.MessageLayer.LicenseServer.TransactionSecure {
+    using Lanbevel.Communication.MessageLayer.LicenseServer.Transaction;
     using System.Diagnostics;
     using System.Web.Services;
     using System.ComponentModel;

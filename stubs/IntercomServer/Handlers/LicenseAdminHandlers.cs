@@ -1,0 +1,151 @@
+// Stand-in for the licence messages of the intercom server (LicenseMsgs.xml in 019 MessageDefinitions),
+// as the licence administration (046) uses them: licence directory read, activation, deactivation,
+// change of address, move to another server, new serial number. Every request carries a transaction id
+// that the answer repeats; an answer holds one licence entry (index, address, product, type, generation
+// and serial, checksum, timeout, optionally a 20 digit code), all computed from the licences below.
+// Activation codes are never accepted: the stand-in has no way to check one, so it refuses every code
+// (WrongHardwareID, 0xF2).
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace IntercomServerStandIn
+{
+    public partial class IntercomServerDevice
+    {
+        public class Licence
+        {
+            public byte Index;
+            public byte Address;
+            public int Product;
+            public int Type;
+            public byte Generation;
+            /// <summary>Nine digits.</summary>
+            public string Serial;
+            public int Checksum;
+            public ushort Timeout;
+            /// <summary>Twenty digits, or null.</summary>
+            public string Code;
+        }
+
+        /// <summary>The licences of this server.</summary>
+        public readonly List<Licence> Licences = new List<Licence>();
+
+        /// <summary>Serial number of the server hardware (eight digits) and its two digit platform code.</summary>
+        public int HardwareSerial { get; set; } = 10000001;
+        public byte PlatformCode { get; set; } = 70;
+
+        private const string WrongLicenseIndex = "E3";
+        private const string WrongHardwareID = "F2";
+
+        private static string Entry(Licence l)
+        {
+            return l.Index.ToString("X2") + l.Address.ToString("X2") + l.Product.ToString("0000") + l.Type.ToString("0000")
+                + l.Generation.ToString("X1") + l.Serial + l.Checksum.ToString("0000")
+                + l.Timeout.ToString("X4") + l.Code;
+        }
+
+        private string LicenceAnswer(Match m, string data)
+        {
+            return Answer(m, m.Groups["type"].Value, m.Groups["trid"].Value + data);
+        }
+
+        private Licence LicenceOf(Match m)
+        {
+            return Licences.FirstOrDefault(l => l.Index.ToString("X2") == m.Groups["ii"].Value);
+        }
+
+        /// <summary>Directory (60): address (00 = all), product (empty = all); one answer per licence, then index FF.</summary>
+        [IcxRequest("^(?<is>..)A8(?<src>..)(?<type>60)(?<trid>.{4})(?<aa>..)(?<pid>.*)$")]
+        private IEnumerable<string> LicenceDirectory(Match m)
+        {
+            if (!ForMe(m))
+            {
+                yield break;
+            }
+            string address = m.Groups["aa"].Value, product = m.Groups["pid"].Value;
+            foreach (Licence l in Licences.Where(l => (address == "00" || l.Address.ToString("X2") == address)
+                && (product.Length == 0 || l.Product.ToString("0000") == product)))
+            {
+                yield return LicenceAnswer(m, Entry(l));
+            }
+            yield return LicenceAnswer(m, "FF" + address);
+        }
+
+        /// <summary>Activation (61): address, product, code; refused.</summary>
+        [IcxRequest("^(?<is>..)A8(?<src>..)(?<type>61)(?<trid>.{4})(?<aa>..)")]
+        private IEnumerable<string> LicenceActivate(Match m)
+        {
+            if (ForMe(m))
+            {
+                yield return LicenceAnswer(m, WrongHardwareID + m.Groups["aa"].Value);
+            }
+        }
+
+        /// <summary>Deactivation (62): index; the licence runs out (timeout 0) and the answer carries its deactivation code.</summary>
+        [IcxRequest("^(?<is>..)A8(?<src>..)(?<type>62)(?<trid>.{4})(?<ii>..)$")]
+        private IEnumerable<string> LicenceDeactivate(Match m)
+        {
+            if (!ForMe(m))
+            {
+                yield break;
+            }
+            Licence l = LicenceOf(m);
+            if (l == null)
+            {
+                yield return LicenceAnswer(m, WrongLicenseIndex + "00");
+                yield break;
+            }
+            l.Timeout = 0;
+            l.Code = l.Index.ToString("00") + l.Product.ToString("000") + l.Type.ToString("000") + l.Serial + l.Checksum.ToString("000");
+            yield return LicenceAnswer(m, Entry(l));
+        }
+
+        /// <summary>Change of address (63): index, address.</summary>
+        [IcxRequest("^(?<is>..)A8(?<src>..)(?<type>63)(?<trid>.{4})(?<ii>..)(?<aa>..)$")]
+        private IEnumerable<string> LicenceChangeAddress(Match m)
+        {
+            if (!ForMe(m))
+            {
+                yield break;
+            }
+            Licence l = LicenceOf(m);
+            if (l == null)
+            {
+                yield return LicenceAnswer(m, WrongLicenseIndex + m.Groups["aa"].Value);
+                yield break;
+            }
+            l.Address = System.Convert.ToByte(m.Groups["aa"].Value, 16);
+            yield return LicenceAnswer(m, Entry(l));
+        }
+
+        /// <summary>Move (64): index, server, address; the licence leaves this server, the answer shows it at its new address.</summary>
+        [IcxRequest("^(?<is>..)A8(?<src>..)(?<type>64)(?<trid>.{4})(?<ii>..)(?<to>..)(?<aa>..)$")]
+        private IEnumerable<string> LicenceMove(Match m)
+        {
+            if (!ForMe(m))
+            {
+                yield break;
+            }
+            Licence l = LicenceOf(m);
+            if (l == null)
+            {
+                yield return LicenceAnswer(m, WrongLicenseIndex + m.Groups["aa"].Value);
+                yield break;
+            }
+            Licences.Remove(l);
+            l.Address = System.Convert.ToByte(m.Groups["aa"].Value, 16);
+            yield return LicenceAnswer(m, Entry(l));
+        }
+
+        /// <summary>New serial number (65): product, code; answer: status 00, the hardware serial and the platform code.</summary>
+        [IcxRequest("^(?<is>..)A8(?<src>..)(?<type>65)(?<trid>.{4})")]
+        private IEnumerable<string> LicenceSerialNumber(Match m)
+        {
+            if (ForMe(m))
+            {
+                yield return LicenceAnswer(m, "00" + HardwareSerial.ToString("00000000") + PlatformCode.ToString("00"));
+            }
+        }
+    }
+}
