@@ -103,7 +103,8 @@ namespace IPStationConfig.IPStation
 		{
 			byte[] data = hexBytes.Split(new[] { ' ', ',', '-' }, StringSplitOptions.RemoveEmptyEntries)
 				.Select(b => byte.Parse(b, NumberStyles.HexNumber)).ToArray();
-			byte[] packet = IPPackets.BuildUdpPacket(_ipLib.MyMac, Station.StringToMac(_myStation.MacAddress), _ipLib.MyIP, Station.StringToIP(_myStation.IPAddressOld), data);
+			byte[] packet = IPPackets.BuildDataPacket(_ipLib.MyMac, Station.StringToMac(_myStation.MacAddress), _ipLib.MyIP, Station.StringToIP(_myStation.IPAddressOld),
+				(IPPackets.MessageType)(data[0] << 8 | data[1]), data.Skip(2).ToArray());
 			_ipLib.Pcap.SendPacket(packet, "custom message");
 		}
 

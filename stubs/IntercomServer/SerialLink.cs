@@ -1,7 +1,9 @@
 // Stand-in for the intercom server's serial port (ComLog's SerialIO, 19200 7E1): one end of a pseudo-terminal
 // pair (made with socat) stands in for the cable. A message is STX, upper-case hex, 2 hex checksum
-// (0xFF - byte sum), ETX; it is acknowledged with ACK (NAK when the checksum is wrong). Answers are sent
-// the same way and repeated up to twice when no ACK comes within 600 ms.
+// (0xFF - byte sum), ETX; it is acknowledged with ACK (NAK when the checksum is wrong). Answers and the
+// messages the device sends on its own are sent the same way, one at a time, and repeated up to twice when
+// no ACK comes within 600 ms. Reading and writing use separate streams: Mono's FileStream keeps one buffer
+// for both, and a write after a read sent the bytes just read back down the line.
 using System;
 using System.IO;
 using System.Text;
@@ -16,7 +18,8 @@ namespace IntercomServerStandIn
         private readonly IntercomServerDevice device;
         private readonly string path;
         private readonly AutoResetEvent acknowledged = new AutoResetEvent(false);
-        private FileStream port;
+        private readonly object sending = new object();
+        private FileStream input, port;
 
         public SerialLink(IntercomServerDevice device, string path)
         {
@@ -36,7 +39,15 @@ namespace IntercomServerStandIn
 
         public void Start()
         {
-            port = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+            input = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1);
+            port = new FileStream(path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1);
+            device.Unsolicited += (type, payload) =>
+            {
+                if (type == 0xF2)
+                {
+                    new Thread(() => Send(payload)) { IsBackground = true }.Start();
+                }
+            };
             new Thread(Receive) { IsBackground = true }.Start();
         }
 
@@ -54,7 +65,7 @@ namespace IntercomServerStandIn
             var message = new StringBuilder();
             bool inMessage = false;
             int b;
-            while ((b = port.ReadByte()) >= 0)
+            while ((b = input.ReadByte()) >= 0)
             {
                 b &= 0x7F;
                 if (b == ACK)
@@ -90,7 +101,15 @@ namespace IntercomServerStandIn
         {
             foreach (string answer in device.Handle(hex))
             {
-                byte[] frame = Encoding.ASCII.GetBytes("\u0002" + answer + Checksum(answer) + "\u0003");
+                Send(answer);
+            }
+        }
+
+        private void Send(string hex)
+        {
+            byte[] frame = Encoding.ASCII.GetBytes("\u0002" + hex + Checksum(hex) + "\u0003");
+            lock (sending)
+            {
                 for (int attempt = 0; attempt < 3; attempt++)
                 {
                     acknowledged.Reset();

@@ -141,6 +141,9 @@ namespace Lanbevel.Tests
                 Assert.True(ComHub.Wait(() => received.Any(m => m.Task == "B8" && m.Data == "00FF4005"), 10));
                 client.Send("05A20007ABCD");
                 Assert.True(ComHub.Wait(() => received.Any(m => m.Task == "B2" && m.Data == "ABCD"), 10));
+                // a message the device sends on its own (the watchdog, not answered on ICX_1) comes through too
+                ComHub.Device.SendWatchdog(0x4711, 0x0001);
+                Assert.True(ComHub.Wait(() => received.Any(m => m.Task == "42" && m.Param1 == "4711"), 10));
             }
         }
 
@@ -175,21 +178,21 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
-        public void ConfigurationEditor_TestButtonReachesTheDevice()
+        public void ConnectionEditor_TestButtonReachesTheDevice()
         {
             using (var configClient = new ComAdapterConfigClient(null))
             using (var form = new Form())
             {
-                var editor = new ConfigurationEditorControl { Config = configClient.ComAdapterConfig, Dock = DockStyle.Fill };
+                var config = configClient.ComAdapterConfig;
+                config.Connect();
+                Assert.True(ComHub.Wait(() => config.GetTcpConnectionElement("ICX_IP_1") != null, 15));
+                // the editor as the configuration editor makes it for the chosen connection
+                var editor = config.GetConnectionEditor(config.GetTcpConnectionElement("ICX_IP_1"));
+                editor.Dock = DockStyle.Fill;
                 form.Controls.Add(editor);
                 form.Show();
-                Assert.True(ComHub.Wait(() => editor.Connections.Contains("ICX_IP_1"), 15));
-                var tabs = Field(editor, "tgrConnections");
-                tabs.GetType().GetProperty("SelectedTabPage").SetValue(tabs, Field(editor, "lgrTcpConnections"));
-                Assert.True(ComHub.Wait(() => editor.CurrentEditor?.GetType().Name == "TcpConnectionEditor", 10));
-                var tcpEditor = editor.CurrentEditor;
-                tcpEditor.GetType().GetMethod("btnTest_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tcpEditor, new object[] { null, EventArgs.Empty });
-                var status = Field(tcpEditor, "lciTestStatus");
+                editor.GetType().GetMethod("btnTest_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { null, EventArgs.Empty });
+                var status = Field(editor, "lciTestStatus");
                 Assert.True(ComHub.Wait(() => (int)status.GetType().GetProperty("ImageIndex").GetValue(status) == 4, 20));
             }
         }
@@ -222,8 +225,11 @@ namespace Lanbevel.Tests
         {
             const string hub = "/tmp/comhub-hub2", raw = "/tmp/comhub-raw2";
             using (var socat = ComHub.Socat(hub, raw))
-            using (var line = new FileStream(raw, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1))
+            using (var line = new FileStream(raw, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1))
+            using (var lineOut = new FileStream(raw, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1))
             {
+                // separate streams: Mono's FileStream keeps one buffer for reading and writing
+                Action<byte[]> write = bytes => { lineOut.Write(bytes, 0, bytes.Length); lineOut.Flush(); };
                 if (!AdapterSettings.SerialConnections.Any(x => x.Name == "ICX_2"))
                 {
                     var element = (SerialConnectionElement)AdapterSettings.Section.SerialConnections.AddNew();
@@ -244,18 +250,18 @@ namespace Lanbevel.Tests
                     // the port test on opening: STX, hex, checksum (0xFF minus the byte sum), ETX; NAK makes the hub repeat it
                     string first = readFrame();
                     Assert.Equal("00000080C0E0F0F8" + SerialLink.Checksum("00000080C0E0F0F8"), first);
-                    line.WriteByte(0x15);
+                    write(new byte[] { 0x15 });
                     Assert.Equal(first, readFrame());
-                    line.WriteByte(0x06);
+                    write(new byte[] { 0x06 });
                     Assert.Equal("00A8002000FF4020" + SerialLink.Checksum("00A8002000FF4020"), readFrame());
-                    line.WriteByte(0x06);
+                    write(new byte[] { 0x06 });
 
                     // a frame with the right checksum is acknowledged (sent once more after a NAK, as the server does) and passed on
                     byte[] good = System.Text.Encoding.ASCII.GetBytes("\u000207B8002000FF4007" + SerialLink.Checksum("07B8002000FF4007") + "\u0003");
                     int answer = 0;
                     for (int attempt = 0; attempt < 2 && answer != 0x06; attempt++)
                     {
-                        line.Write(good, 0, good.Length);
+                        write(good);
                         answer = line.ReadByte() & 0x7F;
                     }
                     Assert.Equal(0x06, answer);

@@ -99,27 +99,13 @@ namespace Lanbevel.Tests
         [Fact]
         public void CancelEndsTheDownloadWithoutRestart()
         {
-            msgs.ExecuteDownload(Firmware(out GEHFile geh));
+            msgs.ExecuteDownload(Firmware(out _));
             Assert.True(SpinWait.SpinUntil(() => f.Device.InDownloadMode, 10000));
             msgs.Cancel();
             Assert.True(finished.WaitOne(10000));
             Assert.False(successful);
             Assert.True(f.Device.InDownloadMode);
             Assert.Equal(0x45, f.Device.SoftwareVersion);
-        }
-
-        [Fact]
-        public void TempGetDownloadData()
-        {
-            var app = new log4net.Appender.FileAppender { File = "/tmp/addin059/gd.log", Layout = new log4net.Layout.PatternLayout("%date %logger %message %exception%newline") }; app.ActivateOptions(); log4net.Config.BasicConfigurator.Configure(app); // DEBUG
-            StorageDownloadData data = null;
-            msgs.OnDownloadData += (nr, d) => data = d;
-            msgs.OnRequestPassword += (nr, retry) => { log4net.LogManager.GetLogger("Test").Info("PWD REQUEST"); return null; };
-            msgs.OnISFailPassword += (nr, e) => log4net.LogManager.GetLogger("Test").Info("PWD FAIL " + e);
-            msgs.OnFirmwareDLError += (nr, e) => log4net.LogManager.GetLogger("Test").Info("DLERROR " + e);
-            msgs.GetDownloadData(new IISPasswd[] { new ISAndPassword(isNr, new Passwd("1234")) }, true, false);
-            Assert.True(finished.WaitOne(60000));
-            log4net.LogManager.GetLogger("Test").Info("RESULT " + successful + " " + (data == null ? "null" : Newtonsoft.Json.JsonConvert.SerializeObject(data)));
         }
     }
 }

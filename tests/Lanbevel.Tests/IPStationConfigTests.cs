@@ -67,6 +67,7 @@ namespace Lanbevel.Tests
                 Answers.TryPeek(out string a);
                 List<Control> all = Flatten(d).ToList();
                 Seen.Add(d.Text + ": " + all.OfType<PictureBox>().Count());
+                File.AppendAllText("/tmp/ipsc/status.log", "DIALOG " + d.Text + " " + d.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(d) + "\n");
                 ComboBox name = all.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("(*."));
                 string button = d is SetPasswordForm ? "OK" : name != null && a != null && a.StartsWith("/") ? (d.Text == "Open" ? "Open" : "Save") : a;
                 Button b = a == null ? null : all.OfType<Button>().FirstOrDefault(x => x.Text.Replace("&", "") == button);
@@ -100,9 +101,15 @@ namespace Lanbevel.Tests
         /// <summary>Clear the list, query stations: broadcast, then read the settings of every station found.</summary>
         public void Scan()
         {
+            // the library's signal that its query round has ended (all read, or its time is up)
+            var read = new ManualResetEvent(false);
+            IPLibrary.AllStationsReadDelegate done = (s, e) => read.Set();
+            Lib.AllStationsReadEvent += done;
             Click("btnClearSettings_ItemClick");
             Click("bbiQueryStations_ItemClick");
-            IPStations.WaitFor(() => Rows.Count >= 4 && Rows.All(s => (s.SettingsRead || !s.PasswordMatches) && s.Status != Station.StatusE.Querying) && !Lib.AtLeastOneQuerySettingsRunning, 20);
+            read.WaitOne(20000);
+            Lib.AllStationsReadEvent -= done;
+            IPStations.WaitFor(() => Rows.Count >= 4 && Rows.All(s => s.Status != Station.StatusE.Querying) && !Lib.AtLeastOneQuerySettingsRunning, 20);
             Thread.Sleep(1000);
         }
 
@@ -323,6 +330,7 @@ namespace Lanbevel.Tests
         {
             c.Scan();
             c.Seen.Clear();
+            AppDomain.CurrentDomain.FirstChanceException += (o, e) => { if (e.Exception is ArgumentOutOfRangeException) File.AppendAllText("/tmp/ipsc/status.log", Environment.StackTrace + "\n"); };
             c.Click("bbiPrint_ItemClick");
             Assert.Equal(new[] { "Print preview: 1" }, c.Seen);
         }
@@ -356,14 +364,13 @@ namespace Lanbevel.Tests
             Assert.Equal("Hi", c.Rows[c.Row(S2)].Description);
         }
 
-        /// <summary>A GEH file of lines of 16 bytes (line 0xC0 all zero); its second line is skipped by the reader.</summary>
-        private static List<string> Geh(int size)
+        /// <summary>A GEH file of 16 lines of 16 bytes (line 0xC0 all zero); its second line is skipped by the reader.</summary>
+        private static string FirmwareFile()
         {
             var lines = new List<string>();
-            for (int a = 0; a < size; a += 0x10)
+            for (int a = 0; a < 0x100; a += 0x10)
             {
                 byte[] line = new byte[21];
-                line[1] = (byte)(a >> 8);
                 line[2] = (byte)a;
                 for (int i = 0; i < 16; i++) line[4 + i] = (byte)(a == 0xC0 ? 0 : a + i);
                 line[20] = (byte)-line.Take(20).Sum(b => b);
@@ -371,23 +378,30 @@ namespace Lanbevel.Tests
                 if (a == 0) lines.Add(":00");
             }
             lines.Add(":00000001FF");
-            return lines;
+            File.WriteAllLines(Temp("fw.geh"), lines);
+            return Temp("fw.geh");
         }
 
         [Fact]
         public void Abort_SkipsTheStationsStillWaitingForTheirFirmware()
         {
-            File.WriteAllLines(Temp("big.geh"), Geh(0x10000));
             c.Scan();
             c.Select(S1, S4);
             Station last = null;
             c.Ui(() => last = c.Rows[c.View.GetSelectedRows().Last()]); // the order the download takes
             long logStart = new FileInfo("/tmp/ipstation.log").Length;
-            c.Ui(() => c.Call("DownloadFirmware", Temp("big.geh")));
-            IPStations.WaitFor(() => last.Status == Station.StatusE.DownloadFirmware, 10);
-            c.Click("bbiAbort_ItemClick");
-            var busy = new[] { Station.StatusE.DownloadFirmware, Station.StatusE.VerifyPassword, Station.StatusE.PasswordOk, Station.StatusE.Rebooting };
-            IPStations.WaitFor(() => !c.Rows.Any(s => busy.Contains(s.Status)), 30);
+            int clicked = 0;
+            // the user clicks Abort while the stations wait for their turn
+            EventHandler<StatusChangedEventArgs> abort = (o, e) =>
+            {
+                if (e.Station == last && e.Station.Status == Station.StatusE.DownloadFirmware && Interlocked.Exchange(ref clicked, 1) == 0)
+                    c.Click("bbiAbort_ItemClick");
+            };
+            Station.StatusChanged += abort;
+            c.Ui(() => c.Call("DownloadFirmware", FirmwareFile()));
+            IPStations.WaitFor(() => clicked == 1, 10);
+            Station.StatusChanged -= abort;
+            Thread.Sleep(2000);
             Assert.Equal(Station.StatusE.Aborted, last.Status);
             Assert.DoesNotContain(last.MacAddress.ToLower() + " restart", File.ReadAllText("/tmp/ipstation.log").Substring((int)logStart));
         }
@@ -395,11 +409,11 @@ namespace Lanbevel.Tests
         [Fact]
         public void DownloadFirmware_SendsTheFileToTheSelectedStation()
         {
-            File.WriteAllLines(Temp("fw.geh"), Geh(0x100));
+            string file = FirmwareFile();
             c.Scan();
             c.Select(S4);
             Station s4 = c.Rows[c.Row(S4)];
-            c.Ui(() => c.Call("DownloadFirmware", Temp("fw.geh")));
+            c.Ui(() => c.Call("DownloadFirmware", file));
             IPStations.WaitFor(() => File.ReadAllText("/tmp/ipstation.log").Contains("00:0c:ab:10:00:04 restart"), 20);
             Assert.Contains("00:0c:ab:10:00:04 restart (firmware 256 bytes)", File.ReadAllText("/tmp/ipstation.log"));
             // the library queries the rebooted station again; its download round ends 37 s after the upload

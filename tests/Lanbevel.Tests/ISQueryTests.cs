@@ -26,15 +26,22 @@ namespace Lanbevel.Tests
         {
             IPStations.Sh("start.sh");
             ComHub.Start();
-            client = new ComAdapterConfigClient(null);
+            client = Session();
             lan = client.ComAdapterConfig.GetNetworkDevices().First(d => d.Name == "vipst0");
-            SearchTunnel(client);
         }
 
-        /// <summary>A client, once connected, first looks for a tunnel left open on any adapter (one query each).</summary>
-        private static void SearchTunnel(ComAdapterConfigClient session) =>
+        /// <summary>
+        /// A client of the configuration service, connected as the configuration dialog connects it.
+        /// Once connected it looks for a tunnel left open on any adapter (one IS query each).
+        /// </summary>
+        private static ComAdapterConfigClient Session()
+        {
+            var session = new ComAdapterConfigClient(null);
+            session.ComAdapterConfig.Connect();
             Assert.True(ComHub.Wait(() => (bool)Field(session.ComAdapterConfig, "queryTunneledServerStarted")
                 && ((bool)Field(session.ComAdapterConfig, "queryTunneledServerFinished") || session.GetTunneledServer() != null), 60));
+            return session;
+        }
 
         public void Dispose()
         {
@@ -103,10 +110,8 @@ namespace Lanbevel.Tests
             Assert.Equal("192.168.1.254:5000", endpoint.Host + ":" + endpoint.Port);
             Assert.False(client.ComAdapterConfig.CheckFreeIPAddress(lan, "192.168.1.254"));
 
-            using (var later = new ComAdapterConfigClient(null))
+            using (var later = Session())
             {
-                later.ComAdapterConfig.GetNetworkDevices();
-                SearchTunnel(later);
                 var server = later.GetTunneledServer();
                 Assert.Equal(new[] { "14", "192.168.1.254", Conversions.MacAddressBytesToString(lan.MacAddress) },
                     new[] { server.ISNrString, server.TunnelIPAddress, server.TunnelOwnerMac });

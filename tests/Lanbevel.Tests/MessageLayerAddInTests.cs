@@ -13,6 +13,12 @@ using Xunit;
 
 namespace Lanbevel.Tests
 {
+    /// <summary>
+    /// The send/receive, restart and password add-ins (027) as the message layer loads them
+    /// (Lanbevel.Communication.ProtocolAddIns.config), against the intercom-server stand-in of the
+    /// message layer fixture: a CCT file sent and received, a restart with the version read after
+    /// it, a password change; then the password check and the managed restart rule.
+    /// </summary>
     [Collection("messagelayer")]
     public class MessageLayerAddInTests : IDisposable
     {
@@ -25,13 +31,6 @@ namespace Lanbevel.Tests
         private readonly MessageLayerFixture f;
         private readonly IISNr isNr = new ISNr(3);
         private readonly string dir = Path.Combine(Path.GetTempPath(), "addin-" + Guid.NewGuid().ToString("N"));
-
-        static MessageLayerAddInTests()
-        {
-            var appender = new log4net.Appender.FileAppender { File = "/tmp/addin027/log.txt", Layout = new log4net.Layout.PatternLayout("%date %thread %logger %message%newline"), AppendToFile = true };
-            appender.ActivateOptions();
-            log4net.Config.BasicConfigurator.Configure(appender);
-        }
 
         public MessageLayerAddInTests(MessageLayerFixture fixture)
         {
@@ -83,7 +82,8 @@ namespace Lanbevel.Tests
         [Fact]
         public void SendCctFile()
         {
-            f.Device.NVRecords["2109"] = new byte[] { 1 };
+            f.Device.NVRecords.Clear();
+            f.Device.NVRecords["2109"] = new byte[] { 0x08, 0x09, 0x03, 0 };
             var send = (IISSendMsgs)f.Layer.GetMessageGroup(typeof(IISSendMsgs));
             var errors = new List<string>();
             SendRecErrorEventHandler onError = (nr, e) => errors.Add(e.ToString());
@@ -100,6 +100,7 @@ namespace Lanbevel.Tests
         [Fact]
         public void ReceiveConfiguration()
         {
+            f.Device.NVRecords.Clear();
             f.Device.NVRecords["4711"] = new byte[] { 0x08, 0x11, 0x03, 0, 0x12, 0x34 };
             var receive = (IISReceiveMsgs)f.Layer.GetMessageGroup(typeof(IISReceiveMsgs));
             var errors = new List<string>();
@@ -168,7 +169,7 @@ namespace Lanbevel.Tests
         [Fact]
         public void SendWithWrongPasswordWritesNothing()
         {
-            f.Device.NVRecords["4710"] = new byte[] { 0xAA };
+            f.Device.NVRecords["4710"] = new byte[] { 0x08, 0x10, 0x03, 0, 0xAA, 0xAA };
             var send = (IISSendMsgs)f.Layer.GetMessageGroup(typeof(IISSendMsgs));
             var errors = new List<string>();
             SendRecErrorEventHandler onError = (nr, e) => errors.Add(e.ToString());
@@ -178,11 +179,11 @@ namespace Lanbevel.Tests
             send.OnSendRecError -= onError;
             Assert.Contains("CheckPasswordFailed", errors);
             Assert.Contains("fail 3", errors);
-            Assert.Equal(new byte[] { 0xAA }, f.Device.NVRecords["4710"]);
+            Assert.Equal(new byte[] { 0x08, 0x10, 0x03, 0, 0xAA, 0xAA }, f.Device.NVRecords["4710"]);
         }
 
-        /// <summary>The restart dialog's (managed) restart restarts a server only when its configuration
-        /// processing state tells of a change that needs it.</summary>
+        /// <summary>The restart dialog's (managed, graceful) restart restarts a server only when its
+        /// configuration processing state tells of a change that needs it.</summary>
         [Fact]
         public void ManagedRestartOnlyAfterConfigurationChange()
         {
@@ -190,10 +191,10 @@ namespace Lanbevel.Tests
             var errors = new List<string>();
             int restarts = f.Device.Restarts;
             f.Device.ConfigState = 0;
-            Run(restart, () => restart.Execute(new List<IISNr> { isNr }, false, true, 0, RestartHost.RestartForm, false, null), errors);
+            Run(restart, () => restart.Execute(new List<IISNr> { isNr }, false, true, 0, RestartHost.RestartForm, true, null), errors);
             Assert.Equal(restarts, f.Device.Restarts);
             f.Device.ConfigState = IntercomServerStandIn.IntercomServerDevice.ConfigChangedNeedsRestart;
-            Assert.True(Run(restart, () => restart.Execute(new List<IISNr> { isNr }, false, true, 0, RestartHost.RestartForm, false, null), errors));
+            Assert.True(Run(restart, () => restart.Execute(new List<IISNr> { isNr }, false, true, 0, RestartHost.RestartForm, true, null), errors));
             Assert.Equal("", string.Join(",", errors));
             Assert.Equal(restarts + 1, f.Device.Restarts);
         }

@@ -209,8 +209,28 @@ namespace DevExpress.XtraPrintingLinks
         }
 
         protected override void OnBeginPrint(PrintEventArgs e) { next = 1; page = 0; base.OnBeginPrint(e); }
-        internal void BeginPage() => OnBeginPrint(new PrintEventArgs());
-        internal void DrawPage(PrintPageEventArgs e) => OnPrintPage(e);
+
+        /// <summary>Draws the pages on A4 bitmaps at 100 dpi (the preview; asks nothing of a printer).</summary>
+        internal List<Bitmap> DrawPages()
+        {
+            var pages = new List<Bitmap>();
+            Margins m = doc.Margins ?? new Margins(100, 100, 100, 100);
+            OnBeginPrint(new PrintEventArgs());
+            PrintPageEventArgs e;
+            do
+            {
+                var b = new Bitmap(doc.Landscape ? 1169 : 827, doc.Landscape ? 827 : 1169);
+                b.SetResolution(100, 100);
+                using (Graphics g = Graphics.FromImage(b))
+                {
+                    g.Clear(Color.White);
+                    e = new PrintPageEventArgs(g, new Rectangle(m.Left, m.Top, b.Width - m.Left - m.Right, b.Height - m.Top - m.Bottom), new Rectangle(Point.Empty, b.Size), DefaultPageSettings);
+                    OnPrintPage(e);
+                }
+                pages.Add(b);
+            } while (e.HasMorePages);
+            return pages;
+        }
 
         protected override void OnPrintPage(PrintPageEventArgs e)
         {
@@ -265,21 +285,8 @@ namespace DevExpress.XtraPrintingLinks
             };
             Controls.Add(pages);
             Controls.Add(print);
-            PrintPageEventArgs page;
-            doc.BeginPage();
-            do
-            {
-                var b = new Bitmap(doc.DefaultPageSettings.Landscape ? 1169 : 827, doc.DefaultPageSettings.Landscape ? 827 : 1169);
-                b.SetResolution(100, 100);
-                Margins m = doc.DefaultPageSettings.Margins;
-                using (Graphics g = Graphics.FromImage(b))
-                {
-                    g.Clear(Color.White);
-                    page = new PrintPageEventArgs(g, new Rectangle(m.Left, m.Top, b.Width - m.Left - m.Right, b.Height - m.Top - m.Bottom), new Rectangle(Point.Empty, b.Size), doc.DefaultPageSettings);
-                    doc.DrawPage(page);
-                }
+            foreach (Bitmap b in doc.DrawPages())
                 pages.Controls.Add(new PictureBox { Image = b, SizeMode = PictureBoxSizeMode.Zoom, Size = new Size(b.Width * 3 / 4, b.Height * 3 / 4), Margin = new Padding(10) });
-            } while (page.HasMorePages);
         }
     }
 }
