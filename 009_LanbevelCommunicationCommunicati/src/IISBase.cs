@@ -1,12 +1,8 @@
 namespace Lanbevel.Communication.CommunicationCCT
 {
-    using Lanbevel.Communication.CommunicationBase;
-    using Lanbevel.Communication.MessageInterface;
     using Lanbevel.Communication.MessageLayer;
-    using Lanbevel.Communication.ProtocolAddInBaseInterface;
     using Lanbevel.Utils;
     using Lanbevel.Common.DataTypes;
-    using Lanbevel.Communication.CommunicationCCT.Settings;
 
     /// <summary>
     /// XtraFormISRestart casts its ISRestart to this interface for the base form, so

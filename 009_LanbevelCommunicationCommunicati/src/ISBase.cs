@@ -36,7 +36,7 @@ namespace Lanbevel.Communication.CommunicationCCT {
         public String GetSisVersionObject(IISNr isNr, uint masterId) {
             string sisVersion = string.Empty;
             try {
-                IDataReceived dataReceived = this.MessageLayer.SisMsgs.GetSpecificSisObject(isNr, masterId, DataLineTag.Version, 0, 1);
+                IDataReceived dataReceived = this.MessageLayer.SisMsgs.GetSpecificSisObject(isNr, masterId, DataLineTag.SISVersion, 0, 1);
                 if (dataReceived != null) {
                     byte[] msgBytes = (byte[])dataReceived.Messages[0];
                     string value = dataReceived.MessageToString(msgBytes);
@@ -75,7 +75,7 @@ namespace Lanbevel.Communication.CommunicationCCT {
         }
 
         /// <summary>
-        /// Any exception is logged and reported as ReconnectResponse.Error instead of being
+        /// Any exception is logged and reported as ReconnectResponse.NoConnection instead of being
         /// rethrown.
         /// </summary>
         public ReconnectResponse Reconnect(IISNr isNr) {
@@ -85,7 +85,7 @@ namespace Lanbevel.Communication.CommunicationCCT {
             catch (Exception ex) {
                 Logger.Fatal("Exception in ISBase.Reconnect.", ex);
             }
-            return ReconnectResponse.Error;
+            return ReconnectResponse.NoConnection;
         }
     }
 }

@@ -133,7 +133,7 @@ namespace Lanbevel.Communication.CommunicationCCT
 
         public void SetTypeValue(ITypeValueDetail value)
         {
-            if (ISOnly && value.DeviceType != DeviceTypes.InterfaceStation)
+            if (ISOnly && value.DeviceType != DeviceTypes.IntercomServers)
             {
                 return;
             }

@@ -50,7 +50,7 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		/// <summary>
 		/// Contains informations for the extendet statio type (stations with more then 16 communication cards).
 		/// </summary>
-		Cct.ExStationType ExStationType {
+		Common.Cct.ExStationType ExStationType {
 			// Only matters for extended stations, which have more than 16 communication cards.
 			set;
 			get;

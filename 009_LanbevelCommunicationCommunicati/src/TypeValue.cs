@@ -141,7 +141,7 @@ namespace Lanbevel.Communication.CommunicationCCT
         public TypeValue(IISNr isNr, TypeValueState state)
         {
             // Interface stations are built with detail 0 and address 0.
-            PreCreate(DeviceTypes.InterfaceStation, 0, isNr, new Address(0), state, false);
+            PreCreate(DeviceTypes.IntercomServers, 0, isNr, new Address(0), state, false);
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace Lanbevel.Communication.CommunicationCCT
             multiplier = 1;
             // The ExStation's station type is narrowed to a byte to serve as the detail type; the
             // object itself is kept for the type text.
-            PreCreate(DeviceTypes.ExStation, (byte)exStationType.StationType, isNr, address, state, subStation, exStationType);
+            PreCreate(DeviceTypes.Stations, (byte)exStationType.StationType, isNr, address, state, subStation, exStationType);
         }
 
         private void PreCreate(DeviceTypes deviceType, byte typeDetail, IISNr isNr, IAddress address, TypeValueState state, bool subStation)
@@ -209,7 +209,7 @@ namespace Lanbevel.Communication.CommunicationCCT
 
             switch (deviceType)
             {
-                case DeviceTypes.InterfaceStation:
+                case DeviceTypes.IntercomServers:
                     typeText = MultiLang.Text("CCT.IS");
                     break;
                 case DeviceTypes.Card:
@@ -229,7 +229,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                         typeText = String.Empty;
                     }
                     break;
-                case DeviceTypes.ExStation:
+                case DeviceTypes.Stations:
                     // An ExStation object's own name wins over the sub-station or station lookup.
                     if (exStationType != null)
                     {

@@ -17,6 +17,7 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid;
+using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.MessageLayer;
@@ -610,7 +611,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                return SafeInvokeHelper.Invoke<CommunicationErrorResponse>(this, MethodBase.GetCurrentMethod(), new object[] { isNr });
             }
 
-            return this.isBase.Reconnect(isNr);
+            return (CommunicationErrorResponse)this.isBase.Reconnect(isNr);
          }
          catch (Exception ex)
          {
@@ -631,7 +632,7 @@ namespace Lanbevel.Communication.CommunicationCCT
             return SafeInvokeHelper.Invoke<CommunicationErrorResponse>(this, MethodBase.GetCurrentMethod(), new object[] { isNr });
          }
          
-         return this.isBase.Reconnect(isNr);
+         return (CommunicationErrorResponse)this.isBase.Reconnect(isNr);
       }
 
       /// <summary>
@@ -814,13 +815,13 @@ namespace Lanbevel.Communication.CommunicationCCT
                         this.SetState(isNr, State.ManagedRestartConfigChanged);
                         this.SetRestartNeeded(isNr, true);
                      }
-                     else if (configState == ManagedRestartConfigState.ConfigChanged)
+                     else if (configState == ManagedRestartConfigState.ConfigChangedByClientRestart)
                      {
                         this.SetState(isNr, State.Ok);
                      }
                      else
                      {
-                        this.SetState(isNr, (configState == ManagedRestartConfigState.ConfigNotChanged ? State.ManagedRestartNoConfigChanged : State.ManagedRestartConfigChangedNoRestart));
+                        this.SetState(isNr, (configState == ManagedRestartConfigState.ConfigHasNotChanged ? State.ManagedRestartNoConfigChanged : State.ManagedRestartConfigChangedNoRestart));
                      }
                   }
                   else
@@ -1054,12 +1055,12 @@ namespace Lanbevel.Communication.CommunicationCCT
                   this.intercomServerPasswords.Remove(isNr.Number);
                }
 
-               if (error == PasswordError.WrongPassword)
+               if (error == PasswordError.Wrong)
                {
                   SetState(isNr, State.WrongPassword);
                   AddErrorInfo(isNr, this.StateText(State.WrongPassword));
                }
-               else if (error == PasswordError.PasswordInputCanceled)
+               else if (error == PasswordError.InputCanceled)
                {
                   SetState(isNr, State.PasswordInputCanceled);
                   AddErrorInfo(isNr, this.StateText(State.PasswordInputCanceled));

@@ -8,13 +8,7 @@ namespace Lanbevel.Communication.CommunicationCCT
     using Lanbevel.Common.DataTypes;
     using Lanbevel.Communication.Common;
     using Lanbevel.Communication.Common.DataTypes;
-    using Lanbevel.Communication.CommunicationBase;
-    using Lanbevel.Communication.CommunicationCCT.Settings;
-    using Lanbevel.Communication.ErrorInfo;
-    using Lanbevel.Communication.ErrorInfo.AddInErrorHandling;
-    using Lanbevel.Communication.MessageInterface;
     using Lanbevel.Communication.MessageLayer;
-    using Lanbevel.Communication.ProtocolAddInBaseInterface;
     using Lanbevel.MultiLanguage;
     using Lanbevel.Utils;
     using System;

@@ -8,7 +8,6 @@ namespace Lanbevel.Communication.CommunicationCCT
     using Lanbevel.Common;
     using Lanbevel.Common.DataTypes;
     using Lanbevel.Communication.Common;
-    using Lanbevel.Communication.ErrorInfo.AddInErrorHandling;
     using Lanbevel.Communication.MessageLayer;
     using Lanbevel.MultiLanguage;
     using System;

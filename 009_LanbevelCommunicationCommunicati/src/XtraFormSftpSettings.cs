@@ -57,8 +57,8 @@ namespace Lanbevel.Communication.CommunicationCCT {
         }
 
         private void bttnOk_Click( object sender, EventArgs e ) {
-            // Only the OK button sets None.
-            this.Error = AuthorizationError.None;
+            // Only the OK button sets Ok.
+            this.Error = AuthorizationError.Ok;
             this.Close();
         }
 

@@ -18,7 +18,6 @@ using Lanbevel.Communication.Common.Misc;
 
 using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.Common;
-using Lanbevel.Communication.FirmwareDownloadAddInInterfaces;
 using Lanbevel.Communication.MessageLayer;
 
 using Lanbevel.Common;

@@ -19,7 +19,6 @@ using Lanbevel.Communication.FirmwareDownload.Utils;
 using Lanbevel.Communication.FirmwareDownloadAddInInterfaces.Interfaces;
 using Lanbevel.Communication.MessageLayer;
 using Lanbevel.Communication.NetworkManagement;
-using Lanbevel.Communication.ProtocolAddInfos;
 using Lanbevel.Num2Txt;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;

@@ -23,7 +23,6 @@ using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.CommunicationCCT.UI;
 using Lanbevel.Communication.ErrorInfo;
-using Lanbevel.Communication.FirmwareDownloadAddInInterfaces;
 using Lanbevel.Communication.MessageLayer;
 using Lanbevel.Communication.Common.DataTypes;
 

@@ -9,7 +9,7 @@ namespace Lanbevel.Communication.MessageLayer
     /// <summary>
     /// Members of MonitorFuncMsgs that its callers use.
     /// </summary>
-    public interface IMonitorFuncMsgs : IMessageGroup
+    public interface IMonitorFuncMsgs : IAddInBase, IMessageGroup
     {
         event MonitorFunctionISHandler OnMonitorFunctionIS;
         event OnlineISsHandler OnOnlineISs;

@@ -5,7 +5,6 @@ using Lanbevel.Common;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.SendReceiveRestartPwd.Properties;
 using log4net;
 
 namespace Lanbevel.Communication.SendReceiveRestartPwd

@@ -6,7 +6,6 @@ using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.SendReceiveRestartPwd.Properties;
 using Lanbevel.Utils;
 using Lanbevel.Utils.ExtensionMethods;
 using log4net;

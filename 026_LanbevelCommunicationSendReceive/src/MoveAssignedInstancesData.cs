@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.SendReceiveRestartPwd.Properties;
 
 namespace Lanbevel.Communication.SendReceiveRestartPwd
 {

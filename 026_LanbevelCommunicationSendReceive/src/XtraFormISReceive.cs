@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.CommunicationCCT;
-using Lanbevel.Communication.CommunicationCCT.UI;
 using Lanbevel.Communication.MessageLayer;
 using Lanbevel.MultiLanguage;
 using DevExpress.UserSkins;

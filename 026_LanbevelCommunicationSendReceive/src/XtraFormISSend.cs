@@ -15,7 +15,6 @@ using Lanbevel.MultiLanguage;
 using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Common.Cct;
-using Lanbevel.Communication.MessageInterface;
 using Lanbevel.Communication.MessageLayer;
 
 namespace Lanbevel.Communication.SendReceiveRestartPwd

@@ -3,7 +3,6 @@ using System;
 using System.Windows.Forms;
 using Lanbevel.Communication.Common;
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Communication.MessageInterface;
 
 namespace Lanbevel.Communication.CommunicationCCT
 {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.MonitorFunctionAddInInterface;
-using Lanbevel.Communication.ProtocolAddInBaseInterface;
 
 namespace Lanbevel.Communication.CommunicationCCT {
 	public class CCTMonitorFunctionData : ICCTMonitorFuncData {

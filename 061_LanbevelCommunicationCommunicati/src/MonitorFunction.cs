@@ -1,6 +1,5 @@
 using Lanbevel.Communication.MessageLayer;
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Communication.MonitorFunctionAddInInterface;
 
 namespace Lanbevel.Communication.CommunicationCCT {
 	public class MonitorFunction : IMonitorFunctionDetails, IMonitorFunction {
@@ -32,7 +31,7 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		/// A communication error with a server is answered by reconnecting that server.
 		/// </summary>
 		private CommunicationErrorResponse monitorFuncMsgs_OnCommunicationError( IISNr isNr ) {
-			return connect.Reconnect( isNr );
+			return (CommunicationErrorResponse)connect.Reconnect( isNr );
 		}
 
 		#region IMonitorFunctionDetails Members

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.ProtocolAddInBaseInterface;
 using DevExpress.Data;
 using DevExpress.Skins;
 using DevExpress.UserSkins;
 using DevExpress.XtraEditors;
-using Lanbevel.Communication.MonitorFunctionAddInInterface;
 using Lanbevel.MultiLanguage;
 
 namespace Lanbevel.Communication.CommunicationCCT {

@@ -1,6 +1,5 @@
 namespace Lanbevel.Communication.CommunicationCCT
 {
-    using Lanbevel.Communication.AudioConfigAddInInterface;
     using Lanbevel.Communication.Common.DataTypes;
     using Lanbevel.Communication.MessageLayer;
     using System;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Lanbevel.Communication.MessageInterface;
 using Lanbevel.Communication.MessageLayer;
 using Lanbevel.Common;
 using DevExpress.XtraEditors.Controls;

@@ -205,6 +205,7 @@ namespace Lanbevel.Tests
         [Fact]
         public void ComlogFile_OpenedFromTheMenuAndByDrop()
         {
+            f.Call("barButtonItem13_ItemClick", null, null);
             f.Call("SendCommand", "01400010 2700 2800 80");
             Assert.True(f.HasRow("015000102700280080"));
             string file = Temp("open.comlog");

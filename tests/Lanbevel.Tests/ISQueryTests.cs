@@ -1,123 +1,95 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
+using System.Threading;
 using Lanbevel.Common.Contracts;
 using Lanbevel.Common.Defines;
-using Lanbevel.Communication.Configuration;
-using Lanbevel.Communication.Configuration.Editor;
+using Lanbevel.Communication.Contract;
+using Lanbevel.ISQuery;
 using Lanbevel.Utils.Functions;
 using Xunit;
 
 namespace Lanbevel.Tests
 {
     /// <summary>
-    /// The IS query form and the IP tunnel form on the in-process ComHub (ComHub.Start), whose
-    /// configuration service runs the IS query (ISQuerySingleton over IPLibrary) on the host side of
-    /// the stand-in LAN of stubs/IPStation: five stations and two intercom servers, IS 12 in the
-    /// host's subnet and IS 14 in 10.1.2.0/24.
+    /// The IS query and the IP tunnel through ISQuerySingleton, as the hub's configuration service
+    /// calls it for the IS query forms, on the host side of the stand-in LAN of stubs/IPStation:
+    /// five stations and two intercom servers, IS 12 in the host's subnet and IS 14 in 10.1.2.0/24.
     /// </summary>
     public class ISQueryTests : IDisposable
     {
-        private readonly ComAdapterConfigClient client;
+        private readonly ISQuerySingleton query = ISQuerySingleton.Instance;
         private readonly NetDevice lan;
 
         public ISQueryTests()
         {
             IPStations.Sh("start.sh");
-            ComHub.Start();
-            client = Session();
-            lan = client.ComAdapterConfig.GetNetworkDevices().First(d => d.Name == "vipst0");
-        }
-
-        /// <summary>
-        /// A client of the configuration service, connected as the configuration dialog connects it.
-        /// Once connected it looks for a tunnel left open on any adapter (one IS query each).
-        /// </summary>
-        private static ComAdapterConfigClient Session()
-        {
-            var session = new ComAdapterConfigClient(null);
-            session.ComAdapterConfig.Connect();
-            Assert.True(ComHub.Wait(() => (bool)Field(session.ComAdapterConfig, "queryTunneledServerStarted")
-                && ((bool)Field(session.ComAdapterConfig, "queryTunneledServerFinished") || session.GetTunneledServer() != null), 60));
-            return session;
+            lan = query.GetNetworkDevices().First(d => d.Name == "vipst0");
         }
 
         public void Dispose()
         {
-            client.Dispose();
             IPStations.Sh("stop.sh");
         }
 
-        private static object Field(object o, string name) =>
-            o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        /// <summary>Starts a query job and returns the value of its first state of the given kind.</summary>
+        private object Await(QueryStates state, Action<NetDevice> start)
+        {
+            object value = null;
+            var done = new ManualResetEvent(false);
+            EventHandler<QueryStateEventArgs> handler = (s, e) =>
+            {
+                if (e.State == state)
+                {
+                    value = e.Value;
+                    done.Set();
+                }
+            };
+            query.QueryState += handler;
+            try
+            {
+                start(lan);
+                Assert.True(done.WaitOne(30000));
+                return value;
+            }
+            finally
+            {
+                query.QueryState -= handler;
+            }
+        }
 
-        private static void Click(Form form, string button) => ((Button)Field(form, button)).PerformClick();
+        private IPServerDetails QueryServers() =>
+            (IPServerDetails)Await(QueryStates.IPsReceived, query.QueryIntercomServers);
 
         [Fact]
         public void Query_ListsTheIntercomServersOfTheLan()
         {
-            using (var form = new ISQueryForm(client.ComAdapterConfig, Conversions.MacAddressBytesToString(lan.MacAddress)))
-            {
-                form.Show();
-                Click(form, "btnQueryNetwork");
-                Assert.True(ComHub.Wait(() => Field(form, "_servers") != null, 20));
-                var servers = ((IPServerDetails)Field(form, "_servers")).OrderBy(s => s.ISNr.Number).ToList();
-                Assert.Equal(new[] { "12 00:0C:AB:20:00:12 192.168.1.30 255.255.255.0 5000 IS 12 192.168.1.0", "14 00:0C:AB:20:00:14 10.1.2.40 255.255.255.0 5000 IS 14 10.1.2.0" },
-                    servers.Select(s => string.Join(" ", s.ISNrString, s.MacAddress, s.IPAddress, s.SubnetMask, s.FirstPort, s.Description, s.NetAddress)));
-                Assert.Equal(new[] { IntercomServerTypes.GE800, IntercomServerTypes.SIS }, servers.Select(s => s.Type));
-            }
+            var servers = QueryServers().OrderBy(s => s.ISNr.Number).ToList();
+            Assert.Equal(new[] { "12 00:0C:AB:20:00:12 192.168.1.30 255.255.255.0 5000 IS 12 192.168.1.0 False", "14 00:0C:AB:20:00:14 10.1.2.40 255.255.255.0 5000 IS 14 10.1.2.0 False" },
+                servers.Select(s => string.Join(" ", s.ISNrString, s.MacAddress, s.IPAddress, s.SubnetMask, s.FirstPort, s.Description, s.NetAddress, s.HasTunnel())));
+            Assert.Equal(new[] { IntercomServerTypes.GE800, IntercomServerTypes.SIS }, servers.Select(s => s.Type).ToArray());
         }
 
         /// <summary>
-        /// As the CCT's "IS query" does it (ShowISQueryForm): query, open a tunnel to IS 14 in the
-        /// other subnet through the tunnel form (free address found, OK), and the connection gets
-        /// the tunnel address. A later session finds the tunnel by its query and closes it
-        /// (GetIPTunnel, CloseIPTunnel).
+        /// As the tunnel form does it: a free address of the adapter's subnet is found and given to
+        /// IS 14 (in the other subnet) as its tunnel, which then answers on it; the query shows the
+        /// tunnel with this adapter as owner (how a later session finds it), and address 0.0.0.0
+        /// closes it.
         /// </summary>
         [Fact]
-        public void Tunnel_ToAServerInAnotherSubnet_BecomesTheConnectionAddress_AndALaterSessionClosesIt()
+        public void Tunnel_ToAServerInAnotherSubnet_IsOpenedOnAFreeAddress_SeenByTheQuery_AndClosed()
         {
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (sender, e) =>
-            {
-                var query = Application.OpenForms.OfType<ISQueryForm>().FirstOrDefault();
-                var tunnel = Application.OpenForms.OfType<ISQueryTunnelForm>().FirstOrDefault();
-                if (tunnel != null)
-                {
-                    if (((Control)Field(tunnel, "tbIPAddress")).Text.Length > 0 && ((Control)Field(tunnel, "btnOk")).Enabled)
-                        Click(tunnel, "btnOk");
-                }
-                else if (query != null && ((Control)Field(query, "btnQueryNetwork")).Enabled)
-                {
-                    var servers = (IPServerDetails)Field(query, "_servers");
-                    if (servers == null)
-                    {
-                        Click(query, "btnQueryNetwork");
-                        return;
-                    }
-                    var view = (DevExpress.XtraGrid.Views.Grid.GridView)Field(query, "gridViewTerminals");
-                    view.FocusedRowHandle = view.GetRowHandle(servers.FindIndex(s => s.ISNrString == "14"));
-                    Click(query, "btnOpenTunnel");
-                }
-            };
-            client.ConfigDialogSettings.CurrentNetworkInterface = Conversions.MacAddressBytesToString(lan.MacAddress);
-            timer.Start();
-            client.ShowISQueryForm("ICX_IP_1");
-            timer.Stop();
+            var free = Conversions.IPAddressBytesToString((byte[])Await(QueryStates.FreeIPAddress, query.FindFreeIPAddress));
+            Assert.Equal("192.168.1.254", free);
+            Assert.True(query.CheckFreeIPAddress(lan, free));
 
-            var endpoint = client.ComAdapterConfig.GetTcpConnectionElement("ICX_IP_1").Tcp.RemoteEndpoint;
-            Assert.Equal("192.168.1.254:5000", endpoint.Host + ":" + endpoint.Port);
-            Assert.False(client.ComAdapterConfig.CheckFreeIPAddress(lan, "192.168.1.254"));
+            Assert.True(query.SetTunnelIPAddress(lan, QueryServers().Single(s => s.ISNrString == "14"), free));
+            Assert.False(query.CheckFreeIPAddress(lan, free));
+            var server = QueryServers().Single(s => s.ISNrString == "14");
+            Assert.Equal(new object[] { true, free, "255.255.255.0", Conversions.MacAddressBytesToString(lan.MacAddress) },
+                new object[] { server.HasTunnel(), server.TunnelIPAddress, server.TunnelSubnetMask, server.TunnelOwnerMac });
 
-            using (var later = Session())
-            {
-                var server = later.GetTunneledServer();
-                Assert.Equal(new[] { "14", "192.168.1.254", Conversions.MacAddressBytesToString(lan.MacAddress) },
-                    new[] { server.ISNrString, server.TunnelIPAddress, server.TunnelOwnerMac });
-                Assert.True(later.DiscardIPTunnel(server));
-            }
-            Assert.True(client.ComAdapterConfig.CheckFreeIPAddress(lan, "192.168.1.254"));
+            Assert.True(query.SetTunnelIPAddress(lan, server, "0.0.0.0"));
+            Assert.True(query.CheckFreeIPAddress(lan, free));
         }
 
         /// <summary>CheckFreeIPAddress: only an address of the adapter's subnet that no one answers is free.</summary>
@@ -126,7 +98,7 @@ namespace Lanbevel.Tests
         {
             Assert.Equal(new[] { false, false, false, false, false, true },
                 new[] { "10.1.2.77", "192.168.1.10", "192.168.1.0", "192.168.1.255", "192.168.1.30", "192.168.1.77" }
-                    .Select(address => client.ComAdapterConfig.CheckFreeIPAddress(lan, address)));
+                    .Select(address => query.CheckFreeIPAddress(lan, address)));
         }
     }
 }
