@@ -213,6 +213,7 @@ namespace Lanbevel.Communication
             CustomServiceHost<ServiceModelSectionProvider>.ServiceHostSuffix = this.UseNamedPipe ? this.InternalAddressSuffix : string.Empty;
 
             this.configurationHost = new CustomServiceHost<ServiceModelSectionProvider>(typeof(ConfigurationService));
+            this.configurationHost.Description.Endpoints.ToList().ForEach(endpoint => Lanbevel.Communication.Contract.OperationKnownTypesBehavior.ApplyTo(endpoint.Contract));
             Logger.Info("starting configuration service host ...");
             this.configurationHost.Open();
     

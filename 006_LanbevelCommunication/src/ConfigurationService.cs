@@ -281,9 +281,8 @@ namespace Lanbevel.Communication
                     this.callbackChannel.OnQueryState(e.State, e.Value);
                 }
             }
-            catch (Exception tempEx)
+            catch
             {
-                Logger.Warn("TEMPDEBUG OnQueryState " + e.State + " " + e.Value, tempEx);
                 if (System.ServiceModel.OperationContext.Current != null)
                 {
                     this.callbackChannel = System.ServiceModel.OperationContext.Current.GetCallbackChannel<IComHubConfigCallbackV03>();

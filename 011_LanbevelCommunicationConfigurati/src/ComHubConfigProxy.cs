@@ -69,15 +69,16 @@ namespace Lanbevel.Communication.Proxy.ComHubConfig
 
         protected override ChannelFactory<IComHubConfigV03> CreateFactory()
         {
-            return new CustomDuplexClientChannelFactory<IComHubConfigV03, ServiceModelSectionProvider>(new InstanceContext(Callback), endpointName);
+            var factory = new CustomDuplexClientChannelFactory<IComHubConfigV03, ServiceModelSectionProvider>(new InstanceContext(Callback), endpointName);
+            OperationKnownTypesBehavior.ApplyTo(factory.Endpoint.Contract);
+            return factory;
         }
 
         private T Call<T>(Func<IComHubConfigV03, T> call, T fallback)
         {
             try
             {
-                Logger.Debug("TEMPDEBUG call " + call.Method.Name);
-                try { return call(this.Client); } finally { Logger.Debug("TEMPDEBUG done " + call.Method.Name); }
+                return call(this.Client);
             }
             catch (Exception ex)
             {

@@ -362,7 +362,6 @@ namespace Lanbevel.Communication.Configuration.Editor {
         }
 
         private void gvTcpConnections_FocusedRowChanged(object sender, FocusedRowChangedEventArgs e) {
-            Logger.Debug("TEMPDEBUG focus " + _loading + _renaming + " " + gvTcpConnections.FocusedRowHandle + " " + (TcpConnections == null ? -1 : TcpConnections.Count));
             if (_loading || _renaming) {return;}
             try {
                 var edit = (_config.GetConnectionEditor(TcpConnections[gvTcpConnections.GetDataSourceRowIndex(gvTcpConnections.FocusedRowHandle)] as ConnectionElement) as
@@ -382,7 +381,7 @@ namespace Lanbevel.Communication.Configuration.Editor {
 
                     OnConnectionFocusChanged(new DataEventArgs<string>(edit.Config.Name));
                 }
-            } catch (Exception tempEx) { Logger.Warn("TEMPDEBUG tcp editor", tempEx);
+            } catch {
                 SetEditor(null);
             } finally {
                 CheckRemoveEnabled();
@@ -498,7 +497,6 @@ namespace Lanbevel.Communication.Configuration.Editor {
         }
 
         private void LoadData() {
-            Logger.Debug("TEMPDEBUG LoadData");
             try {
                 // Assigning DataSource raises FocusedRowChanged; the flag stops those handlers
                 // from building editors mid-bind.

@@ -60,6 +60,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 
 		ISettingsCCT IISReceiveDetails.SettingsCCT
 		{
+			get { return this.SettingsCCT; }
 			set
 			{
 				this.SettingsCCT = value;

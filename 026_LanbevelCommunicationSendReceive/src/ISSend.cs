@@ -31,6 +31,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 
 		ISettingsCCT IISSendDetails.SettingsCCT
 		{
+			get { return this.SettingsCCT; }
 			set
 			{
 				this.SettingsCCT		= value;

@@ -106,6 +106,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 
 		ISettingsCCT ISisAssignmentDetails.SettingsCCT
 		{
+			get { return this.SettingsCCT; }
 			set
 			{
 				this.SettingsCCT = value;

@@ -67,7 +67,6 @@ namespace Lanbevel.Tests
                 Answers.TryPeek(out string a);
                 List<Control> all = Flatten(d).ToList();
                 Seen.Add(d.Text + ": " + all.OfType<PictureBox>().Count());
-                File.AppendAllText("/tmp/ipsc/status.log", "DIALOG " + d.Text + " " + d.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(d) + "\n");
                 ComboBox name = all.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("(*."));
                 string button = d is SetPasswordForm ? "OK" : name != null && a != null && a.StartsWith("/") ? (d.Text == "Open" ? "Open" : "Save") : a;
                 Button b = a == null ? null : all.OfType<Button>().FirstOrDefault(x => x.Text.Replace("&", "") == button);
@@ -217,10 +216,6 @@ namespace Lanbevel.Tests
         public void WriteSettings_WritesOnlyTheChosenStations_AndTheyAreReadBack(string writeType, string selected)
         {
             c.Scan();
-            c.Seen.Clear();
-            File.AppendAllText("/tmp/ipsc/status.log", DateTime.Now.ToString("HH:mm:ss.fff ") + "test " + writeType + "\n");
-            Station st1 = c.Rows[c.Row(S1)];
-            Station.StatusChanged += (o, ev) => { if (ev.Station == st1) File.AppendAllText("/tmp/ipsc/status.log", DateTime.Now.ToString("HH:mm:ss.fff ") + ev.Station.Status + " " + ev.Station.CheckSettings + "\n" + new System.Diagnostics.StackTrace(2, false).ToString().Split('\n').Take(3).Aggregate((a, b) => a + b) + "\n"); };
             int port = c.Rows[c.Row(S1)].FirstPort + 1;
             c.Select(S1);
             c.Type("tbDefaultFirstPort", port.ToString());
@@ -229,9 +224,7 @@ namespace Lanbevel.Tests
             c.Click(writeType + "_ItemClick");
             c.Answers.Enqueue("Yes"); // continue if a factory reset left two stations on one address
             c.Click("bbiWriteSettings_ItemClick");
-            File.AppendAllText("/tmp/ipsc/status.log", DateTime.Now.ToString("HH:mm:ss.fff ") + "clicked; seen " + string.Join(" / ", c.Seen) + " rows " + string.Join(",", c.Rows.Select(r => r.MacAddress + "=" + r.IPAddress + ":" + r.Status + ":" + r.SettingsRead)) + "\n");
             IPStations.WaitFor(() => c.Rows[c.Row(S1)].Status == Station.StatusE.Success, 60);
-            File.AppendAllText("/tmp/ipsc/status.log", DateTime.Now.ToString("HH:mm:ss.fff ") + "waited; seen " + string.Join(" / ", c.Seen) + " rows " + string.Join(",", c.Rows.Select(r => r.MacAddress + "=" + r.IPAddress + ":" + r.Status + ":" + r.SettingsRead)) + "\n");
             Assert.Equal(Station.StatusE.Success, c.Rows[c.Row(S1)].Status);
             Assert.NotEqual(Station.StatusE.Success, c.Rows[c.Row(S2)].Status);
 
@@ -329,8 +322,8 @@ namespace Lanbevel.Tests
         public void PrintPreview_ShowsTheGridOnAPageWithoutAPrinter()
         {
             c.Scan();
+            c.Select(S2);
             c.Seen.Clear();
-            AppDomain.CurrentDomain.FirstChanceException += (o, e) => { if (e.Exception is ArgumentOutOfRangeException) File.AppendAllText("/tmp/ipsc/status.log", Environment.StackTrace + "\n"); };
             c.Click("bbiPrint_ItemClick");
             Assert.Equal(new[] { "Print preview: 1" }, c.Seen);
         }
