@@ -203,6 +203,9 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		/// Config files got changed, restart ok
 		/// </summary>
 		ManagedRestartConfigChangedRestartOk = 40,
+		// The states the send, receive and password dialogs (026) set.
+		ReceivingStorageMarkedExecution, IsRestartingSt, NotFinished, LoggedIn, DeviceError, DeviceErrorTooOften,
+		ISTypeNotEqual, WaitForFilter, Execute, SourceFilesEqualTarget, ManagedRestart,
 
 		/// <summary>
 		/// Unknown state

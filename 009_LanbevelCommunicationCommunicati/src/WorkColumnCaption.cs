@@ -32,6 +32,8 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		/// <summary>
 		/// Erasing
 		/// </summary>
-		Erasing
+		Erasing,
+		// The captions the send, receive and password dialogs (026) use.
+		Work, Received, Orders
 	}
 }

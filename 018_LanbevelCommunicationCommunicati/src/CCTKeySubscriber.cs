@@ -2,7 +2,6 @@ using System;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Common.Defines;
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Communication.ErrorInfo;
 
 namespace Lanbevel.Communication.CommunicationCCT
 {

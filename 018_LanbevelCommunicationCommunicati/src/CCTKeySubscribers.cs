@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Common.Defines;
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Communication.ErrorInfo;
 
 namespace Lanbevel.Communication.CommunicationCCT
 {

@@ -5,14 +5,13 @@ using System.Windows.Forms;
 using System.Data.SqlTypes;
 using System.Reflection;
 using log4net;
-using Lanbevel.Communication.ErrorInfo;
 using Lanbevel.Communication.Common;
 using Lanbevel.Common.DataTypes;
+using Lanbevel.Common.Defines;
 using Lanbevel.Communication.MessageLayer;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.Common.Defines;
-using Lanbevel.Communication.CommunicationCCT.UI;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using Lanbevel.Utils;
@@ -387,7 +386,7 @@ namespace Lanbevel.Communication.CommunicationCCT
             return selectedIntercomServers.Values;
         }
 
-        protected IList<IISNr> GetIntercomServers(Common.DataTypes.State state)
+        protected IList<IISNr> GetIntercomServers(State state)
         {
             return dsLicenses.IntercomServers.GetIntercomServers(state);
         }

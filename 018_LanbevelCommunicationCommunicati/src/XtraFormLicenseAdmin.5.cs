@@ -30,16 +30,11 @@ using Lanbevel.Utils.UI;
 using Lanbevel.Common;
 using Lanbevel.Common.Defines;
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Common.MessageBoxes;
 using Lanbevel.Common.Cct;
-using Lanbevel.Common.Utility;
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.ErrorInfo;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.Common.DataTypes;
-using Lanbevel.Communication.ProtocolAddInBase;
 using Lanbevel.Communication.CommunicationCCT;
-using Lanbevel.Communication.LicenseAdminAddInInterface;
 
 namespace Lanbevel.Communication.CommunicationCCT
 {

@@ -1,10 +1,7 @@
 using System.Windows.Forms;
 using Lanbevel.Communication.Common;
-using Lanbevel.Communication.ErrorInfo;
-using Lanbevel.Communication.LicenseAdminAddInInterface;
 using Lanbevel.Communication.ProxyCCT;
 using Lanbevel.MultiLanguage;
-using Lanbevel.UserSkins.Black;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using log4net;

@@ -7,22 +7,17 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Views.Grid;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.Common.Cct;
-using Lanbevel.Communication.Common.Cct.Extensions;
 using Lanbevel.Communication.Common.Defines;
-using Lanbevel.Communication.MessageInterface;
 using Lanbevel.Communication.MessageLayer;
 using Lanbevel.Common.DataTypes;
 using System.ComponentModel;
 using System.Collections;
 using System.Threading;
 using System.Globalization;
-using Lanbevel.Communication.Common.Enums;
 using Lanbevel.Utils.UI.Forms;
 using log4net;
 using Lanbevel.Common;
-using Lanbevel.ErrorInfo;
 using System.Linq;
-using Lanbevel.Communication.CommunicationCCT.UI;
 
 namespace Lanbevel.Communication.CommunicationCCT
 {

@@ -1,3 +1,4 @@
+using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.PreAudioClient.Config;
 using Lanbevel.Communication.PreAudioClient.Controls;
 using Lanbevel.Communication.PreAudioClient.Dialogs;
@@ -23,7 +24,7 @@ namespace Lanbevel.Communication.PreAudioClient
         #region Members
 
         ISPreAudioClient _isPreAudioClient;
-        ISFirmwareDL _isFirmwareDL;
+        IISFirmwareDL _isFirmwareDL;
 
         Lanbevel.Communication.PreAudioClient.Config.PreAudioConfig _preAudioConfig;
 
@@ -54,7 +55,7 @@ namespace Lanbevel.Communication.PreAudioClient
             _isPreAudioClient = isPreAudioClient;
         }
 
-        public ClientMainForm(ISFirmwareDL isFirmwareDL)
+        public ClientMainForm(IISFirmwareDL isFirmwareDL)
         {
             Logger.Debug("PreAudioClient :: ClientMainForm( ISPreAudioClient )");
 
