@@ -11,6 +11,9 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		/// <summary>
 		/// The user has to make licenses available for use for an IS.
 		/// </summary>
-		Manual
+		Manual,
+
+		// A server row whose mode is not known yet (licence dialog, 018).
+		NotSet = -1
 	}
 }

@@ -30,6 +30,8 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		/// <summary>
 		/// There is a temporary license set where it isn't allowed by the user (in a SIS = seamless IS or in a AIS = addressable IS).
 		/// </summary>
-		TempLicenseNotAllowed = 3
+		TempLicenseNotAllowed = 3,
+		// The names the licence dialog (018) uses.
+		NoSisError = NoError, SISLIC_NO_ERROR = NoError
 	}
 }

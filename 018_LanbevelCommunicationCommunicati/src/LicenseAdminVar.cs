@@ -72,5 +72,7 @@ namespace Lanbevel.Communication.CommunicationCCT
         SISReactivation = 15,
         [MultilangKeyAttribute("IntercomServerState.SISSetupRuntimeKey")]
         SISSetupRuntimeKey = 16,
+        // The licence row state XtraFormISRestart takes as licences replaced (6).
+        StatusBothLicensesDeactivated = 6,
     }
 }

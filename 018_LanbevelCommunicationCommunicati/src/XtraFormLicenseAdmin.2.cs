@@ -378,7 +378,7 @@ namespace Lanbevel.Communication.CommunicationCCT
             SortedList<byte, IISNr> selectedIntercomServers = new SortedList<byte, IISNr>();
             foreach (DataSetLicenseAdmin.IntercomServersRow row in dsLicenses.IntercomServers)
             {
-                if (row.State != (byte)Common.DataTypes.State.notSelected)
+                if (row.State != (byte)State.notSelected)
                 {
                     selectedIntercomServers.Add(row.ISNr, new ISNr(row.ISNr));
                 }
@@ -565,7 +565,7 @@ namespace Lanbevel.Communication.CommunicationCCT
 
             // Only a server still shown as connected gets its last state back, so error or restart
             // states are not overwritten.
-            if (GetState(isNr) == Common.DataTypes.State.connected)
+            if (GetState(isNr) == State.connected)
                 SetState(isNr, GetLastState(isNr));
         }
 
@@ -578,9 +578,9 @@ namespace Lanbevel.Communication.CommunicationCCT
         }
 
 
-        private void licenseAdminMsgs_OnPlatformInfoReceived(Lanbevel.Common.DataTypes.IISNr isNr, SisPlatforms sisPlatform)
+        private void licenseAdminMsgs_OnPlatformInfoReceived(Lanbevel.Common.DataTypes.IISNr isNr, Platforms sisPlatform)
         {
-            this.SisPlatform = sisPlatform;
+            this.SisPlatform = (SisPlatforms)sisPlatform;
         }
 
         private void licenseAdminMsgs_OnLicenseAdminProdDefs(IDictionary<short, string> prodDefs)
@@ -619,11 +619,11 @@ namespace Lanbevel.Communication.CommunicationCCT
                 // A server already waiting for a restart keeps its saved OldState, so a repeated
                 // event cannot overwrite the state it had before the restart with
                 // stateAwaitingRestart.
-                if (evaluatedRow.State != (byte)Common.DataTypes.State.stateAwaitingRestart)
+                if (evaluatedRow.State != (byte)State.stateAwaitingRestart)
                 {
                     evaluatedRow.OldState = evaluatedRow.State;           
-                    evaluatedRow.State = (byte)Common.DataTypes.State.stateAwaitingRestart;
-                    evaluatedRow.StateText = StateText(Common.DataTypes.State.stateAwaitingRestart);
+                    evaluatedRow.State = (byte)State.stateAwaitingRestart;
+                    evaluatedRow.StateText = StateText(State.stateAwaitingRestart);
                     evaluatedRow.DeactivationsDone = deactivationsDone;
                 }
 

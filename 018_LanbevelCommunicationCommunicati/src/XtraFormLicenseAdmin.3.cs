@@ -81,7 +81,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                 return (CommunicationErrorResponse) (this as Control).Invoke(MethodBase.GetCurrentMethod(), isNr);
             }
 
-            return isLicenseAdmin.Connect.Reconnect(isNr);
+            return (CommunicationErrorResponse)isLicenseAdmin.Connect.Reconnect(isNr);
         }
         #region LicenseAdmin Messages
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Lanbevel.Communication.CommunicationCCT.Language;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.Common.Defines;
@@ -155,7 +156,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     }
                 }
             }
-            this.ExpandMasterRow(isNr, slot);
+            this.ExpandMasterRow(isNr, slot, true);
         }
 
         /// <summary>
@@ -259,7 +260,7 @@ namespace Lanbevel.Communication.CommunicationCCT
             // The warning is shown once for the whole list. The loop still runs, and DetachLicense
             // then skips each such SIS row on its own.
             if (HasAnyNotDeactivateableSISLicense(detailRows))
-                ShowError(LicenseHandlingErrorTypes.SISLicenseNotDeactivateable, "");
+                ShowError("LicenseHandlingErrorTypes.SISLicenseNotDeactivateable", "");
             foreach (DataSetLicenseAdmin.ISLicDetailsRow dr in detailRows)
             {
                 this.DetachLicense(dr, askDetach, removeLicEntry);

@@ -15,6 +15,7 @@ using DevExpress.XtraEditors.Repository;
 using Lanbevel.Communication.Common.Defines;
 using Lanbevel.Communication.Common.Handler;
 using Lanbevel.Common;
+using Lanbevel.Communication.Common;
 using Lanbevel.MultiLanguage;
 using DataSetLicenseAdmin = Lanbevel.Communication.CommunicationCCT.DataSetLicenseAdmin;
 using System.Runtime.CompilerServices;

@@ -544,7 +544,7 @@ namespace Lanbevel.Communication.CommunicationCCT
             this.dsLicenses.IntercomServers.Clear();
             if (_storage != null)
             {
-                foreach (Lanbevel.Communication.Common.Cct.StorageIntercomServer storageIntercomServer in _storage.IntercomServers)
+                foreach (Lanbevel.Communication.Common.StorageIntercomServer storageIntercomServer in _storage.IntercomServers)
                 {
                     // Every server from the file starts with the Disconnected state and its
                     // matching text.

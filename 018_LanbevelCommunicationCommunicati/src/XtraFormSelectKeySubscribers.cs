@@ -1166,7 +1166,7 @@ namespace Lanbevel.Communication.CommunicationCCT
 		{
 			// Lets the message layer reconnect to the server after a communication error. Its
 			// answer is returned to the caller.
-			return licenseAdmin.Connect.Reconnect(isNr);
+			return (CommunicationErrorResponse)licenseAdmin.Connect.Reconnect(isNr);
 		}
 
 		private void licenseAdminMsgs_OnLicenseSyncTaskFinished(IISNr isNr, byte licenseIndex, SyncAddOnAction addOnAction)

@@ -260,7 +260,12 @@ namespace Lanbevel.Communication.MessageLayer
 
         DIFFERS = Wrong,
 
-        REQUEST_FAILED
+        REQUEST_FAILED,
+
+        // The names the licence dialog (018) uses.
+        NoPwSpecified,
+
+        WrongPassword = Wrong
     }
 
     /// <summary>

@@ -41,7 +41,6 @@ namespace Lanbevel.Tests
             {
                 if (started) return;
                 started = true;
-                log4net.Config.XmlConfigurator.Configure(new FileInfo("/tmp/hub/log4net.config")); // TEMPDEBUG
                 Tcp = new TcpLink(Device, 0);
                 Tcp.Start();
                 Socat(HubPty, DevicePty);

@@ -248,6 +248,7 @@ namespace Lanbevel.Tests
         {
             c.Scan();
             c.Rows[c.Row(S1)].SettingsRead = false;
+            if (c.Lib.ExistsDuplicateIp()) c.Answers.Enqueue("Yes"); // a factory reset left two stations on one address
             c.Answers.Enqueue("OK");
             c.Click("popMwsAll_ItemClick");
             c.Click("bbiWriteSettings_ItemClick");

@@ -1,3 +1,8 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraEditors;
 using IntercomServerStandIn;
 using Lanbevel.Communication.CommunicationCCT;
 using Xunit;
@@ -21,6 +26,39 @@ namespace Lanbevel.Tests
             device = fixture.Device;
         }
 
+        /// <summary>
+        /// Runs execute (which shows a modal dialog) while a timer on the same thread plays the user:
+        /// act gets the open dialog, which is closed after it.
+        /// </summary>
+        private static void Drive(Action execute, Action<Form> act)
+        {
+            bool done = false;
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (sender, e) =>
+            {
+                Form form = Application.OpenForms.Cast<Form>().LastOrDefault();
+                if (form != null && form.Visible && !done)
+                {
+                    done = true;
+                    act(form);
+                    form.Close();
+                }
+            };
+            timer.Start();
+            try
+            {
+                execute();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+            Assert.True(done);
+        }
+
+        private static T Field<T>(object form, string name) =>
+            (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
         /// <summary>The dialog closes itself once every online server has answered.</summary>
         [Fact]
         public void MonitorFunctionReadsChipAndPasswordOfTheOnlineServer()
@@ -39,6 +77,26 @@ namespace Lanbevel.Tests
             Assert.True(server.Data.IsChip);
             Assert.Equal(0x41, server.Data.Chip);
             Assert.Equal(0x1234, server.Data.Password);
+        }
+
+        /// <summary>Install sends the handset of the chosen station to its server; Deinstall takes it back.</summary>
+        [Fact]
+        public void HandsetInitInstallsAndDeinstallsTheChosenStationsHandset()
+        {
+            IHandsetInit handsetInit = cct.HandsetInit;
+            foreach (bool install in new[] { true, false })
+            {
+                IHandsetInitData station = handsetInit.DataList.NewDataObject();
+                station.ISNr = 3;
+                station.Address = 0x21;
+                handsetInit.DataList.Add(station);
+                Drive(handsetInit.Execute, form =>
+                {
+                    Field<CheckEdit>(form, install ? "chkInstall" : "chkDeinstall").Checked = true;
+                    Field<SimpleButton>(form, "bttnExecute").PerformClick();
+                });
+                Assert.Equal(install, device.InstalledHandsets.Contains(0x21));
+            }
         }
     }
 }

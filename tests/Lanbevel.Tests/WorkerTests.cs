@@ -95,5 +95,25 @@ namespace Lanbevel.Tests
             Assert.True(cct.ISReceive.ApplicationLoadFile);
             Assert.Contains("4711 0811 0300 1234", File.ReadAllText(path));
         }
+        /// <summary>Restart: the servers selected in the dialog (all online ones when none is picked) are restarted.</summary>
+        [Fact]
+        public void RestartWorkerRestartsTheOnlineServer()
+        {
+            int restarts = device.Restarts;
+            bool clicked = false;
+
+            Drive(() => cct.ISRestart.Execute(), form =>
+            {
+                if (!clicked)
+                {
+                    clicked = true;
+                    Field<Button>(form, "bttnRestart").PerformClick();
+                    return false;
+                }
+                return !Working(form);
+            });
+
+            Assert.Equal(restarts + 1, device.Restarts);
+        }
     }
 }

@@ -15,7 +15,13 @@ namespace Lanbevel.Communication.Common.DataTypes
         DeactivatedIS = 5,
         Deactivated = 6,
         PendingMove = 7,
-        AlreadyInUseByAnotherServer = 8
+        AlreadyInUseByAnotherServer = 8,
+        // The states the licence dialogs (018) show (kept in their licence rows only); Active and
+        // IsStandalone are flags added to a state.
+        Valid = 9, NotActivated, ActivationCodeRequired, ActivationPending, DeactivationPending, Activated, Locked,
+        SystemLicWaitForAct, SISLicenseReplaced, TempAttached, TempDetached, Inactive, NotActive, Updating, SyncActivation,
+        NoDeactivationCode, LicenseOK, License_Not_Available, Deactivated_by_other_LicSys, wrongSystem, UndefinedState, Unknown,
+        Active = 0x40, IsStandalone = 0x80
     }
 
     /// <summary>

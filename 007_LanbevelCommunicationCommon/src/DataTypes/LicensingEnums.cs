@@ -49,7 +49,9 @@ namespace Lanbevel.Communication.Common.DataTypes
         // The names LicenseAdminMsgs (046) uses.
         LIVELICENSE = LicenseLiveData,
         ACTIVATIONCODE = ActivationCode,
-        DEACTIVATIONCODE = DeactivationCode
+        DEACTIVATIONCODE = DeactivationCode,
+        // The names the licence dialogs (018) use.
+        Activation = ActivationCode, Deactivation = DeactivationCode, SYNCCOMMAND = SyncCommand, CRYPT = 5
     }
 
     /// <summary>
@@ -118,7 +120,12 @@ namespace Lanbevel.Communication.Common.DataTypes
         ChangeAddress = MoveLicToAddress,
         RenewSerialNumber = CreateSerialNumber,
         LicenseMove = MoveLicToIS,
-        NVAccess = SetCentralFlags
+        NVAccess = SetCentralFlags,
+        // The names the licence dialogs (018) use: the ones 046 carries out take its values.
+        Activate = GetActKeyFromLicSrv, IsNewSerialNr = CreateSerialNumber, Move = MoveLicToIS, MoveNetAdr = MoveLicToAddress,
+        ChangeLicenseAddress = MoveLicToAddress, GeneralRequest = GetDeactKeyFromIS,
+        Attach = 8, AttachLicense, DetachLicense, EnterActivationCode, RemoveActivationCode, RemoveDeactCode, GetState,
+        ChangeHotelNr, ChangeStandaloneLicenseState, UpdateLicense, UPDATE_LIC
     }
 
     /// <summary>
@@ -176,7 +183,10 @@ namespace Lanbevel.Communication.Common.DataTypes
         // the code, so they take two of the unnamed values.
         SerialNumberReading = CantCreateSerialNumber,
         SyncSiteLicIntercomCode = UndefinedE1,
-        SyncSiteLicSwCode = UndefinedE2
+        SyncSiteLicSwCode = UndefinedE2,
+        // The errors the licence dialogs (018) find themselves (no server sends them).
+        LicenseNotForSlot = 300, NoValidSerialNumber, TempLicenseNotAllowed, UnknownSisLicenseError,
+        SISLicenseNotDeactivateable, WrongHardwareIDBaseLicRequired
     }
 
     /// <summary>
@@ -202,7 +212,9 @@ namespace Lanbevel.Communication.Common.DataTypes
         /// <summary>
         /// Base license
         /// </summary>
-        BaseLicense = 4
+        BaseLicense = 4,
+        // The names the licence dialogs (018) and LicenseKeyConstants (009) use.
+        Standard = RunLicense, Full100 = RunLicense, Temp = TempLicense, Temp100 = TempLicense, SIS = 5, CctHotelLicense = 6
     }
 
     /// <summary>
@@ -238,6 +250,8 @@ namespace Lanbevel.Communication.Common.DataTypes
         // The names LicenseAdminMsgs (046) uses: ComeBackLater marks a deactivation that the
         // licence server is still to finish.
         NONE = NoAction,
-        ComeBackLater = 2
+        ComeBackLater = 2,
+        // The name the licence dialogs (018) use.
+        removeLicense = 3
     }
 }

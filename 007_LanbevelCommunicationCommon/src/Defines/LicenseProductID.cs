@@ -388,6 +388,30 @@ namespace Lanbevel.Communication.Common.Defines
         C_L_DISPATCH = 906,
 
         // 30de avril 2019 Champs réservés pour licence de supervision (descripteurs COM-548)
-        C_MONITORING = 999
+        C_MONITORING = 999,
+
+        // The names LicenseKeyConstants (009) uses, with the numbers its comments give.
+        SubscriberCardSimple = 227,
+        SubscriberCardSimpleExtern = 228,
+        SubscriberCardSimpleBase = 229,
+        SubscriberCardWithNumpad = 231,
+        SubscriberCardHandset = 232,
+        SubscriberCardHandsetNumpad = 233,
+        SubscriberCardEntrance = 234,
+        SubscriberCardHandsetEntrance = 235,
+        SubscriberCardHandsetNumpadEntrance = 236,
+        SubscriberCardHandsetEntranceSecure = 249,
+        SubscriberCardHandsetNumpadEntranceSecure = 250,
+        SubscriberCardElectricSecure = 251,
+        SubscriberCardWithNumpadElectricSecure = 252,
+        SubscriberCardHandsetElectricSecure = 253,
+        SubscriberCardHandsetNumpadElectricSecure = 254,
+        SubscriberCardEntranceElectricSecure = 255,
+        SubscriberCardHandsetNumpadEntranceElectricSecure = 260,
+        SubscriberCardWithNumpadGSM = 266,
+        SubscriberCardElectricGSM = 269,
+        SubscriberCardWithNumpadElectricGSM = 270,
+        SubscriberCardHandsetNumpadElectricGSM = 272,
+        SubscriberCardHandsetNumpadEntranceElectricSecureGSM = 275
     }
 }

@@ -8,6 +8,9 @@ namespace Lanbevel.Communication.Common.Defines
         Central = 0,
         Slot = 1,
         Client = 2,
-        Undefined = 3
+        Undefined = 3,
+        // The names the licence dialogs (018) use.
+        central = Central,
+        slot = Slot
     }
 }

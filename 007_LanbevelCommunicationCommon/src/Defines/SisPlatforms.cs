@@ -13,5 +13,7 @@ namespace Lanbevel.Communication.Common.Defines
         LANBEVELS6 = 4,
         CCTInternal = 254, // To be used temporarily (during testing, etc...)
         Unknown = 255,
+        // The licence dialog (018) starts with this until the server reports its platform.
+        NotSet = Unknown,
     }
 }

@@ -2812,7 +2812,7 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
                     {
                         // Each dropped library key is linked with the defaults of the two-argument
                         // AddLinkData. Unlike the paste path, the link grid is not refreshed here.
-                        foreach (var fileKey in dragObject)
+                        foreach (Guid fileKey in dragObject)
                         {
                             AddLinkData(fileKey, nodeObj.Key);
                         }

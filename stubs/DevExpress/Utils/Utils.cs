@@ -106,7 +106,7 @@ namespace DevExpress.Utils
         public ToolTipIconType IconType { get; set; }
         public ToolTipType ToolTipType { get; set; }
         public ToolTipLocation ToolTipLocation { get; set; }
-        public bool Interval { get; set; }
+        public int Interval { get; set; }
     }
 
     public class ToolTipControllerGetActiveObjectInfoEventArgs : EventArgs
