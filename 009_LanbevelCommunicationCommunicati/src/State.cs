@@ -210,9 +210,9 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		/// <summary>
 		/// Unknown state
 		/// </summary>
-		// The states the licence dialogs (018) set; XtraFormISRestart takes 0x16 as awaiting restart and 5 as done.
+		// The states the licence dialogs (018) set.
 		NoAnswer = 60, NoKeyCached, Locked, NotDefined, Disconnected, Blocked, notSelected, errorRegion, errorSyncAborted,
-		Error = Failure, BadPassword = WrongPassword, Restarting = IsRestartingSt, connected = Connected, stateDone = Ok, stateAwaitingRestart = WaitForRestart,
+		Error, BadPassword, Restarting, connected, stateDone, stateAwaitingRestart,
 		Unknown = 99
 	}
 }
