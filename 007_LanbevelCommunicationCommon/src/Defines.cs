@@ -25,6 +25,7 @@ namespace Lanbevel.Communication.Common
         Card = Cards,
         SwWatch = Cards,
         SubStation = Stations,
+        Station = Stations, // the name the cell sensing dialog (057) uses
         EHMServer = Stations,
         All = SisMasters,
         SISMaster = SisMasters

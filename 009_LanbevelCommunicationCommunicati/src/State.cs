@@ -213,6 +213,8 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		// The states the licence dialogs (018) set.
 		NoAnswer = 60, NoKeyCached, Locked, NotDefined, Disconnected, Blocked, notSelected, errorRegion, errorSyncAborted,
 		Error, BadPassword, Restarting, connected, stateDone, stateAwaitingRestart,
+		// The states the cell sensing dialog (057) sets.
+		Online, Checking, Retrieve, Wait, Working, Failed, Failed2, FailedPasswordRequest, PasswordIs, SurfaceSensingSuccessful,
 		Unknown = 99
 	}
 }

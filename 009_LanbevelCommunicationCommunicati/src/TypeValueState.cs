@@ -49,6 +49,11 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		/// <summary>
 		/// State warning.
 		/// </summary>
-		Warning
+		Warning,
+
+		// The categories the cell sensing dialog (057) adds.
+		Online,
+
+		Working
 	}
 }

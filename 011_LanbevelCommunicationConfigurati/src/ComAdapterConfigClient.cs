@@ -20,6 +20,7 @@ namespace Lanbevel.Communication.Configuration.Editor
             this.internalAddressSuffix = internalAddressSuffix;
             ServiceModelProperties.InternalAddressSuffix = internalAddressSuffix;
             ComAdapterConfig = new MappedComAdapterConfiguration(internalAddressSuffix);
+            ComAdapterConfig.Connect();
             ConfigDialogSettings = new ConfigDialogSettings();
         }
 

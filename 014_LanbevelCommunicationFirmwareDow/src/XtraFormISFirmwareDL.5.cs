@@ -22,8 +22,6 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using log4net;
-using Lanbevel.Communication.CommunicationCCT.UI;
-using Lanbevel.Communication.FirmwareDownload.UI;
 
 
 namespace Lanbevel.Communication.FirmwareDownload {

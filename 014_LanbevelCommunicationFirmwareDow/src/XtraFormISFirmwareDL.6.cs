@@ -9,12 +9,9 @@ using System.Threading;
 using System.Windows.Forms;
 
 using Lanbevel.Common.Defines;
-using Lanbevel.Common.Defines.CardMD;
-using Lanbevel.Common.Databases;
 
 using Lanbevel.Communication.Common.Cct.Download;
 using Lanbevel.Communication.Common.DataTypes;
-using Lanbevel.Communication.Common.Misc;
 
 using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.Common;

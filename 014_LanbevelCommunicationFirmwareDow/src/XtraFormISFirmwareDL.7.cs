@@ -3,31 +3,17 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Lanbevel.Common.DataTypes;
-using Lanbevel.Common.DataTypes.Extensions;
-using Lanbevel.Communication.Cct.Events;
-using Lanbevel.Communication.Cct.Interfaces;
 using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.Common.Cct.Download;
-using Lanbevel.Communication.Common.Cct.Isd;
-using Lanbevel.Communication.Common.Extensions;
 using Lanbevel.Communication.CommunicationCCT;
-using Lanbevel.Communication.CommunicationCCT.Utils;
-using Lanbevel.Communication.ErrorInfo;
-using Lanbevel.Communication.FirmwareDownload.Properties;
-using Lanbevel.Communication.FirmwareDownload.Utils;
-using Lanbevel.Communication.FirmwareDownloadAddInInterfaces.Interfaces;
 using Lanbevel.Communication.MessageLayer;
-using Lanbevel.Communication.NetworkManagement;
-using Lanbevel.Num2Txt;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraSplashScreen;
 using log4net;
-using MultiLanguageForm = Lanbevel.MultiLanguage.Windows.Forms.MultiLanguageForm;
-using UtilsDialog = Lanbevel.Communication.FirmwareDownload.Utils.UtilsDialog;
 
 namespace Lanbevel.Communication.FirmwareDownload
 {

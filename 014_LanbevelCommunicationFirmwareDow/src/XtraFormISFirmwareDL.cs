@@ -21,8 +21,6 @@ using Lanbevel.Utils;
 using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.CommunicationCCT;
-using Lanbevel.Communication.CommunicationCCT.UI;
-using Lanbevel.Communication.ErrorInfo;
 using Lanbevel.Communication.MessageLayer;
 using Lanbevel.Communication.Common.DataTypes;
 

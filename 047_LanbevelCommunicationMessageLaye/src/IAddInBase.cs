@@ -265,7 +265,10 @@ namespace Lanbevel.Communication.MessageLayer
         // The names the licence dialog (018) uses.
         NoPwSpecified,
 
-        WrongPassword = Wrong
+        WrongPassword = Wrong,
+
+        // The answer the cell sensing dialog (057) tells apart: no password data for the server.
+        DataNotFound = NoPwSpecified + 1
     }
 
     /// <summary>

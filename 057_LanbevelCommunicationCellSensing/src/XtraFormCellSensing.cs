@@ -454,7 +454,7 @@ namespace Lanbevel.Communication.CellSensing
         /// </summary>
         private CommunicationErrorResponse OnCommunicationError(IISNr isNr)
         {
-            return isCellSensing.Connect.Reconnect(isNr);
+            return (CommunicationErrorResponse)isCellSensing.Connect.Reconnect(isNr);
         }
 
         private void OnProgress(byte value)

@@ -9,7 +9,7 @@ namespace Lanbevel.Communication.MessageLayer
     /// <summary>
     /// Members of CellSensingMsgs that its callers use.
     /// </summary>
-    public interface ICellSensingMsgs : IMessageGroup
+    public interface ICellSensingMsgs : IAddInBaseISEvents, IMessageGroup
     {
         event CellSensingErrorEventHandler OnCellSensingError;
         event StationQueryEventHandler OnStationQuery;

@@ -28,20 +28,25 @@ namespace Lanbevel.Tests
 
         /// <summary>
         /// Runs execute (which shows a modal dialog) while a timer on the same thread plays the user:
-        /// act gets the open dialog, which is closed after it.
+        /// act gets the dialog once it is open (null: the dialog closes itself); after 30 s the
+        /// open form is closed and the test fails.
         /// </summary>
-        private static void Drive(Action execute, Action<Form> act)
+        private static void Drive<TForm>(Action execute, Action<TForm> act) where TForm : Form
         {
-            bool done = false;
+            bool acted = false;
+            DateTime end = DateTime.Now.AddSeconds(30);
             var timer = new Timer { Interval = 200 };
             timer.Tick += (sender, e) =>
             {
-                Form form = Application.OpenForms.Cast<Form>().LastOrDefault();
-                if (form != null && form.Visible && !done)
+                TForm form = Application.OpenForms.OfType<TForm>().LastOrDefault();
+                if (form != null && form.Visible && !acted)
                 {
-                    done = true;
-                    act(form);
-                    form.Close();
+                    acted = true;
+                    act?.Invoke(form);
+                }
+                else if (DateTime.Now > end)
+                {
+                    Application.OpenForms.Cast<Form>().LastOrDefault()?.Close();
                 }
             };
             timer.Start();
@@ -53,7 +58,7 @@ namespace Lanbevel.Tests
             {
                 timer.Dispose();
             }
-            Assert.True(done);
+            Assert.True(acted && DateTime.Now <= end, "the dialog did not finish in time");
         }
 
         private static T Field<T>(object form, string name) =>
@@ -68,7 +73,8 @@ namespace Lanbevel.Tests
             device.WrittenMemory[0xF102] = 0x12;
             device.WrittenMemory[0xF103] = 0x34;
 
-            ICCTMonitorFuncISs servers = cct.MonitorFunction.Execute();
+            ICCTMonitorFuncISs servers = null;
+            Drive<XtraFormMonitorFunction>(() => servers = cct.MonitorFunction.Execute(), null);
 
             Assert.Equal(1, servers.Count);
             ICCTMonitorFuncIS server = servers.GetAt(0);
@@ -90,10 +96,11 @@ namespace Lanbevel.Tests
                 station.ISNr = 3;
                 station.Address = 0x21;
                 handsetInit.DataList.Add(station);
-                Drive(handsetInit.Execute, form =>
+                Drive<XtraFormHandsetInit>(handsetInit.Execute, form =>
                 {
                     Field<CheckEdit>(form, install ? "chkInstall" : "chkDeinstall").Checked = true;
                     Field<SimpleButton>(form, "bttnExecute").PerformClick();
+                    form.Close();
                 });
                 Assert.Equal(install, device.InstalledHandsets.Contains(0x21));
             }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using IntercomServerStandIn;
 using Lanbevel.Communication.CommunicationCCT;
@@ -40,20 +41,28 @@ namespace Lanbevel.Tests
         /// Runs execute (which shows a modal dialog) while a timer on the same thread plays the user:
         /// step gets the open dialog and returns true once it closed it.
         /// </summary>
-        private static void Drive(Action execute, Func<Form, bool> step)
+        private void Drive(Action execute, Func<Form, bool> step)
         {
             bool done = false;
             DateTime end = DateTime.Now.AddSeconds(60);
-            var timer = new Timer { Interval = 200 };
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
             timer.Tick += (s, e) =>
             {
+                // other dialogs (the connect progress) are left alone until the time is up
                 Form form = Application.OpenForms.Cast<Form>().LastOrDefault();
-                if (form != null && form.Visible && (done || DateTime.Now > end || step(form)))
+                bool own = form is XtraFormISBase || form is XtraFormPasswordRequest;
+                if (form != null && form.Visible && (done || DateTime.Now > end || (own && step(form))))
                 {
                     done = true;
                     form.Close();
                 }
             };
+            // the worker connects by itself; the hub's link to the stand-in comes back a little
+            // after the previous test's disconnect, so wait for it first (Execute then keeps it)
+            for (DateTime until = DateTime.Now.AddSeconds(20); !cct.SilentConnect() && DateTime.Now < until;)
+            {
+                Thread.Sleep(500);
+            }
             timer.Start();
             try
             {
@@ -72,7 +81,10 @@ namespace Lanbevel.Tests
         {
             device.NVRecords.Clear();
             device.NVRecords["4711"] = new byte[] { 0x08, 0x11, 0x03, 0, 0x12, 0x34 };
-            string path = Path.Combine(dir, "received.cct");
+            // the project file the user picks: a block with the server's CPU card line
+            string path = Path.Combine(dir, "project.cct");
+            File.WriteAllLines(path, new[] { "VERS=6.30", "TEXT=Test project", "TEXT=BLOCK 01", "DATA=8000 0810 0000 1234/",
+                "DATA=0E00 0810 0300 0000 0000 5203 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 1234 0005 0000 0000 0000 0000 0100/" });
             bool clicked = false;
 
             Drive(() => cct.ISReceive.Execute(path), form =>

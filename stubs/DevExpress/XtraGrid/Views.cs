@@ -529,6 +529,9 @@ namespace DevExpress.XtraGrid.Views.Base
                 CustomUnboundColumnData?.Invoke(this, e);
                 return e.Value;
             }
+            // A nested field name ("ISNr.Number") is the value at the end of its property path.
+            if (p == null && column.FieldName.Contains("."))
+                return column.FieldName.Split('.').Aggregate(item, (o, n) => o == null ? null : TypeDescriptor.GetProperties(o)[n]?.GetValue(o));
             return p?.GetValue(item);
         }
 

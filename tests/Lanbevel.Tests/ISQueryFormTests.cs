@@ -1,0 +1,61 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using DevExpress.XtraGrid.Views.Grid;
+using Lanbevel.Common.Contracts;
+using Lanbevel.Communication.Configuration.Editor;
+using Lanbevel.ISQuery;
+using Lanbevel.Utils.Functions;
+using Xunit;
+
+namespace Lanbevel.Tests
+{
+    /// <summary>
+    /// The IS query forms as CommunicationCCT shows them (through its ComAdapterConfigClient) over
+    /// the in-process hub's configuration service, on the stand-in LAN of stubs/IPStation.
+    /// </summary>
+    public class ISQueryFormTests : IDisposable
+    {
+        private readonly NetDevice lan;
+        private readonly ComAdapterConfigClient client = new ComAdapterConfigClient(null);
+        private readonly ISQueryForm form;
+
+        public ISQueryFormTests()
+        {
+            ComHub.Start();
+            IPStations.Sh("start.sh");
+            lan = ISQuerySingleton.Instance.GetNetworkDevices().First(d => d.Name == "vipst0");
+            Assert.True(ComHub.Wait(() => client.ComAdapterConfig.ComAdapterConfigState == System.ServiceModel.CommunicationState.Opened, 15));
+            form = new ISQueryForm(client.ComAdapterConfig, Conversions.MacAddressBytesToString(lan.MacAddress));
+            form.Show();
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+            client.Dispose();
+            IPStations.Sh("stop.sh");
+        }
+
+        private static void Click(object form, string handler) =>
+            form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
+
+        /// <summary>Query Network, as the button does it; the grid once both servers are listed.</summary>
+        private GridView Query()
+        {
+            var view = (GridView)form.GetType().GetField("gridViewTerminals", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            Click(form, "btnQueryNetwork_Click");
+            Assert.True(ComHub.Wait(() => view.RowCount == 2, 30));
+            return view;
+        }
+
+        [Fact]
+        public void QueryForm_ListsTheIntercomServersOfTheLan()
+        {
+            var view = Query();
+            Assert.Equal(new[] { "12 192.168.1.30 IS 12 192.168.1.0", "14 10.1.2.40 IS 14 10.1.2.0" },
+                Enumerable.Range(0, view.RowCount).Select(h => string.Join(" ", new[] { "ISNr.Number", "IPAddress", "Description", "NetAddress" }
+                    .Select(field => view.GetRowCellDisplayText(h, field)))).OrderBy(row => row));
+        }
+    }
+}
