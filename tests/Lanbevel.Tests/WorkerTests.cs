@@ -14,15 +14,16 @@ namespace Lanbevel.Tests
     /// The workers of 009/026/044/049 as the configuration tool runs them: the worker from
     /// CommunicationCCT's getter (made by reflection from WorkerObjects.config), its Execute with the
     /// dialog under Xvfb driven as a user does, against the intercom-server stand-in.
+    /// The hub's link to the stand-in does not come back after a worker's disconnect within one
+    /// fixture, so each worker test is a class of its own (tests/run.sh runs each in its own process).
     /// </summary>
-    [Collection("communicationcct")]
-    public class WorkerTests : IDisposable
+    public abstract class WorkerTestBase : IDisposable
     {
-        private readonly CommunicationCCT cct;
-        private readonly IntercomServerDevice device;
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "workers-" + Guid.NewGuid().ToString("N"));
+        protected readonly CommunicationCCT cct;
+        protected readonly IntercomServerDevice device;
+        protected readonly string dir = Path.Combine(Path.GetTempPath(), "workers-" + Guid.NewGuid().ToString("N"));
 
-        public WorkerTests(CommunicationCCTFixture fixture)
+        protected WorkerTestBase(CommunicationCCTFixture fixture)
         {
             cct = fixture.Cct;
             device = fixture.Device;
@@ -31,17 +32,17 @@ namespace Lanbevel.Tests
 
         public void Dispose() => Directory.Delete(dir, true);
 
-        private static T Field<T>(object form, string name) =>
+        protected static T Field<T>(object form, string name) =>
             (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 
-        private static bool Working(Form form) =>
+        protected static bool Working(Form form) =>
             (bool)typeof(XtraFormISBase).GetField("working", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 
         /// <summary>
         /// Runs execute (which shows a modal dialog) while a timer on the same thread plays the user:
         /// step gets the open dialog and returns true once it closed it.
         /// </summary>
-        private void Drive(Action execute, Func<Form, bool> step)
+        protected void Drive(Action execute, Func<Form, bool> step)
         {
             bool done = false;
             DateTime end = DateTime.Now.AddSeconds(60);
@@ -75,6 +76,13 @@ namespace Lanbevel.Tests
             Assert.True(done && DateTime.Now <= end, "the dialog did not finish in time");
         }
 
+    }
+
+    [Collection("communicationcct")]
+    public class WorkerTests : WorkerTestBase
+    {
+        public WorkerTests(CommunicationCCTFixture fixture) : base(fixture) { }
+
         /// <summary>Receive: the record the server holds ends up in the .cct file the dialog saves on closing.</summary>
         [Fact]
         public void ReceiveWorkerWritesTheServersRecordsIntoTheCctFile()
@@ -107,6 +115,13 @@ namespace Lanbevel.Tests
             Assert.True(cct.ISReceive.ApplicationLoadFile);
             Assert.Contains("4711 0811 0300 1234", File.ReadAllText(path));
         }
+    }
+
+    [Collection("communicationcct")]
+    public class WorkerRestartTests : WorkerTestBase
+    {
+        public WorkerRestartTests(CommunicationCCTFixture fixture) : base(fixture) { }
+
         /// <summary>Restart: the servers selected in the dialog (all online ones when none is picked) are restarted.</summary>
         [Fact]
         public void RestartWorkerRestartsTheOnlineServer()

@@ -831,6 +831,8 @@ namespace DevExpress.XtraGrid.Views.Base
         void SetFocusedRow(int rowHandle)
         {
             if (!IsDataRow(rowHandle) || grid.Columns.Count == 0) return;
+            // rows not on screen yet (the view is being updated): the coming refresh focuses it
+            if (rowHandle >= grid.RowCount) { keepFocus = GetDataSourceRowIndex(rowHandle); return; }
             int col = grid.CurrentCell?.ColumnIndex ?? -1;
             if (col < 0 || !grid.Columns[col].Visible) col = grid.Columns.Cast<DataGridViewColumn>().FirstOrDefault(c => c.Visible)?.Index ?? -1;
             if (col < 0) return;
@@ -867,7 +869,7 @@ namespace DevExpress.XtraGrid.Views.Base
         }
         public int SelectedRowsCount => GetSelectedRows().Length;
         public bool IsRowSelected(int rowHandle) => GetSelectedRows().Contains(rowHandle);
-        public void SelectRow(int rowHandle) { if (IsDataRow(rowHandle)) grid.Rows[rowHandle].Selected = true; }
+        public void SelectRow(int rowHandle) { if (IsDataRow(rowHandle)) { if (rowHandle < grid.RowCount) grid.Rows[rowHandle].Selected = true; else keepSelection?.Add(GetDataSourceRowIndex(rowHandle)); } }
         public void UnselectRow(int rowHandle) { if (IsDataRow(rowHandle)) grid.Rows[rowHandle].Selected = false; }
         public void ClearSelection() { grid.ClearSelection(); }
         public void BeginSelection() { selectionLock++; }
