@@ -30,7 +30,8 @@ namespace Lanbevel.Tests
     /// </summary>
     public static class ComHub
     {
-        public const string HubPty = "/tmp/comhub-hub", DevicePty = "/tmp/comhub-dev";
+        /// <summary>Named per process: a socat left over from an earlier run removes its links when it ends.</summary>
+        public static readonly string HubPty = "/tmp/comhub-hub-" + Process.GetCurrentProcess().Id, DevicePty = "/tmp/comhub-dev-" + Process.GetCurrentProcess().Id;
         public static readonly IntercomServerDevice Device = new IntercomServerDevice { Number = 5 };
         public static TcpLink Tcp;
         private static bool started;
@@ -222,7 +223,7 @@ namespace Lanbevel.Tests
         [Fact]
         public void V24_FramesCarryTheChecksumAndANakedFrameIsRepeated()
         {
-            const string hub = "/tmp/comhub-hub2", raw = "/tmp/comhub-raw2";
+            string hub = ComHub.HubPty + "-2", raw = ComHub.DevicePty + "-raw2";
             using (var socat = ComHub.Socat(hub, raw))
             using (var line = new FileStream(raw, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 1))
             using (var lineOut = new FileStream(raw, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1))
