@@ -32,7 +32,11 @@ namespace Lanbevel.Communication.CommunicationCCT
                     if (File.Exists(assemblyfile))
                     {
                         System.Reflection.Assembly assembly = System.Reflection.Assembly.LoadFrom(assemblyfile);
-                        Type[] assemblytypes = assembly.GetTypes();
+                        // under Mono a type of the library that cannot load here (WPF, a 32-bit struct layout)
+                        // makes every GetTypes after the first throw: take the types that did load
+                        Type[] assemblytypes;
+                        try { assemblytypes = assembly.GetTypes(); }
+                        catch (System.Reflection.ReflectionTypeLoadException ex) { assemblytypes = ex.Types.Where(t => t != null).ToArray(); }
                         Type assemblytype = null;
                         foreach (Type assemblytypex in assemblytypes)
                         {

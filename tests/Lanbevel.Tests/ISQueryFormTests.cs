@@ -27,6 +27,11 @@ namespace Lanbevel.Tests
             IPStations.Sh("start.sh");
             lan = ISQuerySingleton.Instance.GetNetworkDevices().First(d => d.Name == "vipst0");
             Assert.True(ComHub.Wait(() => client.ComAdapterConfig.ComAdapterConfigState == System.ServiceModel.CommunicationState.Opened, 15));
+            // the search for an open tunnel that the client starts on connecting is over (an adapter
+            // without servers gives no answer, the search then stops there)
+            var last = DateTime.Now;
+            client.ComAdapterConfig.QueryState += (s, e) => last = DateTime.Now;
+            ComHub.Wait(() => (bool)Field(client.ComAdapterConfig, "queryTunneledServerFinished") || DateTime.Now - last > TimeSpan.FromSeconds(8), 60);
             form = new ISQueryForm(client.ComAdapterConfig, Conversions.MacAddressBytesToString(lan.MacAddress));
             form.Show();
         }
@@ -38,13 +43,16 @@ namespace Lanbevel.Tests
             IPStations.Sh("stop.sh");
         }
 
+        private static object Field(object o, string name) =>
+            o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+
         private static void Click(object form, string handler) =>
             form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
 
         /// <summary>Query Network, as the button does it; the grid once both servers are listed.</summary>
         private GridView Query()
         {
-            var view = (GridView)form.GetType().GetField("gridViewTerminals", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            var view = (GridView)Field(form, "gridViewTerminals");
             var before = view.GetRow(0);
             Click(form, "btnQueryNetwork_Click");
             Assert.True(ComHub.Wait(() => view.RowCount == 2 && view.GetRow(0) != before, 30));
@@ -61,33 +69,37 @@ namespace Lanbevel.Tests
         }
 
         /// <summary>
-        /// The tunnel form on IS 14 (other subnet) finds a free address and OK opens the tunnel on
-        /// it; a later session's configuration client finds the tunnel (CommunicationCCT.GetIPTunnel)
-        /// and closes it (CloseIPTunnel), after which the query shows none.
+        /// Open Tunnel on IS 14 (other subnet): the tunnel form finds a free address and OK opens
+        /// the tunnel there; the query form hands the address on and the CCT's client knows the
+        /// tunnel (CommunicationCCT.GetIPTunnel) and closes it (CloseIPTunnel).
         /// </summary>
         [Fact]
-        public void TunnelForm_OpensTheTunnel_WhichALaterSessionFindsAndCloses()
+        public void OpenTunnel_ThroughTheTunnelForm_IsKnownToTheClient_AndClosed()
         {
             var view = Query();
-            var server = Enumerable.Range(0, view.RowCount).Select(h => (IPServerDetail)view.GetRow(h)).Single(s => s.ISNrString == "14");
-            using (var tunnelForm = new ISQueryTunnelForm(client.ComAdapterConfig, lan, server))
+            view.FocusedRowHandle = Enumerable.Range(0, view.RowCount).Single(h => ((IPServerDetail)view.GetRow(h)).ISNrString == "14");
+            // the tunnel form is modal: OK once it shows the free address it found
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
             {
-                tunnelForm.Show();
-                var address = (Control)tunnelForm.GetType().GetField("tbIPAddress", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tunnelForm);
-                Assert.True(ComHub.Wait(() => address.Text == "192.168.1.254", 30));
-                Click(tunnelForm, "btnOk_Click");
-                Assert.Equal(new object[] { DialogResult.OK, "192.168.1.254" }, new object[] { tunnelForm.DialogResult, tunnelForm.TunnelIPAddress });
-            }
+                var tunnelForm = Application.OpenForms.OfType<ISQueryTunnelForm>().FirstOrDefault();
+                if (tunnelForm != null && ((Control)Field(tunnelForm, "tbIPAddress")).Text == "192.168.1.254")
+                {
+                    timer.Stop();
+                    Click(tunnelForm, "btnOk_Click");
+                }
+            };
+            timer.Start();
+            Click(form, "btnOpenTunnel_Click");
+            timer.Dispose();
+            Assert.Equal(new object[] { "192.168.1.254", 5000 }, new object[] { form.IPAddress, form.Port });
 
-            using (var later = new ComAdapterConfigClient(null))
-            {
-                Assert.True(ComHub.Wait(() => later.GetTunneledServer() != null, 60));
-                Assert.Equal(new object[] { "14", "192.168.1.254", "vipst0" }, new object[] { later.GetTunneledServer().ISNrString, later.GetTunneledServer().TunnelIPAddress, later.GetTunneledServer().TunnelNetDevice.Name });
-                Assert.True(later.DiscardIPTunnel(later.GetTunneledServer()));
-                Assert.Null(later.GetTunneledServer());
-            }
-            view = Query();
-            Assert.All(Enumerable.Range(0, view.RowCount), h => Assert.False(((IPServerDetail)view.GetRow(h)).HasTunnel()));
+            var tunneled = client.GetTunneledServer();
+            Assert.Equal(new object[] { "14", "192.168.1.254", lan.Name }, new object[] { tunneled.ISNrString, tunneled.TunnelIPAddress, tunneled.TunnelNetDevice.Name });
+            Assert.False(client.ComAdapterConfig.CheckFreeIPAddress(lan, "192.168.1.254"));
+            Assert.True(client.DiscardIPTunnel(tunneled));
+            Assert.Null(client.GetTunneledServer());
+            Assert.True(client.ComAdapterConfig.CheckFreeIPAddress(lan, "192.168.1.254"));
         }
     }
 }

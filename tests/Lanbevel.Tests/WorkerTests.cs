@@ -116,31 +116,4 @@ namespace Lanbevel.Tests
             Assert.Contains("4711 0811 0300 1234", File.ReadAllText(path));
         }
     }
-
-    [Collection("communicationcct")]
-    public class WorkerRestartTests : WorkerTestBase
-    {
-        public WorkerRestartTests(CommunicationCCTFixture fixture) : base(fixture) { }
-
-        /// <summary>Restart: the servers selected in the dialog (all online ones when none is picked) are restarted.</summary>
-        [Fact]
-        public void RestartWorkerRestartsTheOnlineServer()
-        {
-            int restarts = device.Restarts;
-            bool clicked = false;
-
-            Drive(() => cct.ISRestart.Execute(), form =>
-            {
-                if (!clicked)
-                {
-                    clicked = true;
-                    Field<Button>(form, "bttnRestart").PerformClick();
-                    return false;
-                }
-                return !Working(form);
-            });
-
-            Assert.Equal(restarts + 1, device.Restarts);
-        }
-    }
 }

@@ -1,12 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Configuration;
-using System.ServiceModel.Description;
-using System.Xml;
 
 namespace Lanbevel.Utils.ServiceModel
 {
@@ -42,12 +38,6 @@ namespace Lanbevel.Utils.ServiceModel
             foreach (ServiceEndpointElement endpoint in service.Endpoints)
                 AddServiceEndpoint(endpoint.Contract, ServiceModelBindings.Create(section, endpoint.Binding, endpoint.BindingConfiguration), endpoint.Address?.OriginalString ?? string.Empty);
         }
-
-        protected override void OnOpening()
-        {
-            OperationKnownTypesSerializerBehavior.ApplyTo(Description.Endpoints);
-            base.OnOpening();
-        }
     }
 
     /// <summary>
@@ -72,48 +62,6 @@ namespace Lanbevel.Utils.ServiceModel
             if (endpoint == null)
                 throw new InvalidOperationException(string.Format("No client endpoint <{0}> for {1} configured.", endpointName, typeof(TChannel).FullName));
             return Tuple.Create(ServiceModelBindings.Create(section, endpoint.Binding, endpoint.BindingConfiguration), new EndpointAddress(endpoint.Address));
-        }
-
-        protected override void OnOpening()
-        {
-            OperationKnownTypesSerializerBehavior.ApplyTo(new[] { Endpoint });
-            base.OnOpening();
-        }
-    }
-
-    /// <summary>
-    /// Mono hands the serializer an empty known-type list for the operations of a contract, so an
-    /// object parameter (e.g. of a callback) whose types come from ServiceKnownType could not be
-    /// sent or read. This serializer behaviour takes the operation's own known types then.
-    /// </summary>
-    internal class OperationKnownTypesSerializerBehavior : DataContractSerializerOperationBehavior
-    {
-        private readonly OperationDescription operation;
-
-        private OperationKnownTypesSerializerBehavior(OperationDescription operation)
-            : base(operation)
-        {
-            this.operation = operation;
-        }
-
-        public override XmlObjectSerializer CreateSerializer(Type type, string name, string ns, IList<Type> knownTypes)
-        {
-            return base.CreateSerializer(type, name, ns, knownTypes?.Count > 0 ? knownTypes : operation.KnownTypes);
-        }
-
-        public override XmlObjectSerializer CreateSerializer(Type type, XmlDictionaryString name, XmlDictionaryString ns, IList<Type> knownTypes)
-        {
-            return base.CreateSerializer(type, name, ns, knownTypes?.Count > 0 ? knownTypes : operation.KnownTypes);
-        }
-
-        /// <summary>Replaces the serializer behaviour on every operation of the endpoints' contracts.</summary>
-        internal static void ApplyTo(IEnumerable<ServiceEndpoint> endpoints)
-        {
-            foreach (var operation in endpoints.SelectMany(endpoint => endpoint.Contract.Operations))
-            {
-                operation.Behaviors.Remove<DataContractSerializerOperationBehavior>();
-                operation.Behaviors.Add(new OperationKnownTypesSerializerBehavior(operation));
-            }
         }
     }
 
