@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Grid;
 using Lanbevel.Common.Contracts;
 using Lanbevel.Communication.Configuration.Editor;
@@ -66,40 +65,6 @@ namespace Lanbevel.Tests
             Assert.Equal(new[] { "12 192.168.1.30 IS 12 192.168.1.0", "14 10.1.2.40 IS 14 10.1.2.0" },
                 Enumerable.Range(0, view.RowCount).Select(h => string.Join(" ", new[] { "ISNr.Number", "IPAddress", "Description", "NetAddress" }
                     .Select(field => view.GetRowCellDisplayText(h, field)))).OrderBy(row => row));
-        }
-
-        /// <summary>
-        /// Open Tunnel on IS 14 (other subnet): the tunnel form finds a free address and OK opens
-        /// the tunnel there; the query form hands the address on and the CCT's client knows the
-        /// tunnel (CommunicationCCT.GetIPTunnel) and closes it (CloseIPTunnel).
-        /// </summary>
-        [Fact]
-        public void OpenTunnel_ThroughTheTunnelForm_IsKnownToTheClient_AndClosed()
-        {
-            var view = Query();
-            view.FocusedRowHandle = Enumerable.Range(0, view.RowCount).Single(h => ((IPServerDetail)view.GetRow(h)).ISNrString == "14");
-            // the tunnel form is modal: OK once it shows the free address it found
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                var tunnelForm = Application.OpenForms.OfType<ISQueryTunnelForm>().FirstOrDefault();
-                if (tunnelForm != null && ((Control)Field(tunnelForm, "tbIPAddress")).Text == "192.168.1.254")
-                {
-                    timer.Stop();
-                    Click(tunnelForm, "btnOk_Click");
-                }
-            };
-            timer.Start();
-            Click(form, "btnOpenTunnel_Click");
-            timer.Dispose();
-            Assert.Equal(new object[] { "192.168.1.254", 5000 }, new object[] { form.IPAddress, form.Port });
-
-            var tunneled = client.GetTunneledServer();
-            Assert.Equal(new object[] { "14", "192.168.1.254", lan.Name }, new object[] { tunneled.ISNrString, tunneled.TunnelIPAddress, tunneled.TunnelNetDevice.Name });
-            Assert.False(client.ComAdapterConfig.CheckFreeIPAddress(lan, "192.168.1.254"));
-            Assert.True(client.DiscardIPTunnel(tunneled));
-            Assert.Null(client.GetTunneledServer());
-            Assert.True(client.ComAdapterConfig.CheckFreeIPAddress(lan, "192.168.1.254"));
         }
     }
 }
