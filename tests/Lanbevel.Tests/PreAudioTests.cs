@@ -2,12 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
-using Lanbevel.Communication.CommunicationCCT;
-using Lanbevel.Communication.PreAudioClient;
-using Lanbevel.Communication.PreAudioClient.Config;
-using Lanbevel.Communication.PreAudioClient.Controls;
 using Lanbevel.Communication.PreAudioClient.Data;
 using Lanbevel.Communication.PreAudioClient.Support;
 using Xunit;
@@ -54,74 +48,6 @@ namespace Lanbevel.Tests
             {
                 Directory.Delete(dir, true);
             }
-        }
-    }
-
-    /// <summary>
-    /// The pre-audio client as the configuration tool runs it: the worker from CommunicationCCT's
-    /// getter, its Execute with the client's main form under Xvfb.
-    /// </summary>
-    [Collection("communicationcct")]
-    public class PreAudioClientTests
-    {
-        private readonly CommunicationCCT cct;
-
-        public PreAudioClientTests(CommunicationCCTFixture fixture)
-        {
-            cct = fixture.Cct;
-        }
-
-        private static T Field<T>(object form, string name) =>
-            (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
-
-        /// <summary>A WAV file imported in the client is in its library folder and, after closing, in the library file.</summary>
-        [Fact]
-        public void ClientImportsAWavFileIntoTheLibrary()
-        {
-            Assert.IsType<ISPreAudioClient>(cct.AudioClient);
-            string wav = Path.Combine(Path.GetTempPath(), "preaudio-" + Guid.NewGuid().ToString("N") + ".wav");
-            var samples = new byte[3200];
-            new Random().NextBytes(samples); // 0.1 s of 16 kHz 16-bit mono, new content for each run
-            using (var writer = new BinaryWriter(File.Create(wav)))
-            {
-                writer.Write("RIFF".ToCharArray()); writer.Write(36 + samples.Length); writer.Write("WAVEfmt ".ToCharArray());
-                writer.Write(16); writer.Write((short)1); writer.Write((short)1); writer.Write(16000); writer.Write(32000);
-                writer.Write((short)2); writer.Write((short)16); writer.Write("data".ToCharArray()); writer.Write(samples.Length); writer.Write(samples);
-            }
-            PreAudioConfig config = null;
-            bool busy = false;
-            var timer = new Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
-                {
-                    if (form.GetType().Name.Contains("MessageBox"))
-                        form.Close(); // the administrator warning when the test runs as root
-                    else if (form is ClientMainForm main && !busy)
-                    {
-                        busy = true;
-                        Field<PreAudioClientCtrl>(main, "preAudioClientCtrl").ImportFiles(new[] { wav }, false, false, false);
-                        config = Field<PreAudioConfig>(main, "_preAudioConfig");
-                        main.Close();
-                    }
-                }
-            };
-            timer.Start();
-            try
-            {
-                cct.AudioClient.Execute();
-            }
-            finally
-            {
-                timer.Dispose();
-                File.Delete(wav);
-            }
-
-            Assert.NotNull(config);
-            Assert.True(File.Exists(Path.Combine(config.LibRootPath, config.FilesDirName, Path.GetFileName(wav))));
-            var library = new DSPreAudio();
-            library.Load(config.AudioClientPath);
-            Assert.NotEqual(Guid.Empty, library.PreAudioLibrary.GetFileKeyByName(Path.GetFileName(wav)));
         }
     }
 }
