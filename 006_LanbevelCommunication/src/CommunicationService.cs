@@ -106,6 +106,8 @@ namespace Lanbevel.Communication
         {
             Logger.DebugFormatExt("{0} disconnect called!", logId);
             Close(false);
+            // Mono does not end the session on this IsTerminating call, so the client keeps this session: reset it for the next UseConnection.
+            this.comHubConnection = null; this.closing = false;
         }
 
 		/// <summary>
