@@ -84,6 +84,20 @@ namespace Lanbevel.Tests
             return done();
         }
 
+        /// <summary>Answers the next message box of the UI thread, as the user's click does.</summary>
+        public static void Answer(DialogResult answer)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box == null) return;
+                timer.Dispose();
+                box.DialogResult = answer;
+            };
+            timer.Start();
+        }
+
         /// <summary>A client of the hub as CommunicationCCT's protocol layer makes it (external, own settings file).</summary>
         public static ComAdapterClient Client(ConcurrentQueue<IMessage> received)
         {
@@ -147,6 +161,10 @@ namespace Lanbevel.Tests
             }
         }
 
+        /// <summary>The name of the connection whose editor the configuration editor shows.</summary>
+        private static string EditedConnection(ConfigurationEditorControl editor) =>
+            (editor.CurrentEditor?.GetType().GetProperty("Config").GetValue(editor.CurrentEditor) as ConnectionElement)?.Name;
+
         [Fact]
         public void ConfigurationEditor_AddSaveAndRemoveATcpConnection()
         {
@@ -156,7 +174,8 @@ namespace Lanbevel.Tests
                 var editor = new ConfigurationEditorControl { Config = configClient.ComAdapterConfig, Dock = DockStyle.Fill };
                 form.Controls.Add(editor);
                 form.Show();
-                Assert.True(ComHub.Wait(() => editor.Connections.Contains("ICX_IP_1"), 15));
+                // the first connection of the TCP tab is open in the editor
+                Assert.True(ComHub.Wait(() => EditedConnection(editor) == "ICX_IP_1", 15));
 
                 var tabs = Field(editor, "tgrConnections");
                 tabs.GetType().GetProperty("SelectedTabPage").SetValue(tabs, Field(editor, "lgrTcpConnections"));
@@ -170,8 +189,9 @@ namespace Lanbevel.Tests
                 Assert.True(ComHub.Wait(() => AdapterSettings.TcpConnections.Any(t => t.Name == "ICX_IP_2" && t.Tcp.RemoteEndpoint.Port == ComHub.Tcp.Port), 10));
                 Assert.Contains("ICX_IP_2", ComHubSingleton.Instance.GetType().GetMethod("ListConnections", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null) as List<string>);
 
-                var list = (System.ComponentModel.IBindingList)configClient.ComAdapterConfig.GetType().GetMethod("GetTcpConnections", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(configClient.ComAdapterConfig, null);
-                list.RemoveAt(list.IndexOf(configClient.ComAdapterConfig.GetTcpConnectionElement("ICX_IP_2")));
+                Assert.Equal("ICX_IP_2", EditedConnection(editor));
+                ComHub.Answer(DialogResult.Yes);
+                editor.GetType().GetMethod("sbRemove_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { null, EventArgs.Empty });
                 editor.Save();
                 Assert.True(ComHub.Wait(() => AdapterSettings.TcpConnections.All(t => t.Name != "ICX_IP_2"), 10));
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Grid;
 using Lanbevel.Common.Contracts;
 using Lanbevel.Communication.Configuration.Editor;
@@ -56,6 +57,42 @@ namespace Lanbevel.Tests
             Click(form, "btnQueryNetwork_Click");
             Assert.True(ComHub.Wait(() => view.RowCount == 2 && view.GetRow(0) != before, 30));
             return view;
+        }
+
+        /// <summary>
+        /// IP Tunnel on IS 14 (in another subnet): the tunnel form finds a free address of the LAN and
+        /// OK gives it to the server, whose address the form hands on; a new form finds the tunnel
+        /// and Close Tunnel, confirmed, closes it.
+        /// </summary>
+        [Fact]
+        public void TunnelForm_OpensATunnelOnAFreeAddress_WhichANewFormFindsAndCloses()
+        {
+            var view = Query();
+            view.FocusedRowHandle = Enumerable.Range(0, view.RowCount).Single(h => view.GetRowCellDisplayText(h, "ISNr.Number") == "14");
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var tunnelForm = Application.OpenForms.OfType<ISQueryTunnelForm>().SingleOrDefault();
+                if (tunnelForm == null || !((Control)Field(tunnelForm, "btnOk")).Enabled || ((Control)Field(tunnelForm, "tbIPAddress")).Text == "") return;
+                timer.Dispose();
+                Click(tunnelForm, "btnOk_Click");
+            };
+            timer.Start();
+            Click(form, "btnOpenTunnel_Click");
+            Assert.Equal("192.168.1.254:5000 14", $"{form.IPAddress}:{form.Port} {form.TunneledServer?.ISNrString}");
+
+            using (var next = new ISQueryForm(client.ComAdapterConfig, Conversions.MacAddressBytesToString(lan.MacAddress)))
+            {
+                next.Show();
+                view = (GridView)Field(next, "gridViewTerminals");
+                Click(next, "btnQueryNetwork_Click");
+                Assert.True(ComHub.Wait(() => next.TunneledServer != null, 30));
+                Assert.Equal("14 192.168.1.254", next.TunneledServer.ISNrString + " " + next.TunneledServer.TunnelIPAddress);
+                ComHub.Answer(DialogResult.Yes);
+                Click(next, "btnCloseTunnel_Click");
+                Assert.Null(next.TunneledServer);
+            }
+            Assert.True(ISQuerySingleton.Instance.CheckFreeIPAddress(lan, "192.168.1.254"));
         }
 
         [Fact]

@@ -116,6 +116,20 @@ namespace DevExpress.XtraGrid.Views.Base
     internal class GridHost : DataGridView
     {
         public GridHost() { DoubleBuffered = true; }
+
+        internal bool Rebinding;
+        /// <summary>Mono's grid rebinds on a new binding context and drops its current cell there: it is put back, unseen by the view.</summary>
+        protected override void OnBindingContextChanged(EventArgs e)
+        {
+            var cell = CurrentCellAddress;
+            Rebinding = true;
+            try
+            {
+                base.OnBindingContextChanged(e);
+                if (cell.Y >= 0 && cell.Y < RowCount && cell.X >= 0 && cell.X < ColumnCount) CurrentCell = this[cell.X, cell.Y];
+            }
+            finally { Rebinding = false; }
+        }
     }
 
     public abstract partial class BaseView : Component, ISupportInitialize
@@ -210,7 +224,7 @@ namespace DevExpress.XtraGrid.Views.Base
             grid.CellValuePushed += OnCellValuePushed;
             grid.CellFormatting += OnCellFormatting;
             grid.CellPainting += OnCellPainting;
-            grid.CurrentCellChanged += (s, e) => { if (!rebuilding) CheckFocusedRow(); };
+            grid.CurrentCellChanged += (s, e) => { if (!rebuilding && !grid.Rebinding) CheckFocusedRow(); };
             grid.SelectionChanged += (s, e) => { if (selectionLock == 0) RaiseSelectionChanged(); };
             grid.ColumnHeaderMouseClick += OnHeaderClick;
             grid.CellContentClick += OnCellContentClick;
@@ -391,7 +405,8 @@ namespace DevExpress.XtraGrid.Views.Base
                 if (grid.ColumnCount == 0) grid.Columns.Add(new DataGridViewTextBoxColumn { Visible = false });
                 if (grid.RowCount != rows.Count) grid.RowCount = rows.Count;
                 grid.ClearSelection();
-                if (focusedIndex >= 0) SetFocusedRow(GetRowHandle(focusedIndex));
+                // as the grid does, a view with rows has one focused: the first when none was
+                SetFocusedRow(focusedIndex >= 0 ? GetRowHandle(focusedIndex) : 0);
                 if (grid.MultiSelect)
                     for (int h = 0; h < rows.Count; h++) if (selected.Contains(rows[h])) grid.Rows[h].Selected = true;
                 grid.Invalidate();
