@@ -35,6 +35,8 @@ namespace Lanbevel.CctHost
                 AdapterSettings.Save();
             }
 
+            // The tool's UI thread runs the message loop: results of background work come back to it.
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             var cct = new CommunicationCCT();
             cct.InitCommunication(AppSubPath, Version);
             // The library starts on a thread of its own; the tool waits until it runs.

@@ -929,7 +929,8 @@ namespace Lanbevel.Communication.Configuration.Editor
                         }
                     }
                     curNetworkDevice++;
-                    QueryTunneledServer();
+                    // not on the callback's thread: under Mono a call made there waits for its reply on that same thread
+                    System.Threading.ThreadPool.QueueUserWorkItem(state => QueryTunneledServer());
                 }
             }
             catch (Exception e2)

@@ -106,9 +106,10 @@ namespace Lanbevel.Communication.Configuration.Editor
                     : string.Format("{0}_{1}", NamedPipeComHubConfigAddress, InternalAddressSuffix);
                 if (adapterConfig == null)
                 {
-                    SectionGroupUtils.AddNetNamedPipeClientEndpoint(serviceModelSection, address,
+                    // Mono has no net.pipe: the internal endpoint reaches the in-process hub on its net.tcp default.
+                    SectionGroupUtils.AddNetTcpClientEndpoint(serviceModelSection, DefaultComHubConfigAddress,
                         typeof(IComHubConfigV03).FullName, ComHubConfigEndpointName + InternalNameSuffix,
-                        false, NamedPipeBindingName, NetNamedPipeSecurityMode.Transport);
+                        false, DefaulNetTcpBindingName, SecurityMode.Transport);
                     adapterConfigAdded = true;
                 }
             }

@@ -95,6 +95,8 @@ namespace Lanbevel.Communication.WinPcap
         return false;
       }
       device.OnPacketArrival += Device_OnPacketArrival;
+      // the capture thread waits for packets without end: it is stopped so that the process can exit
+      AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (device != null && device.Started) device.StopCapture (); };
       return device.Opened;
     }
 

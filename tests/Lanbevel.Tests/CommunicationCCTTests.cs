@@ -1,9 +1,12 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using IntercomServerStandIn;
 using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.Configuration;
+using Lanbevel.Communication.Configuration.Editor;
 using Lanbevel.Utils.Misc;
 using Xunit;
 
@@ -53,6 +56,28 @@ namespace Lanbevel.Tests
             Assert.True(cct.IsConnected);
             cct.Disconnect();
             Assert.False(cct.IsConnected);
+        }
+
+        /// <summary>Configure: the connection dialog reaches the in-process hub's configuration service and opens ICX_IP_1.</summary>
+        [Fact]
+        public void Configure_OpensTheDialogWithTheDefaultConnectionInTheEditor()
+        {
+            string edited = null;
+            var end = DateTime.Now.AddSeconds(30);
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<ConfigDialog>().FirstOrDefault();
+                if (dialog == null) return;
+                var editor = (ConfigurationEditorControl)typeof(ConfigDialog).GetField("configurationEditorControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                edited = (editor.CurrentEditor?.GetType().GetProperty("Config").GetValue(editor.CurrentEditor) as ConnectionElement)?.Name;
+                if (edited == null && DateTime.Now < end) return;
+                timer.Dispose();
+                dialog.Close();
+            };
+            timer.Start();
+            cct.Configure();
+            Assert.Equal("ICX_IP_1", edited);
         }
 
         [Fact]

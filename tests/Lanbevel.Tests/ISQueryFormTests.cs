@@ -27,11 +27,8 @@ namespace Lanbevel.Tests
             IPStations.Sh("start.sh");
             lan = ISQuerySingleton.Instance.GetNetworkDevices().First(d => d.Name == "vipst0");
             Assert.True(ComHub.Wait(() => client.ComAdapterConfig.ComAdapterConfigState == System.ServiceModel.CommunicationState.Opened, 15));
-            // the search for an open tunnel that the client starts on connecting is over (an adapter
-            // without servers gives no answer, the search then stops there)
-            var last = DateTime.Now;
-            client.ComAdapterConfig.QueryState += (s, e) => last = DateTime.Now;
-            ComHub.Wait(() => (bool)Field(client.ComAdapterConfig, "queryTunneledServerFinished") || DateTime.Now - last > TimeSpan.FromSeconds(8), 60);
+            // the search for an open tunnel that the client starts on connecting is over
+            Assert.True(ComHub.Wait(() => (bool)Field(client.ComAdapterConfig, "queryTunneledServerFinished"), 60));
             form = new ISQueryForm(client.ComAdapterConfig, Conversions.MacAddressBytesToString(lan.MacAddress));
             form.Show();
         }

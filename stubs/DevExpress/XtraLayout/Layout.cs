@@ -103,7 +103,7 @@ namespace DevExpress.XtraLayout
         public bool TrimClientAreaToControl { get; set; }
     }
 
-    public class EmptySpaceItem : BaseLayoutItem { }
+    public class EmptySpaceItem : BaseLayoutItem { public EmptySpaceItem() { TextVisible = false; } }
     public class SimpleSeparator : BaseLayoutItem { }
     public class SplitterItem : BaseLayoutItem { }
 
@@ -259,6 +259,8 @@ namespace DevExpress.XtraLayout
                 textWidth += item.TextToControlDistance;
             }
             else if (item is SimpleSeparator) Caption(item, host, new Rectangle(r.X, r.Y + r.Height / 2, r.Width, 2), visible, null);
+            // an empty space item set to show its text shows it (a status line)
+            else if (item is EmptySpaceItem && (item.TextVisible || captions.ContainsKey(item))) Caption(item, host, r, visible && item.TextVisible, null);
             if (control == null) return;
             if (control.Parent != host) host.Controls.Add(control);
             Rectangle cr = new Rectangle(r.X + textWidth + item.Padding.Left, r.Y + item.Padding.Top, Math.Max(0, r.Width - textWidth - item.Padding.Left - item.Padding.Right), Math.Max(0, r.Height - item.Padding.Top - item.Padding.Bottom));
