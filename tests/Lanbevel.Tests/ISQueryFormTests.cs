@@ -72,7 +72,8 @@ namespace Lanbevel.Tests
                 var tunnelForm = Application.OpenForms.OfType<ISQueryTunnelForm>().SingleOrDefault();
                 if (tunnelForm == null || !((Control)Field(tunnelForm, "btnOk")).Enabled || ((Control)Field(tunnelForm, "tbIPAddress")).Text == "") return;
                 timer.Dispose();
-                Click(tunnelForm, "btnOk_Click");
+                // a click on OK, as the button hands it on
+                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Field(tunnelForm, "btnOk"), new object[] { EventArgs.Empty });
             };
             timer.Start();
             Click(form, "btnOpenTunnel_Click");

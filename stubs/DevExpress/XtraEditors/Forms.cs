@@ -57,6 +57,20 @@ namespace DevExpress.XtraEditors
         object imageList;
         ImageLocation imageLocation;
         public SimpleButton() { UseVisualStyleBackColor = true; AppearanceHelper.Bind(this, Appearance); ToolTipController = null; }
+        /// <summary>
+        /// As in .NET, the Click handlers run before the form closes with the button's DialogResult
+        /// (Mono's Form closes a modal form as soon as its DialogResult is set, before them).
+        /// </summary>
+        protected override void OnClick(EventArgs e)
+        {
+            var result = DialogResult;
+            DialogResult = DialogResult.None;
+            base.OnClick(e);
+            DialogResult = result;
+            var form = FindForm();
+            if (form != null && result != DialogResult.None && form.DialogResult == DialogResult.None)
+                form.DialogResult = result;
+        }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public object StyleController { get; set; }
