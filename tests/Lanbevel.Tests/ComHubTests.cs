@@ -98,6 +98,10 @@ namespace Lanbevel.Tests
             timer.Start();
         }
 
+        /// <summary>The name of the connection whose editor the configuration editor shows.</summary>
+        public static string EditedConnection(ConfigurationEditorControl editor) =>
+            (editor.CurrentEditor?.GetType().GetProperty("Config").GetValue(editor.CurrentEditor) as ConnectionElement)?.Name;
+
         /// <summary>A client of the hub as CommunicationCCT's protocol layer makes it (external, own settings file).</summary>
         public static ComAdapterClient Client(ConcurrentQueue<IMessage> received)
         {
@@ -161,10 +165,6 @@ namespace Lanbevel.Tests
             }
         }
 
-        /// <summary>The name of the connection whose editor the configuration editor shows.</summary>
-        private static string EditedConnection(ConfigurationEditorControl editor) =>
-            (editor.CurrentEditor?.GetType().GetProperty("Config").GetValue(editor.CurrentEditor) as ConnectionElement)?.Name;
-
         [Fact]
         public void ConfigurationEditor_AddSaveAndRemoveATcpConnection()
         {
@@ -175,7 +175,7 @@ namespace Lanbevel.Tests
                 form.Controls.Add(editor);
                 form.Show();
                 // the first connection of the TCP tab is open in the editor
-                Assert.True(ComHub.Wait(() => EditedConnection(editor) == "ICX_IP_1", 15));
+                Assert.True(ComHub.Wait(() => ComHub.EditedConnection(editor) == "ICX_IP_1", 15));
 
                 var tabs = Field(editor, "tgrConnections");
                 tabs.GetType().GetProperty("SelectedTabPage").SetValue(tabs, Field(editor, "lgrTcpConnections"));
@@ -189,7 +189,7 @@ namespace Lanbevel.Tests
                 Assert.True(ComHub.Wait(() => AdapterSettings.TcpConnections.Any(t => t.Name == "ICX_IP_2" && t.Tcp.RemoteEndpoint.Port == ComHub.Tcp.Port), 10));
                 Assert.Contains("ICX_IP_2", ComHubSingleton.Instance.GetType().GetMethod("ListConnections", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null) as List<string>);
 
-                Assert.Equal("ICX_IP_2", EditedConnection(editor));
+                Assert.Equal("ICX_IP_2", ComHub.EditedConnection(editor));
                 ComHub.Answer(DialogResult.Yes);
                 editor.GetType().GetMethod("sbRemove_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, new object[] { null, EventArgs.Empty });
                 editor.Save();

@@ -70,7 +70,7 @@ namespace Lanbevel.Tests
                 var dialog = Application.OpenForms.OfType<ConfigDialog>().FirstOrDefault();
                 if (dialog == null) return;
                 var editor = (ConfigurationEditorControl)typeof(ConfigDialog).GetField("configurationEditorControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
-                edited = (editor.CurrentEditor?.GetType().GetProperty("Config").GetValue(editor.CurrentEditor) as ConnectionElement)?.Name;
+                edited = ComHub.EditedConnection(editor);
                 if (edited == null && DateTime.Now < end) return;
                 timer.Dispose();
                 dialog.Close();
