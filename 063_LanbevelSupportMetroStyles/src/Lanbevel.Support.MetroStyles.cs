@@ -17,9 +17,11 @@ namespace Lanbevel.Support.Metro.Styles
         /// </summary>
         public static void AddLanbevelAccents()
         {
-            ThemeManager.AddAccent("Black", new Uri("pack://application:,,,/Lanbevel.Support.Metro.Styles;component/Black.xaml"));
-            ThemeManager.AddAccent("LanbevelBlue", new Uri("pack://application:,,,/Lanbevel.Support.Metro.Styles;component/LanbevelBlue.xaml"));
-            ThemeManager.AddAccent(defaultAccent, new Uri("pack://application:,,,/Lanbevel.Support.Metro.Styles;component/LanbevelBlueGray.xaml"));
+            // The accent dictionaries are resources of the assembly these styles are built into.
+            string assembly = typeof(Styles).Assembly.GetName().Name;
+            ThemeManager.AddAccent("Black", new Uri($"pack://application:,,,/{assembly};component/Black.xaml"));
+            ThemeManager.AddAccent("LanbevelBlue", new Uri($"pack://application:,,,/{assembly};component/LanbevelBlue.xaml"));
+            ThemeManager.AddAccent(defaultAccent, new Uri($"pack://application:,,,/{assembly};component/LanbevelBlueGray.xaml"));
         }
 
         public static void ApplyStyleToApplication(string Accent, string Theme)

@@ -7,6 +7,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -32,6 +35,45 @@ namespace Lanbevel.TS.rcis_ctl
         public string VirtuoSisDefaultPassword { get; } = "lanbevel";
 
         public LinuxPlatform Platform { get; private set; }
+
+        /// <summary>
+        /// The data of the last successful login (HOST without its port), kept for a reconnect and
+        /// for the tools started with it.
+        /// </summary>
+        public string Host { get; private set; }
+        public string Username { get; private set; }
+        public string Password { get; private set; }
+        public int Port { get; private set; } = 22;
+
+        /// <summary>
+        /// The port of the SSH server as the host itself sees it ($SSH_CONNECTION), which differs
+        /// from Port when the connection goes through a forwarded port.
+        /// </summary>
+        public int RemotePort { get; private set; } = 22;
+
+        /// <summary>
+        /// True when the host took the connection on an IPv4 address.
+        /// </summary>
+        public bool IsIPv4 { get; private set; }
+
+        /// <summary>
+        /// The groups of the logged-in user (id -Gn).
+        /// </summary>
+        public List<string> UserGroups { get; private set; } = new List<string>();
+
+        public bool AsteriskPresent { get; private set; }
+
+        /// <summary>
+        /// Written to a shell stream, it ends the command running there.
+        /// </summary>
+        public string CtrlC { get; } = "\u0003";
+
+        /// <summary>
+        /// Echoed before and after a command written to a shell stream, so the reader knows where
+        /// the command's own output begins and ends.
+        /// </summary>
+        public string ShellStreamStartIndicator { get; } = "ShElLsTrEaMsTaRt";
+        public string ShellStreamEndIndicator { get; } = "ShElLsTrEaMeNd";
 
         /// <summary>
         /// True when logged in as uid 0, so commands need no sudo prefix.
@@ -63,7 +105,18 @@ namespace Lanbevel.TS.rcis_ctl
                     throw new SshOperationTimeoutException($"No answer from {host} within {timeout} s");
                 connect.GetAwaiter().GetResult();
                 Log.Info(this, $"Connected to {username}@{host}");
+                Host = hostName;
+                Port = port;
+                Username = username;
+                Password = password;
                 Root = RunCommand("id -u").Equals("0");
+                UserGroups = RunCommand("id -Gn").Split(' ').ToList();
+                // client address, client port, server address, server port
+                string[] sshConnection = RunCommand("echo $SSH_CONNECTION").Split(' ');
+                RemotePort = sshConnection.Length > 3 && int.TryParse(sshConnection[3], out int remotePort) ? remotePort : port;
+                IsIPv4 = IPAddress.TryParse(sshConnection.Length > 3 ? sshConnection[2] : hostName, out IPAddress address) &&
+                         address.AddressFamily == AddressFamily.InterNetwork;
+                AsteriskPresent = FileExists("/usr/sbin/asterisk", true);
                 Platform = Linux.Platform.Detect();
                 return "Connected";
             }
@@ -130,6 +183,36 @@ namespace Lanbevel.TS.rcis_ctl
                     }
                 }
             });
+        }
+
+        /// <summary>
+        /// An interactive shell on the "dumb" terminal; the name only tells the log who opened it.
+        /// </summary>
+        public Task<ShellStream> CreateShellStreamAsync(int bufferSize, string name = "")
+        {
+            return Task.Run(() =>
+            {
+                Log.Debug(this, $"Create shell stream {name}");
+                return client.CreateShellStream("dumb", 200, 24, 800, 600, bufferSize);
+            });
+        }
+
+        /// <summary>
+        /// Returns what the stream gave up to and including the text, or an empty string when the
+        /// text did not come within the timeout.
+        /// </summary>
+        public Task<string> ExpectFromShellStreamAsync(ShellStream shellStream, string text, TimeSpan timeout)
+        {
+            return Task.Run(() => shellStream.Expect(text, timeout) ?? string.Empty);
+        }
+
+        /// <summary>
+        /// Closes the stream, if any, and clears the caller's field.
+        /// </summary>
+        public void CloseShellStream(ref ShellStream shellStream)
+        {
+            shellStream?.Dispose();
+            shellStream = null;
         }
 
         /// <param name="executable">test -x instead of test -e</param>

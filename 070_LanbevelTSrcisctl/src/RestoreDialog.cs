@@ -5,7 +5,6 @@ using System.IO;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Documents;
-using VirtuoBRO;
 
 namespace Lanbevel.TS.rcis_ctl
 {
@@ -81,7 +80,7 @@ namespace Lanbevel.TS.rcis_ctl
                 MetroDialogHelper.SetProgressFinished(progressDialogController, success ? "Finished" : "Restore failed", success, 5);
 
                 // Refresh device status
-                (MetroWindowEx.GetMainWindow() as MainWindow).FireConnectionChanged(force: false);
+                (MetroWindowEx.GetMainWindow() as MainWindow).FireConnectionChanged(UpdateCustomLogs: false);
 
                 // The dialog closes after a failed restore as well; the outcome is shown only in
                 // the progress dialog.

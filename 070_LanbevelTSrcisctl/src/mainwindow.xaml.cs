@@ -24,7 +24,6 @@ using Lanbevel.TS.rcis_ctl.VirtuoSis;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using Mono.Options;
-using MyToolkit.Utilities;
 using Newtonsoft.Json;
 using WPFFolderBrowser;
 
@@ -295,7 +294,8 @@ namespace Lanbevel.TS.rcis_ctl
 			var password = loginWindow.passwordBox.Password;
 			if (reconnect)
 			{
-				host = SshConnection.Instance.Host;
+				// The session's host is kept without its port, which a connection to another port than 22 needs again.
+				host = SshConnection.Instance.Port == 22 ? SshConnection.Instance.Host : $"{SshConnection.Instance.Host}:{SshConnection.Instance.Port}";
 				username = SshConnection.Instance.Username;
 				password = SshConnection.Instance.Password;
 				loginWindow.label.Text = String.Format("Connection lost. Reconnecting to {0}...", host);
@@ -384,7 +384,7 @@ namespace Lanbevel.TS.rcis_ctl
 			tabRoot.Visibility = Visibility.Collapsed;
 			tabAsterisk.Visibility = Visibility.Collapsed;
 			allMyControls.SelectedItem = tabHost;
-			if (SshConnection.Instance.Platform == LinuxPlatform.VirtuoSis8)
+			if (SshConnection.Instance.Platform == LinuxPlatform.VirtuoSis)
 			{
 				tabMaster.Visibility = Visibility.Visible;
 				allMyControls.SelectedItem = tabMaster;
@@ -443,7 +443,7 @@ namespace Lanbevel.TS.rcis_ctl
 			}
 
 			// Add IP-Symphony specific log tabs
-			if (SshConnection.Instance.Platform == LinuxPlatform.IPSymphony128)
+			if (SshConnection.Instance.Platform == LinuxPlatform.Symphony)
 			{
 				var extraStackPanel = new StackPanel() { MinWidth = 220 };
 				// Any earlier symphony panel is disposed before a new one is built on reconnect.

@@ -1,5 +1,5 @@
 // Stand-in for MyToolkit's ObservableObject (MyToolkit.Model), which is not served here: only the
-// member the project's files call (Set, raising PropertyChanged).
+// members the project's files call (Set and RaisePropertyChanged, raising PropertyChanged).
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -15,8 +15,13 @@ namespace MyToolkit.Model
             if (EqualityComparer<T>.Default.Equals(field, value))
                 return false;
             field = value;
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+            RaisePropertyChanged(propertyName);
             return true;
+        }
+
+        public void RaisePropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
 }

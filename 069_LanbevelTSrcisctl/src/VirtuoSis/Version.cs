@@ -13,6 +13,13 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
     /// </summary>
     public static class Version
     {
+        /// <summary>
+        /// 7.0 is the first version on Debian Jessie (with cis-ctl backup and restore); 8.0 the
+        /// first with cis-ctl configure and system-reset.
+        /// </summary>
+        public static readonly string Version70 = "7.0";
+        public static readonly string Version80 = "8.0";
+
         public static async Task<DebianPackage> GetLanbevelSisPackageInfoAsync()
         {
             return await Packaging.GetPackageInfoAsync("lanbevel-sis");
@@ -20,7 +27,22 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
 
         public static async Task<bool> IsVirtuoSisGreaterEqualSevenAsync()
         {
-            return await (await GetLanbevelSisPackageInfoAsync()).CompareVersionAsync("ge", "7.0");
+            return await IsVirtuoSisGreaterEqualSevenAsync(await GetLanbevelSisPackageInfoAsync());
+        }
+
+        public static async Task<bool> IsVirtuoSisGreaterEqualSevenAsync(DebianPackage lanbevelSis)
+        {
+            return await lanbevelSis.CompareVersionAsync("ge", Version70);
+        }
+
+        public static async Task<bool> IsVirtuoSisConfigureCapableAsync(DebianPackage lanbevelSis)
+        {
+            return await lanbevelSis.CompareVersionAsync("ge", Version80);
+        }
+
+        public static async Task<bool> IsVirtuoSisSystemResetCapableAsync(DebianPackage lanbevelSis)
+        {
+            return await lanbevelSis.CompareVersionAsync("ge", Version80);
         }
 
         /// <summary>

@@ -29,10 +29,10 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 
 			visibleOnPlatform = new List<Linux.LinuxPlatform>()
 			{
-				Linux.LinuxPlatform.centos6,
-				Linux.LinuxPlatform.centos7,
-				Linux.LinuxPlatform.debian8,
-				Linux.LinuxPlatform.debian9
+				Linux.LinuxPlatform.GenericLinux,
+				Linux.LinuxPlatform.Debian,
+				Linux.LinuxPlatform.VirtuoSis,
+				Linux.LinuxPlatform.VoipServ
 			};
 
 			textBox.Loaded += delegate

@@ -35,7 +35,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
         {
             InitializeComponent();
             tickInterval = TimeSpan.FromMilliseconds(3000);
-            visibleOnPlatform = new List<Linux.LinuxPlatform>() { Linux.LinuxPlatform.CIS};
+            visibleOnPlatform = new List<Linux.LinuxPlatform>() { Linux.LinuxPlatform.VirtuoSis};
             // The platform flag can change after construction, so visibility is re-evaluated
             // whenever it does.
             Version.VersionInfo.PropertyChanged += VersionInfo_PropertyChanged;
@@ -53,7 +53,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
         {
             // Hidden on CIS hardware platforms; UpdateKeySubscribers makes it visible again once
             // at least one subscriber is listed.
-            if(SshConnection.Instance.Platform == Linux.LinuxPlatform.CIS && Version.VersionInfo.IsHardwarePlatform)
+            if(SshConnection.Instance.Platform == Linux.LinuxPlatform.VirtuoSis && Version.VersionInfo.IsHardwarePlatform)
             {
                 Visibility = Visibility.Hidden;
             }

@@ -32,7 +32,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
             tickWhenNotVisible = true;
             visibleOnPlatform = new System.Collections.Generic.List<LinuxPlatform>
             {
-                LinuxPlatform.LanbevelTeraKom
+                LinuxPlatform.VirtuoSis
             };
 
             // MetroTabControl does change the Visibility therefore we must trigger the autoscroll manualy
@@ -86,7 +86,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
             ButtonRefresh.Visibility = Visibility.Collapsed;
 
             //needed, because teramini dont get logs of voipserv in journal
-            if (SshConnection.Instance.Platform == LinuxPlatform.LanbevelTeraMini)
+            if (SshConnection.Instance.Platform == LinuxPlatform.VoipServ)
             {
                 ButtonRefresh.Visibility = Visibility.Visible;
             }
@@ -113,7 +113,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 
                 // Only outside Debian 7 is the sis log shown as a journal unit; otherwise the
                 // original file path is kept.
-                if (logFileIsSyslogWithDate && !(await Distribution.GetDistributionAsync()).IsDebian(Distribution.DebianVersion.Debian7))
+                if (logFileIsSyslogWithDate && !(await Distribution.GetDistributionAsync()).IsDebian(Distribution.DebianVersion.Wheezy))
                 {
                     LogFile = originalLogFileParameter.Substring(lanbevelSisDateIndex, lanbevelSisTimestampNumberIndex - lanbevelSisDateIndex);
                 }
@@ -181,7 +181,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                         viewMethod = string.Format("journalctl -f -n {0} -u", numberOfLines);
                     }
                     //needed, because teramini dont get logs of voipserv in journal
-                    if (SshConnection.Instance.Platform == LinuxPlatform.LanbevelTeraMini)
+                    if (SshConnection.Instance.Platform == LinuxPlatform.VoipServ)
                     {
                         viewMethod = string.Format("tail -f -n {0}", numberOfLines);
                     }

@@ -29,7 +29,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
             tickWhenNotVisible = true;
             tickInterval = TimeSpan.FromMinutes(10);
 
-            visibleOnPlatform = new List<LinuxPlatform> { LinuxPlatform.Visionary, LinuxPlatform.CiscoGeneric, LinuxPlatform.AndroMesh, LinuxPlatform.ZyXEL, LinuxPlatform.ZyXEL_LSA };
+            visibleOnPlatform = new List<LinuxPlatform> { LinuxPlatform.GenericLinux, LinuxPlatform.VirtuoSis, LinuxPlatform.Debian, LinuxPlatform.VoipServ, LinuxPlatform.Symphony };
         }
 
         public override async void Tick()

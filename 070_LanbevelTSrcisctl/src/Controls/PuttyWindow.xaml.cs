@@ -2,7 +2,6 @@ using MahApps.Metro.Controls;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Shapes;
 
 using System.Diagnostics;
 using System.Runtime.InteropServices;

@@ -1,4 +1,5 @@
 using Lanbevel.TS.rcis_ctl.Debian;
+using Lanbevel.TS.rcis_ctl.Linux;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -20,7 +21,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 
             tickInterval = TimeSpan.FromMilliseconds(3000);
 
-            visibleOnPlatform = new List<LinuxPlatform> { LinuxPlatform.Visionary };
+            visibleOnPlatform = new List<LinuxPlatform> { LinuxPlatform.VirtuoSis };
         }
 
         public override void ResetGui()

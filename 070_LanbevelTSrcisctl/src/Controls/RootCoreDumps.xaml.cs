@@ -1,4 +1,5 @@
 using Lanbevel.TS.rcis_ctl.Debian;
+using Lanbevel.TS.rcis_ctl.Linux;
 using Lanbevel.TS.rcis_ctl.VirtuoSis;
 using System;
 using System.Collections.Generic;
@@ -20,7 +21,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 
             tickInterval = TimeSpan.FromMilliseconds(3000);
 
-            visibleOnPlatform = new List<LinuxPlatform> { LinuxPlatform.Visionary };
+            visibleOnPlatform = new List<LinuxPlatform> { LinuxPlatform.VirtuoSis };
         }
 
         /// <summary>
@@ -28,7 +29,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
         /// </summary>
         public async override void ResetGui()
         {
-            bool isDebian7 = (await Distribution.GetDistributionAsync()).IsDebian(Distribution.DebianVersion.Debian7);
+            bool isDebian7 = (await Distribution.GetDistributionAsync()).IsDebian(Distribution.DebianVersion.Wheezy);
 
             if (isDebian7)
             {

@@ -1,5 +1,6 @@
 using Lanbevel.Support.Logging;
 using Lanbevel.TS.rcis_ctl.Debian;
+using Lanbevel.TS.rcis_ctl.Linux;
 using Lanbevel.TS.rcis_ctl.VirtuoSis;
 using System;
 using System.Collections.Generic;
@@ -27,7 +28,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 
             tickInterval = TimeSpan.FromMilliseconds(3000);
 
-            visibleOnPlatform = new List<LinuxPlatform> { LinuxPlatform.Visionary };
+            visibleOnPlatform = new List<LinuxPlatform> { LinuxPlatform.VirtuoSis };
         }
 
         /// <summary>
@@ -40,11 +41,11 @@ namespace Lanbevel.TS.rcis_ctl.Controls
             loggingJessie.Visibility = Visibility.Collapsed;
 
             var distribution = await Distribution.GetDistributionAsync();
-            if (distribution.IsDebian(Distribution.DebianVersion.Debian7))
+            if (distribution.IsDebian(Distribution.DebianVersion.Wheezy))
             {
                 loggingWheezy.Visibility = Visibility.Visible;
             }
-            else if (distribution.IsDebian(Distribution.DebianVersion.Debian8))
+            else if (distribution.IsDebian(Distribution.DebianVersion.Jessie))
             {
                 loggingJessie.Visibility = Visibility.Visible;
             }
@@ -55,7 +56,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
             if (SshConnection.Instance.Root)
             {
                 // if Wheezy
-                if ((await Distribution.GetDistributionAsync()).IsDebian(Distribution.DebianVersion.Debian7))
+                if ((await Distribution.GetDistributionAsync()).IsDebian(Distribution.DebianVersion.Wheezy))
                 {
                     try
                     {

@@ -16,7 +16,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 	/// </summary>
 	public partial class RootReset : SshUserControl
 	{
-		private const string firstBootFile = "/usr/local/lib/commend/first-boot";
+		private const string firstBootFile = "/usr/local/lib/lanbevel/first-boot";
 
 		public RootReset()
 		{
@@ -24,7 +24,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 
 			this.tickInterval = TimeSpan.FromMilliseconds(3000);
 
-			this.visibleOnPlatform = new List<LinuxPlatform>() { LinuxPlatform.debian8 };
+			this.visibleOnPlatform = new List<LinuxPlatform>() { LinuxPlatform.VirtuoSis };
 		}
 
 		public override async void ResetGui()
@@ -51,13 +51,13 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 
 				// The service is stopped before files are removed and started again afterwards so
 				// it reloads without the deleted licenses.
-				await VirtuoSis.Service.VirtuoSis.ControlStatusAsync(VirtuoSis.Service.Command.stop);
+				await VirtuoSis.Service.VirtuoSis.ControlStatusAsync(VirtuoSis.Service.Command.Stop);
 
 				// The glob removes every file beginning with master.license; sync flushes the
 				// deletion to disk before restart.
-				await SshConnection.Instance.RunCommandAsync("rm /var/lib/commend-sis/master.license* ; sync");
+				await SshConnection.Instance.RunCommandAsync("rm /var/lib/lanbevel-sis/master.license* ; sync");
 
-				await VirtuoSis.Service.VirtuoSis.ControlStatusAsync(VirtuoSis.Service.Command.start);
+				await VirtuoSis.Service.VirtuoSis.ControlStatusAsync(VirtuoSis.Service.Command.Start);
 
 				dialog.SetMessage("Licenses reset");
 
@@ -76,15 +76,15 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 				var dialog = await MetroDialogHelper.ShowDialogToShowProgressAsync("", "Please wait...");
 				dialog.SetMessage("Resetting first boot script...");
 
-				await VirtuoSis.Service.VirtuoSis.ControlStatusAsync(VirtuoSis.Service.Command.stop);
+				await VirtuoSis.Service.VirtuoSis.ControlStatusAsync(VirtuoSis.Service.Command.Stop);
 
-				// Overwrites the whole .bashrc of user commend, so the next login of that user
+				// Overwrites the whole .bashrc of user lanbevel, so the next login of that user
 				// runs the first-boot script with sudo.
-				await SshConnection.Instance.RunCommandAsync("echo \"sudo " + firstBootFile + "\" > /home/commend/.bashrc");
+				await SshConnection.Instance.RunCommandAsync("echo \"sudo " + firstBootFile + "\" > /home/lanbevel/.bashrc");
 
 				// The service is deliberately left stopped here; the first-boot run is expected to
 				// bring the system back.
-				dialog.SetMessage("VirtuoSIS is stopped and first-boot script is re-enabled. Login with user 'commend' to run it.");
+				dialog.SetMessage("VirtuoSIS is stopped and first-boot script is re-enabled. Login with user 'lanbevel' to run it.");
 
 				MetroDialogHelper.SetProgressFinished(dialog, "Finished", false);
 			}
@@ -101,16 +101,16 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                 var dialog = await MetroDialogHelper.ShowDialogToShowProgressAsync("", "Please wait...");
                 dialog.SetMessage("Resetting configuration and licenses...");
 
-                await VirtuoSis.Service.VirtuoSis.ControlStatusAsync(VirtuoSis.Service.Command.stop);
+                await VirtuoSis.Service.VirtuoSis.ControlStatusAsync(VirtuoSis.Service.Command.Stop);
 
                 // Deletes all contents of the data directory, including licenses, not just
                 // configuration.
-                await SshConnection.Instance.RunCommandAsync("rm -r /var/lib/commend-sis/*");
+                await SshConnection.Instance.RunCommandAsync("rm -r /var/lib/lanbevel-sis/*");
 				// sync is only on this second command, after both deletions, so both reach disk
 				// before the service starts.
-				await SshConnection.Instance.RunCommandAsync("rm -r /usr/lib/i386-linux-gnu/commend-sis/apps/config ; sync");
+				await SshConnection.Instance.RunCommandAsync("rm -r /usr/lib/i386-linux-gnu/lanbevel-sis/apps/config ; sync");
 
-                await VirtuoSis.Service.VirtuoSis.ControlStatusAsync(VirtuoSis.Service.Command.start);
+                await VirtuoSis.Service.VirtuoSis.ControlStatusAsync(VirtuoSis.Service.Command.Start);
 
                 dialog.SetMessage("Configuration and licenses reset");
 

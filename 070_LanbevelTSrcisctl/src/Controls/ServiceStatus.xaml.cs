@@ -31,14 +31,14 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                     this.Dispatcher.Invoke((() => {
                         // Started offers "stop"; stopped or unknown offers "start"; any other
                         // state disables both buttons until a known state arrives.
-                        if (status.Equals(VirtuoSis.Service.State.started.ToString(), System.StringComparison.OrdinalIgnoreCase))
+                        if (status.Equals(VirtuoSis.Service.State.Active.ToString(), System.StringComparison.OrdinalIgnoreCase))
                         {
                             buttonStartStop.Content = "stop";
                             buttonRestart.IsEnabled = true;
                             buttonStartStop.IsEnabled = true;
                         }
-                        else if (status.Equals(VirtuoSis.Service.State.stopped.ToString(), System.StringComparison.OrdinalIgnoreCase)
-                            || status.Equals(VirtuoSis.Service.State.unknown.ToString(), System.StringComparison.OrdinalIgnoreCase))
+                        else if (status.Equals(VirtuoSis.Service.State.Inactive.ToString(), System.StringComparison.OrdinalIgnoreCase)
+                            || status.Equals(VirtuoSis.Service.State.Failed.ToString(), System.StringComparison.OrdinalIgnoreCase))
                         {
                             buttonStartStop.Content = "start";
                             buttonRestart.IsEnabled = true;

@@ -1,5 +1,4 @@
 using MahApps.Metro.Controls.Dialogs;
-using MyToolkit.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,7 +19,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 
 		public SymphonyTools()
 		{
-			visibleOnPlatform = new List<Linux.LinuxPlatform>() { Linux.LinuxPlatform.Galileo };
+			visibleOnPlatform = new List<Linux.LinuxPlatform>() { Linux.LinuxPlatform.Symphony };
 			// Six minutes.
 			tickInterval = TimeSpan.FromMilliseconds(360000);
 			tickWhenNotVisible = true;

@@ -94,11 +94,11 @@ namespace Lanbevel.TS.rcis_ctl.Controls
             this.tickWhenNotVisible = true;
             this.tickInterval = TimeSpan.FromMilliseconds(30000);
             this.visibleOnPlatform = new List<LinuxPlatform>() {
-                LinuxPlatform.CentOs,
-                LinuxPlatform.RedHat,
+                LinuxPlatform.GenericLinux,
+                LinuxPlatform.VirtuoSis,
                 LinuxPlatform.Debian,
-                LinuxPlatform.Ubuntu,
-                LinuxPlatform.Raspbian,
+                LinuxPlatform.VoipServ,
+                LinuxPlatform.Symphony,
             };
             this.groupBox.DataContext = this.info;
         }

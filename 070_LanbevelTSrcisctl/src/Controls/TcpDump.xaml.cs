@@ -49,7 +49,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
         public TcpDump()
         {
             InitializeComponent();
-            visibleOnPlatform = new List<Linux.LinuxPlatform>() { Linux.LinuxPlatform.CIS, Linux.LinuxPlatform.CISX, Linux.LinuxPlatform.HMX, Linux.LinuxPlatform.STX, Linux.LinuxPlatform.UNKNOWN };
+            visibleOnPlatform = new List<Linux.LinuxPlatform>() { Linux.LinuxPlatform.GenericLinux, Linux.LinuxPlatform.VirtuoSis, Linux.LinuxPlatform.Debian, Linux.LinuxPlatform.VoipServ, Linux.LinuxPlatform.Symphony };
             tcpdumpElapsedTimer.Tick += TcpdumpElapsedTimer_Tick;
         }
 

@@ -16,7 +16,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
         public Tools()
         {
             InitializeComponent();
-            visibleOnPlatform = new List<LinuxPlatform> { LinuxPlatform.VirtuoSis, LinuxPlatform.Debian, LinuxPlatform.VirtuoConf, LinuxPlatform.VirtuoBRO, LinuxPlatform.N360 };
+            visibleOnPlatform = new List<LinuxPlatform> { LinuxPlatform.VirtuoSis, LinuxPlatform.Debian, LinuxPlatform.GenericLinux, LinuxPlatform.VoipServ, LinuxPlatform.Symphony };
         }
 
         public async override void ResetGui()

@@ -2,7 +2,6 @@ using Lanbevel.Support.Logging;
 using Lanbevel.TS.rcis_ctl.Debian;
 using Lanbevel.TS.rcis_ctl.Linux;
 using MahApps.Metro.Controls.Dialogs;
-using MyToolkit.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -32,7 +31,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
         {
             InitializeComponent();
             visibleOnPlatform = new List<LinuxPlatform>() {
-                LinuxPlatform.Buntu,
+                LinuxPlatform.VirtuoSis,
                 LinuxPlatform.Debian
             };
         }
@@ -98,7 +97,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
             if (!openVm.IsInstalled)
                 buttonInstallOpenVmTools.Visibility = Visibility.Visible;
 
-            if (SshConnection.Instance.Platform == LinuxPlatform.Buntu && !(await Packaging.GetPackageInfoAsync("zip")).IsInstalled)
+            if (SshConnection.Instance.Platform == LinuxPlatform.VirtuoSis && !(await Packaging.GetPackageInfoAsync("zip")).IsInstalled)
                 buttonInstallZip.Visibility = Visibility.Visible;
 
             // The capture button is offered only when neither tcpdump nor tshark is installed.

@@ -158,7 +158,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
             // The remote query runs every 30 seconds, even while the control is hidden.
             this.tickInterval = TimeSpan.FromMilliseconds(30 * 1000);
             this.visibleOnPlatform = new List<LinuxPlatform> {
-                    LinuxPlatform.Debian,
+                    LinuxPlatform.VirtuoSis,
                 };
 
             this.groupBox.DataContext = VersionInfo;
@@ -181,7 +181,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 
         public override async void Tick()
         {
-            if (SshConnection.Instance.Platform != LinuxPlatform.Debian)
+            if (SshConnection.Instance.Platform != LinuxPlatform.VirtuoSis)
                 return;
 
             // The group box is disabled while an update runs, which pauses polling until it

@@ -1,4 +1,5 @@
 using Lanbevel.TS.rcis_ctl.Debian;
+using Lanbevel.TS.rcis_ctl.Linux;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -67,7 +68,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                 buttonInstallOpenVmTools.Visibility = Visibility.Visible;
 
             // install zip
-            if (SshConnection.Instance.Platform == LinuxPlatform.Linux && !(await Packaging.GetPackageInfoAsync("zip")).IsInstalled)
+            if (SshConnection.Instance.Platform == LinuxPlatform.VirtuoSis && !(await Packaging.GetPackageInfoAsync("zip")).IsInstalled)
                 buttonInstallZip.Visibility = Visibility.Visible;
 
             // install tcpdump
@@ -287,7 +288,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
             if (confirmResult)
             {
                 AppendText("Init dist-upgrade...");
-                bool needToReboot = await Packaging.UpgradeWheezyToJessie(cancellationTokenSourceApt.Token, (progress) => { AppendText(progress); });
+                bool needToReboot = await Packaging.UpgradeWheezyToJessieAsync(cancellationTokenSourceApt.Token, (progress) => { AppendText(progress); });
                 if (needToReboot && await MetroDialogHelper.ShowDialogToAskUserYesNoAsync("Reboot is required!\r\n\r\nDo you want to reboot your VirtuoSIS machine now?", "Dist-upgrade complete", this))
                 {
                     await IndicateProgressAsync(false, "Ready");
@@ -341,13 +342,13 @@ namespace Lanbevel.TS.rcis_ctl.Controls
         private async void ButtonInstallZip_Click(object sender, RoutedEventArgs e)
         {
             await RunAptGetAsync("install zip");
-            (MetroWindowEx.GetMainWindow() as MainWindow).FireConnectionChanged();
+            (MetroWindowEx.GetMainWindow() as MainWindow).FireConnectionChanged(false);
         }
 
         private async void ButtonInstallTcpdump_Click(object sender, RoutedEventArgs e)
         {
             await RunAptGetAsync("install tcpdump");
-            (MetroWindowEx.GetMainWindow() as MainWindow).FireConnectionChanged();
+            (MetroWindowEx.GetMainWindow() as MainWindow).FireConnectionChanged(false);
         }
 
         private async void ButtonRunCustomAptGetCommand_Click(object sender, RoutedEventArgs e)

@@ -25,7 +25,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 		{
 			InitializeComponent();
 
-			visibleOnPlatform = new List<LinuxPlatform>() { LinuxPlatform.VirtuoSis8 };
+			visibleOnPlatform = new List<LinuxPlatform>() { LinuxPlatform.VirtuoSis };
 
 			Version.VersionInfo.PropertyChanged += VersionInfo_PropertyChanged;
 		}
@@ -51,7 +51,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 			buttonSystemReset.Visibility = Visibility.Collapsed;
 			buttonConfigure.Visibility = Visibility.Collapsed;
 			
-			if (SshConnection.Instance.Platform == LinuxPlatform.VirtuoSis8)
+			if (SshConnection.Instance.Platform == LinuxPlatform.VirtuoSis)
 			{
 				var sisPackage = await VirtuoSis.Version.GetLanbevelSisPackageInfoAsync();
 
