@@ -46,6 +46,9 @@ namespace Lanbevel.TS.rcis_ctl.Controls
             }
 
             browser.Visibility = Visibility.Collapsed;
+            // The main window's start calls this before any connection, for the tool paths only.
+            if (!SshConnection.Instance.isConnected)
+                return;
             // Port 80 is preferred; port 3000 is tried only on IPv4 connections, and the chosen
             // port is kept for the browser URL.
             if (await Debian.Process.IsPortActiveAsync(80))
