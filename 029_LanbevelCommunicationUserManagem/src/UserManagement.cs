@@ -147,7 +147,7 @@ namespace Lanbevel.Communication.UserManagement
                 ActiveDirectorySyncInterval syncInterval;
                 if (!Enum.TryParse(syncIntervalAsString, out syncInterval))
                 {
-                    syncInterval = ActiveDirectorySyncInterval.Daily;
+                    syncInterval = ActiveDirectorySyncInterval.TwentyFourHours;
                 }
                 // Check first if the last synchronisation timestamp (LastSynchronizationTimeStamp) is valid
                 bool dateValidName = userManagementModule.LastSyncronizationTimeStamp.Year != 1;
@@ -159,7 +159,7 @@ namespace Lanbevel.Communication.UserManagement
                     UseActiveDirectory = useActiveDirectoryAsString != "0",
                     HideLanguageSelector = true,
                     WindowStyle = WindowStyle.ToolWindow,
-                    PermissionSortOption = PermissionSortOption.Menu,
+                    PermissionSortOption = PermissionSortOption.CreationTime,
                     AllowPermissionSorting = true,
                     SyncInterval = syncInterval,
                     SyncTimeStart = TimeSpan.Parse(syncStartAsString),
@@ -793,42 +793,42 @@ namespace Lanbevel.Communication.UserManagement
                     {
                         MigrationWorkForCurrentVersion migrationWorkForCurrentVersion = new MigrationWorkForCurrentVersion(session, this.permissions);
 
-                        migrationWorkForCurrentVersion.DoMigrationWork(adaptCompleteUserManagement: true);
+                        migrationWorkForCurrentVersion.DoMigrationWork(callBaseClassMethod: true);
                         this.allPermissionsInDB = migrationWorkForCurrentVersion.AllPermissionsInDB;
                     }
                     else if (this.dbv70Exists)
                     {
                         MigrationWorkForCurrentVersion migrationWorkForCurrentVersion = new MigrationWorkForCurrentVersion(session, this.permissions);
 
-                        migrationWorkForCurrentVersion.DoMigrationWork(adaptCompleteUserManagement: true);
+                        migrationWorkForCurrentVersion.DoMigrationWork(callBaseClassMethod: true);
                         this.allPermissionsInDB = migrationWorkForCurrentVersion.AllPermissionsInDB;
                     }
                     else if (this.dbv61Exists)
                     {
                         MigrationWorkForCurrentVersion migrationWorkForCurrentVersion = new MigrationWorkForCurrentVersion(session, this.permissions);
 
-                        migrationWorkForCurrentVersion.DoMigrationWork(adaptCompleteUserManagement: true);
+                        migrationWorkForCurrentVersion.DoMigrationWork(callBaseClassMethod: true);
                         this.allPermissionsInDB = migrationWorkForCurrentVersion.AllPermissionsInDB;
                     }
                     else if (this.dbv60Exists)
                     {
                         MigrationFrom60 migrationWorkFrom60 = new MigrationFrom60(session, this.permissions);
 
-                        migrationWorkFrom60.DoMigrationWork(adaptCompleteUserManagement: true);
+                        migrationWorkFrom60.DoMigrationWork(callBaseClassMethod: true);
                         this.allPermissionsInDB = migrationWorkFrom60.AllPermissionsInDB;
                     }
                     else if (this.dbv51Exists)
                     {
                         MigrationFrom51 migrationWorkFrom51 = new MigrationFrom51(session, this.permissions);
 
-                        migrationWorkFrom51.DoMigrationWork(adaptCompleteUserManagement: true);
+                        migrationWorkFrom51.DoMigrationWork(callBaseClassMethod: true);
                         this.allPermissionsInDB = migrationWorkFrom51.AllPermissionsInDB;
                     }
                     else if (this.dbv50Exists)
                     {
                         MigrationFrom50 migrationWorkFrom50 = new MigrationFrom50(session, this.permissions);
 
-                        migrationWorkFrom50.DoMigrationWork(adaptCompleteUserManagement: true);
+                        migrationWorkFrom50.DoMigrationWork(callBaseClassMethod: true);
                         this.allPermissionsInDB = migrationWorkFrom50.AllPermissionsInDB;
                     }
 
@@ -1095,7 +1095,7 @@ namespace Lanbevel.Communication.UserManagement
                 var syncIntervalAsString = UserManagementUtils.ReadUserManagementSettings("SyncInterval");
                 if (!Enum.TryParse(syncIntervalAsString, out syncInterval))
                 {
-                    syncInterval = ActiveDirectorySyncInterval.Daily;
+                    syncInterval = ActiveDirectorySyncInterval.TwentyFourHours;
                 }
 
                 return (syncInterval);
@@ -1105,7 +1105,7 @@ namespace Lanbevel.Communication.UserManagement
                 Logger.Error("Exception in UserManagement.OnSyncIntervalCallback.", exception);
             }
 
-            return (ActiveDirectorySyncInterval.Daily);
+            return (ActiveDirectorySyncInterval.TwentyFourHours);
         }
         #endregion
     }

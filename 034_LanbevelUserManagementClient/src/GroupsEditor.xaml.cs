@@ -254,7 +254,7 @@ namespace Lanbevel.UserManagement.Client
                     // When the directory is not in use, a clash with a directory group gets its
                     // own message, because such groups are hidden by the row filter and the
                     // operator cannot see the conflicting name.
-                    var isActiveDirectoryDuplicate = UseActiveDirectory == false && groups.Any(user => user.AuthorizationSystemType != AuthorizationSystemType.None);
+                    var isActiveDirectoryDuplicate = UseActiveDirectory == false && groups.Any(user => user.AuthorizationSystemType != AuthorizationSystemType.ComWIN);
 
                     e.ErrorContent = MultiLang.Text(
                         isActiveDirectoryDuplicate ? "Lanbevel_UserManagment_DuplicateActiveDirectoryPropertyValueMessage" : "DAO_DuplicatePropertyValueMessage",
@@ -282,7 +282,7 @@ namespace Lanbevel.UserManagement.Client
 
             // Deleted groups are always hidden. Directory groups are shown only when the directory
             // is in use.
-            e.Visible = group != null && !group.IsDeleted && (UseActiveDirectory || group.AuthorizationSystemType == AuthorizationSystemType.None);
+            e.Visible = group != null && !group.IsDeleted && (UseActiveDirectory || group.AuthorizationSystemType == AuthorizationSystemType.ComWIN);
             e.Handled = true;
         }
 

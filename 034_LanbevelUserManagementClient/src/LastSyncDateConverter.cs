@@ -48,7 +48,7 @@ namespace Lanbevel.UserManagement.Client
         /// </summary>
         private static TimeSpan GetDelayToNextInterval(ActiveDirectorySyncInterval interval, TimeSpan syncTimeStart)
         {
-            if (interval == ActiveDirectorySyncInterval.Never) return TimeSpan.Zero;
+            if (interval == ActiveDirectorySyncInterval.Disabled) return TimeSpan.Zero;
             var now = DateTime.Now;
             var nextInterval = now.Date + syncTimeStart;
             while (nextInterval <= now)

@@ -21,7 +21,7 @@ namespace Lanbevel.UserManagement.Client
             // Unboxed values, null and other types yield an empty string, so no marker appears.
             if (!(value is AuthorizationSystemType)) return string.Empty;
             var authSystemType = (AuthorizationSystemType) value;
-            if (authSystemType == AuthorizationSystemType.Internal) return string.Empty;
+            if (authSystemType == AuthorizationSystemType.ComWIN) return string.Empty;
             return "AD";
         }
 

@@ -273,7 +273,7 @@ namespace Lanbevel.UserManagement.Client
                 {
                     // Without Active Directory those accounts are hidden from the list, so a
                     // separate message explains a clash with a name the user cannot see.
-                    duplicateActiveDirectoryName = !UseActiveDirectory && duplicateUsers.Any(user => user.AuthorizationSystemType != AuthorizationSystemType.Database);
+                    duplicateActiveDirectoryName = !UseActiveDirectory && duplicateUsers.Any(user => user.AuthorizationSystemType != AuthorizationSystemType.ComWIN);
                 }
             }
 

@@ -75,8 +75,8 @@ namespace Lanbevel.UserManagement.Client
                     {
                         if (e.IsGetData)
                         {
-                            if (user.AuthorizationSystemType != AuthorizationSystemType.Custom &&
-                                group.AuthorizationSystemType != AuthorizationSystemType.Custom)
+                            if (user.AuthorizationSystemType != AuthorizationSystemType.ComWIN &&
+                                group.AuthorizationSystemType != AuthorizationSystemType.ComWIN)
                             {
                                 e.Value = user.Groups.Contains(group) ? ReferenceType.LockedReference : ReferenceType.LockedNoReference;
                             }
@@ -116,7 +116,7 @@ namespace Lanbevel.UserManagement.Client
             var allXpoUsers = session.GetAllObjects<XpoUser>()
                 .Where(x => !x.IsDeleted)
                 .Where(x => !string.Equals(x.Name, "Master", StringComparison.OrdinalIgnoreCase))
-                .Where(x => UseActiveDirectory || x.AuthorizationSystemType == AuthorizationSystemType.Custom);
+                .Where(x => UseActiveDirectory || x.AuthorizationSystemType == AuthorizationSystemType.ComWIN);
             var xpoUserDataContext = grid.Columns.Select(x => x.Tag).OfType<XpoUser>();
             IList<XpoUser> sortedUsers = null;
             if (IsVisible)
@@ -163,7 +163,7 @@ namespace Lanbevel.UserManagement.Client
         {
             if (AllGroups.Count > e.ListSourceRowIndex)
             {
-                AllGroups[e.ListSourceRowIndex].Do(g => e.Visible = !g.IsDeleted && (UseActiveDirectory || g.AuthorizationSystemType == AuthorizationSystemType.Custom));
+                AllGroups[e.ListSourceRowIndex].Do(g => e.Visible = !g.IsDeleted && (UseActiveDirectory || g.AuthorizationSystemType == AuthorizationSystemType.ComWIN));
             }
             e.Handled = true;
         }

@@ -54,7 +54,7 @@ namespace Lanbevel.UserManagement.Client
         public AuthorizationResultDetails Logoff(Session session, bool activeDirectoryEnabled, bool isSingleSignOn, string userName, string password)
         {
             AuthorizationResultDetails result = ValidateUser(session, activeDirectoryEnabled, isSingleSignOn, userName, password, false);
-            if (result.LogonResult == AuthorizationResult.Successfull)
+            if (result.LogonResult == AuthorizationResult.Success)
             {
                 result.IsLoggedOn = false;
             }
@@ -64,7 +64,7 @@ namespace Lanbevel.UserManagement.Client
         public AuthorizationResultDetails Logon(Session session, bool activeDirectoryEnabled, bool isSingleSignOn, string userName, string password, bool silent)
         {
             AuthorizationResultDetails result = ValidateUser(session, activeDirectoryEnabled, isSingleSignOn, userName, password, false);
-            if (result.LogonResult == AuthorizationResult.Successfull)
+            if (result.LogonResult == AuthorizationResult.Success)
             {
                 result.IsLoggedOn = true;
             }
@@ -91,9 +91,9 @@ namespace Lanbevel.UserManagement.Client
                 {
                     return new AuthorizationResultDetails(AuthorizationResult.UserNotFoundInDirectory, Guid.Empty, userName, false);
                 }
-                return new AuthorizationResultDetails(AuthorizationResult.Successfull, activeDirectoryUserId.Value, userName, true);
+                return new AuthorizationResultDetails(AuthorizationResult.Success, activeDirectoryUserId.Value, userName, true);
             }
-            AuthorizationSystemType authorizationType = activeDirectoryEnabled && activeDirectoryUserId.HasValue ? AuthorizationSystemType.Directory : AuthorizationSystemType.Custom;
+            AuthorizationSystemType authorizationType = activeDirectoryEnabled && activeDirectoryUserId.HasValue ? AuthorizationSystemType.ActiveDirectory : AuthorizationSystemType.ComWIN;
             return services.SyncService.ExecuteSyncronized(() => services.Utils.ValidateUser(session, authorizationType, activeDirectoryUserId ?? Guid.Empty, userName, password, validateOnly));
 
         }

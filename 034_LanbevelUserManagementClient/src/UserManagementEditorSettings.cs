@@ -126,7 +126,7 @@ namespace Lanbevel.UserManagement.Client
 
 		private TimeSpan GetDelayToNextInterval()
 		{
-			if (SyncInterval == ActiveDirectorySyncInterval.None)
+			if (SyncInterval == ActiveDirectorySyncInterval.Disabled)
 			{
 				return TimeSpan.Zero;
 			}

@@ -463,7 +463,7 @@ namespace Lanbevel.UserManagement.Client
 
                         dlg.Settings.HintText = result.HintText;
                         // On failure the dialog stays open and shows the hint text.
-                        if (result.LogonResult == AuthorizationResult.Successful)
+                        if (result.LogonResult == AuthorizationResult.Success)
                         {
                             locked = true;
                             dlg.Close();
@@ -521,7 +521,7 @@ namespace Lanbevel.UserManagement.Client
                                 session.CommitChanges();
                             }
 
-                            if (result.LogonResult == AuthorizationResult.Successful)
+                            if (result.LogonResult == AuthorizationResult.Success)
                             {
                                 dlg.DialogResult = true;
                                 dlg.Settings.EnableClose = true;
@@ -582,7 +582,7 @@ namespace Lanbevel.UserManagement.Client
 
                 // Success when nothing was ever set up, or when the service confirms the logoff; a
                 // session with no user, or a user without a session, returns false.
-                if ((session == null && currentUser == null) || (resultDetails != null && resultDetails.LogonResult == AuthorizationResult.Successful))
+                if ((session == null && currentUser == null) || (resultDetails != null && resultDetails.LogonResult == AuthorizationResult.Success))
                 {
                     CurrentUser = null;
                     result = true;
@@ -632,7 +632,7 @@ namespace Lanbevel.UserManagement.Client
                                     session.CommitChanges();
                                 }
 
-                                if (result.LogonResult == AuthorizationResult.Successful)
+                                if (result.LogonResult == AuthorizationResult.Success)
                                 {
                                     dlg.DialogResult = true;
                                     dlg.Settings.EnableClose = true;
@@ -825,7 +825,7 @@ namespace Lanbevel.UserManagement.Client
 
                         dlg.Settings.HintText = result.HintText;
 
-                    if (result.LogonResult != AuthorizationResult.Successful)
+                    if (result.LogonResult != AuthorizationResult.Success)
                     {
                         return;
                     }
@@ -963,7 +963,7 @@ namespace Lanbevel.UserManagement.Client
                             session.CommitChanges();
                         }
 
-                        if (result.LogonResult == AuthorizationResult.Successful)
+                        if (result.LogonResult == AuthorizationResult.Success)
                         {
                             dlg.Settings.EnableClose = true;
                             dlg.Close();

@@ -160,7 +160,7 @@ namespace Lanbevel.UserManagement.Client
         {
             // The user named Master, compared without case, and deleted users are never shown.
             // Directory accounts are shown only when UseActiveDirectory is set.
-            var databaseUsers = session.GetAllObjects<XpoUser>().Where(x => !x.IsDeleted && !string.Equals(x.Name, "Master", StringComparison.OrdinalIgnoreCase)).Where(x => UseActiveDirectory || x.AuthorizationSystemType == AuthorizationSystemType.Automatic);
+            var databaseUsers = session.GetAllObjects<XpoUser>().Where(x => !x.IsDeleted && !string.Equals(x.Name, "Master", StringComparison.OrdinalIgnoreCase)).Where(x => UseActiveDirectory || x.AuthorizationSystemType == AuthorizationSystemType.ComWIN);
             var gridUsers = grid.Columns.Select(x => x.Tag).OfType<XpoUser>().ToList();
 
             IList<XpoUser> sortedDatabaseUsers = null;

@@ -24,6 +24,12 @@ namespace Lanbevel.UserManagement.Contract
         UnauthorizedAccess,
 
         [EnumMember]
-        MaxLogonRetries
+        MaxLogonRetries,
+
+        [EnumMember]
+        DirectoryDisabled,
+
+        [EnumMember]
+        UserNotFoundInDirectory
     }
 }

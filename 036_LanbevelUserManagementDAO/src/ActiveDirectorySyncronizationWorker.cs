@@ -89,9 +89,9 @@ namespace Lanbevel.UserManagement.DAO
 
         private TimeSpan GetDelayToNextInterval()
         {
-            // None means no schedule. InitializeActiveDirectoryWatcher checks this first and never
+            // Disabled means no schedule. InitializeActiveDirectoryWatcher checks this first and never
             // schedules a delay in that case.
-            if (this.SyncIntervalCallback() == ActiveDirectorySyncInterval.None)
+            if (this.SyncIntervalCallback() == ActiveDirectorySyncInterval.Disabled)
             {
                 return TimeSpan.MinValue;
             }
@@ -179,10 +179,10 @@ namespace Lanbevel.UserManagement.DAO
                 // Any earlier starter or runner is stopped first, so calling Start again replaces
                 // the schedule instead of adding a second one.
                 this.StopSyncTasks();
-                // When the directory is unused or the interval is None, no starter is created and
+                // When the directory is unused or the interval is Disabled, no starter is created and
                 // no sync is scheduled.
                 this.activeDirectorySyncRunnerStarter = this.UseActiveDirectoryCallback()
-                                                        && this.SyncIntervalCallback() != ActiveDirectorySyncInterval.None
+                                                        && this.SyncIntervalCallback() != ActiveDirectorySyncInterval.Disabled
                                                             ? Task.Delay(
                                                                 this.GetDelayToNextInterval(),
                                                                 (this.activeDirectorySyncRunnerStarterCanceller =

@@ -29,7 +29,10 @@ namespace Lanbevel.UserManagement.DAO
         /// <param name="keySelector">
         /// The lambda to access the uniquer key within the object.
         /// </param>
-        public static void SynchronizeWith<TEntity, TKey>(this XPCollection<TEntity> collection, IEnumerable<TEntity> source, Func<TEntity, TKey> keySelector)
+        /// <returns>
+        /// True if objects were removed or added.
+        /// </returns>
+        public static bool SynchronizeWith<TEntity, TKey>(this XPCollection<TEntity> collection, IEnumerable<TEntity> source, Func<TEntity, TKey> keySelector)
             where TEntity : XPBaseObject
             where TKey : IEquatable<TKey>
         {
@@ -44,6 +47,7 @@ namespace Lanbevel.UserManagement.DAO
             // Added objects are fetched by key in the target's own session, not taken from the
             // source, so XPO objects from another session are never mixed into this one.
             add.Select(addId => collection.Session.GetObjectByKey<TEntity>(addId)).ToList().ForEach(collection.Add);
+            return remove.Count > 0 || add.Count > 0;
         }
     }
 }

@@ -44,6 +44,7 @@ namespace Lanbevel.UserManagement.DAO
 		public XpoPermission CategoryPermission
 		{
 			get { return this.categoryPermission; }
+			set { this.SetPropertyValue(nameof(this.CategoryPermission), ref this.categoryPermission, value); }
 		}
 
 		[Persistent]

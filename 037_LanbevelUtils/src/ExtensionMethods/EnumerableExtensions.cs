@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
@@ -17,14 +18,14 @@ namespace Lanbevel.Utils.ExtensionMethods {
 		/// <returns>
 		/// An <see cref="List{T}">object list</see> containing the same items as the source, cast to the target type.
 		/// </returns>
-		public static object ToList<TSource>(this IEnumerable<TSource> source, Type targetType) {
+		public static IList ToList<TSource>(this IEnumerable<TSource> source, Type targetType) {
 			// The element type is only known at run time, so Cast<targetType> and then
 			// ToList<targetType> are built by reflection, and the result can only be typed as
-			// object. Cast is lazy, so an item that is not a targetType only fails when ToList
+			// the non-generic IList. Cast is lazy, so an item that is not a targetType only fails when ToList
 			// runs. Through Invoke, that failure comes back wrapped in a
 			// TargetInvocationException.
 			MethodInfo method = typeof(Enumerable).GetMethod("Cast").MakeGenericMethod(targetType);
-			return typeof(Enumerable).GetMethod("ToList").MakeGenericMethod(targetType).Invoke(null, new[] { method.Invoke(null, new object[] { source }) });
+			return (IList)typeof(Enumerable).GetMethod("ToList").MakeGenericMethod(targetType).Invoke(null, new[] { method.Invoke(null, new object[] { source }) });
 		}
 
 		/// <summary>

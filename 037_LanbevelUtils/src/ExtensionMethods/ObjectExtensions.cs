@@ -30,6 +30,26 @@ namespace Lanbevel.Utils.ExtensionMethods
         }
 
         /// <summary>
+        /// Runs the action only when o is a TTarget (so not when it is null); returns o.
+        /// </summary>
+        public static TInput DoAs<TInput, TTarget>(this TInput o, Action<TTarget> action)
+        {
+            if (o is TTarget target)
+            {
+                action(target);
+            }
+            return o;
+        }
+
+        /// <summary>
+        /// Runs the action only when o is a TTarget (so not when it is null); returns o.
+        /// </summary>
+        public static object DoAs<TTarget>(this object o, Action<TTarget> action)
+        {
+            return o.DoAs<object, TTarget>(action);
+        }
+
+        /// <summary>
         /// Returns o, or what the factory makes when o is null.
         /// </summary>
         public static TInput Recover<TInput>(this TInput o, Func<TInput> factory) where TInput : class
