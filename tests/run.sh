@@ -8,13 +8,17 @@ export MONO_IOMAP=all LD_PRELOAD=$PWD/stubs/IntercomServer/modemlines.so
 dotnet build Lanbevel.sln || exit 1
 rc=0
 # Each class's last run is kept in /tmp/lanbevel-tests/<class>.log. Mono's test host now and then dies
-# in native code while a WinForms class runs; a class whose run fails is run once more.
+# in native code while a WinForms class runs; a class whose run fails is run once more. A class's run
+# is bounded (timeout ends its whole process group: xvfb-run, Xvfb, dotnet, the Mono test host and
+# the stand-ins it started), so a hung class fails instead of stalling the run.
+bound=300
 mkdir -p /tmp/lanbevel-tests && rm -f /tmp/lanbevel-tests/*.log
 for cls in $(grep -ho "public class [A-Za-z]*Tests\b" tests/Lanbevel.Tests/*.cs | awk '{print $3}'); do
   for try in 1 2; do
-    xvfb-run -a dotnet test Lanbevel.sln --no-build --filter "FullyQualifiedName~Lanbevel.Tests.$cls" > /tmp/lanbevel-tests/$cls.log 2>&1
+    timeout -k 10 $bound xvfb-run -a dotnet test Lanbevel.sln --no-build --filter "FullyQualifiedName~Lanbevel.Tests.$cls" > /tmp/lanbevel-tests/$cls.log 2>&1
     ok=$?
     cat /tmp/lanbevel-tests/$cls.log
+    [ $ok -eq 124 ] || [ $ok -eq 137 ] && echo "$cls: no end after $bound s, stopped"
     [ $ok -eq 0 ] && break
   done
   [ $ok -eq 0 ] || rc=1
