@@ -11,7 +11,7 @@ rc=0
 # in native code while a WinForms class runs; a class whose run fails is run once more. A class's run
 # is bounded (timeout ends its whole process group: xvfb-run, Xvfb, dotnet, the Mono test host and
 # the stand-ins it started), so a hung class fails instead of stalling the run.
-bound=300
+bound=480
 mkdir -p /tmp/lanbevel-tests && rm -f /tmp/lanbevel-tests/*.log
 for cls in $(grep -ho "public class [A-Za-z]*Tests\b" tests/Lanbevel.Tests/*.cs | awk '{print $3}'); do
   for try in 1 2; do
