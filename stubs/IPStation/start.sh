@@ -20,6 +20,5 @@ ip netns exec ipstation python3 -u "$dir/station.py" vipst1 00:0C:AB:10:00:01 00
   00:0C:AB:10:00:03=192.168.1.23 00:0C:AB:10:00:04=192.168.1.24 02:00:00:10:00:05=192.168.1.25 \
   is:00:0C:AB:20:00:12=192.168.1.30,12,8 is:00:0C:AB:20:00:14=10.1.2.40,14,10 \
   > /tmp/ipstation.log 2>&1 &
-echo $! > /tmp/ipstation.pid
 sleep 0.5
 echo vipst0

@@ -260,11 +260,18 @@ namespace Lanbevel.Tests
                 using (var client = ComHub.Client(received))
                 {
                     Assert.True(client.UseConnection("ICX_2", false));
+                    // what the hub writes, read within 10 s (a blocked read is left to the closing of the line)
+                    Func<Func<int>, int> read = next =>
+                    {
+                        var reading = System.Threading.Tasks.Task.Run(next);
+                        Assert.True(reading.Wait(10000), "nothing from the hub within 10 s");
+                        return reading.Result & 0x7F;
+                    };
                     Func<string> readFrame = () =>
                     {
                         var frame = new List<byte>();
-                        while ((line.ReadByte() & 0x7F) != 0x02) { }
-                        for (int b; (b = line.ReadByte() & 0x7F) != 0x03;) frame.Add((byte)b);
+                        while (read(line.ReadByte) != 0x02) { }
+                        for (int b; (b = read(line.ReadByte)) != 0x03;) frame.Add((byte)b);
                         return System.Text.Encoding.ASCII.GetString(frame.ToArray());
                     };
                     // the port test on opening: STX, hex, checksum (0xFF minus the byte sum), ETX; NAK makes the hub repeat it
@@ -282,7 +289,7 @@ namespace Lanbevel.Tests
                     for (int attempt = 0; attempt < 2 && answer != 0x06; attempt++)
                     {
                         write(good);
-                        answer = line.ReadByte() & 0x7F;
+                        answer = read(line.ReadByte);
                     }
                     Assert.Equal(0x06, answer);
                     Assert.True(ComHub.Wait(() => received.Any(m => m.Data == "00FF4007"), 10));

@@ -60,15 +60,25 @@ namespace Lanbevel.Tests
 
         public static System.Collections.Generic.IEnumerable<Control> Descendants(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
-        /// <summary>Answers the next modal dialogs in turn, each step "button" or "button|file name" (Mono's file dialog).</summary>
+        /// <summary>
+        /// Answers the next modal dialogs in turn, each step "button" or "button|file name" (Mono's file
+        /// dialog); a dialog still open after 30 s is closed (the test then fails on what it checks).
+        /// </summary>
         public void Answer(params string[] steps)
         {
             var left = new System.Collections.Generic.Queue<string>(steps);
             Form last = null;
+            DateTime end = DateTime.Now.AddSeconds(30);
             var timer = new System.Windows.Forms.Timer { Interval = 300 };
             timer.Tick += (s, e) =>
             {
                 Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(o => o.Modal && o.Visible);
+                if ((dialog == null && left.Count == 0) || DateTime.Now > end)
+                {
+                    timer.Dispose();
+                    dialog?.Close();
+                    return;
+                }
                 if (dialog == null || dialog == last || left.Count == 0)
                 {
                     return;

@@ -46,10 +46,14 @@ namespace Lanbevel.Tests
             // the repository above the calling test source (the test output may lie elsewhere)
             string dir = Path.GetDirectoryName(source);
             while (!File.Exists(Path.Combine(dir, "stubs/IPStation/start.sh"))) dir = Path.GetDirectoryName(dir);
-            var p = Process.Start(new ProcessStartInfo("bash", Path.Combine(dir, "stubs/IPStation", script)) { UseShellExecute = false, RedirectStandardOutput = true });
-            string output = p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return output;
+            using (var p = Process.Start(new ProcessStartInfo("bash", Path.Combine(dir, "stubs/IPStation", script)) { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                var output = p.StandardOutput.ReadToEndAsync();
+                bool ended = p.WaitForExit(60000);
+                if (!ended) p.Kill();
+                Assert.True(ended && output.Wait(10000), script + " did not end within 60 s");
+                return output.Result;
+            }
         }
 
         /// <summary>Scan and read settings (the form's "query stations"), then keep the read values as StationListOld.</summary>

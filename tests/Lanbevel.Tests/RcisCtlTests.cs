@@ -55,9 +55,12 @@ namespace Lanbevel.Tests
             var psi = new ProcessStartInfo("bash", $"-c \"{command}\"") { UseShellExecute = false, RedirectStandardOutput = true };
             using (var p = Process.Start(psi))
             {
-                string output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit();
-                return output;
+                // start.sh installs the SSH server on a machine that lacks it
+                var output = p.StandardOutput.ReadToEndAsync();
+                bool ended = p.WaitForExit(300000);
+                if (!ended) p.Kill();
+                Assert.True(ended && output.Wait(10000), command + " did not end within 300 s");
+                return output.Result;
             }
         }
 
@@ -92,7 +95,9 @@ namespace Lanbevel.Tests
                     p.StandardInput.Write(waitThenType[i + 1]);
                     p.StandardInput.Flush();
                 }
-                Assert.True(p.WaitForExit(60000));
+                bool ended = p.WaitForExit(60000);
+                if (!ended) p.Kill();
+                Assert.True(ended);
                 reader.Wait(5000);
             }
             return output.ToString();
