@@ -33,7 +33,9 @@ namespace Lanbevel.Communication.PreAudioClient
         IISFirmwareDLMsgs _firmwareDL;
         ISAudioDataUpload _audioUpload;
         IISNr _isNr;
+        IVersionInfo _isVersion;
         bool _running;
+        bool _cardFailed;
 
         public XtraFormISPreAudioClient(ISPreAudioClient client, AudioAction action)
         {
@@ -69,6 +71,8 @@ namespace Lanbevel.Communication.PreAudioClient
             _firmwareDL.OnDownloadData += firmwareDL_OnDownloadData;
             _firmwareDL.OnFinished += firmwareDL_OnFinished;
             _firmwareDL.OnCardProgress += OnCardProgress;
+            _firmwareDL.OnCardFailure += firmwareDL_OnCardFailure;
+            _firmwareDL.OnCardFinished += firmwareDL_OnCardFinished;
             _audioUpload.OnCardProgress += OnCardProgress;
             _audioUpload.OnUploadFinished += audioUpload_OnUploadFinished;
             _audioUpload.OnEraseFinished += audioUpload_OnEraseFinished;
@@ -88,6 +92,8 @@ namespace Lanbevel.Communication.PreAudioClient
             _firmwareDL.OnDownloadData -= firmwareDL_OnDownloadData;
             _firmwareDL.OnFinished -= firmwareDL_OnFinished;
             _firmwareDL.OnCardProgress -= OnCardProgress;
+            _firmwareDL.OnCardFailure -= firmwareDL_OnCardFailure;
+            _firmwareDL.OnCardFinished -= firmwareDL_OnCardFinished;
             base.OnFormClosed(e);
         }
 
@@ -95,6 +101,8 @@ namespace Lanbevel.Communication.PreAudioClient
         {
             Invoke(new Action(() =>
             {
+                // the download class of a card download is that of its server (its CPU card)
+                _isVersion = storage.Cards.Where(c => c.Tag == (byte)Cards.CPUCard).Select(c => c.MajorSVOld).FirstOrDefault();
                 foreach (var card in storage.Cards.Where(c => c.PreAudioBlocks > 0))
                     listCards.Items.Add(card);
                 if (listCards.Items.Count > 0)
@@ -106,7 +114,7 @@ namespace Lanbevel.Communication.PreAudioClient
         private void firmwareDL_OnFinished(bool successful)
         {
             if (_running)
-                Finish(successful);
+                Finish(successful && !_cardFailed);
             else
                 BeginInvoke(new Action(() =>
                 {
@@ -123,6 +131,7 @@ namespace Lanbevel.Communication.PreAudioClient
             cmdStart.Enabled = false;
             listCards.Enabled = false;
             _running = true;
+            _cardFailed = false;
             progress.Value = 0;
             SetState(MultiLang.Text("XtraFormISPreAudioClient.State.Running"));
             try
@@ -138,14 +147,14 @@ namespace Lanbevel.Communication.PreAudioClient
                         var geh = new GEHFile();
                         geh.Load(Playlist.BlockStreams[block]);
                         var file = new FirmwareFile(geh, Playlist.Name, true, false, block);
-                        file.Data.Add(new FirmwareDLData(isPasswd, (Cards)card.Tag, card.Address, card.MajorSVOld));
+                        file.Data.Add(new FirmwareDLData(isPasswd, (Cards)card.Tag, card.Address, _isVersion));
                         files.Add(file);
                     }
                     _firmwareDL.ExecuteDownload(files);
                 }
                 else
                 {
-                    var data = new PreAudioULDatas { new PreAudioULData(isPasswd, (Cards)card.Tag, card.Address, card.MajorSVOld, card.PreAudioBlocks, false) };
+                    var data = new PreAudioULDatas { new PreAudioULData(isPasswd, (Cards)card.Tag, card.Address, _isVersion, card.PreAudioBlocks, false) };
                     if (_action == AudioAction.Upload)
                         _audioUpload.ExecuteUpload(data);
                     else
@@ -157,6 +166,20 @@ namespace Lanbevel.Communication.PreAudioClient
                 Logger.Error("XtraFormISPreAudioClient.cmdStart_Click()", ex);
                 Finish(false);
             }
+        }
+
+        /// <summary>
+        /// A card the download failed on (e.g. its block checksum does not match the playlist's after
+        /// the download); the download tries it again, and the last outcome counts.
+        /// </summary>
+        private void firmwareDL_OnCardFailure(IISNr isNr, IAddress address, Cards cardType)
+        {
+            _cardFailed = true;
+        }
+
+        private void firmwareDL_OnCardFinished(IISNr isNr, IAddress address, Cards cardType, bool restartNeeded)
+        {
+            _cardFailed = false;
         }
 
         private void OnCardProgress(IISNr isNr, IAddress address, Cards cardType, byte value)
