@@ -16,10 +16,10 @@ namespace Lanbevel.Communication.PreAudioClient.Dialogs
         public event EventHandler OnProcessCancel;
         private bool _isRunning;
         private bool _isVisible;
+        private readonly IParentControl _parent;
 
         /// <summary>
-        /// Subscribes to the parent's progress event for the life of the parent, so the parent
-        /// keeps this dialog alive after it closes.
+        /// Subscribes to the parent's progress event until the dialog closes.
         /// </summary>
         public ProgressDlg(int maximum, IParentControl parent)
         {
@@ -33,7 +33,19 @@ namespace Lanbevel.Communication.PreAudioClient.Dialogs
             InitProgressBar();
             SetProgessMaximum(maximum);
 
+            _parent = parent;
             parent.OnSetProcessPosition += parent_OnSetProcessPosition;
+        }
+
+        /// <summary>
+        /// A closed dialog no longer follows the parent's progress: the later progress of another
+        /// dialog of the parent (the import's dialog runs on a thread of its own) would otherwise be
+        /// marshalled to this one's destroyed window, which Mono refuses.
+        /// </summary>
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            _parent.OnSetProcessPosition -= parent_OnSetProcessPosition;
+            base.OnFormClosed(e);
         }
 
         /// <summary>
