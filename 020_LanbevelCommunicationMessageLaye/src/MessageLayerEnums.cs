@@ -193,7 +193,14 @@ namespace Lanbevel.Communication.MessageLayer
 
     public enum RemoteStationDialMode : byte { }
 
-    public enum TestToneCommands : byte { }
+    /// <summary>
+    /// Command byte of SubscriberMsgs.ProcessTestTone.
+    /// </summary>
+    public enum TestToneCommands : byte
+    {
+        Off = 0x00,
+        On = 0x01
+    }
 
     public enum TonePlaybackPriority : byte { }
 }

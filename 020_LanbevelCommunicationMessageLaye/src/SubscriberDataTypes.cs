@@ -73,15 +73,48 @@ namespace Lanbevel.Communication.MessageLayer
     }
 
     /// <summary>
-    /// Desk data as GetDesk reads it; SetDesk writes the same bytes back.
+    /// Desk data as GetDesk reads it; SetDesk writes the same bytes back with the volumes as they
+    /// are now. The desk record: length, desk tag, IS, address, call number (2 bytes), default
+    /// driver tag, the volume bytes (one per volume index: 0 the master volume, then one per
+    /// VolumeClass code), the extended volume bytes (same indices), the long text (ASCII, 00 ends it).
     /// </summary>
     public class DeskData : IDeskData
     {
+        /// <summary>Number of volume indices: the master volume and the twelve volume classes.</summary>
+        public const int VolumeCount = 13;
+
+        private const int CallNrOffset = 4;
+        private const int TagDriverDefaultOffset = 6;
+        private const int VolumesOffset = 7;
+        private const int VolumesExOffset = VolumesOffset + VolumeCount;
+        private const int LongTextOffset = VolumesExOffset + VolumeCount;
+
         private byte[] bytes;
 
         public DeskData(byte[] bytes)
         {
             this.bytes = bytes;
+            Volumes = new byte[0];
+            VolumesEx = new byte[0];
+            LongText = string.Empty;
+            if (bytes.Length >= LongTextOffset)
+            {
+                CallNr = new CallNr(bytes[CallNrOffset], bytes[CallNrOffset + 1]);
+                TagDriverDefault = bytes[TagDriverDefaultOffset];
+                Volumes = new byte[VolumeCount];
+                Array.Copy(bytes, VolumesOffset, Volumes, 0, VolumeCount);
+                VolumesEx = new byte[VolumeCount];
+                Array.Copy(bytes, VolumesExOffset, VolumesEx, 0, VolumeCount);
+                int end = Array.IndexOf(bytes, (byte)0, LongTextOffset);
+                LongText = System.Text.Encoding.ASCII.GetString(bytes, LongTextOffset, (end < 0 ? bytes.Length : end) - LongTextOffset);
+            }
+        }
+
+        public byte[] Volumes { get; set; }
+
+        public byte GetVolume(int index)
+        {
+            return Volumes[index];
         }
 
         public byte[] VolumesEx { get; set; }
@@ -99,7 +132,13 @@ namespace Lanbevel.Communication.MessageLayer
 
         public byte[] ToBytes()
         {
-            return bytes;
+            byte[] record = (byte[])bytes.Clone();
+            if (record.Length >= LongTextOffset)
+            {
+                Array.Copy(Volumes, 0, record, VolumesOffset, Math.Min(Volumes.Length, VolumeCount));
+                Array.Copy(VolumesEx, 0, record, VolumesExOffset, Math.Min(VolumesEx.Length, VolumeCount));
+            }
+            return record;
         }
     }
 

@@ -214,7 +214,7 @@ namespace Lanbevel.Communication.CommunicationCCT
     /// </summary>
     internal Lanbevel.Communication.MessageLayer.CommunicationErrorResponse AudioConfigMsgs_OnCommunicationError(IISNr isNr)
     {
-      return connect.Reconnect(isNr);
+      return (Lanbevel.Communication.MessageLayer.CommunicationErrorResponse)connect.Reconnect(isNr);
     }
 
     #endregion

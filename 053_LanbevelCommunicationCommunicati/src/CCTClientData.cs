@@ -42,7 +42,7 @@ namespace Lanbevel.Communication.CommunicationCCT
 
     internal CCTClientData(IClientAudioData clientData)
     {
-      this.StationClass = clientData.StationClass;
+      this.StationClass = ToCCTStationClass(clientData.StationClass);
       // Without DSP parameters, the gains, AVC values and HasGooseneck stay zero or false.
       if (clientData.DSPParam != null)
       {
@@ -74,6 +74,29 @@ namespace Lanbevel.Communication.CommunicationCCT
           volumesEx[i] = DSVolume.CalcVolumeEx(databuff[i]);
         }
       }
+    }
+
+    /// <summary>
+    /// The class the host sees: a call number without client is no station, the analog classes
+    /// have no DSP, a digital station has one, and the extended and ISWS digital/IP stations are
+    /// the Blackfin stations (FeatureDefinitions counts the ISWS stations among them).
+    /// </summary>
+    private static CCTStationClass ToCCTStationClass(StationClass stationClass)
+    {
+      switch (stationClass)
+      {
+        case Lanbevel.Communication.MessageLayer.StationClass.Unknown:
+          return CCTStationClass.NoStation;
+        case Lanbevel.Communication.MessageLayer.StationClass.Analog:
+        case Lanbevel.Communication.MessageLayer.StationClass.NormalAnalog:
+          return CCTStationClass.NoDSP;
+        case Lanbevel.Communication.MessageLayer.StationClass.Digital:
+          return CCTStationClass.DSP;
+        case Lanbevel.Communication.MessageLayer.StationClass.ExtendedDigital:
+        case Lanbevel.Communication.MessageLayer.StationClass.IPDigital:
+          return CCTStationClass.Blackfin;
+      }
+      return CCTStationClass.NoGo;
     }
 
     #endregion

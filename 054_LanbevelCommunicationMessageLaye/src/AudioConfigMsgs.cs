@@ -115,6 +115,11 @@ namespace Lanbevel.Communication.MessageLayer
             if (!ExecuteGetSteps (stepData, dataSteps)) {
                 return null;
             }
+            // As in GetAudioData: the step run succeeds even when GetClientInfo found no client,
+            // and callers need ClientInfo and DriverData.
+            if (stepData.ClientAudioData.ClientInfo == null) {
+                return null;
+            }
 
             return stepData.ClientAudioData;
         }

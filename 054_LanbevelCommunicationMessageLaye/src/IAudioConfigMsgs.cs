@@ -11,7 +11,7 @@ namespace Lanbevel.Communication.MessageLayer
     /// <summary>
     /// Members of AudioConfigMsgs that its callers use.
     /// </summary>
-    public interface IAudioConfigMsgs : IMessageGroup
+    public interface IAudioConfigMsgs : IAddInBase
     {
         IClientAudioData GetClientAudioData(ICallNr callNr);
         ILightClientData GetLightClientData(ICallNr callNr);

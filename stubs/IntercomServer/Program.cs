@@ -1,6 +1,7 @@
 // Stand-in for the intercom server device ComLog monitors (see IntercomServerDevice). Start:
-//   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge]
+//   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge] [--station CN:AA:TYPE:CARD]...
 // --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat.
+// --station adds a DSP station of this server (hex: call number, address, station type, card type).
 using System;
 using System.Threading;
 
@@ -29,6 +30,10 @@ namespace IntercomServerStandIn
                         break;
                     case "--challenge":
                         device.Challenge = true;
+                        break;
+                    case "--station":
+                        string[] station = args[++i].Split(':');
+                        device.AddSubscriber(Convert.ToUInt32(station[0], 16), Convert.ToByte(station[1], 16), Convert.ToByte(station[2], 16), Convert.ToByte(station[3], 16), true);
                         break;
                 }
             }

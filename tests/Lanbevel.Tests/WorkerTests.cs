@@ -40,9 +40,10 @@ namespace Lanbevel.Tests
 
         /// <summary>
         /// Runs execute (which shows a modal dialog) while a timer on the same thread plays the user:
-        /// step gets the open dialog and returns true once it closed it.
+        /// step gets the open dialog (of type dialog; without it the IS dialogs and the password
+        /// request) and returns true once it is done; the dialog is then closed.
         /// </summary>
-        protected void Drive(Action execute, Func<Form, bool> step)
+        protected void Drive(Action execute, Func<Form, bool> step, Type dialog = null)
         {
             bool done = false;
             DateTime end = DateTime.Now.AddSeconds(60);
@@ -51,7 +52,7 @@ namespace Lanbevel.Tests
             {
                 // other dialogs (the connect progress) are left alone until the time is up
                 Form form = Application.OpenForms.Cast<Form>().LastOrDefault();
-                bool own = form is XtraFormISBase || form is XtraFormPasswordRequest;
+                bool own = dialog != null ? dialog.IsInstanceOfType(form) : form is XtraFormISBase || form is XtraFormPasswordRequest;
                 if (form != null && form.Visible && (done || DateTime.Now > end || (own && step(form))))
                 {
                     done = true;
