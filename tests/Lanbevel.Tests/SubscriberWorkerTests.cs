@@ -251,4 +251,40 @@ namespace Lanbevel.Tests
             Assert.Equal(limits.Select(l => l.max), kept);
         }
     }
+
+    [Collection("communicationcct")]
+    public class DSPEqualizerWorkerTests : SubscriberWorkerTestBase
+    {
+        public DSPEqualizerWorkerTests(CommunicationCCTFixture fixture) : base(fixture) { }
+
+        /// <summary>
+        /// The dialog looks the station up through the subscriber messages: an AF station (type AB)
+        /// has loudspeaker settings only. A changed band is sent to the station and, applied, comes
+        /// back to the tool.
+        /// </summary>
+        [Fact]
+        public void ReadsTheStation_AndWritesItsSettings()
+        {
+            device.AddSubscriber(0xFF15, 0x25, 0xAB, 0x28, true);
+            IDSPEqualizer equalizer = cct.DSPEqualizer;
+            IEqualizerSettings settings = equalizer.CreateEqualizerSettings();
+            int targets = 0;
+            bool ok = false;
+
+            Drive(() => ok = equalizer.Execute(0xFF15, settings, true, false), form =>
+            {
+                targets = Field<ComboBoxEdit>(form, "cboSettingsFor").Properties.Items.Count;
+                var band = Field<DSFrequency.FrequenciesDataTable>(form, "frequencyTable").Rows.Cast<DSFrequency.FrequenciesRow>().Single(r => r.Index == 5);
+                band.Value = 6;
+                Field<SimpleButton>(form, "bttnSend").PerformClick();
+                Field<SimpleButton>(form, "bttnApply").PerformClick();
+                return true;
+            }, typeof(XtraFormDSPEqualizer));
+
+            Assert.Equal(1, targets);
+            Assert.True(ok);
+            Assert.Equal(6, equalizer.EqualizerSettings.GetValue(5, false));
+            Assert.True(equalizer.EqualizerSettings.IsEquOn(false));
+        }
+    }
 }
