@@ -38,7 +38,7 @@ namespace Lanbevel.Tests
         private static DSVolume.VolumesRow Row(Form form, int index) =>
             Field<DSVolume>(form, "dsVolume").Volumes.Rows.Cast<DSVolume.VolumesRow>().Single(r => r.VolumeIndex == index);
 
-        /// <summary>The dialog shows the desk's levels; OK writes a changed one into the station's desk record and hands the data to the tool.</summary>
+        /// <summary>The dialog shows the desk's levels; OK writes a changed one into the station's desk record, the DSP values and the identity gain, and hands the data to the tool.</summary>
         [Fact]
         public void ReadsAStationsVolumes_AndWritesAChangedOneIntoItsDeskRecord()
         {
@@ -52,6 +52,7 @@ namespace Lanbevel.Tests
                 shown = Row(form, Duplex).Volume;
                 Row(form, Duplex).Volume = 8;
                 Field<SpinEdit>(form, "spinMicGainInt").Value = 0x0A;
+                Field<SpinEdit>(form, "spinIdentityGain").Value = 0x07;
                 Field<SimpleButton>(form, "bttnOk").PerformClick();
                 return true;
             }, typeof(XtraFormAudioConfig));
@@ -62,6 +63,7 @@ namespace Lanbevel.Tests
             Assert.Equal(5, device.DeskVolumes(0xFF11)[Squelch]);
             Assert.Equal(0x0A, device.Subscribers[0xFF11].DspDevice[2]);
             Assert.Equal(0x0A, device.NVRecords["6421"][2]);
+            Assert.Equal(0x07, device.Subscribers[0xFF11].Identity[0]);
             ICCTClientData data = cct.AudioConfig.ClientData;
             Assert.Equal(8, data.Volumes.GetAt(Duplex));
             Assert.Equal(CCTStationClass.Blackfin, data.StationClass);
