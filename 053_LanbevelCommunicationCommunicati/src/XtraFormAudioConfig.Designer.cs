@@ -62,20 +62,20 @@ namespace Lanbevel.Communication.CommunicationCCT
       // 
       this.lblStation.Location = new System.Drawing.Point(12, 12);
       this.lblStation.Name = "lblStation";
-      this.lblStation.Size = new System.Drawing.Size(456, 16);
+      this.lblStation.Size = new System.Drawing.Size(496, 16);
       // 
       // lblState
       // 
       this.lblState.Location = new System.Drawing.Point(12, 34);
       this.lblState.Name = "lblState";
-      this.lblState.Size = new System.Drawing.Size(456, 16);
+      this.lblState.Size = new System.Drawing.Size(496, 16);
       // 
       // gridControlVolumes
       // 
       this.gridControlVolumes.Location = new System.Drawing.Point(12, 58);
       this.gridControlVolumes.MainView = this.gridViewVolumes;
       this.gridControlVolumes.Name = "gridControlVolumes";
-      this.gridControlVolumes.Size = new System.Drawing.Size(260, 330);
+      this.gridControlVolumes.Size = new System.Drawing.Size(300, 330);
       this.gridControlVolumes.ViewCollection.AddRange(new DevExpress.XtraGrid.Views.Base.BaseView[] {
       this.gridViewVolumes});
       // 
@@ -125,7 +125,7 @@ namespace Lanbevel.Communication.CommunicationCCT
       this.grpDSP.Controls.Add(this.spinMicGainGoose);
       this.grpDSP.Controls.Add(this.lblIdentityGain);
       this.grpDSP.Controls.Add(this.spinIdentityGain);
-      this.grpDSP.Location = new System.Drawing.Point(284, 58);
+      this.grpDSP.Location = new System.Drawing.Point(324, 58);
       this.grpDSP.Name = "grpDSP";
       this.grpDSP.Size = new System.Drawing.Size(184, 214);
       // 
@@ -209,21 +209,21 @@ namespace Lanbevel.Communication.CommunicationCCT
       // 
       // bttnLoad
       // 
-      this.bttnLoad.Location = new System.Drawing.Point(284, 290);
+      this.bttnLoad.Location = new System.Drawing.Point(324, 290);
       this.bttnLoad.Name = "bttnLoad";
       this.bttnLoad.Size = new System.Drawing.Size(88, 26);
       this.bttnLoad.Click += new System.EventHandler(this.bttnLoad_Click);
       // 
       // bttnSave
       // 
-      this.bttnSave.Location = new System.Drawing.Point(380, 290);
+      this.bttnSave.Location = new System.Drawing.Point(420, 290);
       this.bttnSave.Name = "bttnSave";
       this.bttnSave.Size = new System.Drawing.Size(88, 26);
       this.bttnSave.Click += new System.EventHandler(this.bttnSave_Click);
       // 
       // bttnOk
       // 
-      this.bttnOk.Location = new System.Drawing.Point(284, 362);
+      this.bttnOk.Location = new System.Drawing.Point(324, 362);
       this.bttnOk.Name = "bttnOk";
       this.bttnOk.Size = new System.Drawing.Size(88, 26);
       this.bttnOk.Click += new System.EventHandler(this.bttnOk_Click);
@@ -231,7 +231,7 @@ namespace Lanbevel.Communication.CommunicationCCT
       // bttnCancel
       // 
       this.bttnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-      this.bttnCancel.Location = new System.Drawing.Point(380, 362);
+      this.bttnCancel.Location = new System.Drawing.Point(420, 362);
       this.bttnCancel.Name = "bttnCancel";
       this.bttnCancel.Size = new System.Drawing.Size(88, 26);
       // 
@@ -240,7 +240,7 @@ namespace Lanbevel.Communication.CommunicationCCT
       this.AcceptButton = this.bttnOk;
       this.CancelButton = this.bttnCancel;
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-      this.ClientSize = new System.Drawing.Size(480, 400);
+      this.ClientSize = new System.Drawing.Size(520, 400);
       this.Controls.Add(this.lblStation);
       this.Controls.Add(this.lblState);
       this.Controls.Add(this.gridControlVolumes);
