@@ -204,6 +204,29 @@ namespace Lanbevel.Tests
             Assert.False(device.Subscribers[0xFF12].TestTone);
         }
 
+        /// <summary>A test station no station answers to is refused: no conversation, the dialog stays ready for another number.</summary>
+        [Fact]
+        public void AnUnknownTestStationIsRefused()
+        {
+            device.AddSubscriber(0xFF11, 0x21, 0xB0, 0x28, true);
+            STStates state = STStates.TransmisionProgressing;
+            bool ready = false;
+
+            Drive(() => cct.StationTest.Execute(), form =>
+            {
+                Field<TextEdit>(form, "textEditSourceCallNr").Text = "11";
+                Field<TextEdit>(form, "textEditDestCallNr").Text = "99";
+                Field<SimpleButton>(form, "simpleButtonConversation").PerformClick();
+                state = State(form);
+                ready = Field<SimpleButton>(form, "simpleButtonConversation").Enabled && Field<TextEdit>(form, "textEditDestCallNr").Enabled;
+                return true;
+            }, typeof(XtraFormStationTest));
+
+            Assert.Equal(STStates.Disabled, state);
+            Assert.True(ready);
+            Assert.Equal(0u, device.Subscribers[0xFF11].Partner);
+        }
+
         /// <summary>
         /// The volume goes up to 9 on a plain station, 11 on one with extended volumes and 12 on an
         /// ISWS station, though the stations themselves would take more.
