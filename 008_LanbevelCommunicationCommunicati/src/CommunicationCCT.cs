@@ -159,9 +159,11 @@ namespace Lanbevel.Communication.CommunicationCCT
             if (ProxyConnectionChecked != null)
             {
                 // The dialog is closed only when a handler is attached. Without subscribers it
-                // stays open.
-                ProxyConnectionChecked(this, succeeded);
+                // stays open. It is closed before the handler hears the result: a host that opens a
+                // modal dialog once it knows disables the waiting dialog, and Mono does not close a
+                // disabled form.
                 CloseWaitingDialog();
+                ProxyConnectionChecked(this, succeeded);
             }
         }
 
@@ -656,7 +658,8 @@ namespace Lanbevel.Communication.CommunicationCCT
 
             SftpSettings = settings.SftpSettings;
 
-            // configure log4net
+            // configure log4net (its configuration names the log file in the local data folder)
+            log4net.GlobalContext.Properties["ApplicationLocalAppDataPath"] = ApplicationEnvironment.ApplicationLocalAppDataPath;
             log4net.Config.XmlConfigurator.ConfigureAndWatch( new FileInfo( Path.Combine( System.IO.Path.GetDirectoryName( System.Reflection.Assembly.GetCallingAssembly().Location ), "log4netCommunicationCCT.config" ) ) );
 
             // change log file path of RollingFileAppender

@@ -1,6 +1,8 @@
 // Stand-in for the intercom server device ComLog monitors (see IntercomServerDevice). Start:
-//   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge]
-// --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat.
+//   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge] [--cct FILE]
+//       [--station CALLNR[:IMPEDANCE:GROUNDFAULT]]...
+// --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat; --cct
+// gives the server the NV records and control desks of a CCT project file; --station adds a station.
 using System;
 using System.Threading;
 
@@ -29,6 +31,12 @@ namespace IntercomServerStandIn
                         break;
                     case "--challenge":
                         device.Challenge = true;
+                        break;
+                    case "--cct":
+                        device.LoadCct(args[++i]);
+                        break;
+                    case "--station":
+                        device.AddStation(args[++i]);
                         break;
                 }
             }

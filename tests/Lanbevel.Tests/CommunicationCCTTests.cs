@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -8,6 +9,7 @@ using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.Configuration;
 using Lanbevel.Communication.Configuration.Editor;
 using Lanbevel.Utils.Misc;
+using Lanbevel.Utils.UI.Forms;
 using Xunit;
 
 namespace Lanbevel.Tests
@@ -85,7 +87,13 @@ namespace Lanbevel.Tests
         {
             Assert.False(cct.MHFDonglePresent);
             bool? reachable = null;
-            ProxyConnectionCheckedHandler checkedHandler = (sender, succeeded) => reachable = reachable ?? succeeded;
+            bool waitingDialogOpen = false;
+            // the host may open its next (modal) dialog as soon as it hears the result
+            ProxyConnectionCheckedHandler checkedHandler = (sender, succeeded) =>
+            {
+                waitingDialogOpen |= Application.OpenForms.OfType<WaitingDialog>().Any(f => f.Visible);
+                reachable = reachable ?? succeeded;
+            };
             cct.ProxyConnectionChecked += checkedHandler;
             try
             {
@@ -101,6 +109,41 @@ namespace Lanbevel.Tests
                 cct.ProxyConnectionChecked -= checkedHandler;
             }
             Assert.False(reachable);
+            Assert.False(waitingDialogOpen, "the waiting dialog was still open when the result came");
+        }
+
+        /// <summary>
+        /// The shipped log configuration writes into the folder InitCommunication hands to log4net (the
+        /// local data folder), nothing beside the program.
+        /// </summary>
+        [Fact]
+        public void LogIsWrittenInTheDataFolderOnly()
+        {
+            Assert.Equal(ApplicationEnvironment.ApplicationLocalAppDataPath, log4net.GlobalContext.Properties["ApplicationLocalAppDataPath"]);
+            string config = Path.Combine(Path.GetDirectoryName(typeof(CommunicationCCT).Assembly.Location), "log4netCommunicationCCT.config");
+            string besideProgram = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log-file-Communication.txt");
+            string folder = Path.Combine(Path.GetTempPath(), "log-" + Guid.NewGuid().ToString("N"));
+            File.Delete(besideProgram);
+            // a repository of its own on a folder of its own: the library's log keeps its file open
+            log4net.GlobalContext.Properties["ApplicationLocalAppDataPath"] = folder;
+            try
+            {
+                var repository = log4net.LogManager.CreateRepository(Path.GetFileName(folder));
+                log4net.Config.XmlConfigurator.Configure(repository, new FileInfo(config));
+                log4net.LogManager.GetLogger(repository.Name, "test").Error("logged");
+                repository.Shutdown();
+
+                Assert.False(File.Exists(besideProgram));
+                Assert.Contains("logged", File.ReadAllText(Path.Combine(folder, "log-file-Communication.txt")));
+            }
+            finally
+            {
+                log4net.GlobalContext.Properties["ApplicationLocalAppDataPath"] = ApplicationEnvironment.ApplicationLocalAppDataPath;
+                if (Directory.Exists(folder))
+                {
+                    Directory.Delete(folder, true);
+                }
+            }
         }
     }
 }

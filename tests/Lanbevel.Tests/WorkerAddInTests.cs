@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using IntercomServerStandIn;
+using Lanbevel.Communication.CellSensing;
 using Lanbevel.Communication.CommunicationCCT;
 using Xunit;
 
@@ -104,6 +105,108 @@ namespace Lanbevel.Tests
                 });
                 Assert.Equal(install, device.InstalledHandsets.Contains(0x21));
             }
+        }
+
+        /// <summary>Init sends ClearConfig to the desk of the call number typed in: the desk clears its lines and resets itself.</summary>
+        [Fact]
+        public void ControlDeskInitClearsTheConfigurationOfTheTypedDesk()
+        {
+            var desk = new ControlDesk { KeyConfigCount = 1, ConfigCount = 1 };
+            desk.KeyConfig[0] = "0102";
+            desk.Config[0] = "0304";
+            device.ControlDesks.Clear();
+            device.ControlDesks[0x1234] = desk;
+
+            Drive<XtraFormControlDeskInit>(cct.ControlDeskInit.Execute, form =>
+            {
+                Field<TextEdit>(form, "txtCallNr").Text = "1234";
+                Field<SimpleButton>(form, "bttnInit").PerformClick();
+                form.Close();
+            });
+
+            Assert.Empty(desk.KeyConfig);
+            Assert.Empty(desk.Config);
+            Assert.Equal(0, desk.ConfigCount);
+            Assert.Equal(1, desk.Resets);
+        }
+
+        /// <summary>The loudness reaches the server; a transparent command's data come back from the station with its call number and command.</summary>
+        [Fact]
+        public void SimpleMessagesSetTheLoudnessAndSendTransparentStationMessages()
+        {
+            device.Stations.Clear();
+            device.AddStation("1234");
+            ISimpleMessages simple = cct.SimpleMessages;
+
+            Assert.True(simple.SetISLoudness(true));
+            Assert.True(device.Loudness);
+            Assert.True(simple.SetISLoudness(false));
+            Assert.False(device.Loudness);
+
+            Assert.Equal("1234300102", simple.SendTransparentStationMsg(0x1234, 0x30, "0102"));
+            Assert.Equal("1234300102", simple.SendTransparentStationMsg(0x1234, 0x30, ""));
+        }
+
+        /// <summary>The measurement polls the station until its values are valid.</summary>
+        [Fact]
+        public void SimpleMessagesMeasureImpedanceAndGroundFaultResistanceOfTheStation()
+        {
+            device.Stations.Clear();
+            device.AddStation("1234:45:120");
+            ISimpleMessages simple = cct.SimpleMessages;
+
+            simple.StartImpedanceMeasure(0x1234);
+            for (DateTime end = DateTime.Now.AddSeconds(15); simple.GetMeasureImpedance(0x1234) == 0 && simple.GetMeasureState(0x1234) != -1 && DateTime.Now < end;)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+
+            Assert.Equal(0, simple.GetMeasureState(0x1234));
+            Assert.Equal(45, simple.GetMeasureImpedance(0x1234));
+            Assert.Equal(120, simple.GetMeasureGroundFaultResistance(0x1234));
+        }
+
+        /// <summary>Init gives the server its new number and clears its IP address unless it is to be kept.</summary>
+        [Fact]
+        public void ISInitializeGivesTheServerItsNewNumber()
+        {
+            try
+            {
+                Drive<XtraFormISInitialize>(cct.ISInitialize.Execute, form =>
+                {
+                    Field<TextEdit>(form, "txtISNr").Text = "3";
+                    Field<TextEdit>(form, "txtNewISNr").Text = "5";
+                    Field<SimpleButton>(form, "bttnInit").PerformClick();
+                    form.Close();
+                });
+
+                Assert.Equal(5, device.Number);
+                Assert.False(device.KeepsIPAddress);
+            }
+            finally
+            {
+                device.Number = 3;
+                device.KeepsIPAddress = true;
+            }
+        }
+
+        /// <summary>No control of the cell sensing dialog's button groups covers another.</summary>
+        [Fact]
+        public void CellSensingShowsEveryButtonOfItsGroups()
+        {
+            Control[] overlapping = null;
+            Drive<XtraFormCellSensing>(cct.CellSensing.Execute, form =>
+            {
+                overlapping = (from name in new[] { "groupNetwork", "groupDownload" }
+                               let controls = Field<Control>(form, name).Controls.Cast<Control>()
+                               from a in controls
+                               from b in controls
+                               where a != b && a.Bounds.IntersectsWith(b.Bounds)
+                               select a).ToArray();
+                form.Close();
+            });
+
+            Assert.Empty(overlapping.Select(c => c.Name));
         }
     }
 }

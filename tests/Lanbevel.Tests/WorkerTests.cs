@@ -4,8 +4,10 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using DevExpress.XtraGrid.Views.Grid;
 using IntercomServerStandIn;
 using Lanbevel.Communication.CommunicationCCT;
+using Lanbevel.Utils.Misc;
 using Xunit;
 
 namespace Lanbevel.Tests
@@ -83,20 +85,33 @@ namespace Lanbevel.Tests
     {
         public WorkerTests(CommunicationCCTFixture fixture) : base(fixture) { }
 
-        /// <summary>Receive: the record the server holds ends up in the .cct file the dialog saves on closing.</summary>
+        /// <summary>
+        /// Receive: the record the server holds (from the server's own project file) ends up in the .cct
+        /// file the dialog saves on closing; the dialog's server list shows its columns.
+        /// </summary>
         [Fact]
         public void ReceiveWorkerWritesTheServersRecordsIntoTheCctFile()
         {
             device.NVRecords.Clear();
-            device.NVRecords["4711"] = new byte[] { 0x08, 0x11, 0x03, 0, 0x12, 0x34 };
+            string serverFile = Path.Combine(dir, "server.cct");
+            File.WriteAllLines(serverFile, new[] { "VERS=6.30", "TEXT=BLOCK 01", "DATA=4711 0811 0300 1234/" });
+            device.LoadCct(serverFile);
             // the project file the user picks: a block with the server's CPU card line
             string path = Path.Combine(dir, "project.cct");
             File.WriteAllLines(path, new[] { "VERS=6.30", "TEXT=Test project", "TEXT=BLOCK 01", "DATA=8000 0810 0000 1234/",
                 "DATA=0E00 0810 0300 0000 0000 5203 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 1234 0005 0000 0000 0000 0000 0100/" });
             bool clicked = false;
+            string[] columns = null;
+            // the layout the dialog saved on closing last time would decide the columns
+            File.Delete(Path.Combine(ApplicationEnvironment.ApplicationLocalAppDataPath, "GUICfgSendReceiveISReceive.xml"));
 
             Drive(() => cct.ISReceive.Execute(path), form =>
             {
+                if (columns == null && form is XtraFormISBase)
+                {
+                    columns = typeof(XtraFormISBase).GetField("gridViewISs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form)
+                        is GridView view ? view.VisibleColumns.Select(c => c.FieldName).ToArray() : null;
+                }
                 if (form is XtraFormPasswordRequest)
                 {
                     Field<Control>(form, "txtPassword").Text = "016377";
@@ -112,6 +127,7 @@ namespace Lanbevel.Tests
                 return !Working(form) && ((XtraFormISBase)form).SaveStorage;
             });
 
+            Assert.Contains("ISNr", columns);
             Assert.True(cct.ISReceive.ApplicationLoadFile);
             Assert.Contains("4711 0811 0300 1234", File.ReadAllText(path));
         }
