@@ -43,6 +43,7 @@ namespace IntercomServerStandIn
                 desk.KeyConfigCount = (ushort)desk.KeyConfig.Count;
                 desk.ConfigCount = (ushort)desk.Config.Count;
             }
+            Console.WriteLine(NVRecords.Count + " NV records, " + ControlDesks.Count + " control desks of server " + Number + " from " + path);
         }
 
         private ControlDesk GetControlDesk(ushort callNr)

@@ -54,11 +54,13 @@ namespace IntercomServerStandIn
                         desk.Config.Clear();
                         desk.KeyConfigCount = desk.ConfigCount = desk.Checksum = 0;
                         desk.Resets++;
+                        Console.WriteLine("control desk " + cn + ": configuration cleared, desk reset");
                     }
                     else if (rest.StartsWith("05"))
                     {
                         desk.KeyConfigCount = desk.ConfigCount = desk.Checksum = 0;
                         desk.DownloadCounter = 0;
+                        Console.WriteLine("control desk " + cn + ": flash directory reset");
                     }
                     break;
                 case "04":

@@ -76,6 +76,7 @@ namespace IntercomServerStandIn
             {
                 data = string.Empty;
             }
+            Console.WriteLine("station " + m.Groups["cn"].Value + " command " + m.Groups["cm"].Value + ": " + data);
             yield return Answer(m, "90", m.Groups["cn"].Value + m.Groups["cm"].Value + data);
         }
 
@@ -86,6 +87,7 @@ namespace IntercomServerStandIn
             if (ForMe(m))
             {
                 Loudness = m.Groups["ln"].Value == "01";
+                Console.WriteLine("loudness " + (Loudness ? "on" : "off"));
             }
             return null;
         }
@@ -98,6 +100,7 @@ namespace IntercomServerStandIn
             {
                 Number = Convert.ToByte(m.Groups["in"].Value, 16);
                 KeepsIPAddress = m.Groups["data"].Value == "FFFFFFFF";
+                Console.WriteLine("initialized to number " + Number + (KeepsIPAddress ? ", IP address kept" : ", IP address cleared"));
                 RestartNow();
             }
             return null;
