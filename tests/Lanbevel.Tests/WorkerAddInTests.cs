@@ -62,6 +62,42 @@ namespace Lanbevel.Tests
             Assert.True(acted && DateTime.Now <= end, "the dialog did not finish in time");
         }
 
+        /// <summary>
+        /// Waits (20 s at most) until the hub's link to the stand-in is back after the previous
+        /// worker's disconnect; a worker then connects by itself and keeps the link.
+        /// </summary>
+        private void WaitForLink()
+        {
+            for (DateTime until = DateTime.Now.AddSeconds(20); !cct.SilentConnect() && DateTime.Now < until;)
+            {
+                System.Threading.Thread.Sleep(500);
+            }
+        }
+
+        /// <summary>Runs a call that shows no dialog of its own; after 30 s an open message box is closed and the test fails.</summary>
+        private static void Bounded(Action call)
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (sender, e) =>
+            {
+                if (DateTime.Now > end)
+                {
+                    Application.OpenForms.Cast<Form>().LastOrDefault()?.Close();
+                }
+            };
+            timer.Start();
+            try
+            {
+                call();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+            Assert.True(DateTime.Now <= end, "the call did not finish in time");
+        }
+
         private static T Field<T>(object form, string name) =>
             (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 
@@ -117,6 +153,7 @@ namespace Lanbevel.Tests
             device.ControlDesks.Clear();
             device.ControlDesks[0x1234] = desk;
 
+            WaitForLink();
             Drive<XtraFormControlDeskInit>(cct.ControlDeskInit.Execute, form =>
             {
                 Field<TextEdit>(form, "txtCallNr").Text = "1234";
@@ -137,17 +174,25 @@ namespace Lanbevel.Tests
             device.Stations.Clear();
             device.AddStation("1234");
             ISimpleMessages simple = cct.SimpleMessages;
+            bool on = false, off = true;
+            string written = null, read = null;
 
-            Assert.True(simple.SetISLoudness(true));
-            Assert.True(device.Loudness);
-            Assert.True(simple.SetISLoudness(false));
-            Assert.False(device.Loudness);
+            WaitForLink();
+            Bounded(() =>
+            {
+                on = simple.SetISLoudness(true) && device.Loudness;
+                off = simple.SetISLoudness(false) && device.Loudness;
+                written = simple.SendTransparentStationMsg(0x1234, 0x30, "0102");
+                read = simple.SendTransparentStationMsg(0x1234, 0x30, "");
+            });
 
-            Assert.Equal("1234300102", simple.SendTransparentStationMsg(0x1234, 0x30, "0102"));
-            Assert.Equal("1234300102", simple.SendTransparentStationMsg(0x1234, 0x30, ""));
+            Assert.True(on);
+            Assert.False(off);
+            Assert.Equal("1234300102", written);
+            Assert.Equal("1234300102", read);
         }
 
-        /// <summary>The measurement polls the station until its values are valid.</summary>
+        /// <summary>The measurement polls the station until its values are valid, then the worker disconnects.</summary>
         [Fact]
         public void SimpleMessagesMeasureImpedanceAndGroundFaultResistanceOfTheStation()
         {
@@ -155,7 +200,8 @@ namespace Lanbevel.Tests
             device.AddStation("1234:45:120");
             ISimpleMessages simple = cct.SimpleMessages;
 
-            simple.StartImpedanceMeasure(0x1234);
+            WaitForLink();
+            Bounded(() => simple.StartImpedanceMeasure(0x1234));
             for (DateTime end = DateTime.Now.AddSeconds(15); simple.GetMeasureImpedance(0x1234) == 0 && simple.GetMeasureState(0x1234) != -1 && DateTime.Now < end;)
             {
                 System.Threading.Thread.Sleep(100);
@@ -164,6 +210,13 @@ namespace Lanbevel.Tests
             Assert.Equal(0, simple.GetMeasureState(0x1234));
             Assert.Equal(45, simple.GetMeasureImpedance(0x1234));
             Assert.Equal(120, simple.GetMeasureGroundFaultResistance(0x1234));
+            // the worker's timer disconnects once the measurement has ended
+            var timerDisconnect = (System.Timers.Timer)simple.GetType().GetField("timerDisconnect", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(simple);
+            for (DateTime end = DateTime.Now.AddSeconds(5); timerDisconnect.Enabled && DateTime.Now < end;)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.False(timerDisconnect.Enabled);
         }
 
         /// <summary>Init gives the server its new number and clears its IP address unless it is to be kept.</summary>
@@ -172,6 +225,7 @@ namespace Lanbevel.Tests
         {
             try
             {
+                WaitForLink();
                 Drive<XtraFormISInitialize>(cct.ISInitialize.Execute, form =>
                 {
                     Field<TextEdit>(form, "txtISNr").Text = "3";
@@ -195,6 +249,7 @@ namespace Lanbevel.Tests
         public void CellSensingShowsEveryButtonOfItsGroups()
         {
             Control[] overlapping = null;
+            WaitForLink();
             Drive<XtraFormCellSensing>(cct.CellSensing.Execute, form =>
             {
                 overlapping = (from name in new[] { "groupNetwork", "groupDownload" }
