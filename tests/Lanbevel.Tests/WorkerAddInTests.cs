@@ -1,11 +1,14 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
+using DevExpress.XtraGrid.Views.Grid;
 using IntercomServerStandIn;
 using Lanbevel.Communication.CellSensing;
 using Lanbevel.Communication.CommunicationCCT;
+using Lanbevel.Utils.Misc;
 using Xunit;
 
 namespace Lanbevel.Tests
@@ -244,14 +247,18 @@ namespace Lanbevel.Tests
             }
         }
 
-        /// <summary>No control of the cell sensing dialog's button groups covers another.</summary>
+        /// <summary>The cell sensing dialog shows the columns of its server list, and no control of its button groups covers another.</summary>
         [Fact]
-        public void CellSensingShowsEveryButtonOfItsGroups()
+        public void CellSensingShowsItsServerColumnsAndEveryButtonOfItsGroups()
         {
+            // the layout the dialog saved on closing last time would decide the columns
+            File.Delete(Path.Combine(ApplicationEnvironment.ApplicationLocalAppDataPath, "GUICfgCellSensingISs.xml"));
+            string[] columns = null;
             Control[] overlapping = null;
             WaitForLink();
             Drive<XtraFormCellSensing>(cct.CellSensing.Execute, form =>
             {
+                columns = Field<GridView>(form, "gridViewISs").VisibleColumns.Select(c => c.FieldName).ToArray();
                 overlapping = (from name in new[] { "groupNetwork", "groupDownload" }
                                let controls = Field<Control>(form, name).Controls.Cast<Control>()
                                from a in controls
@@ -261,6 +268,7 @@ namespace Lanbevel.Tests
                 form.Close();
             });
 
+            Assert.Equal(new[] { "StateText", "ISNr", "Name", "Version" }, columns);
             Assert.Empty(overlapping.Select(c => c.Name));
         }
     }
