@@ -210,12 +210,14 @@ namespace Lanbevel.Communication.CommunicationCCT
             // 
             this.lblISNr.Location = new System.Drawing.Point(12, 15);
             this.lblISNr.Name = "lblISNr";
+            this.lblISNr.TabIndex = 0;
             this.lblISNr.Size = new System.Drawing.Size(130, 16);
             // 
             // txtISNr
             // 
             this.txtISNr.Location = new System.Drawing.Point(148, 12);
             this.txtISNr.Name = "txtISNr";
+            this.txtISNr.TabIndex = 1;
             this.txtISNr.Properties.MaxLength = 3;
             this.txtISNr.Size = new System.Drawing.Size(160, 20);
             // 
@@ -223,12 +225,14 @@ namespace Lanbevel.Communication.CommunicationCCT
             // 
             this.lblNewISNr.Location = new System.Drawing.Point(12, 43);
             this.lblNewISNr.Name = "lblNewISNr";
+            this.lblNewISNr.TabIndex = 2;
             this.lblNewISNr.Size = new System.Drawing.Size(130, 16);
             // 
             // txtNewISNr
             // 
             this.txtNewISNr.Location = new System.Drawing.Point(148, 40);
             this.txtNewISNr.Name = "txtNewISNr";
+            this.txtNewISNr.TabIndex = 3;
             this.txtNewISNr.Properties.MaxLength = 3;
             this.txtNewISNr.Size = new System.Drawing.Size(160, 20);
             // 
@@ -236,12 +240,14 @@ namespace Lanbevel.Communication.CommunicationCCT
             // 
             this.chkKeepIPAddress.Location = new System.Drawing.Point(12, 70);
             this.chkKeepIPAddress.Name = "chkKeepIPAddress";
+            this.chkKeepIPAddress.TabIndex = 4;
             this.chkKeepIPAddress.Size = new System.Drawing.Size(296, 20);
             // 
             // bttnInit
             // 
             this.bttnInit.Location = new System.Drawing.Point(152, 104);
             this.bttnInit.Name = "bttnInit";
+            this.bttnInit.TabIndex = 5;
             this.bttnInit.Size = new System.Drawing.Size(75, 26);
             this.bttnInit.Click += new System.EventHandler(this.bttnInit_Click);
             // 
@@ -250,6 +256,7 @@ namespace Lanbevel.Communication.CommunicationCCT
             this.bttnClose.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.bttnClose.Location = new System.Drawing.Point(233, 104);
             this.bttnClose.Name = "bttnClose";
+            this.bttnClose.TabIndex = 6;
             this.bttnClose.Size = new System.Drawing.Size(75, 26);
             // 
             // XtraFormISInitialize
