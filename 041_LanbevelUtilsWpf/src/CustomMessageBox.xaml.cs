@@ -12,7 +12,7 @@ namespace Lanbevel.Utils.Wpf
 	using System.Windows.Media.Imaging;
 	using System;
 
-	using MultiLang = MultiLanguage.MultiLang;
+	using MultiLang = Lanbevel.MultiLanguage.MultiLang;
 
 	/// <summary>
 	/// Interaction logic for CustomMessageBox.xaml

@@ -310,7 +310,7 @@ namespace Lanbevel.Utils.Wpf
                 {
                     // The tooltip text follows the current state: true gives the expanded text and
                     // false the collapsed text.
-                    return (bool)value? MultiLanguage.MultiLang.Text("Lanbevel_Utils_Wpf_DXGroupBoxEx_Expanded_ToolTip") : MultiLanguage.MultiLang.Text("Lanbevel_Utils_Wpf_DXGroupBoxEx_Collapsed_ToolTip");
+                    return (bool)value? Lanbevel.MultiLanguage.MultiLang.Text("Lanbevel_Utils_Wpf_DXGroupBoxEx_Expanded_ToolTip") : Lanbevel.MultiLanguage.MultiLang.Text("Lanbevel_Utils_Wpf_DXGroupBoxEx_Collapsed_ToolTip");
                 }
                 catch
                 {

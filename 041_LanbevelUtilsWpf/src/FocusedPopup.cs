@@ -31,7 +31,7 @@ namespace Lanbevel.Utils.Wpf
       this.balloon = new BalloonContentControl();
 
       // data context has to be set first in case a multilanguage parameter key binding uses binding source: DataContext
-      this.balloon.SetBinding( FrameworkElement.DataContextProperty, new MultiLangKeyBinding( PopupContentMultiLangKey )
+      this.balloon.SetBinding( FrameworkElement.DataContextProperty, new MultiLanguageBinding( PopupContentMultiLangKey )
       {
         MultiLangParameters = PopupContentMultiLangParameters,
       } );
@@ -88,7 +88,7 @@ namespace Lanbevel.Utils.Wpf
         // captured when the binding is created, not observed afterwards.
         BindingOperations.ClearBinding( b, FrameworkElement.DataContextProperty );
 
-        b.SetBinding( FrameworkElement.DataContextProperty, new MultiLangKeyBinding( fp.PopupContentMultiLangKey )
+        b.SetBinding( FrameworkElement.DataContextProperty, new MultiLanguageBinding( fp.PopupContentMultiLangKey )
         {
           MultiLangParameters = fp.PopupContentMultiLangParameters
         } );

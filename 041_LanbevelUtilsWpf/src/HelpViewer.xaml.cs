@@ -22,8 +22,6 @@ using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Printing;
 using DevExpress.XtraPrinting.Native;
 using JetBrains.Annotations;
-using NotNull = JetBrains.Annotations.NotNullAttribute;
-using CanBeNull = JetBrains.Annotations.CanBeNullAttribute;
 
 namespace Lanbevel.Utils.Wpf
 {

@@ -82,7 +82,7 @@ namespace Lanbevel.Utils.Wpf.ExtensionMethods
         /// FrameworkElement whose Name matches exactly and case-sensitively is returned. A null or
         /// empty name returns the first T found. Returns null when nothing matches.
         /// </summary>
-        public static T TryFindChild<T>(this DependencyObject current, string name) where T : DependencyObject
+        public static T TryFindChild<T>(this DependencyObject current, string name = null) where T : DependencyObject
         {
             if (null != current)
             {

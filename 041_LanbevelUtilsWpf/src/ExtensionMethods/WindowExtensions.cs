@@ -206,6 +206,14 @@ namespace Lanbevel.Utils.Wpf.ExtensionMethods
       }
 
       /// <summary>
+      /// Gets the window's position and size.
+      /// </summary>
+      /// <param name="window">The window.</param>
+      /// <returns>Left, top, width and height of the window.</returns>
+      public static Rect GetBounds(this Window window)
+         => new Rect(window.Left, window.Top, window.ActualWidth, window.ActualHeight);
+
+      /// <summary>
       /// Gets the screen bounds.
       /// </summary>
       /// <param name="window">The window. If null - will get bounds from primary screen.</param>
@@ -306,6 +314,19 @@ namespace Lanbevel.Utils.Wpf.ExtensionMethods
 
                win.Activate();
             });
+
+      /// <summary>
+      /// Moves and sizes the window to the given bounds.
+      /// </summary>
+      /// <param name="window">The window.</param>
+      /// <param name="bounds">Left, top, width and height.</param>
+      public static void SetBounds(this Window window, Rect bounds)
+      {
+         window.Left = bounds.Left;
+         window.Top = bounds.Top;
+         window.Width = bounds.Width;
+         window.Height = bounds.Height;
+      }
 
       /// <summary>
       /// Shows child window.
