@@ -614,7 +614,7 @@ namespace Lanbevel.Utils.Wpf
         {
             // A new XpsDocument is opened from HelpFile, read-only, every time the viewer loads.
             sender.DoAs((
-                            DocumentViewer dv) => dv.Document = new XpsDocument(HelpFile,
+                            System.Windows.Controls.DocumentViewer dv) => dv.Document = new XpsDocument(HelpFile,
                                                                                 FileAccess.Read,
                                                                                 CompressionOption.NotCompressed).GetFixedDocumentSequence());
         }

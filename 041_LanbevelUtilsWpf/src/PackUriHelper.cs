@@ -14,7 +14,7 @@ namespace Lanbevel.Utils.Wpf
       {
         // Creating an Application registers the pack URI scheme as a side effect, so this is
         // needed before parsing pack URIs outside a running WPF application.
-        Application.Current.Recover( () => new Application() );
+        System.Windows.Application.Current.Recover( () => new System.Windows.Application() );
       }
     }
   }

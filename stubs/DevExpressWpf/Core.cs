@@ -277,12 +277,12 @@ namespace DevExpress.Xpf.Core.Native
             return LogicalTreeHelper.GetParent(element);
         }
 
-        public static DependencyObject GetRootVisual(this DependencyObject element)
+        public static Visual GetRootVisual(this DependencyObject element)
         {
-            var root = element;
-            for (var parent = element; parent != null; parent = parent is Visual ? VisualTreeHelper.GetParent(parent) : null)
+            Visual root = element as Visual;
+            for (var parent = element; parent is Visual visual; parent = VisualTreeHelper.GetParent(visual))
             {
-                root = parent;
+                root = visual;
             }
             return root;
         }

@@ -10,12 +10,21 @@ namespace Lanbevel.Utils.Collections
     /// </summary>
     public class PriorityQueue<TPriority, TValue> : IDisposable
     {
-        private readonly SortedDictionary<TPriority, Queue<TValue>> queues =
-            new SortedDictionary<TPriority, Queue<TValue>>(Comparer<TPriority>.Create((a, b) => Comparer<TPriority>.Default.Compare(b, a)));
+        private readonly SortedDictionary<TPriority, Queue<TValue>> queues;
+
+        public PriorityQueue()
+        {
+            queues = new SortedDictionary<TPriority, Queue<TValue>>(Comparer<TPriority>.Create((a, b) => Descending ? Comparer<TPriority>.Default.Compare(b, a) : Comparer<TPriority>.Default.Compare(a, b)));
+        }
 
         private readonly object lockObject = new object();
 
         public AutoResetEvent EnqueNotifier { get; } = new AutoResetEvent(false);
+
+        /// <summary>
+        /// Higher priorities dequeue first (the default); set before the first Enqueue.
+        /// </summary>
+        public bool Descending { get; set; } = true;
 
         public int Count
         {
@@ -52,6 +61,12 @@ namespace Lanbevel.Utils.Collections
                         return queue.Dequeue();
                 return default(TValue);
             }
+        }
+
+        /// <summary>Waits until a value has been enqueued.</summary>
+        public bool WaitOne()
+        {
+            return EnqueNotifier.WaitOne();
         }
 
         public void Dispose()

@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Microsoft.Win32.SafeHandles;
 
@@ -20,6 +22,24 @@ namespace Lanbevel.Utils.ExtensionMethods
     public static class StringExtensions
     {
         private const uint FileShareRead = 0x00000001;
+
+        /// <summary>
+        /// The pack URI of a resource path (e.g. "Resources/Templates.xaml") in the calling assembly.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static Uri ToLocalUri(this string path)
+        {
+            return path.ToLocalUri(Assembly.GetCallingAssembly());
+        }
+
+        /// <summary>
+        /// The pack URI of a resource path in the given assembly:
+        /// pack://application:,,,/ASSEMBLY;component/PATH.
+        /// </summary>
+        public static Uri ToLocalUri(this string path, Assembly assembly)
+        {
+            return new Uri($"pack://application:,,,/{assembly.GetName().Name};component/{path.TrimStart('/')}", UriKind.Absolute);
+        }
 
         /// <summary>
         /// Opens the file at this path through CreateFile (Windows only); throws when it fails.

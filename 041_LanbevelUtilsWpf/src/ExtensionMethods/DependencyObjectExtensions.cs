@@ -7,6 +7,7 @@ using System.Windows.Media;
 using Lanbevel.Utils.ExtensionMethods;
 using DevExpress.Xpf.Core.Native;
 using log4net;
+using log4net.Util;
 
 namespace Lanbevel.Utils.Wpf.ExtensionMethods
 {
