@@ -1,5 +1,3 @@
-using Lanbevel.UserManagement.Logon;
-
 namespace Lanbevel.UserManagement.Client
 {
     /// <summary>

@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Lanbevel.UserManagement.Client;
-using Lanbevel.UserManagement.Client.Core;
 using Lanbevel.UserManagement.Contract;
 using Lanbevel.UserManagement.DAO;
-using Lanbevel.UserManagement.Logon;
-using Lanbevel.UserManagement.Logon.Logic;
 using Lanbevel.Utils;
 using Lanbevel.Utils.ExtensionMethods;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Lanbevel.UserManagement.Client.Core;
 using Lanbevel.UserManagement.DAO;
 using DevExpress.Xpo;
 

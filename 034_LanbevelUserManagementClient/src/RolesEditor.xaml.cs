@@ -18,18 +18,11 @@ using log4net;
 using Autofac;
 using Lanbevel.MultiLanguage;
 using Lanbevel.UserManagement.DAO;
-using Lanbevel.UserManagement.Interface;
 using DevExpress.Xpf.LayoutControl;
 using DevExpress.Xpf.NavBar;
 using Lanbevel.Utils.Application;
-using Lanbevel.Utils.Contract;
 using Lanbevel.Utils.ExtensionMethods;
-using Lanbevel.Utils.Wpf.Command;
-using Lanbevel.Utils.Wpf.Extensions;
 using Lanbevel.Utils.Wpf;
-using Lanbevel.Utils.Wpf.PresentationEvents;
-using Lanbevel.Utils.Wpf.ViewModel;
-using Lanbevel.Utils.Wpf.Window;
 using Lanbevel.Utils.Data.ExtensionMethods;
 
 namespace Lanbevel.UserManagement.Client

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Lanbevel.UserManagement.DAO;
-using Lanbevel.Utils.Data.Editor;
 using Lanbevel.Utils.Data.ExtensionMethods;
 using Lanbevel.Utils.ExtensionMethods;
 using DevExpress.Xpf.Grid;

@@ -11,9 +11,17 @@ using System.Windows.Media;
 
 namespace DevExpress.Xpf.Core
 {
-    /// <summary>A themed window: here a plain WPF window.</summary>
+    /// <summary>A themed window: here a plain WPF window; ShowIcon hides the icon of its title bar.</summary>
     public class DXWindow : Window
     {
+        public static readonly DependencyProperty ShowIconProperty =
+            DependencyProperty.Register(nameof(ShowIcon), typeof(bool), typeof(DXWindow), new PropertyMetadata(true));
+
+        public bool ShowIcon
+        {
+            get { return (bool)GetValue(ShowIconProperty); }
+            set { SetValue(ShowIconProperty, value); }
+        }
     }
 
     public static class DXMessageBox
@@ -88,6 +96,19 @@ namespace DevExpress.Xpf.Core
         {
             child.Arrange(new Rect(finalSize));
             return finalSize;
+        }
+    }
+
+    /// <summary>Shows that work is going on; with DeferedVisibility it appears only after a short delay.</summary>
+    public class WaitIndicator : ContentControl
+    {
+        public static readonly DependencyProperty DeferedVisibilityProperty =
+            DependencyProperty.Register(nameof(DeferedVisibility), typeof(bool), typeof(WaitIndicator), new PropertyMetadata(false));
+
+        public bool DeferedVisibility
+        {
+            get { return (bool)GetValue(DeferedVisibilityProperty); }
+            set { SetValue(DeferedVisibilityProperty, value); }
         }
     }
 

@@ -26,7 +26,7 @@ namespace Lanbevel.Utils.Wpf.DragDrop
         {
             var resources = new ResourceDictionary
             {
-                Source = new System.Uri("/Lanbevel.Utils.Wpf;component/Themes/Templates.xaml", System.UriKind.Relative)
+                Source = new System.Uri("/Lanbevel.Wpf;component/Themes/Templates.xaml", System.UriKind.Relative)
             };
 
             Template = (ControlTemplate)resources["dropMarkerControlTemplate"];

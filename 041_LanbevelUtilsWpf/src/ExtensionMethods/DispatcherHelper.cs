@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Threading;
 
-namespace Lanbevel.Utils.Wpf
+namespace Lanbevel.Utils.Wpf.ExtensionMethods
 {
     /// <summary>
     /// Lets pending layout and dispatcher work run before the caller goes on.
