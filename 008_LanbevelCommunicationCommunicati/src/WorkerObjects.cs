@@ -52,7 +52,10 @@ namespace Lanbevel.Communication.CommunicationCCT
                         if (assemblytype != null)
                         {
                             Logger.Info("Create instance from object: " + assemblytype.FullName);
-                            undefined = assembly.CreateInstance(assemblytype.FullName);
+                            // under Mono a class with a field of a library missing here (WPF's) is listed by
+                            // GetTypes but cannot be created: it counts as not loaded
+                            try { undefined = assembly.CreateInstance(assemblytype.FullName); }
+                            catch (TypeLoadException ex) { Logger.Warn("Cannot create " + assemblytype.FullName + " here: " + ex.Message); continue; }
                             // Stops after the first created instance; if no entry matches, null is
                             // returned.
                             break;
