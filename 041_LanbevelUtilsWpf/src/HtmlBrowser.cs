@@ -112,6 +112,7 @@ namespace Lanbevel.Utils.Wpf
 
         private void PerformScrollToEnd()
         {
+            scrollToEndCommand.Execute();
         }
     }
 }

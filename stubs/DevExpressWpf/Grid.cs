@@ -294,22 +294,34 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        /// <summary>Opens the editor of the focused cell unless a ShowingEditor handler cancels it.</summary>
-        public void ShowEditor()
+        /// <summary>The column whose cell the editor edits (the grid's first column).</summary>
+        public GridColumn FocusedColumn
         {
-            var args = new ShowingEditorEventArgs(DataControl?.CurrentItem, null);
-            ShowingEditor?.Invoke(this, args);
-            ActiveEditor = args.Cancel ? null : new TextEdit { EditValue = DataControl?.CurrentItem };
+            get { return (DataControl as GridControl)?.Columns.FirstOrDefault(); }
         }
 
-        /// <summary>Writes the active editor's value to the cell and closes it.</summary>
+        /// <summary>Opens an editor on the focused cell unless a ShowingEditor handler cancels it.</summary>
+        public void ShowEditor()
+        {
+            var args = new ShowingEditorEventArgs(DataControl?.CurrentItem, FocusedColumn);
+            ShowingEditor?.Invoke(this, args);
+            var grid = DataControl as GridControl;
+            ActiveEditor = args.Cancel ? null : new TextEdit { EditValue = grid?.GetCellValue(FocusedRowData.RowHandle.Value, FocusedColumn) };
+        }
+
+        /// <summary>Writes the active editor's value into the focused cell and closes the editor.</summary>
         public void PostEditor()
         {
-            if (ActiveEditor != null)
+            if (ActiveEditor == null)
             {
-                CellValueChanging?.Invoke(this, new CellValueChangedEventArgs(FocusedRowData.RowHandle.Value, null, ActiveEditor.EditValue, null));
-                ActiveEditor = null;
+                return;
             }
+            var grid = DataControl as GridControl;
+            var rowHandle = FocusedRowData.RowHandle.Value;
+            var oldValue = grid?.GetCellValue(rowHandle, FocusedColumn);
+            CellValueChanging?.Invoke(this, new CellValueChangedEventArgs(rowHandle, FocusedColumn, ActiveEditor.EditValue, oldValue));
+            grid?.SetCellValue(rowHandle, FocusedColumn, ActiveEditor.EditValue);
+            ActiveEditor = null;
         }
     }
 
@@ -481,7 +493,7 @@ namespace DevExpress.Xpf.Grid
         /// <summary>Sets a cell: an unbound one through CustomUnboundColumnData, a bound one on the row's property.</summary>
         public void SetCellValue(int rowHandle, GridColumn column, object value)
         {
-            if (rowHandle < 0 || rowHandle >= visibleListIndexes.Count)
+            if (rowHandle < 0 || rowHandle >= visibleListIndexes.Count || column == null)
             {
                 return;
             }
