@@ -1,5 +1,7 @@
 // Stand-in for DevExpress WPF editors (DevExpress.Xpf.Editors, not served): the edit settings that 041's
-// print preview declares. Plain settings objects.
+// print preview declares (plain settings objects); the editors 034 uses (TextEdit, PasswordBoxEdit,
+// ComboBoxEdit over their WPF controls, raising Validate when the value changes and keeping the error,
+// CheckEdit); the validation types and DXErrorProvider's ErrorType.
 using System.Windows;
 
 namespace DevExpress.Xpf.Editors.Settings
