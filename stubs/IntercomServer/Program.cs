@@ -1,7 +1,11 @@
 // Stand-in for the intercom server device ComLog monitors (see IntercomServerDevice). Start:
-//   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge] [--station CN:AA:TYPE:CARD]...
-// --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat.
-// --station adds a DSP station of this server (hex: call number, address, station type, card type).
+//   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge] [--cct FILE]
+//       [--station CALLNR[:IMPEDANCE:GROUNDFAULT]]...
+//       [--subscriber CN:AA:TYPE:CARD]...
+// --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat; --cct
+// gives the server the NV records and control desks of a CCT project file; --station adds a station.
+// --subscriber adds a DSP station of this server to its subscriber table (hex: call number, address,
+// station type, card type).
 using System;
 using System.Threading;
 
@@ -31,9 +35,15 @@ namespace IntercomServerStandIn
                     case "--challenge":
                         device.Challenge = true;
                         break;
+                    case "--cct":
+                        device.LoadCct(args[++i]);
+                        break;
                     case "--station":
-                        string[] station = args[++i].Split(':');
-                        device.AddSubscriber(Convert.ToUInt32(station[0], 16), Convert.ToByte(station[1], 16), Convert.ToByte(station[2], 16), Convert.ToByte(station[3], 16), true);
+                        device.AddStation(args[++i]);
+                        break;
+                    case "--subscriber":
+                        string[] subscriber = args[++i].Split(':');
+                        device.AddSubscriber(Convert.ToUInt32(subscriber[0], 16), Convert.ToByte(subscriber[1], 16), Convert.ToByte(subscriber[2], 16), Convert.ToByte(subscriber[3], 16), true);
                         break;
                 }
             }

@@ -308,8 +308,13 @@ namespace Lanbevel.Tests
 
             Assert.Equal(1, targets);
             Assert.True(ok);
-            Assert.Equal(6, equalizer.EqualizerSettings.GetValue(5, false));
-            Assert.True(equalizer.EqualizerSettings.IsEquOn(false));
+            IEqualizerSettings applied = equalizer.EqualizerSettings;
+            Assert.Equal(6, applied.GetValue(5, false));
+            Assert.True(applied.IsEquOn(false));
+            // the loudspeaker half of the settings, sent to the station's address at offset 10
+            var loudspeaker = new[] { applied.LSEquStatus, applied.LS62Hz, applied.LS125Hz, applied.LS250Hz, applied.LS500Hz,
+                applied.LS1KHz, applied.LS2KHz, applied.LS4KHz, applied.LS8KHz }.Select(v => (byte)v);
+            Assert.Equal(loudspeaker, device.Subscribers[0xFF15].Equalizer.Skip(10));
         }
     }
 }

@@ -2,9 +2,10 @@
 // the DSP equalizer's station lookup (065) (interface definitions in 019 MessageDefinitions\
 // SubscriberMsgs.xml and ISMsgs.xml): the online data of a call number (types 60/80: client info, audio
 // info), the desk, driver and DSP records (NV records, read and written through the NV record handlers),
-// the DSP values the device uses, the station identity, system messages, conversations, the test tone
-// and the volumes. The device keeps a table of its subscribers (call number -> server and address);
-// every answer is computed from that table and the records.
+// the DSP values the device uses, the station identity, system messages, conversations, the test tone,
+// the volumes and the equalizer settings (ComwinMsgs.xml: card equalizer 94/95 by call number, station
+// equalizer 96 by address). The device keeps a table of its subscribers (call number -> server and
+// address); every answer is computed from that table and the records.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,6 +41,9 @@ namespace IntercomServerStandIn
 
         /// <summary>The DSP values the device uses now (AVC volume, levels, mic gains internal, external, gooseneck); null until sent.</summary>
         public byte[] DspDevice { get; set; }
+
+        /// <summary>The equalizer settings as written, each part at its offset.</summary>
+        public byte[] Equalizer { get; set; } = new byte[0];
     }
 
     public partial class IntercomServerDevice
@@ -284,6 +288,44 @@ namespace IntercomServerStandIn
                 Volume(station, Convert.ToInt32(m.Groups["vc"].Value, 16) % VolumeCount, level);
             }
             return null;
+        }
+    
+        /// <summary>Card equalizer (94 all settings, 95 a part at its offset): 60 and a 4 digit or 80 and an 8 digit call number.</summary>
+        [IcxRequest("^(?<is>..)A8(?<src>..)9(?<tt>[45])(?:60(?<cn>.{4})|80(?<cn>.{8}))(?<of>..)?(?<eq>(..)*)$")]
+        private IEnumerable<string> CardEqualizer(Match m)
+        {
+            Subscriber station = ForMe(m) ? Station(m.Groups["cn"].Value) : null;
+            if (station != null)
+            {
+                string settings = m.Groups["tt"].Value == "4" ? m.Groups["of"].Value + m.Groups["eq"].Value : m.Groups["eq"].Value;
+                WriteEqualizer(station, m.Groups["tt"].Value == "4" ? "00" : m.Groups["of"].Value, settings);
+            }
+            return null;
+        }
+
+        /// <summary>Station equalizer (96): address, offset, a part of the settings.</summary>
+        [IcxRequest("^(?<is>..)A8(?<src>..)96(?<aa>..)(?<of>..)(?<eq>(..)*)$")]
+        private IEnumerable<string> StationEqualizer(Match m)
+        {
+            Subscriber station = ForMe(m) ? StationAt(Convert.ToByte(m.Groups["aa"].Value, 16)) : null;
+            if (station != null)
+            {
+                WriteEqualizer(station, m.Groups["of"].Value, m.Groups["eq"].Value);
+            }
+            return null;
+        }
+
+        private static void WriteEqualizer(Subscriber station, string offsetHex, string settingsHex)
+        {
+            int offset = Convert.ToInt32(offsetHex, 16);
+            byte[] settings = FromHex(settingsHex);
+            byte[] equalizer = station.Equalizer;
+            if (equalizer.Length < offset + settings.Length)
+            {
+                Array.Resize(ref equalizer, offset + settings.Length);
+            }
+            Array.Copy(settings, 0, equalizer, offset, settings.Length);
+            station.Equalizer = equalizer;
         }
     }
 }
