@@ -178,6 +178,7 @@ namespace IntercomServerStandIn
             if (station != null)
             {
                 station.DspDevice = FromHex(m.Groups["values"].Value);
+                Console.WriteLine("station " + station.CallNr.ToString("X") + " DSP values " + m.Groups["values"].Value);
             }
             return null;
         }
@@ -206,6 +207,7 @@ namespace IntercomServerStandIn
             {
                 byte[] data = FromHex(m.Groups["data"].Value);
                 Array.Copy(data, 0, station.Identity, Convert.ToInt32(m.Groups["of"].Value, 16), data.Length);
+                Console.WriteLine("station " + station.CallNr.ToString("X") + " identity " + ToHex(station.Identity));
             }
             return null;
         }
@@ -249,6 +251,7 @@ namespace IntercomServerStandIn
                 caller.Partner = called.CallNr;
                 called.Partner = caller.CallNr;
             }
+            Console.WriteLine("station " + caller.CallNr.ToString("X") + (called != null ? " in conversation with " + called.CallNr.ToString("X") : " ends its conversation"));
             return null;
         }
 
@@ -260,6 +263,7 @@ namespace IntercomServerStandIn
             if (station != null)
             {
                 station.TestTone = station.Partner != 0 && m.Groups["cc"].Value == "01";
+                Console.WriteLine("station " + station.CallNr.ToString("X") + " test tone " + (station.TestTone ? "on" : "off"));
             }
             return null;
         }
@@ -286,6 +290,7 @@ namespace IntercomServerStandIn
             {
                 int level = Math.Min(Convert.ToInt32(m.Groups["vl"].Value, 16), station.MaxVolume);
                 Volume(station, Convert.ToInt32(m.Groups["vc"].Value, 16) % VolumeCount, level);
+                Console.WriteLine("station " + station.CallNr.ToString("X") + " volume class " + m.Groups["vc"].Value + " level " + level);
             }
             return null;
         }
@@ -326,6 +331,7 @@ namespace IntercomServerStandIn
             }
             Array.Copy(settings, 0, equalizer, offset, settings.Length);
             station.Equalizer = equalizer;
+            Console.WriteLine("station " + station.CallNr.ToString("X") + " equalizer " + ToHex(equalizer));
         }
     }
 }
