@@ -206,6 +206,8 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		// The states the send, receive and password dialogs (026) set.
 		ReceivingStorageMarkedExecution, IsRestartingSt, NotFinished, LoggedIn, DeviceError, DeviceErrorTooOften,
 		ISTypeNotEqual, WaitForFilter, Execute, SourceFilesEqualTarget, ManagedRestart,
+		// The states the WAN dialog (026) sets.
+		TimesyncErr, RegionAvailable,
 
 		/// <summary>
 		/// Unknown state

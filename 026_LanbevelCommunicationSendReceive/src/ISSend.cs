@@ -98,7 +98,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 
 					ofDlgSettings.AddFilter("CCT", "CCT-Files");
 
-					if (!FileDialogs.OpenFileDialog(ofDlgSettings, ref fileName))
+					if (!FileDialogs.OpenFileDialog(ofDlgSettings, out fileName))
 					{
 						//fileNotFound
 						return false;

@@ -36,7 +36,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 			}
 			else
 			{
-				var masterInstance = assignedInstancesTable.GetMasterForIS(selectedInstance, SisInstanceAction.Remove);
+				var masterInstance = assignedInstancesTable.GetMasterForIS(selectedInstance, SisInstanceAction.ToRemove);
 
 				AssignedRows = new List<DataSetSisAssignment.AssignedInstancesRow>();
 

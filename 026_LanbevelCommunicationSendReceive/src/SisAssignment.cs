@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Lanbevel.Common;
 using Lanbevel.Common.DataTypes;
 using Lanbevel.Common.Defines;
+using Lanbevel.Communication.Common;
 using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.MessageLayer;
@@ -135,7 +136,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 					if (onlineIS != null && onlineIS.IsOnline)
 					{
 						ICPUObject cpuObject = MessageLayer.ISMessages.GetCPUObject(onlineIS.ISNr);
-						if (cpuObject != null && cpuObject.ISType == IntercomServerTypes.Sis)
+						if (cpuObject != null && cpuObject.ISType == (byte)IntercomServerTypes.Sis)
 						{
 							IComment isComment = MessageLayer.ISMessages.GetComment(onlineIS.ISNr);
 							// Guards against the same ISNr appearing twice in the online list,
@@ -256,7 +257,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 
 	internal class SisAssignmentData
 	{
-		public SisAssignmentData(IISNr isNr, string isName, IntercomServerTypes isType, string serialNr) : this(isNr, isName, isType, serialNr, SisInstanceAction.Add)
+		public SisAssignmentData(IISNr isNr, string isName, IntercomServerTypes isType, string serialNr) : this(isNr, isName, isType, serialNr, SisInstanceAction.ToAdd)
 		{
 
 		}

@@ -201,7 +201,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
       condition.ApplyToRow = true;
       gridViewISs.FormatConditions.Add(condition);
 
-      condition = new StyleFormatCondition(FormatConditionEnum.Equal, gridColState, null, StateText(CCT.State.Fail));
+      condition = new StyleFormatCondition(FormatConditionEnum.Equal, gridColState, null, StateText(CCT.State.Failure));
       condition.Appearance.BackColor = Color.Red;
       condition.ApplyToRow = true;
       gridViewISs.FormatConditions.Add(condition);
@@ -372,7 +372,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 
     private void SetFail(IISNr isNr)
     {
-      SetState(isNr, CCT.State.Fail);
+      SetState(isNr, CCT.State.Failure);
     }
 
     private void SetState(IISNr isNr, CCT.State state)
@@ -450,7 +450,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
       }
       // The reply to a communication error is decided by isWan.Reconnect on the UI thread, and its
       // result is returned to the message layer.
-      return isWan.Reconnect(isNr);
+      return (CommunicationErrorResponse)isWan.Reconnect(isNr);
     }
 
     private void isWanMsgs_OnISFailPassword(IISNr isNr, PasswordError error)

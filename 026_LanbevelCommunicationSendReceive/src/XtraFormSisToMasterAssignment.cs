@@ -290,7 +290,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 			{
 				return SafeInvokeHelper.Invoke<CommunicationErrorResponse>(this, MethodBase.GetCurrentMethod(), isNr);
 			}
-			return sisAssignment.Connect.Reconnect(isNr);
+			return (CommunicationErrorResponse)sisAssignment.Connect.Reconnect(isNr);
 		}
 
 		/// <summary>
@@ -370,7 +370,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 							// Only the first entry to remove is used to find the master, so every
 							// instance in instancesToRemove is expected to belong to the same
 							// master.
-							IISNr masterNumber = GetSisMasterISNr(instancesToRemove[0].ISNr, SisInstanceAction.Remove);
+							IISNr masterNumber = GetSisMasterISNr(instancesToRemove[0].ISNr, SisInstanceAction.ToRemove);
 
 							if (instancesToRemove.Any(sisAssignmentData => sisAssignmentData.ISNr.Number.Equals(masterNumber.Number)))
 							{
@@ -962,7 +962,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 					}
 					switch (e.Action)
 					{
-						case SisInstanceAction.Add:
+						case SisInstanceAction.ToAdd:
 							dataSetSisAssignment.AssignedInstances.SetFailed(e.ISNr);
 							MarqueeProgressStop(true);
 							MarqueeProgressText(string.Empty);
@@ -982,7 +982,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 							}
 
 							break;
-						case SisInstanceAction.Remove:
+						case SisInstanceAction.ToRemove:
 							// A failed removal is marked in whichever table still holds the
 							// instance.
 							if (!dataSetSisAssignment.InstancesToDelete.SetFailed(e.ISNr))
@@ -1091,7 +1091,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 				// always assigned to a master.
 				if (masterRow.IsSisMaster == false)
 				{
-					masterRow = dataSetSisAssignment.AssignedInstances.GetMasterForIS(masterRow, SisInstanceAction.Add);
+					masterRow = dataSetSisAssignment.AssignedInstances.GetMasterForIS(masterRow, SisInstanceAction.ToAdd);
 				}
 				DevExpress.XtraTreeList.Nodes.TreeListNode masterNode = treeListSisMasters.FindNodeByKeyID(masterRow.Id);
 

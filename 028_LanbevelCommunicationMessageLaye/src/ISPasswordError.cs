@@ -21,6 +21,10 @@ namespace Lanbevel.Communication.MessageLayer
         ReadData,
         ParseData,
         EmptyPassword,
-        Convert
+        Convert,
+
+        // The errors the password dialog (026) tells apart.
+        IntercomServerDisconnectedTryLater,
+        IntercomServerDisconnectedTooOften
     }
 }
