@@ -4,7 +4,9 @@ namespace Lanbevel.Communication.MessageLayer
 {
     /// <summary>
     /// WAN region of an intercom server, read from the answer of WANMsgs.GetWANRegion:
-    /// byte 0 WAN IS number, byte 1 region number, byte 2 number of intercom servers in the region.
+    /// byte 0 WAN IS number, byte 1 region number, byte 2 number of intercom servers in the region,
+    /// bytes 3-4 the password (FFFF: not known), then the name (ASCII; without one the name is made up
+    /// of the numbers).
     /// </summary>
     public class WANRegion : IWANRegion
     {
@@ -15,7 +17,12 @@ namespace Lanbevel.Communication.MessageLayer
             ISNr = WanISNr;
             RegionNr = bytes.Length > 1 ? bytes[1] : (byte)0;
             NumberOfISs = bytes.Length > 2 ? bytes[2] : (byte)0;
-            Name = string.Format("WAN {0} / {1}", WanISNr.Number, RegionNr);
+            Password = bytes.Length > 4 ? (ushort)((bytes[3] << 8) | bytes[4]) : (ushort)0;
+            Name = bytes.Length > 5 ? System.Text.Encoding.ASCII.GetString(bytes, 5, bytes.Length - 5).TrimEnd('\0') : string.Empty;
+            if (Name.Length == 0)
+            {
+                Name = string.Format("WAN {0} / {1}", WanISNr.Number, RegionNr);
+            }
         }
 
         public IISNr ISNr { get; set; }

@@ -123,7 +123,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 				return datas;
 			}
 
-			/// <summary>The instances still free run on no master in the project.</summary>
+			/// <summary>The instances still free run on no master in the project (serial number in their CPU card line).</summary>
 			internal void UpdateStorage(StorageIntercomServers storageISs)
 			{
 				foreach (FreeInstancesRow row in this)
@@ -132,6 +132,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 					if (storageIS != null)
 					{
 						storageIS.SerialNr = row.SerialNr;
+						storageIS.UpdateCPUCardLine();
 					}
 				}
 			}
@@ -343,7 +344,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 				}
 			}
 
-			/// <summary>The project's SIS servers take the serial number of the master they were created on.</summary>
+			/// <summary>The project's SIS servers take the serial number of the master they were created on (in their CPU card line).</summary>
 			internal void UpdateStorage(StorageIntercomServers storageISs)
 			{
 				foreach (AssignedInstancesRow row in this.Where(r => !r.IsSisMaster && !r.HasChanges))
@@ -352,6 +353,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 					if (storageIS != null)
 					{
 						storageIS.SerialNr = row.SerialNr;
+						storageIS.UpdateCPUCardLine();
 					}
 				}
 			}

@@ -57,7 +57,7 @@ namespace IntercomServerStandIn
         public byte[] CpuObject()
         {
             var b = new byte[75];
-            b[3] = 1;                               // region
+            b[3] = RegionNr;
             b[8] = SoftwareSubVersion;
             b[9] = SoftwareVersion;
             b[30] = (byte)(SystemPassword >> 8);
@@ -65,6 +65,12 @@ namespace IntercomServerStandIn
             b[32] = 0x20;                           // NV RAM size
             b[33] = ServerType;
             b[34] = Number;                         // system address
+            for (int i = 0; i < 4; i++)
+            {
+                // serial number: four BCD bytes from 58 (WanHandlers.cs, SisHandlers.cs)
+                uint pair = SerialNr / (uint)Math.Pow(100, 3 - i) % 100;
+                b[58 + i] = (byte)((pair / 10 << 4) | pair % 10);
+            }
             return b;
         }
 
