@@ -1,5 +1,6 @@
 // Stand-in for the intercom server device ComLog monitors (see IntercomServerDevice). Start:
 //   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge]
+//     [--wan WANIS:REGION:SERVERS:PASSWORD[:NAME]]... [--sis SERIAL[:INSTANCES[:MOST]]]
 // --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat.
 using System;
 using System.Threading;
@@ -29,6 +30,12 @@ namespace IntercomServerStandIn
                         break;
                     case "--challenge":
                         device.Challenge = true;
+                        break;
+                    case "--wan":
+                        device.AddWanRegion(args[++i]);
+                        break;
+                    case "--sis":
+                        device.SetSisMaster(args[++i]);
                         break;
                 }
             }

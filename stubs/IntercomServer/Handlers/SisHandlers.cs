@@ -119,6 +119,7 @@ namespace IntercomServerStandIn
                 return SisPresuppositionsFail;
             }
             SisInstances.Add(isNr);
+            Console.WriteLine("SIS: instance {0:X2} created on master {1:X2}", isNr, Number);
             return 0;
         }
 
@@ -134,6 +135,7 @@ namespace IntercomServerStandIn
                 return SisHaveLicences;
             }
             SisInstances.Remove(isNr);
+            Console.WriteLine("SIS: instance {0:X2} removed from master {1:X2}", isNr, Number);
             return 0;
         }
 
@@ -173,6 +175,25 @@ namespace IntercomServerStandIn
                 SendEvent("4F", "0000" + "11" + "00" + callNr.Replace('F', '0') + state);
             }
             return null;
+        }
+
+        /// <summary>A SIS master from the command line: serial number (8 digits)[:instance,...[:most instances]] (hex numbers).</summary>
+        public void SetSisMaster(string spec)
+        {
+            string[] p = spec.Split(':');
+            ServerType = SisServerType;
+            SerialNr = uint.Parse(p[0]);
+            if (p.Length > 1)
+            {
+                foreach (string isNr in p[1].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    SisInstances.Add(Convert.ToByte(isNr, 16));
+                }
+            }
+            if (p.Length > 2)
+            {
+                SisMaxInstances = int.Parse(p[2]);
+            }
         }
 
         /// <summary>Forgets the SIS state (instances, limits, states, key subscribers, pending devices).</summary>

@@ -103,6 +103,10 @@ namespace IntercomServerStandIn
             else
             {
                 status = "A1";
+                if (Tunnel != region.WanISNr)
+                {
+                    Console.WriteLine("WAN: tunnel to region {0} (WAN IS {1:X2}) opened", region.RegionNr, region.WanISNr);
+                }
                 Tunnel = region.WanISNr;
                 TunnelsCreated++;
                 tunnelUntil = DateTime.Now.AddSeconds(Convert.ToByte(m.Groups["du"].Value, 16));
@@ -131,6 +135,10 @@ namespace IntercomServerStandIn
             }
             byte closed = Tunnel;
             Tunnel = 0;
+            if (closed != 0)
+            {
+                Console.WriteLine("WAN: tunnel to WAN IS {0:X2} closed", closed);
+            }
             yield return Answer(m, "73", closed.ToString("X2"));
         }
 
@@ -156,8 +164,23 @@ namespace IntercomServerStandIn
                 }
                 byte closed = Tunnel;
                 Tunnel = 0;
+                Console.WriteLine("WAN: tunnel to WAN IS {0:X2} ran out", closed);
                 SendEvent("75", closed.ToString("X2"));
             }
+        }
+
+        /// <summary>A region from the command line: WAN IS:region:number of servers:password (hex word):name (hex numbers).</summary>
+        public void AddWanRegion(string spec)
+        {
+            string[] p = spec.Split(':');
+            WanRegions.Add(new WanRegion
+            {
+                WanISNr = Convert.ToByte(p[0], 16),
+                RegionNr = Convert.ToByte(p[1], 16),
+                NumberOfISs = Convert.ToByte(p[2], 16),
+                Password = Convert.ToUInt16(p[3], 16),
+                Name = p.Length > 4 ? p[4] : string.Empty
+            });
         }
 
         /// <summary>Forgets the regions and closes the tunnel without telling.</summary>
