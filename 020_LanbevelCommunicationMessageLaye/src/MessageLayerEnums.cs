@@ -152,7 +152,7 @@ namespace Lanbevel.Communication.MessageLayer
         ProgFlashExtendedClient
     }
 
-    public enum SisSetupState : byte
+    public enum SisSetupState
     {
         Unknown = 0,
         ActivationWaiting,
@@ -165,7 +165,7 @@ namespace Lanbevel.Communication.MessageLayer
         Expiring3
     }
 
-    public enum SisSubscriberState : byte
+    public enum SisSubscriberState
     {
         Offline = 0
     }
