@@ -3,6 +3,7 @@
 //       [--station CALLNR[:IMPEDANCE:GROUNDFAULT]]...
 // --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat; --cct
 // gives the server the NV records and control desks of a CCT project file; --station adds a station.
+//       [--wan WANIS:REGION:SERVERS:PASSWORD[:NAME]]... [--sis SERIAL[:INSTANCES[:MOST]]]
 using System;
 using System.Threading;
 
@@ -37,6 +38,12 @@ namespace IntercomServerStandIn
                         break;
                     case "--station":
                         device.AddStation(args[++i]);
+                        break;
+                    case "--wan":
+                        device.AddWanRegion(args[++i]);
+                        break;
+                    case "--sis":
+                        device.SetSisMaster(args[++i]);
                         break;
                 }
             }
