@@ -1,6 +1,7 @@
 // Stand-in for the intercom server device ComLog monitors (see IntercomServerDevice). Start:
 //   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge] [--cct FILE]
 //       [--station CALLNR[:IMPEDANCE:GROUNDFAULT]]...
+//       [--wan WANIS:REGION:SERVERS:PASSWORD[:NAME]]... [--sis SERIAL[:INSTANCES[:MOST]]]
 //       [--subscriber CN:AA:TYPE:CARD]...
 // --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat; --cct
 // gives the server the NV records and control desks of a CCT project file; --station adds a station.
@@ -40,6 +41,12 @@ namespace IntercomServerStandIn
                         break;
                     case "--station":
                         device.AddStation(args[++i]);
+                        break;
+                    case "--wan":
+                        device.AddWanRegion(args[++i]);
+                        break;
+                    case "--sis":
+                        device.SetSisMaster(args[++i]);
                         break;
                     case "--subscriber":
                         string[] subscriber = args[++i].Split(':');
