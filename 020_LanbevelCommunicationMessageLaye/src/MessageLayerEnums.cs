@@ -152,7 +152,7 @@ namespace Lanbevel.Communication.MessageLayer
         ProgFlashExtendedClient
     }
 
-    public enum SisSetupState : byte
+    public enum SisSetupState
     {
         Unknown = 0,
         ActivationWaiting,
@@ -165,7 +165,7 @@ namespace Lanbevel.Communication.MessageLayer
         Expiring3
     }
 
-    public enum SisSubscriberState : byte
+    public enum SisSubscriberState
     {
         Offline = 0
     }
@@ -193,7 +193,14 @@ namespace Lanbevel.Communication.MessageLayer
 
     public enum RemoteStationDialMode : byte { }
 
-    public enum TestToneCommands : byte { }
+    /// <summary>
+    /// Command byte of SubscriberMsgs.ProcessTestTone.
+    /// </summary>
+    public enum TestToneCommands : byte
+    {
+        Off = 0x00,
+        On = 0x01
+    }
 
     public enum TonePlaybackPriority : byte { }
 }

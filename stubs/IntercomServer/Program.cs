@@ -1,6 +1,12 @@
 // Stand-in for the intercom server device ComLog monitors (see IntercomServerDevice). Start:
-//   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge]
-// --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat.
+//   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge] [--cct FILE]
+//       [--station CALLNR[:IMPEDANCE:GROUNDFAULT]]...
+//       [--wan WANIS:REGION:SERVERS:PASSWORD[:NAME]]... [--sis SERIAL[:INSTANCES[:MOST]]]
+//       [--subscriber CN:AA:TYPE:CARD]...
+// --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat; --cct
+// gives the server the NV records and control desks of a CCT project file; --station adds a station.
+// --subscriber adds a DSP station of this server to its subscriber table (hex: call number, address,
+// station type, card type).
 using System;
 using System.Threading;
 
@@ -29,6 +35,22 @@ namespace IntercomServerStandIn
                         break;
                     case "--challenge":
                         device.Challenge = true;
+                        break;
+                    case "--cct":
+                        device.LoadCct(args[++i]);
+                        break;
+                    case "--station":
+                        device.AddStation(args[++i]);
+                        break;
+                    case "--wan":
+                        device.AddWanRegion(args[++i]);
+                        break;
+                    case "--sis":
+                        device.SetSisMaster(args[++i]);
+                        break;
+                    case "--subscriber":
+                        string[] subscriber = args[++i].Split(':');
+                        device.AddSubscriber(Convert.ToUInt32(subscriber[0], 16), Convert.ToByte(subscriber[1], 16), Convert.ToByte(subscriber[2], 16), Convert.ToByte(subscriber[3], 16), true);
                         break;
                 }
             }

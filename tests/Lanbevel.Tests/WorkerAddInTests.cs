@@ -1,10 +1,14 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
+using DevExpress.XtraGrid.Views.Grid;
 using IntercomServerStandIn;
+using Lanbevel.Communication.CellSensing;
 using Lanbevel.Communication.CommunicationCCT;
+using Lanbevel.Utils.Misc;
 using Xunit;
 
 namespace Lanbevel.Tests
@@ -61,6 +65,42 @@ namespace Lanbevel.Tests
             Assert.True(acted && DateTime.Now <= end, "the dialog did not finish in time");
         }
 
+        /// <summary>
+        /// Waits (20 s at most) until the hub's link to the stand-in is back after the previous
+        /// worker's disconnect; a worker then connects by itself and keeps the link.
+        /// </summary>
+        private void WaitForLink()
+        {
+            for (DateTime until = DateTime.Now.AddSeconds(20); !cct.SilentConnect() && DateTime.Now < until;)
+            {
+                System.Threading.Thread.Sleep(500);
+            }
+        }
+
+        /// <summary>Runs a call that shows no dialog of its own; after 30 s an open message box is closed and the test fails.</summary>
+        private static void Bounded(Action call)
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (sender, e) =>
+            {
+                if (DateTime.Now > end)
+                {
+                    Application.OpenForms.Cast<Form>().LastOrDefault()?.Close();
+                }
+            };
+            timer.Start();
+            try
+            {
+                call();
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+            Assert.True(DateTime.Now <= end, "the call did not finish in time");
+        }
+
         private static T Field<T>(object form, string name) =>
             (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 
@@ -104,6 +144,132 @@ namespace Lanbevel.Tests
                 });
                 Assert.Equal(install, device.InstalledHandsets.Contains(0x21));
             }
+        }
+
+        /// <summary>Init sends ClearConfig to the desk of the call number typed in: the desk clears its lines and resets itself.</summary>
+        [Fact]
+        public void ControlDeskInitClearsTheConfigurationOfTheTypedDesk()
+        {
+            var desk = new ControlDesk { KeyConfigCount = 1, ConfigCount = 1 };
+            desk.KeyConfig[0] = "0102";
+            desk.Config[0] = "0304";
+            device.ControlDesks.Clear();
+            device.ControlDesks[0x1234] = desk;
+
+            WaitForLink();
+            Drive<XtraFormControlDeskInit>(cct.ControlDeskInit.Execute, form =>
+            {
+                Field<TextEdit>(form, "txtCallNr").Text = "1234";
+                Field<SimpleButton>(form, "bttnInit").PerformClick();
+                form.Close();
+            });
+
+            Assert.Empty(desk.KeyConfig);
+            Assert.Empty(desk.Config);
+            Assert.Equal(0, desk.ConfigCount);
+            Assert.Equal(1, desk.Resets);
+        }
+
+        /// <summary>The loudness reaches the server; a transparent command's data come back from the station with its call number and command.</summary>
+        [Fact]
+        public void SimpleMessagesSetTheLoudnessAndSendTransparentStationMessages()
+        {
+            device.Stations.Clear();
+            device.AddStation("1234");
+            ISimpleMessages simple = cct.SimpleMessages;
+            bool on = false, off = true;
+            string written = null, read = null;
+
+            WaitForLink();
+            Bounded(() =>
+            {
+                on = simple.SetISLoudness(true) && device.Loudness;
+                off = simple.SetISLoudness(false) && device.Loudness;
+                written = simple.SendTransparentStationMsg(0x1234, 0x30, "0102");
+                read = simple.SendTransparentStationMsg(0x1234, 0x30, "");
+            });
+
+            Assert.True(on);
+            Assert.False(off);
+            Assert.Equal("1234300102", written);
+            Assert.Equal("1234300102", read);
+        }
+
+        /// <summary>The measurement polls the station until its values are valid, then the worker disconnects.</summary>
+        [Fact]
+        public void SimpleMessagesMeasureImpedanceAndGroundFaultResistanceOfTheStation()
+        {
+            device.Stations.Clear();
+            device.AddStation("1234:45:120");
+            ISimpleMessages simple = cct.SimpleMessages;
+
+            WaitForLink();
+            Bounded(() => simple.StartImpedanceMeasure(0x1234));
+            for (DateTime end = DateTime.Now.AddSeconds(15); simple.GetMeasureImpedance(0x1234) == 0 && simple.GetMeasureState(0x1234) != -1 && DateTime.Now < end;)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+
+            Assert.Equal(0, simple.GetMeasureState(0x1234));
+            Assert.Equal(45, simple.GetMeasureImpedance(0x1234));
+            Assert.Equal(120, simple.GetMeasureGroundFaultResistance(0x1234));
+            // the worker's timer disconnects once the measurement has ended
+            var timerDisconnect = (System.Timers.Timer)simple.GetType().GetField("timerDisconnect", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(simple);
+            for (DateTime end = DateTime.Now.AddSeconds(5); timerDisconnect.Enabled && DateTime.Now < end;)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.False(timerDisconnect.Enabled);
+        }
+
+        /// <summary>Init gives the server its new number and clears its IP address unless it is to be kept.</summary>
+        [Fact]
+        public void ISInitializeGivesTheServerItsNewNumber()
+        {
+            try
+            {
+                WaitForLink();
+                Drive<XtraFormISInitialize>(cct.ISInitialize.Execute, form =>
+                {
+                    Field<TextEdit>(form, "txtISNr").Text = "3";
+                    Field<TextEdit>(form, "txtNewISNr").Text = "5";
+                    Field<SimpleButton>(form, "bttnInit").PerformClick();
+                    form.Close();
+                });
+
+                Assert.Equal(5, device.Number);
+                Assert.False(device.KeepsIPAddress);
+            }
+            finally
+            {
+                device.Number = 3;
+                device.KeepsIPAddress = true;
+            }
+        }
+
+        /// <summary>The cell sensing dialog shows the columns of its server list, and no control of its button groups covers another.</summary>
+        [Fact]
+        public void CellSensingShowsItsServerColumnsAndEveryButtonOfItsGroups()
+        {
+            // the layout the dialog saved on closing last time would decide the columns
+            File.Delete(Path.Combine(ApplicationEnvironment.ApplicationLocalAppDataPath, "GUICfgCellSensingISs.xml"));
+            string[] columns = null;
+            Control[] overlapping = null;
+            WaitForLink();
+            Drive<XtraFormCellSensing>(cct.CellSensing.Execute, form =>
+            {
+                columns = Field<GridView>(form, "gridViewISs").VisibleColumns.Select(c => c.FieldName).ToArray();
+                overlapping = (from name in new[] { "groupNetwork", "groupDownload" }
+                               let controls = Field<Control>(form, name).Controls.Cast<Control>()
+                               from a in controls
+                               from b in controls
+                               where a != b && a.Bounds.IntersectsWith(b.Bounds)
+                               select a).ToArray();
+                form.Close();
+            });
+
+            Assert.Equal(new[] { "StateText", "ISNr", "Name", "Version" }, columns);
+            Assert.Empty(overlapping.Select(c => c.Name));
         }
     }
 }

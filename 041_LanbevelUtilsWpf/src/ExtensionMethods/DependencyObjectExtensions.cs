@@ -7,6 +7,7 @@ using System.Windows.Media;
 using Lanbevel.Utils.ExtensionMethods;
 using DevExpress.Xpf.Core.Native;
 using log4net;
+using log4net.Util;
 
 namespace Lanbevel.Utils.Wpf.ExtensionMethods
 {
@@ -82,7 +83,7 @@ namespace Lanbevel.Utils.Wpf.ExtensionMethods
         /// FrameworkElement whose Name matches exactly and case-sensitively is returned. A null or
         /// empty name returns the first T found. Returns null when nothing matches.
         /// </summary>
-        public static T TryFindChild<T>(this DependencyObject current, string name) where T : DependencyObject
+        public static T TryFindChild<T>(this DependencyObject current, string name = null) where T : DependencyObject
         {
             if (null != current)
             {
