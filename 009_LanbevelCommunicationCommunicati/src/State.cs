@@ -215,6 +215,11 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		Error, BadPassword, Restarting, connected, stateDone, stateAwaitingRestart,
 		// The states the cell sensing dialog (057) sets.
 		Online, Checking, Retrieve, Wait, Working, Failed, Failed2, FailedPasswordRequest, PasswordIs, SurfaceSensingSuccessful,
+		// The states the firmware download dialog (014) sets; a row queued for download is a selected one.
+		Loaded = 160, LoadedAndOnline, Selected, Downloaded, Finished, ErrorSTAGE, Continue, WaitingRestartStartTimeSet,
+		WaitingForRestartStartCounterSet, InOffline, Excluded, Skipped, SentHeader, NoAccessToComputer, DownloadFinished, Timeout,
+		Password, NotUnlocked, NotSupported, NoRight, NoIS, NA, IsDownloaded, DownloadingBackup, DownloadVersion,
+		DownloadAfterRestart, DoNothing, DisVersion, Canceled, BackupDownloaded, AddDownloaded, QueuedForDownload = Selected,
 		Unknown = 99
 	}
 }

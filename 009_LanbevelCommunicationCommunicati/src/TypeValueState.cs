@@ -54,6 +54,9 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		// The categories the cell sensing dialog (057) adds.
 		Online,
 
-		Working
+		Working,
+
+		// The states the firmware download dialog (014) moves its overview entries between.
+		New, TypeStation, ValueStation
 	}
 }

@@ -34,6 +34,8 @@ namespace Lanbevel.Communication.CommunicationCCT {
 		/// </summary>
 		Erasing,
 		// The captions the send, receive and password dialogs (026) use.
-		Work, Received, Orders
+		Work, Received, Orders,
+		// The caption the firmware download dialog (014) uses.
+		Progress
 	}
 }

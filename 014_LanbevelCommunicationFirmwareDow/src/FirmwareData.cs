@@ -309,7 +309,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                     // A row that is not running is accepted only if some master data device type
                     // matches this package file. A row that matches nothing is not added and marks
                     // the result as canceled.
-                    if (dataRow.State != (int)Communication.CommunicationCCT.State.Running)
+                    if (dataRow.State != (int)Communication.CommunicationCCT.State.Working)
                     {
                         bool dataFound = false;
                         foreach (IMDDeviceRow mdDeviceRow in masterDataDevices)
@@ -318,7 +318,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                             {
                                 if (AddSelectedRow(dataRow))
                                 {
-                                    DataSetISFirmwareDL.UpdateVersion(dataRow, this, false, DownloadVersionSelect.showErrorIfProblem, false);
+                                    DataSetISFirmwareDL.UpdateVersion(dataRow, this, false, DownloadVersionSelect.Higher, false);
                                 }
                                 dataFound = true;
                                 break;
@@ -334,7 +334,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                         // A running row is added without the type check.
                         if (AddSelectedRow(dataRow))
                         {
-                            DataSetISFirmwareDL.UpdateVersion(dataRow, this, false, DownloadVersionSelect.showErrorIfProblem, false);
+                            DataSetISFirmwareDL.UpdateVersion(dataRow, this, false, DownloadVersionSelect.Higher, false);
                         }
                     }
                 }
@@ -379,11 +379,11 @@ namespace Lanbevel.Communication.FirmwareDownload
                     if (AddSelectedRow(dataRow))
                     {
                         DataSetISFirmwareDL.UpdateVersion((IDataRow)dataRow, this, false,
-                            DownloadVersionSelect.showErrorIfProblem, false);
+                            DownloadVersionSelect.Higher, false);
                     }
                     // In server mode every row is added, and any row that is not running still
                     // marks the result as canceled.
-                    if (dataRow.State != (int)Communication.CommunicationCCT.State.Running)
+                    if (dataRow.State != (int)Communication.CommunicationCCT.State.Working)
                     {
                         canceled = true;
                     }

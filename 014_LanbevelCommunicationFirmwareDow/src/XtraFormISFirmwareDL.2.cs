@@ -191,7 +191,7 @@ namespace Lanbevel.Communication.FirmwareDownload
       try
       {
         SetISProgress(isNr, 100);
-        SetState(isNr, State.ConfigHasChanged);
+        SetState(isNr, State.ManagedRestartConfigChanged);
       }
       catch (Exception ex)
       {
@@ -332,8 +332,8 @@ namespace Lanbevel.Communication.FirmwareDownload
 
     #region Text translations
     /// <summary>
-    /// The resource key is built from the enum name; for example, State.Prepared looks up
-    /// "CCT.States.Prepared". A value with no enum name turns into its number, so the key then ends
+    /// The resource key is built from the enum name; for example, State.PreparedForDownload looks up
+    /// "CCT.States.PreparedForDownload". A value with no enum name turns into its number, so the key then ends
     /// in digits.
     /// </summary>
     public string StateText(State state)
@@ -369,7 +369,7 @@ namespace Lanbevel.Communication.FirmwareDownload
     {
       switch (state)
       {
-        case State.Prepared: return false;
+        case State.PreparedForDownload: return false;
         case State.NoRight: return false;
         case State.NotSupported: return false;
         default: break;

@@ -153,7 +153,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 			if (row is IDeviceDataRow)
 			{
 				IDeviceDataRow stRow = (IDeviceDataRow)row;
-				DeviceTypes deviceType = DeviceTypes.CardType;
+				DeviceTypes deviceType = DeviceTypes.Cards;
 				bool subStation = false;
 
 				// Rows that are not cards count as stations, and only stations carry the
@@ -161,7 +161,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 				if (!stRow.IsCard)
 				{
 					subStation = stRow.SubDevice;
-					deviceType = DeviceTypes.StationType;
+					deviceType = DeviceTypes.Stations;
 				}
 
 
@@ -196,12 +196,12 @@ namespace Lanbevel.Communication.FirmwareDownload
 		private TypeValueState GetValueState(State state)
 		{
 			// States not listed below, such as Unknown, show as Ready.
-			TypeValueState t = TypeValueState.Ready;
+			TypeValueState t = TypeValueState.Ok;
 
 			switch (state)
 			{
 				case State.Error:
-					t = TypeValueState.Error;
+					t = TypeValueState.Failure;
 					break;
 				case State.Warning:
 					t = TypeValueState.Warning;
@@ -209,26 +209,26 @@ namespace Lanbevel.Communication.FirmwareDownload
 				case State.Failure:
 				case State.WrongPassword:
 				case State.ErrorSTAGE:
-				case State.FailInStorage:
+				case State.FailureGetData:
 					t = TypeValueState.Failure;
 					break;
 				case State.SentHeader:
 				case State.Finished:
-					t = TypeValueState.Ready;
+					t = TypeValueState.Ok;
 					break;
 				case State.InOffline:
 				case State.Restarting:
 				case State.DisVersion:
 				case State.Continue:
-					t = TypeValueState.Running;
+					t = TypeValueState.Work;
 					break;
 				case State.Skipped:
-				case State.NotResponded:
+				case State.NoAnswer:
 				case State.SafeMode:
-					t = TypeValueState.Ignored;
+					t = TypeValueState.Offline;
 					break;
 				case State.Password:
-					t = TypeValueState.Waiting;
+					t = TypeValueState.Prepared;
 					break;
 			}
 
@@ -263,7 +263,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 			// A Failure or FailInStorage never overwrites an ErrorSTAGE or WrongPassword already
 			// in the grid, so the more specific cause stays visible. The overview below is still
 			// updated in every case.
-			if (state == State.Failure || state == State.FailInStorage)
+			if (state == State.Failure || state == State.FailureGetData)
 			{
 				// MRSYS-15133
 				State isState = dsFirmware.IntercomServers.GetState(isNr);
@@ -292,7 +292,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 
 			// Same rule as the overload without a counter: a generic failure does not replace
 			// ErrorSTAGE or WrongPassword in the grid row.
-			if (state == State.Failure || state == State.FailInStorage)
+			if (state == State.Failure || state == State.FailureGetData)
 			{
 				// MRSYS-15133
 				State isState = dsFirmware.IntercomServers.GetState(isNr);
@@ -328,7 +328,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 			// otherwise as Failure. Progress is reset to 0 in both cases.
 			if (DialogState == DialogStates.GetData)
 			{
-				SetState(isNr, State.FailInStorage);
+				SetState(isNr, State.FailureGetData);
 			}
 			else
 			{
@@ -397,7 +397,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 			{
 				// Only card entries are handled here; stations and other device types in the set
 				// are ignored.
-				if (getVersion != null && getVersion.DeviceType == DeviceTypes.CardType)
+				if (getVersion != null && getVersion.DeviceType == DeviceTypes.Cards)
 				{
 					// A negative counter means no countdown, so the state text shows no seconds. A
 					// value of 0 or more is shown as seconds.
@@ -416,13 +416,13 @@ namespace Lanbevel.Communication.FirmwareDownload
 		protected void SetCardState(IISNr isNr, IAddress address, State state)
 		{
 			dsFirmware.Cards.SetState(isNr, address, state, StateText(state));
-			SetISOverview(DeviceTypes.CardType, isNr, address, state);
+			SetISOverview(DeviceTypes.Cards, isNr, address, state);
 		}
 
 		protected void SetCardState(IISNr isNr, IAddress address, State state, ushort counter)
 		{
 			dsFirmware.Cards.SetState(isNr, address, state, StateTextWithCounter(state, counter));
-			SetISOverview(DeviceTypes.CardType, isNr, address, state);
+			SetISOverview(DeviceTypes.Cards, isNr, address, state);
 		}
 
 		/// <summary>
@@ -457,7 +457,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 		{
 			DataSetISFirmwareDL.StationsRow row = dsFirmware.Stations.SetState(isNr, address, stationType, subStation, extendedClient, state, StateText(state));
 			// With no matching station row, extended type 0 is passed.
-			SetISOverview(DeviceTypes.StationType, isNr, address, state, stationType, subStation, row == null ? (byte)0 : (byte)row.ExStationType);
+			SetISOverview(DeviceTypes.Stations, isNr, address, state, stationType, subStation, row == null ? (byte)0 : (byte)row.ExStationType);
 		}
 
 		/// <summary>
@@ -526,16 +526,16 @@ namespace Lanbevel.Communication.FirmwareDownload
 			// unchanged.
 			switch (workingOn)
 			{
-				case DeviceTypes.CardType:
+				case DeviceTypes.Cards:
 					xtraTabLists.SelectedTabPage = xtraTabCards;
 					break;
-				case DeviceTypes.IntercomType:
+				case DeviceTypes.IntercomServers:
 					xtraTabLists.SelectedTabPage = xtraTabIntercomServers;
 					break;
-				case DeviceTypes.StationType:
+				case DeviceTypes.Stations:
 					xtraTabLists.SelectedTabPage = xtraTabStations;
 					break;
-				case DeviceTypes.RouterType:
+				case DeviceTypes.SisMasters:
 					xtraTabLists.SelectedTabPage = xtraTabSisMasters;
 					break;
 			}
@@ -545,7 +545,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 		private CommunicationErrorResponse OnCommunicationError(IISNr isNr)
 		{
 			// MRSYS-14341
-			return isFirmwareDL.Connect.Reconnect(isNr);
+			return (CommunicationErrorResponse)isFirmwareDL.Connect.Reconnect(isNr);
 		}
 
 		private void OnProgress(byte value)
@@ -740,11 +740,11 @@ namespace Lanbevel.Communication.FirmwareDownload
 				{
 					// Invalid password and failed action get their own states and error entries.
 					// Any other error is a plain failure.
-					case PasswordError.InvalidPassword:
+					case PasswordError.Wrong:
 						SetState(isNr, State.WrongPassword);
 						errorInfo.Add(isNr, StateText(State.WrongPassword));
 						break;
-					case PasswordError.ActionFailed:
+					case PasswordError.REQUEST_FAILED:
 						SetState(isNr, State.ErrorSTAGE);
 						errorInfo.Add(isNr, StateText(State.ErrorSTAGE));
 						break;
@@ -803,7 +803,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 
 				//nicht Abbruch oder Objekt nicht ansprechbar
 				if (dsFirmware.IntercomServers.GetState(isNr) != State.Failure &&
-					dsFirmware.IntercomServers.GetState(isNr) != State.FailInStorage)
+					dsFirmware.IntercomServers.GetState(isNr) != State.FailureGetData)
 				{
 					//Nicht übersprungen
 					if (dsFirmware.IntercomServers.GetState(isNr) != State.Skipped)
@@ -825,7 +825,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 
 							if (!IsISDownloadable((IntercomServerTypes)row.Type, (IntercomServerTypes)connectedISType, versionInfo))
 							{
-								SetState(isNr, State.NotResponded);
+								SetState(isNr, State.NoAnswer);
 							}
 							else if (safeMode > 1)
 							{

@@ -3,7 +3,7 @@ namespace Lanbevel.Communication.FirmwareDownload
     /// <summary>
     /// Intercom firmware download.
     /// </summary>
-    public partial class XtraFormISFirmwareDL : DevExpress.XtraEditors.XtraForm, Lanbevel.Communication.Common.UI.ITextTranslation
+    public partial class XtraFormISFirmwareDL : DevExpress.XtraEditors.XtraForm, ITextTranslation
     {
         private Lanbevel.Communication.MessageLayer.AuthorizationError IsFirmwareDLMsgs_OnAuthorizationFailed(Lanbevel.Communication.MessageLayer.ISftpSettings settings)
         {
@@ -40,7 +40,7 @@ namespace Lanbevel.Communication.FirmwareDownload
         {
             Lanbevel.Communication.Common.DataTypes.ISVersionInfo allowedMinimumVersion = new Lanbevel.Communication.Common.DataTypes.ISVersionInfo(1, 6, 0);
             // Check if software version of intercom server is lower then allowed minium version
-            return Lanbevel.Communication.Common.DataTypes.ISVersion.Compare(versionInfo, allowedMinimumVersion, Lanbevel.Communication.Common.DataTypes.VersionCheckOption.CheckOptionGreaterEqual);
+            return Lanbevel.Communication.Common.DataTypes.ISVersion.Compare(versionInfo, allowedMinimumVersion, Lanbevel.Communication.Common.DataTypes.VersionCheckOption.GreaterEqual);
         }
 
         /// <summary>
@@ -187,7 +187,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 
             // Whether a restart is still needed decides the row state: a card or station that
             // needs one stays WaitingForRestart until the restart handlers move it to Updated.
-            SetStationState(isNr, address, stationType, subStation, extendedClient, restartNeeded ? Lanbevel.Communication.CommunicationCCT.State.WaitingForRestart : Lanbevel.Communication.CommunicationCCT.State.Updated);
+            SetStationState(isNr, address, stationType, subStation, extendedClient, restartNeeded ? Lanbevel.Communication.CommunicationCCT.State.WaitForRestart : Lanbevel.Communication.CommunicationCCT.State.Updated);
             // "State of intercom server can only be set to "WaitForRestart" after successful firmware download.
             // So here set the state of intercom server to state "Updated"
             // Person should observe value of column "ISN Restart Status" for IS restart
@@ -267,7 +267,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                 Lanbevel.Utils.SafeInvokeHelper.Invoke(this, System.Reflection.MethodInfo.GetCurrentMethod(), new object[] { isNr, address, cardType, restartNeeded });
                 return;
             }
-            SetCardState(isNr, address, restartNeeded ? Lanbevel.Communication.CommunicationCCT.State.WaitingForRestart : Lanbevel.Communication.CommunicationCCT.State.Updated);
+            SetCardState(isNr, address, restartNeeded ? Lanbevel.Communication.CommunicationCCT.State.WaitForRestart : Lanbevel.Communication.CommunicationCCT.State.Updated);
             // "State of intercom server can only be set to "WaitForRestart" after successful firmware download.
             // So here set the state of intercom server to state "Updated"
             // Person should observe value of column "ISN Restart Status" for IS restart
@@ -363,7 +363,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                 case Lanbevel.Communication.MessageLayer.DownloadState.Progress:
                     // A download still reported as in progress is shown as waiting for restart,
                     // not as downloading.
-                    state = Lanbevel.Communication.CommunicationCCT.State.WaitingForRestart;
+                    state = Lanbevel.Communication.CommunicationCCT.State.WaitForRestart;
                     break;
             }
 
@@ -394,7 +394,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                     state = Lanbevel.Communication.CommunicationCCT.State.Downloaded;
                     break;
                 case Lanbevel.Communication.MessageLayer.DownloadState.Progress:
-                    state = Lanbevel.Communication.CommunicationCCT.State.WaitingForRestart;
+                    state = Lanbevel.Communication.CommunicationCCT.State.WaitForRestart;
                     break;
             }
 
@@ -429,11 +429,11 @@ namespace Lanbevel.Communication.FirmwareDownload
                     Lanbevel.Utils.SafeInvokeHelper.Invoke(this, System.Reflection.MethodInfo.GetCurrentMethod(), new object[] { isNr });
                     return;
                 }
-                SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.WaitForRestartInfo);
+                SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.ManagedRestartWaitForRestartInfo);
                 // Only cards that are currently WaitingForRestart or
                 // RestartingAfterWaitTimeElapsed move to the new state; -1 stands for no countdown
                 // value.
-                SetCardState(isNr, Lanbevel.Communication.CommunicationCCT.State.WaitingForRestart, Lanbevel.Communication.CommunicationCCT.State.RestartingAfterWaitTimeElapsed, Lanbevel.Communication.CommunicationCCT.State.WaitForRestartInfo, -1);
+                SetCardState(isNr, Lanbevel.Communication.CommunicationCCT.State.WaitForRestart, Lanbevel.Communication.CommunicationCCT.State.ManagedRestartRestartAfterCertainTime, Lanbevel.Communication.CommunicationCCT.State.ManagedRestartWaitForRestartInfo, -1);
             }
             catch (System.Exception ex)
             {
@@ -450,7 +450,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                     Lanbevel.Utils.SafeInvokeHelper.Invoke(this, System.Reflection.MethodInfo.GetCurrentMethod(), new object[] { isNr });
                     return;
                 }
-                SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.WaitingForRestart);
+                SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.WaitForRestart);
             }
             catch (System.Exception ex)
             {
@@ -468,7 +468,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                     return;
                 }
                 SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.Restarting);
-                SetCardState(isNr, Lanbevel.Communication.CommunicationCCT.State.WaitingForRestart, Lanbevel.Communication.CommunicationCCT.State.RestartingAfterWaitTimeElapsed, Lanbevel.Communication.CommunicationCCT.State.Restarting, -1);
+                SetCardState(isNr, Lanbevel.Communication.CommunicationCCT.State.WaitForRestart, Lanbevel.Communication.CommunicationCCT.State.ManagedRestartRestartAfterCertainTime, Lanbevel.Communication.CommunicationCCT.State.Restarting, -1);
             }
             catch (System.Exception ex)
             {
@@ -485,10 +485,10 @@ namespace Lanbevel.Communication.FirmwareDownload
                     Lanbevel.Utils.SafeInvokeHelper.Invoke(this, System.Reflection.MethodInfo.GetCurrentMethod(), new object[] { isNr, counter });
                     return;
                 }
-                SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.RestartingAfterWaitTimeElapsed, counter);
+                SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.ManagedRestartRestartAfterCertainTime, counter);
                 // The ushort counter is cast to short for the card column, so values above 32767
                 // wrap to negative numbers; for example, 40000 becomes -25536.
-                SetCardState(isNr, Lanbevel.Communication.CommunicationCCT.State.WaitingForRestart, Lanbevel.Communication.CommunicationCCT.State.RestartingAfterWaitTimeElapsed, Lanbevel.Communication.CommunicationCCT.State.RestartingAfterWaitTimeElapsed, (short)counter);
+                SetCardState(isNr, Lanbevel.Communication.CommunicationCCT.State.WaitForRestart, Lanbevel.Communication.CommunicationCCT.State.ManagedRestartRestartAfterCertainTime, Lanbevel.Communication.CommunicationCCT.State.ManagedRestartRestartAfterCertainTime, (short)counter);
             }
             catch (System.Exception ex)
             {
@@ -525,7 +525,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                 // Unlike the other restart handlers, this one does not check InvokeRequired, so it
                 // touches the grid on whichever thread raised the event.
                 SetISProgress(isNr, 100); // Destroys other progress values
-                SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.WaitingForManualRestart);
+                SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.ManagedRestartRestartCanceled);
             }
             catch (System.Exception ex)
             {
@@ -545,7 +545,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                 }
                 SetISProgress(isNr, 100); // Destroys other progress values
 
-                SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.WaitingForRestartCompleted);
+                SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.ManagedRestartConfigChangedNoRestart);
             }
             catch (System.Exception ex)
             {
@@ -611,7 +611,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                                         //MKS:2832 This change resolves a bitrotten "<Progress> 100" in System.xml
                                         switch (isState)
                                         {
-                                            case Lanbevel.Communication.CommunicationCCT.State.WaitingForRestart:
+                                            case Lanbevel.Communication.CommunicationCCT.State.WaitForRestart:
                                             case Lanbevel.Communication.CommunicationCCT.State.Updated:
                                             case Lanbevel.Communication.CommunicationCCT.State.Restarting:
                                                 SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.Updated);
@@ -683,7 +683,7 @@ namespace Lanbevel.Communication.FirmwareDownload
             }
             // Only a station that is still WaitingForRestart is completed here; stations in any
             // other state, such as a failed one, keep their state.
-            if (dsFirmware.Stations.GetState(isNr, address, stationType, subStation, extendedClient) == Lanbevel.Communication.CommunicationCCT.State.WaitingForRestart)
+            if (dsFirmware.Stations.GetState(isNr, address, stationType, subStation, extendedClient) == Lanbevel.Communication.CommunicationCCT.State.WaitForRestart)
             {
                 SetStationProgress(isNr, address, stationType, subStation, extendedClient, 100);
                 SetStationState(isNr, address, stationType, subStation, extendedClient, Lanbevel.Communication.CommunicationCCT.State.Updated);
@@ -697,7 +697,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                 Lanbevel.Utils.SafeInvokeHelper.Invoke(this, System.Reflection.MethodInfo.GetCurrentMethod(), new object[] { isNr, address, cardType });
                 return;
             }
-            if (dsFirmware.Cards.GetState(isNr, address) == Lanbevel.Communication.CommunicationCCT.State.WaitingForRestart)
+            if (dsFirmware.Cards.GetState(isNr, address) == Lanbevel.Communication.CommunicationCCT.State.WaitForRestart)
             {
                 SetCardProgress(isNr, address, 100);
                 SetCardState(isNr, address, Lanbevel.Communication.CommunicationCCT.State.Updated);

@@ -22,6 +22,8 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using log4net;
+using Defines = Lanbevel.Common.Defines;
+using StorageIntercomServer = Lanbevel.Communication.Common.StorageIntercomServer;
 
 
 namespace Lanbevel.Communication.FirmwareDownload {
@@ -136,9 +138,9 @@ namespace Lanbevel.Communication.FirmwareDownload {
             {
                 // Only rows that are Selected or Failed can be excluded. Their target version is
                 // cleared so they are not treated as pending.
-                if (dataRow.State == State.Selected || dataRow.State == State.Failed)
+                if ((State)dataRow.State == State.Selected || (State)dataRow.State == State.Failed)
                 {
-                    dataRow.State = State.Excluded;
+                    dataRow.State = (byte)State.Excluded;
                     dataRow.StateText = StateText(State.Excluded);
                     dataRow.VersionNew = "";
 
@@ -157,7 +159,7 @@ namespace Lanbevel.Communication.FirmwareDownload {
                 // selection is reverted.
                 firmwareData = null;
                 var gehFileData = GetCurrentSelectedGEHFile();
-                SelectForDownload(gehFileData, CurrentDownloadVersionSelect,DownloadVersionSelect.Indefinite);
+                SelectForDownload(gehFileData, CurrentDownloadVersionSelect,DownloadVersionSelect.Unknown);
             }
             catch (Exception ex)
             {
@@ -814,7 +816,7 @@ namespace Lanbevel.Communication.FirmwareDownload {
             // The result compares the given version against 1.5.4 using only the software part of
             // the version.
             IVersionInfo limit = new ISVersionInfo(1, 5, 4);
-            bool required = ISVersion.Compare(versInfo, limit, VersionCheckOption.SoftwareVersion);
+            bool required = ISVersion.Compare(versInfo, limit, VersionCheckOption.SoftwareOnly);
             return required;
         }
 
@@ -864,7 +866,7 @@ namespace Lanbevel.Communication.FirmwareDownload {
                             SetISOverview(intercom.ISNr, State.LoadedAndOnline);
                             if (cpuObject != null)
                             {
-                                if (cpuObject.ISType == Defines.IntercomServerTypes.SIS)
+                                if ((Defines.IntercomServerTypes)cpuObject.ISType == Defines.IntercomServerTypes.SIS)
                                 {
                                     bool wasAdded = false;
                                     dsFirmware.SisMasters.Add(this, intercom.ISNr, State.LoadedAndOnline, cpuObject.SerialNr, null, out wasAdded);

@@ -94,7 +94,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 			gridViewISs.FormatConditions.Add(sfcRow);
 
 			sfcRow = new StyleFormatCondition(
-				FormatConditionEnum.Equal, this.gridColISState, null, StateText(State.WaitingForRestart));
+				FormatConditionEnum.Equal, this.gridColISState, null, StateText(State.WaitForRestart));
 			sfcRow.Appearance.BackColor = Color.Yellow;
 			sfcRow.ApplyToRow = true;
 			gridViewISs.FormatConditions.Add(sfcRow);
@@ -213,11 +213,11 @@ namespace Lanbevel.Communication.FirmwareDownload
 					DialogState = DialogStates.DownloadFile;
 
 					// SiS-Master
-					if (gehFile.GEHFile.FileType == DownloadFileType.SiSExe)
+					if (gehFile.GEHFile.FileType == DownloadFileType.SIS)
 					{
 						SelectSisMasters(gehFile, dlVersionSelect, lastDlVersionSelect);
 					}
-					else if (gehFile.GEHFile.HeaderType == HeaderType.AnProcessor || gehFile.GEHFile.HeaderType == HeaderType.SubProcessor)
+					else if (gehFile.GEHFile.HeaderType == HeaderType.Device || gehFile.GEHFile.HeaderType == HeaderType.DeviceARM)
 					{
 						SelectStations(gehFile, dlVersionSelect, lastDlVersionSelect);
 					}
@@ -288,7 +288,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 			// When a previous version selection exists (not Nix), the old FirmwareData is kept
 			// before it is replaced. UpdateUnselectedRows can then cancel rows that the new
 			// selection no longer contains.
-			if (lastDlVersionSelect != DownloadVersionSelect.Nix)
+			if (lastDlVersionSelect != DownloadVersionSelect.Unknown)
 			{
 				lastFirmwareData = firmwareData;
 				CompareLastSelection = true;
@@ -338,7 +338,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 			FirmwareData lastFirmwareData = null;
 			bool CompareLastSelection = false;
 
-			if (lastDlVersionSelect != DownloadVersionSelect.Nix)
+			if (lastDlVersionSelect != DownloadVersionSelect.Unknown)
 			{
 				lastFirmwareData = firmwareData;
 				CompareLastSelection = true;
@@ -371,7 +371,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 			FirmwareData lastFirmwareData = null;
 			bool CompareLastSelection = false;
 
-			if (lastDlVersionSelect != DownloadVersionSelect.Nix)
+			if (lastDlVersionSelect != DownloadVersionSelect.Unknown)
 			{
 				lastFirmwareData = firmwareData;
 				CompareLastSelection = true;
@@ -406,7 +406,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 				FirmwareData lastFirmwareData = null;
 				bool CompareLastSelection = false;
 
-				if (lastDlVersionSelect != DownloadVersionSelect.Nix)
+				if (lastDlVersionSelect != DownloadVersionSelect.Unknown)
 				{
 					lastFirmwareData = firmwareData;
 					CompareLastSelection = true;
@@ -657,7 +657,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 						if (versionInfo != null && otherVersionInfo != null)
 						{
 							int compareResult = versionInfo.CompareTo(otherVersionInfo);
-							if (compareResult > 0 || (compareResult >= 0 && CurrentDownloadVersionSelect == DownloadVersionSelect.DownloadVersion))
+							if (compareResult > 0 || (compareResult >= 0 && CurrentDownloadVersionSelect == DownloadVersionSelect.Higher))
 							{
 								continue;
 							}

@@ -2,6 +2,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 {
     partial class XtraFormISFirmwareDL
     {
+#if DUPLICATE_MEMBERS // XtraFormISFirmwareDL.cs declares components and XtraFormISFirmwareDL.6.cs holds Dispose
         /// <summary>
         /// Variable nécessaire au concepteur.
         /// </summary>
@@ -19,6 +20,7 @@ namespace Lanbevel.Communication.FirmwareDownload
             }
             base.Dispose(disposing);
         }
+#endif
 
         #region Code généré par le Concepteur Windows Form
 

@@ -244,7 +244,7 @@ namespace Lanbevel.Communication.FirmwareDownload
             get
             {
                 // download only higher versions of the stations
-                return DownloadVersionSelect.HigherVersions;
+                return DownloadVersionSelect.Higher;
             }
         }
         #endregion

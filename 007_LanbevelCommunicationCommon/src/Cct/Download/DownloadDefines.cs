@@ -34,7 +34,10 @@ namespace Lanbevel.Communication.Common.Cct.Download
         PRO800 = 119,
         Unknown72 = 114,
         Unknown7D = 125,
-        Unknown7F = 127
+        Unknown7F = 127,
+        // the names the firmware download dialog (014) gives the two intercom-server header types that load but are not downloadable
+        IntercomServerAG5000BOS = Unknown7D,
+        IntercomServerAG5000IIBOS = Unknown7F
     }
 
     /// <summary>
