@@ -130,10 +130,12 @@ namespace Lanbevel.Communication.MessageLayer
         WithGeoAreaTypeAddressPreGen3,
         WithGeoAreaTypeAddress,
         Dir0,
-        Download41,
-        Download50,
         Low,
-        SMART
+        SMART,
+        // The names NVDirData gives the two geo address directory reads: their answers are the
+        // download data (the card and station records), in the fixed and in the longer layout.
+        Download41 = WithGeoAreaTypeAddressPreGen3,
+        Download50 = WithGeoAreaTypeAddress
     }
 
     public enum OutputState : byte

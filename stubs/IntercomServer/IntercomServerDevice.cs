@@ -56,6 +56,11 @@ namespace IntercomServerStandIn
         public IList<string> Handle(string hex)
         {
             hex = hex.Replace(" ", string.Empty).ToUpperInvariant();
+            IntercomServerDevice server = NetworkServerFor(hex);
+            if (server != null)
+            {
+                return server.Handle(hex);
+            }
             lock (sync)
             {
                 foreach (var handler in handlers)

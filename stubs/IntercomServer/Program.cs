@@ -1,6 +1,7 @@
 // Stand-in for the intercom server device ComLog monitors (see IntercomServerDevice). Start:
-//   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge]
-// --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat.
+//   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge] [--network-server NR]...
+// --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat;
+// --network-server adds a further server of the network that answers under its number.
 using System;
 using System.Threading;
 
@@ -29,6 +30,9 @@ namespace IntercomServerStandIn
                         break;
                     case "--challenge":
                         device.Challenge = true;
+                        break;
+                    case "--network-server":
+                        device.AddNetworkServer(new IntercomServerDevice { Number = byte.Parse(args[++i]), ServerType = device.ServerType });
                         break;
                 }
             }

@@ -204,7 +204,7 @@ namespace IntercomServerStandIn
             foreach (LogEntry entry in batch)
             {
                 var time = new List<byte> { Msec(entry.Time) };
-                time.AddRange(Be(Seconds(entry.Time)).Reverse());
+                time.AddRange(Enumerable.Reverse(Be(Seconds(entry.Time))));
                 AddLogItem(answer, 0x01, time.ToArray());
                 AddLogItem(answer, entry.MsgId, entry.Data);
             }

@@ -86,6 +86,7 @@ namespace IntercomServerStandIn
             {
                 Array.Copy(CpuObject(), data, Math.Min(count, 75));
             }
+            ReadDownloadState(address, data);
             ApplyWrittenMemory(address, data);
             return data;
         }
@@ -209,7 +210,8 @@ namespace IntercomServerStandIn
                 yield break;
             }
             byte[] stored;
-            if (!NVRam.TryGetValue(m.Groups["aa"].Value + m.Groups["tt"].Value, out stored))
+            if (!NVRam.TryGetValue(m.Groups["aa"].Value + m.Groups["tt"].Value, out stored) &&
+                (stored = DeviceObject(Convert.ToByte(m.Groups["nv"].Value, 16), Convert.ToByte(m.Groups["aa"].Value, 16), Convert.ToByte(m.Groups["tf"].Value, 16), Convert.ToByte(m.Groups["tt"].Value, 16))) == null)
             {
                 // an object not written yet: the device's software version in bytes 12 (sub) and 13
                 stored = new byte[0x40];
@@ -265,6 +267,15 @@ namespace IntercomServerStandIn
                 yield break;
             }
             byte type = Convert.ToByte(m.Groups["tt"].Value, 16);
+            if (type == 0x1C)
+            {
+                // the download directory (DownloadChainHandlers.cs)
+                foreach (string answer in DownloadDirectory(m, m.Result("$'")))
+                {
+                    yield return answer;
+                }
+                yield break;
+            }
             byte answerType = type == 0x18 ? (byte)0x19 : type == 0x40 || type == 0x41 ? (byte)(type + 4) : type;
             var entries = new StringBuilder();
             // the directories 40 and 41 list the NV records (SendReceiveHandlers.cs)

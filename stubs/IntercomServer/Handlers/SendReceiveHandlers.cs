@@ -62,6 +62,7 @@ namespace IntercomServerStandIn
         private void RestartNow()
         {
             Restarts++;
+            TakeOverFlashedFirmware();
             WrittenMemory.Clear();
             ConfigState = 0;
             SendStartEvent();

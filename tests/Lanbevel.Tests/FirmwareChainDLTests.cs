@@ -1,0 +1,96 @@
+using System.IO;
+using System.Linq;
+using System.Threading;
+using IntercomServerStandIn;
+using Lanbevel.Common.DataTypes;
+using Lanbevel.Common.Defines;
+using Lanbevel.Communication.Common.Cct.Download;
+using Lanbevel.Communication.Common.DataTypes;
+using Lanbevel.Communication.MessageLayer;
+using Xunit;
+
+namespace Lanbevel.Tests
+{
+    /// <summary>
+    /// The download data and the online download of current servers that the firmware download
+    /// rests on, through the message layer against the intercom-server stand-in of the message
+    /// layer tests (server 3, an IS300 with 18.2, a GE16E card in slot 1).
+    /// </summary>
+    [Collection("messagelayer")]
+    public class FirmwareChainDLTests
+    {
+        private readonly MessageLayerFixture f;
+        private readonly IISNr isNr = new ISNr(3);
+
+        public FirmwareChainDLTests(MessageLayerFixture fixture)
+        {
+            f = fixture;
+            f.Device.WithoutDownloadDirectory = false;
+            f.Device.CorruptDownloadLines = false;
+            f.Device.Cards.Clear();
+            f.Device.Cards[1] = new IntercomServerDevice.Card { Tag = 0x08, Version = 0x43, Generation = 0x02, Revision = 1 };
+        }
+
+        /// <summary>
+        /// The NV directory read for the download yields the download data; the fixed records of
+        /// the older servers give the same cards and stations as the records with their length,
+        /// which add the extended clients and the card revisions; a server without the download data
+        /// says so (old download).
+        /// </summary>
+        [Fact]
+        public void DownloadDataInBothRecordLayouts()
+        {
+            IDownloadData fixedRecords = f.Layer.ISMessages.NVDirectoryRead(isNr, NVDirectoryType.WithGeoAreaTypeAddressPreGen3, 0x1234).DownloadData;
+            IDownloadData longRecords = f.Layer.ISMessages.NVDirectoryReadDownload(isNr, 0x1234, f.Layer.ISMessages.GetCPUObject(isNr).SoftwareVersion).DownloadData;
+
+            foreach (IDownloadData data in new[] { fixedRecords, longRecords })
+            {
+                Assert.False(data.IsOldDownload);
+                Assert.Equal(new[] { "00 0E V18.20", "10 08 V3.20" }, data.Cards.Select(c => $"{c.Address.Number:X2} {c.Tag:X2} {c.SWVersion}"));
+                Assert.Equal(new[] { "11 38 V6.20", "12 23 V2.10" }, data.Stations.Where(s => !s.ExtendedClient).Select(s => $"{s.Address.Number:X2} {s.StationType:X2} {s.SWVersion}"));
+            }
+            Assert.Equal("13 21 72 V1.20", longRecords.Stations.Where(s => s.ExtendedClient).Select(s => $"{s.Address.Number:X2} {s.ExtendedAddress.Number:X2} {s.StationType:X2} {s.SWVersion}").Single());
+            Assert.Equal(1, longRecords.Cards[1].CardRevision);
+
+            f.Device.WithoutDownloadDirectory = true;
+            Assert.True(f.Layer.ISMessages.NVDirectoryRead(isNr, NVDirectoryType.WithGeoAreaTypeAddress, 0x1234).DownloadData.IsOldDownload);
+        }
+
+        /// <summary>
+        /// Lines that arrive changed make the server's checksum of the download differ from the
+        /// file's: the download is reported as failed with the download state error and the card
+        /// keeps its firmware.
+        /// </summary>
+        [Fact]
+        public void ChecksumMismatchIsReportedAsError()
+        {
+            var msgs = (IISFirmwareDLMsgs)f.Layer.GetMessageGroup(typeof(IISFirmwareDLMsgs));
+            var finished = new ManualResetEvent(false);
+            ISFirmwareDLError error = ISFirmwareDLError.NoError;
+            FinishedEventHandler onFinished = ok => finished.Set();
+            FirmwareDLErrorEventHandler onError = (nr, e) => error = e;
+            msgs.OnFinished += onFinished;
+            msgs.OnFirmwareDLError += onError;
+            try
+            {
+                var geh = new GEHFile();
+                Assert.True(geh.Load(GehFiles.Write(Path.Combine(Path.GetTempPath(), "chain-card.geh"), 0x08, 3, 3, false, true)));
+                var file = new FirmwareFile(geh, "chain-card.geh", true, false);
+                // the card's server with its version, as the dialog hands it on
+                file.Data.Add(new FirmwareDLData(new ISAndPassword(isNr), Cards.GE16E, new Address(0x10), f.Layer.ISMessages.GetCPUObject(isNr).SoftwareVersion));
+                f.Device.CorruptDownloadLines = true;
+
+                msgs.ExecuteDownload(new FirmwareFiles { file });
+
+                Assert.True(finished.WaitOne(120000));
+                Assert.Equal(ISFirmwareDLError.CheckDownloadStateError, error);
+                Assert.Equal(0x43, f.Device.Cards[1].Version);
+            }
+            finally
+            {
+                msgs.OnFinished -= onFinished;
+                msgs.OnFirmwareDLError -= onError;
+            }
+        }
+    }
+}
