@@ -89,7 +89,8 @@ namespace Lanbevel.Communication.FirmwareDownload
 
         /// <summary>
         /// Applies the file of the firmware data to a row: with checkVersion the row's version
-        /// must pass the version selection against the file's version. A row the file is applied
+        /// must pass the version selection against the file's version (a version not read or not
+        /// readable passes only the selection of all). A row the file is applied
         /// to is selected, shows the file's version as VersionNew and keeps the version to go back
         /// to in VersionNewTemp; with compareLastSelection a row already showing the file's version
         /// (applied by the last selection) is left as it is. Returns whether the file applies.
@@ -101,22 +102,13 @@ namespace Lanbevel.Communication.FirmwareDownload
             IVersionInfo newVersion = sisFile ? (IVersionInfo)file.NewSoftwareVersionSIS : file.NewSoftwareVersion;
             string newVersionText = sisFile ? (newVersion == null ? string.Empty : newVersion.ToString()) : VersionText(newVersion);
 
-            if (checkVersion && newVersion != null && row.Version.Length > 0)
+            if (checkVersion && newVersion != null)
             {
-                IVersionInfo version;
-                if (sisFile)
-                {
-                    version = SISVersion.GetSoftwareVersionFromDisplayString(row.Version);
-                }
-                else if (row is IntercomServersRow)
-                {
-                    version = ISVersion.GetISSoftwareVersionFromOldText(((IntercomServersRow)row).Type, row.Version, false);
-                }
-                else
-                {
-                    version = Lanbevel.Communication.Common.DataTypes.Version.GetSoftwareVersionFromText(row.Version, firmwareData.SubProcessor);
-                }
-                if (version != null && !VersionInfo.Compare(version, newVersion, versionSelect))
+                IVersionInfo version = row.Version.Length == 0 ? null
+                    : sisFile ? SISVersion.GetSoftwareVersionFromDisplayString(row.Version)
+                    : row is IntercomServersRow ? ISVersion.GetISSoftwareVersionFromOldText(((IntercomServersRow)row).Type, row.Version, false)
+                    : Lanbevel.Communication.Common.DataTypes.Version.GetSoftwareVersionFromText(row.Version, firmwareData.SubProcessor);
+                if (version == null ? versionSelect != DownloadVersionSelect.All : !VersionInfo.Compare(version, newVersion, versionSelect))
                 {
                     return false;
                 }
