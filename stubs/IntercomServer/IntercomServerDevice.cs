@@ -39,6 +39,7 @@ namespace IntercomServerStandIn
                         orderby a.Order
                         select new KeyValuePair<Regex, MethodInfo>(new Regex(a.Pattern), m)).ToList();
             InitEventLogs();
+            AddDefaultDevices();
         }
 
         /// <summary>Number of this server (first byte of its answers).</summary>

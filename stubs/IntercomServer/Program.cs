@@ -1,6 +1,9 @@
 // Stand-in for the intercom server device ComLog monitors (see IntercomServerDevice). Start:
-//   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge] [--network-server NR]...
-// --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat;
+//   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge] [--cct FILE]
+//       [--station CALLNR[:IMPEDANCE:GROUNDFAULT]]...
+// --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat; --cct
+// gives the server the NV records and control desks of a CCT project file; --station adds a station.
+//       [--wan WANIS:REGION:SERVERS:PASSWORD[:NAME]]... [--sis SERIAL[:INSTANCES[:MOST]]] [--network-server NR]...
 // --network-server adds a further server of the network that answers under its number.
 using System;
 using System.Threading;
@@ -33,6 +36,18 @@ namespace IntercomServerStandIn
                         break;
                     case "--network-server":
                         device.AddNetworkServer(new IntercomServerDevice { Number = byte.Parse(args[++i]), ServerType = device.ServerType });
+                        break;
+                    case "--cct":
+                        device.LoadCct(args[++i]);
+                        break;
+                    case "--station":
+                        device.AddStation(args[++i]);
+                        break;
+                    case "--wan":
+                        device.AddWanRegion(args[++i]);
+                        break;
+                    case "--sis":
+                        device.SetSisMaster(args[++i]);
                         break;
                 }
             }

@@ -17,6 +17,25 @@ using Lanbevel.Communication.Common.Cct.Download;
 
 namespace IntercomServerStandIn
 {
+    /// <summary>
+    /// The firmware side of a station (StationHandlers.cs keeps the stations by call number): its
+    /// address (slot and position; 0: none), type, firmware and how it is reached.
+    /// </summary>
+    public sealed partial class Station
+    {
+        public byte Address;
+        public byte Type;
+        public byte Version;
+        public byte SubVersion;
+        public byte SubStationType;
+        public byte SubDeviceVersion;
+        public byte DriverClass;
+        public bool Online = true;
+        public bool ExtendedClient;
+        public byte ExtendedAddress;
+        public byte? FlashedVersion;
+    }
+
     public partial class IntercomServerDevice
     {
         public class Card
@@ -34,35 +53,29 @@ namespace IntercomServerStandIn
             public byte? FlashedVersion;
         }
 
-        public class Station
+        /// <summary>Cards by slot (1-15); slot 0 is the CPU card (the server: its type and version).</summary>
+        public readonly SortedDictionary<byte, Card> Cards = new SortedDictionary<byte, Card>();
+
+        /// <summary>A server starts with a GE16E and a GED4Tel card and three stations (one an extended client).</summary>
+        private void AddDefaultDevices()
         {
-            public byte Address;
-            public ushort CallNr;
-            public byte Type;
-            public byte Version;
-            public byte SubVersion;
-            public byte SubStationType;
-            public byte SubDeviceVersion;
-            public byte DriverClass;
-            public bool Online = true;
-            public bool ExtendedClient;
-            public byte ExtendedAddress;
-            public byte? FlashedVersion;
+            Cards[1] = new Card { Tag = 0x08, Version = 0x43, Generation = 0x02, Revision = 1, Features = 0x01 };
+            Cards[2] = new Card { Tag = 0x72, Version = 0x25, SubVersion = 0x01, Generation = 0x02, Revision = 2, PreAudioBlocks = 4 };
+            Stations[0x0101] = new Station { Address = 0x11, Type = 0x38, Version = 0x46 };
+            Stations[0x0102] = new Station { Address = 0x12, Type = 0x23, Version = 0x22, SubVersion = 0x02, DriverClass = 0x05 };
+            Stations[0x0103] = new Station { Address = 0x13, Type = 0x72, Version = 0x41, ExtendedClient = true, ExtendedAddress = 0x21, DriverClass = 0x09 };
         }
 
-        /// <summary>Cards by slot (1-15); slot 0 is the CPU card (the server: its type and version).</summary>
-        public readonly SortedDictionary<byte, Card> Cards = new SortedDictionary<byte, Card>
+        /// <summary>The stations with an address (with their call numbers).</summary>
+        private IEnumerable<KeyValuePair<ushort, Station>> AddressedStations
         {
-            { 1, new Card { Tag = 0x08, Version = 0x43, Generation = 0x02, Revision = 1, Features = 0x01 } },
-            { 2, new Card { Tag = 0x72, Version = 0x25, SubVersion = 0x01, Generation = 0x02, Revision = 2, PreAudioBlocks = 4 } }
-        };
+            get { return Stations.Where(s => s.Value.Address != 0).OrderBy(s => s.Value.Address); }
+        }
 
-        public readonly List<Station> Stations = new List<Station>
+        private Station StationAt(byte address, bool extendedAddress)
         {
-            new Station { Address = 0x11, CallNr = 0x0101, Type = 0x38, Version = 0x46 },
-            new Station { Address = 0x12, CallNr = 0x0102, Type = 0x23, Version = 0x22, SubVersion = 0x02, DriverClass = 0x05 },
-            new Station { Address = 0x13, CallNr = 0x0103, Type = 0x72, Version = 0x41, ExtendedClient = true, ExtendedAddress = 0x21, DriverClass = 0x09 }
-        };
+            return AddressedStations.Select(s => s.Value).FirstOrDefault(s => extendedAddress ? s.ExtendedClient && s.ExtendedAddress == address : s.Address == address);
+        }
 
         /// <summary>Servers reached through this one; they answer under their own numbers.</summary>
         public readonly List<IntercomServerDevice> NetworkServers = new List<IntercomServerDevice>();
@@ -129,16 +142,16 @@ namespace IntercomServerStandIn
                 cards.Append(ToHex(CardRecord(CardInSlot(slot), longRecords)));
             }
             yield return Answer(m, longRecords ? "2A" : "1A", rn + "00" + (longRecords ? "0F" : string.Empty) + cards);
-            List<Station> stations = Stations.Where(s => !s.ExtendedClient).ToList();
+            var stations = AddressedStations.Where(s => !s.Value.ExtendedClient).ToList();
             for (int i = 0; i < stations.Count || i == 0; i += perAnswer)
             {
                 bool last = i + perAnswer >= stations.Count;
                 string type = longRecords ? "2B" : last ? "1C" : "1B";
-                yield return Answer(m, type, rn + "00" + (longRecords ? "10" : string.Empty) + string.Concat(stations.Skip(i).Take(perAnswer).Select(s => ToHex(StationRecord(s, longRecords)))));
+                yield return Answer(m, type, rn + "00" + (longRecords ? "10" : string.Empty) + string.Concat(stations.Skip(i).Take(perAnswer).Select(s => ToHex(StationRecord(s.Key, s.Value, longRecords)))));
             }
             if (longRecords)
             {
-                yield return Answer(m, "2C", rn + "00" + "10" + string.Concat(Stations.Where(s => s.ExtendedClient).Select(s => ToHex(StationRecord(s, true)))));
+                yield return Answer(m, "2C", rn + "00" + "10" + string.Concat(AddressedStations.Where(s => s.Value.ExtendedClient).Select(s => ToHex(StationRecord(s.Key, s.Value, true)))));
             }
         }
 
@@ -167,12 +180,12 @@ namespace IntercomServerStandIn
 
         /// <summary>Address, call number, type, online, version, sub version, sub station type, sub device
         /// version; long: driver class, call number high byte, extended address, extended type, firmware class.</summary>
-        private static byte[] StationRecord(Station station, bool longRecord)
+        private static byte[] StationRecord(ushort callNr, Station station, bool longRecord)
         {
             var record = new byte[longRecord ? 16 : 11];
             record[0] = station.Address;
-            record[2] = (byte)(station.CallNr >> 8);
-            record[3] = (byte)station.CallNr;
+            record[2] = (byte)(callNr >> 8);
+            record[3] = (byte)callNr;
             record[4] = station.Type;
             record[5] = (byte)(station.Online ? 0x10 : 0x00);
             record[6] = station.Version;
@@ -204,7 +217,7 @@ namespace IntercomServerStandIn
         {
             var data = new byte[0x40];
             // the NV type 22 reads an extended client by its extended address
-            Station station = nvType == 0x22 ? Stations.FirstOrDefault(s => s.ExtendedClient && s.ExtendedAddress == address) : Stations.FirstOrDefault(s => s.Address == address);
+            Station station = StationAt(address, nvType == 0x22);
             Card card = (address & 0x0F) == 0 ? CardInSlot(address >> 4) : null;
             if (card != null && card.Tag >= tagFrom && card.Tag <= tagTo)
             {
@@ -219,8 +232,9 @@ namespace IntercomServerStandIn
             }
             else if (station != null && tagFrom <= 0x10 && tagTo >= 0x10)
             {
-                data[38] = (byte)(station.CallNr >> 8);
-                data[39] = (byte)station.CallNr;
+                ushort callNr = Stations.First(s => s.Value == station).Key;
+                data[38] = (byte)(callNr >> 8);
+                data[39] = (byte)callNr;
             }
             else if (station != null && nvType != 0x22 && tagFrom >= 0x20 && tagTo <= 0x3F && tagFrom != tagTo)
             {
@@ -378,7 +392,7 @@ namespace IntercomServerStandIn
             byte address = Convert.ToByte(m.Groups["aa"].Value, 16);
             byte version = Convert.ToByte(m.Groups["sv"].Value, 16);
             bool toCard = m.Groups["pfc"].Value == "91" || m.Groups["pfc"].Value == "01";
-            Station station = toCard ? null : Stations.FirstOrDefault(s => s.Address == address);
+            Station station = toCard ? null : StationAt(address, false);
             Card card = toCard ? CardInSlot(address >> 4) : null;
             if (address == 0)
             {
@@ -458,7 +472,7 @@ namespace IntercomServerStandIn
                 card.SubVersion = 0;
                 card.FlashedVersion = null;
             }
-            foreach (Station station in Stations.Where(s => s.FlashedVersion.HasValue))
+            foreach (Station station in Stations.Values.Where(s => s.FlashedVersion.HasValue))
             {
                 station.Version = station.FlashedVersion.Value;
                 station.SubVersion = 0;
