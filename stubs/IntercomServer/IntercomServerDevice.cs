@@ -39,6 +39,7 @@ namespace IntercomServerStandIn
                         orderby a.Order
                         select new KeyValuePair<Regex, MethodInfo>(new Regex(a.Pattern), m)).ToList();
             InitEventLogs();
+            AddDefaultDevices();
         }
 
         /// <summary>Number of this server (first byte of its answers).</summary>
@@ -56,6 +57,11 @@ namespace IntercomServerStandIn
         public IList<string> Handle(string hex)
         {
             hex = hex.Replace(" ", string.Empty).ToUpperInvariant();
+            IntercomServerDevice server = NetworkServerFor(hex);
+            if (server != null)
+            {
+                return server.Handle(hex);
+            }
             lock (sync)
             {
                 foreach (var handler in handlers)

@@ -2,11 +2,12 @@
 //   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge] [--cct FILE]
 //       [--station CALLNR[:IMPEDANCE:GROUNDFAULT]]...
 //       [--wan WANIS:REGION:SERVERS:PASSWORD[:NAME]]... [--sis SERIAL[:INSTANCES[:MOST]]]
-//       [--subscriber CN:AA:TYPE:CARD]...
+//       [--subscriber CN:AA:TYPE:CARD]... [--network-server NR]...
 // --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat; --cct
 // gives the server the NV records and control desks of a CCT project file; --station adds a station.
 // --subscriber adds a DSP station of this server to its subscriber table (hex: call number, address,
 // station type, card type).
+// --network-server adds a further server of the network that answers under its number.
 using System;
 using System.Threading;
 
@@ -35,6 +36,9 @@ namespace IntercomServerStandIn
                         break;
                     case "--challenge":
                         device.Challenge = true;
+                        break;
+                    case "--network-server":
+                        device.AddNetworkServer(new IntercomServerDevice { Number = byte.Parse(args[++i]), ServerType = device.ServerType });
                         break;
                     case "--cct":
                         device.LoadCct(args[++i]);
