@@ -8,8 +8,9 @@
 // behind them. E2 erases a block (10), tells the next address to be written (11), writes data lines
 // (12), finishes a block (13: the card checks that every byte up to the end address was written and
 // writes its validation code, a CRC-32 of the data from 000100 to the end address) and reads data
-// (20); E3 reads 4 bytes of a block; E4 programs a block from the download the server holds; E5 gives
-// the block 0 checksum of the card in each slot.
+// (20); E3 reads 4 bytes of a block; E4 programs a block from the download the server holds (the chain
+// download, DownloadChainHandlers.cs); E5 gives the block 0 checksum of the card in each slot. The cards
+// are those of the server's slots (Cards) with pre-audio blocks; their memory is kept here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -114,13 +115,29 @@ namespace IntercomServerStandIn
 
     public partial class IntercomServerDevice
     {
-        /// <summary>The pre-audio cards of this server by their slot (the high nibble of the card address).</summary>
+        /// <summary>The memory of the pre-audio cards by slot (the high nibble of the card address).</summary>
         public readonly Dictionary<byte, PreAudioCard> PreAudioCards = new Dictionary<byte, PreAudioCard>();
+
+        /// <summary>The pre-audio card in the slot: a card with pre-audio blocks (its memory made on first use).</summary>
+        private PreAudioCard PreAudioCardInSlot(int slot)
+        {
+            Card inSlot = CardInSlot(slot);
+            PreAudioCard card;
+            if (inSlot == null || inSlot.PreAudioBlocks == 0)
+            {
+                return null;
+            }
+            if (!PreAudioCards.TryGetValue((byte)slot, out card) || card.BlockCount != inSlot.PreAudioBlocks)
+            {
+                PreAudioCards[(byte)slot] = card = new PreAudioCard(inSlot.PreAudioBlocks);
+            }
+            return card;
+        }
 
         private PreAudioCard PreAudioCardAt(Match m, string blockGroup = null)
         {
-            PreAudioCard card;
-            if (!ForMe(m) || !PreAudioCards.TryGetValue((byte)(Convert.ToByte(m.Groups["aa"].Value, 16) >> 4), out card))
+            PreAudioCard card = ForMe(m) ? PreAudioCardInSlot(Convert.ToByte(m.Groups["aa"].Value, 16) >> 4) : null;
+            if (card == null)
             {
                 return null;
             }
@@ -206,6 +223,27 @@ namespace IntercomServerStandIn
             yield return Answer(m, "E3", m.Groups["aa"].Value + m.Groups["bn"].Value + m.Groups["ma"].Value + ToHex(data));
         }
 
+        /// <summary>
+        /// Program flash (E4): type (93: restart block download), tag, start address of the block (3 bytes);
+        /// no answer. The block takes the download the server holds and is checked as after a send finished.
+        /// </summary>
+        [IcxRequest("^(?<is>..)A8(?<src>..)E4(?<aa>..)(?<mt>..)(?<ta>..)(?<ma>.{6})$")]
+        private IEnumerable<string> PreAudioProgFlash(Match m)
+        {
+            PreAudioCard card = PreAudioCardAt(m);
+            int block = Convert.ToInt32(m.Groups["ma"].Value, 16) / PreAudioCard.BlockSize;
+            if (card != null && block < card.BlockCount && DownloadMemory.Count > 0)
+            {
+                card.Erase(block);
+                foreach (var range in DownloadMemory.Where(b => b.Key < PreAudioCard.BlockSize))
+                {
+                    card.Write(block, range.Key, new[] { range.Value });
+                }
+                card.Finish(block);
+            }
+            return null;
+        }
+
         /// <summary>Package checksums (E5); answer: 16 x 4 bytes, the block 0 checksum of the card in each slot (FFFFFFFF: none).</summary>
         [IcxRequest("^(?<is>..)A8(?<src>..)E5$")]
         private IEnumerable<string> PreAudioPackageChecksums(Match m)
@@ -215,10 +253,10 @@ namespace IntercomServerStandIn
                 yield break;
             }
             var checksums = new List<byte>();
-            for (byte slot = 0; slot < 16; slot++)
+            for (int slot = 0; slot < 16; slot++)
             {
-                PreAudioCard card;
-                checksums.AddRange(PreAudioCards.TryGetValue(slot, out card) ? card.Read(0, 0, 4) : new byte[] { 0xFF, 0xFF, 0xFF, 0xFF });
+                PreAudioCard card = PreAudioCardInSlot(slot);
+                checksums.AddRange(card != null ? card.Read(0, 0, 4) : new byte[] { 0xFF, 0xFF, 0xFF, 0xFF });
             }
             yield return Answer(m, "E5", ToHex(checksums));
         }
