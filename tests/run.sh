@@ -4,8 +4,9 @@
 # process. Run as root (the stand-ins make a user, a network namespace and pseudo-terminals).
 cd "$(dirname "$0")/.."
 gcc -shared -fPIC -o stubs/IntercomServer/modemlines.so stubs/IntercomServer/modemlines.c -ldl || exit 1
-gcc -shared -fPIC -o stubs/PreAudioCodecs/libSRconverter.so stubs/PreAudioCodecs/SRconverter.c -lsamplerate || exit 1
-gcc -shared -fPIC -o stubs/PreAudioCodecs/libG722Lib.so stubs/PreAudioCodecs/G722Lib.c -lspandsp || exit 1
+gcc -shared -fPIC -o stubs/PreAudioNative/libSRconverter.so stubs/PreAudioNative/SRconverter.c -lsamplerate || exit 1
+gcc -shared -fPIC -o stubs/PreAudioNative/libG722Lib.so stubs/PreAudioNative/G722Lib.c -lspandsp || exit 1
+gcc -shared -fPIC -o stubs/PreAudioNative/libWinMM.so stubs/PreAudioNative/WinMM.c -lasound -lpthread || exit 1
 export MONO_IOMAP=all LD_PRELOAD=$PWD/stubs/IntercomServer/modemlines.so
 dotnet build Lanbevel.sln || exit 1
 rc=0

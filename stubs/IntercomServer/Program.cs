@@ -2,12 +2,14 @@
 //   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge] [--cct FILE]
 //       [--station CALLNR[:IMPEDANCE:GROUNDFAULT]]...
 //       [--wan WANIS:REGION:SERVERS:PASSWORD[:NAME]]... [--sis SERIAL[:INSTANCES[:MOST]]]
-//       [--subscriber CN:AA:TYPE:CARD]... [--network-server NR]...
+//       [--subscriber CN:AA:TYPE:CARD]... [--network-server NR]... [--version VV]
 // --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat; --cct
 // gives the server the NV records and control desks of a CCT project file; --station adds a station.
 // --subscriber adds a DSP station of this server to its subscriber table (hex: call number, address,
 // station type, card type).
 // --network-server adds a further server of the network that answers under its number.
+// --version sets the server's firmware version byte (hex, 55 = 5.5; servers of 5.4 and later download
+// pre-audio blocks to their cards themselves).
 using System;
 using System.Threading;
 
@@ -36,6 +38,9 @@ namespace IntercomServerStandIn
                         break;
                     case "--challenge":
                         device.Challenge = true;
+                        break;
+                    case "--version":
+                        device.SoftwareVersion = Convert.ToByte(args[++i], 16);
                         break;
                     case "--network-server":
                         device.AddNetworkServer(new IntercomServerDevice { Number = byte.Parse(args[++i]), ServerType = device.ServerType });

@@ -107,6 +107,7 @@ namespace DevExpress.XtraGrid
         /// <summary>Mouse moves over a view's grid are the grid control's own (tool tips ask with its coordinates).</summary>
         internal void ForwardMouseMove(MouseEventArgs e) { OnMouseMove(e); }
         internal void ForwardMouseLeave() { OnMouseLeave(EventArgs.Empty); }
+        internal void ForwardKeyDown(KeyEventArgs e) { OnKeyDown(e); }
         public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel(null);
         public GridControlNavigator EmbeddedNavigator { get; } = new GridControlNavigator();
         public bool UseEmbeddedNavigator { get; set; }

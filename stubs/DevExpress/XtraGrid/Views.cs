@@ -245,7 +245,7 @@ namespace DevExpress.XtraGrid.Views.Base
             grid.MouseWheel += (s, e) => RaiseMouseWheel(ToControl(e));
             grid.Click += (s, e) => RaiseClick(e);
             grid.DoubleClick += (s, e) => RaiseDoubleClick(e);
-            grid.KeyDown += (s, e) => RaiseKeyDown(e);
+            grid.KeyDown += (s, e) => { RaiseKeyDown(e); if (!e.Handled) GridControl?.ForwardKeyDown(e); };
             grid.CellMouseClick += (s, e) => { if (e.RowIndex >= 0) RowClick?.Invoke(this, new RowClickEventArgs(ToControl(new MouseEventArgs(e.Button, e.Clicks, e.X + CellOrigin(e).X, e.Y + CellOrigin(e).Y, e.Delta)), e.RowIndex)); };
             grid.DataError += (s, e) => { e.ThrowException = false; };
             host = new Panel();
