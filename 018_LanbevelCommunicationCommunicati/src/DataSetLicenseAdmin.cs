@@ -2,7 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Lanbevel.Common.DataTypes;
+using Lanbevel.Common.Defines;
+using Lanbevel.Communication.Common;
+using Lanbevel.Communication.Common.Cct;
 using Lanbevel.Communication.Common.DataTypes;
+using Lanbevel.Communication.Common.Defines;
+using Lanbevel.Communication.Common.FeatureDefinitions;
+using Lanbevel.Communication.Common.Handler;
+using Lanbevel.Communication.MessageLayer;
+using Lanbevel.MultiLanguage;
 
 namespace Lanbevel.Communication.CommunicationCCT
 {
@@ -28,7 +37,11 @@ namespace Lanbevel.Communication.CommunicationCCT
 
         protected override DataRow NewRowFromBuilder(DataRowBuilder builder) { return createRow(builder); }
 
-        public IEnumerator<TRow> GetEnumerator() { return this.Rows.Cast<TRow>().GetEnumerator(); }
+        /// <summary>
+        /// The rows of the table; rows deleted after they were accepted are left out (their values
+        /// can no longer be read).
+        /// </summary>
+        public IEnumerator<TRow> GetEnumerator() { return this.Rows.Cast<TRow>().Where(r => r.RowState != DataRowState.Deleted).GetEnumerator(); }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
@@ -43,7 +56,7 @@ namespace Lanbevel.Communication.CommunicationCCT
     {
         public DataSetLicenseAdmin()
         {
-            this.Tables.AddRange(new DataTable[] { IntercomServers, ISLicDetails, ISCards, LicensePool, SyncInfo, TempISs, ISTreeData, AppConfig, ProductDefs, TempProdDefs });
+            this.Tables.AddRange(new DataTable[] { IntercomServers, ISLicDetails, ISCards, LicensePool, SyncInfo, TempISs, ISTreeData, AppConfig, ProductDefs, TempProdDefs, ProductFlags });
             this.Relations.Add("IntercomServers_ISCards", IntercomServers.Columns["ISNr"], ISCards.Columns["ISNr"]);
             this.Relations.Add("ISCards_ISLicDetails", new[] { ISCards.Columns["ISNr"], ISCards.Columns["Slot"] }, new[] { ISLicDetails.Columns["ISNr"], ISLicDetails.Columns["Slot"] });
         }
@@ -67,6 +80,7 @@ namespace Lanbevel.Communication.CommunicationCCT
         public AppConfigDataTable AppConfig { get; } = new AppConfigDataTable();
         public ProductDefsDataTable ProductDefs { get; } = new ProductDefsDataTable();
         public TempProdDefsDataTable TempProdDefs { get; } = new TempProdDefsDataTable();
+        public ProductFlagsDataTable ProductFlags { get; } = new ProductFlagsDataTable();
 
         public class IntercomServersRow : DataRow
         {
@@ -87,7 +101,25 @@ namespace Lanbevel.Communication.CommunicationCCT
 
         public partial class IntercomServersDataTable : TypedTable<IntercomServersRow>
         {
-            public IntercomServersDataTable() : base("IntercomServers", b => new IntercomServersRow(b), "ISNr", typeof(byte), "Name", typeof(string), "SerialNr", typeof(string), "Type", typeof(int), "State", typeof(byte), "OldState", typeof(byte), "StateText", typeof(string), "CentralFlags", typeof(byte), "LicenseAssignmentMode", typeof(int), "DeactivationsDone", typeof(bool), "CardsRevision", typeof(byte)) { }
+            public IntercomServersDataTable() : base("IntercomServers", b => new IntercomServersRow(b), "ISNr", typeof(byte), "Name", typeof(string), "SerialNr", typeof(string), "Type", typeof(int), "State", typeof(byte), "OldState", typeof(byte), "StateText", typeof(string), "CentralFlags", typeof(byte), "LicenseAssignmentMode", typeof(int), "DeactivationsDone", typeof(bool), "CardsRevision", typeof(byte), "SerialText", typeof(string), "TypeAndSerialText", typeof(string))
+            {
+                // the server list shows the state text under this name
+                this.Columns.Add("StatusText", typeof(string), "StateText");
+            }
+
+            /// <summary>
+            /// The serial number with its checksum ("00000000-001" while unknown), also with the
+            /// server type in front, as the server list shows them.
+            /// </summary>
+            private static void SetSerialTexts(IntercomServersRow row)
+            {
+                int serialNr;
+                int.TryParse(row.SerialNr, out serialNr);
+                string serial = serialNr.ToString("00000000");
+                string checksum = Lanbevel.Communication.MessageLayer.LicenseAdminHelper.CalcChecksumForSerial(serialNr).ToString("000");
+                row["SerialText"] = LicenseKeyConstants.SerialNumberAndChecksum(serial, checksum);
+                row["TypeAndSerialText"] = LicenseKeyConstants.ISTypeSerialNumberAndChecksum((IntercomServerTypes)row.Type, serial, checksum);
+            }
 
             public IntercomServersRow GetISRow(Lanbevel.Common.DataTypes.IISNr isNr)
             {
@@ -110,7 +142,12 @@ namespace Lanbevel.Communication.CommunicationCCT
 
             public byte GetISCardRevision(Lanbevel.Common.DataTypes.IISNr isNr) { return GetISRow(isNr).CardsRevision; }
 
-            public void SetSerialNumber(Lanbevel.Common.DataTypes.IISNr isNr, string serialNumber) { GetISRow(isNr).SerialNr = serialNumber; }
+            public void SetSerialNumber(Lanbevel.Common.DataTypes.IISNr isNr, string serialNumber)
+            {
+                IntercomServersRow row = GetISRow(isNr);
+                row.SerialNr = serialNumber;
+                SetSerialTexts(row);
+            }
 
             /// <summary>
             /// Adds a server row in the given state; its assignment mode comes from the central
@@ -118,8 +155,8 @@ namespace Lanbevel.Communication.CommunicationCCT
             /// </summary>
             public void Add(Lanbevel.Common.DataTypes.IISNr isNr, State state, string stateText, byte centralFlags, IVersionInfo version)
             {
-                AddRow(isNr.Number, "", "", 0, (byte)state, (byte)state, stateText, centralFlags,
-                    LicenseAssignmentModeConverter.FromByte(centralFlags), false, (byte)0);
+                SetSerialTexts(AddRow(isNr.Number, "", "", 0, (byte)state, (byte)state, stateText, centralFlags,
+                    LicenseAssignmentModeConverter.FromByte(centralFlags), false, (byte)0, null, null));
             }
 
             public void SetInfo(Lanbevel.Common.DataTypes.IISNr isNr, string name, string serialNr, byte centralFlags, Lanbevel.Common.Defines.IntercomServerTypes type, byte cardsRevision, IVersionInfo version)
@@ -131,6 +168,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                 row.LicenseAssignmentMode = LicenseAssignmentModeConverter.FromByte(centralFlags);
                 row.Type = (int)type;
                 row.CardsRevision = cardsRevision;
+                SetSerialTexts(row);
             }
 
             /// <summary>
@@ -162,6 +200,144 @@ namespace Lanbevel.Communication.CommunicationCCT
             {
                 return this.Where(r => r.State == (byte)state).Select(r => (Lanbevel.Common.DataTypes.IISNr)new Lanbevel.Common.DataTypes.ISNr(r.ISNr)).ToList();
             }
+
+            private DataSetLicenseAdmin Licenses { get { return (DataSetLicenseAdmin)this.DataSet; } }
+
+            /// <summary>
+            /// The SIS base run licence on the server (LicenseKeyConstants: products 13-20 and
+            /// 383-386, licence type 1xx), or null.
+            /// </summary>
+            private ISLicDetailsRow GetBaseLicense(Lanbevel.Common.DataTypes.IISNr isNr)
+            {
+                return Licenses.ISLicDetails.FirstOrDefault(r => r.ISNr == isNr.Number && LicenseKeyConstants.IsSisBaseRunLicense(r.ProductID, r.LicenseID));
+            }
+
+            /// <summary>
+            /// Licences for an SIS server, taken as one selection: the server or the selection holds
+            /// an SIS base run licence, and every licence of the selection carries that base
+            /// licence's serial number and checksum (the hardware the SIS is bound to).
+            /// </summary>
+            public bool AllowedToAddLicenses(Lanbevel.Common.DataTypes.IISNr isNr, byte slot, IList<LicensePoolRow> rows)
+            {
+                string serialNr;
+                short checksum;
+                ISLicDetailsRow baseLicense = GetBaseLicense(isNr);
+                LicensePoolRow poolBaseLicense = rows.FirstOrDefault(r => LicenseKeyConstants.IsSisBaseRunLicense(r.ProductID, r.LicenseID));
+                if (baseLicense != null)
+                {
+                    serialNr = baseLicense.SerialNr;
+                    checksum = baseLicense.Checksum;
+                }
+                else if (poolBaseLicense != null)
+                {
+                    serialNr = poolBaseLicense.SerialNr;
+                    checksum = poolBaseLicense.Checksum;
+                }
+                else
+                {
+                    return false;
+                }
+                return rows.All(r => r.SerialNr == serialNr && r.Checksum == checksum);
+            }
+
+            /// <summary>
+            /// One licence for an SIS server: a base run licence when the server has none yet,
+            /// otherwise a licence with the serial number and checksum of the server's base licence.
+            /// </summary>
+            public bool AllowedToAddLicense(Lanbevel.Common.DataTypes.IISNr isNr, byte slot, LicensePoolRow row)
+            {
+                ISLicDetailsRow baseLicense = GetBaseLicense(isNr);
+                if (baseLicense == null)
+                {
+                    return LicenseKeyConstants.IsSisBaseRunLicense(row.ProductID, row.LicenseID);
+                }
+                return row.SerialNr == baseLicense.SerialNr && row.Checksum == baseLicense.Checksum;
+            }
+
+            /// <summary>
+            /// The card rule (LicenseMetaData CardCategories, CardHandler): a licence made for card
+            /// categories fits only a card of one of them in that slot; a licence without card
+            /// categories (or an unknown product) is bound to no card and fits every slot.
+            /// </summary>
+            public bool IsLicenseForCardType(Lanbevel.Common.DataTypes.IISNr isNr, byte slot, short productID)
+            {
+                LicenseMetaData metaData = LicenseHandler.Instance.GetLicenseMetaData((LicenseProductID)productID);
+                if (metaData == null || metaData.CardCategories.Count == 0)
+                {
+                    return true;
+                }
+                ISCardsRow card = Licenses.ISCards.GetCard(isNr.Number, slot);
+                return card != null && metaData.HasCategory(CardHandler.Instance.GetCategory((CardType)card.CardType));
+            }
+
+            /// <summary>
+            /// The server type rule: LicenseHandler.IsLicenseAllowedForType (LicenseMetaDataContainer,
+            /// ExtendedIntercom for a card revision above 0), which the callers pass in; a server
+            /// not in the list takes no licence.
+            /// </summary>
+            public bool IsLicenseForISType(Lanbevel.Common.DataTypes.IISNr isNr, byte slot, string productIDText, bool isLicAllowedForType)
+            {
+                return GetISRow(isNr) != null && isLicAllowedForType;
+            }
+
+            /// <summary>
+            /// The SIS rules (SisLicenseCheckError, LicenseHandlingErrorTypes 250/251,
+            /// LicenseKeyConstants): on an SIS server no temporary or demo licence, a licence only
+            /// once the server has a serial number, base and upgrade licences on the server itself
+            /// (slot 0) and subscriber card licences on a card (slot 1-15). Other servers: no error.
+            /// </summary>
+            public SisLicenseCheckError IsValidSisLicense(Lanbevel.Common.DataTypes.IISNr isNr, byte slot, short productID, short licenseID)
+            {
+                IntercomServersRow row = GetISRow(isNr);
+                if (row == null || (IntercomServerTypes)row.Type != IntercomServerTypes.SIS)
+                {
+                    return SisLicenseCheckError.NoError;
+                }
+                LicenseIDs licenseKind = LicenseKeyConstants.GetLicenseId(licenseID);
+                if (licenseKind == LicenseIDs.TempLicense || licenseKind == LicenseIDs.DemoLicense)
+                {
+                    return SisLicenseCheckError.TempLicenseNotAllowed;
+                }
+                if (RequiresSerialNumber(isNr) || LicenseKeyConstants.IsEmptySerialNumber(row.SerialNr))
+                {
+                    return SisLicenseCheckError.NoValidSerialNumber;
+                }
+                bool serverLicense = LicenseKeyConstants.IsSisBaseRunLicense(productID, licenseID) || LicenseKeyConstants.IsSisUpgradeLightBaseRunLicense(productID, licenseID)
+                    || LicenseKeyConstants.IsBaseOrUpgradeLicense(productID);
+                if ((serverLicense && slot != 0) || (LicenseKeyConstants.IsSubscriberCardLicense(productID) && slot == 0))
+                {
+                    return SisLicenseCheckError.LicenseNotForSlot;
+                }
+                return SisLicenseCheckError.NoError;
+            }
+
+            /// <summary>
+            /// Shows the SIS master's setup state (and the copy protection state of the servers
+            /// the infos name) as the servers' state text, with the time left when it runs out.
+            /// </summary>
+            public void SetSisMasterState(Lanbevel.Common.DataTypes.IISNr isNr, ISisMasterState sisMasterState, ISisCopyProtectionStateInfos sisCopyProtectionStateInfos)
+            {
+                SetSisStateText(isNr, sisMasterState.SetupState, sisMasterState.CountdownTime);
+                if (sisCopyProtectionStateInfos != null)
+                {
+                    foreach (ISisCopyProtectionStateInfo info in sisCopyProtectionStateInfos)
+                    {
+                        if (info != null && info.ISNr != null && info.ISNr.Number != isNr.Number)
+                        {
+                            SetSisStateText(info.ISNr, info.State, info.MaxRetentionTime);
+                        }
+                    }
+                }
+            }
+
+            private void SetSisStateText(Lanbevel.Common.DataTypes.IISNr isNr, SisSetupState setupState, TimeSpan timeLeft)
+            {
+                IntercomServersRow row = GetISRow(isNr);
+                if (row != null)
+                {
+                    row.StateText = MultiLang.Text("SisSetupState." + setupState) + (timeLeft > TimeSpan.Zero ? " (" + timeLeft + ")" : "");
+                }
+            }
         }
 
         public class ISLicDetailsRow : DataRow
@@ -186,11 +362,398 @@ namespace Lanbevel.Communication.CommunicationCCT
             public int OldActiveState { get { return (int)this["OldActiveState"]; } set { this["OldActiveState"] = value; } }
             public string ActiveStateText { get { return (string)this["ActiveStateText"]; } set { this["ActiveStateText"] = value; } }
             public bool Error { get { return (bool)this["Error"]; } set { this["Error"] = value; } }
+            /// <summary>
+            /// True for a licence as the server (or the configuration file) holds it, false for one
+            /// the dialog placed and has not synchronised yet.
+            /// </summary>
+            public bool Live { get { return (bool)this["Live"]; } set { this["Live"] = value; } }
         }
 
         public partial class ISLicDetailsDataTable : TypedTable<ISLicDetailsRow>
         {
-            public ISLicDetailsDataTable() : base("ISLicDetails", b => new ISLicDetailsRow(b), "Guid", typeof(Guid), "ISNr", typeof(byte), "Slot", typeof(byte), "LicenseIndex", typeof(byte), "ProductID", typeof(short), "ProductIDText", typeof(string), "LicenseID", typeof(short), "LicenseIDText", typeof(string), "LicenseCode", typeof(string), "SerialNr", typeof(string), "Checksum", typeof(short), "Address", typeof(byte), "AddressText", typeof(string), "Generation", typeof(byte), "ActiveState", typeof(int), "OldActiveState", typeof(int), "ActiveStateText", typeof(string), "Error", typeof(bool)) { }
+            public ISLicDetailsDataTable() : base("ISLicDetails", b => new ISLicDetailsRow(b), "Guid", typeof(Guid), "ISNr", typeof(byte), "Slot", typeof(byte), "LicenseIndex", typeof(byte), "ProductID", typeof(short), "ProductIDText", typeof(string), "LicenseID", typeof(short), "LicenseIDText", typeof(string), "LicenseCode", typeof(string), "SerialNr", typeof(string), "Checksum", typeof(short), "Address", typeof(byte), "AddressText", typeof(string), "Generation", typeof(byte), "ActiveState", typeof(int), "OldActiveState", typeof(int), "ActiveStateText", typeof(string), "Error", typeof(bool), "Live", typeof(bool)) { }
+
+            /// <summary>
+            /// The dialog's licence infos of the rows (handed in with the rows), so that an address
+            /// given to a row goes with the licence info its sync task sends.
+            /// </summary>
+            private IDictionary<Guid, ILicenseInfo> licenseInfos = new Dictionary<Guid, ILicenseInfo>();
+
+            private DataSetLicenseAdmin Licenses { get { return (DataSetLicenseAdmin)this.DataSet; } }
+
+            private void KeepLicenseInfos(IDictionary<Guid, ILicenseInfo> rowLicenseInfos)
+            {
+                if (rowLicenseInfos != null)
+                {
+                    licenseInfos = rowLicenseInfos;
+                }
+            }
+
+            /// <summary>
+            /// The licence type text: licence ID (hundreds) and runtime (last two digits).
+            /// </summary>
+            private static string LicenseIDText(ITextTranslation textTranslation, short licenseID)
+            {
+                return textTranslation.LicenseIDText(LicenseKeyConstants.GetLicenseId(licenseID)) + " " + textTranslation.RuntimeText(LicenseKeyConstants.GetLicenseRuntime(licenseID));
+            }
+
+            /// <summary>
+            /// The state of a licence from what the server reports: running (timeout above 0),
+            /// deactivated (its deactivation code waits for the licence server), with an activation
+            /// code still to be sent, or not activated.
+            /// </summary>
+            private static ActiveStates GetLiveState(ILicenseInfo info)
+            {
+                if (info.LiveData.Timeout > 0)
+                {
+                    return ActiveStates.Valid;
+                }
+                if (info.DeactCode != null)
+                {
+                    return ActiveStates.Deactivated;
+                }
+                if (info.ActCode != null)
+                {
+                    return ActiveStates.SyncActivation;
+                }
+                return ActiveStates.NotActivated;
+            }
+
+            /// <summary>
+            /// The first licence index (0 to LicenseConstants.LastISLicenseIndex) no licence of the
+            /// server holds; false when all are taken.
+            /// </summary>
+            private bool GetFreeLicenseIndex(byte isNr, out byte licenseIndex)
+            {
+                HashSet<byte> used = new HashSet<byte>(this.Where(r => r.ISNr == isNr).Select(r => r.LicenseIndex));
+                for (int index = 0; index <= (int)LicenseConstants.LastISLicenseIndex; index++)
+                {
+                    if (!used.Contains((byte)index))
+                    {
+                        licenseIndex = (byte)index;
+                        return true;
+                    }
+                }
+                licenseIndex = 0;
+                return false;
+            }
+
+            /// <summary>
+            /// The address a licence placed on a slot takes, by its scope (LicenseMetaData): central
+            /// licences the central address, client licences the first client address of the slot
+            /// no licence of the server holds (null when the slot's 8 are taken), all others the
+            /// slot's first address.
+            /// </summary>
+            private ClientAddress GetAddressForNewLicense(byte isNr, byte slot, short productID)
+            {
+                LicenseMetaData metaData = LicenseHandler.Instance.GetLicenseMetaData((LicenseProductID)productID);
+                LicenseScope scope = metaData != null ? metaData.Scope : LicenseScope.Undefined;
+                if (scope == LicenseScope.Central)
+                {
+                    return new ClientAddress((byte)ClientAddress.LogicalClientAddresses.Central);
+                }
+                if (scope != LicenseScope.Client)
+                {
+                    return new ClientAddress(slot, 0);
+                }
+                HashSet<byte> used = new HashSet<byte>(this.Where(r => r.ISNr == isNr).Select(r => r.Address));
+                for (byte slotIndex = 0; slotIndex < 8; slotIndex++)
+                {
+                    ClientAddress address = new ClientAddress(slot, slotIndex);
+                    if (!used.Contains(address.ServerIndex))
+                    {
+                        return address;
+                    }
+                }
+                return null;
+            }
+
+            private ISLicDetailsRow AddLicense(ITextTranslation textTranslation, byte isNr, byte slot, byte licenseIndex, ILicLiveData liveData, string licenseCode, ClientAddress address, ActiveStates state, bool live)
+            {
+                Licenses.ISCards.AddCardForSlot(textTranslation, isNr, slot);
+                return AddRow(Guid.NewGuid(), isNr, slot, licenseIndex, liveData.ProductID, textTranslation.ProductText(liveData.ProductID),
+                    liveData.LicenseType, LicenseIDText(textTranslation, liveData.LicenseType), licenseCode, liveData.SerialNumber, liveData.LicChecksum,
+                    address.ServerIndex, address.AddressText, liveData.Generation, (int)state, (int)state, textTranslation.ActiveStateText(state), false, live);
+            }
+
+            /// <summary>
+            /// Adds a licence the server reports (or the configuration file holds) at its address,
+            /// with the sync tasks the file keeps for it.
+            /// </summary>
+            public void Update(ITextTranslation textTranslation, ILicenseInfo info, IDictionary<Guid, ILicenseInfo> rowLicenseInfos, ILicAdminSyncTasks syncTasks)
+            {
+                ILicLiveData liveData = info.LiveData;
+                if (liveData == null)
+                {
+                    return;
+                }
+                KeepLicenseInfos(rowLicenseInfos);
+                ClientAddress address = new ClientAddress(info.Address.Number);
+                ISLicDetailsRow row = AddLicense(textTranslation, info.ISNr.Number, address.Slot, liveData.LicenseIndex, liveData,
+                    LicenseKeyConstants.GetFullLicenseString(liveData.ProductID, liveData.LicenseType, liveData.SerialNumber, liveData.LicChecksum), address, GetLiveState(info), true);
+                rowLicenseInfos[row.Guid] = info;
+
+                int serialNr;
+                int checksum;
+                Licenses.IntercomServers.GetSerialNrForIS(info.ISNr, out serialNr, out checksum);
+                foreach (ILicSyncCommand command in info.SyncCmds)
+                {
+                    ILicAdminSyncTask task = syncTasks.CreateNewTask(info.ISNr, liveData.LicenseIndex, command.CommandType, info, serialNr, checksum);
+                    task.FromAddress = command.FromAddress;
+                    task.ToAddress = command.ToAddress;
+                    task.AddOnAction = command.AddOnAction;
+                }
+            }
+
+            /// <summary>
+            /// Removes the server's licences as read before (with their infos and sync tasks),
+            /// before the new ones are added; licences placed and not yet synchronised stay.
+            /// </summary>
+            public void RemoveLiveEntriesForIS(Lanbevel.Common.DataTypes.IISNr isNr, IDictionary<Guid, ILicenseInfo> rowLicenseInfos, ILicAdminSyncTasks syncTasks)
+            {
+                KeepLicenseInfos(rowLicenseInfos);
+                foreach (ISLicDetailsRow row in this.Where(r => r.ISNr == isNr.Number && r.Live).ToList())
+                {
+                    syncTasks.RemoveTasksForISLic(isNr, row.LicenseIndex);
+                    rowLicenseInfos.Remove(row.Guid);
+                    row.Delete();
+                }
+            }
+
+            /// <summary>
+            /// A pool licence placed on a slot: the first free licence index of the server and the
+            /// address its scope takes there; not activated (activation pending while the server
+            /// still needs a serial number). Null when the server has no free index or no free
+            /// address in the slot.
+            /// </summary>
+            public ISLicDetailsRow CreateNewLicEntry(ITextTranslation textTranslation, Lanbevel.Common.DataTypes.IISNr isNr, byte slot, LicensePoolRow licPool, IDictionary<Guid, ILicenseInfo> rowLicenseInfos)
+            {
+                KeepLicenseInfos(rowLicenseInfos);
+                byte licenseIndex;
+                ClientAddress address = GetAddressForNewLicense(isNr.Number, slot, licPool.ProductID);
+                if (!GetFreeLicenseIndex(isNr.Number, out licenseIndex) || address == null)
+                {
+                    return null;
+                }
+                ILicenseInfo info = new LicenseInfo(new Lanbevel.Common.DataTypes.ISNr(isNr.Number), new Address(address.ServerIndex));
+                info.LicenseData.Add(PoolLiveData(licPool, licenseIndex, address));
+                ActiveStates state = Licenses.IntercomServers.RequiresSerialNumber(isNr) ? ActiveStates.ActivationPending : ActiveStates.NotActivated;
+                ISLicDetailsRow row = AddLicense(textTranslation, isNr.Number, slot, licenseIndex, info.LiveData, licPool.LicenseCode, address, state, false);
+                rowLicenseInfos[row.Guid] = info;
+                return row;
+            }
+
+            private static ILicLiveData PoolLiveData(LicensePoolRow licPool, byte licenseIndex, ClientAddress address)
+            {
+                byte generation;
+                byte.TryParse(licPool.Generation, out generation);
+                return new LicLiveData
+                {
+                    LicenseIndex = licenseIndex, Address = address.ServerIndex, ProductID = licPool.ProductID, LicenseType = licPool.LicenseID,
+                    Generation = generation, SerialNumber = licPool.SerialNr, LicChecksum = licPool.Checksum
+                };
+            }
+
+            /// <summary>
+            /// A licence of another system placed on a server: a new entry there, as a pool licence
+            /// (to be activated for that server).
+            /// </summary>
+            public ISLicDetailsRow MoveLicenseToOtherIS(ITextTranslation textTranslation, ISLicDetailsRow detailRow, LicensePoolRow tempLicense, Lanbevel.Common.DataTypes.IISNr isNr, byte slot, IDictionary<Guid, ILicenseInfo> rowLicenseInfos)
+            {
+                return MoveLicenseToOtherIS(textTranslation, detailRow, tempLicense, isNr, slot, rowLicenseInfos, ActiveStates.NotActivated, false);
+            }
+
+            /// <summary>
+            /// The entry a licence moved to a server takes: the server's first free licence index and
+            /// the address its scope takes in the slot, in the given state. Within one system the
+            /// licence moves as it is: its info names the server that holds it, its index there, the
+            /// target server and the new address (what the move sends). Null when the server has no
+            /// free index or no free address in the slot.
+            /// </summary>
+            public ISLicDetailsRow MoveLicenseToOtherIS(ITextTranslation textTranslation, ISLicDetailsRow detailRow, LicensePoolRow tempLicense, Lanbevel.Common.DataTypes.IISNr isNr, byte slot, IDictionary<Guid, ILicenseInfo> rowLicenseInfos, ActiveStates targetActiveState, bool sameSystem)
+            {
+                KeepLicenseInfos(rowLicenseInfos);
+                byte licenseIndex;
+                ClientAddress address = GetAddressForNewLicense(isNr.Number, slot, tempLicense.ProductID);
+                if (!GetFreeLicenseIndex(isNr.Number, out licenseIndex) || address == null)
+                {
+                    return null;
+                }
+                ILicenseInfo sourceInfo;
+                ILicenseInfo info;
+                if (sameSystem && rowLicenseInfos.TryGetValue(detailRow.Guid, out sourceInfo) && sourceInfo.LiveData != null)
+                {
+                    info = (ILicenseInfo)sourceInfo.Clone();
+                    info.RemoveDataOfType(LicenseEntryTypes.SyncCommand);
+                    info.MoveLicenseToISNr = new Lanbevel.Common.DataTypes.ISNr(isNr.Number);
+                    info.Address = new Address(address.ServerIndex);
+                }
+                else
+                {
+                    info = new LicenseInfo(new Lanbevel.Common.DataTypes.ISNr(isNr.Number), new Address(address.ServerIndex));
+                    info.LicenseData.Add(PoolLiveData(tempLicense, licenseIndex, address));
+                }
+                ISLicDetailsRow row = AddLicense(textTranslation, isNr.Number, slot, licenseIndex, info.LiveData, tempLicense.LicenseCode, address, targetActiveState, false);
+                row.LicenseIndex = licenseIndex;
+                rowLicenseInfos[row.Guid] = info;
+                return row;
+            }
+
+            /// <summary>
+            /// Takes the address typed into the row ("SS / II": slot 0-15, index 1-8); true when it
+            /// is another address than before. A text that is no such address is put back.
+            /// </summary>
+            public bool UpdateAddressFromText(ITextTranslation textTranslation, ISLicDetailsRow row, IDictionary<Guid, ILicenseInfo> rowLicenseInfos)
+            {
+                KeepLicenseInfos(rowLicenseInfos);
+                ClientAddress address = ParseAddressText(row.AddressText);
+                if (address == null)
+                {
+                    row.AddressText = new ClientAddress(row.Address).AddressText;
+                    return false;
+                }
+                if (!UpdateAddress(row, address))
+                {
+                    row.AddressText = address.AddressText;
+                    return false;
+                }
+                Licenses.ISCards.AddCardForSlot(textTranslation, row.ISNr, address.Slot);
+                row.Slot = address.Slot;
+                return true;
+            }
+
+            private static ClientAddress ParseAddressText(string text)
+            {
+                string[] parts = (text ?? "").Split('/');
+                byte slot;
+                byte index;
+                if (parts.Length != 2 || !byte.TryParse(parts[0].Trim(), out slot) || !byte.TryParse(parts[1].Trim(), out index)
+                    || slot > 15 || index < 1 || index > 8)
+                {
+                    return null;
+                }
+                return new ClientAddress(slot, (byte)(index - 1));
+            }
+
+            /// <summary>
+            /// Gives the row back the address it had before a cancelled address change: the one the
+            /// change started from, or the one the server holds.
+            /// </summary>
+            public void RevertAddress(ITextTranslation textTranslation, ISLicDetailsRow row, IDictionary<Guid, ILicenseInfo> rowLicenseInfos, IAddress fromAddress)
+            {
+                KeepLicenseInfos(rowLicenseInfos);
+                ILicenseInfo info;
+                byte serverIndex;
+                if (fromAddress != null)
+                {
+                    serverIndex = fromAddress.Number;
+                }
+                else if (rowLicenseInfos.TryGetValue(row.Guid, out info) && info.LiveData != null)
+                {
+                    serverIndex = info.LiveData.Address;
+                }
+                else
+                {
+                    return;
+                }
+                ClientAddress address = new ClientAddress(serverIndex);
+                UpdateAddress(row, address);
+                Licenses.ISCards.AddCardForSlot(textTranslation, row.ISNr, address.Slot);
+                row.Slot = address.Slot;
+            }
+
+            /// <summary>
+            /// Takes what a finished sync task left in the licence's info into its row: index,
+            /// address, generation, serial number and state; the licence is then as the server holds
+            /// it. A licence moved within the system is then on the target server.
+            /// </summary>
+            public void UpdateData(ITextTranslation textTranslation, Lanbevel.Common.DataTypes.IISNr isNr, byte licenseIndex, IDictionary<Guid, ILicenseInfo> rowLicenseInfos)
+            {
+                KeepLicenseInfos(rowLicenseInfos);
+                ILicenseInfo info = null;
+                ISLicDetailsRow row = this.FirstOrDefault(r => r.ISNr == isNr.Number && r.LicenseIndex == licenseIndex
+                    && rowLicenseInfos.TryGetValue(r.Guid, out info) && info.ISNr.Number == isNr.Number);
+                if (row == null)
+                {
+                    row = this.FirstOrDefault(r => rowLicenseInfos.TryGetValue(r.Guid, out info) && info.ISNr.Number == isNr.Number
+                        && info.LiveData != null && info.LiveData.LicenseIndex == licenseIndex);
+                }
+                if (row == null || info.LiveData == null)
+                {
+                    return;
+                }
+                if (info.MoveLicenseToISNr.Number != 0 && info.MoveLicenseToISNr.Number != info.ISNr.Number)
+                {
+                    info.ISNr = new Lanbevel.Common.DataTypes.ISNr(info.MoveLicenseToISNr.Number);
+                    info.MoveLicenseToISNr = new Lanbevel.Common.DataTypes.ISNr();
+                    info.LiveData.LicenseIndex = row.LicenseIndex;
+                }
+                ILicLiveData liveData = info.LiveData;
+                ClientAddress address = new ClientAddress(info.Address.Number);
+                Licenses.ISCards.AddCardForSlot(textTranslation, row.ISNr, address.Slot);
+                row.LicenseIndex = liveData.LicenseIndex;
+                row.Slot = address.Slot;
+                row.Address = address.ServerIndex;
+                row.AddressText = address.AddressText;
+                row.Generation = liveData.Generation;
+                row.SerialNr = liveData.SerialNumber;
+                row.Checksum = liveData.LicChecksum;
+                row.LicenseCode = LicenseKeyConstants.GetFullLicenseString(liveData.ProductID, liveData.LicenseType, liveData.SerialNumber, liveData.LicChecksum);
+                ActiveStates state = GetLiveState(info);
+                SetActiveState(textTranslation, row, state);
+                row.OldActiveState = (int)state;
+                row.Live = true;
+            }
+
+            /// <summary>
+            /// Writes the licences of the new-generation servers of the configuration file into it,
+            /// each with its pending sync tasks (the ones a licence entry can hold: not the moves to
+            /// another server, not the central flags), and the serial numbers the servers got.
+            /// Returns the number of tasks stored.
+            /// </summary>
+            public int UpdateStorage(CCTStorage storage, IDictionary<Guid, ILicenseInfo> rowLicenseInfos, ILicAdminSyncTasks syncTasks, SisPlatforms sisPlatform)
+            {
+                int storedTasks = 0;
+                foreach (StorageIntercomServer storageIS in storage.IntercomServers)
+                {
+                    IntercomServersRow serverRow = Licenses.IntercomServers.GetISRow(storageIS.Number);
+                    if (serverRow == null || !IntercomServerSupports.IsNewIntercomServer(storageIS.Type))
+                    {
+                        continue;
+                    }
+                    if (!string.IsNullOrEmpty(serverRow.SerialNr))
+                    {
+                        storageIS.SerialNr = serverRow.SerialNr;
+                    }
+                    ILicenseInfos infos = new LicenseInfos();
+                    foreach (ISLicDetailsRow row in this.Where(r => r.ISNr == storageIS.Number.Number).OrderBy(r => r.LicenseIndex))
+                    {
+                        ILicenseInfo info;
+                        if (!rowLicenseInfos.TryGetValue(row.Guid, out info))
+                        {
+                            continue;
+                        }
+                        info.RemoveDataOfType(LicenseEntryTypes.SyncCommand);
+                        foreach (ILicAdminSyncTask task in syncTasks.GetTasksForISLic(new Lanbevel.Common.DataTypes.ISNr(row.ISNr), row.LicenseIndex))
+                        {
+                            if (task.LicenseInfo == null || task.SyncCommand == SyncCommandTypes.MoveLicToIS)
+                            {
+                                continue;
+                            }
+                            ILicSyncCommand command = new LicSyncCommand();
+                            command.CommandType = task.SyncCommand;
+                            command.FromAddress = task.FromAddress != null ? (IAddress)task.FromAddress.Clone() : null;
+                            command.ToAddress = task.ToAddress != null ? (IAddress)task.ToAddress.Clone() : null;
+                            command.AddOnAction = task.AddOnAction;
+                            info.LicenseData.Add(command);
+                            storedTasks++;
+                        }
+                        infos.Add(info);
+                    }
+                    storageIS.ImportLicenseInfos(infos);
+                }
+                return storedTasks;
+            }
 
             /// <summary>
             /// Sets the licence's state and its text; the state it had is kept as OldActiveState.
@@ -211,15 +774,22 @@ namespace Lanbevel.Communication.CommunicationCCT
                     return false;
                 row.Address = clientAddress.ServerIndex;
                 row.AddressText = clientAddress.AddressText;
+                ILicenseInfo info;
+                if (licenseInfos.TryGetValue(row.Guid, out info))
+                {
+                    info.Address = new Address(clientAddress.ServerIndex);
+                }
                 return true;
             }
 
             /// <summary>
-            /// Moves the licence to address 0 of the slot; false when it is there already.
+            /// Moves the licence to the slot, at the address its scope takes there; false when that
+            /// is the address it has already or the slot has no free address.
             /// </summary>
             public bool UpdateAddressFromSlot(ISLicDetailsRow row, byte slot)
             {
-                if (!UpdateAddress(row, new ClientAddress(slot, 0)))
+                ClientAddress address = GetAddressForNewLicense(row.ISNr, slot, row.ProductID);
+                if (address == null || !UpdateAddress(row, address))
                     return false;
                 row.Slot = slot;
                 return true;
@@ -259,6 +829,59 @@ namespace Lanbevel.Communication.CommunicationCCT
         public partial class ISCardsDataTable : TypedTable<ISCardsRow>
         {
             public ISCardsDataTable() : base("ISCards", b => new ISCardsRow(b), "ISNr", typeof(byte), "Slot", typeof(byte), "SlotText", typeof(string), "CardType", typeof(int), "ISType", typeof(int)) { }
+
+            public ISCardsRow GetCard(byte isNr, byte slot)
+            {
+                return this.FirstOrDefault(r => r.ISNr == isNr && r.Slot == slot);
+            }
+
+            private static string SlotText(byte slot, int cardType, IntercomServerTypes isType)
+            {
+                return slot.ToString("00") + " " + (cardType == 0 ? "-" : DefTranslation.CardText((Cards)cardType, isType));
+            }
+
+            /// <summary>
+            /// Takes the server's cards (slot from the card's address, type from its tag) into the
+            /// table; cards read before stay with the licences placed on them.
+            /// </summary>
+            public void Update(ITextTranslation textTranslation, IDownloadDataCards cards)
+            {
+                if (cards == null)
+                {
+                    return;
+                }
+                foreach (IDownloadDataCard card in cards.Where(c => c != null))
+                {
+                    byte isNr = card.ISNr.Number;
+                    byte slot = (byte)(card.Address.Number >> 4);
+                    IntercomServersRow server = ((DataSetLicenseAdmin)this.DataSet).IntercomServers.GetISRow(card.ISNr);
+                    int isType = server != null ? server.Type : card.IntercomServerType;
+                    ISCardsRow row = GetCard(isNr, slot);
+                    if (row == null)
+                    {
+                        AddRow(isNr, slot, SlotText(slot, card.Tag, (IntercomServerTypes)isType), (int)card.Tag, isType);
+                    }
+                    else
+                    {
+                        row.CardType = card.Tag;
+                        row.ISType = isType;
+                        row.SlotText = SlotText(slot, card.Tag, (IntercomServerTypes)isType);
+                    }
+                }
+            }
+
+            /// <summary>
+            /// A row for a slot that holds licences but no card read (so that its licences show).
+            /// </summary>
+            public void AddCardForSlot(ITextTranslation textTranslation, byte isNr, byte slot)
+            {
+                if (GetCard(isNr, slot) == null)
+                {
+                    IntercomServersRow server = ((DataSetLicenseAdmin)this.DataSet).IntercomServers.GetISRow(new Lanbevel.Common.DataTypes.ISNr(isNr));
+                    int isType = server != null ? server.Type : 0;
+                    AddRow(isNr, slot, SlotText(slot, 0, (IntercomServerTypes)isType), 0, isType);
+                }
+            }
         }
 
         public class LicensePoolRow : DataRow
@@ -366,6 +989,34 @@ namespace Lanbevel.Communication.CommunicationCCT
             }
 
             public void AddLicensePoolRow(LicensePoolRow row) { this.Rows.Add(row); }
+
+            /// <summary>
+            /// Adds the temporary licences asked for (count per product): licence type temporary
+            /// (300), no serial number yet (the server gives it on activation), numbered per product.
+            /// </summary>
+            public bool AddTempLicFromProdID(ITextTranslation textTranslation, TempProdDefsDataTable tempProdDefs)
+            {
+                try
+                {
+                    short licenseID = (short)((int)LicenseIDs.Temp100 * 100);
+                    foreach (TempProdDefsRow product in tempProdDefs.Where(r => r.Count > 0))
+                    {
+                        short index = (short)this.Count(r => r.ProductID == product.ProductID && r.LicenseID == licenseID);
+                        for (int i = 0; i < product.Count; i++)
+                        {
+                            AddRow(product.ProductID, product.ProductIDText, licenseID,
+                                textTranslation.LicenseIDText(LicenseIDs.Temp100) + " " + textTranslation.RuntimeText(LicenseRuntimes.RunAlways),
+                                LicenseKeyConstants.GetFullLicenseString(product.ProductID, licenseID, LicenseKeyConstants.EmptySerialNumber9, 0),
+                                ++index, "-", LicenseKeyConstants.EmptySerialNumber9, (short)0);
+                        }
+                    }
+                    return true;
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+            }
         }
 
         public class SyncInfoRow : DataRow
@@ -436,6 +1087,26 @@ namespace Lanbevel.Communication.CommunicationCCT
             {
                 ISTreeDataRow row = this.FirstOrDefault(r => !r.IsISNrNull() && r.ISNr == isNr.Number && r.IsSlotNull());
                 return row != null ? row.ID : -1;
+            }
+
+            /// <summary>
+            /// Builds the tree again: the network, its servers (number and name) and their cards.
+            /// </summary>
+            public void UpdateEntries(ITextTranslation textTranslation)
+            {
+                DataSetLicenseAdmin licenses = (DataSetLicenseAdmin)this.DataSet;
+                this.Clear();
+                int id = 0;
+                AddRow(id, -1, DBNull.Value, DBNull.Value, 0, "", textTranslation.TranslateKey("XtraFormLicenseAdmin.grpNetwork.Text"));
+                foreach (IntercomServersRow server in licenses.IntercomServers.OrderBy(r => r.ISNr))
+                {
+                    int serverID = ++id;
+                    AddRow(serverID, 0, server.ISNr, DBNull.Value, server.Type, server.SerialNr, server.ISNr.ToString("000") + " " + server.Name);
+                    foreach (ISCardsRow card in licenses.ISCards.Where(r => r.ISNr == server.ISNr).OrderBy(r => r.Slot))
+                    {
+                        AddRow(++id, serverID, server.ISNr, card.Slot, server.Type, server.SerialNr, card.SlotText);
+                    }
+                }
             }
         }
 
@@ -512,6 +1183,60 @@ namespace Lanbevel.Communication.CommunicationCCT
             public void AddTempProdDefsRow(short productID, string productIDText, int count) { AddRow(productID, productIDText, count); }
 
             public int GetSelectedProdCount() { return this.Sum(r => r.Count); }
+        }
+
+        public class ProductFlagsRow : DataRow
+        {
+            internal ProductFlagsRow(DataRowBuilder builder) : base(builder) { }
+            public short ProductID { get { return (short)this["ProductID"]; } set { this["ProductID"] = value; } }
+            public string Flags { get { return (string)this["Flags"]; } set { this["Flags"] = value; } }
+        }
+
+        /// <summary>
+        /// The flags of the licence products (the table the designer's row events name).
+        /// </summary>
+        public partial class ProductFlagsDataTable : TypedTable<ProductFlagsRow>
+        {
+            public ProductFlagsDataTable() : base("ProductFlags", b => new ProductFlagsRow(b), "ProductID", typeof(short), "Flags", typeof(string)) { }
+        }
+
+        // The row events the designer's delegates carry: the row and what happened to it.
+        public class ISLicDetailsRowChangeEvent : RowChangeEvent<ISLicDetailsRow> { public ISLicDetailsRowChangeEvent(ISLicDetailsRow row, DataRowAction action) : base(row, action) { } }
+        public class ISCardsRowChangeEvent : RowChangeEvent<ISCardsRow> { public ISCardsRowChangeEvent(ISCardsRow row, DataRowAction action) : base(row, action) { } }
+        public class LicensePoolRowChangeEvent : RowChangeEvent<LicensePoolRow> { public LicensePoolRowChangeEvent(LicensePoolRow row, DataRowAction action) : base(row, action) { } }
+        public class SyncInfoRowChangeEvent : RowChangeEvent<SyncInfoRow> { public SyncInfoRowChangeEvent(SyncInfoRow row, DataRowAction action) : base(row, action) { } }
+        public class TempISsRowChangeEvent : RowChangeEvent<TempISsRow> { public TempISsRowChangeEvent(TempISsRow row, DataRowAction action) : base(row, action) { } }
+        public class IntercomServersRowChangeEvent : RowChangeEvent<IntercomServersRow> { public IntercomServersRowChangeEvent(IntercomServersRow row, DataRowAction action) : base(row, action) { } }
+        public class ISTreeDataRowChangeEvent : RowChangeEvent<ISTreeDataRow> { public ISTreeDataRowChangeEvent(ISTreeDataRow row, DataRowAction action) : base(row, action) { } }
+        public class AppConfigRowChangeEvent : RowChangeEvent<AppConfigRow> { public AppConfigRowChangeEvent(AppConfigRow row, DataRowAction action) : base(row, action) { } }
+        public class ProductDefsRowChangeEvent : RowChangeEvent<ProductDefsRow> { public ProductDefsRowChangeEvent(ProductDefsRow row, DataRowAction action) : base(row, action) { } }
+        public class TempProdDefsRowChangeEvent : RowChangeEvent<TempProdDefsRow> { public TempProdDefsRowChangeEvent(TempProdDefsRow row, DataRowAction action) : base(row, action) { } }
+
+        public partial class ProductFlagsRowChangeEvent
+        {
+            private readonly ProductFlagsRow eventRow;
+            private readonly DataRowAction eventAction;
+
+            public ProductFlagsRowChangeEvent(ProductFlagsRow row, DataRowAction action)
+            {
+                this.eventRow = row;
+                this.eventAction = action;
+            }
+
+            public ProductFlagsRow Row { get { return this.eventRow; } }
+        }
+
+        public class RowChangeEvent<TRow> : EventArgs where TRow : DataRow
+        {
+            public RowChangeEvent(TRow row, DataRowAction action)
+            {
+                Row = row;
+                Action = action;
+            }
+
+            public TRow Row { get; private set; }
+
+            public DataRowAction Action { get; private set; }
         }
     }
 }

@@ -62,10 +62,9 @@ namespace Lanbevel.Communication.CommunicationCCT
 
             // HACK for Bug 9114
             IntercomServerTypes isType = dsLicenses.IntercomServers.GetISType(isNr);
-            // Whether the card accepts the product is worked out from the card revision and the
-            // server type. A card that cannot be found counts as not allowed.
-            IISCard card = ISCardModelHandler.Instance.GetISCardById(dsLicenses.IntercomServers.GetISCardRevision(isNr), isType);
-            bool allowedForType = card != null && card.AllowedLicCardIDs.Contains((LicenseProductID)detailRow.ProductID);
+            // Whether the server takes the product is worked out from the server type and the card
+            // revision, as for a licence attached from the pool.
+            bool allowedForType = LicenseHandler.Instance.IsLicenseAllowedForType(isType, (LicenseProductID)detailRow.ProductID, dsLicenses.IntercomServers.GetISCardRevision(isNr));
             // ENDS
 
             if (!dsLicenses.IntercomServers.IsLicenseForISType(isNr, slot, detailRow.ProductIDText, allowedForType))

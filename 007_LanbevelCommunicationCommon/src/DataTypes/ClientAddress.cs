@@ -12,6 +12,15 @@ namespace Lanbevel.Communication.Common.DataTypes
         private const byte ClientAddressMask = 0x0f;
         private const int MaxClientsPerSlot = 8;
 
+        /// <summary>
+        /// Addresses that stand for no card: central licences start at server index 0 (as
+        /// CentralLicensePool.ConvertAddress maps them).
+        /// </summary>
+        public enum LogicalClientAddresses
+        {
+            Central = 0
+        }
+
         public ClientAddress(byte serverIndex)
         {
             ServerIndex = serverIndex;

@@ -232,7 +232,10 @@ namespace Lanbevel.Communication.Common.DataTypes
         Run14Days = 14,
         Run30Days = 30,
         Run60Days = 60,
-        Run180Days = 99
+        Run180Days = 99,
+        // The runtime the licence dialogs (018) name for SIS licences with the full action table;
+        // its number is not in the repository (any other than 0, see README).
+        UnlimitedDesktop = 98
     }
 
     /// <summary>

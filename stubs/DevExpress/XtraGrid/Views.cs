@@ -335,7 +335,17 @@ namespace DevExpress.XtraGrid.Views.Base
         public DrawFocusRectStyle FocusRectStyle { get; set; }
         public Rectangle CustomizationFormBounds { get; set; }
         public int DetailHeight { get; set; } = 350;
-        public int GroupCount => Columns.Count(c => c.GroupIndex >= 0);
+        int groupCount;
+        /// <summary>The number of grouping columns; set, the first so many columns of SortInfo group the rows (also when SortInfo follows).</summary>
+        public int GroupCount
+        {
+            get { return Columns.Count(c => c.GroupIndex >= 0); }
+            set { groupCount = value; GroupBySortInfo(); }
+        }
+        internal void GroupBySortInfo()
+        {
+            for (int i = 0; i < groupCount && i < SortInfo.Count; i++) SortInfo[i].Column.groupIndex = i;
+        }
 
         public event FocusedRowChangedEventHandler FocusedRowChanged;
         public event CellValueChangedEventHandler CellValueChanged;
@@ -1155,7 +1165,7 @@ namespace DevExpress.XtraGrid.Views.Base
     {
         readonly ColumnView view;
         internal GridColumnSortInfoCollection(ColumnView view) { this.view = view; }
-        public void AddRange(GridColumnSortInfo[] infos) { base.AddRange(infos); view.SortChanged(); }
+        public void AddRange(GridColumnSortInfo[] infos) { base.AddRange(infos); view.GroupBySortInfo(); view.SortChanged(); }
         public new void Add(GridColumnSortInfo info) { base.Add(info); }
         public new void Clear() { base.Clear(); }
     }
