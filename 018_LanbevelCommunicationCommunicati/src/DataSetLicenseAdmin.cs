@@ -189,11 +189,13 @@ namespace Lanbevel.Communication.CommunicationCCT
             }
 
             /// <summary>
-            /// A server without a serial number gets one made before a licence is activated.
+            /// A server without a serial number (none or 0, shown as "00000000-001") gets one made
+            /// before a licence is activated.
             /// </summary>
             public bool RequiresSerialNumber(Lanbevel.Common.DataTypes.IISNr isNr)
             {
-                return !GetSerialNrForIS(isNr, out _, out _);
+                int serialNr;
+                return !GetSerialNrForIS(isNr, out serialNr, out _) || serialNr == 0;
             }
 
             public IList<Lanbevel.Common.DataTypes.IISNr> GetIntercomServers(State state)
@@ -298,7 +300,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                 {
                     return SisLicenseCheckError.TempLicenseNotAllowed;
                 }
-                if (RequiresSerialNumber(isNr) || LicenseKeyConstants.IsEmptySerialNumber(row.SerialNr))
+                if (RequiresSerialNumber(isNr))
                 {
                     return SisLicenseCheckError.NoValidSerialNumber;
                 }
@@ -717,7 +719,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                 foreach (StorageIntercomServer storageIS in storage.IntercomServers)
                 {
                     IntercomServersRow serverRow = Licenses.IntercomServers.GetISRow(storageIS.Number);
-                    if (serverRow == null || !IntercomServerSupports.IsNewIntercomServer(storageIS.Type))
+                    if (serverRow == null || !IntercomServerSupports.IsNewIntercomServer((IntercomServerTypes)serverRow.Type))
                     {
                         continue;
                     }
@@ -1121,7 +1123,10 @@ namespace Lanbevel.Communication.CommunicationCCT
         {
             public AppConfigDataTable() : base("AppConfig", b => new AppConfigRow(b), "Key", typeof(string), "Value", typeof(string)) { }
 
-            public string GetValue(string key, string defaultValue = null)
+            /// <summary>
+            /// The value of the key; the default ("" unless given) when it has none.
+            /// </summary>
+            public string GetValue(string key, string defaultValue = "")
             {
                 AppConfigRow row = this.FirstOrDefault(r => r.Key == key);
                 return row != null ? row.Value : defaultValue;

@@ -319,6 +319,11 @@ namespace Lanbevel.Communication.CommunicationCCT
 
             // initialize display text
             InitDisplayText();
+
+            // Mono gives InvokeRequired false on every thread until the handle exists, also during
+            // Load: the handle is made now, so that the events of the actions Load starts reach the
+            // UI thread.
+            this.CreateHandle();
         }
 
         /// <summary>

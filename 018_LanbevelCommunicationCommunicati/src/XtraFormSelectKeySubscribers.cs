@@ -156,6 +156,10 @@ namespace Lanbevel.Communication.CommunicationCCT
 			txtRuntimeKey.EditValue = MultiLang.Text(@"XtraFormSelectKeySubscribers.txtRuntimeKey.EditValue");
 			txtRuntimeKey.ToolTip = MultiLang.Text(@"XtraFormSelectKeySubscribers.txtRuntimeKey.ToolTip");
 			txtRuntimeKey.ToolTipTitle = MultiLang.Text(@"XtraFormSelectKeySubscribers.txtRuntimeKey.ToolTipTitle");
+
+			// Mono gives InvokeRequired false on every thread until the handle exists, also during
+			// Load: the handle is made now, so that the fetch thread Load starts reaches the UI thread.
+			this.CreateHandle();
 		}
 
 		public string FileName { get; set; }

@@ -65,6 +65,11 @@ namespace IntercomServerStandIn
             b[32] = 0x20;                           // NV RAM size
             b[33] = ServerType;
             b[34] = Number;                         // system address
+            for (int i = 0; i < 4; i++)             // serial number, two decimal digits a byte
+            {
+                int digits = HardwareSerial / (int)Math.Pow(100, 3 - i) % 100;
+                b[58 + i] = (byte)(digits / 10 * 16 + digits % 10);
+            }
             return b;
         }
 
