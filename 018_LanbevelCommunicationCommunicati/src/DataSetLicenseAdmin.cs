@@ -1092,22 +1092,40 @@ namespace Lanbevel.Communication.CommunicationCCT
             }
 
             /// <summary>
-            /// Builds the tree again: the network, its servers (number and name) and their cards.
+            /// Brings the tree up to date: the network, its servers (number and name) and their
+            /// cards. An entry that stays keeps its ID (and so its node), new ones get new IDs.
             /// </summary>
             public void UpdateEntries(ITextTranslation textTranslation)
             {
                 DataSetLicenseAdmin licenses = (DataSetLicenseAdmin)this.DataSet;
-                this.Clear();
-                int id = 0;
-                AddRow(id, -1, DBNull.Value, DBNull.Value, 0, "", textTranslation.TranslateKey("XtraFormLicenseAdmin.grpNetwork.Text"));
+                List<ISTreeDataRow> wanted = new List<ISTreeDataRow>();
+                int nextID = this.Any() ? this.Max(r => r.ID) + 1 : 0;
+                Func<object, object, int, int, string, string, ISTreeDataRow> entry = (isNr, slot, parentID, isType, serialNr, name) =>
+                {
+                    ISTreeDataRow row = this.FirstOrDefault(r => Equals(r["ISNr"], isNr) && Equals(r["Slot"], slot));
+                    if (row == null)
+                    {
+                        row = AddRow(nextID++, parentID, isNr, slot, isType, serialNr, name);
+                    }
+                    row.ParentID = parentID;
+                    row.ISType = isType;
+                    row.SerialNr = serialNr;
+                    row.Name = name;
+                    wanted.Add(row);
+                    return row;
+                };
+                ISTreeDataRow network = entry(DBNull.Value, DBNull.Value, -1, 0, "", textTranslation.TranslateKey("XtraFormLicenseAdmin.grpNetwork.Text"));
                 foreach (IntercomServersRow server in licenses.IntercomServers.OrderBy(r => r.ISNr))
                 {
-                    int serverID = ++id;
-                    AddRow(serverID, 0, server.ISNr, DBNull.Value, server.Type, server.SerialNr, server.ISNr.ToString("000") + " " + server.Name);
+                    ISTreeDataRow serverEntry = entry(server.ISNr, DBNull.Value, network.ID, server.Type, server.SerialNr, server.ISNr.ToString("000") + " " + server.Name);
                     foreach (ISCardsRow card in licenses.ISCards.Where(r => r.ISNr == server.ISNr).OrderBy(r => r.Slot))
                     {
-                        AddRow(++id, serverID, server.ISNr, card.Slot, server.Type, server.SerialNr, card.SlotText);
+                        entry(server.ISNr, card.Slot, serverEntry.ID, server.Type, server.SerialNr, card.SlotText);
                     }
+                }
+                foreach (ISTreeDataRow row in this.Except(wanted).ToList())
+                {
+                    row.Delete();
                 }
             }
         }

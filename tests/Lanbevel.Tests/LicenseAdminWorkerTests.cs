@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using IntercomServerStandIn;
+using Lanbevel.Common.DataTypes;
+using Lanbevel.Common.Defines;
+using Lanbevel.Communication.Common.Cct;
+using Lanbevel.Communication.Common.DataTypes;
+using Lanbevel.Communication.Common.Defines;
+using Lanbevel.Communication.CommunicationCCT;
+using Lanbevel.Communication.MessageLayer;
+using Xunit;
+
+namespace Lanbevel.Tests
+{
+    /// <summary>
+    /// The licence administration (018): the worker as CommunicationCCT makes it, its dialog against
+    /// the licence tables of the intercom-server stand-in (server 3 and server 7 of the same system),
+    /// and the rules by which the dialog places licences.
+    /// </summary>
+    [Collection("communicationcct")]
+    public class LicenseAdminWorkerTests : WorkerTestBase
+    {
+        // Licence products (LicenseProductID): C_LIS3_LAN_2 (230) fits IS300 servers and no card in
+        // particular, C_LIS3_2B (227) IS300 servers and IP cards only, C_L8_IP_4C (175) LYNX_7 servers only.
+        private const short Lan2 = 230, IP2B = 227, Lynx = 175;
+        private const short RunLicence = 100;
+
+        public LicenseAdminWorkerTests(CommunicationCCTFixture fixture) : base(fixture)
+        {
+            device.SystemPassword = 0;
+            device.ServerType = 5;
+            device.Licences.Clear();
+        }
+
+        private static T Field<T>(XtraFormLicenseAdmin form, string name) =>
+            (T)typeof(XtraFormLicenseAdmin).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+        private static object Call(XtraFormLicenseAdmin form, string method, params object[] args) =>
+            typeof(XtraFormLicenseAdmin).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+                .First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(form, args);
+
+        /// <summary>
+        /// Answers the message boxes shown while it lives (buttons in turn, the first button when none is
+        /// left) and keeps their texts; a box is answered within a second.
+        /// </summary>
+        private sealed class MessageBoxes : IDisposable
+        {
+            public readonly List<string> Texts = new List<string>();
+            private readonly Queue<string> answers;
+            private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+            private Form last;
+
+            public MessageBoxes(params string[] answers)
+            {
+                this.answers = new Queue<string>(answers);
+                timer.Tick += (s, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                    if (box == null || box == last)
+                    {
+                        return;
+                    }
+                    last = box;
+                    Texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box));
+                    string answer = this.answers.Count > 0 ? this.answers.Dequeue() : null;
+                    Button button = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text == answer) ?? box.Controls.OfType<Button>().First();
+                    button.PerformClick();
+                };
+                timer.Start();
+            }
+
+            public void Dispose() => timer.Dispose();
+        }
+
+        private static IntercomServerDevice.Licence Licence(byte index, byte address, short product) =>
+            new IntercomServerDevice.Licence { Index = index, Address = address, Product = product, Type = RunLicence, Generation = 1, Serial = "12345678" + index % 10, Checksum = 10 + index, Timeout = 1 };
+
+        /// <summary>
+        /// The job: the dialog reads the servers' licences, a licence is dragged to another slot of
+        /// its server and one to the other server of the system, both synchronised; the stand-in's
+        /// licence tables, read back by the dialog, hold them there.
+        /// </summary>
+        [Fact]
+        public void LicencesReadMovedToAnotherSlotAndServerSynchronisedAndReadBack()
+        {
+            device.Licences.Add(Licence(1, 0x10, Lan2));
+            device.Licences.Add(Licence(2, 0x11, IP2B));
+            string path = Path.Combine(dir, "project.cct");
+            File.WriteAllLines(path, new[] { "VERS=6.30", "TEXT=Licences", "TEXT=BLOCK 03", "DATA=8000 0810 0300 1234/",
+                "DATA=0E00 0810 0300 0000 0000 5203 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 0005 0000 0000 0000 0000 0300/",
+                "DATA=7810 0810 0300 0000 0000 0000/", "DATA=7820 0810 0300 0000 0000 0000/" });
+
+            XtraFormLicenseAdmin form = null;
+            var messages = new MessageBoxes("Yes");
+            int step = 0;
+            Func<DataSetLicenseAdmin> ds = () => Field<DataSetLicenseAdmin>(form, "dsLicenses");
+            Func<bool> idle = () => Field<object>(form, "dialogState").ToString() == "Normal";
+            Func<byte, DataSetLicenseAdmin.ISLicDetailsRow> row = index => ds().ISLicDetails.FirstOrDefault(r => r.ISNr == 3 && r.LicenseIndex == index && r.Live);
+            string[] readBack = null;
+            bool done = false;
+            string diag = "";
+            DateTime clicked = DateTime.Now;
+            DateTime end = DateTime.Now.AddSeconds(40);
+            var timer = new System.Windows.Forms.Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                form = form ?? Application.OpenForms.OfType<XtraFormLicenseAdmin>().FirstOrDefault();
+                if (form == null || done || Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm"))
+                {
+                    return;
+                }
+                if (DateTime.Now > end)
+                {
+                    diag = ("state " + Field<object>(form, "dialogState") + " servers " + ds().IntercomServers.Count + " rows " + ds().ISLicDetails.Count() + " boxes " + string.Join("|", messages.Texts));
+                    done = true;
+                    form.Close();
+                    return;
+                }
+                timer.Stop();
+                try
+                {
+                    switch (step)
+                    {
+                        case 0: // the project's server has come in: read the licences
+                            if (idle() && ds().IntercomServers.Count == 1)
+                            {
+                                Field<Button>(form, "btnGetData").PerformClick();
+                                clicked = DateTime.Now;
+                                step++;
+                            }
+                            break;
+                        case 1: // move licence 1 from slot 1 to slot 2 (its card row)
+                            if (idle() && row(1) == null && DateTime.Now > clicked.AddSeconds(3))
+                            {
+                                // the link to the server comes back a little after the dialog's disconnect: try again
+                                Field<Button>(form, "btnGetData").PerformClick();
+                                clicked = DateTime.Now;
+                            }
+                            else if (idle() && row(1) != null && row(2) != null)
+                            {
+                                Call(form, "HandleLicDragDrop", new ISNr(3), (byte)2, ds().IntercomServers.GetISRow(new ISNr(3)).SerialNr, row(1));
+                                Field<Button>(form, "btnSyncBoth").PerformClick();
+                                step++;
+                            }
+                            break;
+                        case 2: // read back what the server now holds
+                            if (idle() && Field<ILicAdminSyncTasks>(form, "syncTasks").Count == 0)
+                            {
+                                Field<Button>(form, "btnGetData").PerformClick();
+                                step++;
+                            }
+                            break;
+                        case 3:
+                            if (idle() && row(1) != null)
+                            {
+                                readBack = ds().ISLicDetails.Where(r => r.Live).OrderBy(r => r.ISNr).ThenBy(r => r.LicenseIndex)
+                                    .Select(r => r.ISNr + "/" + r.LicenseIndex + " " + r.AddressText + " " + r.ProductID + " " + (ActiveStates)r.ActiveState).ToArray();
+                                done = true;
+                                form.Close();
+                            }
+                            break;
+                    }
+                }
+                finally
+                {
+                    timer.Start();
+                }
+            };
+            // the worker connects by itself; the hub's link to the stand-in comes back a little after
+            // another test's disconnect, so wait for it first
+            for (DateTime until = DateTime.Now.AddSeconds(20); !cct.SilentConnect() && DateTime.Now < until;)
+            {
+                System.Threading.Thread.Sleep(500);
+            }
+            try
+            {
+                timer.Start();
+                cct.ISLicenseAdmin.Execute(path, 3, "");
+            }
+            finally
+            {
+                timer.Dispose();
+                messages.Dispose();
+            }
+
+            Assert.True(done && DateTime.Now <= end, "the dialog did not finish in time (step " + step + ", " + diag + ")");
+            Assert.Equal(new[] { "LICADM.AskMoveInIS\nLICADM.LicenseEntryC_LIS3_LAN_2 (T230-100-123456781-011)" }, messages.Texts);
+            Assert.Equal(new byte[] { 0x20, 0x11 }, device.Licences.OrderBy(l => l.Index).Select(l => l.Address));
+            Assert.Equal(new[] { "3/1 02 / 01 230 Valid", "3/2 01 / 02 227 Valid" }, readBack);
+            Assert.Contains("DATA=FE20", File.ReadAllText(path));
+        }
+    }
+}
