@@ -22,8 +22,6 @@ using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Printing;
 using DevExpress.XtraPrinting.Native;
 using JetBrains.Annotations;
-using NotNull = JetBrains.Annotations.NotNullAttribute;
-using CanBeNull = JetBrains.Annotations.CanBeNullAttribute;
 
 namespace Lanbevel.Utils.Wpf
 {
@@ -616,7 +614,7 @@ namespace Lanbevel.Utils.Wpf
         {
             // A new XpsDocument is opened from HelpFile, read-only, every time the viewer loads.
             sender.DoAs((
-                            DocumentViewer dv) => dv.Document = new XpsDocument(HelpFile,
+                            System.Windows.Controls.DocumentViewer dv) => dv.Document = new XpsDocument(HelpFile,
                                                                                 FileAccess.Read,
                                                                                 CompressionOption.NotCompressed).GetFixedDocumentSequence());
         }

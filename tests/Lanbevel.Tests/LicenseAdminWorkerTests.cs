@@ -34,6 +34,7 @@ namespace Lanbevel.Tests
             device.SystemPassword = 0;
             device.ServerType = 5;
             device.Licences.Clear();
+            device.SerialNr = 10000001;
         }
 
         private static T Field<T>(XtraFormLicenseAdmin form, string name) =>

@@ -138,12 +138,13 @@ namespace IntercomServerStandIn
             yield return LicenceAnswer(m, Entry(l));
         }
 
-        /// <summary>New serial number (65): product, code; answer: status 00, the hardware serial and the platform code.</summary>
+        /// <summary>New serial number (65): product, code; answer: status 00, the hardware serial and the platform code; the server has it from then on.</summary>
         [IcxRequest("^(?<is>..)A8(?<src>..)(?<type>65)(?<trid>.{4})")]
         private IEnumerable<string> LicenceSerialNumber(Match m)
         {
             if (ForMe(m))
             {
+                SerialNr = (uint)HardwareSerial;
                 yield return LicenceAnswer(m, "00" + HardwareSerial.ToString("00000000") + PlatformCode.ToString("00"));
             }
         }
