@@ -12,6 +12,7 @@ using Lanbevel.Communication.Common.DataTypes;
 using Lanbevel.Communication.Common.Defines;
 using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.MessageLayer;
+using State = Lanbevel.Communication.CommunicationCCT.State;
 using Xunit;
 
 namespace Lanbevel.Tests
@@ -25,8 +26,8 @@ namespace Lanbevel.Tests
     public class LicenseAdminWorkerTests : WorkerTestBase
     {
         // Licence products (LicenseProductID): C_LIS3_LAN_2 (230) fits IS300 servers and no card in
-        // particular, C_LIS3_2B (227) IS300 servers and IP cards only, C_L8_IP_4C (175) LYNX_7 servers only.
-        private const short Lan2 = 230, IP2B = 227, Lynx = 175;
+        // particular, C_LIS3_2B (227) IS300 servers and IP cards only, C_L8_IP_4C (118) LYNX_7 servers only.
+        private const short Lan2 = 230, IP2B = 227, Lynx = 118;
         private const short RunLicence = 100;
 
         public LicenseAdminWorkerTests(CommunicationCCTFixture fixture) : base(fixture)
@@ -193,6 +194,96 @@ namespace Lanbevel.Tests
             Assert.Equal(new byte[] { 0x20, 0x11 }, device.Licences.OrderBy(l => l.Index).Select(l => l.Address));
             Assert.Equal(new[] { "3/1 02 / 01 230 Valid", "3/2 01 / 02 227 Valid" }, readBack);
             Assert.Contains("DATA=FE20", File.ReadAllText(path));
+        }
+
+        private static void AddServer(XtraFormLicenseAdmin form, DataSetLicenseAdmin ds, byte isNr, IntercomServerTypes type, string serialNr, params byte[] cardTags)
+        {
+            var cards = new DownloadDataCards();
+            for (int slot = 1; slot <= cardTags.Length; slot++)
+            {
+                cards.Add(new DownloadDataCard(new byte[] { cardTags[slot - 1], 0x10, 0, 0, 0 }, new ISNr(isNr), (byte)(slot << 4), type));
+            }
+            ds.IntercomServers.Add(new ISNr(isNr), State.connected, "", 0, null);
+            ds.IntercomServers.SetInfo(new ISNr(isNr), "IS " + isNr, serialNr, 0, type, 0, null);
+            ds.ISCards.Update(form, cards);
+        }
+
+        private static ILicenseInfo LicenceInfo(byte isNr, byte index, byte address, short product)
+        {
+            var info = new LicenseInfo(new ISNr(isNr), new Address(address));
+            info.LicenseData.Add(new LicLiveData { LicenseIndex = index, Address = address, ProductID = product, LicenseType = RunLicence, Generation = 1, SerialNumber = "12345678" + index % 10, LicChecksum = (short)(10 + index), Timeout = 1 });
+            return info;
+        }
+
+        /// <summary>
+        /// The rules by which the dialog places licences: a pool licence only on a card of its
+        /// category and a server type it is made for (and an SIS server only with its base licence), a
+        /// move only to a server with a free licence index, an address typed as "SS / II" taken and a
+        /// bad one put back.
+        /// </summary>
+        [Fact]
+        public void LicencesArePlacedOnlyWhereTheyFit()
+        {
+            var form = new XtraFormLicenseAdmin((ISLicenseAdmin)cct.ISLicenseAdmin);
+            try
+            {
+                typeof(XtraFormLicenseAdmin).GetField("_storage", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, new CCTStorage());
+                var ds = Field<DataSetLicenseAdmin>(form, "dsLicenses");
+                var infos = Field<IDictionary<Guid, ILicenseInfo>>(form, "rowLicenseInfos");
+                var tasks = Field<ILicAdminSyncTasks>(form, "syncTasks");
+                // server 3 (IS300) with an IP card in slot 1 and a SIP trunk card in slot 2; server 7 of
+                // the same system with all licence indexes taken; server 5 an SIS without base licence
+                AddServer(form, ds, 3, IntercomServerTypes.FUNCUBE_3_0, "10000001", 0x78, 0x58);
+                AddServer(form, ds, 7, IntercomServerTypes.FUNCUBE_3_0, "10000001", 0x78);
+                AddServer(form, ds, 5, IntercomServerTypes.SIS, "10000002", 0x78);
+                ds.ISLicDetails.Update(form, LicenceInfo(3, 1, 0x10, Lan2), infos, tasks);
+                for (byte index = 0; index <= (byte)LicenseConstants.LastISLicenseIndex; index++)
+                {
+                    ds.ISLicDetails.Update(form, LicenceInfo(7, index, 0x10, Lan2), infos, tasks);
+                }
+                ds.LicensePool.Add(form, IP2B, RunLicence, "T227-100-555555555-123", 0);
+                ds.LicensePool.Add(form, Lynx, RunLicence, "T118-100-555555556-124", 0);
+                Func<short, DataSetLicenseAdmin.LicensePoolRow> pool = product => ds.LicensePool.First(r => r.ProductID == product);
+                Func<short, List<DataSetLicenseAdmin.LicensePoolRow>> one = product => new List<DataSetLicenseAdmin.LicensePoolRow> { pool(product) };
+
+                using (var messages = new MessageBoxes("OK", "OK", "OK", "Yes", "OK"))
+                {
+                    Call(form, "AttachSelectedLicenses", new ISNr(3), IntercomServerTypes.FUNCUBE_3_0, (byte)2, one(IP2B));
+                    Call(form, "AttachSelectedLicenses", new ISNr(3), IntercomServerTypes.FUNCUBE_3_0, (byte)1, one(Lynx));
+                    Call(form, "AttachSelectedLicenses", new ISNr(5), IntercomServerTypes.sisServer, (byte)1, one(Lynx));
+                    Assert.Empty(ds.ISLicDetails.Where(r => r.ProductID != Lan2));
+
+                    // the IP licence fits the IP card: first free index, the central address, to be activated
+                    Call(form, "AttachSelectedLicenses", new ISNr(3), IntercomServerTypes.FUNCUBE_3_0, (byte)1, one(IP2B));
+                    DataSetLicenseAdmin.ISLicDetailsRow attached = ds.ISLicDetails.Single(r => r.ProductID == IP2B);
+                    Assert.Equal("3 1 0 00 / 01 NotActivated", string.Join(" ", attached.ISNr, attached.Slot, attached.LicenseIndex, attached.AddressText, (ActiveStates)attached.ActiveState));
+                    Assert.Equal(SyncCommandTypes.Activate, tasks.Single().SyncCommand);
+                    Assert.DoesNotContain(ds.LicensePool, r => r.ProductID == IP2B);
+
+                    // server 7 has no free index: the move is asked for and then refused
+                    DataSetLicenseAdmin.ISLicDetailsRow moved = ds.ISLicDetails.Single(r => r.ISNr == 3 && r.ProductID == Lan2);
+                    Assert.Equal(true, Call(form, "HandleLicDragDrop", new ISNr(7), (byte)1, "10000001", moved));
+                    Assert.Equal(122, ds.ISLicDetails.Count(r => r.ISNr == 7));
+                    Assert.Equal(3, moved.ISNr);
+                    Assert.Single(tasks);
+
+                    Assert.Equal(new[] { "LicenseNotForSlot", "WrongISTypeForLicense", "WrongHardwareID",
+                        "LICADM.AskMoveInIS", "LICADM.NoFreeIndex" }, messages.Texts.Select(t => t.Split('\n')[0]));
+                }
+
+                // an address typed as "SS / II" is taken, into the licence the sync task sends too; a bad one is put back
+                DataSetLicenseAdmin.ISLicDetailsRow row = ds.ISLicDetails.Single(r => r.ISNr == 3 && r.ProductID == Lan2);
+                row.AddressText = "02 / 03";
+                Assert.True(ds.ISLicDetails.UpdateAddressFromText(form, row, infos));
+                Assert.Equal("34 2 34", string.Join(" ", row.Address, row.Slot, infos[row.Guid].Address.Number));
+                row.AddressText = "17 / 09";
+                Assert.False(ds.ISLicDetails.UpdateAddressFromText(form, row, infos));
+                Assert.Equal("02 / 03 34", row.AddressText + " " + row.Address);
+            }
+            finally
+            {
+                form.Dispose();
+            }
         }
     }
 }
