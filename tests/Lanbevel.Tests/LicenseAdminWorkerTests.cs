@@ -285,5 +285,99 @@ namespace Lanbevel.Tests
                 form.Dispose();
             }
         }
+
+        /// <summary>
+        /// Key subscribers of an SIS: the dialog lists the subscribers the master says can be key
+        /// subscribers, under the master (its serial number) and its server; activating three sends
+        /// their MAC addresses to the master, which makes no runtime key: the activation fails and the
+        /// devices wait.
+        /// </summary>
+        [Fact]
+        public void KeySubscribersListedAndTheirActivationRefused()
+        {
+            device.ServerType = IntercomServerDevice.SisServerType;
+            device.ResetSis();
+            IISLicenseAdmin worker = cct.ISLicenseAdmin;
+            IKeySubscribers subscribers = worker.CreateKeySubscribers();
+            for (ushort i = 1; i <= 4; i++)
+            {
+                if (i < 4)
+                {
+                    device.SisPossibleKeySubscribers.Add("FFFF010" + i);
+                }
+                subscribers.Add(worker.CreateKeySubscriber(10000001, 3, IntercomServerDevice.SisServerType, (ushort)(0x10 + i), (uint)(0x100 + i), "Door " + i,
+                    (ushort)StationTypes.CM7500, 0, worker.CreateMacAddress("00:11:22:33:44:0" + i), false));
+            }
+            string path = Path.Combine(dir, "sis.cct");
+            File.WriteAllLines(path, new[] { "VERS=6.30", "TEXT=SIS", "TEXT=BLOCK 03", "DATA=8000 0810 0300 1234/",
+                "DATA=0E00 0810 0300 0000 0000 5203 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 000A 0000 0000 0000 0000 0300/" });
+
+            XtraFormSelectKeySubscribers form = null;
+            var messages = new MessageBoxes("OK", "OK");
+            string[] listed = null;
+            string masterState = null;
+            bool done = false, clicked = false;
+            string diag = "";
+            DateTime end = DateTime.Now.AddSeconds(40);
+            var timer = new System.Windows.Forms.Timer { Interval = 300 };
+            timer.Tick += (s, e) =>
+            {
+                form = form ?? Application.OpenForms.OfType<XtraFormSelectKeySubscribers>().FirstOrDefault();
+                if (form == null || done || Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm"))
+                {
+                    return;
+                }
+                var ds = (DataSetKeySubscribers)typeof(XtraFormSelectKeySubscribers).GetField("dataSetKeySubscribers", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                var ok = (Control)typeof(XtraFormSelectKeySubscribers).GetField("bttnOk", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+                DataSetKeySubscribers.IntercomServersRow master = ds.IntercomServers.GetSisMaster(10000001);
+                if (DateTime.Now > end)
+                {
+                    diag = "servers " + string.Join(",", ds.IntercomServers.Select(r => r.ISNr + ":" + r.ParentId + ":" + (IntercomServerState)r.State)) + " subscribers " + ds.Subscribers.Count() + " boxes " + string.Join("|", messages.Texts);
+                    done = true;
+                    form.Close();
+                }
+                else if (!clicked && master != null && ds.Subscribers.Count() == 3 && master.GetFirstOnlineIS() != null)
+                {
+                    listed = ds.IntercomServers.Select(r => r.Name + "<" + (r.IsSisMaster ? "" : r.GetSisMasterRow().Name))
+                        .Concat(ds.Subscribers.Select(r => r.Name + " " + r.MacAddress)).ToArray();
+                    foreach (DataSetKeySubscribers.SubscribersRow subscriber in ds.Subscribers)
+                    {
+                        subscriber.KeySubscriber = true;
+                    }
+                    clicked = true;
+                    timer.Stop();
+                    ((Button)ok).PerformClick();
+                    timer.Start();
+                }
+                else if (clicked && messages.Texts.Count == 2)
+                {
+                    masterState = (IntercomServerState)master.State + " " + master.AdditionalStateText;
+                    done = true;
+                    form.Close();
+                }
+            };
+            for (DateTime until = DateTime.Now.AddSeconds(20); !cct.SilentConnect() && DateTime.Now < until;)
+            {
+                System.Threading.Thread.Sleep(500);
+            }
+            IKeySubscribers result;
+            try
+            {
+                timer.Start();
+                result = worker.SelectKeySubscriber(path, subscribers);
+            }
+            finally
+            {
+                timer.Dispose();
+                messages.Dispose();
+            }
+
+            Assert.True(done && DateTime.Now <= end, "the dialog did not finish in time " + diag);
+            Assert.Equal(new[] { "10000001<", "003<10000001", "Door 1 00:11:22:33:44:01", "Door 2 00:11:22:33:44:02", "Door 3 00:11:22:33:44:03" }, listed);
+            Assert.Equal(new[] { "XtraFormSelectKeySubscribers.ActivationProceedMessage", "KeySubscribers.UpdateFailed" }, messages.Texts);
+            Assert.Equal("Error XtraFormSelectKeySubscribers.Error.InvalidRuntimeKey", masterState);
+            Assert.Equal(new[] { "001122334401", "001122334402", "001122334403" }, device.SisPendingActivations.Select(IntercomServerDevice.ToHex));
+            Assert.Null(result);
+        }
     }
 }
