@@ -4,6 +4,7 @@
 // --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat; --cct
 // gives the server the NV records and control desks of a CCT project file; --station adds a station.
 //       [--wan WANIS:REGION:SERVERS:PASSWORD[:NAME]]... [--sis SERIAL[:INSTANCES[:MOST]]]
+//       [--licence INDEX:ADDRESS:PRODUCT:TYPE[:SERIAL[:CHECKSUM]]]...
 using System;
 using System.Threading;
 
@@ -44,6 +45,9 @@ namespace IntercomServerStandIn
                         break;
                     case "--sis":
                         device.SetSisMaster(args[++i]);
+                        break;
+                    case "--licence":
+                        device.AddLicence(args[++i]);
                         break;
                 }
             }

@@ -93,7 +93,8 @@ namespace DevExpress.XtraGrid
         }
 
         public ItemList<BaseView> ViewCollection { get; } = new ItemList<BaseView>();
-        public List<ColumnView> Views => ViewCollection.OfType<ColumnView>().ToList();
+        /// <summary>The views shown: the main view and the detail views made of the pattern views.</summary>
+        public List<ColumnView> Views => new[] { mainView }.Concat(allDetails).OfType<ColumnView>().ToList();
         public GridLevelNode LevelTree { get; } = new GridLevelNode();
         public DevExpress.XtraEditors.Repository.RepositoryItemCollection RepositoryItems { get; } = new DevExpress.XtraEditors.Repository.RepositoryItemCollection();
         public object MenuManager { get; set; }
@@ -107,6 +108,7 @@ namespace DevExpress.XtraGrid
         /// <summary>Mouse moves over a view's grid are the grid control's own (tool tips ask with its coordinates).</summary>
         internal void ForwardMouseMove(MouseEventArgs e) { OnMouseMove(e); }
         internal void ForwardMouseLeave() { OnMouseLeave(EventArgs.Empty); }
+        internal void ForwardKeyDown(KeyEventArgs e) { OnKeyDown(e); }
         public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel(null);
         public GridControlNavigator EmbeddedNavigator { get; } = new GridControlNavigator();
         public bool UseEmbeddedNavigator { get; set; }

@@ -168,7 +168,8 @@ namespace DevExpress.XtraGrid.Views.Base
         protected void RaiseMouseUp(MouseEventArgs e) { MouseUp?.Invoke(this, e); }
         protected void RaiseMouseMove(MouseEventArgs e) { MouseMove?.Invoke(this, e); }
         protected void RaiseMouseWheel(MouseEventArgs e) { MouseWheel?.Invoke(this, e); }
-        protected void RaiseKeyDown(KeyEventArgs e) { KeyDown?.Invoke(this, e); }
+        /// <summary>A key not handled by the view goes on to its grid control (as in DevExpress, both raise KeyDown).</summary>
+        protected void RaiseKeyDown(KeyEventArgs e) { KeyDown?.Invoke(this, e); if (!e.Handled) GridControl?.ForwardKeyDown(e); }
         protected void RaiseLayout() { Layout?.Invoke(this, EventArgs.Empty); }
 
         protected int initCount, updateCount;
@@ -274,6 +275,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 n.Width = c.Width; n.VisibleIndex = c.VisibleIndex; n.Visible = c.Visible; n.SortMode = c.SortMode; n.Tag = c.Tag;
                 n.OptionsColumn.AllowEdit = c.OptionsColumn.AllowEdit; n.OptionsColumn.ReadOnly = c.OptionsColumn.ReadOnly;
                 n.DisplayFormat.FormatString = c.DisplayFormat.FormatString;
+                n.FilterInfo = c.FilterInfo;
                 Columns.Add(n);
             }
             foreach (GridColumnSortInfo s in t.SortInfo) SortInfo.Add(new GridColumnSortInfo(Columns[t.Columns.IndexOf(s.Column)], s.SortOrder));

@@ -5,6 +5,7 @@
 // and serial, checksum, timeout, optionally a 20 digit code), all computed from the licences below.
 // Activation codes are never accepted: the stand-in has no way to check one, so it refuses every code
 // (WrongHardwareID, 0xF2).
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -34,6 +35,21 @@ namespace IntercomServerStandIn
         /// <summary>Serial number of the server hardware (eight digits) and its two digit platform code.</summary>
         public int HardwareSerial { get; set; } = 10000001;
         public byte PlatformCode { get; set; } = 70;
+
+        /// <summary>
+        /// A licence from the command line: index:address:product:type[:serial[:checksum]] (address hex,
+        /// the others decimal; serial nine digits); it runs (timeout 1).
+        /// </summary>
+        public void AddLicence(string spec)
+        {
+            string[] p = spec.Split(':');
+            byte index = byte.Parse(p[0]);
+            Licences.Add(new Licence
+            {
+                Index = index, Address = System.Convert.ToByte(p[1], 16), Product = int.Parse(p[2]), Type = int.Parse(p[3]), Generation = 1,
+                Serial = p.Length > 4 ? p[4] : "12345678" + index % 10, Checksum = p.Length > 5 ? int.Parse(p[5]) : index, Timeout = 1
+            });
+        }
 
         private const string WrongLicenseIndex = "E3";
         private const string WrongHardwareID = "F2";
@@ -78,6 +94,8 @@ namespace IntercomServerStandIn
         {
             if (ForMe(m))
             {
+                Console.WriteLine("licence: activation code for address {0} of server {1:X2} refused", m.Groups["aa"].Value, Number);
+                Console.Out.Flush();
                 yield return LicenceAnswer(m, WrongHardwareID + m.Groups["aa"].Value);
             }
         }
@@ -116,6 +134,8 @@ namespace IntercomServerStandIn
                 yield break;
             }
             l.Address = System.Convert.ToByte(m.Groups["aa"].Value, 16);
+            Console.WriteLine("licence: index {0} of server {1:X2} now at address {2:X2}", l.Index, Number, l.Address);
+            Console.Out.Flush();
             yield return LicenceAnswer(m, Entry(l));
         }
 
