@@ -1,10 +1,15 @@
 // Stand-in for the intercom server device ComLog monitors (see IntercomServerDevice). Start:
 //   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge] [--cct FILE]
 //       [--station CALLNR[:IMPEDANCE:GROUNDFAULT]]...
+//       [--wan WANIS:REGION:SERVERS:PASSWORD[:NAME]]... [--sis SERIAL[:INSTANCES[:MOST]]]
+//       [--subscriber CN:AA:TYPE:CARD]... [--network-server NR]...
+//       [--licence INDEX:ADDRESS:PRODUCT:TYPE[:SERIAL[:CHECKSUM]]]...
 // --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat; --cct
 // gives the server the NV records and control desks of a CCT project file; --station adds a station.
-//       [--wan WANIS:REGION:SERVERS:PASSWORD[:NAME]]... [--sis SERIAL[:INSTANCES[:MOST]]]
-//       [--licence INDEX:ADDRESS:PRODUCT:TYPE[:SERIAL[:CHECKSUM]]]...
+// --subscriber adds a DSP station of this server to its subscriber table (hex: call number, address,
+// station type, card type).
+// --network-server adds a further server of the network that answers under its number.
+// --licence gives the server named last (the first one, or the last --network-server) a licence.
 using System;
 using System.Threading;
 
@@ -15,6 +20,7 @@ namespace IntercomServerStandIn
         public static void Main(string[] args)
         {
             var device = new IntercomServerDevice();
+            IntercomServerDevice named = device;
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
@@ -34,6 +40,10 @@ namespace IntercomServerStandIn
                     case "--challenge":
                         device.Challenge = true;
                         break;
+                    case "--network-server":
+                        named = new IntercomServerDevice { Number = byte.Parse(args[++i]), ServerType = device.ServerType };
+                        device.AddNetworkServer(named);
+                        break;
                     case "--cct":
                         device.LoadCct(args[++i]);
                         break;
@@ -47,7 +57,11 @@ namespace IntercomServerStandIn
                         device.SetSisMaster(args[++i]);
                         break;
                     case "--licence":
-                        device.AddLicence(args[++i]);
+                        named.AddLicence(args[++i]);
+                        break;
+                    case "--subscriber":
+                        string[] subscriber = args[++i].Split(':');
+                        device.AddSubscriber(Convert.ToUInt32(subscriber[0], 16), Convert.ToByte(subscriber[1], 16), Convert.ToByte(subscriber[2], 16), Convert.ToByte(subscriber[3], 16), true);
                         break;
                 }
             }

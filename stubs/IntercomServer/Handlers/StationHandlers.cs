@@ -11,7 +11,7 @@ using System.Text.RegularExpressions;
 namespace IntercomServerStandIn
 {
     /// <summary>A station reached by its call number.</summary>
-    public sealed class Station
+    public sealed partial class Station
     {
         /// <summary>Impedance in 10 mOhm steps and ground fault resistance in 1 kOhm steps, as measured.</summary>
         public byte Impedance { get; set; }
