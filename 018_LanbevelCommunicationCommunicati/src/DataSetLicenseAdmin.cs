@@ -472,7 +472,7 @@ namespace Lanbevel.Communication.CommunicationCCT
 
             private ISLicDetailsRow AddLicense(ITextTranslation textTranslation, byte isNr, byte slot, byte licenseIndex, ILicLiveData liveData, string licenseCode, ClientAddress address, ActiveStates state, bool live)
             {
-                Licenses.ISCards.AddCardForSlot(textTranslation, isNr, slot);
+                Licenses.ISCards.AddCardForSlot(isNr, slot);
                 return AddRow(Guid.NewGuid(), isNr, slot, licenseIndex, liveData.ProductID, textTranslation.ProductText(liveData.ProductID),
                     liveData.LicenseType, LicenseIDText(textTranslation, liveData.LicenseType), licenseCode, liveData.SerialNumber, liveData.LicChecksum,
                     address.ServerIndex, address.AddressText, liveData.Generation, (int)state, (int)state, textTranslation.ActiveStateText(state), false, live);
@@ -619,7 +619,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     row.AddressText = address.AddressText;
                     return false;
                 }
-                Licenses.ISCards.AddCardForSlot(textTranslation, row.ISNr, address.Slot);
+                Licenses.ISCards.AddCardForSlot(row.ISNr, address.Slot);
                 row.Slot = address.Slot;
                 return true;
             }
@@ -660,7 +660,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                 }
                 ClientAddress address = new ClientAddress(serverIndex);
                 UpdateAddress(row, address);
-                Licenses.ISCards.AddCardForSlot(textTranslation, row.ISNr, address.Slot);
+                Licenses.ISCards.AddCardForSlot(row.ISNr, address.Slot);
                 row.Slot = address.Slot;
             }
 
@@ -692,7 +692,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                 }
                 ILicLiveData liveData = info.LiveData;
                 ClientAddress address = new ClientAddress(info.Address.Number);
-                Licenses.ISCards.AddCardForSlot(textTranslation, row.ISNr, address.Slot);
+                Licenses.ISCards.AddCardForSlot(row.ISNr, address.Slot);
                 row.LicenseIndex = liveData.LicenseIndex;
                 row.Slot = address.Slot;
                 row.Address = address.ServerIndex;
@@ -793,6 +793,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                 ClientAddress address = GetAddressForNewLicense(row.ISNr, slot, row.ProductID);
                 if (address == null || !UpdateAddress(row, address))
                     return false;
+                Licenses.ISCards.AddCardForSlot(row.ISNr, slot);
                 row.Slot = slot;
                 return true;
             }
@@ -875,7 +876,7 @@ namespace Lanbevel.Communication.CommunicationCCT
             /// <summary>
             /// A row for a slot that holds licences but no card read (so that its licences show).
             /// </summary>
-            public void AddCardForSlot(ITextTranslation textTranslation, byte isNr, byte slot)
+            public void AddCardForSlot(byte isNr, byte slot)
             {
                 if (GetCard(isNr, slot) == null)
                 {

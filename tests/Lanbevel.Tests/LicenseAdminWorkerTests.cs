@@ -36,6 +36,8 @@ namespace Lanbevel.Tests
             device.ServerType = 5;
             device.Licences.Clear();
             device.SerialNr = 10000001;
+            device.NetworkServers.Clear();
+            device.OtherOnlineServers.Clear();
         }
 
         private static T Field<T>(XtraFormLicenseAdmin form, string name) =>
@@ -82,22 +84,28 @@ namespace Lanbevel.Tests
             new IntercomServerDevice.Licence { Index = index, Address = address, Product = product, Type = RunLicence, Generation = 1, Serial = "12345678" + index % 10, Checksum = 10 + index, Timeout = 1 };
 
         /// <summary>
-        /// The job: the dialog reads the servers' licences, a licence is dragged to another slot of
-        /// its server and one to the other server of the system, both synchronised; the stand-in's
-        /// licence tables, read back by the dialog, hold them there.
+        /// The job: the dialog reads the servers' licences (and their cards), one licence is dragged to
+        /// another slot of its server and one to the other server of the system, both synchronised; the
+        /// stand-in's licence tables, read back by the dialog, hold them there.
         /// </summary>
         [Fact]
         public void LicencesReadMovedToAnotherSlotAndServerSynchronisedAndReadBack()
         {
             device.Licences.Add(Licence(1, 0x10, Lan2));
             device.Licences.Add(Licence(2, 0x11, IP2B));
+            device.Cards.Clear();
+            device.Cards[1] = new IntercomServerDevice.Card { Tag = 0x78, Version = 0x10 };    // IP (DSP IP4)
+            device.Cards[2] = new IntercomServerDevice.Card { Tag = 0x72, Version = 0x10 };    // 4 telephone lines
+            var other = new IntercomServerDevice { Number = 7, ServerType = 5, SerialNr = 10000001, SystemPassword = 0 };
+            other.Cards.Clear();
+            other.Cards[1] = new IntercomServerDevice.Card { Tag = 0x78, Version = 0x10 };
+            device.AddNetworkServer(other);
+            // the project knows server 3 only; its cards come from the server
             string path = Path.Combine(dir, "project.cct");
-            File.WriteAllLines(path, new[] { "VERS=6.30", "TEXT=Licences", "TEXT=BLOCK 03", "DATA=8000 0810 0300 1234/",
-                "DATA=0E00 0810 0300 0000 0000 5203 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 0005 0000 0000 0000 0000 0300/",
-                "DATA=7810 0810 0300 0000 0000 0000/", "DATA=7820 0810 0300 0000 0000 0000/" });
+            File.WriteAllLines(path, new[] { "VERS=6.30", "TEXT=Licences", "TEXT=BLOCK 03", "DATA=8000 0810 0300 1234/" });
 
             XtraFormLicenseAdmin form = null;
-            var messages = new MessageBoxes("Yes");
+            var messages = new MessageBoxes("Yes", "Yes");
             int step = 0;
             Func<DataSetLicenseAdmin> ds = () => Field<DataSetLicenseAdmin>(form, "dsLicenses");
             Func<bool> idle = () => Field<object>(form, "dialogState").ToString() == "Normal";
@@ -128,7 +136,7 @@ namespace Lanbevel.Tests
                     switch (step)
                     {
                         case 0: // the project's server has come in: read the licences
-                            if (idle() && ds().IntercomServers.Count == 1)
+                            if (idle() && ds().IntercomServers.Count >= 1)
                             {
                                 Field<Button>(form, "btnGetData").PerformClick();
                                 clicked = DateTime.Now;
@@ -142,9 +150,10 @@ namespace Lanbevel.Tests
                                 Field<Button>(form, "btnGetData").PerformClick();
                                 clicked = DateTime.Now;
                             }
-                            else if (idle() && row(1) != null && row(2) != null)
+                            else if (idle() && row(1) != null && row(2) != null && ds().ISCards.GetCard(7, 1) != null)
                             {
                                 Call(form, "HandleLicDragDrop", new ISNr(3), (byte)2, ds().IntercomServers.GetISRow(new ISNr(3)).SerialNr, row(1));
+                                Call(form, "HandleLicDragDrop", new ISNr(7), (byte)1, ds().IntercomServers.GetISRow(new ISNr(7)).SerialNr, row(2));
                                 Field<Button>(form, "btnSyncBoth").PerformClick();
                                 step++;
                             }
@@ -157,7 +166,7 @@ namespace Lanbevel.Tests
                             }
                             break;
                         case 3:
-                            if (idle() && row(1) != null)
+                            if (idle() && row(1) != null && ds().ISLicDetails.Any(r => r.ISNr == 7 && r.Live))
                             {
                                 readBack = ds().ISLicDetails.Where(r => r.Live).OrderBy(r => r.ISNr).ThenBy(r => r.LicenseIndex)
                                     .Select(r => r.ISNr + "/" + r.LicenseIndex + " " + r.AddressText + " " + r.ProductID + " " + (ActiveStates)r.ActiveState).ToArray();
@@ -190,9 +199,10 @@ namespace Lanbevel.Tests
             }
 
             Assert.True(done && DateTime.Now <= end, "the dialog did not finish in time (step " + step + ", " + diag + ")");
-            Assert.Equal(new[] { "LICADM.AskMoveInIS\nLICADM.LicenseEntryC_LIS3_LAN_2 (T230-100-123456781-011)" }, messages.Texts);
-            Assert.Equal(new byte[] { 0x20, 0x11 }, device.Licences.OrderBy(l => l.Index).Select(l => l.Address));
-            Assert.Equal(new[] { "3/1 02 / 01 230 Valid", "3/2 01 / 02 227 Valid" }, readBack);
+            Assert.Equal(new[] { "LICADM.AskMoveInIS", "LICADM.AskMoveInIS" }, messages.Texts.Select(t => t.Split('\n')[0]));
+            Assert.Equal(new[] { "1 20 230" }, device.Licences.Select(l => l.Index + " " + l.Address.ToString("X2") + " " + l.Product));
+            Assert.Equal(new[] { "0 00 227" }, other.Licences.Select(l => l.Index + " " + l.Address.ToString("X2") + " " + l.Product));
+            Assert.Equal(new[] { "3/1 02 / 01 230 Valid", "7/0 00 / 01 227 Valid" }, readBack);
             Assert.Contains("DATA=FE20", File.ReadAllText(path));
         }
 

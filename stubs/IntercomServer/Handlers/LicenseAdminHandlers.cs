@@ -52,6 +52,9 @@ namespace IntercomServerStandIn
         }
 
         private const string WrongLicenseIndex = "E3";
+        private const string OutOfLicenceSpace = "F6";
+        /// <summary>The last licence index of a server (LastISLicenseIndex).</summary>
+        private const int MaxLicenceIndex = 121;
         private const string WrongHardwareID = "F2";
 
         private static string Entry(Licence l)
@@ -139,7 +142,11 @@ namespace IntercomServerStandIn
             yield return LicenceAnswer(m, Entry(l));
         }
 
-        /// <summary>Move (64): index, server, address; the licence leaves this server, the answer shows it at its new address.</summary>
+        /// <summary>
+        /// Move (64): index, server, address; the licence leaves this server, the answer shows it at its new
+        /// address. A server of this network takes it at its first free index (0-121); one without a free
+        /// index refuses (OutOfLicenceSpace, 0xF6) and the licence stays.
+        /// </summary>
         [IcxRequest("^(?<is>..)A8(?<src>..)(?<type>64)(?<trid>.{4})(?<ii>..)(?<to>..)(?<aa>..)$")]
         private IEnumerable<string> LicenceMove(Match m)
         {
@@ -153,9 +160,25 @@ namespace IntercomServerStandIn
                 yield return LicenceAnswer(m, WrongLicenseIndex + m.Groups["aa"].Value);
                 yield break;
             }
+            byte to = System.Convert.ToByte(m.Groups["to"].Value, 16);
+            IntercomServerDevice target = to == Number ? this : NetworkServers.FirstOrDefault(s => s.Number == to);
+            int freeIndex = target == null ? 0 : Enumerable.Range(0, MaxLicenceIndex + 1).Where(i => !target.Licences.Any(t => t.Index == i && t != l)).DefaultIfEmpty(-1).First();
+            if (freeIndex < 0)
+            {
+                yield return LicenceAnswer(m, OutOfLicenceSpace + m.Groups["aa"].Value);
+                yield break;
+            }
             Licences.Remove(l);
             l.Address = System.Convert.ToByte(m.Groups["aa"].Value, 16);
-            yield return LicenceAnswer(m, Entry(l));
+            string answer = LicenceAnswer(m, Entry(l));
+            if (target != null)
+            {
+                l.Index = (byte)freeIndex;
+                target.Licences.Add(l);
+                Console.WriteLine("licence: moved from server {0:X2} to index {1} of server {2:X2} at address {3:X2}", Number, l.Index, to, l.Address);
+                Console.Out.Flush();
+            }
+            yield return answer;
         }
 
         /// <summary>New serial number (65): product, code; answer: status 00, the hardware serial and the platform code; the server has it from then on.</summary>
