@@ -739,7 +739,7 @@ namespace Lanbevel.ComLog
                 if (this.eventLogHandler != null && this.eventLogHandler.IsReadingEventLog)
                 {
 
-                    if (this.eventLogHandler.LogEventClass == EventLog.LogEventClasses.IcxClass)
+                    if (this.eventLogHandler.LogEventClass == EventLog.LogEventClasses.SystemClass)
                     {
                         if (IsSystemEventLogData(m) == false)
                         {

@@ -444,6 +444,7 @@ namespace Lanbevel.ComLog
             }
             if (_serialIO != null)
             {
+               _serialIO.SetSerialParams(Settings.Current.Interfaces.Serial.SerialPort, Settings.Current.Interfaces.Serial.SerialParams);
                _serialIO.NakRetries = Settings.Current.Interfaces.Serial.NakRetries;
                _serialIO.AckTimeout = Settings.Current.Interfaces.Serial.AckTimeout;
                _serialIO.PortIdleTimeout = Settings.Current.Interfaces.Serial.CloseWhenIdleTimeout;

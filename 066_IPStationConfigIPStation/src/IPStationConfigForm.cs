@@ -545,7 +545,7 @@ namespace IPStationConfig.IPStation
 
                 SetGui();
 
-                if (_ipLib.ExistsDuplicateIp()) MessageBox.Show(this, "Not all IP-addresses are unique!", "IPStationConfig Warning", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                if (_ipLib.ExistsDuplicateIp()) BeginInvoke(new MethodInvoker(() => MessageBox.Show(this, "Not all IP-addresses are unique!", "IPStationConfig Warning", MessageBoxButtons.OK, MessageBoxIcon.Exclamation)));
             }
             // During a remote query the menu stays disabled here. It is re-enabled by the
             // library's writing-finished event instead.

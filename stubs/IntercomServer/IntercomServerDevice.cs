@@ -106,7 +106,7 @@ namespace IntercomServerStandIn
 
         /// <summary>
         /// Any other message to this server (or to 00) is confirmed: target and source swapped, task + 0x10,
-        /// the rest as received. It is kept in the ICx event log as received and sent.
+        /// the rest as received. It is kept in the ICx event log as received and sent (AddIcxEvent).
         /// </summary>
         [IcxRequest("^(?<target>..)(?<task>..)(?<source>..)(?<rest>(..)*)$", Order = int.MaxValue)]
         private IEnumerable<string> Confirm(Match m)
@@ -118,8 +118,8 @@ namespace IntercomServerStandIn
             }
             byte task = (byte)(Convert.ToByte(m.Groups["task"].Value, 16) + 0x10);
             string answer = Number.ToString("X2") + task.ToString("X2") + m.Groups["source"].Value + m.Groups["rest"].Value;
-            AddEvent(IcxLog, 0xA1, FromHex(m.Value));
-            AddEvent(IcxLog, 0xA0, FromHex(answer));
+            AddIcxEvent(0xA1, FromHex(m.Value));
+            AddIcxEvent(0xA0, FromHex(answer));
             yield return answer;
         }
     }

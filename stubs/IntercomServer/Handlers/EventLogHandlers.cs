@@ -57,6 +57,26 @@ namespace IntercomServerStandIn
             }
         }
 
+        /// <summary>
+        /// An ICx message kept in the ICX log in the order a reader rebuilds it from (ComLog's
+        /// FormatIcxMessageFromEventLog): a source byte, the message's second byte, then for a station
+        /// message (second byte 40..5F) its last byte, first, third and the bytes between; for any
+        /// other its fourth, first, third and the rest.
+        /// </summary>
+        public void AddIcxEvent(byte msgId, byte[] message)
+        {
+            int n = message.Length;
+            if (n < 4)
+            {
+                AddEvent(IcxLog, msgId, message);
+                return;
+            }
+            bool station = message[1] >= 0x40 && message[1] <= 0x5F;
+            var item = new List<byte> { 0x00, message[1], station ? message[n - 1] : message[3], message[0], message[2] };
+            item.AddRange(station ? message.Skip(3).Take(n - 4) : message.Skip(4));
+            AddEvent(IcxLog, msgId, item.ToArray());
+        }
+
         /// <summary>The hash of a password the dialog sends (MD5 bytes 0, 1, 14, 15 as a little-endian int).</summary>
         public static int PasswordHash(string password)
         {
