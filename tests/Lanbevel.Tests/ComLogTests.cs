@@ -123,6 +123,9 @@ namespace Lanbevel.Tests
 
         private static string Temp(string name) => Path.Combine(Path.GetTempPath(), "comlogtest_" + name);
 
+        /// <summary>The rows shown on a tab (an event-log tab keeps its rows when the log switches back).</summary>
+        private bool TabHasRow(XtraMdiChild tab, string hex) => ComLogFixture.WaitFor(() => f.Ui(() => ((BindingList<LogMessage>)tab.DataSource).Any(r => r.Data != null && IntercomServerDevice.ToHex(r.Data) == hex)));
+
         [Fact]
         public void Settings_DialogAppliesSavesAndUsesTheInterface()
         {
@@ -260,6 +263,59 @@ namespace Lanbevel.Tests
                 f.Call(export.Split('|')[0], null, null);
                 Assert.Contains("015000102300240080", File.ReadAllText(file));
             }
+            // landscape A4, the text set 40/100 inch (28.8 pt) in from the left and top edges
+            Assert.Contains("/MediaBox [0 0 842 595]", File.ReadAllText(Temp("export.pdf")));
+            Assert.Contains(" 28.8 566.2 Td", File.ReadAllText(Temp("export.pdf")));
+        }
+
+        [Fact]
+        public void Highlighting_NavigatorAppendsAndRemovesARule()
+        {
+            f.Call("barButtonItem10_ItemClick", null, null);
+            var dialog = f.Field<FormHighlighting>("_formHighlighting");
+            var rules = Settings.Current.ColorRules.Entries;
+            int before = rules.Count;
+            var navigator = f.Ui(() => ComLogFixture.Descendants(dialog).OfType<Button>().ToList());
+            f.Ui(() => navigator.Single(b => b.Name == "Append").PerformClick());
+            Assert.Equal(before + 1, rules.Count);
+            var view = f.Ui(() => ComLogFixture.Descendants(dialog).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView as DevExpress.XtraGrid.Views.Grid.GridView);
+            Assert.Same(rules.Last(), f.Ui(() => view.GetRow(view.FocusedRowHandle)));
+            f.Ui(() => { view.SetFocusedRowCellValue("RegexString", "0150.*"); navigator.Single(b => b.Name == "Remove").PerformClick(); dialog.Close(); });
+            Assert.Equal(before, rules.Count);
+        }
+
+        /// <summary>The EventLOG password prompt is one dialog shown again (FormEventLog); Enter in its box
+        /// answers the first prompt, the second one takes keys in that box and closes with Cancel.</summary>
+        [Fact]
+        public void EventLogPassword_PromptShownAgainTakesKeysAndCancel()
+        {
+            var prompt = f.Ui(() => new Lanbevel.ComLog.EventLog.FormPassword());
+            var box = f.Ui(() => ComLogFixture.Descendants(prompt).OfType<DevExpress.XtraEditors.TextEdit>().Single().MaskBox);
+            var cancel = f.Ui(() => ComLogFixture.Descendants(prompt).OfType<Button>().Single(b => b.DialogResult == DialogResult.Cancel));
+            DialogResult Show(Action whileShown)
+            {
+                var result = DialogResult.None;
+                var closed = new ManualResetEvent(false);
+                var timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) => { if (prompt.Visible) { timer.Stop(); whileShown(); } };
+                f.Form.BeginInvoke((Action)(() => { timer.Start(); result = prompt.ShowDialog(); closed.Set(); }));
+                if (!closed.WaitOne(10000))
+                {
+                    f.Ui(() => prompt.Dispose());
+                    Assert.Fail("the password prompt did not close");
+                }
+                return result;
+            }
+            Assert.Equal(DialogResult.OK, Show(() =>
+            {
+                box.Text = "9999";
+                var enter = Message.Create(box.Handle, 0x100, (IntPtr)Keys.Enter, IntPtr.Zero);
+                box.PreProcessMessage(ref enter);
+            }));
+            bool focused = false;
+            Assert.Equal(DialogResult.Cancel, Show(() => { focused = box.Focused; cancel.PerformClick(); }));
+            Assert.True(focused);
+            f.Ui(() => prompt.Dispose());
         }
 
         [Fact]
@@ -363,14 +419,14 @@ namespace Lanbevel.Tests
             f.Ui(() => readAll.Checked = true);
             handler.LogEventClass = Lanbevel.ComLog.EventLog.LogEventClasses.IcxClass;
             f.Call("OnEventLogReadEventLogData", Lanbevel.ComLog.EventLog.LogEventClasses.IcxClass);
-            Assert.True(f.HasRow("015000101100120080"));
             Assert.StartsWith("ICX events", f.Ui(() => Tab.Text));
+            Assert.True(TabHasRow(Tab, "015000101100120080"));
 
             f.Ui(() => readAll.Checked = false);
             handler.From = DateTime.Now.AddMinutes(-5);
             handler.Until = DateTime.Now.AddMinutes(5);
             f.Call("OnEventLogReadEventLogData", Lanbevel.ComLog.EventLog.LogEventClasses.IcxClass);
-            Assert.True(f.HasRow("014000101100120080"));
+            Assert.True(TabHasRow(Tab, "014000101100120080"));
 
             handler.Password = "0000";
             f.Call("ClearEventLogWorkerThread");
@@ -455,8 +511,10 @@ namespace Lanbevel.Tests
             {
                 Assert.True(ComLogFixture.WaitFor(() => File.Exists(dir + "/comlog") && File.Exists(dir + "/device")));
                 new SerialLink(f.Device, dir + "/device").Start();
-                f.Field<SerialIO>("_serialIO").SetSerialParams(dir + "/comlog", "19200,7,E,1");
-                Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Serial;
+                // the port as View/Settings sets it, while ComLog runs
+                f.Call("ShowProperties", -1);
+                var dialog = f.Field<FormProperties>("formProperties");
+                f.Ui(() => { dialog.editInterfaceControl.SelectedInterface = "serial"; Settings.Changed.Interfaces.Serial.SerialPort = dir + "/comlog"; Settings.Changed.Interfaces.Serial.SerialParams = "19200,7,E,1"; dialog.Apply(); dialog.Close(); });
                 f.Ui(() => f.Field<DevExpress.XtraBars.Docking.DockPanel>("dockPanelRawData").Visibility = DevExpress.XtraBars.Docking.DockVisibility.Visible);
                 Assert.True((bool)f.Call("ResumeDataIO"));
                 f.Call("SendCommand", "01400010 1300 1400 80");

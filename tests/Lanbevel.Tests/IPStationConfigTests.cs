@@ -66,7 +66,7 @@ namespace Lanbevel.Tests
             {
                 Answers.TryPeek(out string a);
                 List<Control> all = Flatten(d).ToList();
-                Seen.Add(d.Text + ": " + all.OfType<PictureBox>().Count());
+                Seen.Add(d.Text + (d.InvokeRequired ? " (not on the UI thread)" : "") + ": " + all.OfType<PictureBox>().Count());
                 ComboBox name = all.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("(*."));
                 string button = d is SetPasswordForm ? "OK" : name != null && a != null && a.StartsWith("/") ? (d.Text == "Open" ? "Open" : "Save") : a;
                 Button b = a == null ? null : all.OfType<Button>().FirstOrDefault(x => x.Text.Replace("&", "") == button);
@@ -86,6 +86,7 @@ namespace Lanbevel.Tests
         private static IEnumerable<Control> Flatten(Control c) => c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(Flatten(k)));
 
         public void Ui(Action a) => Form.Invoke(a);
+        public T Ui<T>(Func<T> f) => (T)Form.Invoke(f);
         public T Get<T>(string field) => (T)typeof(IPStationConfigForm).GetField(field, Any).GetValue(Form);
         public object Call(string method, params object[] args) =>
             typeof(IPStationConfigForm).GetMethods(Any).First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(Form, args);
@@ -111,6 +112,26 @@ namespace Lanbevel.Tests
             IPStations.WaitFor(() => Rows.Count >= 4 && Rows.All(s => s.Status != Station.StatusE.Querying) && !Lib.AtLeastOneQuerySettingsRunning, 20);
             Thread.Sleep(1000);
         }
+
+        /// <summary>The grid control of the stations' view (the stand-in's DataGridView).</summary>
+        public DataGridView Grid => Ui(() => Flatten(Get<DevExpress.XtraGrid.GridControl>("gcStations")).OfType<DataGridView>().First());
+        public DevExpress.XtraGrid.Columns.GridColumn Column(string name) => Get<DevExpress.XtraGrid.Columns.GridColumn>(name);
+
+        // input as the window system hands it to a control: a left click, a key message, a key event
+        static readonly MethodInfo WndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+        public static void ClickOn(Control c)
+        {
+            foreach (int msg in new[] { 0x201, 0x202 }) WndProc.Invoke(c, new object[] { Message.Create(c.Handle, msg, (IntPtr)(msg == 0x201 ? 1 : 0), (IntPtr)((5 << 16) | 5)) });
+        }
+        public static void Press(Control c, Keys key)
+        {
+            var m = Message.Create(c.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+            if (!c.PreProcessMessage(ref m)) WndProc.Invoke(c, new object[] { m });
+        }
+        public static void KeyDown(Control c, Keys keys) =>
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { new KeyEventArgs(keys) });
+        public void GridKey(Keys keys) =>
+            typeof(DataGridView).GetMethod("ProcessDataGridViewKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Grid, new object[] { new KeyEventArgs(keys) });
 
         public void Select(params string[] macs) => Ui(() =>
         {
@@ -150,30 +171,81 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
-        public void DefaultValueButtons_FillTheSelectedRows_AndUndoRestoresACell()
+        public void DefaultValueButtons_FillTheSelectedRows_AndCtrlZRestoresACell()
         {
             c.Scan();
-            string oldIp = c.Rows[c.Row(S4)].IPAddress;
-            c.Select(S1, S4);
+            // the first row focused, then Shift+Down in the grid: the second row joins the selection
+            c.Ui(() => { c.View.FocusedRowHandle = 0; c.GridKey(Keys.Shift | Keys.Down); });
+            Station a = c.Rows[0], b = c.Rows[1];
+            string oldIp = b.IPAddress, oldCallNr = b.CallNr;
+            Assert.Equal(new[] { 0, 1 }, c.Ui(() => c.View.GetSelectedRows()));
             c.Type("tbDefaultIP", "10.0.0.50");
             c.Type("tbDefaultSubnet", "255.255.0.0");
             c.Type("tbDefaultRouterIP", "10.0.0.1");
             c.Type("tbDefaultCallNr", "1{ip4}");
             c.Type("tbDefaultDesc", "Box {n:000}");
-            foreach (string b in new[] { "btSetDefaultIP", "btSetDefaultSubnet", "btSetDefaultRouterIP", "btSetDefaultCallNr", "btSetDefaultDesc" }) c.Press(b);
-            Station s1 = c.Rows[c.Row(S1)], s4 = c.Rows[c.Row(S4)];
-            Assert.Equal(new[] { "10.0.0.50", "10.0.0.51" }, new[] { s1.IPAddress, s4.IPAddress });
-            Assert.Equal(new[] { "255.255.0.0", "10.0.0.1", "1051", "Box 101" }, new[] { s4.SubnetMask, s4.RouterIP, s4.CallNr, s4.Description });
-            Assert.True((bool)c.Call("IsStationParamModified", c.Row(S4)));
-
-            // Ctrl+Z in the IP cell of the focused row
-            c.Ui(() =>
+            foreach (string button in new[] { "btSetDefaultIP", "btSetDefaultSubnet", "btSetDefaultRouterIP", "btSetDefaultCallNr", "btSetDefaultDesc" })
             {
-                c.View.FocusedRowHandle = c.Row(S4);
-                c.View.FocusedColumn = c.Get<DevExpress.XtraGrid.Columns.GridColumn>("colIpAddress");
-                c.Call("gvStations_KeyDown", c.View, new KeyEventArgs(Keys.Control | Keys.Z));
-            });
-            Assert.Equal(oldIp, c.Rows[c.Row(S4)].IPAddress);
+                // one at a time, as a user clicks them: the grid is refreshed in between
+                c.Press(button);
+                IPStations.WaitFor(() => !c.Get<bool>("_refreshNeeded"), 5);
+            }
+            Assert.Equal(new[] { "10.0.0.50", "10.0.0.51" }, new[] { a.IPAddress, b.IPAddress });
+            Assert.Equal(new[] { "255.255.0.0", "10.0.0.1" }, new[] { b.SubnetMask, b.RouterIP });
+            Assert.Equal(new[] { "1050", "1051", "Box 100", "Box 101" }, new[] { a.CallNr, b.CallNr, a.Description, b.Description });
+            Assert.True((bool)c.Call("IsStationParamModified", c.Rows.IndexOf(b)));
+
+            // Ctrl+Z typed in the open editor of a cell: an IP cell (its own editor) and a CallNr cell (the grid's)
+            foreach (string column in new[] { "colIpAddress", "colCallNr" })
+                c.Ui(() =>
+                {
+                    c.View.FocusedRowHandle = c.Rows.IndexOf(b);
+                    c.View.FocusedColumn = c.Column(column);
+                    c.View.ShowEditor();
+                    ConfigForm.KeyDown((c.View.ActiveEditor as TextEdit)?.MaskBox ?? c.Grid.EditingControl, Keys.Control | Keys.Z);
+                });
+            Assert.Equal(new[] { oldIp, oldCallNr }, new[] { b.IPAddress, b.CallNr });
+        }
+
+        [Fact]
+        public void GridEditors_TheFocusStaysWhereTheUserPutsIt()
+        {
+            c.Scan();
+            DataGridView grid = c.Grid;
+            Control callNr = c.Get<TextEdit>("tbDefaultCallNr").MaskBox;
+            // a Color cell editor open, then a click into a preset field: the field has the focus
+            c.Ui(() => { c.View.FocusedRowHandle = c.Row(S1); c.View.FocusedColumn = c.Column("colColor"); c.View.ShowEditor(); });
+            Assert.NotNull(c.Ui(() => c.View.ActiveEditor));
+            c.Ui(() => ConfigForm.ClickOn(callNr));
+            IPStations.WaitFor(() => c.Ui(() => callNr.Focused), 3);
+            Assert.True(c.Ui(() => callNr.Focused && c.View.ActiveEditor == null));
+
+            // the grid's own cell editor closed with Escape, an IP cell's editor with Enter: the grid has the focus
+            c.Ui(() => { c.View.FocusedColumn = c.Column("colCallNr"); c.View.ShowEditor(); grid.EditingControl.Focus(); ConfigForm.Press(grid.EditingControl, Keys.Escape); });
+            Assert.True(c.Ui(() => grid.Focused));
+            c.Ui(() => { c.View.FocusedColumn = c.Column("colIpAddress"); c.View.ShowEditor(); ConfigForm.Press(((TextEdit)c.View.ActiveEditor).MaskBox, Keys.Enter); });
+            Assert.True(c.Ui(() => grid.Focused && c.View.ActiveEditor == null));
+
+            // the grid's cell editor open, a click on a "set" button (Mono's grid drops the focus there), then a click
+            // on the grid: the grid has the focus again
+            c.Ui(() => { c.View.FocusedColumn = c.Column("colCallNr"); c.View.ShowEditor(); grid.EditingControl.Focus(); ConfigForm.ClickOn(c.Get<SimpleButton>("btSetDefaultCallNr")); });
+            c.Ui(() => ConfigForm.ClickOn(grid));
+            Assert.True(c.Ui(() => grid.ContainsFocus));
+        }
+
+        [Fact]
+        public void DuplicateIPs_WarningShowsOnTheUIThreadAndIsClosed()
+        {
+            c.Scan();
+            c.Rows[c.Row(S2)].IPAddress = c.Rows[c.Row(S1)].IPAddress;
+            c.Seen.Clear();
+            c.Answers.Enqueue("OK");
+            // the library ends its query round on its query thread
+            var query = new Thread(() => c.Lib.RaiseAllStationsRead(c.Lib, new AllStationsReadEventArgs()));
+            query.Start();
+            Assert.True(query.Join(10000));
+            IPStations.WaitFor(() => c.Answers.IsEmpty, 10);
+            Assert.Equal(new[] { "IPStationConfig Warning" }, c.Seen.Select(d => d.Split(':')[0]));
         }
 
         [Fact]

@@ -64,10 +64,12 @@ namespace DevExpress.XtraEditors
         protected override void OnClick(EventArgs e)
         {
             var result = DialogResult;
+            var form = FindForm();
+            // a form shown again keeps its last result under Mono (.NET clears it when it shows the form)
+            if (form != null && result != DialogResult.None) form.DialogResult = DialogResult.None;
             DialogResult = DialogResult.None;
             base.OnClick(e);
             DialogResult = result;
-            var form = FindForm();
             if (form != null && result != DialogResult.None && form.DialogResult == DialogResult.None)
                 form.DialogResult = result;
         }

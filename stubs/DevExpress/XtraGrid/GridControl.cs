@@ -70,7 +70,7 @@ namespace DevExpress.XtraGrid
     public class GridControlNavigator
     {
         public NavigatorButtons Buttons { get; } = new NavigatorButtons();
-        public string TextStringFormat { get; set; }
+        public string TextStringFormat { get; set; } = "Record {0} of {1}";
     }
 
     public class GridControl : UserControl, ISupportInitialize
@@ -86,10 +86,46 @@ namespace DevExpress.XtraGrid
         internal readonly Panel detailPanel = new Panel { Dock = DockStyle.Bottom, Height = 160, Visible = false };
         readonly Splitter detailSplitter = new Splitter { Dock = DockStyle.Bottom, Visible = false };
 
+        /// <summary>The embedded navigator: a bar under the rows with first/previous/next/last, append,
+        /// remove and edit buttons and the record text.</summary>
+        readonly FlowLayoutPanel navigator = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 26, Visible = false, WrapContents = false };
+        readonly Label navigatorText = new Label { AutoSize = true, Margin = new Padding(6, 6, 0, 0) };
+        bool useEmbeddedNavigator;
+
         public GridControl()
         {
             Controls.Add(detailSplitter);
             Controls.Add(detailPanel);
+            Controls.Add(navigator);
+            AddNavigatorButton("|<", "First", null, v => v.FocusedRowHandle = 0);
+            AddNavigatorButton("<", "Previous", null, v => v.FocusedRowHandle = Math.Max(0, v.FocusedRowHandle - 1));
+            AddNavigatorButton(">", "Next", null, v => v.FocusedRowHandle = Math.Min(v.RowCount - 1, v.FocusedRowHandle + 1));
+            AddNavigatorButton(">|", "Last", null, v => v.FocusedRowHandle = v.RowCount - 1);
+            AddNavigatorButton("+", "Append", null, v => v.AppendRow());
+            AddNavigatorButton("-", "Remove", null, v => v.RemoveSelectedRows());
+            AddNavigatorButton("Edit", "Edit", EmbeddedNavigator.Buttons.Edit, v => v.ShowEditor());
+            AddNavigatorButton("End", "End Edit", EmbeddedNavigator.Buttons.EndEdit, v => v.UpdateCurrentRow());
+            AddNavigatorButton("Cancel", "Cancel Edit", EmbeddedNavigator.Buttons.CancelEdit, v => v.HideEditor());
+            navigator.Controls.Add(navigatorText);
+        }
+
+        void AddNavigatorButton(string text, string name, NavigatorButton button, Action<ColumnView> click)
+        {
+            var b = new Button { Text = text, Name = name, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, Tag = button, Margin = new Padding(1, 1, 0, 0) };
+            b.Click += (s, e) => { if (mainView is ColumnView v) { click(v); UpdateNavigator(); } };
+            navigator.Controls.Add(b);
+        }
+
+        /// <summary>Shows the buttons as set and the record text; append and remove as the view and its data allow.</summary>
+        internal void UpdateNavigator()
+        {
+            if (!useEmbeddedNavigator || !(mainView is ColumnView v)) return;
+            foreach (Button b in navigator.Controls.OfType<Button>())
+            {
+                b.Visible = (b.Tag as NavigatorButton)?.Visible ?? true;
+                b.Enabled = b.Name == "Append" ? v.CanAppendRow : b.Name == "Remove" ? v.CanRemoveRows : v.RowCount > 0;
+            }
+            navigatorText.Text = string.Format(EmbeddedNavigator.TextStringFormat ?? "", v.RowCount > 0 ? v.FocusedRowHandle + 1 : 0, v.RowCount);
         }
 
         public ItemList<BaseView> ViewCollection { get; } = new ItemList<BaseView>();
@@ -109,7 +145,11 @@ namespace DevExpress.XtraGrid
         internal void ForwardMouseLeave() { OnMouseLeave(EventArgs.Empty); }
         public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel(null);
         public GridControlNavigator EmbeddedNavigator { get; } = new GridControlNavigator();
-        public bool UseEmbeddedNavigator { get; set; }
+        public bool UseEmbeddedNavigator
+        {
+            get { return useEmbeddedNavigator; }
+            set { useEmbeddedNavigator = navigator.Visible = value; UpdateNavigator(); }
+        }
 
         public object DataSource
         {

@@ -130,6 +130,22 @@ namespace DevExpress.XtraGrid.Views.Base
             }
             finally { Rebinding = false; }
         }
+
+        /// <summary>A click gives the grid the focus itself (Mono's click hands it on only while the form holds it).</summary>
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            if (!ContainsFocus) Focus();
+            base.OnMouseDown(e);
+        }
+
+        /// <summary>Mono's CancelEdit (Escape) drops its editing control without taking the focus back, as its EndEdit does: the grid takes it.</summary>
+        protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+        {
+            bool editing = EditingControl != null && EditingControl.ContainsFocus;
+            bool done = base.ProcessDataGridViewKey(e);
+            if (editing && !IsCurrentCellInEditMode) Focus();
+            return done;
+        }
     }
 
     public abstract partial class BaseView : Component, ISupportInitialize
@@ -246,6 +262,13 @@ namespace DevExpress.XtraGrid.Views.Base
             grid.Click += (s, e) => RaiseClick(e);
             grid.DoubleClick += (s, e) => RaiseDoubleClick(e);
             grid.KeyDown += (s, e) => RaiseKeyDown(e);
+            // keys typed in a cell's editor reach the view's KeyDown too (the grid's own text editor is one control, reused)
+            grid.EditingControlShowing += (s, e) =>
+            {
+                editingTextChanged = false;
+                e.Control.KeyDown -= EditorKeyDown; e.Control.KeyDown += EditorKeyDown;
+                e.Control.TextChanged -= EditorTextChanged; e.Control.TextChanged += EditorTextChanged;
+            };
             grid.CellMouseClick += (s, e) => { if (e.RowIndex >= 0) RowClick?.Invoke(this, new RowClickEventArgs(ToControl(new MouseEventArgs(e.Button, e.Clicks, e.X + CellOrigin(e).X, e.Y + CellOrigin(e).Y, e.Delta)), e.RowIndex)); };
             grid.DataError += (s, e) => { e.ThrowException = false; };
             host = new Panel();
@@ -751,10 +774,19 @@ namespace DevExpress.XtraGrid.Views.Base
             else e.Value = DisplayText(rows[e.RowIndex], c, v);
         }
 
+        bool editingTextChanged, pushing;
+        void EditorKeyDown(object sender, KeyEventArgs e) { RaiseKeyDown(e); }
+        void EditorTextChanged(object sender, EventArgs e) { editingTextChanged = true; }
+
         void OnCellValuePushed(object sender, DataGridViewCellValueEventArgs e)
         {
+            // as an editor left unchanged posts nothing (Mono's grid pushes the edited text also when it was not changed)
+            if (grid.EditingControl != null && !editingTextChanged) return;
             GridColumn c = ColumnAt(e.ColumnIndex);
-            if (c != null) SetRowCellValue(e.RowIndex, c, e.Value);
+            // a CellValueChanged handler that ends the edit (UpdateCurrentRow) would commit it again inside this commit
+            pushing = true;
+            try { if (c != null) SetRowCellValue(e.RowIndex, c, e.Value); }
+            finally { pushing = false; }
         }
 
         void OnDirty(object sender, EventArgs e)
@@ -840,7 +872,16 @@ namespace DevExpress.XtraGrid.Views.Base
         public int FocusedRowHandle
         {
             get { return grid.CurrentCell != null && grid.CurrentCell.RowIndex < rows.Count ? grid.CurrentCell.RowIndex : GridControl.InvalidRowHandle; }
-            set { SetFocusedRow(value); CheckFocusedRow(); }
+            set
+            {
+                // focus moved in code to a row of the selection leaves the selection as it is (the grid's current cell would collapse it)
+                int[] keep = grid.MultiSelect && IsRowSelected(value) ? GetSelectedRows() : null;
+                selectionLock++;
+                try { SetFocusedRow(value); if (keep != null) foreach (int h in keep) grid.Rows[h].Selected = true; }
+                finally { selectionLock--; }
+                RaiseSelectionChanged();
+                CheckFocusedRow();
+            }
         }
 
         void SetFocusedRow(int rowHandle)
@@ -856,6 +897,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
         void CheckFocusedRow()
         {
+            GridControl?.UpdateNavigator();
             int now = FocusedRowHandle;
             if (now == lastFocused) return;
             int prev = lastFocused;
@@ -914,7 +956,7 @@ namespace DevExpress.XtraGrid.Views.Base
         public void RefreshRow(int rowHandle) { if (IsDataRow(rowHandle)) grid.InvalidateRow(rowHandle); }
 
         // ---- editing ----
-        bool clickOnFocused;
+        bool clickOnFocused, leavingEditor;
         DevExpress.XtraEditors.BaseEdit activeEditor;
         int editRow;
         GridColumn editColumn;
@@ -943,10 +985,12 @@ namespace DevExpress.XtraGrid.Views.Base
             ed.Focus();
             ed.KeyDown += (s, k) =>
             {
+                RaiseKeyDown(k);
+                if (k.Handled) return;
                 if (k.KeyCode == Keys.Enter) { CloseEditor(); grid.Focus(); k.Handled = true; }
                 else if (k.KeyCode == Keys.Escape) { HideEditor(); grid.Focus(); k.Handled = true; }
             };
-            ed.Leave += (s, a) => CloseEditor();
+            ed.Leave += (s, a) => { leavingEditor = true; try { CloseEditor(); } finally { leavingEditor = false; } };
         }
 
         /// <summary>Stores the open editor's value in its cell, if ValidatingEditor lets it.</summary>
@@ -960,7 +1004,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 InvalidValueException?.Invoke(this, new DevExpress.XtraEditors.Controls.InvalidValueExceptionEventArgs(v.ErrorText, v.Value));
                 return false;
             }
-            if (!Equals(v.Value, GetRowCellValue(editRow, editColumn))) SetRowCellValue(editRow, editColumn, v.Value);
+            if (activeEditor.IsModified && !Equals(v.Value, GetRowCellValue(editRow, editColumn))) SetRowCellValue(editRow, editColumn, v.Value);
             return true;
         }
         public bool ValidateEditor() => PostEditor();
@@ -970,16 +1014,40 @@ namespace DevExpress.XtraGrid.Views.Base
             if (activeEditor == null) { grid.CancelEdit(); grid.EndEdit(); return; }
             DevExpress.XtraEditors.BaseEdit ed = activeEditor;
             activeEditor = null;
+            // an editor closed while it holds the focus (not by leaving it) hands it to the grid: Mono drops it with the editor
+            bool refocus = ed.ContainsFocus && !leavingEditor;
             grid.Controls.Remove(ed);
             ed.Dispose();
+            if (refocus) grid.Focus();
             HiddenEditor?.Invoke(this, EventArgs.Empty);
         }
         public void CloseEditor()
         {
-            if (activeEditor == null) { grid.EndEdit(); return; }
+            if (activeEditor == null) { if (!pushing) grid.EndEdit(); return; }
             if (PostEditor()) HideEditor();
         }
-        public bool UpdateCurrentRow() { CloseEditor(); return grid.EndEdit(); }
+        public bool UpdateCurrentRow() { CloseEditor(); return pushing || grid.EndEdit(); }
+
+        // the embedded navigator's Append and Remove: a new item of the list (focused), the selected rows out of it
+        internal bool CanAppendRow => OptionsBehavior.AllowAddRows != DefaultBoolean.False && list is IBindingList bl && bl.AllowNew;
+        internal bool CanRemoveRows => OptionsBehavior.AllowDeleteRows != DefaultBoolean.False && list != null && !list.IsFixedSize && !list.IsReadOnly && SelectedRowsCount > 0;
+        internal void AppendRow()
+        {
+            if (!CanAppendRow) return;
+            CloseEditor();
+            var bl = (IBindingList)list;
+            object item = bl.AddNew();
+            (bl as ICancelAddNew)?.EndNew(list.IndexOf(item));
+            (item as IEditableObject)?.EndEdit();
+            FocusedRowHandle = GetRowHandle(list.IndexOf(item));
+        }
+        internal void RemoveSelectedRows()
+        {
+            if (!CanRemoveRows) return;
+            CloseEditor();
+            foreach (int i in GetSelectedRows().Select(GetDataSourceRowIndex).Where(i => i >= 0).OrderByDescending(i => i).ToList()) list.RemoveAt(i);
+            if (!(list is IBindingList)) RefreshData();
+        }
         public void BeginSort() { BeginUpdate(); }
         public void EndSort() { EndUpdate(); }
         public void ExpandAllGroups() { }

@@ -163,7 +163,7 @@ namespace DevExpress.XtraPrinting
         public void CreateDocument(PrintingSystem ps)
         {
             var view = (Component as DevExpress.XtraGrid.GridControl)?.MainView;
-            ps.Document = new PrintingDocument { Table = view?.ExportTable(false) ?? new List<string[]>() };
+            ps.Document = new PrintingDocument { Table = view?.ExportTable(false) ?? new List<string[]>(), Landscape = Landscape, Margins = Margins, HeaderFooter = PageHeaderFooter as PageHeaderFooter };
             PrintingSystem = ps;
         }
 
@@ -303,10 +303,13 @@ namespace DevExpress.XtraPrinting.Export
             int[] w = new int[cols];
             foreach (string[] r in t) for (int c = 0; c < cols; c++) w[c] = Math.Max(w[c], Math.Min(60, r[c].Length));
             var lines = t.Select(r => string.Join("  ", r.Select((s, c) => (s.Length > w[c] ? s.Substring(0, w[c]) : s).PadRight(w[c])))).ToList();
-            float pw = doc.Landscape ? 842 : 595, ph = doc.Landscape ? 595 : 842, margin = 30;
+            float pw = doc.Landscape ? 842 : 595, ph = doc.Landscape ? 595 : 842;
+            // the document's margins in points (they are hundredths of an inch); 30 points without
+            Margins m = doc.Margins;
+            float left = m?.Left * 0.72f ?? 30, right = m?.Right * 0.72f ?? 30, top = m?.Top * 0.72f ?? 30, bottom = m?.Bottom * 0.72f ?? 30;
             int widest = Math.Max(1, lines.Count == 0 ? 1 : lines.Max(l => l.Length));
-            float size = Math.Max(4f, Math.Min(9f, (pw - 2 * margin) / (widest * 0.6f)));
-            int perPage = Math.Max(1, (int)((ph - 2 * margin) / (size * 1.2f)));
+            float size = Math.Max(4f, Math.Min(9f, (pw - left - right) / (widest * 0.6f)));
+            int perPage = Math.Max(1, (int)((ph - top - bottom) / (size * 1.2f)));
             var pages = new List<List<string>>();
             for (int i = 0; i < Math.Max(1, lines.Count); i += perPage) pages.Add(lines.Skip(i).Take(perPage).ToList());
 
@@ -314,7 +317,7 @@ namespace DevExpress.XtraPrinting.Export
             var kids = new List<int>();
             foreach (List<string> p in pages)
             {
-                var sb = new StringBuilder($"BT /F1 {size.ToString(System.Globalization.CultureInfo.InvariantCulture)} Tf {(size * 1.2f).ToString(System.Globalization.CultureInfo.InvariantCulture)} TL {margin} {ph - margin} Td\n");
+                var sb = new StringBuilder($"BT /F1 {size.ToString(System.Globalization.CultureInfo.InvariantCulture)} Tf {(size * 1.2f).ToString(System.Globalization.CultureInfo.InvariantCulture)} TL {left.ToString(System.Globalization.CultureInfo.InvariantCulture)} {(ph - top).ToString(System.Globalization.CultureInfo.InvariantCulture)} Td\n");
                 foreach (string l in p) sb.Append('(').Append(l.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)")).Append(") Tj T*\n");
                 sb.Append("ET");
                 string content = sb.ToString();
