@@ -37,13 +37,16 @@ namespace Lanbevel.Communication.MessageLayer
 
         NVDirectoryShortReadPositive = 0x19,
 
-        NVDirectoryLongReadPositive = 0x44,
+        // The answers of the long NV directories are long messages (IsLongMessage), those of the
+        // extended clients' records long messages with extended clients (NVDirectory.ISData): the
+        // directory sent as 40 is answered with 41/43, the one sent as 41 with 40/42.
+        NVDirectoryLongReadPositive = 0x41,
 
-        NVDirectoryExtendedReadPositive = 0x46,
+        NVDirectoryExtendedReadPositive = 0x43,
 
-        NVDirectoryLongReadPositive40 = 0x45,
+        NVDirectoryLongReadPositive40 = 0x40,
 
-        NVDirectoryExtendedReadPositive40 = 0x47,
+        NVDirectoryExtendedReadPositive40 = 0x42,
 
         ReadOnlineData = 0x60,
 

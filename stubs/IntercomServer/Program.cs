@@ -4,7 +4,8 @@
 //       [--wan WANIS:REGION:SERVERS:PASSWORD[:NAME]]... [--sis SERIAL[:INSTANCES[:MOST]]]
 //       [--subscriber CN:AA:TYPE:CARD]... [--network-server NR]...
 // --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat; --cct
-// gives the server the NV records and control desks of a CCT project file; --station adds a station.
+// gives the server the NV records and control desks of a CCT project file (its VIRT lines: the records
+// of extended clients); --station adds a station.
 // --subscriber adds a DSP station of this server to its subscriber table (hex: call number, address,
 // station type, card type).
 // --network-server adds a further server of the network that answers under its number.

@@ -35,6 +35,7 @@ namespace Lanbevel.Tests
             device.ServerType = 5;
             device.SerialNr = 0;
             device.NVRecords.Clear();
+            device.ExtendedRecords.Clear();
             device.ResetWan();
             device.ResetSis();
         }
@@ -117,13 +118,19 @@ namespace Lanbevel.Tests
     {
         public SendWorkerTests(CommunicationCCTFixture fixture) : base(fixture) { }
 
-        /// <summary>Send: the .cct file's record of the server is written, the record it lacks deleted.</summary>
+        /// <summary>
+        /// Send: the .cct file's records of the server are written, the records it lacks deleted; the
+        /// extended line goes to the server's extended client (written with NVRecordWrite as the send
+        /// writes every line), its record the file lacks is deleted with NVRamWriteEx.
+        /// </summary>
         [Fact]
         public void SendWorkerWritesTheFilesRecordsToTheServer()
         {
             device.NVRecords["2109"] = new byte[] { 0x08, 0x09, 0x03, 0 };
+            device.ExtendedRecords["2131"] = new byte[] { 0x08, 0x31, 0x03, 0 };
+            device.ExtendedRecords["2231"] = new byte[] { 0x08, 0x31, 0x03, 0 };
             string path = CctFile("DATA=0E00 0810 0300 0000 0000 5203 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 1234 0005 0000 0000 0000 0000 0100/",
-                "DATA=4710 0810 0300 0000/");
+                "DATA=4710 0810 0300 0000/", "VIRT=2131 0831 0300 5678/");
             bool sent = false;
 
             Play(() => cct.IsSend.Execute(path, "project.cct", dir), form =>
@@ -148,6 +155,8 @@ namespace Lanbevel.Tests
 
             Assert.Equal(new byte[] { 0x08, 0x10, 0x03, 0, 0, 0 }, device.NVRecords["4710"]);
             Assert.False(device.NVRecords.ContainsKey("2109"));
+            Assert.Equal(new byte[] { 0x08, 0x31, 0x03, 0, 0x56, 0x78 }, device.ExtendedRecords["2131"]);
+            Assert.False(device.ExtendedRecords.ContainsKey("2231") || device.NVRecords.ContainsKey("2131"));
         }
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for the configuration an intercom server holds: it starts with the NV records of a CCT
 // project file (the format 007 CCTFile reads and the receive writes): every DATA line of this server
-// (its number in byte 2 of the record) is the record of its tag and address ("DATA=TTAA record/");
-// block lines (server 00) and licence lines (tag FE) are not records of the server. A desk record (tag
+// (its number in byte 2 of the record) is the record of its tag and address ("DATA=TTAA record/"), every
+// VIRT line a record of an extended client; block lines (server 00) and licence lines (tag FE) are not
+// records of the server. A desk record (tag
 // 60: call number in bytes 6 and 7, low byte first) makes a control desk, and the control desk lines
 // (DATA=FF00 FF10 FF00 0000 key config / 0001 config, call number, index, data) give it its lines.
 using System;
@@ -17,7 +18,7 @@ namespace IntercomServerStandIn
         /// <summary>Takes the NV records and control desks of this server from a CCT project file.</summary>
         public void LoadCct(string path)
         {
-            foreach (string line in File.ReadAllLines(path).Where(l => l.StartsWith("DATA=")))
+            foreach (string line in File.ReadAllLines(path).Where(l => l.StartsWith("DATA=") || l.StartsWith("VIRT=")))
             {
                 string hex = line.Substring(5).Replace(" ", string.Empty).TrimEnd('/');
                 if (hex.StartsWith(ControlDeskLine) && hex.Length >= 24)
@@ -32,7 +33,7 @@ namespace IntercomServerStandIn
                     continue;
                 }
                 byte[] record = bytes.Skip(2).ToArray();
-                NVRecords[hex.Substring(0, 4)] = record;
+                (line.StartsWith("VIRT=") ? ExtendedRecords : NVRecords)[hex.Substring(0, 4)] = record;
                 if (bytes[0] == 0x60 && record.Length >= 8)
                 {
                     GetControlDesk((ushort)(record[6] | (record[7] << 8)));
@@ -43,7 +44,7 @@ namespace IntercomServerStandIn
                 desk.KeyConfigCount = (ushort)desk.KeyConfig.Count;
                 desk.ConfigCount = (ushort)desk.Config.Count;
             }
-            Console.WriteLine(NVRecords.Count + " NV records, " + ControlDesks.Count + " control desks of server " + Number + " from " + path);
+            Console.WriteLine(NVRecords.Count + " NV records, " + ExtendedRecords.Count + " records of extended clients, " + ControlDesks.Count + " control desks of server " + Number + " from " + path);
         }
 
         private ControlDesk GetControlDesk(ushort callNr)

@@ -1,9 +1,12 @@
 // Stand-in for the NV messages of extended clients (NVRecordReadEx 78, NVRamWriteEx 79 in 019
 // MessageDefinitions\ISMsgs.xml): the records of the extended clients are kept apart from the other NV
 // records, by type and address; a read answers the record as NVRecordRead does, a write at position FF
-// deletes it, any other position writes into it.
+// deletes it, any other position writes into it. An address that holds a record of an extended client
+// is an extended client: NV record writes to it (NVRecordWrite) write its records. The NV directory
+// lists these records in its answer of the extended clients (MessageLayerHandlers.cs).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace IntercomServerStandIn
@@ -12,6 +15,11 @@ namespace IntercomServerStandIn
     {
         /// <summary>NV records of extended clients by (type, address).</summary>
         public readonly Dictionary<string, byte[]> ExtendedRecords = new Dictionary<string, byte[]>();
+
+        private bool IsExtendedClient(string address)
+        {
+            return ExtendedRecords.Keys.Any(key => key.Substring(2) == address);
+        }
 
         /// <summary>NV record read of an extended client (78): type, address; answer: type, address, record.</summary>
         [IcxRequest("^(?<is>..)A8(?<src>..)78(?<tt>..)(?<aa>..)$")]

@@ -194,7 +194,8 @@ namespace IntercomServerStandIn
             yield return Answer(m, "3B", key + ToHex(record));
         }
 
-        /// <summary>NV record write in one message (38): random number, type, address, data; answer: random number, type, address.</summary>
+        /// <summary>NV record write in one message (38): random number, type, address, data; answer: random number, type, address.
+        /// The send writes the records of extended clients this way too (027 IsSendMsgs.ExecuteCmdSend).</summary>
         [IcxRequest("^(?<is>..)A8(?<src>..)38(?<rnd>..)(?<tt>..)(?<aa>..)(?<data>(..)*)$")]
         private IEnumerable<string> NVRecordWrite(Match m)
         {
@@ -202,7 +203,8 @@ namespace IntercomServerStandIn
             {
                 yield break;
             }
-            NVRecords[m.Groups["tt"].Value + m.Groups["aa"].Value] = FromHex(m.Groups["data"].Value);
+            // a record of an extended client is one of its records (ExtendedClientHandlers.cs)
+            (IsExtendedClient(m.Groups["aa"].Value) ? ExtendedRecords : NVRecords)[m.Groups["tt"].Value + m.Groups["aa"].Value] = FromHex(m.Groups["data"].Value);
             ConfigState |= ConfigChangedNeedsRestart;
             yield return Answer(m, "38", m.Groups["rnd"].Value + m.Groups["tt"].Value + m.Groups["aa"].Value);
         }
@@ -264,7 +266,9 @@ namespace IntercomServerStandIn
         }
 
         /// <summary>NV directory read (1B): directory type, random number, password, length, steps; answered with
-        /// the answer type of the directory type (18 gives 19, 40 gives 44, 41 gives 45, others themselves).</summary>
+        /// the answer type of the directory type (18 gives 19, others themselves); the directories 40 and 41 list
+        /// the NV records, those of the extended clients first (43 to 40, 42 to 41), then the others (41 to 40,
+        /// 40 to 41), which end the answer.</summary>
         [IcxRequest("^(?<is>..)A8(?<src>..)1B(?<tt>..)(?<rn>..)(?<pswd>.{4})")]
         private IEnumerable<string> NVDirectoryRead(Match m)
         {
@@ -282,15 +286,24 @@ namespace IntercomServerStandIn
                 }
                 yield break;
             }
-            byte answerType = type == 0x18 ? (byte)0x19 : type == 0x40 || type == 0x41 ? (byte)(type + 4) : type;
+            if (type == 0x40 || type == 0x41)
+            {
+                // the records' directory (SendReceiveHandlers.cs)
+                byte answerType = (byte)(type ^ 1);
+                int sequence = 1;
+                if (ExtendedRecords.Count > 0)
+                {
+                    yield return Answer(m, (answerType + 2).ToString("X2"), m.Groups["rn"].Value + (sequence++).ToString("X2") + NVRecordDirectory(ExtendedRecords));
+                }
+                yield return Answer(m, answerType.ToString("X2"), m.Groups["rn"].Value + sequence.ToString("X2") + NVRecordDirectory(NVRecords));
+                yield break;
+            }
             var entries = new StringBuilder();
-            // the directories 40 and 41 list the NV records (SendReceiveHandlers.cs)
-            IEnumerable<string> keys = type == 0x40 || type == 0x41 ? NVRecordDirectory() : NVRam.Keys.OrderBy(k => k);
-            foreach (string key in keys)
+            foreach (string key in NVRam.Keys.OrderBy(k => k))
             {
                 entries.Append(key);
             }
-            yield return Answer(m, answerType.ToString("X2"), m.Groups["rn"].Value + "01" + entries);
+            yield return Answer(m, (type == 0x18 ? 0x19 : type).ToString("X2"), m.Groups["rn"].Value + "01" + entries);
         }
     }
 }

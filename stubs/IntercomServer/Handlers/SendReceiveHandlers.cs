@@ -2,12 +2,13 @@
 // 019 MessageDefinitions\ISMsgs.xml): memory writes (kept until the next restart), the configuration
 // processing state (set by NV record writes, cleared by mask or restart), restart and managed
 // restart (the server restarts at once and sends its start event), the deletion of NV objects, the
-// NV record directory and the system password in the CPU data. Every answer is computed from the
-// state below.
+// NV record directory (with the CRC and length sum of each record, 037 Checksum) and the system
+// password in the CPU data. Every answer is computed from the state below.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Lanbevel.Utils.Functions;
 
 namespace IntercomServerStandIn
 {
@@ -53,10 +54,11 @@ namespace IntercomServerStandIn
             NVRecords.Remove(tag + address);
         }
 
-        /// <summary>One entry per NV record: tag, address, 00, 00.</summary>
-        private IEnumerable<string> NVRecordDirectory()
+        /// <summary>One entry per NV record: tag, address, 00, the CRC and the length sum of its line (tag, address,
+        /// record) as the library computes them for the lines of a file.</summary>
+        private static string NVRecordDirectory(Dictionary<string, byte[]> records)
         {
-            return NVRecords.Keys.OrderBy(k => k).Select(k => k + "0000");
+            return string.Concat(records.OrderBy(r => r.Key).Select(r => r.Key + ToHex(r.Value)).Select(line => line.Substring(0, 4) + "00" + Checksum.CalcCRC(line) + Checksum.CalcLenSum(line)));
         }
 
         private void RestartNow()
