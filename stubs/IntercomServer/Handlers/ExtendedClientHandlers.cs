@@ -48,6 +48,7 @@ namespace IntercomServerStandIn
             if (position == DeletePosition)
             {
                 ExtendedRecords.Remove(key);
+                Console.WriteLine("NV record " + key + " of an extended client deleted");
             }
             else
             {

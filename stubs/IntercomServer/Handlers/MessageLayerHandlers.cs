@@ -204,7 +204,9 @@ namespace IntercomServerStandIn
                 yield break;
             }
             // a record of an extended client is one of its records (ExtendedClientHandlers.cs)
-            (IsExtendedClient(m.Groups["aa"].Value) ? ExtendedRecords : NVRecords)[m.Groups["tt"].Value + m.Groups["aa"].Value] = FromHex(m.Groups["data"].Value);
+            bool extended = IsExtendedClient(m.Groups["aa"].Value);
+            (extended ? ExtendedRecords : NVRecords)[m.Groups["tt"].Value + m.Groups["aa"].Value] = FromHex(m.Groups["data"].Value);
+            Console.WriteLine("NV record " + m.Groups["tt"].Value + m.Groups["aa"].Value + (extended ? " of an extended client" : string.Empty) + " written: " + m.Groups["data"].Value);
             ConfigState |= ConfigChangedNeedsRestart;
             yield return Answer(m, "38", m.Groups["rnd"].Value + m.Groups["tt"].Value + m.Groups["aa"].Value);
         }
