@@ -2,9 +2,9 @@
 // project file (the format 007 CCTFile reads and the receive writes): every DATA line of this server
 // (its number in byte 2 of the record) is the record of its tag and address ("DATA=TTAA record/"), every
 // VIRT line a record of an extended client; block lines (server 00) and licence lines (tag FE) are not
-// records of the server. A desk record (tag
-// 60: call number in bytes 6 and 7, low byte first) makes a control desk, and the control desk lines
-// (DATA=FF00 FF10 FF00 0000 key config / 0001 config, call number, index, data) give it its lines.
+// records of the server. A desk record (tag 60: call number in bytes 6 and 7, low byte first) makes a
+// control desk, and the control desk lines (DATA=FF00 FF10 FF00 0000 key config / 0001 config, call
+// number, index, data) give it its lines.
 using System;
 using System.IO;
 using System.Linq;
