@@ -128,6 +128,10 @@ namespace Lanbevel.Tests
             var m = Message.Create(c.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
             if (!c.PreProcessMessage(ref m)) WndProc.Invoke(c, new object[] { m });
         }
+        public static void TypeInto(Control c, string text)
+        {
+            foreach (char ch in text) WndProc.Invoke(c, new object[] { Message.Create(c.Handle, 0x102, (IntPtr)ch, IntPtr.Zero) });
+        }
         public static void KeyDown(Control c, Keys keys) =>
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { new KeyEventArgs(keys) });
         public void GridKey(Keys keys) =>
@@ -208,10 +212,23 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
-        public void GridEditors_TheFocusStaysWhereTheUserPutsIt()
+        public void GridEditors_RefuseATypedPortOutOfRange_AndTheFocusGoesWhereTheUserPutsIt()
         {
             c.Scan();
             DataGridView grid = c.Grid;
+            Station s1 = c.Rows[c.Row(S1)];
+            int port = s1.FirstPort;
+            // a Port typed into the grid's own cell editor, then Enter: out of range it stays in the editor and the
+            // station keeps its port; a valid one is taken
+            c.Ui(() =>
+            {
+                c.View.FocusedRowHandle = c.Row(S1); c.View.FocusedColumn = c.Column("colPort"); c.View.ShowEditor(); grid.EditingControl.Focus();
+                ConfigForm.TypeInto(grid.EditingControl, "70000"); ConfigForm.Press(grid.EditingControl, Keys.Enter);
+            });
+            Assert.Equal(new object[] { true, "70000", port }, c.Ui(() => new object[] { grid.IsCurrentCellInEditMode, grid.EditingControl?.Text, s1.FirstPort }));
+            c.Ui(() => { ((TextBox)grid.EditingControl).SelectAll(); ConfigForm.TypeInto(grid.EditingControl, "6000"); ConfigForm.Press(grid.EditingControl, Keys.Enter); });
+            Assert.Equal(new object[] { false, 6000 }, c.Ui(() => new object[] { grid.IsCurrentCellInEditMode, s1.FirstPort }));
+
             Control callNr = c.Get<TextEdit>("tbDefaultCallNr").MaskBox;
             // a Color cell editor open, then a click into a preset field: the field has the focus
             c.Ui(() => { c.View.FocusedRowHandle = c.Row(S1); c.View.FocusedColumn = c.Column("colColor"); c.View.ShowEditor(); });
@@ -226,11 +243,15 @@ namespace Lanbevel.Tests
             c.Ui(() => { c.View.FocusedColumn = c.Column("colIpAddress"); c.View.ShowEditor(); ConfigForm.Press(((TextEdit)c.View.ActiveEditor).MaskBox, Keys.Enter); });
             Assert.True(c.Ui(() => grid.Focused && c.View.ActiveEditor == null));
 
-            // the grid's cell editor open, a click on a "set" button (Mono's grid drops the focus there), then a click
-            // on the grid: the grid has the focus again
-            c.Ui(() => { c.View.FocusedColumn = c.Column("colCallNr"); c.View.ShowEditor(); grid.EditingControl.Focus(); ConfigForm.ClickOn(c.Get<SimpleButton>("btSetDefaultCallNr")); });
-            c.Ui(() => ConfigForm.ClickOn(grid));
-            Assert.True(c.Ui(() => grid.ContainsFocus));
+            // the grid's own cell editor or an IP cell's editor open, a click on a "set" button: the button has the focus
+            // (Mono drops it with the editor closed on leaving the grid)
+            var set = c.Get<SimpleButton>("btSetDefaultCallNr");
+            foreach (string column in new[] { "colCallNr", "colIpAddress" })
+            {
+                c.Ui(() => { grid.Focus(); c.View.FocusedColumn = c.Column(column); c.View.ShowEditor(); (grid.EditingControl ?? c.View.ActiveEditor).Focus(); ConfigForm.ClickOn(set); });
+                IPStations.WaitFor(() => c.Ui(() => set.Focused), 3);
+                Assert.True(c.Ui(() => set.Focused && !grid.IsCurrentCellInEditMode && c.View.ActiveEditor == null), column);
+            }
         }
 
         [Fact]

@@ -138,6 +138,22 @@ namespace DevExpress.XtraGrid.Views.Base
             base.OnMouseDown(e);
         }
 
+        /// <summary>Mono ends the edit on leave by disposing the editing control that still holds the focus and drops the focus: the control being activated takes it.</summary>
+        protected override void OnLeave(EventArgs e)
+        {
+            Control next = EditingControl != null && EditingControl.ContainsFocus ? Activating() : null;
+            base.OnLeave(e);
+            if (next != null && !ContainsFocus && !next.Focused) next.Focus();
+        }
+
+        /// <summary>The control the form is activating (the end of its active control chain) when the focus leaves the grid; taken before an editor is disposed (Mono then resets the chain).</summary>
+        internal Control Activating()
+        {
+            Control next = FindForm();
+            while (next is ContainerControl c && c.ActiveControl != null) next = c.ActiveControl;
+            return next == this || Contains(next) ? null : next;
+        }
+
         /// <summary>Mono's CancelEdit (Escape) drops its editing control without taking the focus back, as its EndEdit does: the grid takes it.</summary>
         protected override bool ProcessDataGridViewKey(KeyEventArgs e)
         {
@@ -251,6 +267,7 @@ namespace DevExpress.XtraGrid.Views.Base
             grid.Scroll += (s, e) => CloseEditor();
             grid.CellEndEdit += (s, e) => HiddenEditor?.Invoke(this, EventArgs.Empty);
             grid.CurrentCellDirtyStateChanged += OnDirty;
+            grid.CellValidating += OnCellValidating;
             grid.RowValidating += (s, e) => { var a = new RowAllowEventArgs(e.RowIndex, true); BeforeLeaveRow?.Invoke(this, a); e.Cancel = !a.Allow; };
             grid.ColumnWidthChanged += (s, e) => { if (e.Column.Tag is GridColumn c && !layingOut) { c.SetWidthSilently(e.Column.Width); RaiseLayout(); } };
             grid.ColumnDisplayIndexChanged += (s, e) => { if (!layingOut) SyncVisibleIndexes(); };
@@ -789,6 +806,17 @@ namespace DevExpress.XtraGrid.Views.Base
             finally { pushing = false; }
         }
 
+        /// <summary>A value typed in the grid's own text editor goes through ValidatingEditor as the other editors' values do (Mono's CommitEdit raises CellValidating): a refused one stays in the editor.</summary>
+        void OnCellValidating(object sender, DataGridViewCellValidatingEventArgs e)
+        {
+            if (grid.EditingControl == null || !editingTextChanged) return;
+            var v = new DevExpress.XtraEditors.Controls.BaseContainerValidateEditorEventArgs(e.FormattedValue);
+            ValidatingEditor?.Invoke(this, v);
+            if (v.Valid) return;
+            InvalidValueException?.Invoke(this, new DevExpress.XtraEditors.Controls.InvalidValueExceptionEventArgs(v.ErrorText, v.Value));
+            e.Cancel = true;
+        }
+
         void OnDirty(object sender, EventArgs e)
         {
             if (!grid.IsCurrentCellDirty) return;
@@ -990,7 +1018,14 @@ namespace DevExpress.XtraGrid.Views.Base
                 if (k.KeyCode == Keys.Enter) { CloseEditor(); grid.Focus(); k.Handled = true; }
                 else if (k.KeyCode == Keys.Escape) { HideEditor(); grid.Focus(); k.Handled = true; }
             };
-            ed.Leave += (s, a) => { leavingEditor = true; try { CloseEditor(); } finally { leavingEditor = false; } };
+            ed.Leave += (s, a) =>
+            {
+                // Mono drops the focus with the editor disposed here: the control being activated takes it
+                Control next = grid.Activating();
+                leavingEditor = true;
+                try { CloseEditor(); } finally { leavingEditor = false; }
+                if (next != null && activeEditor == null && !next.Focused) next.Focus();
+            };
         }
 
         /// <summary>Stores the open editor's value in its cell, if ValidatingEditor lets it.</summary>
