@@ -24,11 +24,13 @@ namespace Lanbevel.Communication.MessageLayer
         }
 
         /// <summary>
-        /// The key is the 4 bytes from index; withErrorCode: the byte before them is the SIS error code.
+        /// The key is the 4 bytes from index; withErrorCode: the byte at index is the SIS error code
+        /// (as in the other answers of the SIS master) and the key follows it.
         /// </summary>
         public SisDeviceRuntimeKey(byte[] bytes, int index, bool withErrorCode)
-            : base(withErrorCode && index > 0 ? bytes[index - 1] : (byte)0x00)
+            : base(withErrorCode && index < bytes.Length ? bytes[index] : (byte)0x00)
         {
+            index += withErrorCode ? 1 : 0;
             if (bytes.Length >= index + 4)
             {
                 this.Key = ((uint)bytes[index] << 24) + ((uint)bytes[index + 1] << 16) + ((uint)bytes[index + 2] << 8) + bytes[index + 3];

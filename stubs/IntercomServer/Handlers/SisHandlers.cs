@@ -101,7 +101,8 @@ namespace IntercomServerStandIn
                     SisCopyProtectionState state = SisCopyProtectionStates.FirstOrDefault(s => s.State == data[0]);
                     return new[] { SisAnswer(m, data[0].ToString("X2") + (state == null ? 0 : state.RetentionSeconds).ToString("X8")) };
                 case "09":
-                    return new[] { SisAnswer(m, "00000000") };
+                    // no runtime key is made: error 01
+                    return new[] { SisAnswer(m, "01") };
                 default:
                     return PendingActivations(m);
             }
