@@ -2,12 +2,15 @@
 //   mono IntercomServer.exe [--tcp PORT] [--serial PTY] [--password PWD] [--challenge] [--cct FILE]
 //       [--station CALLNR[:IMPEDANCE:GROUNDFAULT]]...
 //       [--wan WANIS:REGION:SERVERS:PASSWORD[:NAME]]... [--sis SERIAL[:INSTANCES[:MOST]]]
-//       [--subscriber CN:AA:TYPE:CARD]... [--network-server NR]... [--version VV]
+//       [--subscriber CN:AA:TYPE:CARD]... [--network-server NR]...
+//       [--licence INDEX:ADDRESS:PRODUCT:TYPE[:SERIAL[:CHECKSUM]]]... [--version VV]
 // --tcp listens on 127.0.0.1:PORT; --serial uses the device end of a pty pair made with socat; --cct
-// gives the server the NV records and control desks of a CCT project file; --station adds a station.
+// gives the server the NV records and control desks of a CCT project file (its VIRT lines: the records
+// of extended clients); --station adds a station.
 // --subscriber adds a DSP station of this server to its subscriber table (hex: call number, address,
 // station type, card type).
 // --network-server adds a further server of the network that answers under its number.
+// --licence gives the server named last (the first one, or the last --network-server) a licence.
 // --version sets the server's firmware version byte (hex, 55 = 5.5; servers of 5.4 and later download
 // pre-audio blocks to their cards themselves).
 using System;
@@ -20,6 +23,7 @@ namespace IntercomServerStandIn
         public static void Main(string[] args)
         {
             var device = new IntercomServerDevice();
+            IntercomServerDevice named = device;
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
@@ -43,7 +47,8 @@ namespace IntercomServerStandIn
                         device.SoftwareVersion = Convert.ToByte(args[++i], 16);
                         break;
                     case "--network-server":
-                        device.AddNetworkServer(new IntercomServerDevice { Number = byte.Parse(args[++i]), ServerType = device.ServerType });
+                        named = new IntercomServerDevice { Number = byte.Parse(args[++i]), ServerType = device.ServerType };
+                        device.AddNetworkServer(named);
                         break;
                     case "--cct":
                         device.LoadCct(args[++i]);
@@ -56,6 +61,9 @@ namespace IntercomServerStandIn
                         break;
                     case "--sis":
                         device.SetSisMaster(args[++i]);
+                        break;
+                    case "--licence":
+                        named.AddLicence(args[++i]);
                         break;
                     case "--subscriber":
                         string[] subscriber = args[++i].Split(':');

@@ -130,6 +130,38 @@ namespace DevExpress.XtraGrid.Views.Base
             }
             finally { Rebinding = false; }
         }
+
+        /// <summary>A click gives the grid the focus itself (Mono's click hands it on only while the form holds it).</summary>
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            if (!ContainsFocus) Focus();
+            base.OnMouseDown(e);
+        }
+
+        /// <summary>Mono ends the edit on leave by disposing the editing control that still holds the focus and drops the focus: the control being activated takes it.</summary>
+        protected override void OnLeave(EventArgs e)
+        {
+            Control next = EditingControl != null && EditingControl.ContainsFocus ? Activating() : null;
+            base.OnLeave(e);
+            if (next != null && !ContainsFocus && !next.Focused) next.Focus();
+        }
+
+        /// <summary>The control the form is activating (the end of its active control chain) when the focus leaves the grid; taken before an editor is disposed (Mono then resets the chain).</summary>
+        internal Control Activating()
+        {
+            Control next = FindForm();
+            while (next is ContainerControl c && c.ActiveControl != null) next = c.ActiveControl;
+            return next == this || Contains(next) ? null : next;
+        }
+
+        /// <summary>Mono's CancelEdit (Escape) drops its editing control without taking the focus back, as its EndEdit does: the grid takes it.</summary>
+        protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+        {
+            bool editing = EditingControl != null && EditingControl.ContainsFocus;
+            bool done = base.ProcessDataGridViewKey(e);
+            if (editing && !IsCurrentCellInEditMode) Focus();
+            return done;
+        }
     }
 
     public abstract partial class BaseView : Component, ISupportInitialize
@@ -168,7 +200,8 @@ namespace DevExpress.XtraGrid.Views.Base
         protected void RaiseMouseUp(MouseEventArgs e) { MouseUp?.Invoke(this, e); }
         protected void RaiseMouseMove(MouseEventArgs e) { MouseMove?.Invoke(this, e); }
         protected void RaiseMouseWheel(MouseEventArgs e) { MouseWheel?.Invoke(this, e); }
-        protected void RaiseKeyDown(KeyEventArgs e) { KeyDown?.Invoke(this, e); }
+        /// <summary>A key not handled by the view goes on to its grid control (as in DevExpress, both raise KeyDown).</summary>
+        protected void RaiseKeyDown(KeyEventArgs e) { KeyDown?.Invoke(this, e); if (!e.Handled) GridControl?.ForwardKeyDown(e); }
         protected void RaiseLayout() { Layout?.Invoke(this, EventArgs.Empty); }
 
         protected int initCount, updateCount;
@@ -235,6 +268,7 @@ namespace DevExpress.XtraGrid.Views.Base
             grid.Scroll += (s, e) => CloseEditor();
             grid.CellEndEdit += (s, e) => HiddenEditor?.Invoke(this, EventArgs.Empty);
             grid.CurrentCellDirtyStateChanged += OnDirty;
+            grid.CellValidating += OnCellValidating;
             grid.RowValidating += (s, e) => { var a = new RowAllowEventArgs(e.RowIndex, true); BeforeLeaveRow?.Invoke(this, a); e.Cancel = !a.Allow; };
             grid.ColumnWidthChanged += (s, e) => { if (e.Column.Tag is GridColumn c && !layingOut) { c.SetWidthSilently(e.Column.Width); RaiseLayout(); } };
             grid.ColumnDisplayIndexChanged += (s, e) => { if (!layingOut) SyncVisibleIndexes(); };
@@ -245,7 +279,14 @@ namespace DevExpress.XtraGrid.Views.Base
             grid.MouseWheel += (s, e) => RaiseMouseWheel(ToControl(e));
             grid.Click += (s, e) => RaiseClick(e);
             grid.DoubleClick += (s, e) => RaiseDoubleClick(e);
-            grid.KeyDown += (s, e) => { RaiseKeyDown(e); if (!e.Handled) GridControl?.ForwardKeyDown(e); };
+            grid.KeyDown += (s, e) => RaiseKeyDown(e);
+            // keys typed in a cell's editor reach the view's KeyDown too (the grid's own text editor is one control, reused)
+            grid.EditingControlShowing += (s, e) =>
+            {
+                editingTextChanged = false;
+                e.Control.KeyDown -= EditorKeyDown; e.Control.KeyDown += EditorKeyDown;
+                e.Control.TextChanged -= EditorTextChanged; e.Control.TextChanged += EditorTextChanged;
+            };
             grid.CellMouseClick += (s, e) => { if (e.RowIndex >= 0) RowClick?.Invoke(this, new RowClickEventArgs(ToControl(new MouseEventArgs(e.Button, e.Clicks, e.X + CellOrigin(e).X, e.Y + CellOrigin(e).Y, e.Delta)), e.RowIndex)); };
             grid.DataError += (s, e) => { e.ThrowException = false; };
             host = new Panel();
@@ -274,6 +315,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 n.Width = c.Width; n.VisibleIndex = c.VisibleIndex; n.Visible = c.Visible; n.SortMode = c.SortMode; n.Tag = c.Tag;
                 n.OptionsColumn.AllowEdit = c.OptionsColumn.AllowEdit; n.OptionsColumn.ReadOnly = c.OptionsColumn.ReadOnly;
                 n.DisplayFormat.FormatString = c.DisplayFormat.FormatString;
+                n.FilterInfo = c.FilterInfo;
                 Columns.Add(n);
             }
             foreach (GridColumnSortInfo s in t.SortInfo) SortInfo.Add(new GridColumnSortInfo(Columns[t.Columns.IndexOf(s.Column)], s.SortOrder));
@@ -335,7 +377,17 @@ namespace DevExpress.XtraGrid.Views.Base
         public DrawFocusRectStyle FocusRectStyle { get; set; }
         public Rectangle CustomizationFormBounds { get; set; }
         public int DetailHeight { get; set; } = 350;
-        public int GroupCount => Columns.Count(c => c.GroupIndex >= 0);
+        int groupCount;
+        /// <summary>The number of grouping columns; set, the first so many columns of SortInfo group the rows (also when SortInfo follows).</summary>
+        public int GroupCount
+        {
+            get { return Columns.Count(c => c.GroupIndex >= 0); }
+            set { groupCount = value; GroupBySortInfo(); }
+        }
+        internal void GroupBySortInfo()
+        {
+            for (int i = 0; i < groupCount && i < SortInfo.Count; i++) SortInfo[i].Column.groupIndex = i;
+        }
 
         public event FocusedRowChangedEventHandler FocusedRowChanged;
         public event CellValueChangedEventHandler CellValueChanged;
@@ -751,10 +803,30 @@ namespace DevExpress.XtraGrid.Views.Base
             else e.Value = DisplayText(rows[e.RowIndex], c, v);
         }
 
+        bool editingTextChanged, pushing;
+        void EditorKeyDown(object sender, KeyEventArgs e) { RaiseKeyDown(e); }
+        void EditorTextChanged(object sender, EventArgs e) { editingTextChanged = true; }
+
         void OnCellValuePushed(object sender, DataGridViewCellValueEventArgs e)
         {
+            // as an editor left unchanged posts nothing (Mono's grid pushes the edited text also when it was not changed)
+            if (grid.EditingControl != null && !editingTextChanged) return;
             GridColumn c = ColumnAt(e.ColumnIndex);
-            if (c != null) SetRowCellValue(e.RowIndex, c, e.Value);
+            // a CellValueChanged handler that ends the edit (UpdateCurrentRow) would commit it again inside this commit
+            pushing = true;
+            try { if (c != null) SetRowCellValue(e.RowIndex, c, e.Value); }
+            finally { pushing = false; }
+        }
+
+        /// <summary>A value typed in the grid's own text editor goes through ValidatingEditor as the other editors' values do (Mono's CommitEdit raises CellValidating): a refused one stays in the editor.</summary>
+        void OnCellValidating(object sender, DataGridViewCellValidatingEventArgs e)
+        {
+            if (grid.EditingControl == null || !editingTextChanged) return;
+            var v = new DevExpress.XtraEditors.Controls.BaseContainerValidateEditorEventArgs(e.FormattedValue);
+            ValidatingEditor?.Invoke(this, v);
+            if (v.Valid) return;
+            InvalidValueException?.Invoke(this, new DevExpress.XtraEditors.Controls.InvalidValueExceptionEventArgs(v.ErrorText, v.Value));
+            e.Cancel = true;
         }
 
         void OnDirty(object sender, EventArgs e)
@@ -840,7 +912,16 @@ namespace DevExpress.XtraGrid.Views.Base
         public int FocusedRowHandle
         {
             get { return grid.CurrentCell != null && grid.CurrentCell.RowIndex < rows.Count ? grid.CurrentCell.RowIndex : GridControl.InvalidRowHandle; }
-            set { SetFocusedRow(value); CheckFocusedRow(); }
+            set
+            {
+                // focus moved in code to a row of the selection leaves the selection as it is (the grid's current cell would collapse it)
+                int[] keep = grid.MultiSelect && IsRowSelected(value) ? GetSelectedRows() : null;
+                selectionLock++;
+                try { SetFocusedRow(value); if (keep != null) foreach (int h in keep) grid.Rows[h].Selected = true; }
+                finally { selectionLock--; }
+                RaiseSelectionChanged();
+                CheckFocusedRow();
+            }
         }
 
         void SetFocusedRow(int rowHandle)
@@ -856,6 +937,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
         void CheckFocusedRow()
         {
+            GridControl?.UpdateNavigator();
             int now = FocusedRowHandle;
             if (now == lastFocused) return;
             int prev = lastFocused;
@@ -914,7 +996,7 @@ namespace DevExpress.XtraGrid.Views.Base
         public void RefreshRow(int rowHandle) { if (IsDataRow(rowHandle)) grid.InvalidateRow(rowHandle); }
 
         // ---- editing ----
-        bool clickOnFocused;
+        bool clickOnFocused, leavingEditor;
         DevExpress.XtraEditors.BaseEdit activeEditor;
         int editRow;
         GridColumn editColumn;
@@ -943,10 +1025,19 @@ namespace DevExpress.XtraGrid.Views.Base
             ed.Focus();
             ed.KeyDown += (s, k) =>
             {
+                RaiseKeyDown(k);
+                if (k.Handled) return;
                 if (k.KeyCode == Keys.Enter) { CloseEditor(); grid.Focus(); k.Handled = true; }
                 else if (k.KeyCode == Keys.Escape) { HideEditor(); grid.Focus(); k.Handled = true; }
             };
-            ed.Leave += (s, a) => CloseEditor();
+            ed.Leave += (s, a) =>
+            {
+                // Mono drops the focus with the editor disposed here: the control being activated takes it
+                Control next = grid.Activating();
+                leavingEditor = true;
+                try { CloseEditor(); } finally { leavingEditor = false; }
+                if (next != null && activeEditor == null && !next.Focused) next.Focus();
+            };
         }
 
         /// <summary>Stores the open editor's value in its cell, if ValidatingEditor lets it.</summary>
@@ -960,7 +1051,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 InvalidValueException?.Invoke(this, new DevExpress.XtraEditors.Controls.InvalidValueExceptionEventArgs(v.ErrorText, v.Value));
                 return false;
             }
-            if (!Equals(v.Value, GetRowCellValue(editRow, editColumn))) SetRowCellValue(editRow, editColumn, v.Value);
+            if (activeEditor.IsModified && !Equals(v.Value, GetRowCellValue(editRow, editColumn))) SetRowCellValue(editRow, editColumn, v.Value);
             return true;
         }
         public bool ValidateEditor() => PostEditor();
@@ -970,16 +1061,40 @@ namespace DevExpress.XtraGrid.Views.Base
             if (activeEditor == null) { grid.CancelEdit(); grid.EndEdit(); return; }
             DevExpress.XtraEditors.BaseEdit ed = activeEditor;
             activeEditor = null;
+            // an editor closed while it holds the focus (not by leaving it) hands it to the grid: Mono drops it with the editor
+            bool refocus = ed.ContainsFocus && !leavingEditor;
             grid.Controls.Remove(ed);
             ed.Dispose();
+            if (refocus) grid.Focus();
             HiddenEditor?.Invoke(this, EventArgs.Empty);
         }
         public void CloseEditor()
         {
-            if (activeEditor == null) { grid.EndEdit(); return; }
+            if (activeEditor == null) { if (!pushing) grid.EndEdit(); return; }
             if (PostEditor()) HideEditor();
         }
-        public bool UpdateCurrentRow() { CloseEditor(); return grid.EndEdit(); }
+        public bool UpdateCurrentRow() { CloseEditor(); return pushing || grid.EndEdit(); }
+
+        // the embedded navigator's Append and Remove: a new item of the list (focused), the selected rows out of it
+        internal bool CanAppendRow => OptionsBehavior.AllowAddRows != DefaultBoolean.False && list is IBindingList bl && bl.AllowNew;
+        internal bool CanRemoveRows => OptionsBehavior.AllowDeleteRows != DefaultBoolean.False && list != null && !list.IsFixedSize && !list.IsReadOnly && SelectedRowsCount > 0;
+        internal void AppendRow()
+        {
+            if (!CanAppendRow) return;
+            CloseEditor();
+            var bl = (IBindingList)list;
+            object item = bl.AddNew();
+            (bl as ICancelAddNew)?.EndNew(list.IndexOf(item));
+            (item as IEditableObject)?.EndEdit();
+            FocusedRowHandle = GetRowHandle(list.IndexOf(item));
+        }
+        internal void RemoveSelectedRows()
+        {
+            if (!CanRemoveRows) return;
+            CloseEditor();
+            foreach (int i in GetSelectedRows().Select(GetDataSourceRowIndex).Where(i => i >= 0).OrderByDescending(i => i).ToList()) list.RemoveAt(i);
+            if (!(list is IBindingList)) RefreshData();
+        }
         public void BeginSort() { BeginUpdate(); }
         public void EndSort() { EndUpdate(); }
         public void ExpandAllGroups() { }
@@ -1155,7 +1270,7 @@ namespace DevExpress.XtraGrid.Views.Base
     {
         readonly ColumnView view;
         internal GridColumnSortInfoCollection(ColumnView view) { this.view = view; }
-        public void AddRange(GridColumnSortInfo[] infos) { base.AddRange(infos); view.SortChanged(); }
+        public void AddRange(GridColumnSortInfo[] infos) { base.AddRange(infos); view.GroupBySortInfo(); view.SortChanged(); }
         public new void Add(GridColumnSortInfo info) { base.Add(info); }
         public new void Clear() { base.Clear(); }
     }

@@ -5,6 +5,7 @@
 // and serial, checksum, timeout, optionally a 20 digit code), all computed from the licences below.
 // Activation codes are never accepted: the stand-in has no way to check one, so it refuses every code
 // (WrongHardwareID, 0xF2).
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -35,7 +36,25 @@ namespace IntercomServerStandIn
         public int HardwareSerial { get; set; } = 10000001;
         public byte PlatformCode { get; set; } = 70;
 
+        /// <summary>
+        /// A licence from the command line: index:address:product:type[:serial[:checksum]] (address hex,
+        /// the others decimal; serial nine digits); it runs (timeout 1).
+        /// </summary>
+        public void AddLicence(string spec)
+        {
+            string[] p = spec.Split(':');
+            byte index = byte.Parse(p[0]);
+            Licences.Add(new Licence
+            {
+                Index = index, Address = System.Convert.ToByte(p[1], 16), Product = int.Parse(p[2]), Type = int.Parse(p[3]), Generation = 1,
+                Serial = p.Length > 4 ? p[4] : "12345678" + index % 10, Checksum = p.Length > 5 ? int.Parse(p[5]) : index, Timeout = 1
+            });
+        }
+
         private const string WrongLicenseIndex = "E3";
+        private const string OutOfLicenceSpace = "F6";
+        /// <summary>The last licence index of a server (LastISLicenseIndex).</summary>
+        private const int MaxLicenceIndex = 121;
         private const string WrongHardwareID = "F2";
 
         private static string Entry(Licence l)
@@ -78,6 +97,8 @@ namespace IntercomServerStandIn
         {
             if (ForMe(m))
             {
+                Console.WriteLine("licence: activation code for address {0} of server {1:X2} refused", m.Groups["aa"].Value, Number);
+                Console.Out.Flush();
                 yield return LicenceAnswer(m, WrongHardwareID + m.Groups["aa"].Value);
             }
         }
@@ -116,10 +137,16 @@ namespace IntercomServerStandIn
                 yield break;
             }
             l.Address = System.Convert.ToByte(m.Groups["aa"].Value, 16);
+            Console.WriteLine("licence: index {0} of server {1:X2} now at address {2:X2}", l.Index, Number, l.Address);
+            Console.Out.Flush();
             yield return LicenceAnswer(m, Entry(l));
         }
 
-        /// <summary>Move (64): index, server, address; the licence leaves this server, the answer shows it at its new address.</summary>
+        /// <summary>
+        /// Move (64): index, server, address; the licence leaves this server, the answer shows it at its new
+        /// address. A server of this network takes it at its first free index (0-121); one without a free
+        /// index refuses (OutOfLicenceSpace, 0xF6) and the licence stays.
+        /// </summary>
         [IcxRequest("^(?<is>..)A8(?<src>..)(?<type>64)(?<trid>.{4})(?<ii>..)(?<to>..)(?<aa>..)$")]
         private IEnumerable<string> LicenceMove(Match m)
         {
@@ -133,17 +160,34 @@ namespace IntercomServerStandIn
                 yield return LicenceAnswer(m, WrongLicenseIndex + m.Groups["aa"].Value);
                 yield break;
             }
+            byte to = System.Convert.ToByte(m.Groups["to"].Value, 16);
+            IntercomServerDevice target = to == Number ? this : NetworkServers.FirstOrDefault(s => s.Number == to);
+            int freeIndex = target == null ? 0 : Enumerable.Range(0, MaxLicenceIndex + 1).Where(i => !target.Licences.Any(t => t.Index == i && t != l)).DefaultIfEmpty(-1).First();
+            if (freeIndex < 0)
+            {
+                yield return LicenceAnswer(m, OutOfLicenceSpace + m.Groups["aa"].Value);
+                yield break;
+            }
             Licences.Remove(l);
             l.Address = System.Convert.ToByte(m.Groups["aa"].Value, 16);
-            yield return LicenceAnswer(m, Entry(l));
+            string answer = LicenceAnswer(m, Entry(l));
+            if (target != null)
+            {
+                l.Index = (byte)freeIndex;
+                target.Licences.Add(l);
+                Console.WriteLine("licence: moved from server {0:X2} to index {1} of server {2:X2} at address {3:X2}", Number, l.Index, to, l.Address);
+                Console.Out.Flush();
+            }
+            yield return answer;
         }
 
-        /// <summary>New serial number (65): product, code; answer: status 00, the hardware serial and the platform code.</summary>
+        /// <summary>New serial number (65): product, code; answer: status 00, the hardware serial and the platform code; the server has it from then on.</summary>
         [IcxRequest("^(?<is>..)A8(?<src>..)(?<type>65)(?<trid>.{4})")]
         private IEnumerable<string> LicenceSerialNumber(Match m)
         {
             if (ForMe(m))
             {
+                SerialNr = (uint)HardwareSerial;
                 yield return LicenceAnswer(m, "00" + HardwareSerial.ToString("00000000") + PlatformCode.ToString("00"));
             }
         }
