@@ -52,7 +52,7 @@ namespace Lanbevel.Tests
                 shown = Row(form, Duplex).Volume;
                 Row(form, Duplex).Volume = 8;
                 Field<SpinEdit>(form, "spinMicGainInt").Value = 0x0A;
-                Field<SpinEdit>(form, "spinIdentityGain").Value = 0x07;
+                Field<SpinEdit>(form, "spinIdentityGain").Controls.OfType<NumericUpDown>().Single().Text = "7"; // typed over the 0 shown
                 Field<SimpleButton>(form, "bttnOk").PerformClick();
                 return true;
             }, typeof(XtraFormAudioConfig));
