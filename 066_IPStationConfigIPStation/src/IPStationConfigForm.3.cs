@@ -70,7 +70,7 @@ namespace IPStationConfig.IPStation
 				{
 					foreach(var att in p.GetCustomAttributes(false))
 					{
-						if(att.GetType() == typeof(CheckModifiedAttribute))
+						if(att.GetType() == typeof(CheckModifiedAttribute) && p.CanWrite)
 						{
 							p.SetValue(s, sOld.GetType().GetProperty(p.Name).GetValue(sOld, null), null);
 						}

@@ -181,7 +181,7 @@ namespace Lanbevel.Tests
             // the first row focused, then Shift+Down in the grid: the second row joins the selection
             c.Ui(() => { c.View.FocusedRowHandle = 0; c.GridKey(Keys.Shift | Keys.Down); });
             Station a = c.Rows[0], b = c.Rows[1];
-            string oldIp = b.IPAddress, oldCallNr = b.CallNr;
+            string oldIp = b.IPAddress, oldCallNr = b.CallNr, oldDesc = b.Description;
             Assert.Equal(new[] { 0, 1 }, c.Ui(() => c.View.GetSelectedRows()));
             c.Type("tbDefaultIP", "10.0.0.50");
             c.Type("tbDefaultSubnet", "255.255.0.0");
@@ -209,6 +209,10 @@ namespace Lanbevel.Tests
                     ConfigForm.KeyDown((c.View.ActiveEditor as TextEdit)?.MaskBox ?? c.Grid.EditingControl, Keys.Control | Keys.Z);
                 });
             Assert.Equal(new[] { oldIp, oldCallNr }, new[] { b.IPAddress, b.CallNr });
+            // Ctrl+Shift+Z typed in the grid (no editor open) restores the whole row
+            c.Ui(() => ConfigForm.KeyDown(c.Grid, Keys.Control | Keys.Shift | Keys.Z));
+            Assert.Equal(oldDesc, b.Description);
+            Assert.False((bool)c.Call("IsStationParamModified", c.Rows.IndexOf(b)));
         }
 
         [Fact]
