@@ -149,8 +149,8 @@ namespace Lanbevel.CctHost
                         return messages.SetISLoudness(arg[1] == "on").ToString();
                     uint callNr = uint.Parse(arg[0]);
                     messages.StartImpedanceMeasure(callNr);
-                    // the measure runs on a thread of its own; the tool asks for its state until it ends
-                    for (int i = 0; i < 600 && messages.GetMeasureState(callNr) == (long)ImpedanceMeasureState.Processing; i++)
+                    // the measure runs on a thread of its own (Processing once it runs); the tool asks for its state until it ends
+                    for (int i = 0; i < 600 && (i < 10 || messages.GetMeasureState(callNr) == (long)ImpedanceMeasureState.Processing); i++)
                         Thread.Sleep(100);
                     return $"state {messages.GetMeasureState(callNr)}, impedance {messages.GetMeasureImpedance(callNr)}, ground fault resistance {messages.GetMeasureGroundFaultResistance(callNr)}";
                 default: return "unknown worker";
