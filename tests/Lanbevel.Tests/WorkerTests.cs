@@ -87,7 +87,7 @@ namespace Lanbevel.Tests
         public WorkerTests(CommunicationCCTFixture fixture) : base(fixture) { }
 
         /// <summary>
-        /// Receive: the records the server holds (from the server's own project file) end up in the .cct
+        /// Receive: the records the server holds (from the server's own project file, its block's data too) end up in the .cct
         /// file the dialog saves on closing, that of its extended client (listed in the NV directory's
         /// answer of the extended clients, read with NVRecordReadEx) as an extended line; the dialog's
         /// server list shows its columns.
@@ -98,7 +98,7 @@ namespace Lanbevel.Tests
             device.NVRecords.Clear();
             device.ExtendedRecords.Clear();
             string serverFile = Path.Combine(dir, "server.cct");
-            File.WriteAllLines(serverFile, new[] { "VERS=6.30", "TEXT=BLOCK 01", "DATA=4711 0811 0300 1234/", "VIRT=2131 0831 0300 5678/" });
+            File.WriteAllLines(serverFile, new[] { "VERS=6.30", "TEXT=BLOCK 01", "DATA=8000 0810 0000 5678/", "DATA=4711 0811 0300 1234/", "VIRT=2131 0831 0300 5678/" });
             device.LoadCct(serverFile);
             // the project file the user picks: a block with the server's CPU card line
             string path = Path.Combine(dir, "project.cct");
@@ -133,6 +133,7 @@ namespace Lanbevel.Tests
 
             Assert.Contains("ISNr", columns);
             Assert.True(cct.ISReceive.ApplicationLoadFile);
+            Assert.Contains("DATA=8000 0810 0000 5678/", File.ReadAllText(path));
             Assert.Contains("DATA=4711 0811 0300 1234/", File.ReadAllText(path));
             Assert.Contains("VIRT=2131 0831 0300 5678/", File.ReadAllText(path));
         }

@@ -1,8 +1,9 @@
 // Stand-in for the configuration an intercom server holds: it starts with the NV records of a CCT
 // project file (the format 007 CCTFile reads and the receive writes): every DATA line of this server
-// (its number in byte 2 of the record) is the record of its tag and address ("DATA=TTAA record/"), every
-// VIRT line a record of an extended client; block lines (server 00) and licence lines (tag FE) are not
-// records of the server. A desk record (tag 60: call number in bytes 6 and 7, low byte first) makes a
+// (its number in byte 2 of the record) is the record of its tag and address ("DATA=TTAA record/"), and so
+// is every block line (server 00: the server holds its block's data, which the receive reads back as
+// block data), every VIRT line a record of an extended client; licence lines (tag FE) are not records
+// of the server. A desk record (tag 60: call number in bytes 6 and 7, low byte first) makes a
 // control desk, and the control desk lines (DATA=FF00 FF10 FF00 0000 key config / 0001 config, call
 // number, index, data) give it its lines.
 using System;
@@ -28,7 +29,7 @@ namespace IntercomServerStandIn
                     continue;
                 }
                 byte[] bytes = FromHex(hex);
-                if (bytes.Length < 5 || bytes[4] != Number || bytes[0] == 0xFE)
+                if (bytes.Length < 5 || (bytes[4] != Number && bytes[4] != 0) || bytes[0] == 0xFE)
                 {
                     continue;
                 }
