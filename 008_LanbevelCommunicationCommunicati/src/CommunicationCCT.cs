@@ -1484,6 +1484,7 @@ namespace Lanbevel.Communication.CommunicationCCT
             {
                 isPassword.MessageLayer = communication;
                 isPassword.Connect = this;
+                isPassword.SettingsCCT = this;
             }
             else
                 Logger.Fatal("Couldn't load \"isPassword\"!!! The object is null!");

@@ -14,12 +14,14 @@ namespace Lanbevel.Communication.CommunicationCCT
   }
 
   /// <summary>
-  /// Supplies the message layer, write-only, and the connection.
+  /// Supplies the message layer, write-only, the connection and the CCT settings.
   /// </summary>
   public interface IISPasswordDetails : IISPassword
   {
     IMessageLayer MessageLayer { set; }
 
     IConnect Connect { get; set; }
+
+    ISettingsCCT SettingsCCT { get; set; }
   }
 }

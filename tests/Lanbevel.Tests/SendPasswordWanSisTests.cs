@@ -167,7 +167,7 @@ namespace Lanbevel.Tests
 
         /// <summary>
         /// Password: the servers' password is read, changed with the old one, then changed again with
-        /// the new one as the old one (the new one logs in).
+        /// the new one as the old one (the new one logs in); the servers come from the project file.
         /// </summary>
         [Fact]
         public void PasswordWorkerChangesThePasswordAndTheNewOneLogsIn()
@@ -175,7 +175,7 @@ namespace Lanbevel.Tests
             var steps = new Queue<string[]>(new[] { new[] { Password, "123456" }, new[] { "123456", "654321" } });
             int stage = 0;
 
-            Play(() => cct.ISPassword.Execute(string.Empty), form =>
+            Play(() => cct.ISPassword.Execute(CctFile(CpuLine(3, 5, "00000000"))), form =>
             {
                 if (form is XtraFormPasswordNew)
                 {
