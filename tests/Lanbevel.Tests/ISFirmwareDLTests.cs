@@ -99,12 +99,13 @@ namespace Lanbevel.Tests
             return true;
         }
 
-        /// <summary>Picks the file in the file list, which applies it to the devices by the version selection.</summary>
+        /// <summary>Picks the file in the file list as shown (sorted), which applies it to the devices by the version selection.</summary>
         private static bool Choose(Form form, string fileName)
         {
-            ComboBoxEdit files = Field<ComboBoxEdit>(form, "cboDownloadFile");
-            files.SelectedItem = files.Properties.Items.Cast<GEHFileData>().First(file => file.FileName == fileName);
-            return true;
+            ComboBoxEdit edit = Field<ComboBoxEdit>(form, "cboDownloadFile");
+            ComboBox files = edit.Controls.OfType<ComboBox>().Single();
+            files.SelectedIndex = files.Items.Cast<GEHFileData>().ToList().FindIndex(file => file.FileName == fileName);
+            return ((GEHFileData)edit.SelectedItem).FileName == fileName;
         }
 
         /// <summary>
@@ -167,7 +168,10 @@ namespace Lanbevel.Tests
             {
                 if (button != null)
                 {
-                    Field<DevExpress.XtraBars.BarButtonItem>(form, button).PerformClick();
+                    // the menu of the drop-down button
+                    Field<DropDownButton>(form, "dropDownBtnDownloadSelect").PerformClick();
+                    Field<ContextMenuStrip>(Field<DevExpress.XtraBars.PopupMenu>(form, "popupMenuDownloadSelect"), "menu").Items.Cast<ToolStripItem>()
+                        .Single(item => item.Text == Field<DevExpress.XtraBars.BarButtonItem>(form, button).Caption).PerformClick();
                 }
                 picked.Add(string.Join(" ", Data(form).Cards.Where(row => row.VersionNew.Length > 0).Select(row => row.Version)));
                 return true;

@@ -620,7 +620,7 @@ namespace DevExpress.XtraBars
     }
 
     /// <summary>A context menu of links, built when shown.</summary>
-    public class PopupMenu : Component, ISupportInitialize
+    public class PopupMenu : Component, ISupportInitialize, DevExpress.Utils.Menu.IDXDropDownControl
     {
         ContextMenuStrip menu;
         public PopupMenu() { ItemLinks = new BarItemLinkCollection(null); }
@@ -639,10 +639,10 @@ namespace DevExpress.XtraBars
         public void ShowPopup(Point screenPoint) { ShowPopup(Manager, screenPoint); }
         public void ShowPopup(BarManager manager, Point screenPoint)
         {
+            if (ItemLinks.Count == 0) foreach (LinkPersistInfo p in LinksPersistInfo) ItemLinks.Add(p.Item, p.BeginGroup);
             var e = new CancelEventArgs();
             BeforePopup?.Invoke(this, e);
             if (e.Cancel) return;
-            if (ItemLinks.Count == 0) foreach (LinkPersistInfo p in LinksPersistInfo) ItemLinks.Add(p.Item, p.BeginGroup);
             HidePopup();
             menu = new ContextMenuStrip();
             foreach (BarItemLink l in ItemLinks) if (l.Item.Manager == null) l.Item.Manager = manager;
@@ -652,5 +652,8 @@ namespace DevExpress.XtraBars
         }
 
         public void HidePopup() { menu?.Close(); }
+
+        /// <summary>Opened by a DropDownButton below it.</summary>
+        void DevExpress.Utils.Menu.IDXDropDownControl.Show(object manager, Control control, Point pos) { ShowPopup(control.PointToScreen(pos)); }
     }
 }
