@@ -708,7 +708,8 @@ namespace Lanbevel.Communication.CommunicationCCT
             }
 
             /// <summary>
-            /// Writes the licences of the new-generation servers of the configuration file into it,
+            /// Writes the licences of the new-generation servers of the configuration file (by the type
+            /// its CPU card line gives, as the file's licences are read back) into it,
             /// each with its pending sync tasks (the ones a licence entry can hold: not the moves to
             /// another server, not the central flags), and the serial numbers the servers got.
             /// Returns the number of tasks stored.
@@ -719,7 +720,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                 foreach (StorageIntercomServer storageIS in storage.IntercomServers)
                 {
                     IntercomServersRow serverRow = Licenses.IntercomServers.GetISRow(storageIS.Number);
-                    if (serverRow == null || !IntercomServerSupports.IsNewIntercomServer((IntercomServerTypes)serverRow.Type))
+                    if (serverRow == null || !IntercomServerSupports.IsNewIntercomServer(storageIS.Type))
                     {
                         continue;
                     }

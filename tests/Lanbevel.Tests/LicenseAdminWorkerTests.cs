@@ -100,9 +100,10 @@ namespace Lanbevel.Tests
             other.Cards.Clear();
             other.Cards[1] = new IntercomServerDevice.Card { Tag = 0x78, Version = 0x10 };
             device.AddNetworkServer(other);
-            // the project knows server 3 only; its cards come from the server
+            // the project knows server 3 only (its CPU card: an IS300); its other cards come from the server
             string path = Path.Combine(dir, "project.cct");
-            File.WriteAllLines(path, new[] { "VERS=6.30", "TEXT=Licences", "TEXT=BLOCK 03", "DATA=8000 0810 0300 1234/" });
+            File.WriteAllLines(path, new[] { "VERS=6.30", "TEXT=Licences", "TEXT=BLOCK 03", "DATA=8000 0810 0300 1234/",
+                "DATA=0E00 0810 0300 0000 0000 5203 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 1234 0005 0000 0000 0000 0000 0300/" });
 
             XtraFormLicenseAdmin form = null;
             var messages = new MessageBoxes("Yes", "Yes");
@@ -237,7 +238,8 @@ namespace Lanbevel.Tests
             var form = new XtraFormLicenseAdmin((ISLicenseAdmin)cct.ISLicenseAdmin);
             try
             {
-                typeof(XtraFormLicenseAdmin).GetField("_storage", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, new CCTStorage());
+                var storage = new CCTStorage();
+                typeof(XtraFormLicenseAdmin).GetField("_storage", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, storage);
                 var ds = Field<DataSetLicenseAdmin>(form, "dsLicenses");
                 var infos = Field<IDictionary<Guid, ILicenseInfo>>(form, "rowLicenseInfos");
                 var tasks = Field<ILicAdminSyncTasks>(form, "syncTasks");
@@ -289,6 +291,14 @@ namespace Lanbevel.Tests
                 row.AddressText = "17 / 09";
                 Assert.False(ds.ISLicDetails.UpdateAddressFromText(form, row, infos));
                 Assert.Equal("02 / 03 34", row.AddressText + " " + row.Address);
+
+                // the pending activation goes into the project file only for a server it holds as new-generation (its
+                // CPU card's type), as the file's licences are read back: else it counts as not stored (the dialog asks)
+                var project = new Lanbevel.Communication.Common.StorageIntercomServer(new ISNr(3));
+                storage.IntercomServers.Add(project);
+                Assert.Equal(0, ds.ISLicDetails.UpdateStorage(storage, infos, tasks, default(SisPlatforms)));
+                project.Type = IntercomServerTypes.FUNCUBE_3_0;
+                Assert.Equal(1, ds.ISLicDetails.UpdateStorage(storage, infos, tasks, default(SisPlatforms)));
             }
             finally
             {
