@@ -246,10 +246,13 @@ namespace Lanbevel.Tests
             Assert.True(c.Ui(() => grid.Focused));
             c.Ui(() => { c.View.FocusedColumn = c.Column("colIpAddress"); c.View.ShowEditor(); ConfigForm.Press(((TextEdit)c.View.ActiveEditor).MaskBox, Keys.Enter); });
             Assert.True(c.Ui(() => grid.Focused && c.View.ActiveEditor == null));
+            // Escape closes an IP cell's editor also on a form with a CancelButton (the open editor takes it first)
+            var set = c.Get<SimpleButton>("btSetDefaultCallNr");
+            c.Ui(() => { c.Form.CancelButton = set; c.View.ShowEditor(); ConfigForm.Press(((TextEdit)c.View.ActiveEditor).MaskBox, Keys.Escape); c.Form.CancelButton = null; });
+            Assert.True(c.Ui(() => grid.Focused && c.View.ActiveEditor == null));
 
             // the grid's own cell editor or an IP cell's editor open, a click on a "set" button: the button has the focus
             // (Mono drops it with the editor closed on leaving the grid)
-            var set = c.Get<SimpleButton>("btSetDefaultCallNr");
             foreach (string column in new[] { "colCallNr", "colIpAddress" })
             {
                 c.Ui(() => { grid.Focus(); c.View.FocusedColumn = c.Column(column); c.View.ShowEditor(); (grid.EditingControl ?? c.View.ActiveEditor).Focus(); ConfigForm.ClickOn(set); });

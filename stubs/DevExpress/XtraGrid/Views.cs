@@ -1063,6 +1063,10 @@ namespace DevExpress.XtraGrid.Views.Base
             activeEditor = null;
             // an editor closed while it holds the focus (not by leaving it) hands it to the grid: Mono drops it with the editor
             bool refocus = ed.ContainsFocus && !leavingEditor;
+            // nor does it stay its form's active control (Mono activates that again and throws once it is gone): the grid takes its place, unvalidated
+            ed.CausesValidation = false;
+            for (Control c = grid.Parent; c != null; c = c.Parent)
+                if (c is ContainerControl cc && (cc.ActiveControl == ed || ed.Contains(cc.ActiveControl))) cc.ActiveControl = grid;
             grid.Controls.Remove(ed);
             ed.Dispose();
             if (refocus) grid.Focus();
