@@ -830,7 +830,7 @@ namespace Lanbevel.ComLog
 
                                 float length = TextRenderer.MeasureText(str, e.Appearance.Font).Width;
                                 e.Graphics.FillRectangle(highlight.BackBrush, e.Bounds.X + (float)startLength + 2, e.Bounds.Y + 1, (float)length - 5, e.Bounds.Height);
-                                TextRenderer.DrawText(e.Graphics, str, e.Appearance.Font, new System.Drawing.Rectangle((int)(e.Bounds.X + startLength), (int)(e.Bounds.Y + 2), (int)(e.Bounds.Width - startLength), e.Bounds.Height), highlight.ForeColor, TextFormatFlags.WordEllipsis);
+                                TextRenderer.DrawText(e.Graphics, str, e.Appearance.Font, new System.Drawing.Rectangle((int)(e.Bounds.X + startLength), (int)(e.Bounds.Y + 2), (int)(e.Bounds.Width - startLength), e.Bounds.Height), highlight.ForeColor.IsEmpty ? Color.Black : highlight.ForeColor, TextFormatFlags.WordEllipsis);
                             }
                         }
                         // A fully custom-drawn cell is marked handled so the grid does not draw

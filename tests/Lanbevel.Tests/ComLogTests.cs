@@ -290,7 +290,21 @@ namespace Lanbevel.Tests
             Assert.Equal(before + 1, rules.Count);
             var view = f.Ui(() => ComLogFixture.Descendants(dialog).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView as DevExpress.XtraGrid.Views.Grid.GridView);
             Assert.Same(rules.Last(), f.Ui(() => view.GetRow(view.FocusedRowHandle)));
-            f.Ui(() => { view.SetFocusedRowCellValue("RegexString", "0150.*"); navigator.Single(b => b.Name == "Remove").PerformClick(); dialog.Close(); });
+            f.Ui(() => view.SetFocusedRowCellValue("RegexString", "0150.*"));
+            // the matched text of a rule without a fore colour is drawn (black)
+            f.Call("ClearDataLog");
+            f.Call("SendCommand", "01400010 3100 3200 80");
+            Assert.True(f.HasRow("015000103100320080"));
+            var grid = f.Ui(() => ComLogFixture.Descendants(Tab.GridControl).OfType<DataGridView>().First());
+            int dark = f.Ui(() =>
+            {
+                var cell = grid.GetCellDisplayRectangle(grid.Columns.Cast<DataGridViewColumn>().Single(c => (c.Tag as DevExpress.XtraGrid.Columns.GridColumn)?.FieldName == "Cmd_Msg").Index, grid.RowCount - 1, false);
+                var shot = new System.Drawing.Bitmap(grid.Width, grid.Height);
+                grid.DrawToBitmap(shot, new System.Drawing.Rectangle(0, 0, grid.Width, grid.Height));
+                return Enumerable.Range(cell.Left, cell.Width).SelectMany(x => Enumerable.Range(cell.Top, cell.Height).Select(y => shot.GetPixel(x, y))).Count(p => p.R + p.G + p.B < 150);
+            });
+            Assert.True(dark > 20, dark.ToString());
+            f.Ui(() => { navigator.Single(b => b.Name == "Remove").PerformClick(); dialog.Close(); });
             Assert.Equal(before, rules.Count);
         }
 
