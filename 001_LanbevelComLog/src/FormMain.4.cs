@@ -444,6 +444,8 @@ namespace Lanbevel.ComLog
             }
             if (_serialIO != null)
             {
+               // Closed first: the port is reopened by ResumeDataIO below, which reports a port that cannot be opened.
+               _serialIO.CloseSerial();
                _serialIO.SetSerialParams(Settings.Current.Interfaces.Serial.SerialPort, Settings.Current.Interfaces.Serial.SerialParams);
                _serialIO.NakRetries = Settings.Current.Interfaces.Serial.NakRetries;
                _serialIO.AckTimeout = Settings.Current.Interfaces.Serial.AckTimeout;
@@ -458,6 +460,8 @@ namespace Lanbevel.ComLog
                     ResumeDataIO();
                 }
             }
+            // A Cancel after this keeps the port as applied.
+            ConnectionStateSerialBeforePropertiesChange = _serialIO.SerialPort.IsOpen;
             ShowCurrentInterfaceInfo();
             Settings.Save();
             barButtonItemErrorLog.Enabled = this.ActiveInterface == Interfaces.Interface.Tcp;

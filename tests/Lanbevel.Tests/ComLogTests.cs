@@ -20,6 +20,8 @@ namespace Lanbevel.Tests
         public readonly IntercomServerDevice Device = new IntercomServerDevice();
         public readonly TcpLink Tcp;
         public FormMain Form;
+        /// <summary>The title of the last dialog Answer answered.</summary>
+        public string Answered;
 
         public ComLogFixture()
         {
@@ -84,6 +86,7 @@ namespace Lanbevel.Tests
                     return;
                 }
                 last = dialog;
+                Answered = dialog.Text;
                 string[] step = left.Dequeue().Split('|');
                 if (step.Length > 1)
                 {
@@ -530,6 +533,7 @@ namespace Lanbevel.Tests
                 Directory.Delete(dir, true);
             }
             Directory.CreateDirectory(dir);
+            var pause = f.Field<DevExpress.XtraBars.BarCheckItem>("barCheckItemSuspendDataIO");
             var socat = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("socat", $"pty,raw,echo=0,link={dir}/device pty,raw,echo=0,link={dir}/comlog") { UseShellExecute = false });
             try
             {
@@ -547,9 +551,20 @@ namespace Lanbevel.Tests
                 string raw = f.Ui(() => f.Field<RichTextBox>("richTextBoxRawData").Text);
                 Assert.Contains("[STX]01400010130014008007[ETX]", raw);
                 Assert.Contains("[ACK]", raw);
+                // capturing, a port that cannot be opened is applied: the capture error, the port shown closed; Cancel keeps ComLog
+                f.Ui(() => pause.Checked = false);
+                f.Call("ShowProperties", -1);
+                dialog = f.Field<FormProperties>("formProperties");
+                f.Answer("OK");
+                f.Ui(() => { Settings.Changed.Interfaces.Serial.SerialPort = dir + "/none"; dialog.Apply(); });
+                Assert.Equal("Capture error", f.Answered);
+                Assert.True(ComLogFixture.WaitFor(() => f.Ui(() => f.Field<DevExpress.XtraBars.BarStaticItem>("barStaticItemConnectionInfo").Caption).EndsWith("/none - [CLOSED]")));
+                f.Ui(() => ComLogFixture.Descendants(dialog).OfType<Button>().Single(b => b.Text == "Cancel").PerformClick());
+                Assert.True(dialog.IsDisposed);
             }
             finally
             {
+                f.Ui(() => pause.Checked = true);
                 Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Tcp;
                 f.Field<SerialIO>("_serialIO").CloseSerial();
                 socat.Kill();
