@@ -20,6 +20,8 @@ namespace Lanbevel.Tests
         public readonly IntercomServerDevice Device = new IntercomServerDevice();
         public readonly TcpLink Tcp;
         public FormMain Form;
+        /// <summary>The title of the last dialog Answer answered.</summary>
+        public string Answered;
 
         public ComLogFixture()
         {
@@ -84,6 +86,7 @@ namespace Lanbevel.Tests
                     return;
                 }
                 last = dialog;
+                Answered = dialog.Text;
                 string[] step = left.Dequeue().Split('|');
                 if (step.Length > 1)
                 {
@@ -290,7 +293,21 @@ namespace Lanbevel.Tests
             Assert.Equal(before + 1, rules.Count);
             var view = f.Ui(() => ComLogFixture.Descendants(dialog).OfType<DevExpress.XtraGrid.GridControl>().Single().MainView as DevExpress.XtraGrid.Views.Grid.GridView);
             Assert.Same(rules.Last(), f.Ui(() => view.GetRow(view.FocusedRowHandle)));
-            f.Ui(() => { view.SetFocusedRowCellValue("RegexString", "0150.*"); navigator.Single(b => b.Name == "Remove").PerformClick(); dialog.Close(); });
+            f.Ui(() => view.SetFocusedRowCellValue("RegexString", "0150.*"));
+            // the matched text of a rule without a fore colour is drawn (black)
+            f.Call("ClearDataLog");
+            f.Call("SendCommand", "01400010 3100 3200 80");
+            Assert.True(f.HasRow("015000103100320080"));
+            var grid = f.Ui(() => ComLogFixture.Descendants(Tab.GridControl).OfType<DataGridView>().First());
+            int dark = f.Ui(() =>
+            {
+                var cell = grid.GetCellDisplayRectangle(grid.Columns.Cast<DataGridViewColumn>().Single(c => (c.Tag as DevExpress.XtraGrid.Columns.GridColumn)?.FieldName == "Cmd_Msg").Index, grid.RowCount - 1, false);
+                var shot = new System.Drawing.Bitmap(grid.Width, grid.Height);
+                grid.DrawToBitmap(shot, new System.Drawing.Rectangle(0, 0, grid.Width, grid.Height));
+                return Enumerable.Range(cell.Left, cell.Width).SelectMany(x => Enumerable.Range(cell.Top, cell.Height).Select(y => shot.GetPixel(x, y))).Count(p => p.R + p.G + p.B < 150);
+            });
+            Assert.True(dark > 20, dark.ToString());
+            f.Ui(() => { navigator.Single(b => b.Name == "Remove").PerformClick(); dialog.Close(); });
             Assert.Equal(before, rules.Count);
         }
 
@@ -516,6 +533,7 @@ namespace Lanbevel.Tests
                 Directory.Delete(dir, true);
             }
             Directory.CreateDirectory(dir);
+            var pause = f.Field<DevExpress.XtraBars.BarCheckItem>("barCheckItemSuspendDataIO");
             var socat = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("socat", $"pty,raw,echo=0,link={dir}/device pty,raw,echo=0,link={dir}/comlog") { UseShellExecute = false });
             try
             {
@@ -533,9 +551,20 @@ namespace Lanbevel.Tests
                 string raw = f.Ui(() => f.Field<RichTextBox>("richTextBoxRawData").Text);
                 Assert.Contains("[STX]01400010130014008007[ETX]", raw);
                 Assert.Contains("[ACK]", raw);
+                // capturing, a port that cannot be opened is applied: the capture error, the port shown closed; Cancel keeps ComLog
+                f.Ui(() => pause.Checked = false);
+                f.Call("ShowProperties", -1);
+                dialog = f.Field<FormProperties>("formProperties");
+                f.Answer("OK");
+                f.Ui(() => { Settings.Changed.Interfaces.Serial.SerialPort = dir + "/none"; dialog.Apply(); });
+                Assert.Equal("Capture error", f.Answered);
+                Assert.True(ComLogFixture.WaitFor(() => f.Ui(() => f.Field<DevExpress.XtraBars.BarStaticItem>("barStaticItemConnectionInfo").Caption).EndsWith("/none - [CLOSED]")));
+                f.Ui(() => ComLogFixture.Descendants(dialog).OfType<Button>().Single(b => b.Text == "Cancel").PerformClick());
+                Assert.True(dialog.IsDisposed);
             }
             finally
             {
+                f.Ui(() => pause.Checked = true);
                 Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Tcp;
                 f.Field<SerialIO>("_serialIO").CloseSerial();
                 socat.Kill();
