@@ -23,8 +23,9 @@ namespace Lanbevel.CctHost
     /// </summary>
     internal static class Program
     {
-        // Product and version folder of the tool's data ("product\version"), and the tool's version.
-        private const string AppSubPath = @"CCT\5.12", Version = "5.12";
+        // Product and version folder of the tool's data ("product\version"), and the tool's version: its
+        // Major.Minor, the folder where CommunicationCCT's user management (029) keeps its files too.
+        private const string AppSubPath = @"CCT\5.1", Version = "5.1";
 
         [STAThread]
         private static int Main(string[] args)

@@ -8,6 +8,7 @@ using IntercomServerStandIn;
 using Lanbevel.Communication.CommunicationCCT;
 using Lanbevel.Communication.Configuration;
 using Lanbevel.Communication.Configuration.Editor;
+using Lanbevel.Communication.UserManagement;
 using Lanbevel.Utils.Misc;
 using Lanbevel.Utils.UI.Forms;
 using Xunit;
@@ -27,12 +28,12 @@ namespace Lanbevel.Tests
         {
             var link = new TcpLink(Device, 0);
             link.Start();
-            CCTApplicationHelper.Initialize("CCT", "5.12");
+            CCTApplicationHelper.Initialize("CCT", "5.1");
             AdapterSettings.Init(17000);
             AdapterSettings.Section.TcpConnections[0].Tcp.RemoteEndpoint.Host = "127.0.0.1";
             AdapterSettings.Section.TcpConnections[0].Tcp.RemoteEndpoint.Port = link.Port;
             AdapterSettings.Save();
-            Cct.InitCommunication(@"CCT\5.12", "5.12");
+            Cct.InitCommunication(@"CCT\5.1", "5.1");
         }
 
         public void Dispose() => Cct.Dispose();
@@ -110,6 +111,17 @@ namespace Lanbevel.Tests
             }
             Assert.False(reachable);
             Assert.False(waitingDialogOpen, "the waiting dialog was still open when the result came");
+        }
+
+        /// <summary>029's user management writes its settings into the tool's data folder (Major.Minor), which the start has made.</summary>
+        [Fact]
+        public void UserManagementSettingsLandInTheDataFolder()
+        {
+            string file = Path.Combine(ApplicationEnvironment.ApplicationLocalAppDataPath, UserManagementCommon.AccountManagementCfgFile);
+            File.Delete(file);
+            UserManagementUtils.CctVersion = cct.CCTVersion; // what 029's CCTVersion setter does with CommunicationCCT's version
+            UserManagementUtils.CreateAccountManagementCfgFile();
+            Assert.True(File.Exists(file));
         }
 
         /// <summary>
