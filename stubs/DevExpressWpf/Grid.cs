@@ -2,7 +2,9 @@
 // the user-management editors (034) use: the grid over its items with bound and unbound columns, the
 // custom row filter, unbound data and sort events, current and selected items, the table and tree-list
 // views with their editor events, and the tree's nodes (ChildNodesPath). Rows are kept and filtered
-// here; drawing is left to plain WPF.
+// here and shown by the view: a table view in a DataGrid, a tree-list view in a TreeView. A cell shows
+// its column's cell template over its cell data, else a check box (Boolean) or a text box; a value a
+// cell's control changes goes through the view's editor events to the cell, and the rows are shown anew.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,6 +13,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Markup;
 using DevExpress.Data;
@@ -67,8 +70,14 @@ namespace DevExpress.Xpf.Grid
 
         public object Value
         {
-            get { return ((GridViewBase)View).Grid.GetCellValue(RowData.RowHandle.Value, Column); }
-            set { ((GridViewBase)View).Grid.SetCellValue(RowData.RowHandle.Value, Column, value); }
+            get { return ((GridControl)View.DataControl).GetCellValue(RowData.RowHandle.Value, Column); }
+            set
+            {
+                if (!Equals(value, Value))
+                {
+                    View.EditCell(this, value);
+                }
+            }
         }
     }
 
@@ -273,9 +282,12 @@ namespace DevExpress.Xpf.Grid
 
     public delegate void GridCellValidationEventHandler(object sender, GridCellValidationEventArgs e);
 
-    /// <summary>A view of a grid: the focused row, the active editor and the editor events.</summary>
-    public abstract class DataViewBase : Control
+    /// <summary>A view of a grid: the focused row, the active editor and the editor events; it shows the grid's rows.</summary>
+    public abstract class DataViewBase : ContentControl
     {
+        private RowData editRow;
+        private GridColumn editColumn;
+
         public event ShowingEditorEventHandler ShowingEditor;
 
         public event CellValueChangedEventHandler CellValueChanging;
@@ -294,34 +306,87 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        /// <summary>The column whose cell the editor edits (the grid's first column).</summary>
-        public GridColumn FocusedColumn
-        {
-            get { return (DataControl as GridControl)?.Columns.FirstOrDefault(); }
-        }
-
-        /// <summary>Opens an editor on the focused cell unless a ShowingEditor handler cancels it.</summary>
+        /// <summary>Opens an editor on the focused row's first cell unless a ShowingEditor handler cancels it.</summary>
         public void ShowEditor()
         {
-            var args = new ShowingEditorEventArgs(DataControl?.CurrentItem, FocusedColumn);
-            ShowingEditor?.Invoke(this, args);
-            var grid = DataControl as GridControl;
-            ActiveEditor = args.Cancel ? null : new TextEdit { EditValue = grid?.GetCellValue(FocusedRowData.RowHandle.Value, FocusedColumn) };
+            OpenEditor(FocusedRowData, ((GridControl)DataControl).Columns.FirstOrDefault());
         }
 
-        /// <summary>Writes the active editor's value into the focused cell and closes the editor.</summary>
+        /// <summary>Writes the active editor's value into its cell if the column's Validate handlers accept it, and closes the editor.</summary>
         public void PostEditor()
         {
-            if (ActiveEditor == null)
+            if (ActiveEditor != null && editColumn.RaiseValidate(new GridCellValidationEventArgs(ActiveEditor, ActiveEditor.EditValue, editRow.Row, editColumn)))
             {
-                return;
+                ((GridControl)DataControl).SetCellValue(editRow.RowHandle.Value, editColumn, ActiveEditor.EditValue);
             }
-            var grid = DataControl as GridControl;
-            var rowHandle = FocusedRowData.RowHandle.Value;
-            var oldValue = grid?.GetCellValue(rowHandle, FocusedColumn);
-            CellValueChanging?.Invoke(this, new CellValueChangedEventArgs(rowHandle, FocusedColumn, ActiveEditor.EditValue, oldValue));
-            grid?.SetCellValue(rowHandle, FocusedColumn, ActiveEditor.EditValue);
             ActiveEditor = null;
+        }
+
+        /// <summary>A cell's control changed its value: an editor opens on the cell (unless cancelled), reports the change and is posted; then the rows are shown anew.</summary>
+        internal void EditCell(GridCellData cell, object value)
+        {
+            if (OpenEditor(cell.RowData, cell.Column))
+            {
+                var oldValue = ActiveEditor.EditValue;
+                ActiveEditor.EditValue = value;
+                OnCellValueChanging(cell.RowData, cell.Column, value, oldValue);
+                PostEditor();
+            }
+            Dispatcher.BeginInvoke(new Action(DataControl.RefreshData));
+        }
+
+        internal virtual bool OnShowingEditor(RowData row, GridColumn column)
+        {
+            var args = new ShowingEditorEventArgs(row.Row, column);
+            ShowingEditor?.Invoke(this, args);
+            return !args.Cancel;
+        }
+
+        internal virtual void OnCellValueChanging(RowData row, GridColumn column, object value, object oldValue)
+        {
+            CellValueChanging?.Invoke(this, new CellValueChangedEventArgs(row.RowHandle.Value, column, value, oldValue));
+        }
+
+        /// <summary>
+        /// The control of a cell: the column's cell template (or the one its selector picks) over the cell's
+        /// data, where a BaseEdit named PART_Editor edits the value (written when it loses the focus, if its
+        /// Validate accepted it); else a check box for a Boolean cell, a text box (read-only but for text) for others.
+        /// </summary>
+        internal FrameworkElement CreateCell(RowData row, GridColumn column)
+        {
+            var data = new EditGridCellData(this, row, column);
+            if (column.CellTemplate != null || column.CellTemplateSelector != null)
+            {
+                var presenter = new ContentPresenter { Content = data, ContentTemplate = column.CellTemplate, ContentTemplateSelector = column.CellTemplateSelector };
+                presenter.Loaded += (s, e) =>
+                {
+                    if (column.CellTemplate?.FindName("PART_Editor", presenter) is BaseEdit editor && editor.GetBindingExpression(BaseEdit.EditValueProperty) == null)
+                    {
+                        editor.SetBinding(BaseEdit.EditValueProperty, new Binding(nameof(data.Value)) { Source = data, UpdateSourceTrigger = UpdateSourceTrigger.Explicit });
+                        editor.LostKeyboardFocus += (s2, e2) =>
+                        {
+                            if (editor.ValidationError == null)
+                            {
+                                editor.GetBindingExpression(BaseEdit.EditValueProperty).UpdateSource();
+                            }
+                        };
+                    }
+                };
+                return presenter;
+            }
+            var value = data.Value;
+            var isBoolean = column.UnboundType == UnboundColumnType.Boolean || value is bool;
+            var cell = isBoolean ? new CheckBox() : (FrameworkElement)new TextBox { IsReadOnly = column.ReadOnly || !(value is string) };
+            cell.SetBinding(isBoolean ? ToggleButton.IsCheckedProperty : TextBox.TextProperty, new Binding(nameof(data.Value)) { Source = data });
+            return cell;
+        }
+
+        private bool OpenEditor(RowData row, GridColumn column)
+        {
+            editRow = row;
+            editColumn = column;
+            ActiveEditor = OnShowingEditor(row, column) ? new TextEdit { EditValue = ((GridControl)DataControl).GetCellValue(row.RowHandle.Value, column) } : null;
+            return ActiveEditor != null;
         }
     }
 
@@ -357,10 +422,66 @@ namespace DevExpress.Xpf.Grid
                 column.Width = 8 * longest + 16;
             }
         }
+
+        /// <summary>Shows the rows in a DataGrid with a column for each of the grid's columns; its selection is the grid's current and selected items.</summary>
+        internal void ShowRows(IList rows)
+        {
+            var grid = Grid;
+            if (!(Content is DataGrid table))
+            {
+                Content = table = new DataGrid { AutoGenerateColumns = false, CanUserAddRows = false, IsReadOnly = true, ColumnWidth = DataGridLength.Auto };
+                table.SetBinding(Selector.SelectedItemProperty, new Binding(nameof(grid.CurrentItem)) { Source = grid });
+                table.SelectionChanged += (s, e) =>
+                {
+                    grid.SelectedItems.Clear();
+                    foreach (var item in table.SelectedItems)
+                    {
+                        grid.SelectedItems.Add(item);
+                    }
+                };
+            }
+            table.SelectionMode = grid.SelectionMode == MultiSelectMode.None ? DataGridSelectionMode.Single : DataGridSelectionMode.Extended;
+            table.Columns.Clear();
+            foreach (var column in grid.Columns)
+            {
+                table.Columns.Add(new CellColumn(this, column));
+            }
+            var current = grid.CurrentItem;
+            table.ItemsSource = rows;
+            grid.CurrentItem = rows.Contains(current) ? current : null;
+        }
+
+        /// <summary>A column of the DataGrid: its cells are the view's cell controls.</summary>
+        private class CellColumn : DataGridColumn
+        {
+            private readonly TableView view;
+            private readonly GridColumn column;
+
+            public CellColumn(TableView view, GridColumn column)
+            {
+                this.view = view;
+                this.column = column;
+                Header = column.Header ?? column.FieldName;
+                if (!double.IsNaN(column.Width))
+                {
+                    Width = column.Width;
+                }
+            }
+
+            protected override FrameworkElement GenerateElement(DataGridCell cell, object dataItem)
+            {
+                return view.CreateCell(new RowData(dataItem, view.Grid.GetRowHandleByItem(dataItem)), column);
+            }
+
+            protected override FrameworkElement GenerateEditingElement(DataGridCell cell, object dataItem)
+            {
+                return GenerateElement(cell, dataItem);
+            }
+        }
     }
 
-    /// <summary>Base of the grid: items, current item, selection and filter criteria.</summary>
-    public abstract class DataControlBase : Control
+    /// <summary>Base of the grid: items, current item, selection and filter criteria; it shows its view.</summary>
+    public abstract class DataControlBase : ContentControl
     {
         public static readonly DependencyProperty ItemsSourceProperty =
             DependencyProperty.Register(nameof(ItemsSource), typeof(object), typeof(DataControlBase), new PropertyMetadata(null, (d, e) => ((DataControlBase)d).OnItemsSourceChanged(e.OldValue, e.NewValue)));
@@ -395,6 +516,7 @@ namespace DevExpress.Xpf.Grid
                 {
                     view.DataControl = this;
                 }
+                Content = view;
             }
         }
 
@@ -448,6 +570,17 @@ namespace DevExpress.Xpf.Grid
                 return;
             }
             sourceList = ItemsSource as IList ?? (ItemsSource as IEnumerable)?.Cast<object>().ToList() ?? (IList)new object[0];
+            // AddNew: a column for each property of the items that no column shows yet
+            if (AutoGenerateColumns != AutoGenerateColumnsMode.None && sourceList.Count > 0)
+            {
+                foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(sourceList[0]))
+                {
+                    if (Columns.All(c => c.FieldName != property.Name))
+                    {
+                        Columns.Add(new GridColumn { FieldName = property.Name });
+                    }
+                }
+            }
             visibleListIndexes.Clear();
             for (var index = 0; index < sourceList.Count; index++)
             {
@@ -463,6 +596,7 @@ namespace DevExpress.Xpf.Grid
             {
                 visibleListIndexes.Sort((a, b) => (sortColumn.SortOrder == ColumnSortOrder.Descending ? -1 : 1) * CompareRows(sortColumn, a, b));
             }
+            (View as TableView)?.ShowRows(visibleListIndexes.Select(i => sourceList[i]).ToList());
         }
 
         public override int GetRowHandleByItem(object item)
@@ -493,6 +627,11 @@ namespace DevExpress.Xpf.Grid
         /// <summary>Sets a cell: an unbound one through CustomUnboundColumnData, a bound one on the row's property.</summary>
         public void SetCellValue(int rowHandle, GridColumn column, object value)
         {
+            if (View is TreeListView treeListView)
+            {
+                treeListView.SetCellValue(treeListView.GetNodeByRowHandle(rowHandle), column, value);
+                return;
+            }
             if (rowHandle < 0 || rowHandle >= visibleListIndexes.Count || column == null)
             {
                 return;
@@ -681,6 +820,20 @@ namespace DevExpress.Xpf.Grid
 
         public new event EventHandler<TreeListCellValueChangedEventArgs> CellValueChanging;
 
+        public TreeListView()
+        {
+            var tree = new TreeView();
+            tree.SelectedItemChanged += (s, e) =>
+            {
+                DataControl.SelectedItems.Clear();
+                if (tree.SelectedItem is TreeViewItem item)
+                {
+                    DataControl.SelectedItems.Add(item.Tag);
+                }
+            };
+            Content = tree;
+        }
+
         public string ChildNodesPath { get; set; }
 
         public TreeDerivationMode TreeDerivationMode { get; set; }
@@ -694,17 +847,23 @@ namespace DevExpress.Xpf.Grid
             return nodes.FirstOrDefault(n => Equals(n.Content, content));
         }
 
-        /// <summary>Builds the nodes from the grid's items and runs the node filter over them.</summary>
+        /// <summary>
+        /// Builds the nodes from the grid's items (one expanded before stays expanded), runs the node
+        /// filter over them and shows the nodes it left in the tree, each with its columns' cells.
+        /// </summary>
         internal void Refresh(IEnumerable items)
         {
+            var expanded = nodes.Where(n => n.IsExpanded).Select(n => n.Content).ToList();
             nodes.Clear();
             AddNodes(items, null);
             foreach (var node in nodes)
             {
+                node.IsExpanded = expanded.Contains(node.Content);
                 var args = new TreeListNodeFilterEventArgs(node);
                 CustomNodeFilter?.Invoke(this, args);
                 node.IsFiltered = !args.Visible;
             }
+            ((TreeView)Content).ItemsSource = CreateItems(nodes.Where(n => n.ParentNode == null));
         }
 
         internal object GetCellValue(TreeListNode node, GridColumn column)
@@ -718,9 +877,48 @@ namespace DevExpress.Xpf.Grid
             return node.Content == null ? null : TypeDescriptor.GetProperties(node.Content)[column.FieldName]?.GetValue(node.Content);
         }
 
+        internal void SetCellValue(TreeListNode node, GridColumn column, object value)
+        {
+            if (column.UnboundType != UnboundColumnType.Bound)
+            {
+                CustomUnboundColumnData?.Invoke(this, new TreeListUnboundColumnDataEventArgs(node, column, false, value));
+            }
+            else
+            {
+                TypeDescriptor.GetProperties(node.Content)[column.FieldName]?.SetValue(node.Content, value);
+            }
+        }
+
         internal TreeListNode GetNodeByRowHandle(int rowHandle)
         {
             return rowHandle >= 0 && rowHandle < nodes.Count ? nodes[rowHandle] : null;
+        }
+
+        internal override bool OnShowingEditor(RowData row, GridColumn column)
+        {
+            var args = new TreeListShowingEditorEventArgs(GetNodeByRowHandle(row.RowHandle.Value));
+            ShowingEditor?.Invoke(this, args);
+            return !args.Cancel;
+        }
+
+        internal override void OnCellValueChanging(RowData row, GridColumn column, object value, object oldValue)
+        {
+            CellValueChanging?.Invoke(this, new TreeListCellValueChangedEventArgs(GetNodeByRowHandle(row.RowHandle.Value), column, value));
+        }
+
+        private List<TreeViewItem> CreateItems(IEnumerable<TreeListNode> level)
+        {
+            return level.Where(n => !n.IsFiltered).Select(node =>
+            {
+                var cells = new StackPanel { Orientation = Orientation.Horizontal };
+                foreach (var column in ((GridControl)DataControl).Columns)
+                {
+                    cells.Children.Add(CreateCell(new RowData(node.Content, node.RowHandle), column));
+                }
+                var item = new TreeViewItem { Header = cells, Tag = node.Content, ItemsSource = CreateItems(node.Nodes) };
+                item.SetBinding(TreeViewItem.IsExpandedProperty, new Binding(nameof(node.IsExpanded)) { Source = node, Mode = BindingMode.TwoWay });
+                return item;
+            }).ToList();
         }
 
         private void AddNodes(IEnumerable items, TreeListNode parent)
