@@ -118,7 +118,7 @@ namespace Lanbevel.TS.rcis_ctl
 			{
 				// Names are parsed as temp.<process id>; a live process with that id keeps its
 				// folder.
-				int startIndex = dir.IndexOf(@"\temp.");
+				int startIndex = dir.IndexOf(Path.DirectorySeparatorChar + "temp.");
 				if (startIndex > 0)
 				{
 					if (int.TryParse(dir.Substring(startIndex + 6), out int procid))

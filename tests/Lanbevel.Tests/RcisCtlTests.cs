@@ -103,19 +103,19 @@ namespace Lanbevel.Tests
             return output.ToString();
         }
 
-        private static string MakeGex(string version)
+        private static string MakeGex(string version, string name = "lanbevel-sis")
         {
-            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "gex-" + version, "pkg", "DEBIAN")).Parent.Parent.FullName;
-            File.WriteAllText($"{dir}/pkg/DEBIAN/control", $"Package: lanbevel-sis\nVersion: {version}\nArchitecture: all\nMaintainer: tests <tests@example.invalid>\nDescription: test package\n");
-            string deb = $"lanbevel-sis_{version}_all.deb";
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), $"gex-{name}-{version}", "pkg", "DEBIAN")).Parent.Parent.FullName;
+            File.WriteAllText($"{dir}/pkg/DEBIAN/control", $"Package: {name}\nVersion: {version}\nArchitecture: all\nMaintainer: tests <tests@example.invalid>\nDescription: test package\n");
+            string deb = $"{name}_{version}_all.deb";
             Sh($"dpkg-deb --build {dir}/pkg {dir}/{deb}");
             using (var zip = new ZipFile())
             {
                 zip.AddFile($"{dir}/{deb}", "");
-                zip.AddEntry("manifest.xml", $"<root><package><file>{deb}</file><name>lanbevel-sis</name><version>{version}</version></package></root>");
-                zip.Save($"{dir}/SIS.gex");
+                zip.AddEntry("manifest.xml", $"<root><package><file>{deb}</file><name>{name}</name><version>{version}</version></package></root>");
+                zip.Save($"{dir}/{name}.gex");
             }
-            return $"{dir}/SIS.gex";
+            return $"{dir}/{name}.gex";
         }
 
         [Fact]
@@ -179,11 +179,23 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
-        public void Update_InstallsGexPackages()
+        public void Update_InstallsGexAndCsappPackages()
         {
             string output = RunInTerminal($"{Host} update {MakeGex("7.6.0")}");
             Assert.Contains("Setting up lanbevel-sis (7.6.0)", output);
             Assert.Equal("7.6.0", File.ReadAllText(State("packages/lanbevel-sis")).Trim());
+
+            string csapp = Path.Combine(Path.GetTempPath(), "rcis-test.csapp");
+            File.Delete(csapp);
+            using (var zip = new ZipFile { Password = "<zip-password>" })
+            {
+                zip.AddFile(MakeGex("7.7.0"), "");
+                zip.AddFile(MakeGex("1.0.0", "lanbevel-app"), "");
+                zip.Save(csapp);
+            }
+            RunInTerminal($"{Host} update {csapp}");
+            Assert.Equal("7.7.0", File.ReadAllText(State("packages/lanbevel-sis")).Trim());
+            Assert.Equal("1.0.0", File.ReadAllText(State("packages/lanbevel-app")).Trim());
         }
 
         [Fact]

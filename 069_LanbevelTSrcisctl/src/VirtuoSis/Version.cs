@@ -47,10 +47,28 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
 
         /// <summary>
         /// Installs every package of the gex file with dpkg. An older lanbevel-sis than the
-        /// installed one is refused unless allowDowngrade is set.
+        /// installed one is refused unless allowDowngrade is set. A .csapp file is unpacked first
+        /// and each .gex file in it is installed so.
         /// </summary>
         public static async Task<bool> UpdateAsync(string gexFile, Action<string> progress, bool allowDowngrade)
         {
+            if (gexFile.EndsWith(".csapp", StringComparison.OrdinalIgnoreCase))
+            {
+                var csappTemp = await TempDirectory.MakeLocalAsync();
+                try
+                {
+                    if (!await ZipHelper.ExtractFilesFromZipAsync(gexFile, csappTemp.FullName, "<zip-password>", progress))
+                        return false;
+                    bool result = true;
+                    foreach (var gex in new DirectoryInfo(csappTemp.FullName).GetFiles("*.gex", SearchOption.TopDirectoryOnly))
+                        result &= await UpdateAsync(gex.FullName, progress, allowDowngrade);
+                    return result;
+                }
+                finally
+                {
+                    await csappTemp.RemoveAsync();
+                }
+            }
             var packages = await GexFileHelper.ParseManifestAsync(gexFile);
             if (packages == null || packages.Count == 0)
             {
