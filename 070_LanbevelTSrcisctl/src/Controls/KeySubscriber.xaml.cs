@@ -34,6 +34,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
         public KeySubscriber()
         {
             InitializeComponent();
+            tickWhenNotVisible = true;
             tickInterval = TimeSpan.FromMilliseconds(3000);
             visibleOnPlatform = new List<Linux.LinuxPlatform>() { Linux.LinuxPlatform.VirtuoSis};
             // The platform flag can change after construction, so visibility is re-evaluated
