@@ -30,6 +30,8 @@ namespace Lanbevel.Tests
             device.SoftwareSubVersion = 0x03;
             device.Cards.Clear();
             device.Cards[1] = new IntercomServerDevice.Card { Tag = 0x08, Version = 0x43, Generation = 0x02, Revision = 1 };
+            device.NetworkServers.Clear();
+            device.OtherOnlineServers.Clear();
         }
 
         /// <summary>The files the dialog offers, as it keeps them.</summary>
@@ -151,6 +153,23 @@ namespace Lanbevel.Tests
             Assert.Equal(new[] { "18.3", "3.3" }, afterDownload);
             Assert.Equal(0x72, device.SoftwareVersion);
             Assert.Equal(0x63, device.Cards[1].Version);
+        }
+
+        /// <summary>The dialog opens with every online server selected: Get data reads the second one too.</summary>
+        [Fact]
+        public void GetDataReadsEveryOnlineServer()
+        {
+            device.AddNetworkServer(new IntercomServerDevice { Number = 4, ServerType = device.ServerType });
+            string[] read = null;
+
+            Run(form => Data(form).IntercomServers.Count == 2 && Click(form, "btnGetData"),
+                form =>
+                {
+                    read = Data(form).IntercomServers.Select(row => row.ISNr + " " + row.Version).ToArray();
+                    return Idle(form) && Data(form).Cards.Count > 0;
+                });
+
+            Assert.Equal(new[] { "3 18.2", "4 18.2" }, read);
         }
 
         /// <summary>

@@ -204,14 +204,15 @@ namespace DevExpress.XtraGrid.Views.Base
         protected void RaiseKeyDown(KeyEventArgs e) { KeyDown?.Invoke(this, e); if (!e.Handled) GridControl?.ForwardKeyDown(e); }
         protected void RaiseLayout() { Layout?.Invoke(this, EventArgs.Empty); }
 
-        protected int initCount, updateCount;
+        protected int initCount, updateCount, dataUpdateCount;
         public void BeginInit() { initCount++; }
         public void EndInit() { if (--initCount == 0) OnEndInit(); }
         protected virtual void OnEndInit() { }
         public virtual void BeginUpdate() { updateCount++; }
         public virtual void EndUpdate() { if (updateCount > 0 && --updateCount == 0) RefreshData(); }
-        public void BeginDataUpdate() { BeginUpdate(); }
-        public void EndDataUpdate() { EndUpdate(); }
+        /// <summary>Unlike BeginUpdate (the rows stay current, as in DevExpress), defers the rows too.</summary>
+        public void BeginDataUpdate() { dataUpdateCount++; BeginUpdate(); }
+        public void EndDataUpdate() { if (dataUpdateCount > 0) dataUpdateCount--; EndUpdate(); }
         public abstract void RefreshData();
         /// <summary>Lays the view's columns out again (after settings changed).</summary>
         public void LayoutChanged() { (this as ColumnView)?.LayoutColumns(); }
@@ -444,7 +445,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public override void RefreshData()
         {
-            if (updateCount > 0 || initCount > 0) return;
+            if (dataUpdateCount > 0 || initCount > 0) return;
             var focusedIndex = keepSelection != null ? keepFocus : GetDataSourceRowIndex(FocusedRowHandle);
             var selected = keepSelection ?? new HashSet<int>(GetSelectedRows().Select(GetDataSourceRowIndex));
             keepSelection = null;
