@@ -168,11 +168,12 @@ namespace Lanbevel.Tests
         /// <summary>
         /// Password: the servers' password is read, changed with the old one, then changed again with
         /// the new one as the old one (the new one logs in); the servers come from the project file.
+        /// A repetition that differs keeps the new-password dialog open.
         /// </summary>
         [Fact]
         public void PasswordWorkerChangesThePasswordAndTheNewOneLogsIn()
         {
-            var steps = new Queue<string[]>(new[] { new[] { Password, "123456" }, new[] { "123456", "654321" } });
+            var steps = new Queue<string[]>(new[] { new[] { Password, "123456", "654321" }, new[] { Password, "123456" }, new[] { "123456", "654321" } });
             int stage = 0;
 
             Play(() => cct.ISPassword.Execute(CctFile(CpuLine(3, 5, "00000000"))), form =>
@@ -182,8 +183,13 @@ namespace Lanbevel.Tests
                     string[] passwords = steps.Dequeue();
                     Type(form, "txtPasswordOld", passwords[0]);
                     Type(form, "txtPasswordNew", passwords[1]);
-                    Type(form, "txtPasswordRepeat", passwords[1]);
-                    Click(form, "bttnOk");
+                    Type(form, "txtPasswordRepeat", passwords.Last());
+                    // after this step, as the "passwords differ" box stops the click until it is closed
+                    form.BeginInvoke((Action)(() => Click(form, "bttnOk")));
+                }
+                else if (form.GetType().Name == "MessageBoxForm")
+                {
+                    form.Close();
                 }
                 else if (form is XtraFormISPassword && !Working(form))
                 {

@@ -42,6 +42,9 @@ namespace DevExpress.XtraEditors
         public XtraForm() { LookAndFeel = new FormUserLookAndFeel(this); AppearanceHelper.Bind(this, Appearance); }
         public FormUserLookAndFeel LookAndFeel { get; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
+        internal DialogResult? clickResult;
+        /// <summary>While a SimpleButton's Click handlers run, the button's result, which they may change (None keeps the form open), as on .NET.</summary>
+        public new DialogResult DialogResult { get => clickResult ?? base.DialogResult; set { if (clickResult.HasValue) clickResult = value; else base.DialogResult = value; } }
     }
 
     public class XtraUserControl : UserControl
@@ -67,9 +70,12 @@ namespace DevExpress.XtraEditors
             var form = FindForm();
             // a form shown again keeps its last result under Mono (.NET clears it when it shows the form)
             if (form != null && result != DialogResult.None) form.DialogResult = DialogResult.None;
+            var xf = result != DialogResult.None ? form as XtraForm : null;
+            if (xf != null) xf.clickResult = result;
             DialogResult = DialogResult.None;
             base.OnClick(e);
             DialogResult = result;
+            if (xf != null) { result = xf.clickResult.Value; xf.clickResult = null; }
             if (form != null && result != DialogResult.None && form.DialogResult == DialogResult.None)
                 form.DialogResult = result;
         }
