@@ -172,6 +172,29 @@ namespace Lanbevel.Tests
             Assert.Equal(new[] { "3 18.2", "4 18.2" }, read);
         }
 
+        /// <summary>Escape in the open file list closes the list only, not the dialog (its CancelButton).</summary>
+        [Fact]
+        public void EscapeInTheOpenFileListClosesOnlyTheList()
+        {
+            OfferFiles(GehFiles.Write(Path.Combine(dir, "card.geh"), 0x08, 3, 3, false, false));
+            string after = null;
+
+            Run(form => Data(form).IntercomServers.Count > 0 && Click(form, "btnGetData"),
+                form => Idle(form) && Data(form).Cards.Count > 0,
+                form =>
+                {
+                    ComboBox files = Field<ComboBoxEdit>(form, "cboDownloadFile").Controls.OfType<ComboBox>().Single();
+                    files.Focus();
+                    files.DroppedDown = true;
+                    var escape = Message.Create(files.Handle, 0x100, (IntPtr)Keys.Escape, IntPtr.Zero);
+                    files.PreProcessMessage(ref escape);
+                    after = files.DroppedDown + " " + form.DialogResult;
+                    return true;
+                });
+
+            Assert.Equal("False None", after);
+        }
+
         /// <summary>
         /// A card file of 3.3 is applied to the GE16E cards of 3.2, 3.3 and 3.4 by the version
         /// selection: higher versions only, same or higher, all; going back deselects the others.
