@@ -247,14 +247,15 @@ namespace Lanbevel.Tests
             }
         }
 
-        /// <summary>The cell sensing dialog shows the columns of its server list, and no control of its button groups covers another.</summary>
+        /// <summary>The cell sensing dialog shows the columns of its server list, no control of its button groups covers another, and Get Data lists the server's stations.</summary>
         [Fact]
-        public void CellSensingShowsItsServerColumnsAndEveryButtonOfItsGroups()
+        public void CellSensingShowsItsServerColumnsAndEveryButtonOfItsGroups_AndGetDataListsTheStations()
         {
             // the layout the dialog saved on closing last time would decide the columns
             File.Delete(Path.Combine(ApplicationEnvironment.ApplicationLocalAppDataPath, "GUICfgCellSensingISs.xml"));
-            string[] columns = null;
+            string[] columns = null, stations = null;
             Control[] overlapping = null;
+            device.Stations[0x0101] = new Station { Address = 0x11, Type = 0x38, Version = 0x46 };
             WaitForLink();
             Drive<XtraFormCellSensing>(cct.CellSensing.Execute, form =>
             {
@@ -265,11 +266,25 @@ namespace Lanbevel.Tests
                                from b in controls
                                where a != b && a.Bounds.IntersectsWith(b.Bounds)
                                select a).ToArray();
+                // Get Data once the server list has come in
+                var ds = Field<DataSetCellSensing>(form, "dscellSensing");
+                bool clicked = false;
+                for (DateTime until = DateTime.Now.AddSeconds(20); ds.Stations.Rows.Count == 0 && DateTime.Now < until; System.Threading.Thread.Sleep(50))
+                {
+                    Application.DoEvents();
+                    if (!clicked && ds.IntercomServers.Rows.Count > 0)
+                    {
+                        clicked = true;
+                        Field<SimpleButton>(form, "btnGetData").PerformClick();
+                    }
+                }
+                stations = ds.Stations.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["CallNrText"]).ToArray();
                 form.Close();
             });
 
             Assert.Equal(new[] { "StateText", "ISNr", "Name", "Version" }, columns);
             Assert.Empty(overlapping.Select(c => c.Name));
+            Assert.Equal(new[] { "0101" }, stations);
         }
     }
 }
