@@ -286,5 +286,21 @@ namespace Lanbevel.Tests
             Assert.Empty(overlapping.Select(c => c.Name));
             Assert.Equal(new[] { "0101" }, stations);
         }
+
+        /// <summary>The error-info dialog of the workers lists the errors they collected.</summary>
+        [Fact]
+        public void ErrorInfoShowsTheCollectedErrors()
+        {
+            var errors = new ErrorInfo();
+            errors.Add(new Lanbevel.Common.DataTypes.ISNr(3), "wrong password");
+            string[] columns = null;
+            Drive<XtraFormErrorInfo>(errors.Show, form =>
+            {
+                columns = Field<GridView>(form, "gridViewErrorInfo").VisibleColumns.Select(c => c.FieldName).ToArray();
+                form.Close();
+            });
+
+            Assert.Equal(new[] { "Occurs", "ISNr", "ErrorText" }, columns);
+        }
     }
 }
