@@ -399,5 +399,17 @@ namespace Lanbevel.Tests
             Assert.Equal(new[] { "001122334401", "001122334402", "001122334403" }, device.SisPendingActivations.Select(IntercomServerDevice.ToHex));
             Assert.Null(result);
         }
+
+        /// <summary>The licence grid's address editor takes an address typed as slot and index (its mask is a shipped text).</summary>
+        [Fact]
+        public void TheAddressEditorTakesATypedAddress()
+        {
+            using (var form = new XtraFormLicenseAdmin((ISLicenseAdmin)cct.ISLicenseAdmin))
+            using (var edit = (DevExpress.XtraEditors.TextEdit)Field<DevExpress.XtraEditors.Repository.RepositoryItemTextEdit>(form, "repositoryDetailAddressTextEdit").CreateEditor())
+            {
+                edit.MaskBox.Text = "0203";
+                Assert.Equal("02 / 03", edit.MaskBox.Text);
+            }
+        }
     }
 }

@@ -204,16 +204,18 @@ namespace Lanbevel.Tests
             Assert.False(device.Subscribers[0xFF12].TestTone);
         }
 
-        /// <summary>A test station no station answers to is refused: no conversation, the dialog stays ready for another number.</summary>
+        /// <summary>The own station field starts blank; a test station no station answers to is refused: no conversation, the dialog stays ready for another number.</summary>
         [Fact]
         public void AnUnknownTestStationIsRefused()
         {
             device.AddSubscriber(0xFF11, 0x21, 0xB0, 0x28, true);
             STStates state = STStates.TransmisionProgressing;
             bool ready = false;
+            string ownAtStart = null;
 
             Drive(() => cct.StationTest.Execute(), form =>
             {
+                ownAtStart = Field<TextEdit>(form, "textEditSourceCallNr").Text;
                 Field<TextEdit>(form, "textEditSourceCallNr").Text = "11";
                 Field<TextEdit>(form, "textEditDestCallNr").Text = "99";
                 Field<SimpleButton>(form, "simpleButtonConversation").PerformClick();
@@ -222,6 +224,7 @@ namespace Lanbevel.Tests
                 return true;
             }, typeof(XtraFormStationTest));
 
+            Assert.Equal("", ownAtStart.Trim());
             Assert.Equal(STStates.Disabled, state);
             Assert.True(ready);
             Assert.Equal(0u, device.Subscribers[0xFF11].Partner);
