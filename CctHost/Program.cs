@@ -129,7 +129,12 @@ namespace Lanbevel.CctHost
                     }
                     handsetInit.Execute();
                     break;
-                case "QuickConnect": return ((IQuickConnect)worker).DataList.Count + " quick connections";
+                case "QuickConnect":
+                    // loaded as the tool does when the user opens quick connect: the hub's configuration
+                    // channel, which lists the connections, opens a while after the start
+                    for (int i = 0; i < 100 && ((IQuickConnect)worker).DataList.Count == 0; i++, Thread.Sleep(100))
+                        cct.LoadCurrentConnectionsForQuickConnections();
+                    return ((IQuickConnect)worker).DataList.Count + " quick connections";
                 case "AudioConfig":
                     var audioConfig = (IAudioConfig)worker;
                     return (arg.Length > 1 ? audioConfig.Execute(uint.Parse(arg[0]), arg[1]) : audioConfig.Execute(uint.Parse(arg[0]))).ToString();

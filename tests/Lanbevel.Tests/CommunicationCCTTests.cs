@@ -56,6 +56,9 @@ namespace Lanbevel.Tests
             Assert.True(cct.SilentConnect());
             Assert.Equal("ICX_IP_1", cct.CurrentActiveConnection());
             Assert.True(cct.IsConnected);
+            // CctHost's --run QuickConnect: ICX_IP_1 and the serial ICX_1
+            Assert.Equal("2 quick connections", Type.GetType("Lanbevel.CctHost.Program, CctHost").GetMethod("RunWorker", BindingFlags.Static | BindingFlags.NonPublic)
+                .Invoke(null, new object[] { cct, "QuickConnect", new string[0] }));
             cct.Disconnect();
             Assert.False(cct.IsConnected);
         }
