@@ -84,6 +84,14 @@ namespace Lanbevel.Communication.CommunicationCCT
             return msgLayer.ISMessages.Initialize(isNr, newISNr, keepIPAddress);
         }
 
+        /// <summary>
+        /// The message layer's error of the last Init (read-once).
+        /// </summary>
+        internal CommunicationError Error
+        {
+            get { return msgLayer.ISMessages.Error; }
+        }
+
         #endregion
 
         #region Member variables
@@ -137,9 +145,9 @@ namespace Lanbevel.Communication.CommunicationCCT
             // Nothing is sent unless both numbers are intercom server numbers; focus then returns to
             // the first field for correction.
             bool valid = byte.TryParse(txtISNr.Text, out isNr) & byte.TryParse(txtNewISNr.Text, out newISNr);
-            if (valid)
+            if (valid && !isInitialize.Init(new ISNr(isNr), new ISNr(newISNr), chkKeepIPAddress.Checked))
             {
-                isInitialize.Init(new ISNr(isNr), new ISNr(newISNr), chkKeepIPAddress.Checked);
+                XtraMessageBox.Show(LookAndFeel, new MultiLangEnumeration<CommunicationError>(isInitialize.Error).ToString(), Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
 
             EnableControls(true);

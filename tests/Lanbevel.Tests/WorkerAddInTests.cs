@@ -222,10 +222,14 @@ namespace Lanbevel.Tests
             Assert.False(timerDisconnect.Enabled);
         }
 
-        /// <summary>Init gives the server its new number and clears its IP address unless it is to be kept.</summary>
+        /// <summary>
+        /// Init gives the server its new number and clears its IP address unless it is to be kept; an Init
+        /// the message layer does not send (the WAN tunnel is lost) shows the layer's error.
+        /// </summary>
         [Fact]
         public void ISInitializeGivesTheServerItsNewNumber()
         {
+            string shown = null;
             try
             {
                 WaitForLink();
@@ -233,10 +237,23 @@ namespace Lanbevel.Tests
                 {
                     Field<TextEdit>(form, "txtISNr").Text = "3";
                     Field<TextEdit>(form, "txtNewISNr").Text = "5";
+                    // the WAN tunnel is lost (as the layer's tunneler marks it): the layer sends nothing
+                    Field<Communication.InterfaceFilesInterface.IMessageLayerInternals>(cct.ISInitialize, "msgLayer").WANError = Communication.MessageLayer.CommunicationError.NoTunnel;
+                    using (var boxes = new Timer { Interval = 100 })
+                    {
+                        boxes.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList().ForEach(box =>
+                        {
+                            shown = Field<string>(box, "msgbox_text");
+                            box.Close();
+                        });
+                        boxes.Start();
+                        Field<SimpleButton>(form, "bttnInit").PerformClick();
+                    }
                     Field<SimpleButton>(form, "bttnInit").PerformClick();
                     form.Close();
                 });
 
+                Assert.Equal("WANNoTunnel", shown);
                 Assert.Equal(5, device.Number);
                 Assert.False(device.KeepsIPAddress);
             }
