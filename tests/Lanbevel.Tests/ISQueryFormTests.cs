@@ -66,30 +66,39 @@ namespace Lanbevel.Tests
         {
             var view = Query();
             view.FocusedRowHandle = Enumerable.Range(0, view.RowCount).Single(h => view.GetRowCellDisplayText(h, "ISNr.Number") == "14");
-            bool proposed = false;
+            bool proposed = false, hooked = false;
             var end = DateTime.Now.AddSeconds(60);
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
                 // The form gets the search result once for each of its two subscriptions and hands
-                // each to the UI thread (Invoke), dropping one subscription each time. OK is clicked
-                // once both are handled: closing waits for the form's result queue, which would still
-                // wait for the UI thread with the second.
+                // each to the UI thread (Invoke). OK is clicked once the first has set the address,
+                // before the second is handed over: closing disposes the form's result queue, whose
+                // thread waits in Invoke for the UI thread with the second.
                 var tunnelForm = Application.OpenForms.OfType<ISQueryTunnelForm>().SingleOrDefault();
-                proposed = tunnelForm != null && ((Control)Field(tunnelForm, "btnOk")).Enabled && ((Control)Field(tunnelForm, "tbIPAddress")).Text != ""
-                    && !((Delegate)Field(client.ComAdapterConfig, "QueryState")).GetInvocationList().Any(handler => handler.Target == tunnelForm);
-                if (!proposed && DateTime.Now < end) return;
+                if (tunnelForm != null && !hooked)
+                {
+                    hooked = true;
+                    ((Control)Field(tunnelForm, "tbIPAddress")).TextChanged += (s2, e2) =>
+                    {
+                        // a click on OK, as the button hands it on
+                        if (!proposed)
+                            tunnelForm.BeginInvoke((Action)(() => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Field(tunnelForm, "btnOk"), new object[] { EventArgs.Empty })));
+                        proposed = true;
+                    };
+                }
+                if (DateTime.Now < end) return;
                 timer.Dispose();
-                if (proposed)
-                    // a click on OK, as the button hands it on
-                    typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Field(tunnelForm, "btnOk"), new object[] { EventArgs.Empty });
-                else
-                    // time is up: the dialogs over the query form are closed (cancelled)
-                    Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
+                // time is up: the dialogs over the query form are closed (cancelled)
+                Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.Close());
             };
             timer.Start();
-            Click(form, "btnOpenTunnel_Click");
-            Assert.True(proposed, "the tunnel form proposed no free address within 60 s");
+            // a close that waits for good is interrupted once the time is up
+            var thread = System.Threading.Thread.CurrentThread;
+            using (new System.Threading.Timer(_ => thread.Interrupt(), null, 61000, System.Threading.Timeout.Infinite))
+                Click(form, "btnOpenTunnel_Click");
+            timer.Dispose();
+            Assert.True(proposed && DateTime.Now < end, "the tunnel form proposed no free address or did not close within 60 s");
             Assert.Equal("192.168.1.254:5000 14", $"{form.IPAddress}:{form.Port} {form.TunneledServer?.ISNrString}");
 
             using (var next = new ISQueryForm(client.ComAdapterConfig, Conversions.MacAddressBytesToString(lan.MacAddress)))

@@ -73,7 +73,9 @@ namespace Lanbevel.Utils.Collections.Generic
         }
 
         /// <summary>
-        /// Stops the processor thread after the batch it is running; pending items are dropped.
+        /// Stops the processor thread after the batch it is running; pending items are dropped. It waits
+        /// for that batch a second at most: an action may wait for the disposing thread (Invoke on a
+        /// form that disposes the queue while closing).
         /// </summary>
         public void Dispose()
         {
@@ -83,7 +85,7 @@ namespace Lanbevel.Utils.Collections.Generic
                 enqueueNotifier.Set();
                 if (queueProcessorThread != Thread.CurrentThread)
                 {
-                    queueProcessorThread.Join();
+                    queueProcessorThread.Join(1000);
                 }
                 queueProcessorThread = null;
             }
