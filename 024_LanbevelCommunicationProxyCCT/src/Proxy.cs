@@ -103,7 +103,7 @@ namespace Lanbevel.Communication.ProxyCCT
                 // Major 3, minor 2 gives "3.2\", so the file is read from the per-version folder
                 // under local application data.
                 string version = string.Concat(major.ToString() + "." + minor.ToString() + @"\");
-                string filename = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Commend\CCT\" + version + lanbevelSettingsFile;
+                string filename = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\Lanbevel\CCT\" + version + lanbevelSettingsFile;
                 XmlDocument doc = new XmlDocument();
                 doc.Load(filename);
                 if (doc == null) return false;

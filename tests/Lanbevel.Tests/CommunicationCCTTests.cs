@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using IntercomServerStandIn;
 using Lanbevel.Communication.CommunicationCCT;
@@ -85,10 +88,23 @@ namespace Lanbevel.Tests
             Assert.Equal("ICX_IP_1", edited);
         }
 
+        /// <summary>The licence-server check goes through the proxy of the tool's settings (LanbevelSettings.xml in its data folder).</summary>
         [Fact]
         public void LicenceChecksRefuseWithoutDongleAndLicenceServer()
         {
             Assert.False(cct.MHFDonglePresent);
+            // the proxy: a listener that reads the request and closes
+            var proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Lanbevel", "CCT", cct.CCTVersion.Major + "." + cct.CCTVersion.Minor);
+            string settings = Path.Combine(Directory.CreateDirectory(folder).FullName, "LanbevelSettings.xml");
+            File.WriteAllText(settings, "<lanbevel><app><group><entry name=\"ProxyServerEnabled\">1</entry><entry name=\"ProxyServerIP\">127.0.0.1</entry>"
+                + $"<entry name=\"ProxyServerPort\">{((IPEndPoint)proxy.LocalEndpoint).Port}</entry></group></app></lanbevel>");
+            var request = Task.Run(() =>
+            {
+                using (TcpClient client = proxy.AcceptTcpClient())
+                    return new StreamReader(client.GetStream()).ReadLine();
+            });
             bool? reachable = null;
             bool waitingDialogOpen = false;
             // the host may open its next (modal) dialog as soon as it hears the result
@@ -106,10 +122,13 @@ namespace Lanbevel.Tests
                     Application.DoEvents();
                     Thread.Sleep(50);
                 }
+                Assert.True(request.Wait(1000) && request.Result.StartsWith("GET http://licensing.example/"), "the check did not go through the proxy");
             }
             finally
             {
                 cct.ProxyConnectionChecked -= checkedHandler;
+                proxy.Stop();
+                File.Delete(settings);
             }
             Assert.False(reachable);
             Assert.False(waitingDialogOpen, "the waiting dialog was still open when the result came");
