@@ -1167,7 +1167,8 @@ namespace DevExpress.XtraGrid.Views.Base
         {
             if (details.ContainsKey(rowHandle) || GridControl == null) return;
             IList children = ChildList(rowHandle, relationIndex);
-            if (children == null) return;
+            // as in DevExpress (OptionsDetail.AllowExpandEmptyDetails off), an empty detail does not expand
+            if (children == null || children.Count == 0) return;
             var template = LevelNode.Nodes[relationIndex].LevelTemplate as ColumnView;
             if (template == null) return;
             var v = (ColumnView)template.CloneView();
