@@ -44,5 +44,11 @@ namespace Lanbevel.Utils.UI.Forms
             Controls.Add(progressBar);
             Controls.Add(cancelButton);
         }
+
+        /// <summary>
+        /// Closes the dialog; Dispose() as Mono ignores Close() of a form while a modal form other than
+        /// its parent is the active one (the dialog is mostly shown from a modal dialog).
+        /// </summary>
+        public new void Close() => Dispose();
     }
 }
