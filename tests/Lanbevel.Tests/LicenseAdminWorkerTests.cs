@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using IntercomServerStandIn;
 using Lanbevel.Common.DataTypes;
@@ -80,13 +81,31 @@ namespace Lanbevel.Tests
             public void Dispose() => timer.Dispose();
         }
 
+        [DllImport("libX11")] private static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11")] private static extern IntPtr XDefaultRootWindow(IntPtr display);
+        [DllImport("libX11")] private static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+        [DllImport("libX11")] private static extern int XChangeProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr type, int format, int mode, ref IntPtr data, int elements);
+        [DllImport("libX11")] private static extern int XCloseDisplay(IntPtr display);
+
+        /// <summary>
+        /// Makes a form the active window as a window manager does (Mono's Form.ActiveForm reads the
+        /// root window's _NET_ACTIVE_WINDOW; Xvfb alone has none); IntPtr.Zero for none.
+        /// </summary>
+        private static void SetActiveWindow(IntPtr window)
+        {
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            XChangeProperty(display, XDefaultRootWindow(display), XInternAtom(display, "_NET_ACTIVE_WINDOW", false), (IntPtr)33 /* XA_WINDOW */, 32, 0 /* replace */, ref window, 1);
+            XCloseDisplay(display);
+        }
+
         private static IntercomServerDevice.Licence Licence(byte index, byte address, short product) =>
             new IntercomServerDevice.Licence { Index = index, Address = address, Product = product, Type = RunLicence, Generation = 1, Serial = "12345678" + index % 10, Checksum = 10 + index, Timeout = 1 };
 
         /// <summary>
-        /// The job: the dialog reads the servers' licences (and their cards), one licence is dragged to
-        /// another slot of its server and one to the other server of the system, both synchronised; the
-        /// stand-in's licence tables, read back by the dialog, hold them there.
+        /// The job: the licence server is tested (its waiting window closes), the dialog reads the servers'
+        /// licences (and their cards, the detail rows show them), one licence is dragged to another slot
+        /// of its server and one to the other server of the system, both synchronised; the stand-in's
+        /// licence tables, read back by the dialog, hold them there.
         /// </summary>
         [Fact]
         public void LicencesReadMovedToAnotherSlotAndServerSynchronisedAndReadBack()
@@ -112,10 +131,11 @@ namespace Lanbevel.Tests
             Func<bool> idle = () => Field<object>(form, "dialogState").ToString() == "Normal";
             Func<byte, DataSetLicenseAdmin.ISLicDetailsRow> row = index => ds().ISLicDetails.FirstOrDefault(r => r.ISNr == 3 && r.LicenseIndex == index && r.Live);
             string[] readBack = null;
-            bool done = false;
+            bool done = false, tested = false, waitingOpen = true;
+            int detailRows = 0;
             string diag = "";
             DateTime clicked = DateTime.Now;
-            DateTime end = DateTime.Now.AddSeconds(40);
+            DateTime end = DateTime.MaxValue;
             var timer = new System.Windows.Forms.Timer { Interval = 300 };
             timer.Tick += (s, e) =>
             {
@@ -136,9 +156,17 @@ namespace Lanbevel.Tests
                 {
                     switch (step)
                     {
-                        case 0: // the project's server has come in: read the licences
-                            if (idle() && ds().IntercomServers.Count >= 1)
+                        case 0: // the project's server has come in: test the licence server, then read the licences
+                            if (idle() && ds().IntercomServers.Count >= 1 && Field<Button>(form, "btnTestLicenseServerConnectivity").Enabled)
                             {
+                                if (!tested)
+                                {
+                                    tested = true;
+                                    Field<Button>(form, "btnTestLicenseServerConnectivity").PerformClick();
+                                    SetActiveWindow(form.Handle); // as under a window manager, the dialog stays the active window
+                                    break;
+                                }
+                                SetActiveWindow(IntPtr.Zero);
                                 Field<Button>(form, "btnGetData").PerformClick();
                                 clicked = DateTime.Now;
                                 step++;
@@ -153,6 +181,10 @@ namespace Lanbevel.Tests
                             }
                             else if (idle() && row(1) != null && row(2) != null && ds().ISCards.GetCard(7, 1) != null)
                             {
+                                // before the question boxes: the waiting window is gone, the detail shown under the grid has rows
+                                waitingOpen = Application.OpenForms.OfType<Lanbevel.Utils.UI.Forms.WaitingDialog>().Any(f => f.Visible);
+                                var grid = Field<DevExpress.XtraGrid.GridControl>(form, "gridISDetail");
+                                detailRows = grid.GetViewAt(new System.Drawing.Point(10, grid.Height - 10))?.RowCount ?? 0;
                                 Call(form, "HandleLicDragDrop", new ISNr(3), (byte)2, ds().IntercomServers.GetISRow(new ISNr(3)).SerialNr, row(1));
                                 Call(form, "HandleLicDragDrop", new ISNr(7), (byte)1, ds().IntercomServers.GetISRow(new ISNr(7)).SerialNr, row(2));
                                 Field<Button>(form, "btnSyncBoth").PerformClick();
@@ -183,11 +215,12 @@ namespace Lanbevel.Tests
                 }
             };
             // the worker connects by itself; the hub's link to the stand-in comes back a little after
-            // another test's disconnect, so wait for it first
-            for (DateTime until = DateTime.Now.AddSeconds(20); !cct.SilentConnect() && DateTime.Now < until;)
+            // another test's disconnect, so wait for it first (a busy machine may take long for both)
+            for (DateTime until = DateTime.Now.AddSeconds(60); !cct.SilentConnect() && DateTime.Now < until;)
             {
                 System.Threading.Thread.Sleep(500);
             }
+            end = DateTime.Now.AddSeconds(120);
             try
             {
                 timer.Start();
@@ -200,6 +233,8 @@ namespace Lanbevel.Tests
             }
 
             Assert.True(done && DateTime.Now <= end, "the dialog did not finish in time (step " + step + ", " + diag + ")");
+            Assert.False(waitingOpen, "the licence-server test's waiting window was still open");
+            Assert.True(detailRows > 0, "no detail rows shown after Get Data");
             Assert.Equal(new[] { "LICADM.AskMoveInIS", "LICADM.AskMoveInIS" }, messages.Texts.Select(t => t.Split('\n')[0]));
             Assert.Equal(new[] { "1 20 230" }, device.Licences.Select(l => l.Index + " " + l.Address.ToString("X2") + " " + l.Product));
             Assert.Equal(new[] { "0 00 227" }, other.Licences.Select(l => l.Index + " " + l.Address.ToString("X2") + " " + l.Product));
@@ -338,7 +373,7 @@ namespace Lanbevel.Tests
             string masterState = null;
             bool done = false, clicked = false;
             string diag = "";
-            DateTime end = DateTime.Now.AddSeconds(40);
+            DateTime end = DateTime.MaxValue;
             var timer = new System.Windows.Forms.Timer { Interval = 300 };
             timer.Tick += (s, e) =>
             {
@@ -365,21 +400,23 @@ namespace Lanbevel.Tests
                         subscriber.KeySubscriber = true;
                     }
                     clicked = true;
+                    // the state the activation gives the master (the dialog's poll sets it anew every 5 s)
+                    ds.IntercomServers.ColumnChanged += (o, a) => masterState = a.Row == master && a.Column.ColumnName == "AdditionalStateText" && a.ProposedValue is string text ? (IntercomServerState)master.State + " " + text : masterState;
                     timer.Stop();
                     ((Button)ok).PerformClick();
                     timer.Start();
                 }
                 else if (clicked && messages.Texts.Count == 2)
                 {
-                    masterState = (IntercomServerState)master.State + " " + master.AdditionalStateText;
                     done = true;
                     form.Close();
                 }
             };
-            for (DateTime until = DateTime.Now.AddSeconds(20); !cct.SilentConnect() && DateTime.Now < until;)
+            for (DateTime until = DateTime.Now.AddSeconds(60); !cct.SilentConnect() && DateTime.Now < until;)
             {
                 System.Threading.Thread.Sleep(500);
             }
+            end = DateTime.Now.AddSeconds(120);
             IKeySubscribers result;
             try
             {
