@@ -659,7 +659,8 @@ namespace DevExpress.XtraGrid.Views.Base
                 if (list[index] is DataRowView drv && drv.IsEdit) drv.EndEdit();
             }
             CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(rowHandle, column, value));
-            grid.InvalidateRow(rowHandle);
+            // the handler may have taken the row out of the view (a licence moved to another card's detail)
+            RefreshRow(rowHandle);
         }
         public void SetRowCellValue(int rowHandle, string fieldName, object value) => SetRowCellValue(rowHandle, ColumnFor(fieldName), value);
         public void SetFocusedRowCellValue(GridColumn column, object value) => SetRowCellValue(FocusedRowHandle, column, value);
