@@ -1,7 +1,8 @@
 // Stand-in for DevExpress WPF editors (DevExpress.Xpf.Editors, not served): the edit settings that 041's
 // print preview declares (plain settings objects); the editors 034 uses (TextEdit, PasswordBoxEdit,
 // ComboBoxEdit over their WPF controls, raising Validate when the value changes and keeping the error,
-// CheckEdit); the validation types and DXErrorProvider's ErrorType.
+// which shows at the editor; a typed text that Validate refuses does not become the value; CheckEdit); the
+// validation types and DXErrorProvider's ErrorType.
 using System.Windows;
 
 namespace DevExpress.Xpf.Editors.Settings
@@ -98,7 +99,7 @@ namespace DevExpress.Xpf.Editors
 
     public delegate void ValidationEventHandler(object sender, ValidationEventArgs e);
 
-    /// <summary>An editor around an inner WPF control (EditCore); its value is validated when it changes.</summary>
+    /// <summary>An editor around an inner WPF control (EditCore); its value is validated when it changes, a refused one shows a red frame and its error as tooltip.</summary>
     public abstract class BaseEdit : Control
     {
         public static readonly DependencyProperty EditValueProperty =
@@ -106,6 +107,7 @@ namespace DevExpress.Xpf.Editors
         public static readonly RoutedEvent ValidateEvent =
             EventManager.RegisterRoutedEvent("Validate", RoutingStrategy.Direct, typeof(ValidationEventHandler), typeof(BaseEdit));
 
+        private readonly Border errorFrame = new Border { BorderBrush = System.Windows.Media.Brushes.Red, BorderThickness = new Thickness(1), IsHitTestVisible = false, Visibility = Visibility.Collapsed };
         private FrameworkElement editCore;
 
         public event ValidationEventHandler Validate
@@ -128,6 +130,7 @@ namespace DevExpress.Xpf.Editors
                 {
                     editCore = CreateEditCore();
                     AddVisualChild(editCore);
+                    AddVisualChild(errorFrame);
                 }
                 return editCore;
             }
@@ -142,12 +145,19 @@ namespace DevExpress.Xpf.Editors
 
         public BaseValidationError ValidationError { get; private set; }
 
-        /// <summary>Raises Validate for the value; a refused value leaves its error in ValidationError.</summary>
         public bool DoValidate()
         {
-            var args = new ValidationEventArgs(ValidateEvent, this, EditValue);
+            return DoValidate(EditValue);
+        }
+
+        /// <summary>Raises Validate for a value; a refused value leaves its error in ValidationError, shown at the editor.</summary>
+        protected bool DoValidate(object value)
+        {
+            var args = new ValidationEventArgs(ValidateEvent, this, value);
             RaiseEvent(args);
             ValidationError = args.IsValid ? null : new BaseValidationError(args.ErrorContent, args.ErrorType);
+            errorFrame.Visibility = args.IsValid ? Visibility.Collapsed : Visibility.Visible;
+            ToolTip = ValidationError?.ErrorContent;
             return args.IsValid;
         }
 
@@ -166,12 +176,13 @@ namespace DevExpress.Xpf.Editors
 
         protected override int VisualChildrenCount
         {
-            get { return 1; }
+            get { return 2; }
         }
 
         protected override System.Windows.Media.Visual GetVisualChild(int index)
         {
-            return EditCore;
+            var core = EditCore;
+            return index == 0 ? core : errorFrame;
         }
 
         protected override Size MeasureOverride(Size constraint)
@@ -183,6 +194,7 @@ namespace DevExpress.Xpf.Editors
         protected override Size ArrangeOverride(Size arrangeBounds)
         {
             EditCore.Arrange(new Rect(arrangeBounds));
+            errorFrame.Arrange(new Rect(arrangeBounds));
             return arrangeBounds;
         }
 
@@ -207,7 +219,15 @@ namespace DevExpress.Xpf.Editors
         protected override FrameworkElement CreateEditCore()
         {
             var textBox = new TextBox();
-            textBox.SetBinding(TextBox.TextProperty, new Binding(nameof(EditValue)) { Source = this, Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            var binding = textBox.SetBinding(TextBox.TextProperty, new Binding(nameof(EditValue)) { Source = this, Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.Explicit });
+            // the typed text becomes EditValue (and so reaches EditValue's own binding) only if Validate accepts it
+            textBox.TextChanged += (s, e) =>
+            {
+                if (DoValidate(textBox.Text))
+                {
+                    binding.UpdateSource();
+                }
+            };
             return textBox;
         }
     }

@@ -4,7 +4,8 @@
 // views with their editor events, and the tree's nodes (ChildNodesPath). Rows are kept and filtered
 // here and shown by the view: a table view in a DataGrid, a tree-list view in a TreeView. A cell shows
 // its column's cell template over its cell data, else a check box (Boolean) or a text box; a value a
-// cell's control changes goes through the view's editor events to the cell, and the rows are shown anew.
+// cell's control changes goes through the view's editor events to the cell, and the rows are shown anew;
+// ShowEditor gives the focused row's cell the focus.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +17,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Markup;
+using System.Windows.Threading;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpf.Editors;
@@ -306,10 +308,23 @@ namespace DevExpress.Xpf.Grid
             }
         }
 
-        /// <summary>Opens an editor on the focused row's first cell unless a ShowingEditor handler cancels it.</summary>
+        /// <summary>Opens an editor on the focused row's first cell unless a ShowingEditor handler cancels it; once the table shows the row, the cell's control (its template's PART_Editor) gets the focus, its text selected.</summary>
         public void ShowEditor()
         {
-            OpenEditor(FocusedRowData, ((GridControl)DataControl).Columns.FirstOrDefault());
+            var row = FocusedRowData.Row;
+            var column = ((GridControl)DataControl).Columns.FirstOrDefault();
+            if (OpenEditor(FocusedRowData, column) && Content is DataGrid table)
+            {
+                Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
+                {
+                    table.ScrollIntoView(row);
+                    table.UpdateLayout();
+                    var cell = table.Columns[((GridControl)DataControl).Columns.IndexOf(column)].GetCellContent(row);
+                    var editor = column.CellTemplate?.FindName("PART_Editor", cell) as BaseEdit;
+                    (editor ?? cell)?.Focus();
+                    editor?.SelectAll();
+                }));
+            }
         }
 
         /// <summary>Writes the active editor's value into its cell if the column's Validate handlers accept it, and closes the editor.</summary>
