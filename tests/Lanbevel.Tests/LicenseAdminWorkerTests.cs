@@ -439,29 +439,37 @@ namespace Lanbevel.Tests
 
         /// <summary>
         /// The licence grid's address editor takes an address typed as slot and index (its mask is a shipped text);
-        /// posted into a card's licence row, an address on another card moves the licence there, to be synchronised.
+        /// typed into a card's licence row and committed with Tab, an address on another card moves the licence there, to be synchronised.
         /// </summary>
         [Fact]
         public void TheAddressEditorTakesATypedAddress()
         {
             using (var form = new XtraFormLicenseAdmin((ISLicenseAdmin)cct.ISLicenseAdmin))
-            using (var edit = (DevExpress.XtraEditors.TextEdit)Field<DevExpress.XtraEditors.Repository.RepositoryItemTextEdit>(form, "repositoryDetailAddressTextEdit").CreateEditor())
             using (new MessageBoxes())
             {
-                edit.MaskBox.Text = "0203";
-                Assert.Equal("02 / 03", edit.MaskBox.Text);
-
                 var ds = Field<DataSetLicenseAdmin>(form, "dsLicenses");
                 typeof(XtraFormLicenseAdmin).GetField("_storage", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, new CCTStorage());
                 AddServer(form, ds, 3, IntercomServerTypes.FUNCUBE_3_0, "10000001", 0x78, 0x58);
-                ds.ISLicDetails.Update(form, LicenceInfo(3, 1, 0x10, Lan2), Field<IDictionary<Guid, ILicenseInfo>>(form, "rowLicenseInfos"), Field<ILicAdminSyncTasks>(form, "syncTasks"));
+                foreach (byte index in new byte[] { 1, 2 })
+                {
+                    ds.ISLicDetails.Update(form, LicenceInfo(3, index, (byte)(0x0F + index), Lan2), Field<IDictionary<Guid, ILicenseInfo>>(form, "rowLicenseInfos"), Field<ILicAdminSyncTasks>(form, "syncTasks"));
+                }
                 var servers = Field<DevExpress.XtraGrid.Views.Grid.GridView>(form, "gridViewISList");
                 servers.ExpandMasterRow(0);
                 var cards = (DevExpress.XtraGrid.Views.Grid.GridView)servers.GetDetailView(0, 0);
                 cards.ExpandMasterRow(0);
-                // what the editor posts into the licence row of card 1
-                ((DevExpress.XtraGrid.Views.Grid.GridView)cards.GetDetailView(0, 0)).SetRowCellValue(0, "AddressText", edit.MaskBox.Text);
-                Assert.Equal("2 34", ds.ISLicDetails.Single().Slot + " " + ds.ISLicDetails.Single().Address);
+                var licences = (DevExpress.XtraGrid.Views.Grid.GridView)cards.GetDetailView(0, 0);
+                licences.FocusedRowHandle = 1;
+                licences.FocusedColumn = licences.Columns["AddressText"];
+                licences.ShowEditor();
+                var edit = (DevExpress.XtraEditors.TextEdit)licences.ActiveEditor;
+                edit.MaskBox.Text = "0203";
+                Assert.Equal("02 / 03", edit.MaskBox.Text);
+                form.ActiveControl = edit.MaskBox;
+                // Tab pressed in the editor of licence 2 of card 1 (the key goes up from the box as the form hands it): the focus moves on in the remaining row
+                Assert.True((bool)typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(edit.MaskBox, new object[] { Keys.Tab }));
+                Assert.Equal("0 ProductIDText", licences.FocusedRowHandle + " " + licences.FocusedColumn.FieldName);
+                Assert.Equal("2 34", string.Join(" ", ds.ISLicDetails.Where(r => r.Slot == 2).Select(r => r.LicenseIndex + " " + r.Address)));
                 Assert.Equal(SyncCommandTypes.MoveNetAdr, Field<ILicAdminSyncTasks>(form, "syncTasks").Single().SyncCommand);
             }
         }

@@ -154,10 +154,15 @@ namespace DevExpress.XtraGrid.Views.Base
             return next == this || Contains(next) ? null : next;
         }
 
-        /// <summary>Mono's CancelEdit (Escape) drops its editing control without taking the focus back, as its EndEdit does: the grid takes it.</summary>
+        /// <summary>The view's CloseEditor: false while the cell's editor stays open (its value refused).</summary>
+        internal Func<bool> CloseEditor;
+
+        /// <summary>Mono's CancelEdit (Escape) drops its editing control without taking the focus back, as its EndEdit does: the grid takes it.
+        /// Tab and Enter post the cell's editor first, as in DevExpress: the row may leave the view, the focus moves on from the row focused then.</summary>
         protected override bool ProcessDataGridViewKey(KeyEventArgs e)
         {
             bool editing = EditingControl != null && EditingControl.ContainsFocus;
+            if ((e.KeyCode == Keys.Tab || e.KeyCode == Keys.Enter) && CloseEditor?.Invoke() == false) return true;
             bool done = base.ProcessDataGridViewKey(e);
             if (editing && !IsCurrentCellInEditMode) Focus();
             return done;
@@ -266,6 +271,7 @@ namespace DevExpress.XtraGrid.Views.Base
             grid.CellMouseDown += (s, e) => clickOnFocused = e.Button == MouseButtons.Left && grid.CurrentCellAddress == new Point(e.ColumnIndex, e.RowIndex);
             grid.CellClick += (s, e) => { if (e.RowIndex >= 0 && (clickOnFocused || OptionsBehavior.EditorShowMode == EditorShowMode.Click) && !grid.IsCurrentCellInEditMode) grid.BeginEdit(true); };
             grid.CurrentCellChanged += (s, e) => CloseEditor();
+            grid.CloseEditor = () => { CloseEditor(); return activeEditor == null && !grid.IsCurrentCellInEditMode; };
             grid.Scroll += (s, e) => CloseEditor();
             grid.CellEndEdit += (s, e) => HiddenEditor?.Invoke(this, EventArgs.Empty);
             grid.CurrentCellDirtyStateChanged += OnDirty;
