@@ -138,4 +138,32 @@ namespace Lanbevel.Tests
             Assert.Contains("VIRT=2131 0831 0300 5678/", File.ReadAllText(path));
         }
     }
+
+    [Collection("communicationcct")]
+    public class ReceiveNewFileWorkerTests : WorkerTestBase
+    {
+        public ReceiveNewFileWorkerTests(CommunicationCCTFixture fixture) : base(fixture) { }
+
+        /// <summary>Receive into a new file from the server as started without --cct saves the server (3): the
+        /// record of its CPU card, which every server holds.</summary>
+        [Fact]
+        public void ReceiveIntoANewFileSavesTheServer()
+        {
+            string path = Path.Combine(dir, "new.cct");
+            bool clicked = false;
+            Drive(() => cct.ISReceive.Execute(path), form =>
+            {
+                if (!clicked)
+                {
+                    clicked = true;
+                    Field<Button>(form, "bttnReceive").PerformClick();
+                    return false;
+                }
+                return !Working(form) && ((XtraFormISBase)form).SaveStorage;
+            });
+
+            Assert.True(cct.ISReceive.ApplicationLoadFile);
+            Assert.Contains("DATA=0E00 0000 03", File.ReadAllText(path));
+        }
+    }
 }

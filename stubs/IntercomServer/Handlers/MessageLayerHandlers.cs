@@ -97,6 +97,23 @@ namespace IntercomServerStandIn
             return data;
         }
 
+        /// <summary>The NV records the server holds: those written or given by --cct and, where these lack them, those
+        /// every server holds: the record of its CPU card (type 0E, address 00: the CPU object, server 00 in byte 2)
+        /// and one of its block (type 80, address 00; empty).</summary>
+        private Dictionary<string, byte[]> HeldRecords()
+        {
+            var records = new Dictionary<string, byte[]>(NVRecords);
+            if (!records.ContainsKey("0E00"))
+            {
+                records["0E00"] = CpuObject();
+            }
+            if (!records.ContainsKey("8000"))
+            {
+                records["8000"] = new byte[6];
+            }
+            return records;
+        }
+
         private byte[] CommentRecord()
         {
             // length, header (10, server, 0, 0, 0), text, 00
@@ -187,7 +204,7 @@ namespace IntercomServerStandIn
             }
             string key = m.Groups["tt"].Value + m.Groups["aa"].Value;
             byte[] record;
-            if (!NVRecords.TryGetValue(key, out record))
+            if (!HeldRecords().TryGetValue(key, out record))
             {
                 record = key == "1000" ? CommentRecord() : new byte[0];
             }
@@ -297,7 +314,7 @@ namespace IntercomServerStandIn
                 {
                     yield return Answer(m, (answerType + 2).ToString("X2"), m.Groups["rn"].Value + (sequence++).ToString("X2") + NVRecordDirectory(ExtendedRecords));
                 }
-                yield return Answer(m, answerType.ToString("X2"), m.Groups["rn"].Value + sequence.ToString("X2") + NVRecordDirectory(NVRecords));
+                yield return Answer(m, answerType.ToString("X2"), m.Groups["rn"].Value + sequence.ToString("X2") + NVRecordDirectory(HeldRecords()));
                 yield break;
             }
             var entries = new StringBuilder();
