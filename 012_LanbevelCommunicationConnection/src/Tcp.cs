@@ -579,44 +579,35 @@ namespace Lanbevel.Communication.Connection
                 // An asynchronous connect with a bounded wait caps connect time at the given
                 // timeout.
                 IAsyncResult connectionResult = this.tcpClient.BeginConnect(this.remoteEndPoint.Address, this.remoteEndPoint.Port, null, null);
-                var waitHandle = connectionResult.AsyncWaitHandle;
 
-                try
+                if (connectionResult.AsyncWaitHandle.WaitOne(timeout, false))
                 {
-                    if (connectionResult.AsyncWaitHandle.WaitOne(timeout, false))
+                    try
                     {
-                        try
-                        {
-                            this.tcpClient.EndConnect(connectionResult);
-                            this.writer = new IoIPWriter(this.tcpClient.GetStream());
+                        this.tcpClient.EndConnect(connectionResult);
+                        this.writer = new IoIPWriter(this.tcpClient.GetStream());
 
-                            if (Logger.IsDebugEnabled)
-                            {
-                                Logger.DebugFormat("TCP client connected: {0} --> {1}",
-                                this.tcpClient.Client.LocalEndPoint.ToString(), this.remoteEndPoint.ToString());
-                            }
-
-                            return true;
-                        }
-                        catch (Exception ex)
+                        if (Logger.IsDebugEnabled)
                         {
-                            Logger.ErrorFormat("Exception during CreateChannel: {0}", ex.Message);
-                            return false;
+                            Logger.DebugFormat("TCP client connected: {0} --> {1}",
+                            this.tcpClient.Client.LocalEndPoint.ToString(), this.remoteEndPoint.ToString());
                         }
+
+                        return true;
                     }
-                    else
+                    catch (Exception ex)
                     {
-                        // On timeout the client is closed, which abandons the pending connect.
-                        this.CloseTcpClient();
-                        Logger.WarnFormat("connection timeout ({0} ms) reached.", timeout);
+                        Logger.ErrorFormat("Exception during CreateChannel: {0}", ex.Message);
                         return false;
                     }
                 }
-                finally
+                else
                 {
-                    Logger.Debug("Closing WaitHandle.");
-                    // The wait handle is closed on every path, success or failure.
-                    waitHandle.Close();
+                    // On timeout the client is closed, which abandons the pending connect. That connect
+                    // still sets its wait handle when it ends, so the handle is not closed here.
+                    this.CloseTcpClient();
+                    Logger.WarnFormat("connection timeout ({0} ms) reached.", timeout);
+                    return false;
                 }
             }
         }

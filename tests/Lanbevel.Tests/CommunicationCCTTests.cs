@@ -67,6 +67,38 @@ namespace Lanbevel.Tests
             Assert.False(cct.IsConnected);
         }
 
+        /// <summary>
+        /// CctHost runs with ICX_IP_1 at an address that does not answer (a neighbour behind a veth pair
+        /// that drops what it gets), each in a network namespace of its own (each runs the hub on the
+        /// same ports): the connect times out and the program goes on to its end. As processes: the
+        /// test host's legacy exception policy outlives an exception on a pool thread that ends a program.
+        /// </summary>
+        [Fact]
+        public void SilentConnectToAnAddressThatDoesNotAnswerFailsAndTheProgramGoesOn()
+        {
+            const string net = "ip link set lo up; ip link add v0 type veth peer name v1; ip link set v0 up; ip link set v1 up; "
+                + "ip addr add 10.77.0.1/24 dev v0; ip neigh add 10.77.0.9 lladdr 02:00:00:00:00:09 dev v0";
+            var runs = Enumerable.Range(0, 8).Select(i =>
+            {
+                string home = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ccthost-" + Guid.NewGuid().ToString("N"))).FullName;
+                var psi = new System.Diagnostics.ProcessStartInfo("unshare", $"-n bash -c \"{net}; exec mono CctHost.exe --server 10.77.0.9:18001 2>&1\"")
+                { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory };
+                psi.EnvironmentVariables["HOME"] = home;
+                var p = System.Diagnostics.Process.Start(psi);
+                return Tuple.Create(p, p.StandardOutput.ReadToEndAsync(), home);
+            }).ToList();
+            foreach (var run in runs)
+            {
+                bool ended = run.Item1.WaitForExit(60000);
+                if (!ended) run.Item1.Kill();
+                Assert.True(ended && run.Item2.Wait(10000));
+                Assert.True(run.Item2.Result.Contains("Connect ICX_IP_1: False\n") && run.Item2.Result.Contains("Disconnected: True\n"), run.Item2.Result);
+                Assert.Equal(1, run.Item1.ExitCode);
+                Assert.Contains("connection timeout (3500 ms) reached.", File.ReadAllText(Path.Combine(run.Item3, ".local/share/Lanbevel/CCT/5.1/log-file-Communication.txt")));
+                Directory.Delete(run.Item3, true);
+            }
+        }
+
         /// <summary>Configure: the connection dialog reaches the in-process hub's configuration service and opens ICX_IP_1.</summary>
         [Fact]
         public void Configure_OpensTheDialogWithTheDefaultConnectionInTheEditor()
