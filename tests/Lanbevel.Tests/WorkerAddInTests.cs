@@ -8,6 +8,7 @@ using DevExpress.XtraGrid.Views.Grid;
 using IntercomServerStandIn;
 using Lanbevel.Communication.CellSensing;
 using Lanbevel.Communication.CommunicationCCT;
+using Lanbevel.Communication.MessageLayer;
 using Lanbevel.Utils.Misc;
 using Xunit;
 
@@ -272,6 +273,7 @@ namespace Lanbevel.Tests
             File.Delete(Path.Combine(ApplicationEnvironment.ApplicationLocalAppDataPath, "GUICfgCellSensingISs.xml"));
             string[] columns = null, stations = null;
             Control[] overlapping = null;
+            device.Stations.Clear();
             device.Stations[0x0101] = new Station { Address = 0x11, Type = 0x38, Version = 0x46 };
             WaitForLink();
             Drive<XtraFormCellSensing>(cct.CellSensing.Execute, form =>
@@ -283,25 +285,97 @@ namespace Lanbevel.Tests
                                from b in controls
                                where a != b && a.Bounds.IntersectsWith(b.Bounds)
                                select a).ToArray();
-                // Get Data once the server list has come in
-                var ds = Field<DataSetCellSensing>(form, "dscellSensing");
-                bool clicked = false;
-                for (DateTime until = DateTime.Now.AddSeconds(20); ds.Stations.Rows.Count == 0 && DateTime.Now < until; System.Threading.Thread.Sleep(50))
-                {
-                    Application.DoEvents();
-                    if (!clicked && ds.IntercomServers.Rows.Count > 0)
-                    {
-                        clicked = true;
-                        Field<SimpleButton>(form, "btnGetData").PerformClick();
-                    }
-                }
-                stations = ds.Stations.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["CallNrText"]).ToArray();
+                stations = GetData(form).Stations.Select(r => (string)r["CallNrText"]).ToArray();
                 form.Close();
             });
 
             Assert.Equal(new[] { "StateText", "ISNr", "Name", "Version" }, columns);
             Assert.Empty(overlapping.Select(c => c.Name));
             Assert.Equal(new[] { "0101" }, stations);
+        }
+
+        /// <summary>Get Data once the server list has come in; the dialog's data once it lists the stations (20 s at most).</summary>
+        private static DataSetCellSensing GetData(XtraFormCellSensing form)
+        {
+            var ds = Field<DataSetCellSensing>(form, "dscellSensing");
+            bool clicked = false;
+            for (DateTime until = DateTime.Now.AddSeconds(20); ds.Stations.Rows.Count == 0 && DateTime.Now < until; System.Threading.Thread.Sleep(50))
+            {
+                Application.DoEvents();
+                if (!clicked && ds.IntercomServers.Rows.Count > 0)
+                {
+                    clicked = true;
+                    Field<SimpleButton>(form, "btnGetData").PerformClick();
+                }
+            }
+            return ds;
+        }
+
+        /// <summary>Once the dialog is idle, selects every station and clicks the button; back when the dialog is idle again (20 s at most each).</summary>
+        private static void ClickForStations(XtraFormCellSensing form, string button)
+        {
+            Action idle = () =>
+            {
+                for (DateTime until = DateTime.Now.AddSeconds(20); Field<object>(form, "dialogState").ToString() != "Normal" && DateTime.Now < until; System.Threading.Thread.Sleep(50))
+                {
+                    Application.DoEvents();
+                }
+            };
+            idle();
+            var view = Field<GridView>(form, "gridViewStations");
+            view.ClearSelection();
+            for (int i = 0; i < view.RowCount; i++)
+            {
+                view.SelectRow(i);
+            }
+            Field<SimpleButton>(form, button).PerformClick();
+            idle();
+        }
+
+        /// <summary>Query State brings each station's calibration state and EF version into the dialog's data (FF: no cell sensing).</summary>
+        [Fact]
+        public void CellSensingQueryStateReadsTheStationsStateAndEFVersion()
+        {
+            device.Stations.Clear();
+            device.Stations[0x0101] = new Station { Address = 0x11, Type = 0x38, Version = 0x46, CellSensingState = 0x01, VersionEF = 0x22 };
+            device.Stations[0x0102] = new Station { Address = 0x12, Type = 0x38, Version = 0x46 };
+            string[] read = null;
+            WaitForLink();
+            Drive<XtraFormCellSensing>(cct.CellSensing.Execute, form =>
+            {
+                var ds = GetData(form);
+                ClickForStations(form, "btnQueryState");
+                read = ds.Stations.Select(r => r["CallNrText"] + " " + ((byte)(CalibrationStates)r["CalibrationState"]).ToString("X2") + " " + r["VersionEF"]).ToArray();
+                form.Close();
+            });
+
+            Assert.Equal(new[] { "0101 01 V2.10", "0102 FF V0.00" }, read);
+        }
+
+        /// <summary>Send Mode writes the toggled calibration mode, which the station confirms; Query State reads it back over the row toggled back.</summary>
+        [Fact]
+        public void CellSensingSendModeChangesTheStationsModeAndQueryStateReadsItBack()
+        {
+            device.Stations.Clear();
+            Station station = device.Stations[0x0101] = new Station { Address = 0x11, Type = 0x38, Version = 0x46, CellSensingState = 0x01, VersionEF = 0x22 };
+            bool confirmed = false, readBack = false;
+            WaitForLink();
+            Drive<XtraFormCellSensing>(cct.CellSensing.Execute, form =>
+            {
+                var row = GetData(form).Stations.First();
+                ClickForStations(form, "btnQueryState");
+                ClickForStations(form, "btnToggleMode");
+                ClickForStations(form, "btnSendMode");
+                confirmed = row.Calibration;
+                ClickForStations(form, "btnToggleMode");
+                ClickForStations(form, "btnQueryState");
+                readBack = row.Calibration;
+                form.Close();
+            });
+
+            Assert.Equal(1, station.CellSensingMode);
+            Assert.True(confirmed);
+            Assert.True(readBack);
         }
 
         /// <summary>The error-info dialog of the workers lists the errors they collected.</summary>

@@ -56,13 +56,13 @@ namespace IntercomServerStandIn
         /// <summary>Cards by slot (1-15); slot 0 is the CPU card (the server: its type and version).</summary>
         public readonly SortedDictionary<byte, Card> Cards = new SortedDictionary<byte, Card>();
 
-        /// <summary>A server starts with a GE16E and a GED4Tel card and three stations (one an extended client).</summary>
+        /// <summary>A server starts with a GE16E and a GED4Tel card and three stations (one an extended client; the other two with cell sensing).</summary>
         private void AddDefaultDevices()
         {
             Cards[1] = new Card { Tag = 0x08, Version = 0x43, Generation = 0x02, Revision = 1, Features = 0x01 };
             Cards[2] = new Card { Tag = 0x72, Version = 0x25, SubVersion = 0x01, Generation = 0x02, Revision = 2, PreAudioBlocks = 4 };
-            Stations[0x0101] = new Station { Address = 0x11, Type = 0x38, Version = 0x46 };
-            Stations[0x0102] = new Station { Address = 0x12, Type = 0x23, Version = 0x22, SubVersion = 0x02, DriverClass = 0x05 };
+            Stations[0x0101] = new Station { Address = 0x11, Type = 0x38, Version = 0x46, CellSensingState = 0x01, VersionEF = 0x22 };
+            Stations[0x0102] = new Station { Address = 0x12, Type = 0x23, Version = 0x22, SubVersion = 0x02, DriverClass = 0x05, CellSensingMode = 0x01, CellSensingState = 0x02, VersionEF = 0x43 };
             Stations[0x0103] = new Station { Address = 0x13, Type = 0x72, Version = 0x41, ExtendedClient = true, ExtendedAddress = 0x21, DriverClass = 0x09 };
         }
 

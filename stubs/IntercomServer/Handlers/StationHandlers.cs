@@ -4,8 +4,11 @@
 // server (92) and the initialize request that gives the server another number (93). A station keeps
 // the data last sent with each command and answers a command with them; the measurement it starts with
 // one request is finished at the next, which answers its impedance and ground fault resistance.
+// Cell sensing (057/062, DeviceMsgs types 56-59): a station keeps its calibration mode, calibration
+// state (FF: no cell sensing) and EF version, answers a read with them and takes the mode of a write.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 
 namespace IntercomServerStandIn
@@ -22,6 +25,11 @@ namespace IntercomServerStandIn
 
         /// <summary>Data last sent with each command.</summary>
         public readonly Dictionary<byte, string> CommandData = new Dictionary<byte, string>();
+
+        /// <summary>Cell sensing: calibration mode (00 off, 01 on), calibration state (FF: no cell sensing), EF version.</summary>
+        public byte CellSensingMode { get; set; }
+        public byte CellSensingState { get; set; } = 0xFF;
+        public byte VersionEF { get; set; }
     }
 
     public partial class IntercomServerDevice
@@ -78,6 +86,30 @@ namespace IntercomServerStandIn
             }
             Console.WriteLine("station " + m.Groups["cn"].Value + " command " + m.Groups["cm"].Value + ": " + data);
             yield return Answer(m, "90", m.Groups["cn"].Value + m.Groups["cm"].Value + data);
+        }
+
+        /// <summary>
+        /// Cell sensing read (56, 58 with eight digits) and write (57, 59): call number, address, connected
+        /// server, ICX address, random number, the mode to write; answer: random number, the station's mode,
+        /// state and EF version. No station with that call number at that address: no answer.
+        /// </summary>
+        [IcxRequest("^(?<is>..)A8(?<src>..)(?<tt>5[68])(?<cn>.{4}|.{8})(?<aa>..)(?<cs>..)(?<av>..)(?<rn>..)$")]
+        [IcxRequest("^(?<is>..)A8(?<src>..)(?<tt>5[79])(?<cn>.{4}|.{8})(?<aa>..)(?<cs>..)(?<av>..)(?<rn>..)(?<ca>..)$")]
+        private IEnumerable<string> CellSensing(Match m)
+        {
+            Station station = Stations.Where(s => s.Key == Convert.ToUInt32(m.Groups["cn"].Value, 16) && s.Value.Address == Convert.ToByte(m.Groups["aa"].Value, 16))
+                .Select(s => s.Value).FirstOrDefault();
+            if (!ForMe(m) || station == null)
+            {
+                yield break;
+            }
+            if (m.Groups["ca"].Success)
+            {
+                station.CellSensingMode = Convert.ToByte(m.Groups["ca"].Value, 16);
+            }
+            Console.WriteLine("station " + m.Groups["cn"].Value + " cell sensing (ICX address " + m.Groups["av"].Value + ") " + (m.Groups["ca"].Success ? "mode set to " : "read: mode ")
+                + station.CellSensingMode.ToString("X2") + ", state " + station.CellSensingState.ToString("X2") + ", EF version " + station.VersionEF.ToString("X2"));
+            yield return Answer(m, m.Groups["tt"].Value, m.Groups["rn"].Value + ToHex(new[] { station.CellSensingMode, station.CellSensingState, station.VersionEF }));
         }
 
         /// <summary>Loudness (92): 01 on, 00 off; no answer.</summary>

@@ -1,8 +1,9 @@
 // Stand-in for the subscriber requests of the audio configuration (053/054), the station test (058) and
 // the DSP equalizer's station lookup (065) (interface definitions in 019 MessageDefinitions\
 // SubscriberMsgs.xml and ISMsgs.xml): the online data of a call number (types 60/80: client info, audio
-// info), the desk, driver and DSP records (NV records, read and written through the NV record handlers),
-// the DSP values the device uses, the station identity, system messages, conversations, the test tone,
+// info; for cell sensing (062) the address of the empty call number, the ICX interface), the desk,
+// driver and DSP records (NV records, read and written through the NV record handlers), the DSP values
+// the device uses, the station identity, system messages, conversations, the test tone,
 // the volumes and the equalizer settings (ComwinMsgs.xml: card equalizer 94/95 by call number, station
 // equalizer 96 by address). The device keeps a table of its subscribers (call number -> server and
 // address); every answer is computed from that table and the records.
@@ -59,6 +60,9 @@ namespace IntercomServerStandIn
         public const int SimplexClass = 0x06;
 
         private const int VolumesOffset = 7;
+
+        /// <summary>Address of the ICX interface the requests come through (online data mode 03 of the empty call number).</summary>
+        public byte IcxAddress { get; set; } = 0xF1;
 
         /// <summary>The subscriber table by call number.</summary>
         public readonly Dictionary<uint, Subscriber> Subscribers = new Dictionary<uint, Subscriber>();
@@ -137,11 +141,12 @@ namespace IntercomServerStandIn
 
         /// <summary>
         /// Online data of a call number (60, or 80 with a 4 byte call number): mode 01 client info, 02 audio
-        /// info; an unknown number gets its call number back without data. It is sent to 00 and runs before
+        /// info; an unknown number gets its call number back without data. Mode 03 of the empty call number
+        /// (FFFFFF) is answered with 00, this server and the ICX interface's address. It is sent to 00 and runs before
         /// the licence handlers, whose directory read (sent to a server) shares type 60; with the licence
         /// locked it leaves the request to the lock.
         /// </summary>
-        [IcxRequest("^(?<is>00)A8(?<src>..)(?<tt>60|80)(?<mm>0[12])(?<cn>.{6}|.{8})$", Order = -1)]
+        [IcxRequest("^(?<is>00)A8(?<src>..)(?<tt>60|80)(?<mm>0[123])(?<cn>.{6}|.{8})$", Order = -1)]
         private IEnumerable<string> ReadOnlineData(Match m)
         {
             if (IcxLicenseLocked)
@@ -151,6 +156,10 @@ namespace IntercomServerStandIn
             if (!ForMe(m))
             {
                 return null;
+            }
+            if (m.Groups["mm"].Value == "03")
+            {
+                return m.Groups["cn"].Value == "FFFFFF" ? new[] { Answer(m, m.Groups["tt"].Value, "0300" + Number.ToString("X2") + IcxAddress.ToString("X2")) } : null;
             }
             Subscriber station = Station(m.Groups["cn"].Value);
             string callNr = m.Groups["tt"].Value == "80" ? m.Groups["cn"].Value.PadLeft(8, '0') : m.Groups["cn"].Value;
