@@ -385,13 +385,18 @@ namespace Lanbevel.Tests
             var errors = new ErrorInfo();
             errors.Add(new Lanbevel.Common.DataTypes.ISNr(3), "wrong password");
             string[] columns = null;
+            string occurs = null, shown = null;
             Drive<XtraFormErrorInfo>(errors.Show, form =>
             {
-                columns = Field<GridView>(form, "gridViewErrorInfo").VisibleColumns.Select(c => c.FieldName).ToArray();
+                var view = Field<GridView>(form, "gridViewErrorInfo");
+                columns = view.VisibleColumns.Select(c => c.FieldName).ToArray();
+                occurs = ((DateTime)view.GetRowCellValue(0, "Occurs")).ToString("T");
+                shown = view.GetRowCellDisplayText(0, "Occurs");
                 form.Close();
             });
 
             Assert.Equal(new[] { "Occurs", "ISNr", "ErrorText" }, columns);
+            Assert.Equal(occurs, shown);
         }
     }
 }
