@@ -210,8 +210,9 @@ namespace Lanbevel.Tests
             {
                 if (button != null)
                 {
-                    // the menu of the drop-down button
-                    Field<DropDownButton>(form, "dropDownBtnDownloadSelect").PerformClick();
+                    // the menu of the drop-down button, by its arrow
+                    var arrow = Field<DropDownButton>(form, "dropDownBtnDownloadSelect");
+                    WorkerAddInTests.MouseClick(arrow, arrow.Width - 6);
                     Field<ContextMenuStrip>(Field<DevExpress.XtraBars.PopupMenu>(form, "popupMenuDownloadSelect"), "menu").Items.Cast<ToolStripItem>()
                         .Single(item => item.Text == Field<DevExpress.XtraBars.BarButtonItem>(form, button).Caption).PerformClick();
                 }

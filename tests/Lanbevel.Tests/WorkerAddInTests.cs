@@ -102,6 +102,14 @@ namespace Lanbevel.Tests
             Assert.True(DateTime.Now <= end, "the call did not finish in time");
         }
 
+        /// <summary>The left mouse button pressed and let go at x (mid-height), as the window system hands them to the control.</summary>
+        internal static void MouseClick(Control control, int x)
+        {
+            foreach (int msg in new[] { 0x201, 0x202 }) // WM_LBUTTONDOWN, WM_LBUTTONUP
+                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(control, new object[] { System.Windows.Forms.Message.Create(control.Handle, msg, (IntPtr)(0x202 - msg), (IntPtr)(control.Height / 2 << 16 | x)) });
+        }
+
         private static T Field<T>(object form, string name) =>
             (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 
@@ -376,6 +384,51 @@ namespace Lanbevel.Tests
             Assert.Equal(1, station.CellSensingMode);
             Assert.True(confirmed);
             Assert.True(readBack);
+        }
+
+        /// <summary>
+        /// A mouse click on the export button's text exports the stations in the current format and opens
+        /// no menu; one on its arrow opens the format menu and exports nothing.
+        /// </summary>
+        [Fact]
+        public void CellSensingExportButtonExportsByItsTextAndOpensItsMenuByItsArrow()
+        {
+            device.Stations.Clear();
+            device.Stations[0x0101] = new Station { Address = 0x11, Type = 0x38, Version = 0x46 };
+            string file = Path.Combine(Path.GetTempPath(), "stations.xml");
+            File.Delete(file);
+            int menus = 0, menusByText = -1;
+            bool exportedByText = false, exportedByArrow = true;
+            WaitForLink();
+            Drive<XtraFormCellSensing>(cct.CellSensing.Execute, form =>
+            {
+                GetData(form);
+                var button = Field<DropDownButton>(form, "dropDownButtonExport");
+                var menu = Field<DevExpress.XtraBars.PopupMenu>(form, "popupMenuExport");
+                menu.BeforePopup += (s, e) => menus++;
+                using (var save = new Timer { Interval = 300 })
+                {
+                    save.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(d => d != form && d.Modal && d.Visible).ToList().ForEach(d =>
+                    {
+                        ComLogFixture.Descendants(d).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+                        ComLogFixture.Descendants(d).OfType<Button>().First(c => c.Text == "Save").PerformClick();
+                    });
+                    save.Start();
+                    MouseClick(button, 10);
+                    exportedByText = File.Exists(file);
+                    menusByText = menus;
+                    File.Delete(file);
+                    MouseClick(button, button.Width - 6);
+                    exportedByArrow = File.Exists(file);
+                }
+                menu.HidePopup();
+                form.Close();
+            });
+
+            Assert.True(exportedByText);
+            Assert.Equal(0, menusByText);
+            Assert.Equal(1, menus);
+            Assert.False(exportedByArrow);
         }
 
         /// <summary>The error-info dialog of the workers lists the errors they collected.</summary>

@@ -119,14 +119,24 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    /// <summary>A button that opens its DropDownControl (a popup menu or context menu) below itself.</summary>
+    /// <summary>
+    /// A split button: a mouse click on its arrow part (at the right) opens its DropDownControl (a popup
+    /// menu or context menu) below itself; any other click raises Click.
+    /// </summary>
     public class DropDownButton : SimpleButton
     {
+        bool onArrow;
         public object DropDownControl { get; set; }
+        protected override void OnMouseUp(MouseEventArgs mevent)
+        {
+            onArrow = mevent.X >= Width - 16;
+            base.OnMouseUp(mevent);
+            onArrow = false;
+        }
         protected override void OnClick(EventArgs e)
         {
-            base.OnClick(e);
-            ShowDropDown();
+            if (onArrow) ShowDropDown();
+            else base.OnClick(e);
         }
         void ShowDropDown()
         {
