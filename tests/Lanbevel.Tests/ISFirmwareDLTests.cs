@@ -197,7 +197,8 @@ namespace Lanbevel.Tests
 
         /// <summary>
         /// A card file of 3.3 is applied to the GE16E cards of 3.2, 3.3 and 3.4 by the version
-        /// selection: higher versions only, same or higher, all; going back deselects the others.
+        /// selection: higher versions only, same or higher (a plain click on the button selects again
+        /// by it), all; going back deselects the others.
         /// </summary>
         [Fact]
         public void VersionSelectionPicksTheCardsByTheirVersion()
@@ -224,10 +225,11 @@ namespace Lanbevel.Tests
                 form => Choose(form, "card.geh"),
                 select(null),
                 select("barButtonItemSelectSameOrHigher"),
+                form => Click(form, "dropDownBtnDownloadSelect") && select(null)(form),
                 select("barButtonItemSelectAll"),
                 select("barButtonItemSelectHigher"));
 
-            Assert.Equal(new[] { "3.2", "3.2 3.3", "3.2 3.3 3.4", "3.2" }, picked);
+            Assert.Equal(new[] { "3.2", "3.2 3.3", "3.2 3.3", "3.2 3.3 3.4", "3.2" }, picked);
         }
     }
 }
