@@ -161,7 +161,7 @@ namespace Lanbevel.Communication.CellSensing
 			{
 				string callNr = station.CallNr.MoreThan4Digits ? station.CallNr.ToString8Digits() : station.CallNr.ToString();
 				this.Rows.Add(station.ISNr.Number, string.Empty, (byte)CommunicationCCT.State.Reached, translation.StateText(CommunicationCCT.State.Reached),
-					callNr, station.ExStationType.ToString(), false, string.Empty, string.Empty, string.Empty,
+					callNr, station.ExStationType?.Name, false, string.Empty, string.Empty, string.Empty,
 					station.Address, station.CallNr, CalibrationStates.Invalid, new VersionInfo());
 			}
 

@@ -273,7 +273,7 @@ namespace Lanbevel.Tests
             }
         }
 
-        /// <summary>The cell sensing dialog shows the columns of its server list, no control of its button groups covers another, and Get Data lists the server's stations.</summary>
+        /// <summary>The cell sensing dialog shows the columns of its server list, no control of its button groups covers another, and Get Data lists the server's stations with their type names.</summary>
         [Fact]
         public void CellSensingShowsItsServerColumnsAndEveryButtonOfItsGroups_AndGetDataListsTheStations()
         {
@@ -293,13 +293,13 @@ namespace Lanbevel.Tests
                                from b in controls
                                where a != b && a.Bounds.IntersectsWith(b.Bounds)
                                select a).ToArray();
-                stations = GetData(form).Stations.Select(r => (string)r["CallNrText"]).ToArray();
+                stations = GetData(form).Stations.Select(r => r["CallNrText"] + " " + r["TypeText"]).ToArray();
                 form.Close();
             });
 
             Assert.Equal(new[] { "StateText", "ISNr", "Name", "Version" }, columns);
             Assert.Empty(overlapping.Select(c => c.Name));
-            Assert.Equal(new[] { "0101" }, stations);
+            Assert.Equal(new[] { "0101 ET808" }, stations);
         }
 
         /// <summary>Get Data once the server list has come in; the dialog's data once it lists the stations (20 s at most).</summary>
