@@ -119,9 +119,9 @@ namespace Lanbevel.Tests
 
         // input as the window system hands it to a control: a left click, a key message, a key event
         static readonly MethodInfo WndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
-        public static void ClickOn(Control c)
+        public static void ClickOn(Control c, int x = 5)
         {
-            foreach (int msg in new[] { 0x201, 0x202 }) WndProc.Invoke(c, new object[] { Message.Create(c.Handle, msg, (IntPtr)(msg == 0x201 ? 1 : 0), (IntPtr)((5 << 16) | 5)) });
+            foreach (int msg in new[] { 0x201, 0x202 }) WndProc.Invoke(c, new object[] { Message.Create(c.Handle, msg, (IntPtr)(msg == 0x201 ? 1 : 0), (IntPtr)((5 << 16) | x)) });
         }
         public static void Press(Control c, Keys key)
         {

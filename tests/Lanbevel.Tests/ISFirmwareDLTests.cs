@@ -213,7 +213,7 @@ namespace Lanbevel.Tests
                 {
                     // the menu of the drop-down button, by its arrow
                     var arrow = Field<DropDownButton>(form, "dropDownBtnDownloadSelect");
-                    WorkerAddInTests.MouseClick(arrow, arrow.Width - 6);
+                    ConfigForm.ClickOn(arrow, arrow.Width - 6);
                     Field<ContextMenuStrip>(Field<DevExpress.XtraBars.PopupMenu>(form, "popupMenuDownloadSelect"), "menu").Items.Cast<ToolStripItem>()
                         .Single(item => item.Text == Field<DevExpress.XtraBars.BarButtonItem>(form, button).Caption).PerformClick();
                 }

@@ -102,14 +102,6 @@ namespace Lanbevel.Tests
             Assert.True(DateTime.Now <= end, "the call did not finish in time");
         }
 
-        /// <summary>The left mouse button pressed and let go at x (mid-height), as the window system hands them to the control.</summary>
-        internal static void MouseClick(Control control, int x)
-        {
-            foreach (int msg in new[] { 0x201, 0x202 }) // WM_LBUTTONDOWN, WM_LBUTTONUP
-                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(control, new object[] { System.Windows.Forms.Message.Create(control.Handle, msg, (IntPtr)(0x202 - msg), (IntPtr)(control.Height / 2 << 16 | x)) });
-        }
-
         private static T Field<T>(object form, string name) =>
             (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 
@@ -414,11 +406,11 @@ namespace Lanbevel.Tests
                         ComLogFixture.Descendants(d).OfType<Button>().First(c => c.Text == "Save").PerformClick();
                     });
                     save.Start();
-                    MouseClick(button, 10);
+                    ConfigForm.ClickOn(button, 10);
                     exportedByText = File.Exists(file);
                     menusByText = menus;
                     File.Delete(file);
-                    MouseClick(button, button.Width - 6);
+                    ConfigForm.ClickOn(button, button.Width - 6);
                     exportedByArrow = File.Exists(file);
                 }
                 menu.HidePopup();
