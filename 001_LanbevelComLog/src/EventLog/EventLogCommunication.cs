@@ -214,7 +214,7 @@ namespace Lanbevel.ComLog.EventLog
 						string serverName = DefaultServerName;
 						// The default name is kept unless the reply holds a name: hex text that
 						// starts at character 24 (byte 12) and ends at the next "00".
-						if (response.Length > 12)
+						if (response.Length > 24)
 						{
 							int len = response.IndexOf("00", 24, StringComparison.Ordinal);
 							// At least two hex digits are needed; e.g. a terminator found at 28
