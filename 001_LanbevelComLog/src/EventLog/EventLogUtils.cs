@@ -372,9 +372,9 @@ namespace Lanbevel.ComLog.EventLog
             try
             {
                 var delta = (DateTime.Now - DateTime.UtcNow);
-                // A zone west of UTC gives a negative delta. Cast to uint, it wraps to a very
-                // large value.
-                return (uint) delta.TotalSeconds;
+                // A zone west of UTC gives a negative delta. It is returned as its two's
+                // complement, so callers cast the result back to int.
+                return unchecked((uint) (int) delta.TotalSeconds);
             }
             catch (Exception exception)
             {
@@ -511,7 +511,7 @@ namespace Lanbevel.ComLog.EventLog
                 else
                 {
                     // Calc from UTC time of local machine  
-                    calculatedDateTime = utcTimeFromEventLogMemory.AddSeconds(GetDeltaTimeFromUtcToLocalInSeconds());
+                    calculatedDateTime = utcTimeFromEventLogMemory.AddSeconds(unchecked((int)GetDeltaTimeFromUtcToLocalInSeconds()));
                 }
 
                 return calculatedDateTime;
@@ -558,7 +558,7 @@ namespace Lanbevel.ComLog.EventLog
                 else
                 {
                     // Calc from UTC time of local machine  
-                    var localTimeDT = new TimeSpan(0, 0, (int)GetDeltaTimeFromUtcToLocalInSeconds());
+                    var localTimeDT = new TimeSpan(0, 0, unchecked((int)GetDeltaTimeFromUtcToLocalInSeconds()));
                     calculatedDateTime = utcTimeFromEventLogMemory.Subtract(localTimeDT);
                 }
 
