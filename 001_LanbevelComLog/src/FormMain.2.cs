@@ -320,8 +320,8 @@ namespace Lanbevel.ComLog
                 // Retrieve the parameters passed into the ThreadProc method:
                 LogMessage m = (parameters as object[])[0] as LogMessage;
 
-                Control ctrlFocused = this.ActiveControl;
-                Logger.Debug("ActiveControl1=" + this.ActiveControl.Name);
+                Control ctrlFocused = (Control)this.Invoke(new Func<Control>(() => this.ActiveControl));
+                Logger.Debug("ActiveControl1=" + ctrlFocused.Name);
 
                 Lanbevel.IcxMessageStorage.MessageDefinition msg = null;
 
@@ -378,13 +378,24 @@ namespace Lanbevel.ComLog
                     }
                 }
 
-                ShowPacketInfo(); //status line
+                this.BeginInvoke(new MethodInvoker(
+                () =>
+                {
+                    try
+                    {
+                        ShowPacketInfo(); //status line
 
-                // Restores focus if building the details moved it away from the previous control.
-                if (this.ActiveControl != ctrlFocused)
-                    this.ActiveControl = ctrlFocused;
+                        // Restores focus if building the details moved it away from the previous control.
+                        if (this.ActiveControl != ctrlFocused)
+                            this.ActiveControl = ctrlFocused;
 
-                Logger.Debug("ActiveControl2=" + this.ActiveControl.Name);
+                        Logger.Debug("ActiveControl2=" + this.ActiveControl.Name);
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Error("Exception 3 in method \"ShowDetailAndHelpThread\": " + ex);
+                    }
+                }));
 
             }
             catch (Exception e)
