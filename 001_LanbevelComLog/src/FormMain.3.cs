@@ -57,7 +57,7 @@ namespace Lanbevel.ComLog
                     prg = GetDefaultProgramForFileExt(".txt");
                 }
                 if (prg != null)
-                    Process.Start(prg, scriptPath);
+                    Process.Start(prg, "\"" + scriptPath + "\"");
                 else
                     Process.Start(scriptPath);
             }
@@ -180,11 +180,11 @@ namespace Lanbevel.ComLog
                     excelWorkbook = excel.Workbooks.Open(file1, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
 
                     object saveFileFormat = XlFileFormat.xlExcel9795;
-                    // A name ending in ".xlsx" is saved as xlXMLSpreadsheet. Every other name is
+                    // A name ending in ".xlsx" is saved as xlOpenXMLWorkbook. Every other name is
                     // saved as xlExcel9795.
                     if (file.EndsWith(".xlsx"))
                     {
-                        saveFileFormat = XlFileFormat.xlXMLSpreadsheet;
+                        saveFileFormat = XlFileFormat.xlOpenXMLWorkbook;
                     }
 
                     excelWorkbook.SaveAs(file, saveFileFormat, Missing.Value, Missing.Value, false, false, XlSaveAsAccessMode.xlNoChange, XlSaveConflictResolution.xlLocalSessionChanges, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
@@ -205,6 +205,8 @@ namespace Lanbevel.ComLog
 
                     if (excel != null)
                     {
+                        excel.Quit();
+                        Marshal.ReleaseComObject(excel);
                         excel = null;
                     }
                     Thread.CurrentThread.CurrentCulture = prevCul;

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Interop.Excel
 {
-    public enum XlFileFormat { xlExcel9795 = 43, xlXMLSpreadsheet = 46 }
+    public enum XlFileFormat { xlExcel9795 = 43, xlXMLSpreadsheet = 46, xlOpenXMLWorkbook = 51 }
 
     public enum XlSaveAsAccessMode { xlNoChange = 1 }
 
@@ -26,6 +26,8 @@ namespace Microsoft.Office.Interop.Excel
     public interface Application
     {
         Workbooks Workbooks { get; }
+
+        void Quit();
     }
 
     public class ApplicationClass : Application
@@ -36,5 +38,9 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         public Workbooks Workbooks { get { return null; } }
+
+        public void Quit()
+        {
+        }
     }
 }
