@@ -250,15 +250,15 @@ namespace Lanbevel.ComLog
 
             if (xtraTabbedMdiManager != null)
             {
-                // Walks pages from last to first; any modified child aborts the close while
-                // e.Cancel is still false, which leaves the rest of the shutdown, including saving
-                // settings and layout, skipped.
+                // Walks pages from last to first; any modified child cancels the close, which
+                // leaves the rest of the shutdown, including saving settings and layout, skipped.
                 for (int i = xtraTabbedMdiManager.Pages.Count - 1; i >= 0; i--)
                 {
                     XtraMdiChild xtraMdiChild = xtraTabbedMdiManager.Pages[i].MdiChild as XtraMdiChild;
 
                     if (xtraMdiChild != null && xtraMdiChild.IsModified)
                     {
+                        e.Cancel = true;
                         return;
 
                     }
@@ -419,6 +419,9 @@ namespace Lanbevel.ComLog
                 }
                 switch (formProperties.editInterfaceControl.SelectedInterface)
                 {
+                    case "none":
+                        Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.None;
+                        break;
                     case "serial":
                         Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Serial;
                         if (frmEventLog != null)
@@ -826,7 +829,7 @@ namespace Lanbevel.ComLog
                 if (!ResumeDataIO())
                 {
                     _disableBarCheckItemSuspendDataIO_CheckedChanged = true;
-                    ((BarCheckItem)e.Item).Checked = false;
+                    ((BarCheckItem)e.Item).Checked = true;
                 }
                 
             }
@@ -835,7 +838,7 @@ namespace Lanbevel.ComLog
                 if (!SuspendDataIO())
                 {
                     _disableBarCheckItemSuspendDataIO_CheckedChanged = true;
-                    ((BarCheckItem)e.Item).Checked = true;
+                    ((BarCheckItem)e.Item).Checked = false;
                 }
                 
             }
