@@ -137,6 +137,7 @@ namespace Lanbevel.ComLog
                 {
                     WriteInfo("Reading Error and Event Log cancelled.");
                     ActiveDataForm.ProgressCancelled = false;
+                    errorLogHandler.ReadingEventLog = false;
                     return;
                 }
                 command = (byte)random.Next(0x100);
@@ -669,9 +670,11 @@ namespace Lanbevel.ComLog
                 if(!this.eventLogHandler.CommandReceived.WaitOne(2000))
                 {
                     this.DisplayInfo("No answer from Intercom Server!", true, false);
+                    this.eventLogHandler.ReadingEventLog = false;
                     this.UpdateProgressbarInEventLogForm(100);
                     return;
                 }
+                this.eventLogHandler.ReadingEventLog = false;
                 this.FireOnResponseEventLogStatus();
             }
             catch(Exception ex)
@@ -990,8 +993,8 @@ namespace Lanbevel.ComLog
                 #endregion
 
                 #region "until"
-                // When no Until is given, untilID stays 0.
-                untilID = 0;
+                // When no Until is given, untilID stays at the maximum ID (0xFFFFF).
+                untilID = 1048575u;
                 if(this.eventLogHandler.Until != null)
                 {
                     if(this.eventLogHandler.Until.Value > new DateTime(2000, 1, 1, 0, 0, 0))
@@ -1020,7 +1023,7 @@ namespace Lanbevel.ComLog
 
                 // The count is inclusive of both ends. For example, fromID 10 and untilID 14 give
                 // 5 elements.
-                numElements = Convert.ToUInt32(untilID - fromID + 1);
+                numElements = untilID >= fromID ? Convert.ToUInt32(untilID - fromID + 1) : 0;
                 if(numElements <= 0 && !this.eventLogHandler.IsLegacySystem)
                 {
                     this.DisplayInfo("No log message found!", false, true);
