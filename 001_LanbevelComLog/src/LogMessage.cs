@@ -180,6 +180,9 @@ namespace Lanbevel.ComLog
         /// </summary>
         public static int GetTypePos(LogMessage msg)
         {
+            if (msg.Data == null)
+                return -1;
+
             var task = GetTask(msg);
 
             if (task != null &&
