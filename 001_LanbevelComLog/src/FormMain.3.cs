@@ -406,7 +406,11 @@ namespace Lanbevel.ComLog
                     return;
                 }
 
-                _ActiveDataForm.SaveData(fileName);
+                if (!_ActiveDataForm.SaveData(fileName))
+                {
+                    XtraMessageBox.Show("The log could not be saved.", "Error saving log", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
 
                 string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(fileName);
                 xtraTabbedMdiManager.SelectedPage.Text = fileNameWithoutExtension;

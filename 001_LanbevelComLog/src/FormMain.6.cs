@@ -462,7 +462,10 @@ namespace Lanbevel.ComLog {
                             }
                             string fileName = Misc.GetSaveFileName("ComLOG log files (*.comlog)|*.comlog", defaultText);
                             if(!String.IsNullOrEmpty(fileName)) {
-                                activeDataForm.SaveData(fileName);
+                                if(!activeDataForm.SaveData(fileName)) {
+                                    XtraMessageBox.Show("The log could not be saved.", "Error saving log", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                    continue;
+                                }
                                 string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(fileName);
                                 page.Text = fileNameWithoutExtension;
                                 activeDataForm.Text = fileNameWithoutExtension;

@@ -567,7 +567,7 @@ namespace Lanbevel.ComLog
             }
         }
 
-        public void SaveData(string fileName)
+        public bool SaveData(string fileName)
         {
             try
             {
@@ -576,10 +576,12 @@ namespace Lanbevel.ComLog
                     XmlSerializer ser = new XmlSerializer(typeof(BindingList<LogMessage>));
                     ser.Serialize(strm, dataLogForFileData);
                 }
+                return true;
             }
             catch (Exception ex)
             {
                 Logger.Error("Exception in method \"SaveData\": " + ex);
+                return false;
             }
         }
 
@@ -613,6 +615,7 @@ namespace Lanbevel.ComLog
                     // refresh runs once after the incoming stream goes quiet.
                     this.timerIsIdle = new System.Timers.Timer(250);
                     this.timerIsIdle.AutoReset = false;
+                    this.timerIsIdle.SynchronizingObject = this;
                     this.timerIsIdle.Elapsed += this._timerIsIdle_Elapsed;
                 }
                 this.timerIsIdle.Stop();
@@ -1154,10 +1157,21 @@ namespace Lanbevel.ComLog
                     }
                     else if (!DevExpress.XtraPrinting.Native.Helper.IsEmpty(SaveFileName))
                     {
-                        SaveData(SaveFileName);
-                        string TabCaption = Path.GetFileNameWithoutExtension(SaveFileName);
-                        this.Text = TabCaption;
-                        this.IsModified = false;
+                        if (!SaveData(SaveFileName))
+                        {
+                            XtraMessageBox.Show("The log could not be saved.", "Error saving log", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            if (parentForm != null)
+                            {
+                                parentForm.CloseMainForm = false;
+                            }
+                            e.Cancel = true;
+                        }
+                        else
+                        {
+                            string TabCaption = Path.GetFileNameWithoutExtension(SaveFileName);
+                            this.Text = TabCaption;
+                            this.IsModified = false;
+                        }
                     }
                 }
                 else if (result == DialogResult.No)
