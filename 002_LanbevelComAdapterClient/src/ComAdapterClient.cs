@@ -352,6 +352,8 @@ namespace Lanbevel.ComAdapter.Client
                 if (!string.IsNullOrEmpty(currentConnection) &&
                     (!currentConnection.Equals(connection) || exclusive != this.exclusiveConnection))
                 {
+                    ComAdapterClientSettings.ConnectionSettings.ISConnectionName = connection;
+                    ComAdapterClientSettings.ConnectionSettings.Exclusive = exclusive;
                     this.ReleaseAndReconnect();
                     connectionChanged = true;
                 }
@@ -406,9 +408,8 @@ namespace Lanbevel.ComAdapter.Client
             if (this.IsComAdapterAvailable)
             {
                 // Matches case-insensitively. SingleOrDefault throws if two available names differ
-                // only in case, and the call fails if the list is null because the remote call
-                // failed.
-                var connection = proxy.GetAvailableConnections().SingleOrDefault(x => x.Equals(ComAdapterClientSettings.ConnectionSettings.ISConnectionName, StringComparison.CurrentCultureIgnoreCase));
+                // only in case. A null list from a failed remote call is treated as empty.
+                var connection = (proxy.GetAvailableConnections() ?? new List<string>()).SingleOrDefault(x => x.Equals(ComAdapterClientSettings.ConnectionSettings.ISConnectionName, StringComparison.CurrentCultureIgnoreCase));
 
                 // get connections available now
                 if (connection != null)
