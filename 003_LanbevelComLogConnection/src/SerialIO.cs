@@ -813,7 +813,7 @@ namespace Lanbevel.ComLog.Connection
 								// skip msg if...
 								if ((this.suspendDataIo == false) ||
 											// ...handle CUSTOM IS msgs below thier own...
-										((((msg.Substring(2, 2) == "CC") && (msg.Substring(6, 2) == "CC")) ||
+										((msg.Length >= 8) && (((msg.Substring(2, 2) == "CC") && (msg.Substring(6, 2) == "CC")) ||
 										  ((msg.Substring(2, 2) == "CC") && (msg.Substring(6, 2) == "40"))))
 										)
 								{
