@@ -173,8 +173,11 @@ namespace Lanbevel.ComLog.Connection
                     {
                         Connected = false;
                         Console.WriteLine("--- disconnected ---");
-                        receiveThread.Abort();
-                        Thread.Sleep(100);
+                        if (receiveThread != Thread.CurrentThread)
+                        {
+                            receiveThread.Abort();
+                            Thread.Sleep(100);
+                        }
                     }
                 }
             }
@@ -315,6 +318,7 @@ namespace Lanbevel.ComLog.Connection
                 catch
                 {
                     packet = null;
+                    throw;
                 }
             }
             catch (Exception ex)
@@ -574,6 +578,14 @@ namespace Lanbevel.ComLog.Connection
                                 ipDataInBuffer.RemoveRange(iStartTag, iEndTag - iStartTag + 1);
                             }
                         }
+                        else
+                        {
+                            ipDataInBuffer.RemoveRange(0, ipDataInBuffer.FindIndex(0, FindPredicateEndTag) + 1);
+                        }
+                    }
+                    else
+                    {
+                        ipDataInBuffer.RemoveRange(0, ipDataInBuffer.FindIndex(0, FindPredicateEndTag) + 1);
                     }
 
                     ShowBuffer(ipDataInBuffer.ToArray(), "IPBuff Pst: ");
@@ -581,6 +593,7 @@ namespace Lanbevel.ComLog.Connection
                 catch (Exception ex)
                 {
                     Logger.Error("Exception in method \"ParseIpDataInBuffer\": " + ex);
+                    ipDataInBuffer.RemoveRange(0, ipDataInBuffer.FindIndex(0, FindPredicateEndTag) + 1);
                 }
             }
         }
