@@ -124,9 +124,8 @@ namespace Lanbevel.ComLog.Scripting {
             // splits the line, so a whole-line comment becomes one entry that IsComment skips.
             if (commentStart > 0) {
               comment = line.Substring(commentStart).TrimStart();
-              // Drops the character just before "//" as well, so "SEND(x) //c" keeps "SEND(x)" and
-              // loses the space.
-              line = line.Substring(0, commentStart - 1);
+              // Keeps everything before "//", so "SEND(x)//c" keeps "SEND(x)".
+              line = line.Substring(0, commentStart);
             }
             // Each ';'-separated part becomes its own entry with the same Row, and an empty part
             // still yields an entry with an empty Command.
@@ -204,9 +203,9 @@ namespace Lanbevel.ComLog.Scripting {
     public void StartScript() {
       if (executeScriptThread != null && executeScriptThread.IsAlive) {
         if (CurrentStatus == Status.Paused) {
-          // Resuming only flips the status, but execution still falls through and starts a second
-          // thread on the same state.
+          // Resuming only flips the status; the paused thread continues on its own.
           CurrentStatus = Status.Started;
+          return;
         }
         else {
           // A running, unpaused thread is aborted and a fresh one is started below, which resumes
