@@ -25,8 +25,8 @@ namespace Lanbevel.ComLog.Scripting {
     public override string ToString() {
       var items = new StringBuilder();
       items.Append(Command + " (");
-      // Params is null for comment entries, so this is only safe for command entries.
-      for (int i = 0; i < Params.Length; ++i) {
+      // Params is null for comment entries, so no parameters are listed for them.
+      for (int i = 0; Params != null && i < Params.Length; ++i) {
         items.Append(Params[i]);
         if (i < Params.Length - 1) {
           items.Append(", ");
