@@ -619,7 +619,7 @@ namespace Lanbevel.Common.Cct
                             // "12".
                             var callNumberString = this.Subscriber.CallNumber8 == 0
                                                        ? this.Subscriber.CallNumber.ToString("X4")
-                                                       : this.Subscriber.CallNumber.ToString("X8");
+                                                       : this.Subscriber.CallNumber8.ToString("X8");
                             var subscriberTag = Enum.IsDefined(typeof(TagType), this.Subscriber.SubscriberTag)
                                                     ? new MultiLangEnumeration<TagType>(this.Subscriber.SubscriberTag).ToString()
                                                     : this.Subscriber.SubscriberTag.ToString();
