@@ -324,9 +324,12 @@ namespace Lanbevel.Communication
                 {
                     // With DiscardIfDuplication set, an equal message already waiting is not
                     // queued twice; equality is whatever Message defines.
-                    if (!message.DiscardIfDuplication || !this.delayedOutputQueue.Contains(message))
+                    lock (this.delayedOutputQueue)
                     {
-                        this.delayedOutputQueue.Enqueue(message);
+                        if (!message.DiscardIfDuplication || !this.delayedOutputQueue.Contains(message))
+                        {
+                            this.delayedOutputQueue.Enqueue(message);
+                        }
                     }
                 }
                 else
@@ -590,7 +593,11 @@ namespace Lanbevel.Communication
                     }
                     else if (!priorityQueueHasContent && this.delayedOutputQueue.Count > 0)
                     {
-                        Message m = this.delayedOutputQueue.Dequeue();
+                        Message m;
+                        lock (this.delayedOutputQueue)
+                        {
+                            m = this.delayedOutputQueue.Dequeue();
+                        }
 
                         if (m != null)
                         {
