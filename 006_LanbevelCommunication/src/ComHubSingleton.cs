@@ -585,7 +585,15 @@ namespace Lanbevel.Communication
             {
                 // Close waits at most the 50 ms timeout; Abort then tears down whatever did not
                 // close in time. A faulted host is skipped entirely.
-                this.communicationHost.Close(this.defaultWcfOperationsTimeout);
+                try
+                {
+                    this.communicationHost.Close(this.defaultWcfOperationsTimeout);
+                }
+                catch (TimeoutException ex)
+                {
+                    Logger.Debug("communication service host did not close in time.", ex);
+                }
+
                 this.communicationHost.Abort();
             }
 
@@ -593,7 +601,15 @@ namespace Lanbevel.Communication
             if (this.configurationHost != null
                 && this.configurationHost.State != CommunicationState.Faulted)
             {
-                this.configurationHost.Close(this.defaultWcfOperationsTimeout);
+                try
+                {
+                    this.configurationHost.Close(this.defaultWcfOperationsTimeout);
+                }
+                catch (TimeoutException ex)
+                {
+                    Logger.Debug("configuration service host did not close in time.", ex);
+                }
+
                 this.configurationHost.Abort();
             }
 
