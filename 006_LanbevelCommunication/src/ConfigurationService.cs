@@ -36,7 +36,15 @@ namespace Lanbevel.Communication
             {
                 ComHubSingleton.Instance.ConnectionStateChanged -= this.OnConnectionStateChanged;
                 ComHubSingleton.Instance.ConnectionUsingChanged -= this.OnConnectionUsingChanged;
+                ISQuerySingleton.Instance.QueryState -= this.OnQueryState;
                 Logger.Warn("Configuration service channel faulted.");
+            };
+
+            this.channel.Closed += delegate
+            {
+                ComHubSingleton.Instance.ConnectionStateChanged -= this.OnConnectionStateChanged;
+                ComHubSingleton.Instance.ConnectionUsingChanged -= this.OnConnectionUsingChanged;
+                ISQuerySingleton.Instance.QueryState -= this.OnQueryState;
             };
 
             ComHubSingleton.Instance.ConnectionStateChanged += this.OnConnectionStateChanged;
