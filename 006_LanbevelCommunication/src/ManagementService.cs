@@ -135,6 +135,7 @@ namespace Lanbevel.Communication
         public void Close()
         {
             Management.PropertyChanged -= ManagementPropertyChanged;
+            Management.CollectionChanged -= ManagementCollectionChanged;
         }
 
         /// <summary>
@@ -219,6 +220,7 @@ namespace Lanbevel.Communication
             catch (Exception ex)
             {
                 Logger.Error("ManagementService.SaveConfiguration failed", ex);
+                throw;
             }
         }
 
