@@ -420,7 +420,15 @@ namespace Lanbevel.Communication
             {
                 // Close waits at most 50 ms. Abort then drops whatever is still open, so shutdown
                 // never blocks on a slow client.
-                this.managementHost.Close(this.defaultWcfOperationsTimeout);
+                try
+                {
+                    this.managementHost.Close(this.defaultWcfOperationsTimeout);
+                }
+                catch (TimeoutException ex)
+                {
+                    Logger.Warn("management host did not close in time", ex);
+                }
+
                 this.managementHost.Abort();
             }
 
