@@ -211,13 +211,13 @@ namespace Lanbevel.Communication.Common.Cct
             p.Replace("/", string.Empty);
 
             byte isNr;
-            Conversions.HexStringToByte(line.Substring(10, 2), out isNr);
+            Conversions.HexStringToByte(p.ToString().Substring(10, 2), out isNr);
 
             byte address;
-            Conversions.HexStringToByte(line.Substring(2, 2), out address);
+            Conversions.HexStringToByte(p.ToString().Substring(2, 2), out address);
 
             byte tag;
-            Conversions.HexStringToByte(line.Substring(0, 2), out tag);
+            Conversions.HexStringToByte(p.ToString().Substring(0, 2), out tag);
 
             key = this.GetKey(isNr, address, tag, isExData);
 
