@@ -538,6 +538,12 @@ namespace Lanbevel.Communication.Common.Cct.Download
                     data.Add(aLine);
                 }
             }
+            else
+            {
+                streamReader.Close();
+                logger.Error("GEH file : unknown header line.");
+                return false;
+            }
 
             // Parse data in GEH object data
             ParseGEHHeaderData();
