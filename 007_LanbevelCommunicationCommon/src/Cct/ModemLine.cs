@@ -49,11 +49,11 @@ namespace Lanbevel.Communication.Common.Cct
         #region IModemLine implementation
 
         /// <summary>
-        /// Writes only the prefix, without the stored number.
+        /// Writes the prefix followed by the stored number.
         /// </summary>
         public string WriteLine()
         {
-            return ModemLINE;
+            return ModemLINE + this.modemNumber;
         }
 
         public bool IsEmpty()
