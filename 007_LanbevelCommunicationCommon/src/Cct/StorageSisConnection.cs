@@ -448,9 +448,8 @@ namespace Lanbevel.Communication.Common.Cct
                 BitArray flags = new BitArray(new[] { this.Flags });
                 this.ForceIcxConnection = flags[0]; // zum erzwingen einer nur Best-Effort ICX verbindung.
 
-                // The string at this position is read only to move the offset past it; its value
-                // is discarded and Hostname is not set.
-                LineReader.ReadString(line, ref offset);
+                // The string at this position is the hostname.
+                this.Hostname = LineReader.ReadString(line, ref offset);
 
                 byte serverAdapterCnt = LineReader.ReadByte(line, ref offset);
                 // The list is cleared and then replaced rather than refilled. A clone that shares
