@@ -193,7 +193,7 @@ namespace Lanbevel.Communication.Common.Cct
         public override void Clear()
         {
             SisMasterNo = 0;
-            // Sets the number on the existing IsNo object, so any clone sharing it is cleared too.
+            // Sets the number on the existing IsNo object.
             IsNo.Number = 0;
             Platform = Defines.SisPlatforms.Unknown;
             BridgeIP = IPAddress.None;
@@ -296,9 +296,9 @@ namespace Lanbevel.Communication.Common.Cct
         {
             try
             {
-                // A shallow copy: IsNo and the intercom server list are the same objects as in the
-                // original, so changes on one show on the other.
-                var clone = new StorageSisMaster() { SisMasterNo = SisMasterNo, IsNo = IsNo, BridgeIP = BridgeIP, SSHPort = SSHPort, Platform = Platform, IntercomServerAddedToThisSisMaster = IntercomServerAddedToThisSisMaster}; 
+                // IsNo and the intercom server list are copied, so changes on one do not show on
+                // the other.
+                var clone = new StorageSisMaster() { SisMasterNo = SisMasterNo, IsNo = IsNo == null ? null : new ISNr(IsNo.Number), BridgeIP = BridgeIP, SSHPort = SSHPort, Platform = Platform, IntercomServerAddedToThisSisMaster = IntercomServerAddedToThisSisMaster == null ? null : new List<IISNr>(IntercomServerAddedToThisSisMaster)}; 
                 this.CloneData(clone);
                 return clone;
             }
