@@ -452,9 +452,8 @@ namespace Lanbevel.Communication.Common.Cct
                 this.Hostname = LineReader.ReadString(line, ref offset);
 
                 byte serverAdapterCnt = LineReader.ReadByte(line, ref offset);
-                // The list is cleared and then replaced rather than refilled. A clone that shares
-                // the old list therefore sees it emptied.
-                ServerIds.Clear();
+                // The list is replaced rather than refilled, so a clone that shares the old list
+                // keeps its entries.
                 ServerIds = new List<byte>(serverAdapterCnt);
                 for (int cnt = 0; cnt < serverAdapterCnt; cnt++)
                 {
@@ -464,9 +463,8 @@ namespace Lanbevel.Communication.Common.Cct
                 this.SshPort = LineReader.ReadWord(line, ref offset);
 
                 byte networkInterfaceCnt = LineReader.ReadByte(line, ref offset);
-                // The old collection is cleared before being replaced, so clones that share it
-                // lose their interfaces.
-                this.NetworkInterfaces.Clear();
+                // The old collection is replaced, not cleared, so clones that share it keep their
+                // interfaces.
                 this.NetworkInterfaces = new StorageSisNetworkInterfaces();
                 this.NetworkInterfaces.ParseSisNetworkInterfaces(networkInterfaceCnt, line, ref offset);
 

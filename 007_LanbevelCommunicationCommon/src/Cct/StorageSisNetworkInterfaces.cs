@@ -271,9 +271,8 @@ namespace Lanbevel.Communication.Common.Cct
 
                 this.Name = LineReader.ReadString(line, ref offset);
 
-                // A new list is assigned rather than reusing the cleared one, so a clone sharing
-                // the old list sees it emptied.
-                this.IpAddresses.Clear();
+                // A new list is assigned rather than reusing the old one, so a clone sharing
+                // the old list keeps its entries.
                 this.IpAddresses = new StorageSisIpAddresses();
 
                 this.IpAddresses.ParseSisIpAddresses(countIpAddresses, line, ref offset);
@@ -283,6 +282,8 @@ namespace Lanbevel.Communication.Common.Cct
             catch (Exception ex)
             {
                 logger.Error("Exception in StorageSisConnection.ParseSisConnection: ", ex);
+
+                throw;
             }
         }
     }
