@@ -158,9 +158,10 @@ namespace Lanbevel.Communication.Common.DataTypes
 
         public object Clone()
         {
-            // AddOnAction is not copied, so the clone has NoAction.
+            // AddOnAction is copied together with the command and the addresses.
             ILicSyncCommand clone = new LicSyncCommand();
             clone.CommandType = this.commandType;
+            ((LicSyncCommand)clone).AddOnAction = this.addOnAction;
             if (this.fromAddress != null)
             {
                 clone.FromAddress = (IAddress)this.fromAddress.Clone();
