@@ -223,9 +223,8 @@ namespace Lanbevel.Communication.Common.DataTypes
         #region ICloneable Members
 
         /// <summary>
-        /// Only VersionInfoInternal is cloned. Major, Minor and SubVersion keep the zero values
-        /// from the new SISVersionInfo(), so the clone's properties are out of step with its
-        /// internal value.
+        /// Only VersionInfoInternal is cloned. Major, Minor and SubVersion are taken from the
+        /// cloned internal value through Init.
         /// </summary>
         public object Clone()
         {
@@ -233,7 +232,7 @@ namespace Lanbevel.Communication.Common.DataTypes
             {
                 var clonedVersionInfo = new SISVersionInfo();
 
-                clonedVersionInfo.VersionInfoInternal = (SISVersionInfoInternal)this.VersionInfoInternal.Clone();
+                clonedVersionInfo.Init((SISVersionInfoInternal)this.VersionInfoInternal.Clone());
                 return clonedVersionInfo;
             }
             catch (Exception ex)
