@@ -54,8 +54,8 @@ namespace Lanbevel.Communication.Common.DataTypes
         /// <returns>A filled version info object or null</returns>
         public static VersionInfo GetSoftwareVersion(string data, bool switchBytes)
         {
-            // With switchBytes and only 2 or 3 characters, Substring(2, 2) throws.
-            if (data.Length < 2)
+            // With switchBytes the major/minor byte starts at index 2, so 4 characters are needed.
+            if (data.Length < 2 || (switchBytes && data.Length < 4))
             {
                 return null;
             }
