@@ -142,10 +142,9 @@ namespace Lanbevel.Communication.Common
 			Type = IntercomServerTypes.StandardIs3000;
 			this.Number = new ISNr();
 			Comment = String.Empty;
-			// Clear leaves Version and SISVersion null, unlike the constructors, so Clone after
-			// Clear reaches Clone on null references.
-			this.Version = null;
-			this.SISVersion = null;
+			// Clear resets Version and SISVersion to zero versions, as the constructors do.
+			this.Version = new VersionInfo(0, 0);
+			this.SISVersion = new SISVersionInfo(0, 0, 0, 0);
 			Password = String.Empty;
 			this.SerialNr = String.Empty;
 			this.CentralFlags = 0; //zero=old system types court, nsld(x) and sis300, sis320(e)
