@@ -1304,7 +1304,7 @@ namespace Lanbevel.Communication.CommunicationCCT
 
                     // open configuration dialog
                     if (connectError == ConnectError.Connect & noConnectionShowInterfaceForm)
-                        StartConnect();
+                        Configure();
                 }
             }
             catch (Exception e) {Logger.Error("Exception in method \"DoWorkOnConnectingFailed\"!", e);}
@@ -4795,9 +4795,8 @@ namespace Lanbevel.Communication.CommunicationCCT
                     Logger.Debug("Method \"SetSisMetaData_SisData_InterfaceData_Outbound(int index)\": An error has occurred!");
                     return false;
                 }
-                // This returns the assigned value, so setting false reports false even though the
-                // write succeeded.
-                return ManageJsonData.Instance.GetMetaData().DataOfSis.Interfaces[index].Outbound = outbound;
+                ManageJsonData.Instance.GetMetaData().DataOfSis.Interfaces[index].Outbound = outbound;
+                return true;
             }
             catch (Exception e) {Logger.Error("Exception in method \"SetSisMetaData_SisData_InterfaceData_Outbound(int index)\":", e);}
             return false;
