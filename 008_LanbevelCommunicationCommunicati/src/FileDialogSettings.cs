@@ -106,8 +106,13 @@ namespace Lanbevel.Communication.CommunicationCCT
 
             string fullFilter = extensionsBuilder.ToString() + filterExtensions.ToString();
 
-            // The description text is the key, so adding the same extension list twice throws from
-            // Dictionary.Add; true is returned in every other case.
+            // The description text is the key, so adding the same extension list twice returns
+            // false; true is returned in every other case.
+            if (this.filters.ContainsKey(extensionsBuilder.ToString()))
+            {
+                return false;
+            }
+
             this.filters.Add(extensionsBuilder.ToString(), fullFilter);
             return true;
         }
