@@ -893,10 +893,15 @@ namespace Lanbevel.Communication.CommunicationCCT
       /// <param name="isNr">Intercom server number</param>
       private void addInMsgs_OnManagedRestartRestartCanceled(IISNr isNr)
       {
-         // This and the next three handlers do not switch to the UI thread themselves, so they
-         // write to the grid table on whatever thread the library uses.
+         // This and the next three handlers switch to the UI thread before they write to the grid
+         // table.
          try
          {
+            if (this.InvokeRequired)
+            {
+               SafeInvokeHelper.Invoke(this, MethodBase.GetCurrentMethod(), new object[] { isNr });
+               return;
+            }
             this.SetISProgress(isNr, 100);
             this.SetState(isNr, State.ManagedRestartRestartCanceled);
          }
@@ -915,6 +920,11 @@ namespace Lanbevel.Communication.CommunicationCCT
       {
          try
          {
+            if (this.InvokeRequired)
+            {
+               SafeInvokeHelper.Invoke(this, MethodBase.GetCurrentMethod(), new object[] { isNr });
+               return;
+            }
             this.SetISProgress(isNr, 100);
             this.SetState(isNr, State.ManagedRestartNoConfigChanged);
          }
@@ -933,6 +943,11 @@ namespace Lanbevel.Communication.CommunicationCCT
       {
          try
          {
+            if (this.InvokeRequired)
+            {
+               SafeInvokeHelper.Invoke(this, MethodBase.GetCurrentMethod(), new object[] { isNr });
+               return;
+            }
             this.SetISProgress(isNr, 100);
             this.SetState(isNr, State.ManagedRestartConfigChanged);
          }
@@ -951,6 +966,11 @@ namespace Lanbevel.Communication.CommunicationCCT
       {
          try
          {
+            if (this.InvokeRequired)
+            {
+               SafeInvokeHelper.Invoke(this, MethodBase.GetCurrentMethod(), new object[] { isNr });
+               return;
+            }
             this.SetState(isNr, State.ManagedRestartRestarting);
          }
          catch (Exception ex)
@@ -1602,7 +1622,7 @@ namespace Lanbevel.Communication.CommunicationCCT
             this.addInMsgs.OnManagedRestartConfigHasChanged += this.addInMsgs_OnManagedRestartConfigHasChanged;
             this.addInMsgs.OnManagedRestartRestartCanceled += this.addInMsgs_OnManagedRestartRestartCanceled;
 						this.addInMsgs.OnManagedRestartRestarting += this.addInMsgs_OnManagedRestartRestarting;
-			   	// This handler is added here but UnregisterOnEvents does not remove it.
+			   	// This handler is added here and removed again in UnregisterOnEvents.
 			   	this.addInMsgs.OnManagedRestartWaitForRestartInfo += addInMsgs_OnManagedRestartWaitForRestartInfo;
                
          }
@@ -1683,6 +1703,7 @@ namespace Lanbevel.Communication.CommunicationCCT
             this.addInMsgs.OnManagedRestartConfigHasChanged -= this.addInMsgs_OnManagedRestartConfigHasChanged;
             this.addInMsgs.OnManagedRestartRestartCanceled -= this.addInMsgs_OnManagedRestartRestartCanceled;
             this.addInMsgs.OnManagedRestartRestarting -= this.addInMsgs_OnManagedRestartRestarting;
+            this.addInMsgs.OnManagedRestartWaitForRestartInfo -= addInMsgs_OnManagedRestartWaitForRestartInfo;
          }
          if (this.pwdCheck != null)
          {
@@ -2325,10 +2346,11 @@ namespace Lanbevel.Communication.CommunicationCCT
                                  {
                                        versionInfo = sisVersion;
                                        isStored.Version.SISVersionString = sisVersion;
-                                       isStored.SISVersion.SISVersionString = sisVersion;
+                                       if (isStored.SISVersion != null)
+                                          isStored.SISVersion.SISVersionString = sisVersion;
                                  
                                  }
-                                 else if (isStored.SISVersion.ToString() != String.Empty)
+                                 else if (isStored.SISVersion != null && isStored.SISVersion.ToString() != String.Empty)
                                  {
                                        // If nothing could be fetched, both versions are joined
                                        // with " / ", e.g. "A / B".
@@ -2407,7 +2429,7 @@ namespace Lanbevel.Communication.CommunicationCCT
          {
             // Without a file name the user is asked for one; cancelling that dialog keeps the form
             // open and saves nothing.
-            if (this.FileName.Length == 0)
+            if (String.IsNullOrEmpty(this.FileName))
             {
                FileDialogSettings settings = new FileDialogSettings(true, "CCT");
                settings.AddFilter("CCT", "CCT-Files");
