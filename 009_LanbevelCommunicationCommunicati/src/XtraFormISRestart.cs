@@ -105,6 +105,9 @@ namespace Lanbevel.Communication.CommunicationCCT
                 IList<IISNr> selectedIntercomServers = this.GetSelectedIntercomServers();
                 if ((selectedIntercomServers != null) && (selectedIntercomServers.Count >= 1))
                 {
+                    // MaxLength 4 caps the entry at 9999, which fits in a ushort (max 65535). Load
+                    // sets "0" so the conversion has a number even when graceful restart is off.
+                    ushort waitTime = Convert.ToUInt16(this.txtWaitTime.Text);
                     if ((this.listOfIntercomServer != null) && (this.listOfIntercomServer.Count > 0))
                     {
                         // Drops each selected server from the pending list, matching by Number, so
@@ -130,9 +133,6 @@ namespace Lanbevel.Communication.CommunicationCCT
                     }
                     this.RegisterOnEvents();
                     base.Working = true;
-                    // MaxLength 4 caps the entry at 9999, which fits in a ushort (max 65535). Load
-                    // sets "0" so the conversion has a number even when graceful restart is off.
-                    ushort waitTime = Convert.ToUInt16(this.txtWaitTime.Text);
                     base.CurrentRestartHost = RestartHost.RestartForm;
                     this.isRestart.Restart(selectedIntercomServers, this.chkIndividual.Checked, true, waitTime, RestartHost.RestartForm, this.chkRestartGracefully.Checked, false);
                 }
@@ -350,6 +350,14 @@ namespace Lanbevel.Communication.CommunicationCCT
                 switch (result)
                 {
                     case DialogResult.OK:
+                        ushort closingWaitTime;
+                        if (!ushort.TryParse(this.txtWaitTime.Text, out closingWaitTime))
+                        {
+                            this.txtWaitTime.Focus();
+                            e.Cancel = true;
+                            break;
+                        }
+
                         if (this.isRestartMsgs != null)
                         {
                             this.isRestartMsgs.DoRegisterEvents();
