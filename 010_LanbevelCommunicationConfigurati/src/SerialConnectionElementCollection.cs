@@ -81,13 +81,14 @@ namespace Lanbevel.Communication.Configuration
         /// <summary>
         /// Each name read from the file has its first four characters, the length of
         /// DefaultNamePrefix, replaced by the prefix, so "ABC_7" becomes "ICX_7". A stored name
-        /// shorter than four characters makes Substring throw.
+        /// shorter than four characters is kept as it is.
         /// </summary>
         protected override void PostDeserialize()
         {
             base.PostDeserialize();
             foreach (var connectionElement in this)
-                connectionElement.Name = DefaultNamePrefix + connectionElement.Name.Substring(4);
+                if (connectionElement.Name.Length >= DefaultNamePrefix.Length)
+                    connectionElement.Name = DefaultNamePrefix + connectionElement.Name.Substring(DefaultNamePrefix.Length);
         }
         #endregion
 
