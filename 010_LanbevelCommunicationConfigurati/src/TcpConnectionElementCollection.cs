@@ -86,13 +86,14 @@ namespace Lanbevel.Communication.Configuration
         /// <summary>
         /// Each name read from the file has its first seven characters, the length of
         /// DefaultNamePrefix, replaced by the prefix, so "ICX_TC_5" becomes "ICX_IP_5". A stored
-        /// name shorter than seven characters makes Substring throw.
+        /// name shorter than seven characters is kept as it is.
         /// </summary>
         protected override void PostDeserialize()
         {
             base.PostDeserialize();
             foreach (var connectionElement in this)
-                connectionElement.Name = DefaultNamePrefix + connectionElement.Name.Substring(7);
+                if (connectionElement.Name.Length >= DefaultNamePrefix.Length)
+                    connectionElement.Name = DefaultNamePrefix + connectionElement.Name.Substring(DefaultNamePrefix.Length);
         }
         #endregion
 
