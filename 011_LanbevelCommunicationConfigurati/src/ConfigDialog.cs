@@ -426,9 +426,9 @@ namespace Lanbevel.Communication.Configuration.Editor
             }
 
             // Events are removed before disposal so the editor no longer calls back into a
-            // disposed form.
+            // disposed form. Disposal waits until the close has completed.
             this.UnRegisterEvents();
-            this.Dispose(true);
+            this.FormClosed += (s, args) => this.Dispose(true);
         }
 
         #region Events handling
