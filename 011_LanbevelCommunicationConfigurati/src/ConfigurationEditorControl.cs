@@ -406,7 +406,8 @@ namespace Lanbevel.Communication.Configuration.Editor {
             var enabled = AllowEdit;
             if (tgrConnections.SelectedTabPage == lgrSerialConnections) {
                 enabled &= SerialConnections != null && SerialConnections.Count > 0;
-                var serialConnection = SerialConnections[gvSerialConnections.GetDataSourceRowIndex(gvSerialConnections.FocusedRowHandle)] as ConnectionElement;
+                var serialIndex = gvSerialConnections.GetDataSourceRowIndex(gvSerialConnections.FocusedRowHandle);
+                var serialConnection = serialIndex >= 0 && serialIndex < SerialConnections.Count ? SerialConnections[serialIndex] as ConnectionElement : null;
                 // A connection reported as in use by the configuration cannot be removed.
                 enabled &= (serialConnection == null || !Config.IsUsed(serialConnection.Name));               
 
@@ -417,7 +418,8 @@ namespace Lanbevel.Communication.Configuration.Editor {
             }
             else {
                 enabled &= TcpConnections != null && TcpConnections.Count > 0;
-                var tcpConnection = TcpConnections != null ? TcpConnections[gvTcpConnections.GetDataSourceRowIndex(gvTcpConnections.FocusedRowHandle)] as ConnectionElement : null;
+                var tcpIndex = gvTcpConnections.GetDataSourceRowIndex(gvTcpConnections.FocusedRowHandle);
+                var tcpConnection = TcpConnections != null && tcpIndex >= 0 && tcpIndex < TcpConnections.Count ? TcpConnections[tcpIndex] as ConnectionElement : null;
                 enabled &= (tcpConnection == null || !Config.IsUsed(tcpConnection.Name));                
 
                 if (_preventRemove) {
