@@ -668,7 +668,7 @@ namespace Lanbevel.Communication.Configuration.Editor
         {
             var idx = gridViewTerminals.GetFocusedDataSourceRowIndex();
             IPServerDetail term = null;
-            if (idx >= 0 && idx < _servers.Count)
+            if (_servers != null && idx >= 0 && idx < _servers.Count)
             {
                 term = _servers[idx];
             }
@@ -863,9 +863,13 @@ namespace Lanbevel.Communication.Configuration.Editor
                     OnProgress(e);
                     break;
                 case QueryStates.Finished:
-                    OnNewData(e);
+                    if (DialogState != DialogStates.WritingChanges)
+                    {
+                        OnNewData(e);
+                    }
                     OnFinished(e);
                     break;
+                case QueryStates.WriteCompletion:
                 case QueryStates.TimedOut:
                     OnFinished(e);
                     break;
