@@ -40,7 +40,7 @@ namespace Lanbevel.Communication.Configuration.Editor
             _configQueryQueue = new DecouplingActionQueue<QueryStateEventArgs>(HandleQueryState, "Handling Query State Tunnel Form");
 
             // Subscribes once here; Load then sets DialogState to FindingIPAddress, which
-            // subscribes again, and the later switch to Idle removes only one of the two.
+            // replaces this subscription rather than adding a second one.
             _config.QueryState += this._config_QueryState;
 
             this.Text = MultiLang.Text("ISQueryTunnelForm.Text");
@@ -67,7 +67,7 @@ namespace Lanbevel.Communication.Configuration.Editor
                 SafeInvokeHelper.Invoke(this, MethodBase.GetCurrentMethod(), new object[] { e });
                 return;
             }
-            // Any query result ends the search: the buttons are enabled again and the extra event
+            // Any query result ends the search: the buttons are enabled again and the event
             // subscription is removed.
             this.DialogState = DialogStates.Idle;
             this.Cursor = Cursors.Default;
@@ -130,6 +130,7 @@ namespace Lanbevel.Communication.Configuration.Editor
         {
             if (_config == null)
                 return;
+            _config.QueryState -= this._config_QueryState;
             _config.QueryState += this._config_QueryState;
         }
 
@@ -190,6 +191,7 @@ namespace Lanbevel.Communication.Configuration.Editor
             if (!e.Cancel)
             {
                 this.Cursor = Cursors.Default;
+                this.UnregisterConfigEvents();
                 _configQueryQueue.Clear();
                 _configQueryQueue.Dispose();
             }

@@ -71,10 +71,8 @@ namespace Lanbevel.Tests
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                // The form gets the search result once for each of its two subscriptions and hands
-                // each to the UI thread (Invoke). OK is clicked once the first has set the address,
-                // before the second is handed over: closing disposes the form's result queue, whose
-                // thread waits in Invoke for the UI thread with the second.
+                // The form gets the search result and hands it to the UI thread (Invoke); OK is
+                // clicked once it has set the address.
                 var tunnelForm = Application.OpenForms.OfType<ISQueryTunnelForm>().SingleOrDefault();
                 if (tunnelForm != null && !hooked)
                 {
