@@ -925,6 +925,7 @@ namespace Lanbevel.Communication.Configuration.Editor
                         {
                             tunneledServerCache = server;
                             tunneledServerCache.TunnelNetDevice = networkDevices[curNetworkDevice];
+                            queryTunneledServerFinished = true;
                             return;
                         }
                     }
