@@ -193,7 +193,7 @@ namespace Lanbevel.Communication.Configuration.Editor
             // Runs after the base handler so that, while a connection test is still running,
             // closing is always refused whatever the base decided. The worker's completion handler
             // touches controls of this editor.
-            e.Cancel = _testWorker.IsBusy;
+            e.Cancel = e.Cancel || _testWorker.IsBusy;
         }
 
         protected override void OnLoad(EventArgs e)
@@ -270,13 +270,13 @@ namespace Lanbevel.Communication.Configuration.Editor
 
         protected override void UpdateConnectionUsageInfoInternal(string connectionName, bool inUse)
         {
-            _connectionInUse = inUse;
             base.UpdateConnectionUsageInfoInternal(connectionName, inUse);
 
-            // The usage caption is only rewritten for this editor's own connection. The in-use
-            // flag above is stored for any name passed in.
+            // The usage caption and the in-use flag are only updated for this editor's own
+            // connection.
             if (string.Equals(Config.Name, connectionName))
             {
+                _connectionInUse = inUse;
                 if (_connectionInUse)
                 {
                     esiConnectionUsage.Text = MultiLang.Text(string.Format("ConfigurationEditor.ConnectionUsage.Used"));
@@ -291,9 +291,8 @@ namespace Lanbevel.Communication.Configuration.Editor
                 }
             }
 
-            // This overrides the AllowEditInternal rule: the name box follows only the in-use flag
-            // here.
-            txtName.Enabled = !_connectionInUse;
+            // The name box follows the same rule as in AllowEditInternal.
+            txtName.Enabled = _allowEdit && !_connectionInUse;
         }
 
         protected override void UpdateConnectionStateInternal(string connectionName, ConnectionState state)
@@ -340,7 +339,7 @@ namespace Lanbevel.Communication.Configuration.Editor
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
         private void chkDisabled_CheckedChanged(object sender, EventArgs e)
         {
-            chkAutoActivate.Enabled = !chkDisabled.Checked;
+            chkAutoActivate.Enabled = _allowEdit && !chkDisabled.Checked;
 
             HandleConnectionState();
         }

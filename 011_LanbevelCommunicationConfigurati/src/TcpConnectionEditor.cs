@@ -267,14 +267,13 @@ namespace Lanbevel.Communication.Configuration.Editor
 
 		protected override void UpdateConnectionUsageInfoInternal(string connectionName, bool inUse)
 		{
-			// Stored before the base call and before the name check, so the name field is locked
-			// even when the update is for a different connection name.
-			_connectionInUse = inUse;
 			base.UpdateConnectionUsageInfoInternal(connectionName, inUse);
 
-			// The usage label only reflects updates for this editor's own connection name.
+			// The usage label and the in-use flag only reflect updates for this editor's own
+			// connection name.
 			if (string.Equals(Config.Name, connectionName))
 			{
+				_connectionInUse = inUse;
 				if (_connectionInUse)
 				{
 					esiConnectionUsage.Text =
@@ -292,7 +291,7 @@ namespace Lanbevel.Communication.Configuration.Editor
 			}
 
 			/* Disable the connection name edit control when the connection is used. */
-			txtName.Enabled = !_connectionInUse;
+			txtName.Enabled = _allowEdit && !_connectionInUse;
 		}
 
 		/* Event Toplevel Handlers */
@@ -338,7 +337,7 @@ namespace Lanbevel.Communication.Configuration.Editor
 
 		private void chkDisabled_CheckedChanged(object sender, EventArgs e)
 		{
-			chkAutoActivate.Enabled = !chkDisabled.Checked;
+			chkAutoActivate.Enabled = _allowEdit && !chkDisabled.Checked;
 
 			HandleConnectionState();
 		}
