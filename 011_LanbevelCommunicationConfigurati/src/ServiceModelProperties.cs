@@ -32,12 +32,11 @@ namespace Lanbevel.Communication.Configuration.Editor
                     return null;
                 }
 
-                // The endpoint is looked up under "ComHubConfig" plus the suffix as it stands,
-                // while CheckDefaultConfiguration adds it as "ComHubConfig.Internal"; both names
-                // match only when the suffix is ".Internal".
+                // When a suffix is set, the endpoint is looked up as "ComHubConfig.Internal",
+                // the name under which CheckDefaultConfiguration adds it.
                 var endpointName = string.IsNullOrEmpty(InternalAddressSuffix)
                     ? ComHubConfigEndpointName
-                    : ComHubConfigEndpointName + InternalAddressSuffix;
+                    : ComHubConfigEndpointName + InternalNameSuffix;
                 return SectionGroupUtils.FindClientEndpoint(typeof(IComHubConfigV03), endpointName, Source);
             }
         }
