@@ -48,10 +48,13 @@ namespace Lanbevel.Communication.Connection
             // Appends wait here while a validation is pending, until SetValidationResult, the
             // worker's data pass or Reset reopens the gate. A null message still waits, then is
             // ignored.
+            bool gateClosed;
             suspendDataManipulation.WaitOne();
             lock (lockObject)
             {
-                if (msg != null)
+                // The gate may have closed between the wait and taking the lock; then wait again.
+                gateClosed = !suspendDataManipulation.WaitOne(0);
+                if (!gateClosed && msg != null)
                 {
                     byte[] temp;
                     if (msg.Length >= ReceiveBufferSize)
@@ -84,6 +87,10 @@ namespace Lanbevel.Communication.Connection
                     Buffer.BlockCopy(msg, Math.Max(0, msg.Length - ReceiveBufferSize), buffer, temp.Length,
                         minLength);
                 }
+            }
+            if (gateClosed)
+            {
+                AppendData(msg);
             }
         }
 
@@ -159,9 +166,14 @@ namespace Lanbevel.Communication.Connection
             {
                 if (disposing)
                 {
-                    suspendDataManipulation.Dispose();
                     // This ends the worker loop after its current pass.
                     events.GetEvent(AdapterEventType.Terminate).Set();
+                    if (Thread.CurrentThread != thread)
+                    {
+                        thread.Join();
+                    }
+                    suspendDataManipulation.Set();
+                    suspendDataManipulation.Dispose();
                 }
             }
             isDisposed = true;
