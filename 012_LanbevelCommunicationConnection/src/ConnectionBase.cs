@@ -118,6 +118,7 @@ namespace Lanbevel.Communication.Connection
 
                 if (previousState == State.Reconnecting)
                 {
+                    this.currentConnectionState = State.Disconnecting;
                     OnConnectionStateChanged(this, new StateEventArgs(Connection.State.Disconnected));
                 }
 
