@@ -418,16 +418,25 @@ namespace Lanbevel.Communication.Connection
         {
             // Disconnected is raised for an interface that holds the connection's local address
             // and is not Up. It can fire once per matching interface.
+            IPAddress localAddress = null;
+            lock (this.lockObject)
+            {
+                if (this.IsOpen && this.tcpClient.Client != null)
+                {
+                    localAddress = ((IPEndPoint)this.tcpClient.Client.LocalEndPoint).Address;
+                }
+            }
+
             foreach (NetworkInterface networkInterface in NetworkInterface.GetAllNetworkInterfaces())
             {
                 IPInterfaceProperties ipProperties = networkInterface.GetIPProperties();
 
-                if (this.IsOpen && this.tcpClient.Client != null && IsMe(((IPEndPoint)this.tcpClient.Client.LocalEndPoint).Address, ipProperties))
+                if (localAddress != null && IsMe(localAddress, ipProperties))
                 {
                     if (Logger.IsInfoEnabled)
                     {
                         Logger.InfoFormat("{0}: Address change, Status {1}",
-                        ((IPEndPoint)this.tcpClient.Client.LocalEndPoint).Address.ToString(), networkInterface.OperationalStatus);
+                        localAddress.ToString(), networkInterface.OperationalStatus);
                     }
 
                     if (networkInterface.OperationalStatus != OperationalStatus.Up)
