@@ -214,6 +214,14 @@ namespace Lanbevel.Communication.Connection
                         this.ReceiveEventThread.SetValidationResult(ValidationResult.Ok);
                     }
                 }
+
+                // Bytes after the last end marker belong to a message completed by a later chunk.
+                if (startIndex < data.Length)
+                {
+                    byte[] remainder = new byte[data.Length - startIndex];
+                    Buffer.BlockCopy(data, startIndex, remainder, 0, remainder.Length);
+                    this.ReceiveEventThread.AppendData(remainder);
+                }
             }
         }
 
