@@ -99,14 +99,15 @@ namespace Lanbevel.Communication.FirmwareDownload
                 return this;
             }
 
-            SortedList<long, GEHFileData> resList
-                = new SortedList<long, GEHFileData>(new LongComparer(true));
+            List<KeyValuePair<long, GEHFileData>> resList
+                = new List<KeyValuePair<long, GEHFileData>>();
             foreach (GEHFileData exist in this)
             {
-                // SortedList rejects duplicate keys, so two entries with identical LastUsedTicks
-                // throw an ArgumentException here.
-                resList.Add(exist.LastUsedTicks, exist);
+                // Entries with identical LastUsedTicks are all kept.
+                resList.Add(new KeyValuePair<long, GEHFileData>(exist.LastUsedTicks, exist));
             }
+            LongComparer comparer = new LongComparer(true);
+            resList.Sort((a, b) => comparer.Compare(a.Key, b.Key));
 
             GEHFileDatas ret = new GEHFileDatas();
 

@@ -433,13 +433,15 @@ namespace Lanbevel.Communication.PreAudioClient
             }
 
             // The comparer puts larger tick values first, so the newest files come first.
-            // SortedList throws ArgumentException if two files share the same LastUsedTicks value.
-            SortedList<long, GEHFileData> sortedGEHFiles = new SortedList<long, GEHFileData>(new LongComparer(true));
+            // Files with the same LastUsedTicks value are all kept.
+            List<KeyValuePair<long, GEHFileData>> sortedGEHFiles = new List<KeyValuePair<long, GEHFileData>>();
 
             foreach (GEHFileData gehFile in this)
             {
-                sortedGEHFiles.Add(gehFile.LastUsedTicks, gehFile);
+                sortedGEHFiles.Add(new KeyValuePair<long, GEHFileData>(gehFile.LastUsedTicks, gehFile));
             }
+            LongComparer comparer = new LongComparer(true);
+            sortedGEHFiles.Sort((a, b) => comparer.Compare(a.Key, b.Key));
 
             GEHFileDatas retList = new GEHFileDatas();
             int num = 0;
