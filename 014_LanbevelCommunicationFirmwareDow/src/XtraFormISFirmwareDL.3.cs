@@ -36,7 +36,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 
 			// With no selection, every Sis-Master row whose state allows selection is taken.
 			// Otherwise only selected data rows are taken; group rows are skipped by IsDataRow.
-			if (gridViewISs.SelectedRowsCount == 0)
+			if (gridViewSisMasters.SelectedRowsCount == 0)
 			{
 				foreach (DataSetISFirmwareDL.SisMastersRow row in dsFirmware.SisMasters)
 				{
