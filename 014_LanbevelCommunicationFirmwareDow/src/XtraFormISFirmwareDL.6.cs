@@ -417,10 +417,12 @@ namespace Lanbevel.Communication.FirmwareDownload
 				dsFirmware.SisMasters.PrepareForDownload(firmwareData, dlVersionSelect, CompareLastSelection);
 
 				// When no master unit is preselected, the method returns before SelectRows. Rows
-				// left from the previous selection are not cancelled, and the selection handler
-				// stays inactive for this FirmwareData.
+				// left from the previous selection are still cancelled, and the selection handler
+				// is activated for this FirmwareData.
 				if (firmwareData.SelectedDataRows.Count == 0)
 				{
+					UpdateUnselectedRows(firmwareData, lastFirmwareData);
+					firmwareData.WorkOnSelectionChangedEvent = true;
 					return;
 				}
 
