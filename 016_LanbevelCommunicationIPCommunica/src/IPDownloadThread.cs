@@ -339,8 +339,8 @@ namespace Lanbevel.Communication.IPCommunication
                 // MemAddr info is in Quadword (2 Bytes)
                 uint memAddress = ((uint)ipData[46] << 24) + ((uint)ipData[47] << 16) + ((uint)ipData[48] << 8) + (uint)ipData[49];
                 double lastReportedProgress = 0.0;
-                // The station's reply drives progress. A null reply leaves memAddress unchanged,
-                // so the same block is sent again.
+                // The station's reply drives progress. A null reply ends the download of this
+                // station.
                 while (memAddress <= download.MaxAddress)
                 {
                     // no MemAddr multiplication necessary, because we have a byte stream here.
@@ -380,6 +380,10 @@ namespace Lanbevel.Communication.IPCommunication
                     if (ipData != null)
                     {
                         memAddress = ((uint)ipData[46] << 24) + ((uint)ipData[47] << 16) + ((uint)ipData[48] << 8) + (uint)ipData[49];
+                    }
+                    else
+                    {
+                        return;
                     }
                 }
 
