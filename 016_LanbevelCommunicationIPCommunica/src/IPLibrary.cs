@@ -1560,7 +1560,7 @@ public class IPLibrary
             if (k.Length > 17)
             {
               String key = this.GetStationKeyLong (data, false);
-              if (string.Compare (k.Substring (0, key.Length), key, StringComparison.Ordinal) == 0)
+              if (k.StartsWith (key, StringComparison.Ordinal))
               {
                 station = StationList[k];
                 return station;
@@ -1585,7 +1585,7 @@ public class IPLibrary
             if (k.Length > 17)
             {
               String key = this.GetStationKeyLong (data, false);
-              if (string.Compare (k.Substring (0, key.Length), key, StringComparison.Ordinal) == 0)
+              if (k.StartsWith (key, StringComparison.Ordinal))
               {
                 station = StationList[k];
                 return station;
@@ -2380,9 +2380,9 @@ public class IPLibrary
       byte[] val = new byte[] { 0xa0, (byte)moduleId, 0x00, 0x00, 0x00 };
       byte[] returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, val,
                                    THREAD_END_WAIT_TIME, IPPackets.MessageType.DownloadReply);
-      if (returnValues[44] != 0x90)
+      if (returnValues == null || returnValues[44] != 0x90)
       {
-        MessageBox.Show ("Error downloading firmware: code=0x" + returnValues[44].ToString ("X2"));
+        MessageBox.Show ("Error downloading firmware: code=0x" + (returnValues == null ? "--" : returnValues[44].ToString ("X2")));
         return;
       }
 
@@ -2408,8 +2408,8 @@ public class IPLibrary
           addr = (uint)((returnValues[46] << 24) + (returnValues[47] << 16) + (returnValues[48] << 8) + returnValues[49]);
         else
         {
-          MessageBox.Show ("Error downloading firmware: code=0x" + returnValues[44].ToString (
-                           "X2"));
+          MessageBox.Show ("Error downloading firmware: code=0x" + (returnValues == null ? "--" : returnValues[44].ToString (
+                           "X2")));
           return;
         }
 
@@ -2425,10 +2425,10 @@ public class IPLibrary
       returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, val,
                               THREAD_END_WAIT_TIME, IPPackets.MessageType.DownloadReply);
       // Closing the upload with 0xa2 must be answered with 0x90, or the module is not restarted.
-      if (returnValues[44] != 0x90)
+      if (returnValues == null || returnValues[44] != 0x90)
       {
-        MessageBox.Show ("Error downloading firmware: code=0x" + returnValues[44].ToString (
-                             "X2"));
+        MessageBox.Show ("Error downloading firmware: code=0x" + (returnValues == null ? "--" : returnValues[44].ToString (
+                             "X2")));
         return;
       }
       DectRestart (station, moduleId, DownloadStationType.DOWNLOAD_STATION_DECT);
@@ -2669,6 +2669,8 @@ public class IPLibrary
                                     THREAD_END_WAIT_TIME, IPPackets.MessageType.DectIpeiLookuptableWriteReply);
         }
       }
+      else
+        return false;
 
       // Reboot-Device after write ipei-list
       System.Threading.Thread.Sleep (THREAD_END_WAIT_TIME);
