@@ -882,7 +882,7 @@ namespace Lanbevel.Communication.IPCommunication
 
         /// <summary>
         /// The pseudo header holds both IPv4 addresses, a zero byte, protocol 17 and the UDP
-        /// length; only one length byte is filled, so lengths above 255 lose their high byte.
+        /// length, written big-endian in the last two bytes.
         /// </summary>
         private static ushort GenerateUdpChecksum(byte[] sourceIP, byte[] targetIP, byte[] data)
         {
@@ -891,7 +891,7 @@ namespace Lanbevel.Communication.IPCommunication
                 sourceIP[0],sourceIP[1],sourceIP[2],sourceIP[3],
                 targetIP[0],targetIP[1],targetIP[2],targetIP[3],
                 // fixed UDP part
-                0, 17 ,0, (byte)data.GetLength(0)};
+                0, 17 ,(byte)((data.GetLength(0) >> 8) & 255), (byte)(data.GetLength(0) & 255)};
             var temp = new byte[psHDR.Length + data.Length];
             System.Array.Copy(psHDR, 0, temp, 0, psHDR.Length);
             System.Array.Copy(data, 0, temp, psHDR.Length, data.Length);
@@ -899,7 +899,7 @@ namespace Lanbevel.Communication.IPCommunication
             // datagram.
             ushort chkSum = GenerateIPChecksum(temp);
             // calculate checksum
-            return (ushort)(temp.Length > 255 ? chkSum - (ushort)1 : chkSum);
+            return chkSum;
         }
 
         /// <summary>
