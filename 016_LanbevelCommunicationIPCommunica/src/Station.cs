@@ -2928,7 +2928,7 @@ namespace Lanbevel.Communication.IPCommunication
       }
 
       int front = (int)version;
-      return (byte)(((int)((version - (int)version) * 10) << 5) | front);
+      return (byte)(((int)Math.Round((version - (int)version) * 10) << 5) | front);
     }
 
     /// <summary>
