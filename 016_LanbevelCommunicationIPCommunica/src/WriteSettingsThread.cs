@@ -184,9 +184,9 @@ namespace Lanbevel.Communication.IPCommunication
                     Log.Debug("Start to write the settings changed 6 ...");
 
                     // When StationListOld is null the comparison is true, and the inner null check
-                    // skips the lookups. First() throws on an empty dictionary, and the catch
-                    // below then ends the run.
-                    if (station.StationListOld?.First().Value.MacAddress != macFrom)
+                    // skips the lookups. An empty dictionary also makes the comparison true, and
+                    // the inner count check skips the lookups.
+                    if (station.StationListOld?.FirstOrDefault().Value?.MacAddress != macFrom)
                     {
                         Log.Debug("Start to write the settings changed 7 ...");
 
