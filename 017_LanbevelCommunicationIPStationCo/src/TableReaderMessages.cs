@@ -25,9 +25,9 @@ namespace Lanbevel.Communication.IPStationCommunication
         private delegate void TableReaderMessageHandler(Station station, byte[] data);
 
         /// <summary>
-        /// The data if the next message type is for TagRead1.
+        /// The first parts of split tags, kept per station that sent them.
         /// </summary>
-        private byte[] tagReadPart;
+        private Dictionary<Station, byte[]> tagReadParts = new Dictionary<Station, byte[]>();
 
         /// <summary>
         /// Constructor of TableReaderMessages.
@@ -140,11 +140,11 @@ namespace Lanbevel.Communication.IPStationCommunication
         /// <param name="data">Tag-data.</param>
         private void TagReadPart1(Station station, byte[] data)
         {
-            SetTagReadPart(data);
+            SetTagReadPart(station, data);
         }
 
         /// <summary>
-        /// Static, so the lock is shared by every instance, while tagReadPart belongs to each
+        /// Static, so the lock is shared by every instance, while tagReadParts belongs to each
         /// instance.
         /// </summary>
         private static object lockTagReadPart = new object();
@@ -158,7 +158,7 @@ namespace Lanbevel.Communication.IPStationCommunication
         {
             // The stored part is read and cleared in one step, so no part is used twice. If part 2
             // arrives without part 1, only part 2 becomes the tag.
-            byte[] firstPart = GetAndClearTagReadPart();
+            byte[] firstPart = GetAndClearTagReadPart(station);
             byte[] retData = null;
 
             if (firstPart != null)
@@ -179,24 +179,26 @@ namespace Lanbevel.Communication.IPStationCommunication
         /// <summary>
         /// Sets the first part of the tagId.
         /// </summary>
+        /// <param name="station">Station, that sent the tag.</param>
         /// <param name="data"></param>
-        private void SetTagReadPart(byte[] data)
+        private void SetTagReadPart(Station station, byte[] data)
         {
-            // A second part 1 before any part 2 replaces the first one.
+            // A second part 1 of the same station before its part 2 replaces the first one.
             lock (lockTagReadPart)
-                tagReadPart = data;
+                tagReadParts[station] = data;
         }
         
         /// <summary>
         /// returns the first part of the tagId.
         /// </summary>
         /// <returns></returns>
-        private byte[] GetAndClearTagReadPart()
+        private byte[] GetAndClearTagReadPart(Station station)
         {
             lock (lockTagReadPart)
             {
-                byte[] retData = tagReadPart;
-                tagReadPart = null;
+                byte[] retData;
+                tagReadParts.TryGetValue(station, out retData);
+                tagReadParts.Remove(station);
                 return retData;
             }
         }
