@@ -105,7 +105,10 @@ namespace Lanbevel.Communication.MessageLayer
 			// Telegrams already classified as not belonging to this group are skipped; the state
 			// is then reset to NotChecked for the next telegram.
 			if (this.EventState == EventState.CheckedNotMy)
+			{
+				this.EventState = EventState.NotChecked;
 				return;
+			}
 
 			this.EventState = EventState.NotChecked;
 
@@ -811,6 +814,14 @@ namespace Lanbevel.Communication.MessageLayer
 								if (i < 0)
 									i = 0;
 								success &= AccessCodeData(callNr, i.ToString("X4"));
+								if (i >= accessCodes.Count)
+								{
+									// No codes left to resend, so the end marker is sent again
+									// at the same index.
+									waitForStateMessage.Reset();
+									i--;
+									continue;
+								}
 							}
 							else	// Status received
 							{

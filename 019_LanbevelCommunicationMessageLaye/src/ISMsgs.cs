@@ -267,6 +267,7 @@ namespace Lanbevel.Communication.MessageLayer
             }
             if (EventState == EventState.CheckedNotMy)
             {
+                EventState = EventState.NotChecked;
                 return;
             }
             // The state is reset before the scan so the next received block is checked afresh.

@@ -152,6 +152,7 @@ namespace Lanbevel.Communication.MessageLayer
                 // The data belongs to another message group, so nothing here may be dispatched.
                 if (EventState == EventState.CheckedNotMy)
                 {
+                    EventState = EventState.NotChecked;
                     return;
                 }
                 // The state is reset before dispatching so the next incoming data is classified

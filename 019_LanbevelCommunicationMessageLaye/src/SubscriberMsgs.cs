@@ -140,6 +140,7 @@ namespace Lanbevel.Communication.MessageLayer
             // Data already marked as belonging to another group is ignored completely.
             if (EventState == EventState.CheckedNotMy)
             {
+                EventState = EventState.NotChecked;
                 return;
             }
             // The state is reset to NotChecked before the messages are dispatched.

@@ -84,6 +84,7 @@ namespace Lanbevel.Communication.MessageLayer
 
             if (EventState == EventState.CheckedNotMy)
             {
+                EventState = EventState.NotChecked;
                 return;
             }
 
