@@ -303,11 +303,11 @@ namespace Lanbevel.Communication.MessageLayer
                     return false;
                 }
 
-                // The switch time is converted with DecimalToHex and then capped at 9999, so
-                // larger values are sent as 9999.
+                // The switch time is converted with DecimalToHex; switch times above 9999 are
+                // sent as the converted value of 9999.
                 ushort LE = Numbers.DecimalToHex(switchTime);
-                if (LE >= 10000)
-                    LE = 9999;
+                if (switchTime >= 10000)
+                    LE = Numbers.DecimalToHex(9999);
 
                 message.SetParamValue(new MessageParamValueCallNr("CN", callNr, true));
                 message.SetParamValue(new MessageParamValueWord("ST", LE));
