@@ -416,8 +416,15 @@ namespace Lanbevel.Communication.MessageLayer
                 return true;
             }
 
-            bool result = WANMsgs.CreateTunnel(wanRegion);
-            workingOnWAN = false;
+            bool result;
+            try
+            {
+                result = WANMsgs.CreateTunnel(wanRegion);
+            }
+            finally
+            {
+                workingOnWAN = false;
+            }
             return result;
         }
 
