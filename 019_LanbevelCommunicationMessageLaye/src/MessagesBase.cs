@@ -227,9 +227,13 @@ namespace Lanbevel.Communication.MessageLayer
                     return null;
                 }
 
-                // Returns null when a WAN error is set; the result is not checked for null before
+                // Returns null when a WAN error is set; the result is checked for null before
                 // WaitOne is called on it.
                 IProtocolMessage pM = ExecuteMessage(msg, msgReceived);
+                if (pM == null)
+                {
+                    return null;
+                }
                 pM.ReceivedEvent.WaitOne();
                 return ExecMsgResult(pM, msgReceived);
             }
