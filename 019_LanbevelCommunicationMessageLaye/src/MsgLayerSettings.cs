@@ -72,7 +72,21 @@ namespace Lanbevel.Communication.MessageLayer
         /// </summary>
         private void fsw_Changed(object sender, FileSystemEventArgs e)
         {
-            IMsgLayerSettings newSettings = Load();
+            MsgLayerSettings newSettings;
+            try
+            {
+                newSettings = Load();
+            }
+            catch (Exception)
+            {
+                // The file is still being written; the end of the write raises the event again.
+                return;
+            }
+            // The loaded copy is only compared, so it does not watch the file as well.
+            if (newSettings.fsw != null)
+            {
+                newSettings.fsw.Dispose();
+            }
             if (newSettings.CompareTo(this) != 0)
             {
                 UpdateSettings(newSettings);
@@ -157,6 +171,7 @@ namespace Lanbevel.Communication.MessageLayer
                 {
                     fsw = new FileSystemWatcher(GetDirectory(), FILENAME);
                     fsw.Changed += new FileSystemEventHandler(fsw_Changed);
+                    fsw.EnableRaisingEvents = true;
                 }
             }
         }
