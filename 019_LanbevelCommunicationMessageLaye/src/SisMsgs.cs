@@ -277,8 +277,8 @@ namespace Lanbevel.Communication.MessageLayer
                 // becomes 65535. The count goes first and the MAC address second in the hex data.
                 string data = Lanbevel.Utils.Functions.Conversions.UIntToHexString((ushort)numberRemainingAdresses) + SisMacAddress.ToHexString(macAddress);
 
-                // Unlike CreateInstance and RemoveInstance, this uses the normal response wait.
-                IDataReceived receive = SendSisMaster(isNr, (byte)SubType.DeviceCopyProtection, data);
+                // Like CreateInstance and RemoveInstance, this uses the longer response wait.
+                IDataReceived receive = SendSisMasterWaitLongerForResponse(isNr, (byte)SubType.DeviceCopyProtection, data);
                 if ((receive != null) && (receive.MessageCount() > 0) && (receive.Messages[0].Data[0] == (byte)SubType.DeviceCopyProtection))
                 {
                     // Parsing starts at index 1 because index 0 is the echoed subtype.
