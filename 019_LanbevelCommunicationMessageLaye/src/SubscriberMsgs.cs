@@ -634,7 +634,8 @@ namespace Lanbevel.Communication.MessageLayer
                         byte[] msgClientInfoBytes = (byte[])receivedDatas.Messages[0];
                         // At least 11 bytes are required. In the DS2 layout every field moves one
                         // byte further, so for example the feature byte is read at index 11.
-                        if (11 <= msgClientInfoBytes.Length)
+                        if ((11 <= msgClientInfoBytes.Length) &&
+                            ((0x80 != msgClientInfoBytes[0]) || (12 <= msgClientInfoBytes.Length)))
                         {
                             // NOTE: MESSAGE GetClientInfo.OUT
                             // This message may return DS1 message or DS2 message.
@@ -1360,7 +1361,8 @@ namespace Lanbevel.Communication.MessageLayer
 
                         // At least 8 bytes are required for the basic fields. The 32-bit layout
                         // reads the station type at index 8.
-                        if (8 <= msgDetailsBytes.Length)
+                        if ((8 <= msgDetailsBytes.Length) &&
+                            ((0x60 == msgDetailsBytes[0]) || (9 <= msgDetailsBytes.Length)))
                         {
                             details = new SubscriberDetails();
 
@@ -1399,9 +1401,9 @@ namespace Lanbevel.Communication.MessageLayer
                             details.StationType = msgDetailsBytes[7 + CallNrOffset];
 
                             // The version and online-state fields are optional. They are read only
-                            // when at least 13 bytes are present, and otherwise keep their
-                            // defaults.
-                            if (13 <= msgDetailsBytes.Length)
+                            // when at least 13 bytes (14 in the 32-bit layout) are present,
+                            // and otherwise keep their defaults.
+                            if (13 + CallNrOffset <= msgDetailsBytes.Length)
                             {
                                 // byte 8 is the SWVersion(main version)
                                 details.StationSWVersion = msgDetailsBytes[8 + CallNrOffset];
