@@ -40,10 +40,13 @@ namespace Lanbevel.Communication.MessageLayer
         {
             // Must run before taking lockObjectConditions, because GetAndRemove needs that lock to
             // free the slot this call is waiting for.
-            WaitForConditionRemoved(methodName);
-            lock (lockObjectConditions)
+            lock (lockObjectWaiting)
             {
-                conditions.Add(methodName, receiveConditions);
+                WaitForConditionRemoved(methodName);
+                lock (lockObjectConditions)
+                {
+                    conditions.Add(methodName, receiveConditions);
+                }
             }
         }
 
@@ -51,9 +54,6 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectConditions)
             {
-                // Clears any earlier removal signal so the waiter sleeps until a removal that
-                // comes after this check.
-                conditionRemoved.Reset();
                 return conditions.ContainsKey(methodName);
             }
         }
@@ -85,13 +85,24 @@ namespace Lanbevel.Communication.MessageLayer
             conditionRemoved.Set();
         }
 
+        private bool ResetAndContains(string methodName)
+        {
+            lock (lockObjectConditions)
+            {
+                // Clears any earlier removal signal so the waiter sleeps until a removal that
+                // comes after this check.
+                conditionRemoved.Reset();
+                return conditions.ContainsKey(methodName);
+            }
+        }
+
         private void WaitForConditionRemoved(string methodName)
         {
             lock (lockObjectWaiting)
             {
                 // Loops because the signal is shared by all names; a removal of another name wakes
                 // the waiter, which then checks again.
-                while (Contains(methodName))
+                while (ResetAndContains(methodName))
                 {
                     conditionRemoved.WaitOne();
                 };
