@@ -49,7 +49,10 @@ namespace Lanbevel.Communication.MessageLayer
             {
                 // Handlers run on a worker thread with their own clone, so a slow handler does not
                 // hold up the receive path.
-                OnReceive.BeginInvoke((IDataReceived)receive.Clone(), EndAsyncReceive, null);
+                foreach (ReceivedEventHandler h in OnReceive.GetInvocationList())
+                {
+                    h.BeginInvoke((IDataReceived)receive.Clone(), EndAsyncReceive, null);
+                }
             }
         }
 
@@ -66,7 +69,10 @@ namespace Lanbevel.Communication.MessageLayer
                 {
                     foreach (var m in receive.Messages)
                     {
-                        OnReceive.BeginInvoke(receive.Clone((ICMessage)m), EndAsyncReceive, null);
+                        foreach (ReceivedEventHandler h in OnReceive.GetInvocationList())
+                        {
+                            h.BeginInvoke(receive.Clone((ICMessage)m), EndAsyncReceive, null);
+                        }
                     }
                 }
             }
