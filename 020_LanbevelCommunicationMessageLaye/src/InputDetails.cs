@@ -33,10 +33,10 @@ namespace Lanbevel.Communication.MessageLayer
                 Driver = (ComDef.Drivers)msg.Data[8];
                 IdleFunction = (ComDef.Functions)msg.Data[9];
 
-                byte[] dispMessage = new byte[DispMessageLength];
-                // Copies 14 bytes from offset 16, which needs at least 30 bytes; the length check
-                // above only guarantees 18.
-                Array.Copy((byte[])msg, 16, dispMessage, 0, DispMessageLength);
+                int dispLength = Math.Min(DispMessageLength, msg.Length - 16);
+                byte[] dispMessage = new byte[dispLength];
+                // Copies up to 14 bytes from offset 16, limited to the bytes the message holds.
+                Array.Copy((byte[])msg, 16, dispMessage, 0, dispLength);
 
                 string converted = Conversions.BytesToHexString(dispMessage);
                 // The text passes through a hex string before conversion; surrounding whitespace
