@@ -126,8 +126,7 @@ namespace Lanbevel.Communication.MessageLayer
     #region IComparable<IReaderModeDetails> Members
 
     /// <summary>
-    /// When neither side has extended details, the Value reads below throw, because only the flag
-    /// is checked.
+    /// When neither side has extended details, only the mode is compared.
     /// </summary>
     public int CompareTo(IReaderModeDetails other)
     {
@@ -142,6 +141,11 @@ namespace Lanbevel.Communication.MessageLayer
       if (this.ExtendedModeDetails != other.ExtendedModeDetails)
       {
         return 1;
+      }
+
+      if (!this.ExtendedModeDetails)
+      {
+        return 0;
       }
 
       r = Brightness.Value.CompareTo(other.Brightness.Value);
