@@ -14,6 +14,13 @@ namespace Lanbevel.Communication.MessageLayer
         public SisKeySubscriberState(byte[] bytes, int index)
             : base(bytes, index)
         {
+            // A reply that carries only the error code has no subscriber data to read.
+            if (bytes.Length < index + 10)
+            {
+                State = SisSubscriberState.Offline;
+                return;
+            }
+
             // The two-byte count follows the error code byte at index.
             KeySubscribersLeft = Numbers.ToWord(bytes, index + 1);
             MacAddress = SisMacAddress.ToMacAddress(bytes, index + 3);
