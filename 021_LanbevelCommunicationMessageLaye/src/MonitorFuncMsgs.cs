@@ -103,8 +103,8 @@ namespace Lanbevel.Communication.MessageLayer
 				this.FireOnOnlineISs(onlineCount);
 
 				// The loop only runs after the list check yields nextMethodCanBeExecuted; a null
-				// list with that result would throw here and be logged in the catch, with no
-				// finished event.
+				// list with that result would throw here and be logged in the catch, which then
+				// reports an unsuccessful finish.
 				foreach (IOnlineIntercomServer onlineIS in isServers)
 				{
 					if (onlineIS.IsOnline)
@@ -138,8 +138,8 @@ namespace Lanbevel.Communication.MessageLayer
 						// execution of the task is required or not necessary any more => stop attempt
 						if (furtherEx == FurtherExecution.nextISIsToHandle)
 						{
-							// stop handling further online ISs
-							break;
+							// continue with the next online IS
+							continue;
 						}
 						else if (furtherEx != FurtherExecution.nextMethodCanBeExecuted)
 						{
@@ -160,6 +160,7 @@ namespace Lanbevel.Communication.MessageLayer
 			catch (Exception e)
 			{
 				Logger.Error("Exception in MonitorFuncMsgs.RunExecute.", e);
+				this.FireOnFinished(false);
 			}
 		}
 		#endregion
