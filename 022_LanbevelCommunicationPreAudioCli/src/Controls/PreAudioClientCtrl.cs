@@ -572,6 +572,7 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
             // Forces the CRC duplicate question for every file of the imported playlist. The flag
             // stays true afterwards until AddFilesInternal sets it again.
             _doShowWarning = true;
+            _isApplyAllChecked = false;
             bool createNewPackage = false;
 
             if (playlist != null)
@@ -835,6 +836,10 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
 
                         // Clear the path from invalid chars for using the playlist name as directory
                         string validName = Regex.Replace(playlistData.Name, @"[^\w\.@-]", "");
+                        if (validName.Trim('.') == string.Empty)
+                        {
+                            validName = playlistData.Key.ToString();
+                        }
                         var exportPath = Path.Combine(folderBrowserDialog.SelectedPath, validName);
 
                         // Create playlist directory and delete all alreay existing files
@@ -1410,6 +1415,7 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
 
             _doShowSingleError = doShowSingleError;
             _doShowWarning = doShowWarning;
+            _isApplyAllChecked = false;
 
             ShowProcessDialog(files.Length);
 
@@ -1433,12 +1439,12 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
         }
 
         /// <summary>
-        /// List.Contains compares case-sensitively, so "A.WAV" is rejected as a wrong file type.
+        /// The extension is compared in lower case, so "A.WAV" is accepted like "a.wav".
         /// The list is filled only by Init with doReload true.
         /// </summary>
         private bool HasValidExtension(string file)
         {
-            return _validExtensions.Contains(Path.GetExtension(file));
+            return _validExtensions.Contains(Path.GetExtension(file).ToLowerInvariant());
         }
 
         /// <summary>
@@ -1768,13 +1774,18 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
         {
             if (_processDlg != null)
             {
-                if (visible)
+                var dlg = _processDlg;
+                MethodInvoker setVisible = () => dlg.Opacity = visible ? 1 : 0;
+                if (dlg.InvokeRequired)
                 {
-                    _processDlg.Show();
+                    dlg.Invoke(setVisible);
                 }
                 else
                 {
-                    _processDlg.Hide();
+                    setVisible();
+                }
+                if (!visible)
+                {
                     BringToFront();
                 }
             }

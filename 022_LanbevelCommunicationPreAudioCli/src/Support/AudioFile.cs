@@ -83,12 +83,12 @@ namespace Lanbevel.Communication.PreAudioClient.Support
             MemoryStream waveStream = null;
             try
             {
-                string extension = System.IO.Path.GetExtension(file);
+                string extension = System.IO.Path.GetExtension(file).ToLowerInvariant();
                 // The file is opened read-write with the default sharing, so a read-only file or
                 // one that is open elsewhere may make this fail and end in the catch block.
                 fs = new FileStream(file, FileMode.Open);
 
-                // The extension comparison is case-sensitive, so ".G722" matches no branch.
+                // The extension is compared in lower case, so ".G722" matches like ".g722".
                 if (extension == ".g722")
                 {
                     pcmStream = new MemoryStream((int)fs.Length);
