@@ -271,11 +271,11 @@ namespace Lanbevel.PreAudioClient.Support
                 // The name is cut at the first "00" in its hex text, which drops the zero padding
                 // that GetHeader adds.
                 int i = FileName.IndexOf("00"); //first terminator
-                if (i > 0)
+                if (i >= 0)
                 {
                     FileName = FileName.Substring(0, i);
-                    FileName = Conversions.HexStringToUnicode(FileName);
                 }
+                FileName = Conversions.HexStringToUnicode(FileName);
                 return true;
             }
             return false;
