@@ -622,7 +622,7 @@ namespace Lanbevel.PreAudioClient.Support
                                 totalDataStreams.Add(new DataBlock(headerDataLength, blockStream));
 
                                 headerDataLength = 0;
-                                filesPerBlockCounter = 0;
+                                filesPerBlockCounter = 1;
                             }
 
                             //start a new block
