@@ -391,6 +391,7 @@ namespace Lanbevel.Communication.PreAudioClient.Support
 
                 waveFile.Write(outputFile);
                 outputFile.Close();
+                result = System.IO.Path.Combine(outputDir, GetNewFileName(System.IO.Path.GetFileName(file), "wav"));
 
             }
             catch (Exception ex)
@@ -400,9 +401,13 @@ namespace Lanbevel.Communication.PreAudioClient.Support
             }
             finally
             {
+                if (sourceFile != null)
+                {
+                    sourceFile.Close();
+                }
             }
 
-            // result is never set to the output path, so this always returns an empty string.
+            // Returns the output path, or an empty string on failure.
             return result;
         }
 
