@@ -84,9 +84,9 @@ namespace Lanbevel.Communication.PreAudioClient.Support
             try
             {
                 string extension = System.IO.Path.GetExtension(file).ToLowerInvariant();
-                // The file is opened read-write with the default sharing, so a read-only file or
-                // one that is open elsewhere may make this fail and end in the catch block.
-                fs = new FileStream(file, FileMode.Open);
+                // The file is opened read-only and shared for reading and writing, so a read-only
+                // file or one that is open elsewhere can still be read.
+                fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
                 // The extension is compared in lower case, so ".G722" matches like ".g722".
                 if (extension == ".g722")
