@@ -485,9 +485,9 @@ namespace Lanbevel.Communication.PreAudioClient.Tools.Audio
                 }
                 else
                 {
-                    // NumSamples is an int and the divisor is unsigned, so this division is
-                    // integral and truncates to whole units before the multiplication by 1000.
-                    duration = (this.FactClass.NumSamples / (this.FmtClass.SamplesPerSec * (this.FmtClass.BitsPerSample / 8) * this.FmtClass.Channels) * 1000);
+                    // NumSamples counts samples per channel, so dividing by the sample rate in
+                    // floating point gives the duration in seconds before the multiplication by 1000.
+                    duration = ((double)this.FactClass.NumSamples / this.FmtClass.SamplesPerSec * 1000);
                 }
 
                 return duration;
