@@ -59,8 +59,8 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
                     return null;
 
                 // A fresh graph is created per call and assigned to the shared form.
-                // CloseInterfaces releases it only after a Complete event, so a timed-out graph is
-                // left to the runtime.
+                // CloseInterfaces releases it after a Complete event, and ReleaseGraph releases it
+                // after a timeout or an error.
                 notifyForm.graphBuilder = (IGraphBuilder)new FilterGraph();
 
                 //Create the Graph
@@ -145,10 +145,9 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
                 pin_in_resample_in[0].QueryPinInfo(out pInfo);
                 if (pInfo.dir == PinDirection.Output)
                 {
-                    // This assigns the array reference rather than copying its contents. The
-                    // following Next therefore overwrites pin_in_resample_in's own array, not the
-                    // shared one, so both pins stay distinct.
-                    pin_out_resample_out = pin_in_resample_in;
+                    // This copies the pin into the output array. The following Next therefore
+                    // overwrites only pin_in_resample_in's own array, so both pins stay distinct.
+                    pin_out_resample_out[0] = pin_in_resample_in[0];
                     ppEnum.Next(pin_in_resample_in.Length, pin_in_resample_in, out hr);
                 }
                 else
@@ -169,7 +168,7 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
                 pin_in_resample_configure[0].QueryPinInfo(out pInfo);
                 if (pInfo.dir == PinDirection.Output)
                 {
-                    pin_out_resample_configure = pin_in_resample_configure;
+                    pin_out_resample_configure[0] = pin_in_resample_configure[0];
                     ppEnum.Next(pin_in_resample_configure.Length, pin_in_resample_configure, out hr);
                 }
                 else
@@ -189,7 +188,7 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
                 pin_in_resample_in1[0].QueryPinInfo(out pInfo);
                 if (pInfo.dir == PinDirection.Output)
                 {
-                    pin_out_resample_in = pin_in_resample_in1;
+                    pin_out_resample_in[0] = pin_in_resample_in1[0];
                     ppEnum.Next(pin_in_resample_in1.Length, pin_in_resample_in1, out hr);
                 }
                 else
@@ -204,10 +203,10 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
 
 
                 //connect in-> resample_configure_in-> resample_configure_out-> resample_in-> resample_out-> wav_in
-                notifyForm.graphBuilder.Connect(pin_out_source[0], pin_in_resample_configure[0]);
-                notifyForm.graphBuilder.Connect(pin_out_resample_configure[0], pin_in_resample_in1[0]);
-                notifyForm.graphBuilder.Connect(pin_out_resample_in[0], pin_in_resample_in[0]);
-                notifyForm.graphBuilder.Connect(pin_out_resample_out[0], pin_in_wav_in[0]);
+                DsError.ThrowExceptionForHR(notifyForm.graphBuilder.Connect(pin_out_source[0], pin_in_resample_configure[0]));
+                DsError.ThrowExceptionForHR(notifyForm.graphBuilder.Connect(pin_out_resample_configure[0], pin_in_resample_in1[0]));
+                DsError.ThrowExceptionForHR(notifyForm.graphBuilder.Connect(pin_out_resample_in[0], pin_in_resample_in[0]));
+                DsError.ThrowExceptionForHR(notifyForm.graphBuilder.Connect(pin_out_resample_out[0], pin_in_wav_in[0]));
             
                 //get the format of the first converter output
                 AMMediaType resample_configure_type = new AMMediaType();
@@ -303,11 +302,13 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
                 }
                 else
                 {
+                    ReleaseGraph();
                     return null;
                 }
             }
             catch
             {
+                ReleaseGraph();
                 throw;
             }
         }
@@ -331,8 +332,34 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
             }
             catch
             {
-                throw;
             }
+        }
+
+        private void ReleaseGraph()
+        {
+            if (notifyForm == null)
+                return;
+            try
+            {
+                IMediaControl control = notifyForm.graphBuilder as IMediaControl;
+                if (control != null)
+                    control.Stop();
+                if (notifyForm.mediaEventEx != null)
+                    notifyForm.mediaEventEx.SetNotifyWindow(IntPtr.Zero, 0, IntPtr.Zero);
+                if (notifyForm.graphBuilder != null)
+                    Marshal.ReleaseComObject(notifyForm.graphBuilder);
+            }
+            catch
+            {
+            }
+            notifyForm.graphBuilder = null;
+            notifyForm.mediaControl = null;
+            notifyForm.mediaEventEx = null;
+            notifyForm.mediaSeeking = null;
+            notifyForm.mediaPosition = null;
+            notifyForm.videoWindow = null;
+            notifyForm.basicVideo = null;
+            notifyForm.basicAudio = null;
         }
 
         #region Play State Enum
