@@ -86,7 +86,7 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
         /// </summary>     
         public UInt32 GetCRC32(string FileName)
         {
-            System.IO.FileStream stream = new System.IO.FileStream(FileName, System.IO.FileMode.Open);
+            System.IO.FileStream stream = new System.IO.FileStream(FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
             UInt32 crc32 = GetCRC32(stream);
 
             stream.Close();
@@ -108,7 +108,7 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
             {
                 if (System.IO.File.Exists(file))
                 {
-                    fileStream = new System.IO.FileStream(file, System.IO.FileMode.Open);
+                    fileStream = new System.IO.FileStream(file, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
                     // This pre-sizes the buffer so the writes do not have to grow it repeatedly.
                     stream.SetLength(stream.Length + fileStream.Length);
 
