@@ -98,8 +98,8 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
             return ms;
         }
         /// <summary>
-        /// File variant that assumes mono input. It does not clamp, so output at or beyond ±1.0
-        /// wraps when it is truncated to 16 bits.
+        /// File variant that assumes mono input. Output at or beyond ±1.0 is clamped to the
+        /// 16-bit range before it is written.
         /// </summary>
         public void ConvertRAW(string inFile, string outFile,int sampleRateIn ,int sampleRateOut)
         {
@@ -128,7 +128,7 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
                         byte[] data1 = new byte[SRC_OUT.Length * 2];
                         for (int i = 0; i < SRC_OUT.Length; i++)
                         {
-                            int v31 = (int)(SRC_OUT[i] * 0x8000);
+                            int v31 = (int)Math.Max(short.MinValue, Math.Min(short.MaxValue, SRC_OUT[i] * 0x8000));
                             data1[i * 2] = (byte)(v31 & 0xff);
                             data1[i * 2 + 1] = (byte)((v31 >> 8) & 0xff);
                         }
