@@ -116,18 +116,19 @@ namespace Lanbevel.Communication.ProxyCCT
                     {
                         // Only the first attribute of each entry is used as its name, regardless
                         // of the attribute's own name.
+                        if (childNode.Attributes == null || childNode.Attributes.Count == 0) continue;
                         string name = childNode.Attributes.Item(0).Value;
                         if (name.CompareTo("ProxyServerEnabled") == 0)
                         {
                             // Only the exact text "1" enables the proxy; any other value disables
                             // it.
-                            if (childNode.FirstChild.InnerText.CompareTo("1") == 0) { proxyEnabled = true; }
+                            if (childNode.InnerText.CompareTo("1") == 0) { proxyEnabled = true; }
                             else { proxyEnabled = false; }
                         }
-                        else if (name.CompareTo("ProxyServerIP") == 0) { proxyIP = childNode.FirstChild.InnerText; }
-                        else if (name.CompareTo("ProxyServerPort") == 0) { proxyPort = childNode.FirstChild.InnerText; }
-                        else if (name.CompareTo("ProxyServerPwd") == 0) { proxyPwd = childNode.FirstChild.InnerText; }
-                        else if (name.CompareTo("ProxyServerUser") == 0) { proxyUser = childNode.FirstChild.InnerText; }
+                        else if (name.CompareTo("ProxyServerIP") == 0) { proxyIP = childNode.InnerText; }
+                        else if (name.CompareTo("ProxyServerPort") == 0) { proxyPort = childNode.InnerText; }
+                        else if (name.CompareTo("ProxyServerPwd") == 0) { proxyPwd = childNode.InnerText; }
+                        else if (name.CompareTo("ProxyServerUser") == 0) { proxyUser = childNode.InnerText; }
                     }
                 }
                 return true;
@@ -153,14 +154,18 @@ namespace Lanbevel.Communication.ProxyCCT
 
             try
             {
-                // A settings file that cannot be read cancels (reporting false) but the request is
-                // still sent, so the callback can fire twice.
+                // A settings file that cannot be read cancels (reporting false); the request that
+                // follows cannot report a second time.
                 if (ParseDataFromXML() == false)
                 {
                     asyncRequest.Cancel();
                 }
-                // Unlike ProxyCheckConnectivity, no proxy is set here, so the check always uses
-                // the default system proxy regardless of the settings file.
+                // As in ProxyCheckConnectivity, the proxy from the settings file is used when
+                // it is enabled.
+                if (proxyEnabled == true)
+                {
+                    asyncRequest.Proxy = GetWebProxy();
+                }
                 asyncRequest.GetResponseAsync();
             }
             catch (Exception exc)
@@ -236,6 +241,7 @@ namespace Lanbevel.Communication.ProxyCCT
         private static readonly ILog Logger = LogManager.GetLogger(typeof(AsyncRequest));
 
         private System.Timers.Timer responseTimeout;
+        private int completed;
 
         public WebProxy Proxy
         {
@@ -308,6 +314,7 @@ namespace Lanbevel.Communication.ProxyCCT
 
         private void HttpResponseTimedOut(object source, System.Timers.ElapsedEventArgs e)
         {
+            request.Abort();
             Cancel();
         }
 
@@ -337,6 +344,12 @@ namespace Lanbevel.Communication.ProxyCCT
                     connectionIsOk = true;
                 }
 
+                if (System.Threading.Interlocked.Exchange(ref completed, 1) == 1)
+                {
+                    response.Close();
+                    return;
+                }
+
                 // Signal the waiting thread.      
                 allDone.Set();
                 // Dispose stops the timer before the callback runs, so a slow callback cannot let
@@ -358,9 +371,8 @@ namespace Lanbevel.Communication.ProxyCCT
         }
 
         /// <summary>
-        /// Can run from the timeout, a failed response or the caller, so the callback may be
-        /// invoked more than once for one request, for example after a parse failure followed by
-        /// the request itself.
+        /// Can run from the timeout, a failed response or the caller; only the first completion
+        /// of a request invokes the callback.
         /// </summary>
         public void Cancel()
         {
@@ -371,6 +383,10 @@ namespace Lanbevel.Communication.ProxyCCT
                 if (allDone != null)
                 {
                     allDone.Set();
+                }
+                if (System.Threading.Interlocked.Exchange(ref completed, 1) == 1)
+                {
+                    return;
                 }
                 Dispose();
                 //do the callback
