@@ -74,6 +74,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 			catch (Exception exception)
 			{
 				Logger.Fatal("Exception in ISPassword.SetPassword.", exception);
+				throw;
 			}
 		}
 	}
