@@ -349,6 +349,7 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
       IISWanMsgs isWanMsgs = isWan.ISWanMsgs;
       isWanMsgs.OnCommunicationError -= new CommunicationErrorEventHandler(isWanMsgs_OnCommunicationError);
       isWanMsgs.OnFinished -= new FinishedEventHandler(isWanMsgs_OnFinished);
+      isWanMsgs.OnProgress -= new ProgressEventHandler(isWanMsgs_OnProgress);
       isWanMsgs.OnISFail -= new ISEventHandler(isWanMsgs_OnISFail);
       isWanMsgs.OnISFinished -= new ISFinishedEventHandler(isWanMsgs_OnISFinished);
       isWanMsgs.OnRequestPassword -= new RequestPasswdEventHandler(isWanMsgs_OnRequestPassword);
