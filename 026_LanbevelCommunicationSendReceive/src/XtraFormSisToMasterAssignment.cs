@@ -155,8 +155,9 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 			var onlineSisInstances = sisAssignment.GetOnlineSisInstances();
 			if (onlineSisInstances != null)
 			{
-				dataSetSisAssignment.FreeInstances.Fill(onlineSisInstances, Storage.IntercomServers);
-				dataSetSisAssignment.AssignedInstances.Fill(onlineSisInstances, Storage.IntercomServers);
+				var storageIntercomServers = Storage != null ? Storage.IntercomServers : null;
+				dataSetSisAssignment.FreeInstances.Fill(onlineSisInstances, storageIntercomServers);
+				dataSetSisAssignment.AssignedInstances.Fill(onlineSisInstances, storageIntercomServers);
 				dataSetSisAssignment.InstancesToDelete.Clear();
 				// This is reached only when onlineSisInstances is not null, so these three flags
 				// are always true at this point. Add is disabled again at the end of Load until a
