@@ -80,9 +80,8 @@ namespace Lanbevel.Communication.MessageLayer
                         // of the file list.
                         if (ManageJsonData.Instance.DeserializeFromJsonToObjects(fileListPath))
                         {
-                            // A null certificate list here throws, because foreach over null
-                            // fails; the catch then logs and returns Error.
-                            foreach (FileListSubsystemData cert in ManageJsonData.Instance.GetFileListData()?.FileListSubsystem?.FileListSubsystemCertificates)
+                            // A null certificate list is treated as empty.
+                            foreach (FileListSubsystemData cert in ManageJsonData.Instance.GetFileListData()?.FileListSubsystem?.FileListSubsystemCertificates ?? Enumerable.Empty<FileListSubsystemData>())
                             {
                                 transportlogic.Request(connectionDetailsServer, serverId, DataTransportConstants.GetDataTransportFilePath(filePath, string.Empty, string.Empty, sisMasterSerialNr, cert?.FileName, TransportType.Certificate), TransportType.Certificate, this.version, storageSisConnection.ForceIcxConnection, storageSisConnection.LastWorkingSshConnection);
                             }
@@ -234,7 +233,7 @@ namespace Lanbevel.Communication.MessageLayer
 
                     // Names are compared case-sensitively; the first matching entry decides, and
                     // an equal hash skips the upload.
-                    foreach (FileListSubsystemData cert in fileListData?.FileListSubsystem?.FileListSubsystemCertificates)
+                    foreach (FileListSubsystemData cert in fileListData?.FileListSubsystem?.FileListSubsystemCertificates ?? Enumerable.Empty<FileListSubsystemData>())
                     {
                         if (fileName.Equals(cert.FileName))
                         {
@@ -266,7 +265,7 @@ namespace Lanbevel.Communication.MessageLayer
 
                 // Any server entry without a local file of the same name is deleted; cert.FileName
                 // is passed bare, not as a local path.
-                foreach (FileListSubsystemData cert in fileListData?.FileListSubsystem?.FileListSubsystemCertificates)
+                foreach (FileListSubsystemData cert in fileListData?.FileListSubsystem?.FileListSubsystemCertificates ?? Enumerable.Empty<FileListSubsystemData>())
                 {
                     bool deleteFileDueToNotExistingInJson = true;
 
