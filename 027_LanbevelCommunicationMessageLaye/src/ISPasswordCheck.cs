@@ -92,6 +92,7 @@ namespace Lanbevel.Communication.MessageLayer
       }
       catch (Exception)
       {
+        FireOnFinished(false);
       }
       finally
       {

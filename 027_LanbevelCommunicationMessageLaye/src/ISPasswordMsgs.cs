@@ -165,6 +165,7 @@ namespace Lanbevel.Communication.MessageLayer
                 {
                     FireOnPasswordError(isNr, step.PasswordError);
                 }
+                FireOnFinished(false);
             }
         }
 
@@ -276,6 +277,7 @@ namespace Lanbevel.Communication.MessageLayer
                 {
                     this.FireOnPasswordError(isNr, ISPasswordError.Exception);
                 }
+                this.FireOnFinished(false);
             }
         }
 
