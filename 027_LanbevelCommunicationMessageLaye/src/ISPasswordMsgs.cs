@@ -238,7 +238,7 @@ namespace Lanbevel.Communication.MessageLayer
                             this.FireOnFailPassword(step.ISNr);
                             break;
                         }
-                        else if (furtherExecution == FurtherExecution.Cancel)
+                        else if (furtherExecution == FurtherExecution.Cancel || furtherExecution == FurtherExecution.CheckAfterCancel)
                         {
                             this.FireOnFailPassword(step.ISNr);
                             this.FireOnPasswordError(step.PasswordError);
