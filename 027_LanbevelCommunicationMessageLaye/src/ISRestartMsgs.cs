@@ -243,6 +243,7 @@ namespace Lanbevel.Communication.MessageLayer
 
 
 				IsGraceFullyRestart = threadData.IsGracefullyRestart;
+				CurrentRestartHost = threadData.RestartHost;
 				ClearFurtherExecution();
 
 
@@ -491,7 +492,10 @@ namespace Lanbevel.Communication.MessageLayer
             try
             {
                 // Clear old data
-                AllIsToRestartInRestartForm.Clear();
+                if (countRestarted == 0)
+                {
+                    AllIsToRestartInRestartForm.Clear();
+                }
 
                 CurrentRestartHost = restartHost;
                 IsGraceFullyRestart = gracefullyRestart;
@@ -534,6 +538,12 @@ namespace Lanbevel.Communication.MessageLayer
 									// step.
 									if (i + 1 == allIsToRestart.Count)
 									{
+										if (HasBeenCanceled((int)RestartDelay, isToRestart.ISNr))
+										{
+											isToRestart.RestartError = ISRestartError.RestartCanceled;
+											BreakAllExecution(allIsToRestart);
+											return false;
+										}
 										i = -1;
 									}
                                     continue;
