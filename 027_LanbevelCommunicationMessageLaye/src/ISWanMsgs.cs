@@ -217,7 +217,7 @@ namespace Lanbevel.Communication.MessageLayer
                 FireOnProgress(progress);
                 // Progress is split evenly over the WAN servers in whole percent. With 3 servers
                 // each step is 33, so the last report is 99, not 100.
-                var wanCount = (byte)(100 / wanIntercomServers.Count);
+                var wanCount = (byte)(wanIntercomServers.Count > 0 ? 100 / wanIntercomServers.Count : 0);
 
                 bool runRes = true;
                 // Search for all WAN Regions (all wide => there can be more)
