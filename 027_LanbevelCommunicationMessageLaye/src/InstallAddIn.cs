@@ -22,13 +22,14 @@ namespace Lanbevel.Communication.MessageLayer
 
         # region Constructor
         /// <summary>
-        /// currentAddIns starts empty; CreateAddIns fills it but is not called here, so the loops
-        /// in Install, Uninstall and Rollback only see what was added before.
+        /// currentAddIns is filled here by CreateAddIns, so the loops in Install, Uninstall and
+        /// Rollback see this assembly's entries.
         /// </summary>
         public InstallAddIn()
         {
             InitializeComponent();
             this.currentAddIns = new List<MessageLayerAddIn>();
+            this.CreateAddIns();
         }
         # endregion
 

@@ -27,6 +27,7 @@ namespace Lanbevel.Communication.MessageLayer
 
 			// Add initialization code after the call to InitializeComponent
 			this.currentAddIns = new List<MessageLayerAddIn>();
+			this.CreateAddIns();
 		}
 
 		/// <summary>
