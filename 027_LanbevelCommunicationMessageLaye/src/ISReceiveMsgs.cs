@@ -184,6 +184,7 @@ namespace Lanbevel.Communication.MessageLayer
                                 FireOnStorageReceived(fileStorage);
                             }
                             FireOnFinished(false);
+                            UnregisterOnEvents();
                             return;
                         }
                         // A locked SIS master ends the steps for this server. Its number goes into

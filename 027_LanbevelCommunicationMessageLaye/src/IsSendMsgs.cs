@@ -784,6 +784,7 @@ namespace Lanbevel.Communication.MessageLayer
               if (!successful)
               {
                 Error = MessageLayer.ISMessages.Error;
+                step.SendRecError = ISSendRecError.SisMasterError;
 
                 // At this point data holds only the unsent rest of the string, so the log shows
                 // that rest and not the packet that failed.
@@ -1016,6 +1017,7 @@ namespace Lanbevel.Communication.MessageLayer
               FireOnISFail(isPasswd.Number);
               FireOnFinished(false);
               FireOnProgress(AllDataSended);
+              UnregisterOnEvents();
               return;
             }
             // ReInitConfig stops this server's steps, and the later finish event for it is left
@@ -1169,8 +1171,7 @@ namespace Lanbevel.Communication.MessageLayer
         AlreadySentSisMasterSerialNo.Clear();
 
         FireOnFinished(result);
-        // Events are unregistered on both success and exception, but not on the early return for
-        // Exit.
+        // Events are unregistered on success, on exception and on the early return for Exit.
         UnregisterOnEvents();
       }
       catch (Exception ex)
@@ -1322,8 +1323,8 @@ namespace Lanbevel.Communication.MessageLayer
     {
       try
       {
-        // Only the first character is read, so "10.2" gives 1; any non-digit throws and gives 0.
-        return Convert.ToByte(version.Substring(0, 1));
+        // The part before the first dot is read, so "10.2" gives 10; any non-digit throws and gives 0.
+        return Convert.ToByte(version.Split('.')[0]);
       }
       catch (Exception ex)
       {
