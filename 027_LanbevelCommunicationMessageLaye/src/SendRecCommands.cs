@@ -171,6 +171,10 @@ namespace Lanbevel.Communication.MessageLayer
         private bool FilterNVObjectsForISVersion(DataContainer nvObjects, IVersionInfo isVers)
         {
             bool anyValueFiltered = false;
+            if (nvObjects == null)
+            {
+                return false;
+            }
 
             foreach (KeyValuePair<uint, StorageData> pair in nvObjects.Data)
             {
