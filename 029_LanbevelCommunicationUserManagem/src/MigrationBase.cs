@@ -153,8 +153,8 @@ namespace Lanbevel.Communication.UserManagement
                     // old "3378" has already moved on.
                     UserManagementUtils.ReplacePermission(perm, "1497", "3446");
                     UserManagementUtils.ReplacePermission(perm, "0001", "3469");
+                    UserManagementUtils.ReplacePermission(perm, "3488", "3516");
                     UserManagementUtils.ReplacePermission(perm, "3378", "3488");
-                    UserManagementUtils.ReplacePermission(perm, "3378", "3516");
                     UserManagementUtils.ReplacePermission(perm, "3379", "3378");
                     UserManagementUtils.ReplacePermission(perm, "3421", "3379");
                     UserManagementUtils.ReplacePermission(perm, "3380", "3421");
