@@ -171,7 +171,7 @@ namespace Lanbevel.Communication.UserManagement
                 UserManagementUtils.WriteUserManagementSettings("UseActiveDirectory", res == false ? "0" : "1");
                 UserManagementUtils.WriteUserManagementSettings("SyncInterval", uMEditorSettings.SyncInterval.ToString());
                 UserManagementUtils.WriteUserManagementSettings("SyncStart", uMEditorSettings.SyncTimeStart.ToString());
-                UserManagementUtils.WriteUserManagementSettings("LastSync", userManagementModule.LastSyncronizationTimeStamp.Year == 1 ? uMEditorSettings.LastSync.ToString() : userManagementModule.LastSyncronizationTimeStamp.ToLocalTime().ToString("G"));
+                UserManagementUtils.WriteUserManagementSettings("LastSync", userManagementModule.LastSyncronizationTimeStamp.Year == 1 ? uMEditorSettings.LastSync.ToUniversalTime().ToString() : userManagementModule.LastSyncronizationTimeStamp.ToLocalTime().ToUniversalTime().ToString("G"));
 
                 this.StartSyncRunner();
 
@@ -379,6 +379,9 @@ namespace Lanbevel.Communication.UserManagement
 
                 this.UserName = this.userManagementModule.CurrentUser.Name;
                 this.UserDescription = this.userManagementModule.CurrentUser.Description;
+
+                this.groups.Clear();
+                this.roles.Clear();
 
                 foreach (var group in this.userManagementModule.CurrentUser.Groups)
                 {
