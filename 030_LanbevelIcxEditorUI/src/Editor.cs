@@ -2034,6 +2034,7 @@ namespace Lanbevel.IcxEditor.UI
                                 this.icxEditor.Enabled = true;
                                 this.icxEditor.Text = string.Empty;
                                 this.icxEditor.EditValue = this.icxEditor.Text;
+                                this.RaiseAllMessagesLoaded();
                             }));
                 }
                 else
@@ -2042,6 +2043,7 @@ namespace Lanbevel.IcxEditor.UI
                     this.icxEditor.Enabled = true;
                     this.icxEditor.Text = string.Empty;
                     this.icxEditor.EditValue = this.icxEditor.Text;
+                    this.RaiseAllMessagesLoaded();
                 }
             }
             catch (Exception ex)
