@@ -113,13 +113,24 @@ namespace Lanbevel.IcxMessageStorage
                         foreach (var refCss in cssList)
                         {
                             // <link rel="stylesheet" href="Resources/style/commmonknowledgecss.css" type="text/css" />
-                            if ((refCss.Attribute("rel").Value != "stylesheet") || (refCss.Attribute("type").Value != "text/css"))
+                            if (((string)refCss.Attribute("rel") != "stylesheet") || ((string)refCss.Attribute("type") != "text/css"))
                             {
                                 break;
                             }
 
                             var cssRef = refCss.Attribute("href").Value;
-                            helpDocCss = File.ReadAllText(Path.Combine(helpFilePath, cssRef));
+                            try
+                            {
+                                helpDocCss = File.ReadAllText(Path.Combine(helpFilePath, cssRef));
+                            }
+                            catch (System.Exception ex)
+                            {
+                                if (Logger.IsWarnEnabled)
+                                {
+                                    Logger.Warn(string.Format("IcxEditor Help stylesheet '{0}' could not be loaded.", cssRef), ex);
+                                }
+                            }
+
                             break;
                         }
                     }
