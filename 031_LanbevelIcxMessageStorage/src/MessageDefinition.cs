@@ -207,7 +207,7 @@ namespace Lanbevel.IcxMessageStorage
                                             var parts = decodeFormat.Substring(i + 1, j - i - 1).Split(':');
                                             var name = parts[0];
                                             var format = string.Empty;
-                                            s = s.Replace(@"{" + name, @"{" + u);
+                                            s = s.Replace(@"{" + name + @"}", @"{" + u + @"}").Replace(@"{" + name + @":", @"{" + u + @":");
                                             ++u;
                                             if (parts.Length > 1)
                                             {
