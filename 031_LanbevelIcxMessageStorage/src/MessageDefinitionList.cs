@@ -45,6 +45,7 @@ namespace Lanbevel.IcxMessageStorage
             catch (Exception e)
             {
                 System.Console.WriteLine(@"EX: " + e.Message);
+                throw;
             }
         }
 
