@@ -255,8 +255,10 @@ namespace Lanbevel.IcxMessageStorage
                 if (!Directory.Exists(messagePath))
                 {
                     Logger.WarnFormatExt("IcxMessages path does not exist: {0}", messagePath);
-                    // On a missing folder loadMessagesAndHelpInProgress stays true and no event is
-                    // raised, so waiting subscribers are never notified.
+                    // On a missing folder the load ends with messagesAndHelpLoaded still false, and
+                    // subscribers are notified so they do not wait.
+                    loadMessagesAndHelpInProgress = false;
+                    RaiseAllMessagesLoaded(string.Empty);
                     return;
                 }
 
@@ -279,8 +281,15 @@ namespace Lanbevel.IcxMessageStorage
                 }
                 catch (Exception ex)
                 {
-                    // On a failure the flags stay unchanged and subscribers get no event.
+                    // On a failure the partial lists are dropped, messagesAndHelpLoaded stays false
+                    // and subscribers are notified.
                     Logger.Fatal("Error reading IcxMessages: " + ex.Message);
+                    if (loadMessagesAndHelpInProgress)
+                    {
+                        ClearStorage();
+                        loadMessagesAndHelpInProgress = false;
+                        RaiseAllMessagesLoaded(string.Empty);
+                    }
                 }
             }
         }
