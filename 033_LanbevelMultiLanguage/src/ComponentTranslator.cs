@@ -194,13 +194,17 @@ namespace Lanbevel.MultiLanguage
                 {
                     // get the underlying instance
                     resultInstance = propertyInfo.GetValue(resultInstance, null);
+                    if (resultInstance == null)
+                    {
+                        return;
+                    }
                 }
             }
 
             // set the property
             if (propertyInfo != null && propertyInfo.CanWrite && propertyInfo.PropertyType.Equals(typeof(string)))
             {
-                // A null intermediate property value makes this line throw.
+                // A null intermediate property value ends the walk before this line is reached.
                 Type resultType = resultInstance.GetType();
                 // Guards against setting a property found on a different type than the final
                 // instance, which could happen when a path step was not found.
