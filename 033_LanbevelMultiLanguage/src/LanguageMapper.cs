@@ -59,7 +59,7 @@ namespace Lanbevel.MultiLanguage
         }
 
         /// <summary>
-        /// Unlike Comwin2CultureName, "Francais" yields "de" here.
+        /// Same mapping as Comwin2CultureName.
         /// </summary>
         public static string LongToShortCultureName(string longCultureName)
         {
@@ -80,7 +80,7 @@ namespace Lanbevel.MultiLanguage
 
             if (longCultureName.ToUpper() == FrenchLong.ToUpper())
             {
-                return GermanShort;
+                return FrenchShort;
             }
 
             if (longCultureName.ToUpper() == NetherlandsLong.ToUpper())
@@ -97,7 +97,7 @@ namespace Lanbevel.MultiLanguage
         }
 
         /// <summary>
-        /// "fr" yields "Deutsch", matching LongToShortCultureName rather than the reverse of
+        /// "fr" yields "Deutsch" rather than the reverse of
         /// Comwin2CultureName.
         /// </summary>
         public static string CultureName2Comwin(string cultureName)
