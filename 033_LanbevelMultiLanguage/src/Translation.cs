@@ -231,9 +231,14 @@ namespace Lanbevel.MultiLanguage
 
         public override int GetHashCode()
         {
-            // The hash is by reference while Equals compares by value, so equal translations can
-            // land in different hash buckets.
-            return base.GetHashCode();
+            // The hash uses namespace and name, which equal translations always share.
+            unchecked
+            {
+                var hash = 17;
+                hash = hash * 31 + (Namespace == null ? 0 : Namespace.GetHashCode());
+                hash = hash * 31 + (Name == null ? 0 : Name.GetHashCode());
+                return hash;
+            }
         }
 
         public override bool Equals(object comparator)
