@@ -87,9 +87,9 @@ namespace Lanbevel.UserManagement.Client
 
       set
       {
-        // IsUserEnabled is derived from AdminMode, so it is raised here; UserName,
-        // ComboBoxVisibility and TextBoxVisibility also depend on AdminMode but are not raised.
-        SetPropertyValue(ref adminMode, value, "AdminMode", "IsUserEnabled");
+        // IsUserEnabled, UserName, ComboBoxVisibility and TextBoxVisibility are derived from
+        // AdminMode, so they are raised here.
+        SetPropertyValue(ref adminMode, value, "AdminMode", "IsUserEnabled", "UserName", "ComboBoxVisibility", "TextBoxVisibility");
       }
     }
 
@@ -405,7 +405,7 @@ namespace Lanbevel.UserManagement.Client
 
       set
       {
-        SetPropertyValue(ref userNames, value, "UserNames");
+        SetPropertyValue(ref userNames, value, "UserNames", "UserNamesFiltered");
       }
     }
 
