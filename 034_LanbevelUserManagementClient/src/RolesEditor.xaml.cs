@@ -433,11 +433,11 @@ namespace Lanbevel.UserManagement.Client
 								if (permission.Category != null)
 								{
 									IEnumerable<Guid> roleIds = role.Permissions.Select(p => p.Id);
-									// The count is taken after the removal. A value of 1 means one
+									// The count is taken after the removal. A value of 0 means no
 									// permission of the category is still held, and that case
 									// removes the category permission.
 									int sharedRolesCount = roleIds.Intersect(permission.Category.Permissions.Select(p => p.Id)).Count();
-									if (sharedRolesCount == 1 && permission.Category.CategoryPermission != null)
+									if (sharedRolesCount == 0 && permission.Category.CategoryPermission != null)
 									{
 										role.Permissions.Remove(permission.Category.CategoryPermission);
 									}
