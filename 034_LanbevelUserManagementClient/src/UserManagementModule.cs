@@ -831,17 +831,19 @@ namespace Lanbevel.UserManagement.Client
                     }
 
                     // log off current user
-                    AuthorizationResultDetails logoffResult =
-                        services.UserManagementClientService.Logoff(
+                    XpoUser previousUser = CurrentUser;
+                    AuthorizationResultDetails logoffResult = previousUser == null
+                        ? null
+                        : services.UserManagementClientService.Logoff(
                             session,
                             dlg.Settings.EnableUseSingleSignOn,
                             dlg.Settings.UseSingleSignOn,
-                            CurrentUser.Name,
-                            CurrentUser.Password);
+                            previousUser.Name,
+                            previousUser.Password);
 
                     // If the logoff fails the switch stops here and the current user stays signed
                     // in.
-                    if (logoffResult.IsLoggedOn)
+                    if (logoffResult != null && logoffResult.IsLoggedOn)
                     {
                         dlg.Settings.HintText = logoffResult.HintText;
                         return;
