@@ -244,7 +244,11 @@ namespace Lanbevel.UserManagement.DAO
 
                     if (this.activeDirectorySyncRunnerStarter != null)
                     {
-                        this.activeDirectorySyncRunnerStarter.Dispose();
+                        if (this.activeDirectorySyncRunnerStarter.IsCompleted)
+                        {
+                            this.activeDirectorySyncRunnerStarter.Dispose();
+                        }
+
                         this.activeDirectorySyncRunnerStarter = null;
                     }
 
