@@ -109,7 +109,7 @@ namespace Lanbevel.UserManagement.DAO
             {
                 if (!this.runtimeAllowed.HasValue)
                 {
-                    // Cached until an XpoPermission collection created by this object raises
+                    // Cached until a role, group or permission collection created by this object raises
                     // CollectionChanged; role or group membership changes made elsewhere do not
                     // clear it, so the value can go stale. A user with no permissions yields
                     // false.
@@ -504,9 +504,8 @@ namespace Lanbevel.UserManagement.DAO
         protected override XPCollection<T> CreateCollection<T>(DevExpress.Xpo.Metadata.XPMemberInfo property)
         {
             var collection = base.CreateCollection<T>(property);
-            // Only permission collections reset the cached flags; Roles and Groups collections are
-            // returned unchanged.
-            if (typeof(T) == typeof(XpoPermission))
+            // Permission, Roles and Groups collections reset the cached flags when they change.
+            if (typeof(T) == typeof(XpoPermission) || typeof(T) == typeof(XpoRole) || typeof(T) == typeof(XpoGroup))
             {
                 ((XPBaseCollection)collection).CollectionChanged += (sender, e) =>
                 {
