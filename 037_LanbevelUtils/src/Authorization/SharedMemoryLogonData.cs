@@ -39,7 +39,7 @@ namespace Lanbevel.Utils.Authorization
         public SharedMemoryLogonData(string sharedMemoryName)
         {
             this.sharedMemoryName = sharedMemoryName;
-            memHandle = NativeMethods.CreateFileMapping((uint)0xFFFFFFFF,
+            memHandle = NativeMethods.CreateFileMapping(new IntPtr(-1),
                 IntPtr.Zero,
                 (uint)MemoryAccess.ReadWrite, 
                 0, 
@@ -294,7 +294,7 @@ namespace Lanbevel.Utils.Authorization
 
             [DllImport("Kernel32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
             internal static extern IntPtr CreateFileMapping(
-               uint hFile, 
+               IntPtr hFile, 
                IntPtr lpAttributes, 
                uint flProtect, 
                UInt32 dwMaximumSizeHigh, 
