@@ -377,7 +377,7 @@ namespace Lanbevel.Utils.Data.Connection
         }
 
         /// <summary>
-        /// Only the transaction is disposed here; Connection is released only through Disconnect.
+        /// Disposes the transaction and the Connection, if any.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
@@ -389,6 +389,11 @@ namespace Lanbevel.Utils.Data.Connection
                     {
                         transaction.Dispose();
                         transaction = null;
+                    }
+                    if (Connection != null)
+                    {
+                        Connection.Dispose();
+                        Connection = null;
                     }
                 }
                 isDisposed = true;
