@@ -222,6 +222,12 @@ namespace DevExpress.Xpo
             suspendCount++;
         }
 
+        /// <summary>Starts the change events of this collection again.</summary>
+        public void ResumeChangedEvents()
+        {
+            suspendCount--;
+        }
+
         public IEnumerator GetEnumerator()
         {
             EnsureLoaded();

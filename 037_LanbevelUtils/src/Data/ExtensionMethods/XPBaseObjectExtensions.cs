@@ -152,9 +152,8 @@ namespace Lanbevel.Utils.Data.ExtensionMethods
 
             if (typeInfo.UnityMemberInfo != null) {
                 var unity = typeInfo.UnityMemberInfo.GetValue(source);
-                // The unity value is compared as a string, so it must not be null here, or
-                // ToString throws.
-                var existing = targetSession.FindObject(type, new OperandProperty(typeInfo.UnityMemberInfo.Name) == unity.ToString());                        
+                // The unity value is compared as a string; a null value skips the lookup.
+                var existing = unity == null ? null : targetSession.FindObject(type, new OperandProperty(typeInfo.UnityMemberInfo.Name) == unity.ToString());                        
                 if (existing != null) {
                     // An existing target record is reused as the clone without copying any
                     // properties into it.
@@ -163,8 +162,8 @@ namespace Lanbevel.Utils.Data.ExtensionMethods
                 }
                 foreach (var key in clonedObjects.Keys) {
                     var keyTypeInfo = typeInfos.FromType(key.GetType(), targetSession);
-                    // Uses == on boxed objects, so this is reference equality, not value equality.
-                    if (keyTypeInfo.UnityMemberInfo != null && keyTypeInfo.UnityMemberInfo.GetValue(key) == unity) {
+                    // Uses object.Equals, so boxed values are compared by value.
+                    if (unity != null && keyTypeInfo.UnityMemberInfo != null && object.Equals(keyTypeInfo.UnityMemberInfo.GetValue(key), unity)) {
                         return clonedObjects[key];
                     }
                 }
@@ -228,7 +227,7 @@ namespace Lanbevel.Utils.Data.ExtensionMethods
                             if (existingObject != null) {
                                 value = existingObject;
                             } else {
-                                if (hasExisting) {
+                                if (hasExisting && sourceValue != null) {
                                     var xpbo = existing as XPBaseObject;
                                     InternalCopy(mi.MemberType, sourceValue, xpbo, targetSession, clonedObjects, ignoreCloneAttributeType, typeInfos);
                                     value = xpbo;
@@ -269,6 +268,7 @@ namespace Lanbevel.Utils.Data.ExtensionMethods
                             cloneablePersistentObject.CreateOrCopyToClone(targetSession, ignoreCloneAttributeType, preserveKeysWithPreserveKeyOnCloning, clonedObjects) : 
                             InternalClone(mi.MemberType, element, targetSession, clonedObjects, ignoreCloneAttributeType, preserveKeysWithPreserveKeyOnCloning, typeInfos));
                     }
+                    sourceCollection.ResumeChangedEvents();
                 }
             }
             return clone;
