@@ -74,7 +74,13 @@ namespace Lanbevel.Utils.Data
 
                 if (FullTextSearchColumn != null && FullTextSearchColumn.SortDirection != SortingDirection.NoSorting)
                 {
-                    sortableColumns.Add(FullTextSearchColumn.SortPriority, (FilterColumn)FullTextSearchColumn.Clone());
+                    int fullTextPriority = FullTextSearchColumn.SortPriority;
+                    while (sortableColumns.ContainsKey(fullTextPriority))
+                    {
+                        fullTextPriority++;
+                    }
+                    FullTextSearchColumn.SortPriority = fullTextPriority;
+                    sortableColumns.Add(fullTextPriority, (FilterColumn)FullTextSearchColumn.Clone());
                 }
 
                 foreach(FilterColumn fc in columns)
