@@ -8,7 +8,7 @@ namespace Lanbevel.Utils.Data
         #region Fields
 
         /// <summary>
-        /// Only the full name is stored, so the column serializes without a Type object.
+        /// Only the assembly-qualified name is stored, so the column serializes without a Type object.
         /// </summary>
         private string typeName;
 
@@ -22,7 +22,7 @@ namespace Lanbevel.Utils.Data
 
         public LanguageFilterColumn(Type type, string member)
         {
-            typeName = type.FullName;
+            typeName = type.AssemblyQualifiedName;
             Member = member;
         }
 
@@ -34,10 +34,8 @@ namespace Lanbevel.Utils.Data
 
         public Type Type
         {
-            // Type.GetType with a bare full name resolves only types in the calling assembly or
-            // mscorlib; others come back null.
             get { return Type.GetType(typeName); }
-            set { typeName = value.FullName; }
+            set { typeName = value.AssemblyQualifiedName; }
         }
 
         #endregion
