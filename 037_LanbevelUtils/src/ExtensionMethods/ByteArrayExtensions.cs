@@ -11,10 +11,11 @@ namespace Lanbevel.Utils.ExtensionMethods
 		{
 			// The image is stretched to exactly width by height, so the aspect ratio is not kept.
 			// The output is always PNG, whatever the input format was.
-			var result = new Bitmap(width, height);
-			using (var mStream = new MemoryStream(imageData))
+			using (var result = new Bitmap(width, height))
 			{
-				var bmp = new Bitmap(mStream);
+			using (var mStream = new MemoryStream(imageData))
+			using (var bmp = new Bitmap(mStream))
+			{
 
 				// Copying the source DPI keeps the physical size metadata consistent with the
 				// source.
@@ -32,6 +33,7 @@ namespace Lanbevel.Utils.ExtensionMethods
                 result.Save(stream, ImageFormat.Png);
                 return stream.ToArray();
             }
+			}
 	    }
 	}
 }
