@@ -49,16 +49,15 @@ namespace Lanbevel.Utils.ExtensionMethods {
 		/// </code>
 		/// </example>
 		public static IEnumerable<IEnumerable<T>> Split<T>(this IEnumerable<T> source, int length, bool lengthAsNumberOfGroups) {
-			int i = 0;
 			// Checked before any grouping is built, because a length of 0 would divide by zero
 			// inside the key selector.
 			if (length <= 0) {
 				throw new ArgumentOutOfRangeException("length", length, "Length must be greater than 0");
 			}
-			// The captured counter i numbers items in the order they are enumerated, and that
-			// number picks the group key. With 7 items and length 3 in group mode (i % 3) the
+			// Each item's position in the order it is enumerated picks the group key, counted
+			// from 0 on every enumeration. With 7 items and length 3 in group mode (i % 3) the
 			// groups are {0,3,6},{1,4},{2,5}. In length mode (i / 3) they are {0,1,2},{3,4,5},{6}.
-			return lengthAsNumberOfGroups ? source.GroupBy(item => i++ % length) : source.GroupBy(item => i++ / length);
+			return lengthAsNumberOfGroups ? source.Select((item, n) => new { Item = item, N = n }).GroupBy(x => x.N % length, x => x.Item) : source.Select((item, n) => new { Item = item, N = n }).GroupBy(x => x.N / length, x => x.Item);
 		}
 		#region UniqueElements
 		/// <summary>
@@ -536,7 +535,7 @@ namespace Lanbevel.Utils.ExtensionMethods {
 		public static IEnumerable<TResult> SelectDepthFirst<TSource, TResult>(this IEnumerable<TSource> source, Func<TSource, int, int, TResult> selector, Func<TSource, IEnumerable<TSource>> childsSelector, bool preOrder = true) {
 			// One counter is shared by the whole traversal, so index numbers items in the order
 			// they are visited, across all levels. It is only assigned when the result is
-			// enumerated.
+			// enumerated, counted from 0 on every enumeration.
 			int index = 0;
 			Func<IEnumerable<TSource>, int, IEnumerable<TResult>> depthFirstTraversal = null;
 			if (preOrder) {
@@ -548,9 +547,9 @@ namespace Lanbevel.Utils.ExtensionMethods {
 				// Post-order emits the children's subtree first. For A with children B and C, the
 				// order is B0,C1,A2.
 				depthFirstTraversal = (items, planLevel) => ObjectExtensions.Recover(items, Enumerable.Empty<TSource>).SelectMany(
-						item => depthFirstTraversal(childsSelector(item), planLevel + 1).Concat(new TResult[] { selector(item, planLevel, index++) }));
+						item => depthFirstTraversal(childsSelector(item), planLevel + 1).Concat(new TSource[] { item }.Select(x => selector(x, planLevel, index++))));
 			}
-			return ObjectExtensions.Recover(ObjectExtensions.With<IEnumerable<TSource>, IEnumerable<TResult>>(source, src => depthFirstTraversal(src, 0)), Enumerable.Empty<TResult>);
+			return ObjectExtensions.Recover(ObjectExtensions.With<IEnumerable<TSource>, IEnumerable<TResult>>(source, src => new[] { src }.SelectMany(s => { index = 0; return depthFirstTraversal(s, 0); })), Enumerable.Empty<TResult>);
 
 		}
 		/// <summary>
@@ -581,7 +580,7 @@ namespace Lanbevel.Utils.ExtensionMethods {
 				}
 				return results;
 			};
-			return ObjectExtensions.Recover(ObjectExtensions.With<IEnumerable<TSource>, IEnumerable<TResult>>(source, src => breadthFirstTraversal(src, 0)), Enumerable.Empty<TResult>);
+			return ObjectExtensions.Recover(ObjectExtensions.With<IEnumerable<TSource>, IEnumerable<TResult>>(source, src => new[] { src }.SelectMany(s => { index = 0; return breadthFirstTraversal(s, 0); })), Enumerable.Empty<TResult>);
 		}
 	}
 }
