@@ -36,11 +36,11 @@ namespace Lanbevel.Utils.Functions
             else
             {
                 // Spaces are removed, so "01 02" and "0102" both give {1, 2}. With an odd length
-                // the last Substring(i, 2) overruns the string.
+                // the last single character is ignored.
                 str = str.Replace(" ", String.Empty);
                 byte[] bytes = new byte[str.Length / 2];
                 byte b;
-                for (int i = 0; i < str.Length; i += 2)
+                for (int i = 0; i + 1 < str.Length; i += 2)
                 {
                     HexStringToByte(str.Substring(i, 2), out b);
                     bytes[i / 2] = b;
