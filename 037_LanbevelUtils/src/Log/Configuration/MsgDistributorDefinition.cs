@@ -243,6 +243,7 @@ namespace Lanbevel.Utils.Log.Configuration
 		/// </summary>
 		public MsgHandlerDefinition()
 		{
+			this.distrRefs = new ArrayList();
 		}
 
 		/// <summary>
