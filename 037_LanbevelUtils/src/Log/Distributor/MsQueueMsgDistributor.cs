@@ -52,7 +52,7 @@ namespace Lanbevel.Utils.Log.Distributor
             Message queueMsg = new Message(logMsg);
             // Recoverable messages are stored on disk, so they are kept across a queue service
             // restart.
-            queue.DefaultPropertiesToSend.Recoverable = true;
+            queueMsg.Recoverable = true;
             queue.Send(queueMsg);
             return true;
         }
