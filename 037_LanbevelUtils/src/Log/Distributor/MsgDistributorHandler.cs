@@ -319,11 +319,12 @@ namespace Lanbevel.Utils.Log.Distributor
             // the order received.
             lock (startstopLock)
             {
+                Message receivedMessage = null;
                 try
                 {
                     // EndReceive must come first, because it is what ends the pending asynchronous
                     // receive.
-                    logQueue.EndReceive(e.AsyncResult);
+                    receivedMessage = logQueue.EndReceive(e.AsyncResult);
                     if (perfCounterMsmqReading != null)
                     {
                         perfCounterMsmqReading.Increment();
@@ -390,9 +391,9 @@ namespace Lanbevel.Utils.Log.Distributor
                 {
                     // The finally block always re-arms receiving, even after a failure, so one bad
                     // message does not stop the loop.
-                    if (e.Message != null)
+                    if (receivedMessage != null)
                     {
-                        e.Message.Dispose();
+                        receivedMessage.Dispose();
                     }
                     logQueue.BeginReceive();
                 }
