@@ -203,6 +203,8 @@ namespace Lanbevel.Utils.Log
         public LogMessage(DateTime timeStamp, string source, string workstation, string user, PriorityType prio, string message, int task, int type) :
 			base(timeStamp, source, workstation, user, prio, message)
 		{
+		    _task = task;
+		    _type = type;
 		    CalcId(task, type);
 		}
 
@@ -212,6 +214,8 @@ namespace Lanbevel.Utils.Log
         public LogMessage(DateTime timeStamp, string source, string workstation, string user, PriorityType prio, string message, int task, int type, bool received) :
 			base(timeStamp, source, workstation, user, prio, message, received)
 		{
+            _task = task;
+            _type = type;
             CalcId(task, type);
         }
 		#endregion
@@ -219,9 +223,9 @@ namespace Lanbevel.Utils.Log
 		#region Public Properties
 
         /// <summary>
-        /// The task and type fields are never assigned in the constructors, so until a setter runs,
-        /// Task and Type read back as zero even though Id already reflects the constructor values.
-        /// The first setter call then recomputes Id from one new value and one zero.
+        /// The task and type fields are assigned in the constructors, so Task and Type read back
+        /// the constructor values that Id already reflects.
+        /// Each setter call recomputes Id from the current task and type.
         /// </summary>
         public int Task
 		{
