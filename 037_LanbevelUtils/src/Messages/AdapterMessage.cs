@@ -250,9 +250,13 @@ namespace Lanbevel.Utils.Messages
         /// <returns>A deep copy of the message</returns>
         public object Clone()
         {
-            // The copy goes through Message, so only fields that Message rebuilds survive, and
-            // priority resets to Normal.
+            // The copy goes through Message; fields that Message does not rebuild are copied
+            // across afterwards.
             var message = new AdapterMessage((IMessage)Message.Clone());
+            message.Param1 = Param1;
+            message.Param2 = Param2;
+            message.Priority = Priority;
+            message.DiscardIfDuplication = DiscardIfDuplication;
             if (MessageInfo != null)
             {
                 foreach (var info in MessageInfo)
