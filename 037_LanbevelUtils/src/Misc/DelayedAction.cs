@@ -58,7 +58,6 @@ namespace Lanbevel.Utils.Misc
 
             timer = new Timer(_ =>
                 {
-                    timer.Dispose();
                     var a = Action;
                     if (a != null)
                         a();
