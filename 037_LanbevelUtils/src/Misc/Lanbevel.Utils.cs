@@ -353,12 +353,13 @@ namespace Lanbevel.Utils.Misc
 			{
 				get
 				{
-					// ToString on a property WMI returns as null throws NullReferenceException.
-					return share.GetPropertyValue("Description").ToString();
+					// A share with no description reports null, which is returned as is.
+					return (string) share.GetPropertyValue("Description");
 				}
 				set
 				{
-					SetShareInfo(MaximumAllowed, value, null);
+					// A share with no limit reports null, which is written back as is.
+					SetShareInfo(share.GetPropertyValue("MaximumAllowed"), value, null);
 				}
 			}
 
@@ -489,7 +490,7 @@ namespace Lanbevel.Utils.Misc
 			/// <param name="maximumAllowed"></param>
 			/// <param name="description"></param>
 			/// <param name="descriptor"></param>
-			private void SetShareInfo(int maximumAllowed, string description, ManagementBaseObject descriptor)
+			private void SetShareInfo(object maximumAllowed, string description, ManagementBaseObject descriptor)
 			{
 				int ret = Convert.ToInt32(share.InvokeMethod("SetShareInfo", new object[3] { maximumAllowed, description, descriptor }), CultureInfo.InvariantCulture);
 				if (ret != 0) {
