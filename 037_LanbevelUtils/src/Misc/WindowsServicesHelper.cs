@@ -24,8 +24,8 @@ namespace Lanbevel.Utils.Misc {
                 return false;
             }
 
-            // Matches the service name exactly, including case.
-            ServiceController sc = ServiceController.GetServices().FirstOrDefault(x => string.Equals(x.ServiceName, serviceName, StringComparison.Ordinal));
+            // Matches the service name ignoring case, as Windows service names are case-insensitive.
+            ServiceController sc = ServiceController.GetServices().FirstOrDefault(x => string.Equals(x.ServiceName, serviceName, StringComparison.OrdinalIgnoreCase));
             Logger.DebugFormatExt("Service {0} {1}found.", serviceName, sc != null ? string.Empty : "not ");
 
             if (sc != null) {
