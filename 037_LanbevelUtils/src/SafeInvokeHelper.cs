@@ -125,8 +125,8 @@ namespace Lanbevel.Utils
 
             Delegate del = null;
 
-            // Create a unique key based on the object's type name and the method name
-            string key = obj.GetType().Name + "." + method.Name;
+            // Create a unique key based on the object's type name, the method name and its parameter types
+            string key = obj.GetType().Name + "." + method.Name + "(" + string.Join(",", method.GetParameters().Select(p => p.ParameterType.ToString()).ToArray()) + ")";
 
             // The cache and the shared module builder are used together under one lock, since the
             // list is not thread-safe.
@@ -136,8 +136,8 @@ namespace Lanbevel.Utils
                 foreach (DelegateHelper item in DelegateHelpers)
                 {
                     // The cache is matched on both the instance and type.method, so each control
-                    // gets its own delegate; overloads with the same name share the first one
-                    // cached.
+                    // gets its own delegate; overloads with the same name are keyed apart by
+                    // their parameter types.
                     if (item.Object.Equals(obj) && item.Key == key)
                     {
                         del = item.Delegate;
