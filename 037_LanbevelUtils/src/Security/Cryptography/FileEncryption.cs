@@ -62,7 +62,7 @@ namespace Lanbevel.Utils.Security.Cryptography
 			{
 				Encrypt(new StreamReader(fileName), ms, true);
 			}
-			catch { }
+			catch { ms.Close(); throw; }
 			FileStream outFileStream = new FileStream(fileNameEncrypted, System.IO.FileMode.Create);
 			outFileStream.Write(ms.ToArray(), 0, (int)ms.Length);
 			ms.Close();
@@ -82,7 +82,7 @@ namespace Lanbevel.Utils.Security.Cryptography
 			{
 				Encrypt(new StreamReader(inputStream), ms, false);
 			}
-			catch { }
+			catch { ms.Close(); throw; }
 			ms.Position = 0;
 			return ms;
 		}
@@ -99,7 +99,7 @@ namespace Lanbevel.Utils.Security.Cryptography
 			{
 				Decrypt(new FileStream(fileName, FileMode.Open), ms, true);
 			}
-			catch { }
+			catch { ms.Close(); throw; }
 			FileStream outFileStream;
 			outFileStream = new FileStream(fileNameDecrypted, System.IO.FileMode.Create);
 			outFileStream.Write(ms.ToArray(), 0, (int)ms.Length);
@@ -139,11 +139,11 @@ namespace Lanbevel.Utils.Security.Cryptography
 		{
 			ICryptoTransform encryptor = rijndael.CreateEncryptor();
 			CryptoStream cs = new CryptoStream(ms, encryptor, CryptoStreamMode.Write);
-			int data;
-			while (!sr.EndOfStream)
+			int data = sr.BaseStream.ReadByte();
+			while (data != -1)
 			{
-				data = sr.Read();
 				cs.WriteByte((byte)data);
+				data = sr.BaseStream.ReadByte();
 			}
 			cs.FlushFinalBlock();
 			if (closeReader)
@@ -186,7 +186,7 @@ namespace Lanbevel.Utils.Security.Cryptography
 				if (rijndael != null)
 				{
 					rijndael.Dispose();
-					rijndael = null;
+					rijndael = new RijndaelLanbevel(PaddingMode.PKCS7);
 				}
 			}
 
