@@ -123,9 +123,8 @@ namespace Lanbevel.Utils.Security.Cryptography
 				StreamReader sRead = new StreamReader(inMS);
 
 				int data;
-				while (!sRead.EndOfStream)
+				while ((data = inMS.ReadByte()) != -1)
 				{
-					data = sRead.Read();
 					cs.WriteByte((byte)data);
 				}
 				cs.Flush();
@@ -135,7 +134,7 @@ namespace Lanbevel.Utils.Security.Cryptography
 				outMS.Read(result, 0, (int)outMS.Length);
 				return Conversions.BytesToHexString(result);
 			}
-			catch (Exception) { }
+			catch (Exception) { throw; }
 			return text;
 		}
 
@@ -193,7 +192,7 @@ namespace Lanbevel.Utils.Security.Cryptography
 				if (rijndaelDefault != null)
 				{
 					rijndaelDefault.Dispose();
-					rijndaelDefault = null;
+					rijndaelDefault = new RijndaelLanbevel(System.Security.Cryptography.PaddingMode.None);
 				}
 			}
 
