@@ -376,9 +376,11 @@ namespace Lanbevel.Utils.ServiceModel
             };
             endpointBehaviour.Add(webHttp);
 
-            // A behavior with the same name is added for every new web service; a second new web
-            // service adds it again.
-            serviceModelSection.Behaviors.EndpointBehaviors.Add(endpointBehaviour);
+            // The behavior is added only when no behavior with the same name exists yet.
+            if (!serviceModelSection.Behaviors.EndpointBehaviors.Cast<EndpointBehaviorElement>().Any(x => string.Equals(x.Name, endpointBehaviour.Name)))
+            {
+                serviceModelSection.Behaviors.EndpointBehaviors.Add(endpointBehaviour);
+            }
              
             //create service
             var element = new ServiceElement {Name = name};
@@ -438,7 +440,6 @@ namespace Lanbevel.Utils.ServiceModel
         /// </remarks>
         public static ServiceElement AddCustomBindingService(ServiceModelSectionGroup serviceModelSection, string behavior, string address, string contract, string name, string binding)
         {
-            // service doesn't exist => create a new service
             var endpointElement = new ServiceEndpointElement
             {
                 Binding = serviceModelSection.Bindings.CustomBinding.BindingName,
@@ -446,6 +447,15 @@ namespace Lanbevel.Utils.ServiceModel
                 Contract = contract
             };
 
+            var existing = serviceModelSection.Services.Services.Cast<ServiceElement>().FirstOrDefault(x => string.Equals(x.Name, name));
+            if (existing != null)
+            {
+                // service exists => add the contract to it
+                existing.Endpoints.Add(endpointElement);
+                return existing;
+            }
+
+            // service doesn't exist => create a new service
             var element = new ServiceElement { Name = name };
             element.Host.BaseAddresses.Add(new BaseAddressElement { BaseAddress = address });
             element.Endpoints.Add(endpointElement);
