@@ -165,7 +165,7 @@ namespace System.Collections.Generic
         // Indicate whether two sets are not equal.
         public static bool operator !=(Set<T> setA, Set<T> setB)
         {
-            // Null operands reach the count check in == and throw NullReferenceException.
+            // Null operands are handled by ==, which treats only two nulls as equal.
             return !(setA == setB);
         }
 
@@ -284,6 +284,11 @@ namespace System.Collections.Generic
             // Equality ignores order and compares membership with the dictionary's default
             // comparer.
             IEnumerator<T> curr = null;
+
+            if (ReferenceEquals(setA, setB))
+                return true;
+            if (ReferenceEquals(setA, null) || ReferenceEquals(setB, null))
+                return false;
 
             // Two sets cannot be equal when they have a different number of members.
             if (setA.items.Count != setB.items.Count)
