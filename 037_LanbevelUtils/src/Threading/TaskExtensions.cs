@@ -6,8 +6,8 @@ namespace Lanbevel.Utils.Threading
     internal static class TaskExtensions
     {
         /// <summary>
-        /// Does not stop the task; it only stops waiting for it. Awaiting WhenAny never rethrows
-        /// the task's exception.
+        /// Does not stop the task; it only stops waiting for it. A task that faults first has its
+        /// exception rethrown; a cancelled one does not throw.
         /// </summary>
         public async static Task WithCancellation(this Task task, TaskActionContext context, Action onCancelled = null)
         {
@@ -22,6 +22,10 @@ namespace Lanbevel.Utils.Threading
                     {
                         onCancelled();
                     }
+                }
+                else if (task.IsFaulted)
+                {
+                    await task;
                 }
             }
         }
