@@ -228,7 +228,8 @@ namespace Lanbevel.Utils.Threading
 					t =>
 					{
 						this.Start();
-					});
+					},
+					TaskContinuationOptions.OnlyOnRanToCompletion);
 		}
 
 		/// <summary>
@@ -278,7 +279,7 @@ namespace Lanbevel.Utils.Threading
 		{
 			// Waiting is refused while errors exist, the runner has not been cancelled and errors
 			// do not end the loop. Call Stop first.
-			if (!this.context.IsCancellationRequested && this.HasErrors && !this.StopOnFirstError)
+			if (this.context != null && !this.context.IsCancellationRequested && this.HasErrors && !this.StopOnFirstError)
 			{
 				throw new System.InvalidOperationException("Errors occurred! TaskRunner must be stopped!");
 			}
@@ -337,6 +338,7 @@ namespace Lanbevel.Utils.Threading
 				{
 					if (this.startCancellationSource != null)
 					{
+						this.startCancellationSource.Cancel();
 						this.startCancellationSource.Dispose();
 						this.startCancellationSource = null;
 					}
