@@ -162,6 +162,7 @@ namespace Lanbevel.Utils
             // atArray must not be null, because the next check reads its Length. Passing no values
             // adds no stamps, so the event never fires.
             TriggerType = triggerType;
+            triggerTimes = new TriggerTime();
 
             triggerStamps = new ArrayList();
 
@@ -395,9 +396,11 @@ namespace Lanbevel.Utils
                         int hour = DateTime.Now.Hour;
                         int minute = DateTime.Now.Minute;
                         int second = DateTime.Now.Second;
+                        newStamp = lastStamp != second;
+                        lastStamp = second;
 
                         // Each non-null array must contain the current value. The checks run in
-                        // order and stop at the first miss, leaving lastStamp unchanged.
+                        // order and stop at the first miss, with lastStamp already updated.
                         if (triggerTimes.DayOfMonth != null &&
                             !ArrayContains(triggerTimes.DayOfMonth, day))
                         {
@@ -432,7 +435,7 @@ namespace Lanbevel.Utils
                         // it is polled about four times.
                         currentStamp = DateTime.Now.Second;
 
-                        if (lastStamp != currentStamp)
+                        if (newStamp)
                         {
                             TimeEventArgs e = new TimeEventArgs();
                             e.EventDateTime = DateTime.Now;
