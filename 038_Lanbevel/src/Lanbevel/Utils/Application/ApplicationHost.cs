@@ -513,8 +513,8 @@ namespace Lanbevel.Utils.Application {
 
 				// Only text appenders that do not flush immediately are switched to immediate
 				// flushing.
-				if (this.textAppender != null && !this.textAppender.ImmediateFlush) {
-					this.origImmediateFlush = this.textAppender.ImmediateFlush;
+				this.origImmediateFlush = this.textAppender != null && this.textAppender.ImmediateFlush;
+				if (this.textAppender != null && !this.origImmediateFlush) {
 					this.textAppender.ImmediateFlush = true;
 				}
 			}
@@ -651,7 +651,7 @@ namespace Lanbevel.Utils.Application {
 
 			// The notification handler may override termination: when one is registered, its reply
 			// decides whether to exit, and otherwise the runtime's IsTerminating flag decides.
-			this.BeginInvokeSynchronized(() => {
+			this.InvokeSynchronized(() => {
 				// Determine whether there is a notification handler
 				INotificationHandler notificationHandler;
 				if (this.RootScope.TryResolve(out notificationHandler)) {
