@@ -174,7 +174,7 @@ namespace Lanbevel.Utils.Application.Registration
             for (int i = 0; i < parameterInfos.Length; i++)
             {
                 // Argument 0 is this, so interface arguments start at 1.
-                generator.Emit(OpCodes.Ldarg, i + 1);
+                generator.Emit(OpCodes.Ldarg, (short)(i + 1));
             }
 
             generator.Emit(OpCodes.Callvirt, funcType.GetMethod("Invoke"));
