@@ -727,6 +727,7 @@ namespace Lanbevel.Communication.Configuration.Editor {
                                               }
                     };
                     pd.ShowDialog(this);
+                    if (pd.Error != null) { Logger.Fatal("Exception in bbiSave_ItemClick.", pd.Error); return; }
                 }                
             }
 
@@ -1135,6 +1136,7 @@ namespace Lanbevel.Communication.Configuration.Editor {
                         _config.ExportSettings(path);
                     };
                     pd.ShowDialog(this);
+                    if (pd.Error != null) { Logger.Fatal("Exception in ExportClick", pd.Error); }
                 }
 
             }
@@ -1179,6 +1181,7 @@ namespace Lanbevel.Communication.Configuration.Editor {
                                               UpdateButtons(true);
                     };
                     pd.ShowDialog(this);
+                    if (pd.Error != null) { Logger.Fatal("Exception in ImportClick", pd.Error); return; }
                 }
                 // Reloading rebuilds the grids from the imported settings.
                 _config.ReloadConfiguration();

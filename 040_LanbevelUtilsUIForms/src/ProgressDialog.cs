@@ -17,6 +17,11 @@ namespace Lanbevel.Utils.UI.Forms
         /// </summary>
         public Action BackgroundAction { get; set; }
 
+        /// <summary>
+        /// Gets the exception thrown by the background action, or null if it completed normally.
+        /// </summary>
+        public Exception Error { get; private set; }
+
         #endregion
 
         #region Constructor
@@ -54,6 +59,9 @@ namespace Lanbevel.Utils.UI.Forms
         /// </summary>
         private void BackgroundActionWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            Error = e.Error;
+            if (e.Error != null)
+                this.DialogResult = DialogResult.Abort;
             this.Close();
         }
 
