@@ -70,7 +70,7 @@ namespace Lanbevel.Utils.UI.Forms
         /// </summary>
         [Description("Gets or sets the move modifier key")]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
-        [DefaultValue(MoveResizeModifierKeys.Ctrl)]
+        [DefaultValue(MoveResizeModifierKeys.None)]
         public MoveResizeModifierKeys MoveModifier
         {
             get { return moveModifier; }
@@ -134,7 +134,7 @@ namespace Lanbevel.Utils.UI.Forms
                 if (((int)ModifierKeys == (int)ResizeModifier) && AllowResize)
                 {
                     // Resize
-                    Point pt = new Point(m.LParam.ToInt32());
+                    Point pt = new Point(unchecked((int)m.LParam.ToInt64()));
                     // LParam carries screen coordinates, and they are compared against the client
                     // size here. Example: with Width 300 and region 5, X 297 falls in the right
                     // band.
