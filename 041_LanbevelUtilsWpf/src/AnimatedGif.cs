@@ -105,6 +105,12 @@ namespace Lanbevel.Utils.Wpf
       {
         FreeResources();
 
+        if (AnimationSource == null)
+        {
+          anim = null;
+          return;
+        }
+
         var ts = GetFrameRates(AnimationSource);
         WeakReference gifDecoderRef = null;
         gf = null;
@@ -126,7 +132,8 @@ namespace Lanbevel.Utils.Wpf
         {
           var ad = new Int32AnimationUsingKeyFrames();
           for (var i = 0; i < ts.Length; i++)
-            ad.KeyFrames.Add(new DiscreteInt32KeyFrame(i, KeyTime.FromTimeSpan(TimeSpan.FromMilliseconds(ts[i]))));
+            ad.KeyFrames.Add(new DiscreteInt32KeyFrame(i, KeyTime.FromTimeSpan(TimeSpan.FromMilliseconds(i == 0 ? 0 : ts[i - 1]))));
+          ad.Duration = new Duration(TimeSpan.FromMilliseconds(ts[ts.Length - 1]));
           anim = ad;
         }
         else
@@ -180,7 +187,7 @@ namespace Lanbevel.Utils.Wpf
               value[j] = value[j] > 0 ? value[j] : 100;
               offset += value[j];
               // Stores the end time rather than the duration: delays 70, 100, 50 become 70, 170,
-              // 220, the KeyTimes of the discrete key frames.
+              // 220; each frame's KeyTime is the previous frame's end time.
               value[j] = offset;
               j++;
             }
