@@ -126,7 +126,7 @@ namespace Lanbevel.Utils.Wpf
             }), pair2.Key);
           }));
         }
-      }).Start();
+      }) { IsBackground = true }.Start();
     }
 
     #endregion
