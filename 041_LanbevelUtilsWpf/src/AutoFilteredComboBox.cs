@@ -100,6 +100,27 @@ namespace Lanbevel.Utils.Wpf
               .AddValueChanged(this, OnTextChanged);
 
             RegisterIsCaseSensitiveChangeNotification(); //explicitly register to IsCaseSensitive changes
+
+            // The descriptors hold the handlers, so they are detached while the control is unloaded.
+            this.Loaded += (s, args) =>
+            {
+                DetachValueChangedHandlers();
+                DependencyPropertyDescriptor
+                  .FromProperty(ComboBox.TextProperty, typeof(AutoFilteredComboBox))
+                  .AddValueChanged(this, OnTextChanged);
+                RegisterIsCaseSensitiveChangeNotification();
+            };
+            this.Unloaded += (s, args) => DetachValueChangedHandlers();
+        }
+
+        private void DetachValueChangedHandlers()
+        {
+            DependencyPropertyDescriptor
+              .FromProperty(ComboBox.TextProperty, typeof(AutoFilteredComboBox))
+              .RemoveValueChanged(this, OnTextChanged);
+            DependencyPropertyDescriptor
+              .FromProperty(IsCaseSensitiveProperty, typeof(AutoFilteredComboBox))
+              .RemoveValueChanged(this, OnIsCaseSensitiveChanged);
         }
 
         #region Properties
@@ -309,7 +330,7 @@ namespace Lanbevel.Utils.Wpf
             this.RefreshFilter();
 
             // Select the first item that matches the filter and set the text to the first item.
-            if (this.Text.Length > 0)
+            if (this.Text.Length > 0 && this.ItemsSource != null)
             {
                 // Only the first item that passes the filter is used. If none pass, nothing is
                 // selected. Example: text "ab" and first item "abcde" set the text to "abcde" and
