@@ -250,7 +250,7 @@ namespace Lanbevel.Utils.Wpf
                                                     // or has no explicit height. On the first template
                                                     // apply, lastHeight is still 0, so it animates 0 to
                                                     // 0 and the completion handler restores auto height.
-                                                    if (!(content.Height > 0) || double.IsNaN(content.Height))
+                                                    if (!(content.Height > 0) || double.IsNaN(content.Height) || content.HasAnimatedProperties)
                                                     {
                                                         content.Visibility = Visibility.Visible;
                                                         content.BeginAnimation(HeightProperty, null);
