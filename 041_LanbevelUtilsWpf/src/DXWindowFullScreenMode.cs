@@ -114,10 +114,13 @@ namespace Lanbevel.Utils.Wpf
                     // the task bar area.
                     var screenBounds = window.GetScreenBounds(!GetTaskBarVisible(window));
                     // A maximized window's own bounds are the screen, so its restore bounds are
-                    // used instead; the location is then replaced with the screen position of the
-                    // window's top-left corner.
+                    // used instead; for a window that is not maximized the location is then replaced
+                    // with the screen position of the window's top-left corner.
                     var restoreBounds = !GetWasMaximized(window) ? window.GetBounds() : window.RestoreBounds;
-                    restoreBounds.Location = window.PointToScreen(new Point(0.0, 0.0));
+                    if (!GetWasMaximized(window))
+                    {
+                        restoreBounds.Location = window.PointToScreen(new Point(0.0, 0.0));
+                    }
                     SetNormalBounds(window, restoreBounds);
                     // The state is set to Normal before the bounds are applied, because explicit
                     // bounds do not take effect on a maximized window.
