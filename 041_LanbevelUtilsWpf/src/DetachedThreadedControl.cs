@@ -215,13 +215,18 @@ namespace Lanbevel.Utils.Wpf
         {
             try
             {
-                // The main thread blocks on startedEvent until this signal, so anything that
-                // throws before it (the Win32Exception caught below included) leaves PanelLoaded
-                // waiting forever.
-                var source = new VisualTargetPresentationSource((HostVisual)arg);
-
-                // Signal the main thread it can continue.
-                this.startedEvent.Set();
+                // The main thread blocks on startedEvent until this signal, so it is raised even
+                // when creating the presentation source throws.
+                VisualTargetPresentationSource source;
+                try
+                {
+                    source = new VisualTargetPresentationSource((HostVisual)arg);
+                }
+                finally
+                {
+                    // Signal the main thread it can continue.
+                    this.startedEvent.Set();
+                }
 
                 // Create FrameworkElement on the fly
                 var hostElement = new ContentPresenter();
