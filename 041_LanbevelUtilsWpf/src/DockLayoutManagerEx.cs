@@ -42,6 +42,8 @@ namespace Lanbevel.Utils.Wpf
         private readonly IDictionary<BaseLayoutItem, DockPanelWrapper> panelMappings =
             new Dictionary<BaseLayoutItem, DockPanelWrapper>();
 
+        private CancellationTokenSource pollingCts;
+
         public DockLayoutManagerEx()
         {
             this.origDockRootMargin = DockLayoutManagerParameters.DockingRootMargin;
@@ -80,15 +82,15 @@ namespace Lanbevel.Utils.Wpf
             // Polling loop. Once a second it re-applies the permissions to every float group. All
             // UI work is marshalled through Dispatcher.Invoke, so the loop blocks while the UI
             // thread is busy.
-            Task.Factory.StartNew(
-              () =>
+            Action<CancellationToken> poll =
+              token =>
                 {
                   // True only when every mapped panel in the group allows the action. Unmapped
                   // panels are ignored. A group with no mapped panels gives true, because All on
                   // an empty sequence is true.
                   Func<LayoutGroup, Func<DockPanelWrapper, bool>, bool> allowedFunc =
                     (fg, allowed) => this.GetItems(fg).Where(this.panelMappings.ContainsKey).All(item => allowed(this.panelMappings[item]));
-                  while (true)
+                  while (!token.IsCancellationRequested)
                     {
                         this.Dispatcher.Invoke(
                           (Action)(() =>
@@ -157,7 +159,19 @@ namespace Lanbevel.Utils.Wpf
                             }));
                     Thread.Sleep(1000);
                     }
-                });
+                };
+            this.Loaded += (s, e) =>
+                {
+                    this.pollingCts?.Cancel();
+                    this.pollingCts = new CancellationTokenSource();
+                    var pollToken = this.pollingCts.Token;
+                    Task.Factory.StartNew(() => poll(pollToken), pollToken);
+                };
+            this.Unloaded += (s, e) =>
+                {
+                    this.pollingCts?.Cancel();
+                    this.pollingCts = null;
+                };
         }
 
         public LayoutPanel AddFloatPanel(string name)
@@ -366,7 +380,7 @@ namespace Lanbevel.Utils.Wpf
         {
             // When a snap was applied, the drag step is cancelled and handled so the snapped
             // FloatLocation is kept.
-            e.Item.Do(item => { e.Cancel = e.Handled = this.HandleItemSizeChanged(item, e.ScreenPoint); });
+            e.Item.Do(item => { e.Cancel = e.Handled = this.HandleItemSizeChanged(item, this.PointFromScreen(e.ScreenPoint)); });
         }
 
         /// <summary>
