@@ -14,11 +14,12 @@ namespace Lanbevel.Utils.Wpf.DragDrop
         /// </summary>
         public HitTestResultBehavior CallBack(HitTestResult result)
         {
-            // Element is set before the checks, so it always holds the last visual examined.
-            Element = result.VisualHit as UIElement;
-            if (Element == null || !UIElementHelper.IsVisibleInTree(Element as FrameworkElement) ||
-                !Element.IsHitTestVisible)
+            // Element is set only after the checks pass, so it holds the accepted visual or null.
+            var element = result.VisualHit as UIElement;
+            if (element == null || !UIElementHelper.IsVisibleInTree(element as FrameworkElement) ||
+                !element.IsHitTestVisible)
                 return HitTestResultBehavior.Continue;
+            Element = element;
             return HitTestResultBehavior.Stop;
         }
     }
