@@ -248,9 +248,9 @@ namespace Lanbevel.Utils.Wpf.DragDrop
             if (this.isDragging)
             {
                 // Key code 0x01 is the left mouse button. GetKeyState returns a negative value
-                // while the button is held. Convert.ToBoolean is true for any nonzero value, so
-                // this branch runs only when the whole state is zero.
-                if (!Convert.ToBoolean(NativeMethods.GetKeyState(0x01)))
+                // while the button is held. Only the sign is tested, so this branch runs whenever
+                // the button is up, whatever the toggle bit.
+                if (NativeMethods.GetKeyState(0x01) >= 0)
                 {
                     // Force end of dragging if user releases mouse outside the application
                     EndDragDrop();
