@@ -61,6 +61,7 @@ namespace Lanbevel.Utils.Wpf.DragDrop
             if (dropMarkerAdorner == null || dropMarkerAdorner.AdornedElement != rowElement)
                 if (rowElement != null)
                 {
+                    HideDropMarker();
                     dropMarkerAdorner = new AdornerContainer(rowElement, this);
                     dropMarkerAdornerLayer = AdornerLayer.GetAdornerLayer(rowElement);
                     dropMarkerAdornerLayer.Add(dropMarkerAdorner);
