@@ -83,7 +83,7 @@ namespace Lanbevel.Utils.Wpf.DragDrop {
             if (element == null) {
                 return;
             }
-            element.AllowDrop = e.NewValue == BooleanBoxes.True;
+            element.AllowDrop = (bool)e.NewValue;
             if (element.AllowDrop) {
                 element.PreviewMouseLeftButtonDown += Instance.DragSourcePreviewMouseLeftButtonDown;
                 element.PreviewMouseMove += Instance.DragSourcePreviewMouseMove;
