@@ -106,6 +106,11 @@ namespace Lanbevel.Utils.Wpf.ExtensionMethods
                         {
                             return foundTarget;
                         }
+                        foundTarget = targetElement.TryFindChild<T>(name);
+                        if (foundTarget != null)
+                        {
+                            return foundTarget;
+                        }
                     }
                     else
                     {
