@@ -16,7 +16,7 @@ namespace Lanbevel.Utils.Wpf.ExtensionMethods
                 icon.Save(stream);
                 // Rewind after Save, or the decoder would start reading at the end of the stream.
                 stream.Seek(0, SeekOrigin.Begin);
-                return BitmapFrame.Create(stream);
+                return BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
             }
         }
     }
