@@ -470,6 +470,26 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void EventLog_ReadFromWithoutUntilReadsToTheEnd()
+        {
+            f.Call("SendCommand", "01400010 3300 3400 80");
+            Assert.True(f.HasRow("015000103300340080"));
+            f.Call("ToolbarButtonTestNewEventLogClick", null, null);
+            var handler = f.Field<EventLogHandler>("eventLogHandler");
+            Assert.True(ComLogFixture.WaitFor(() => (handler.Response ?? "").StartsWith("01B8002801") && !handler.IsLegacySystem, 10000));
+            handler.IntercomServer = Lanbevel.ComLog.EventLog.EventLogUtils.ConnectedServerNo;
+            var dialog = f.Field<Lanbevel.ComLog.EventLog.FormEventLog>("frmEventLog");
+            var readAll = (DevExpress.XtraEditors.CheckEdit)typeof(Lanbevel.ComLog.EventLog.FormEventLog).GetField("checkReadAllEvents", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+            f.Ui(() => readAll.Checked = false);
+            handler.LogEventClass = Lanbevel.ComLog.EventLog.LogEventClasses.IcxClass;
+            handler.From = DateTime.Now.AddMinutes(-5);
+            handler.Until = null;
+            f.Call("OnEventLogReadEventLogData", Lanbevel.ComLog.EventLog.LogEventClasses.IcxClass);
+            Assert.True(TabHasRow(Tab, "014000103300340080"));
+            f.Ui(() => dialog.Close());
+        }
+
+        [Fact]
         public void ViewTogglesAboutAndDetails()
         {
             var showDate = f.Field<DevExpress.XtraBars.BarCheckItem>("barCheckShowDate");
