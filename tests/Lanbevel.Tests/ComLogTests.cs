@@ -521,6 +521,21 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void TcpFraming_StrayEndMarkerIsDropped()
+        {
+            var tcp = new TcpIO();
+            string received = null;
+            tcp.NewDataReceived += (s, e) => received = System.Text.Encoding.ASCII.GetString(e.Data);
+            var parse = typeof(TcpIO).GetMethod("ParseIpDataInBuffer", BindingFlags.NonPublic | BindingFlags.Instance);
+            var buffer = (System.Collections.Generic.List<byte>)typeof(TcpIO).GetField("ipDataInBuffer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tcp);
+            buffer.AddRange(TcpLink.Frame(0xF2, "0140001002"));
+            buffer.AddRange(new byte[] { 0x30, 0xFF });
+            Assert.True(System.Threading.Tasks.Task.Run(() => parse.Invoke(tcp, null)).Wait(5000));
+            Assert.Equal("0140001002", received);
+            Assert.Empty(buffer);
+        }
+
+        [Fact]
         public void ScriptRules_LoopZeroSkipsGotoJumpsVariableKeepsWidth()
         {
             string file = Temp("rules.clscript");
