@@ -538,15 +538,46 @@ namespace Lanbevel.Tests
         [Fact]
         public void ScriptRules_LoopZeroSkipsGotoJumpsVariableKeepsWidth()
         {
-            string file = Temp("rules.clscript");
-            File.WriteAllText(file, "VARIABLE(V=0FF)\nLOOP(0)\nSEND(skipped)\nENDLOOP\nGOTO(END)\nSEND(jumped)\n:LABEL END\nVARIABLEADD(V,1)\nSEND([V])\nVARIABLEADD(V,-FF)\nSEND([V])\n");
-            var sent = new System.Collections.Generic.List<string>();
-            var run = new Script();
-            run.SendCallback += (s, e) => sent.Add(e.Msg);
-            run.LoadScript(file);
+            var sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            var run = LoadScript("rules.clscript", "VARIABLE(V=0FF)\nLOOP(0)\nSEND(skipped)\nENDLOOP\nGOTO(END)\nSEND(jumped)\n:LABEL END\nVARIABLEADD(V,1)\nSEND([V])\nVARIABLEADD(V,-FF)\nSEND([V])\n", sent);
             run.StartScript();
             Assert.True(ComLogFixture.WaitFor(() => run.CurrentStatus == Script.Status.Ended));
             Assert.Equal(new[] { "100", "001" }, sent);
+        }
+
+        [Fact]
+        public void ScriptRules_CommentRightAfterACommandKeepsIt()
+        {
+            var sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            var run = LoadScript("comment.clscript", "SEND(0140)// first\nSEND(0150)//second\n", sent);
+            run.StartScript();
+            Assert.True(ComLogFixture.WaitFor(() => run.CurrentStatus == Script.Status.Ended));
+            Assert.Equal(new[] { "0140", "0150" }, sent);
+        }
+
+        [Fact]
+        public void Script_StartResumesAPausedScriptOnce()
+        {
+            var sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            var run = LoadScript("resume.clscript", "SEND(01)\nSLEEP(500)\nSEND(02)\n", sent);
+            run.StartScript();
+            Assert.True(ComLogFixture.WaitFor(() => sent.Count == 1));
+            run.PauseScript();
+            run.StartScript();
+            Assert.True(ComLogFixture.WaitFor(() => run.CurrentStatus == Script.Status.Ended));
+            Thread.Sleep(700);
+            Assert.Equal(new[] { "01", "02" }, sent.ToArray());
+        }
+
+        /// <summary>A script loaded from a file of the text, whose sends are queued in sent.</summary>
+        private Script LoadScript(string name, string text, System.Collections.Concurrent.ConcurrentQueue<string> sent)
+        {
+            string file = Temp(name);
+            File.WriteAllText(file, text);
+            var run = new Script();
+            run.SendCallback += (s, e) => sent.Enqueue(e.Msg);
+            run.LoadScript(file);
+            return run;
         }
 
         [Fact]
