@@ -167,6 +167,32 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void PauseAndResume_FailedResumeStaysPausedAndTheNextClickResumes()
+        {
+            var pause = f.Field<DevExpress.XtraBars.BarCheckItem>("barCheckItemSuspendDataIO");
+            Assert.True(ComLogFixture.WaitFor(() => !f.Ui(() => f.Field<System.Windows.Forms.Timer>("timerFlashPause").Enabled), 20000));
+            f.Ui(() => pause.Checked = true);
+            try
+            {
+                Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Serial;
+                f.Field<SerialIO>("_serialIO").SetSerialParams(Temp("none"), "19200,7,E,1");
+                f.Answered = null;
+                f.Answer("OK");
+                f.Ui(() => pause.Checked = false);
+                Assert.Equal("Capture error", f.Answered);
+                Assert.True(f.Ui(() => pause.Checked));
+                Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Tcp;
+                f.Ui(() => pause.Checked = false);
+                Assert.False(f.Ui(() => pause.Checked));
+            }
+            finally
+            {
+                Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Tcp;
+                f.Ui(() => pause.Checked = true);
+            }
+        }
+
+        [Fact]
         public void EditorSend_ThenHistoryResends()
         {
             var editor = f.Field<Lanbevel.IcxEditor.UI.Editor>("icxEditor");
