@@ -63,6 +63,17 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void WriteProject_KeepsModemNumber()
+        {
+            var project = new CCTProject();
+            project.Read(WriteFile("modem.cct", "VERS=6.30", "MODEM=0123456789", "TEXT=Test project", "TEXT=BLOCK 01", ServerLine));
+
+            string written = Path.Combine(dir, "written.cct");
+            project.Write(written);
+            Assert.Contains("MODEM=0123456789", File.ReadAllLines(written));
+        }
+
+        [Fact]
         public void LoadCct_ShortDataLine_Fails()
         {
             var file = new CCTFile(null);
@@ -93,6 +104,14 @@ namespace Lanbevel.Tests
             Assert.Equal(2, geh.Data.Count);
             Assert.Equal(6, geh.NewSoftwareVersion.Major);
             Assert.Equal(3, geh.NewSoftwareVersion.Minor);
+        }
+
+        [Fact]
+        public void LoadGeh_NoFirmwareHeader_Fails()
+        {
+            var geh = new GEHFile();
+            Assert.True(geh.Load(WriteFile("card.geh", GehHeader, GehRecord, ":00000001FF")));
+            Assert.False(geh.Load(WriteFile("notes.geh", "Release notes", "none")));
         }
 
         [Fact]
