@@ -311,6 +311,33 @@ namespace Lanbevel.Tests
             Assert.Equal("ICX_IP_7", connections["ICX_IP_7"].Name);
         }
 
+        /// <summary>
+        /// Stored names load with the prefix in front (the first characters give way to it, as
+        /// ever); a name shorter than the prefix, which the editor takes, loads as it is.
+        /// </summary>
+        [Fact]
+        public void StoredConnectionNames_LoadWithThePrefix_AndShortOnesAsTheyAre()
+        {
+            Func<ConfigurationElement, string[], string> load = (collection, names) =>
+            {
+                var xml = "<Connections>" + string.Concat(names.Select(name =>
+                {
+                    var element = (BaseConfigurationElement)collection.GetType().GetMethod("AddNew").Invoke(collection, null);
+                    element.GetType().GetProperty("Name").SetValue(element, name);
+                    return BaseConfigurationElement.ToXml(element).Replace("<Element ", "<add ").Replace("</Element>", "</add>");
+                })) + "</Connections>";
+                var loaded = (ConfigurationElement)Activator.CreateInstance(collection.GetType());
+                using (var reader = System.Xml.XmlReader.Create(new StringReader(xml)))
+                {
+                    reader.MoveToContent();
+                    typeof(ConfigurationElement).GetMethod("DeserializeElement", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(loaded, new object[] { reader, false });
+                }
+                return string.Join(" ", ((System.Collections.IEnumerable)loaded).Cast<ConnectionElement>().Select(c => c.Name));
+            };
+            Assert.Equal("IP ICX_IP_3", load(new TcpConnectionElementCollection(), new[] { "IP", "ICX_TC_3" }));
+            Assert.Equal("V24 ICX_7", load(new SerialConnectionElementCollection(), new[] { "V24", "ABC_7" }));
+        }
+
         [Fact]
         public void SerialSettings_AreValidatedAndSurviveTheXmlRoundTrip()
         {
