@@ -113,6 +113,18 @@ namespace Lanbevel.Tests
             Assert.True(ISQuerySingleton.Instance.CheckFreeIPAddress(lan, "192.168.1.254"));
         }
 
+        /// <summary>Write Changes: once the servers have taken the changes the form is idle again and shows them as written.</summary>
+        [Fact]
+        public void QueryForm_WritesAChangedDescriptionAndIsIdleAgain()
+        {
+            var view = Query();
+            var server = (IPServerDetail)view.GetRow(0);
+            server.Description = "renamed";
+            Click(form, "btnWriteChanges_Click");
+            Assert.True(ComHub.Wait(() => ((Control)Field(form, "btnQueryNetwork")).Enabled, 10), "the form stays in its writing state");
+            Assert.Empty(server.ChangedProperties);
+        }
+
         [Fact]
         public void QueryForm_ListsTheIntercomServersOfTheLan()
         {
