@@ -232,5 +232,19 @@ namespace Lanbevel.Tests
 
             Assert.Equal(new[] { "3.2", "3.2 3.3", "3.2 3.3", "3.2 3.3 3.4", "3.2" }, picked);
         }
+
+        /// <summary>The list of used files keeps the newest eight, also when two were used at the same time.</summary>
+        [Fact]
+        public void UsedFilesKeepsTheNewestEightWithTwoOfTheSameTime()
+        {
+            var files = new GEHFileDatas();
+            for (int i = 1; i <= 9; i++)
+            {
+                files.Add(new GEHFileData(Path.Combine(dir, "file" + i + ".geh")) { LastUsedTicks = i == 9 ? 5 : i });
+            }
+            GEHFileDatas kept = files.GetLastUsed(8);
+            Assert.Equal(8, kept.Count);
+            Assert.DoesNotContain(kept, file => file.LastUsedTicks == 1);
+        }
     }
 }
