@@ -205,5 +205,21 @@ namespace Lanbevel.Tests
             Assert.Equal(new byte[] { 0x40, 0x0F, 0x40, 0x0F, 0, 11 }, f.Skip(34).Take(6));
             Assert.Equal(new byte[] { 0x00, 0x40, (byte)IPPackets.InfoType.CallNr }, f.Skip(42));
         }
+
+        [Fact]
+        public void BuildWriteInfoPacket_LongDescriptionHasAValidUdpChecksum()
+        {
+            byte[] mac1 = { 0, 0x0C, 0xAB, 1, 2, 3 }, mac2 = { 0, 0x0C, 0xAB, 4, 5, 6 }, ip1 = { 10, 0, 0, 1 }, ip2 = { 10, 0, 0, 2 };
+            // a description of 120 characters, as WriteSettingsThread writes it
+            byte[] f = IPPackets.BuildWriteInfoPacket(mac1, mac2, ip1, ip2, IPPackets.InfoType.Description,
+                new UnicodeEncoding().GetBytes(new string('x', 120)), true);
+            int length = (f[38] << 8) + f[39];
+            Assert.Equal(252, length);
+            // pseudo header (both addresses, protocol 17, UDP length) and datagram add up to FFFF
+            int sum = 17 + length;
+            for (int i = 26; i < 34 + length; i += 2) sum += (f[i] << 8) + (i + 1 < 34 + length ? f[i + 1] : 0);
+            while (sum > 0xFFFF) sum = (sum & 0xFFFF) + (sum >> 16);
+            Assert.Equal(0xFFFF, sum);
+        }
     }
 }
