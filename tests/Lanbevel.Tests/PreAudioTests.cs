@@ -188,6 +188,51 @@ namespace Lanbevel.Tests
             Assert.Equal(new[] { 0, 1 }, uploaded);
         }
 
+        /// <summary>A WAV file whose extension is upper case (the file dialog offers it) is imported like any other.</summary>
+        [Fact]
+        public void WavFileWithUpperCaseExtensionIsImported()
+        {
+            string wav = WriteTone(Path.Combine(dir, "TONE.WAV"), 1000);
+            FileImportError? error = null;
+            RunClient(main =>
+            {
+                if (!(main is ClientMainForm))
+                {
+                    return false;
+                }
+                error = Field<PreAudioClientCtrl>(main, "preAudioClientCtrl").ImportFiles(new[] { wav }, false, false, false).Single().Error;
+                return true;
+            });
+            Assert.Equal(FileImportError.NoError, error);
+        }
+
+        /// <summary>A playlist whose name holds no character a folder name keeps is exported into a folder of its own: the other files of the chosen folder stay.</summary>
+        [Fact]
+        public void PlaylistNamedWithPunctuationOnlyLeavesTheFilesOfTheExportFolder()
+        {
+            string wav = WriteTone(Path.Combine(dir, "tone.wav"), 1000);
+            string folder = Directory.CreateDirectory(Path.Combine(dir, "export")).FullName;
+            string other = Path.Combine(folder, "notes.txt");
+            File.WriteAllText(other, "kept");
+            bool exported = false;
+            RunClient(main =>
+            {
+                if (!(main is ClientMainForm))
+                {
+                    return false;
+                }
+                var control = Field<PreAudioClientCtrl>(main, "preAudioClientCtrl");
+                var playlist = NewPlaylistWith(control, wav);
+                playlist.Name = "!!!";
+                Field<PreAudioConfig>(control, "_config").LastExportPath = folder;
+                exported = (bool)typeof(PreAudioClientCtrl).GetMethod("ExportPlaylistInternal", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(control, new object[] { new List<Guid> { playlist.Key }, false, false });
+                return true;
+            });
+            Assert.True(exported);
+            Assert.True(File.Exists(other), "the export emptied the chosen folder");
+        }
+
         #region the client and its transfer dialog
 
         /// <summary>
@@ -269,6 +314,16 @@ namespace Lanbevel.Tests
             Assert.True(step == steps.Length && DateTime.Now <= end, "the client stopped at step " + step + "; messages: " + string.Join(" | ", messages));
         }
 
+        /// <summary>Imports the file and puts it into a new playlist, which is returned.</summary>
+        private static DSPreAudio.PreAudioPlaylistRow NewPlaylistWith(PreAudioClientCtrl control, string wav)
+        {
+            Guid fileKey = control.ImportFiles(new[] { wav }, false, false, false).Single().FileKey;
+            Field<DevExpress.XtraBars.BarButtonItem>(control, "barCmdNewPlaylist").PerformClick();
+            var playlist = Field<DSPreAudio>(control, "_dsPreAudio").PreAudioPlaylist.Rows.Cast<DSPreAudio.PreAudioPlaylistRow>().Single();
+            control.CopyLibFilesToPlaylist(new List<Guid> { fileKey }, playlist.Key);
+            return playlist;
+        }
+
         /// <summary>Imports the file, puts it into a new playlist (enabled, ID 1, client 1), selects it and clicks Download.</summary>
         private bool Download(Form main, string wav)
         {
@@ -277,10 +332,7 @@ namespace Lanbevel.Tests
                 return false;
             }
             var control = Field<PreAudioClientCtrl>(main, "preAudioClientCtrl");
-            Guid fileKey = control.ImportFiles(new[] { wav }, false, false, false).Single().FileKey;
-            Field<DevExpress.XtraBars.BarButtonItem>(control, "barCmdNewPlaylist").PerformClick();
-            var playlist = Field<DSPreAudio>(control, "_dsPreAudio").PreAudioPlaylist.Rows.Cast<DSPreAudio.PreAudioPlaylistRow>().Single();
-            control.CopyLibFilesToPlaylist(new List<Guid> { fileKey }, playlist.Key);
+            var playlist = NewPlaylistWith(control, wav);
             DataRow link = playlist.LinkList.Rows[0]; // as the link grid edits it
             link["Enabled"] = true;
             link["ID"] = 1u;
