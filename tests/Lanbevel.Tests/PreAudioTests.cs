@@ -188,6 +188,21 @@ namespace Lanbevel.Tests
             Assert.Equal(new[] { 0, 1 }, uploaded);
         }
 
+        /// <summary>A playlist of many short files takes 120 of them a block and goes on in the next block.</summary>
+        [Fact]
+        public void ManyShortFilesFillBlocksOf120()
+        {
+            var playlist = new DLPlaylist("P", 3 * 1572864) { CheckSum = 0x1234 };
+            string g722 = Path.Combine(dir, "a.g722");
+            File.WriteAllBytes(g722, new byte[256]);
+            for (uint id = 1; id <= 242; id++)
+            {
+                playlist.Files.Add(new DLAudioFile(g722, id, "1", 8, "a", 256));
+            }
+            Assert.True(playlist.FillDownloadStreams());
+            Assert.Equal(3, playlist.BlockStreams.Count);
+        }
+
         /// <summary>A WAV file whose extension is upper case (the file dialog offers it) is imported like any other.</summary>
         [Fact]
         public void WavFileWithUpperCaseExtensionIsImported()
