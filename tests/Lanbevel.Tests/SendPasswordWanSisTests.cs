@@ -293,6 +293,16 @@ namespace Lanbevel.Tests
         private static object Invoke(object target, string method, params object[] args) =>
             target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, args.Select(a => a.GetType()).ToArray(), null).Invoke(target, args);
 
+        /// <summary>The form as the assignment dialog; a message box over it is closed (null then).</summary>
+        protected static XtraFormSisToMasterAssignment AssignmentDialog(Form form)
+        {
+            if (form.GetType().Name == "MessageBoxForm")
+            {
+                form.Close();
+            }
+            return form as XtraFormSisToMasterAssignment;
+        }
+
         /// <summary>Opens the dialog, moves the free instances below the master, clicks Execute; then
         /// finished gets the dialog each tick until it returns true (it closes the dialog).</summary>
         protected void AssignAndExecute(Func<XtraFormSisToMasterAssignment, DataSetSisAssignment, bool> finished)
@@ -300,12 +310,7 @@ namespace Lanbevel.Tests
             bool executed = false;
             Play(() => cct.SisAssignment.Execute(path), form =>
             {
-                if (form.GetType().Name == "MessageBoxForm")
-                {
-                    form.Close();
-                    return false;
-                }
-                var dialog = form as XtraFormSisToMasterAssignment;
+                var dialog = AssignmentDialog(form);
                 if (dialog == null)
                 {
                     return false;
@@ -353,6 +358,26 @@ namespace Lanbevel.Tests
             var file = new CCTFile(new ISVersionInfo(6, 30, 0));
             Assert.True(file.Load(path));
             Assert.Equal("12345678", file.Storage.IntercomServers.GetIntercomServer(new ISNr(5)).SerialNr);
+        }
+
+        /// <summary>Opened without a project file, the dialog opens and lists the online master.</summary>
+        [Fact]
+        public void SisAssignmentOpensWithoutAProjectFile()
+        {
+            int masters = -1;
+            Play(() => cct.SisAssignment.Execute(string.Empty), form =>
+            {
+                var dialog = AssignmentDialog(form);
+                if (dialog == null)
+                {
+                    return false;
+                }
+                masters = Field<DataSetSisAssignment>(dialog, "dataSetSisAssignment").AssignedInstances.Count(row => row.IsSisMaster);
+                dialog.Close();
+                return true;
+            });
+
+            Assert.Equal(1, masters);
         }
     }
 
