@@ -129,15 +129,8 @@ namespace Lanbevel.Tests
             // the proxy: a listener that reads the request and closes
             var proxy = new TcpListener(IPAddress.Loopback, 0);
             proxy.Start();
-            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Lanbevel", "CCT", cct.CCTVersion.Major + "." + cct.CCTVersion.Minor);
-            string settings = Path.Combine(Directory.CreateDirectory(folder).FullName, "LanbevelSettings.xml");
-            File.WriteAllText(settings, "<lanbevel><app><group><entry name=\"ProxyServerEnabled\">1</entry><entry name=\"ProxyServerIP\">127.0.0.1</entry>"
-                + $"<entry name=\"ProxyServerPort\">{((IPEndPoint)proxy.LocalEndpoint).Port}</entry></group></app></lanbevel>");
-            var request = Task.Run(() =>
-            {
-                using (TcpClient client = proxy.AcceptTcpClient())
-                    return new StreamReader(client.GetStream()).ReadLine();
-            });
+            string settings = UseProxy(proxy);
+            var request = FirstRequestLine(proxy);
             bool? reachable = null;
             bool waitingDialogOpen = false;
             // the host may open its next (modal) dialog as soon as it hears the result
@@ -166,6 +159,43 @@ namespace Lanbevel.Tests
             Assert.False(reachable);
             Assert.False(waitingDialogOpen, "the waiting dialog was still open when the result came");
         }
+
+        /// <summary>The silent fallback check (the licence dialogs' background update) goes through the proxy of the tool's settings too.</summary>
+        [Fact]
+        public void FallbackConnectivityCheckGoesThroughTheProxy()
+        {
+            var proxy = new TcpListener(IPAddress.Loopback, 0);
+            proxy.Start();
+            string settings = UseProxy(proxy);
+            var request = FirstRequestLine(proxy);
+            try
+            {
+                cct.ProxyCheckConnectivityFallBackMode(succeeded => { });
+                Assert.True(request.Wait(20000) && request.Result.StartsWith("GET http://licensing.example/"), "the check did not go through the proxy");
+            }
+            finally
+            {
+                proxy.Stop();
+                File.Delete(settings);
+            }
+        }
+
+        /// <summary>Points the tool's settings (LanbevelSettings.xml) at the proxy; returns the file.</summary>
+        private string UseProxy(TcpListener proxy)
+        {
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Lanbevel", "CCT", cct.CCTVersion.Major + "." + cct.CCTVersion.Minor);
+            string settings = Path.Combine(Directory.CreateDirectory(folder).FullName, "LanbevelSettings.xml");
+            File.WriteAllText(settings, "<lanbevel><app><group><entry name=\"ProxyServerEnabled\">1</entry><entry name=\"ProxyServerIP\">127.0.0.1</entry>"
+                + $"<entry name=\"ProxyServerPort\">{((IPEndPoint)proxy.LocalEndpoint).Port}</entry></group></app></lanbevel>");
+            return settings;
+        }
+
+        /// <summary>The first line of the first request the proxy gets.</summary>
+        private static Task<string> FirstRequestLine(TcpListener proxy) => Task.Run(() =>
+        {
+            using (TcpClient client = proxy.AcceptTcpClient())
+                return new StreamReader(client.GetStream()).ReadLine();
+        });
 
         /// <summary>029's user management writes its settings into the tool's data folder (Major.Minor), which the start has made.</summary>
         [Fact]
