@@ -671,5 +671,22 @@ namespace Lanbevel.Tests
             Assert.True(ok, string.Join("|", f.Ui(() => f.Rows.Select(r => r.Status + ":" + (r.Data == null ? "-" : IntercomServerDevice.ToHex(r.Data)) + ":" + r.Info).ToArray())));
             Assert.True(f.HasRow("015000100100020080"));
         }
+
+        [Fact]
+        public void Decode_PlaceholderNameThatIsAPrefixOfAnother()
+        {
+            var icx = new Lanbevel.IcxMessageStorage.MessageDefinition { Regex = @"^(?'target'..)(?'task'40)(?'source'..)(?'call'....)(?'callnr'....)(?'type'80)", DecodeString = "from {call} to {callnr}" };
+            string formatted;
+            Assert.Equal("from 0100 to 0200", Lanbevel.IcxMessageStorage.MessageDefinition.DecodeData("0140000100020080", out formatted, icx, false));
+        }
+
+        [Fact]
+        public void MessageStorage_MissingFolderEndsTheLoad()
+        {
+            var loaded = new ManualResetEvent(false);
+            var storage = new Lanbevel.IcxMessageStorage.MessagesAndHelpStorage(Temp("nomessages"), "*.xml", Temp("nomessages"), "*.xhtm*", (s, e) => loaded.Set());
+            Assert.True(loaded.WaitOne(5000));
+            Assert.False(storage.LoadMessagesAndHelpInProgress);
+        }
     }
 }
