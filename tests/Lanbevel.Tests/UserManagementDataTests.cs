@@ -218,5 +218,21 @@ namespace Lanbevel.Tests
             Assert.False(anna.HasAnyPermission("3362"));
             Assert.Empty(anna.Session.GetObjectByKey<XpoRole>(printRole.Id).Groups);
         }
+
+        [Fact]
+        public void RoleAddedToUser_RuntimeAllowedFollows()
+        {
+            var session = Open();
+            var receive = Permission(session, "3368");
+            receive.RequiredMode = RequiredOperationMode.Runtime;
+            var role = new XpoRole(session) { Name = "Receivers" };
+            role.Permissions.Add(receive);
+            var user = new XpoUser(session) { Name = "anna" };
+            Assert.False(user.RuntimeAllowed);
+            user.Roles.Add(role);
+            Assert.True(user.RuntimeAllowed);
+            user.Roles.Remove(role);
+            Assert.False(user.RuntimeAllowed);
+        }
     }
 }
