@@ -6,6 +6,7 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Lanbevel.UserManagement.Contract;
 using Lanbevel.UserManagement.DAO;
+using Lanbevel.Utils.Data.ExtensionMethods;
 using Xunit;
 
 namespace Lanbevel.Tests
@@ -233,6 +234,23 @@ namespace Lanbevel.Tests
             Assert.True(user.RuntimeAllowed);
             user.Roles.Remove(role);
             Assert.False(user.RuntimeAllowed);
+        }
+
+        [Fact]
+        public void GroupClonedToSecondSession_SourceRolesStillReportChanges()
+        {
+            var session = Open();
+            var group = new XpoGroup(session) { Name = "Shift" };
+            group.Roles.Add(new XpoRole(session) { Name = "Printers" });
+
+            var clone = group.Clone<XpoGroup>(Open());
+            Assert.Equal(new[] { "Printers" }, clone.Roles.Select(r => r.Name));
+
+            // A list bound to the source group's roles still hears of a role added after the clone.
+            var changes = 0;
+            group.Roles.ListChanged += (sender, e) => changes++;
+            group.Roles.Add(new XpoRole(session) { Name = "Receivers" });
+            Assert.Equal(1, changes);
         }
     }
 }
