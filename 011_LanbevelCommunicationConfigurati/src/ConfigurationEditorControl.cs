@@ -406,7 +406,8 @@ namespace Lanbevel.Communication.Configuration.Editor {
             var enabled = AllowEdit;
             if (tgrConnections.SelectedTabPage == lgrSerialConnections) {
                 enabled &= SerialConnections != null && SerialConnections.Count > 0;
-                var serialConnection = SerialConnections[gvSerialConnections.GetDataSourceRowIndex(gvSerialConnections.FocusedRowHandle)] as ConnectionElement;
+                var serialIndex = gvSerialConnections.GetDataSourceRowIndex(gvSerialConnections.FocusedRowHandle);
+                var serialConnection = serialIndex >= 0 && serialIndex < SerialConnections.Count ? SerialConnections[serialIndex] as ConnectionElement : null;
                 // A connection reported as in use by the configuration cannot be removed.
                 enabled &= (serialConnection == null || !Config.IsUsed(serialConnection.Name));               
 
@@ -417,7 +418,8 @@ namespace Lanbevel.Communication.Configuration.Editor {
             }
             else {
                 enabled &= TcpConnections != null && TcpConnections.Count > 0;
-                var tcpConnection = TcpConnections != null ? TcpConnections[gvTcpConnections.GetDataSourceRowIndex(gvTcpConnections.FocusedRowHandle)] as ConnectionElement : null;
+                var tcpIndex = gvTcpConnections.GetDataSourceRowIndex(gvTcpConnections.FocusedRowHandle);
+                var tcpConnection = TcpConnections != null && tcpIndex >= 0 && tcpIndex < TcpConnections.Count ? TcpConnections[tcpIndex] as ConnectionElement : null;
                 enabled &= (tcpConnection == null || !Config.IsUsed(tcpConnection.Name));                
 
                 if (_preventRemove) {
@@ -725,6 +727,7 @@ namespace Lanbevel.Communication.Configuration.Editor {
                                               }
                     };
                     pd.ShowDialog(this);
+                    if (pd.Error != null) { Logger.Fatal("Exception in bbiSave_ItemClick.", pd.Error); return; }
                 }                
             }
 
@@ -1133,6 +1136,7 @@ namespace Lanbevel.Communication.Configuration.Editor {
                         _config.ExportSettings(path);
                     };
                     pd.ShowDialog(this);
+                    if (pd.Error != null) { Logger.Fatal("Exception in ExportClick", pd.Error); }
                 }
 
             }
@@ -1177,6 +1181,7 @@ namespace Lanbevel.Communication.Configuration.Editor {
                                               UpdateButtons(true);
                     };
                     pd.ShowDialog(this);
+                    if (pd.Error != null) { Logger.Fatal("Exception in ImportClick", pd.Error); return; }
                 }
                 // Reloading rebuilds the grids from the imported settings.
                 _config.ReloadConfiguration();

@@ -152,6 +152,7 @@ namespace Lanbevel.Communication.MessageLayer
                 // The data belongs to another message group, so nothing here may be dispatched.
                 if (EventState == EventState.CheckedNotMy)
                 {
+                    EventState = EventState.NotChecked;
                     return;
                 }
                 // The state is reset before dispatching so the next incoming data is classified
@@ -276,8 +277,8 @@ namespace Lanbevel.Communication.MessageLayer
                 // becomes 65535. The count goes first and the MAC address second in the hex data.
                 string data = Lanbevel.Utils.Functions.Conversions.UIntToHexString((ushort)numberRemainingAdresses) + SisMacAddress.ToHexString(macAddress);
 
-                // Unlike CreateInstance and RemoveInstance, this uses the normal response wait.
-                IDataReceived receive = SendSisMaster(isNr, (byte)SubType.DeviceCopyProtection, data);
+                // Like CreateInstance and RemoveInstance, this uses the longer response wait.
+                IDataReceived receive = SendSisMasterWaitLongerForResponse(isNr, (byte)SubType.DeviceCopyProtection, data);
                 if ((receive != null) && (receive.MessageCount() > 0) && (receive.Messages[0].Data[0] == (byte)SubType.DeviceCopyProtection))
                 {
                     // Parsing starts at index 1 because index 0 is the echoed subtype.

@@ -165,6 +165,7 @@ namespace Lanbevel.Communication.MessageLayer
                 {
                     FireOnPasswordError(isNr, step.PasswordError);
                 }
+                FireOnFinished(false);
             }
         }
 
@@ -237,7 +238,7 @@ namespace Lanbevel.Communication.MessageLayer
                             this.FireOnFailPassword(step.ISNr);
                             break;
                         }
-                        else if (furtherExecution == FurtherExecution.Cancel)
+                        else if (furtherExecution == FurtherExecution.Cancel || furtherExecution == FurtherExecution.CheckAfterCancel)
                         {
                             this.FireOnFailPassword(step.ISNr);
                             this.FireOnPasswordError(step.PasswordError);
@@ -276,6 +277,7 @@ namespace Lanbevel.Communication.MessageLayer
                 {
                     this.FireOnPasswordError(isNr, ISPasswordError.Exception);
                 }
+                this.FireOnFinished(false);
             }
         }
 

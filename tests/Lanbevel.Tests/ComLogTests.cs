@@ -167,6 +167,32 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void PauseAndResume_FailedResumeStaysPausedAndTheNextClickResumes()
+        {
+            var pause = f.Field<DevExpress.XtraBars.BarCheckItem>("barCheckItemSuspendDataIO");
+            Assert.True(ComLogFixture.WaitFor(() => !f.Ui(() => f.Field<System.Windows.Forms.Timer>("timerFlashPause").Enabled), 20000));
+            f.Ui(() => pause.Checked = true);
+            try
+            {
+                Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Serial;
+                f.Field<SerialIO>("_serialIO").SetSerialParams(Temp("none"), "19200,7,E,1");
+                f.Answered = null;
+                f.Answer("OK");
+                f.Ui(() => pause.Checked = false);
+                Assert.Equal("Capture error", f.Answered);
+                Assert.True(f.Ui(() => pause.Checked));
+                Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Tcp;
+                f.Ui(() => pause.Checked = false);
+                Assert.False(f.Ui(() => pause.Checked));
+            }
+            finally
+            {
+                Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Tcp;
+                f.Ui(() => pause.Checked = true);
+            }
+        }
+
+        [Fact]
         public void EditorSend_ThenHistoryResends()
         {
             var editor = f.Field<Lanbevel.IcxEditor.UI.Editor>("icxEditor");
@@ -470,6 +496,26 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void EventLog_ReadFromWithoutUntilReadsToTheEnd()
+        {
+            f.Call("SendCommand", "01400010 3300 3400 80");
+            Assert.True(f.HasRow("015000103300340080"));
+            f.Call("ToolbarButtonTestNewEventLogClick", null, null);
+            var handler = f.Field<EventLogHandler>("eventLogHandler");
+            Assert.True(ComLogFixture.WaitFor(() => (handler.Response ?? "").StartsWith("01B8002801") && !handler.IsLegacySystem, 10000));
+            handler.IntercomServer = Lanbevel.ComLog.EventLog.EventLogUtils.ConnectedServerNo;
+            var dialog = f.Field<Lanbevel.ComLog.EventLog.FormEventLog>("frmEventLog");
+            var readAll = (DevExpress.XtraEditors.CheckEdit)typeof(Lanbevel.ComLog.EventLog.FormEventLog).GetField("checkReadAllEvents", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+            f.Ui(() => readAll.Checked = false);
+            handler.LogEventClass = Lanbevel.ComLog.EventLog.LogEventClasses.IcxClass;
+            handler.From = DateTime.Now.AddMinutes(-5);
+            handler.Until = null;
+            f.Call("OnEventLogReadEventLogData", Lanbevel.ComLog.EventLog.LogEventClasses.IcxClass);
+            Assert.True(TabHasRow(Tab, "014000103300340080"));
+            f.Ui(() => dialog.Close());
+        }
+
+        [Fact]
         public void ViewTogglesAboutAndDetails()
         {
             var showDate = f.Field<DevExpress.XtraBars.BarCheckItem>("barCheckShowDate");
@@ -501,17 +547,63 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void TcpFraming_StrayEndMarkerIsDropped()
+        {
+            var tcp = new TcpIO();
+            string received = null;
+            tcp.NewDataReceived += (s, e) => received = System.Text.Encoding.ASCII.GetString(e.Data);
+            var parse = typeof(TcpIO).GetMethod("ParseIpDataInBuffer", BindingFlags.NonPublic | BindingFlags.Instance);
+            var buffer = (System.Collections.Generic.List<byte>)typeof(TcpIO).GetField("ipDataInBuffer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tcp);
+            buffer.AddRange(TcpLink.Frame(0xF2, "0140001002"));
+            buffer.AddRange(new byte[] { 0x30, 0xFF });
+            Assert.True(System.Threading.Tasks.Task.Run(() => parse.Invoke(tcp, null)).Wait(5000));
+            Assert.Equal("0140001002", received);
+            Assert.Empty(buffer);
+        }
+
+        [Fact]
         public void ScriptRules_LoopZeroSkipsGotoJumpsVariableKeepsWidth()
         {
-            string file = Temp("rules.clscript");
-            File.WriteAllText(file, "VARIABLE(V=0FF)\nLOOP(0)\nSEND(skipped)\nENDLOOP\nGOTO(END)\nSEND(jumped)\n:LABEL END\nVARIABLEADD(V,1)\nSEND([V])\nVARIABLEADD(V,-FF)\nSEND([V])\n");
-            var sent = new System.Collections.Generic.List<string>();
-            var run = new Script();
-            run.SendCallback += (s, e) => sent.Add(e.Msg);
-            run.LoadScript(file);
+            var sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            var run = LoadScript("rules.clscript", "VARIABLE(V=0FF)\nLOOP(0)\nSEND(skipped)\nENDLOOP\nGOTO(END)\nSEND(jumped)\n:LABEL END\nVARIABLEADD(V,1)\nSEND([V])\nVARIABLEADD(V,-FF)\nSEND([V])\n", sent);
             run.StartScript();
             Assert.True(ComLogFixture.WaitFor(() => run.CurrentStatus == Script.Status.Ended));
             Assert.Equal(new[] { "100", "001" }, sent);
+        }
+
+        [Fact]
+        public void ScriptRules_CommentRightAfterACommandKeepsIt()
+        {
+            var sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            var run = LoadScript("comment.clscript", "SEND(0140)// first\nSEND(0150)//second\n", sent);
+            run.StartScript();
+            Assert.True(ComLogFixture.WaitFor(() => run.CurrentStatus == Script.Status.Ended));
+            Assert.Equal(new[] { "0140", "0150" }, sent);
+        }
+
+        [Fact]
+        public void Script_StartResumesAPausedScriptOnce()
+        {
+            var sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            var run = LoadScript("resume.clscript", "SEND(01)\nSLEEP(500)\nSEND(02)\n", sent);
+            run.StartScript();
+            Assert.True(ComLogFixture.WaitFor(() => sent.Count == 1));
+            run.PauseScript();
+            run.StartScript();
+            Assert.True(ComLogFixture.WaitFor(() => run.CurrentStatus == Script.Status.Ended));
+            Thread.Sleep(700);
+            Assert.Equal(new[] { "01", "02" }, sent.ToArray());
+        }
+
+        /// <summary>A script loaded from a file of the text, whose sends are queued in sent.</summary>
+        private Script LoadScript(string name, string text, System.Collections.Concurrent.ConcurrentQueue<string> sent)
+        {
+            string file = Temp(name);
+            File.WriteAllText(file, text);
+            var run = new Script();
+            run.SendCallback += (s, e) => sent.Enqueue(e.Msg);
+            run.LoadScript(file);
+            return run;
         }
 
         [Fact]
@@ -578,6 +670,23 @@ namespace Lanbevel.Tests
             bool ok = f.HasRow("014000100100020080");
             Assert.True(ok, string.Join("|", f.Ui(() => f.Rows.Select(r => r.Status + ":" + (r.Data == null ? "-" : IntercomServerDevice.ToHex(r.Data)) + ":" + r.Info).ToArray())));
             Assert.True(f.HasRow("015000100100020080"));
+        }
+
+        [Fact]
+        public void Decode_PlaceholderNameThatIsAPrefixOfAnother()
+        {
+            var icx = new Lanbevel.IcxMessageStorage.MessageDefinition { Regex = @"^(?'target'..)(?'task'40)(?'source'..)(?'call'....)(?'callnr'....)(?'type'80)", DecodeString = "from {call} to {callnr}" };
+            string formatted;
+            Assert.Equal("from 0100 to 0200", Lanbevel.IcxMessageStorage.MessageDefinition.DecodeData("0140000100020080", out formatted, icx, false));
+        }
+
+        [Fact]
+        public void MessageStorage_MissingFolderEndsTheLoad()
+        {
+            var loaded = new ManualResetEvent(false);
+            var storage = new Lanbevel.IcxMessageStorage.MessagesAndHelpStorage(Temp("nomessages"), "*.xml", Temp("nomessages"), "*.xhtm*", (s, e) => loaded.Set());
+            Assert.True(loaded.WaitOne(5000));
+            Assert.False(storage.LoadMessagesAndHelpInProgress);
         }
     }
 }

@@ -6,6 +6,7 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using Lanbevel.UserManagement.Contract;
 using Lanbevel.UserManagement.DAO;
+using Lanbevel.Utils.Data.ExtensionMethods;
 using Xunit;
 
 namespace Lanbevel.Tests
@@ -217,6 +218,39 @@ namespace Lanbevel.Tests
             Assert.Equal(new[] { "3368" }, anna.AllPermissions.Select(p => p.Name));
             Assert.False(anna.HasAnyPermission("3362"));
             Assert.Empty(anna.Session.GetObjectByKey<XpoRole>(printRole.Id).Groups);
+        }
+
+        [Fact]
+        public void RoleAddedToUser_RuntimeAllowedFollows()
+        {
+            var session = Open();
+            var receive = Permission(session, "3368");
+            receive.RequiredMode = RequiredOperationMode.Runtime;
+            var role = new XpoRole(session) { Name = "Receivers" };
+            role.Permissions.Add(receive);
+            var user = new XpoUser(session) { Name = "anna" };
+            Assert.False(user.RuntimeAllowed);
+            user.Roles.Add(role);
+            Assert.True(user.RuntimeAllowed);
+            user.Roles.Remove(role);
+            Assert.False(user.RuntimeAllowed);
+        }
+
+        [Fact]
+        public void GroupClonedToSecondSession_SourceRolesStillReportChanges()
+        {
+            var session = Open();
+            var group = new XpoGroup(session) { Name = "Shift" };
+            group.Roles.Add(new XpoRole(session) { Name = "Printers" });
+
+            var clone = group.Clone<XpoGroup>(Open());
+            Assert.Equal(new[] { "Printers" }, clone.Roles.Select(r => r.Name));
+
+            // A list bound to the source group's roles still hears of a role added after the clone.
+            var changes = 0;
+            group.Roles.ListChanged += (sender, e) => changes++;
+            group.Roles.Add(new XpoRole(session) { Name = "Receivers" });
+            Assert.Equal(1, changes);
         }
     }
 }
