@@ -150,6 +150,7 @@ namespace Lanbevel.Utils.Wpf.ExtensionMethods
                System.Drawing.Imaging.PixelFormat.Format32bppArgb))
             {
                pngBitmapEncoder.Save(memoryStream);
+               memoryStream.Seek(0, SeekOrigin.Begin);
                // GDI+ may read from the stream lazily, so memoryStream must stay open while
                // originalImage is in use.
                using (Bitmap originalImage = new Bitmap(memoryStream))
