@@ -103,9 +103,9 @@ namespace Lanbevel.Utils.Wpf
                 // loop needs a non-empty term. Each pass emits the plain text before the first
                 // match and then the match. For example, Text "Abcab" with term "AB" gives "Ab"
                 // highlighted, then "c" plain, then "ab" highlighted.
-                while (!string.IsNullOrEmpty(hightlightTextTemp) && !string.IsNullOrEmpty(textTemp) && textTemp.IndexOf(hightlightTextTemp) >= 0)
+                while (!string.IsNullOrEmpty(hightlightTextTemp) && !string.IsNullOrEmpty(textTemp) && textTemp.IndexOf(hightlightTextTemp, StringComparison.Ordinal) >= 0)
                 {
-                    var startIndex = textTemp.IndexOf(hightlightTextTemp);
+                    var startIndex = textTemp.IndexOf(hightlightTextTemp, StringComparison.Ordinal);
                     var orginalText = text.Substring(0, startIndex);
                     if (null != (currentRun = CreateRun(orginalText, this.Background)))
                             txtPart.Inlines.Add(currentRun);
