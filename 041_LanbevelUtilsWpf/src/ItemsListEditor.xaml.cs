@@ -155,7 +155,7 @@ namespace Lanbevel.Utils.Wpf
                 // Button inside the item template, inside the item container. Selecting it first
                 // makes SelectedItem match the row whose button was pressed. If the chain does not
                 // end in a ListBoxItem the cast yields null and the selection is cleared.
-                this.ItemsList.SelectedItem = (((sender as FrameworkElement)?.TemplatedParent as FrameworkElement)?.TemplatedParent as ListBoxItem);
+                this.ItemsList.SelectedItem = (((sender as FrameworkElement)?.TemplatedParent as FrameworkElement)?.TemplatedParent as ListBoxItem)?.DataContext;
             }
             catch
             {
