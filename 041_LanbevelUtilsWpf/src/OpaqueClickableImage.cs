@@ -21,8 +21,8 @@ namespace Lanbevel.Utils.Wpf
 
         // The hit point is mapped proportionally onto source pixels, which assumes the image is
         // stretched to fill ActualWidth and ActualHeight.
-        int pixelX = (int)((hitTestParameters.HitPoint.X / this.ActualWidth) * bitmap.PixelWidth);
-        int pixelY = (int)((hitTestParameters.HitPoint.Y / this.ActualHeight) * bitmap.PixelHeight);
+        int pixelX = Math.Min((int)((hitTestParameters.HitPoint.X / this.ActualWidth) * bitmap.PixelWidth), bitmap.PixelWidth - 1);
+        int pixelY = Math.Min((int)((hitTestParameters.HitPoint.Y / this.ActualHeight) * bitmap.PixelHeight), bitmap.PixelHeight - 1);
 
         byte[] pixels = new byte[4];
         // Reading the alpha value from byte 3 with a 4-byte stride assumes a 32-bit pixel format
