@@ -91,17 +91,24 @@ namespace Lanbevel.Utils.Wpf
             {
                 var host = CreatePrintPreviewWindow(null, null, model, null);
                 var ret = false;
-                // Dispatcher.Invoke runs synchronously, so ret is set before it is returned.
-                host.Dispatcher.Invoke((Action)(() =>
+                try
                 {
-                    var methodInfo = typeof(DocumentPreviewControl).GetMethod("Export", BindingFlags.Instance | BindingFlags.NonPublic);
-                    if (methodInfo != null)
+                    // Dispatcher.Invoke runs synchronously, so ret is set before it is returned.
+                    host.Dispatcher.Invoke((Action)(() =>
                     {
-                        var previewControl = host.TryFindChild<DocumentViewer>("previewControl");
-                        methodInfo.Invoke(previewControl, new object[] { format });
-                        ret = true;
-                    }
-                }));
+                        var methodInfo = typeof(DocumentPreviewControl).GetMethod("Export", BindingFlags.Instance | BindingFlags.NonPublic);
+                        if (methodInfo != null)
+                        {
+                            var previewControl = host.TryFindChild<DocumentViewer>("previewControl");
+                            methodInfo.Invoke(previewControl, new object[] { format });
+                            ret = true;
+                        }
+                    }));
+                }
+                finally
+                {
+                    host.Close();
+                }
 
                 return ret;
             }))();
