@@ -143,14 +143,14 @@ namespace Lanbevel.Communication.ProtocolLayer
         }
 
         /// <summary>
-        /// The flag is not read; the copy is always made with the message order changed by the base
-        /// class.
+        /// The flag is passed to the base class, which changes the message order of the copy when
+        /// it is set.
         /// </summary>
         public IProtocolDataReceived Clone(bool changeMessageOrder)
         {
             ProtocolDataReceived clone = new ProtocolDataReceived();
             clone.protocolError = this.protocolError;
-            this.CloneMessages(clone, true);
+            this.CloneMessages(clone, changeMessageOrder);
             return clone;
         }
 
