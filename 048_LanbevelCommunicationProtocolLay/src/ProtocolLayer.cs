@@ -68,7 +68,7 @@ namespace Lanbevel.Communication.ProtocolLayer
             catch (Exception ex)
             {
                 // Errors are logged and swallowed, so the layer can exist without a client;
-                // members that use _client check it for null, but Send does not.
+                // members that use _client check it for null.
                 Logger.Fatal("Exception during start of internal CCA-Service.", ex);
             }
         }
@@ -200,10 +200,14 @@ namespace Lanbevel.Communication.ProtocolLayer
         }
 
         /// <summary>
-        /// Always reports success; a failure shows up only as an exception from the client.
+        /// Reports failure when no client exists; otherwise a failure shows up only as an exception from the client.
         /// </summary>
         public bool Send(string msg)
         {
+            if (_client == null)
+            {
+                return false;
+            }
             _client.Send(msg);
             return true;
         }
@@ -219,8 +223,8 @@ namespace Lanbevel.Communication.ProtocolLayer
                 string formatedMessage = lMessage.Command;
 
                 // Commands without a receive expression expect no reply: they are sent, retried
-                // while not OK and allowed, then finished at once. As Send returns true, the retry
-                // loop does not run in practice.
+                // while not OK and allowed, then finished at once. As Send returns true whenever a
+                // client exists, the retry loop runs only without a client.
                 if (!lMessage.CanReceiveData())
                 {
                     Logger.Debug("Execute Message no answer: " + formatedMessage);
@@ -233,6 +237,13 @@ namespace Lanbevel.Communication.ProtocolLayer
                         Logger.Info("Retry Message no answer: " + formatedMessage);
                         lMessage.MessageOK = Send(formatedMessage);
                     }
+                    lMessage.SetReceivedEvent();
+                    return;
+                }
+
+                if (_client == null)
+                {
+                    lMessage.MessageOK = false;
                     lMessage.SetReceivedEvent();
                     return;
                 }
