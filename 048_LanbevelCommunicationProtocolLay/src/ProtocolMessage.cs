@@ -48,6 +48,7 @@ namespace Lanbevel.Communication.ProtocolLayer
         private UInt32 headerBytesToRemove;
         private bool messageENQ;
         private bool receiveTimeoutSet;
+        private String expressionPrefix = "";
 
         public ProtocolMessage(IMsgLayerSettings settings, String command)
         {
@@ -94,13 +95,13 @@ namespace Lanbevel.Communication.ProtocolLayer
 
             // For EndOfRegEx conditions with an expression, a receive expression ending in ".*" is
             // put in front of the condition expression. Example: "AB.*" and "CD" give "ABCD". The
-            // conditions are changed in place, so shared conditions keep the prefix.
+            // prefix is kept with this message, so shared conditions are not changed.
             for (int i = 0; i < receiveConditions.Count; i++)
             {
                 ReceiveCondition cond = (ReceiveCondition)receiveConditions.GetAt(i);
                 if (cond.Expression.Length > 0 && cond.Type == ReceiveConditionType.EndOfRegEx && receiveExpression.Length >= 2 && receiveExpression.Substring(receiveExpression.Length - 2, 2) == ".*")
                 {
-                    cond.Expression = receiveExpression.Substring(0, receiveExpression.Length - 2) + cond.Expression;
+                    expressionPrefix = receiveExpression.Substring(0, receiveExpression.Length - 2);
                 }
             }
 
@@ -121,6 +122,15 @@ namespace Lanbevel.Communication.ProtocolLayer
             // A copy is returned so the timeout changes of this message do not alter the shared
             // default condition.
             return (IReceiveCondition)((ICloneable)receiveConditions.GetDefaultCondition()).Clone();
+        }
+
+        private String GetConditionExpression(IReceiveCondition cond)
+        {
+            if (cond.Type == ReceiveConditionType.EndOfRegEx && cond.Expression.Length > 0)
+            {
+                return expressionPrefix + cond.Expression;
+            }
+            return cond.Expression;
         }
 
         private IReceiveCondition GetReceiveCondition(ReceiveConditionType type)
@@ -300,6 +310,11 @@ namespace Lanbevel.Communication.ProtocolLayer
                                     stateMessagesRequired = new Regex("\\A" + stateMsg.BlockSizeExpression);
                                     stateRegEx = new Regex("\\A" + stateMsg.RepeatExpression);
                                 }
+                                else
+                                {
+                                    stateMessagesRequired = null;
+                                    stateRegEx = null;
+                                }
                                 // Block counting starts only once data is already stored, so the
                                 // first message is never taken as a block header.
                                 if (stateRegEx != null && recData.MessageCount() > 0)
@@ -362,7 +377,7 @@ namespace Lanbevel.Communication.ProtocolLayer
 
                                 if (cond.Expression != null && cond.Expression.Length > 0)
                                 {
-                                    Regex reg = new Regex(cond.Expression);
+                                    Regex reg = new Regex(GetConditionExpression(cond));
 
                                     String data2 = data.MessageToString((byte[])msg);
 
