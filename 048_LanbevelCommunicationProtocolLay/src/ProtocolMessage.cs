@@ -488,8 +488,10 @@ namespace Lanbevel.Communication.ProtocolLayer
                     }
                 }
 
-                // Every reception restarts the full reply timeout.
+                // Every reception restarts the full reply timeout; the monitor counts it from its
+                // next wait, not from the start of the current one.
                 RemainingTime = ReceiveTimeout;                
+                msgTimerStarted = false;
             } //end lock
         }
 

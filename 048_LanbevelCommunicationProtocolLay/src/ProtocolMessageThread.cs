@@ -178,9 +178,9 @@ namespace Lanbevel.Communication.ProtocolLayer
                 switch (eventType)
                 {
                     case EventType.SetNewWaitTime:
-                        // Signalled early, so elapsed time is counted from now rather than from
-                        // the start of the wait.
-                        timeOutValue = CalcNewWaitTime(DateTime.Now);
+                        // Signalled early, so the time waited since the start of the wait is
+                        // charged before the next wait is calculated.
+                        timeOutValue = CalcNewWaitTime(timeWaitStart);
                         break;
                     case EventType.Terminate:
                         stopCondition = true;
