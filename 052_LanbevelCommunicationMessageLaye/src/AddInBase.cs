@@ -360,7 +360,7 @@ namespace Lanbevel.Communication.MessageLayer
             {
                 // The first error is kept: an error can be replaced only by clearing it to None,
                 // and None can always be written.
-                if (this.error == CommunicationError.None || value != CommunicationError.None)
+                if (this.error == CommunicationError.None || value == CommunicationError.None)
                 {
                     this.error = value;
                 }
