@@ -386,7 +386,8 @@ namespace Lanbevel.Communication.MessageLayer
                 // CalculateNewPassword sets it.
                 if(step.PasswordOld !=null)
                 {
-                    oldPasswordCrc = PasswordCheck.CalculatePassword((step.PasswordOld).Password,true);
+                    // A password object with only a numeric value holds the password as the object does.
+                    oldPasswordCrc = step.PasswordOld.Password == null ? step.PasswordOld.PasswordAsUInt : PasswordCheck.CalculatePassword((step.PasswordOld).Password,true);
 
                     if (oldPasswordCrc != step.CPUObject.Password)
                     {

@@ -43,11 +43,14 @@ namespace Lanbevel.Communication.MessageLayer
         /// <returns></returns>
         private static bool Check(ushort passwdFromObj, IPasswd passwd)
         {
-            // A password object with only a numeric value passes IsEmpty but has a null Password,
-            // so Length would throw here.
+            // A password object with only a numeric value passes IsEmpty but has a null Password;
+            // its numeric value is the password as the object holds it.
             if (passwd != null && !passwd.IsEmpty())
             {
                 var passwdFromAddInClient = passwd.Password;
+
+                if (passwdFromAddInClient == null)
+                    return passwdFromObj == 0 || passwd.PasswordAsUInt == passwdFromObj;
 
                 // Passwd drueber -> muss zwischen 4 und 8 Ziffern enthalten
                 if (passwdFromAddInClient.Length < MIN_PWD_LENGTH || passwdFromAddInClient.Length > MAX_PWD_LENGTH)
