@@ -374,8 +374,8 @@ namespace Lanbevel.Communication.MessageLayer
                             // Takes width characters at the placeholder position in the pattern,
                             // minus one for the opening brace; this only lines up when the text
                             // before the placeholder in the pattern is as long as in the message.
-                            // The \A prefix adds two characters.
-                            string valstr = message.Substring(matchParam.Groups[0].Index - 1, builder.Length);
+                            // The two characters of the \A prefix are also subtracted.
+                            string valstr = message.Substring(matchParam.Groups[0].Index - 1 - (Type != InterfaceFilesInterface.MessageType.RawMessage ? 2 : 0), builder.Length);
                             messageParam.RealValue = MessageParamValueFactory.CreateParamValue(messageParam.Type, objMatch.Groups[0].Value, valstr);
                         }
 
