@@ -50,12 +50,15 @@ namespace Lanbevel.Communication.MessageLayer
         #region ICloneable Members
 
         /// <summary>
-        /// A clone is always marked set, even when this instance was unset, so an unset byte clones
-        /// to "00".
+        /// A clone keeps the set state of this instance, so an unset byte clones
+        /// to an unset byte.
         /// </summary>
         public object Clone()
         {
-            return new MessageParamValueByte(id, value);
+            if (this.valueSet)
+                return new MessageParamValueByte(id, value);
+            else
+                return new MessageParamValueByte(id);
         }
 
         #endregion
