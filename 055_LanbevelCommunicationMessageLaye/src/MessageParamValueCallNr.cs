@@ -102,8 +102,8 @@ namespace Lanbevel.Communication.MessageLayer
 
         public object Clone()
         {
-            // Throws if callNr is null or is not a CallNr, because of the unchecked casts.
-            return new MessageParamValueCallNr(id, (CallNr)((ICloneable)callNr).Clone(), bigEndian, digits);
+            // Throws if callNr is not a CallNr, because of the unchecked casts; a null callNr stays null.
+            return new MessageParamValueCallNr(id, callNr == null ? null : (CallNr)((ICloneable)callNr).Clone(), bigEndian, digits);
         }
 
         #endregion
