@@ -217,7 +217,8 @@ namespace Lanbevel.Communication.MessageLayer
 				// Die zu aktivierende IS muss zuletzt kommen
 				foreach (IFirmwareDLData firmwareDLData in isFirmwareFile.Data)
 				{
-					if (!firmwareDLData.Processed)
+					if (!firmwareDLData.Processed &&
+						(firmwareDLData.ISPasswd.Number.CompareTo(connectedIS) != 0))
 					{
 						ISDownloadClass isDLClassTemp = new ISDownloadClass(
 							firmwareDLData.ISVersionOld);
@@ -261,7 +262,7 @@ namespace Lanbevel.Communication.MessageLayer
 			{
 				IDownloadWorker dlWorker = null;
 				// Only one data entry exists or not both classes can chain, so a single download
-				// of the first data entry is used.
+				// of the connected server's data entry is used.
 				if (dlClassISConnected.Chain && dlClassISConnectedNew.Chain)
 				{
 					dlWorker = new DLWorkerOnline();
@@ -271,7 +272,7 @@ namespace Lanbevel.Communication.MessageLayer
 					dlWorker = new DLWorkerISOffline();
 				}
 
-				this.kindOfDLs.Add(new SingleDL(isFirmwareFile.Data[0],
+				this.kindOfDLs.Add(new SingleDL(GetISFirmwareData(isFirmwareFile, connectedIS),
 					dlClassISConnected, isFirmwareFile, dlWorker, dlClassISConnectedNew));
 			}
 		}
@@ -570,7 +571,7 @@ namespace Lanbevel.Communication.MessageLayer
 											if (chainDL != null)
 											{
 												// Gib die alte Chain ans DL weiter
-												kindOfDLs.Add(chainDL);
+												kinfOfDownloads.Add(chainDL);
 											}
 
 											// Legen eine neue Chain an
