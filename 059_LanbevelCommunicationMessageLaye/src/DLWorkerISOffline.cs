@@ -99,9 +99,13 @@ namespace Lanbevel.Communication.MessageLayer
 						if (!loadedOfflineGEHData.FirstDataStringAfterMemoryPage)
 						{
 							// A record that does not follow the previous one by 0x10 starts a new
-							// line at its own address; the unfinished line is not stored.
+							// line at its own address; the unfinished line is stored first.
 							if ((restOfAddress - 0x10) != prevRestOfAddress)
 							{
+								if (loadedGEHDataLine.Data.Length > 15)
+								{
+									AddDataLine(loadedOfflineGEHData, loadedGEHDataLine);
+								}
 								loadedGEHDataLine = new LoadedGEHDataLine(messageType, firstAddress);
 								loadedGEHDataLine.RestOfAddress = restOfAddress;
 							}
