@@ -162,6 +162,7 @@ namespace Lanbevel.Communication.MessageLayer
         // Clears the previous run's state so that a stale Error does not mark the first card as
         // failed.
         ClearFurtherExecution();
+        var runError = CommunicationError.None;
         int count = 0;
         // for each upload data
         foreach (IPreAudioULData data in uploadData)
@@ -169,6 +170,7 @@ namespace Lanbevel.Communication.MessageLayer
           lastISNr = data.ISPasswd.Number;
           FireOnSetState(UploadState.GetRamScriptVersion, data.ISPasswd.Number, data.Address);
 
+          Error = CommunicationError.None;
           IAudioUploadResultData uploadResult = GetAudioUploadBlockStreams(data);
           if(uploadResult != null)
           {
@@ -178,6 +180,7 @@ namespace Lanbevel.Communication.MessageLayer
           // something went wrong, report it
           if (Error != CommunicationError.None)
           {
+            runError = Error;
             FireOnAudioDataUploadError(lastISNr, data.Address, ISAudioDataUploadError.PartlyUploadedToOnlineIntercom);
           }
           else
@@ -191,6 +194,7 @@ namespace Lanbevel.Communication.MessageLayer
           }
         }
 
+        Error = runError;
         FireOnUploadFinished(uploadResultList);
       }
     }
@@ -484,6 +488,7 @@ namespace Lanbevel.Communication.MessageLayer
       catch (Exception ex)
       {
         Logger.Error("PreAudio :: GetAudioUploadBlockStreams() : Exception!", ex);
+        Error = CommunicationError.NoResponse;
         if(allData != null)
         {
           allData.Close();
