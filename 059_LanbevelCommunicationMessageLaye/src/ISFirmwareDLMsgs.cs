@@ -419,7 +419,10 @@ namespace Lanbevel.Communication.MessageLayer
 
                         if (kindOfDL.WorkingOn == DeviceTypes.SISMaster)
                         {
-                            OnSetSisState(dlState, item.SerialNr);
+                            if (OnSetSisState != null)
+                            {
+                                OnSetSisState(dlState, item.SerialNr);
+                            }
                         }
                         else
                         {
@@ -1174,6 +1177,7 @@ namespace Lanbevel.Communication.MessageLayer
             }catch(Exception e)
             {
                 Logger.Error("Exception in methode \"RunGetDLData\"!", e);
+                FireOnFinished(false);
             }
         }
 
@@ -1214,9 +1218,15 @@ namespace Lanbevel.Communication.MessageLayer
                 return;
             }
 
-            // CreateDownloadExecuteData returns null when it throws. The loop below then
-            // dereferences that null without checking it.
+            // CreateDownloadExecuteData returns null when it throws. The run then ends as
+            // failed.
             dlExecuteData = CreateDownloadExecuteData(firmwareFiles, onlineIss, connectedISNr);
+            if (dlExecuteData == null)
+            {
+                FireOnFirmwareDLError(ISFirmwareDLError.UnknownError);
+                FireOnFinished(false);
+                return;
+            }
 
             int i = 0;
 			// Every kind of download is marked Pending before any of them starts, so the user
@@ -2025,9 +2035,14 @@ namespace Lanbevel.Communication.MessageLayer
             {
                 step.KindOfDL.SetAllItemsState(ItemState.Finished);
 
+                // Items that failed (error flag set) are not set to Finished and not reported as
+                // finished.
                 foreach (KindOfDLItem item in step.KindOfDL.Items)
                 {
-                    FireOnFinished(step.KindOfDL, item);
+                    if (item.IsFinishedOrValidated())
+                    {
+                        FireOnFinished(step.KindOfDL, item);
+                    }
                 }
 
                 step.Progress = 100;
@@ -2060,6 +2075,11 @@ namespace Lanbevel.Communication.MessageLayer
                         return;
                     }
 
+                    if (item.IsFinishedOrValidated())
+                    {
+                        continue;
+                    }
+
                     if (!StartASCDownloadMsg(step.ConnectedISNr, item.ISNr, item.Address, (byte)loadedGEHData[0].Counter))
                     {
                         furtherExecution = GetFurtherExecution(step.ConnectedISNr);
@@ -2075,6 +2095,7 @@ namespace Lanbevel.Communication.MessageLayer
                             return;
                         }
 
+                        item.Error = true;
                         FireOnFailure(step.KindOfDL, item);
                         FireOnFirmwareDLError(step.KindOfDL, ISFirmwareDLError.OnlineDLError);
                         continue;
@@ -2108,6 +2129,7 @@ namespace Lanbevel.Communication.MessageLayer
                                     return;
                                 }
                                 doError = true;
+                                item.Error = true;
                                 FireOnFailure(step.KindOfDL, item);
                                 FireOnFirmwareDLError(step.KindOfDL, ISFirmwareDLError.OnlineDLError);
                                 break;
@@ -2146,6 +2168,7 @@ namespace Lanbevel.Communication.MessageLayer
                                 return;
                             }
 
+                            item.Error = true;
                             FireOnFailure(step.KindOfDL, item);
                             FireOnFirmwareDLError(step.KindOfDL, ISFirmwareDLError.OnlineDLError);
                             continue;
@@ -2156,8 +2179,8 @@ namespace Lanbevel.Communication.MessageLayer
                     }
                 }
 
-                // This sets every item to Downloaded, including items that failed above. Their
-                // failures have already been reported.
+                // This sets every item to Downloaded except the items that failed above (their
+                // error flag is set); the next pass tries those again.
                 step.KindOfDL.SetAllItemsState(ItemState.Downloaded);
                 step.Progress += 100;
             }
@@ -4356,15 +4379,21 @@ namespace Lanbevel.Communication.MessageLayer
             if (!MessageLayer.DownloadMsgs.StartASCDownload(isNr, address, receiveExprCheck))
             {
                 Error = ((IMessageGroup)MessageLayer.DownloadMsgs).Error;
-                // Without a Retry decision the failure is not passed on: the method still returns
-                // true.
-                if (GetFurtherExecution(connectedISNr) == FurtherExecution.Retry)
+                // Without a Retry decision the failure is passed on with the decision: the method
+                // returns false.
+                var furtherExecution = GetFurtherExecution(connectedISNr);
+                if (furtherExecution == FurtherExecution.Retry)
                 {
                     if (!MessageLayer.DownloadMsgs.StartASCDownload(isNr, address, receiveExprCheck))
                     {
                         Error = ((IMessageGroup)MessageLayer.DownloadMsgs).Error;
                         return false;
                     }
+                }
+                else
+                {
+                    FurtherExecution = furtherExecution;
+                    return false;
                 }
             }
 
@@ -4387,13 +4416,19 @@ namespace Lanbevel.Communication.MessageLayer
             if (!MessageLayer.DownloadMsgs.ASCDownload(isNr, address, lastMessage, receiveExprCheck, counter, data))
             {
                 Error = ((IMessageGroup)MessageLayer.DownloadMsgs).Error;
-                if (GetFurtherExecution(connectedISNr) == FurtherExecution.Retry)
+                var furtherExecution = GetFurtherExecution(connectedISNr);
+                if (furtherExecution == FurtherExecution.Retry)
                 {
                     if (!MessageLayer.DownloadMsgs.ASCDownload(isNr, address, lastMessage, receiveExprCheck, counter, data))
                     {
                         Error = ((IMessageGroup)MessageLayer.DownloadMsgs).Error;
                         return false;
                     }
+                }
+                else
+                {
+                    FurtherExecution = furtherExecution;
+                    return false;
                 }
             }
 
