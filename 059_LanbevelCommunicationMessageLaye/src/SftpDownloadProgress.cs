@@ -73,7 +73,10 @@ namespace Lanbevel.Communication.MessageLayer
 
 		public void RemoveItem(KindOfDLItem item)
 		{
-			workItems.Remove(item.ISNr.Number);
+			if (workItems.ContainsKey(item.ISNr.Number) && workItems[item.ISNr.Number].Item.Equals(item))
+			{
+				workItems.Remove(item.ISNr.Number);
+			}
 			waitItems.Remove(waitItems.FirstOrDefault(downloadProgressItem => downloadProgressItem.Item.Equals(item)));
 		}
 
@@ -98,8 +101,7 @@ namespace Lanbevel.Communication.MessageLayer
 			{
 				if (item != null)
 				{
-					// Any non-zero error code ends the item as failed and skips the finish check
-					// for this event.
+					// Any non-zero error code ends the item as failed.
 					if (sftpEventArgs.ErrorCode != 0)
 					{
 						item.Error = true;
@@ -110,6 +112,7 @@ namespace Lanbevel.Communication.MessageLayer
 						}
 						ISFirmwareDL.FireOnFirmwareDLError(sftpEventArgs.ISNr, ISFirmwareDLError.SftpFailed);
 						ISFirmwareDL.FireOnFailure(KindOfDL, item.Item);
+						CheckAllFinished();
 						return;
 					}
 					else
