@@ -29,7 +29,7 @@ namespace Lanbevel.Communication.MessageLayer
             this.CallNr = (ICallNr)data.CallNr.Clone();
             this.CalibrationMode = data.CalibrationMode;
             this.CalibrationState = data.CalibrationState;
-            this.VersionEF = (IVersionInfo)data.VersionEF.Clone();
+            this.VersionEF = data.VersionEF == null ? null : (IVersionInfo)data.VersionEF.Clone();
         }
 
         public CellSensingData(IISNr isNr, IAddress adr, ICallNr callNr)
