@@ -121,7 +121,7 @@ namespace Lanbevel.Communication.CellSensing
 				return new CellSensingData(new ISNr((byte)this["ISNr"]), (IAddress)this["Address"], (ICallNr)this["CallNr"], (byte)(this.Calibration ? 1 : 0))
 				{
 					CalibrationState = (CalibrationStates)this["CalibrationState"],
-					VersionEF = (IVersionInfo)this["VersionEFInfo"]
+					VersionEF = this["VersionEFInfo"] as IVersionInfo
 				};
 			}
 		}
@@ -177,7 +177,7 @@ namespace Lanbevel.Communication.CellSensing
 					row.Calibration = station.CalibrationMode != 0;
 					row["CalibrationState"] = station.CalibrationState;
 					row["VersionEFInfo"] = station.VersionEF;
-					row["VersionEF"] = station.VersionEF.ToString();
+					row["VersionEF"] = station.VersionEF?.ToString();
 				}
 			}
 

@@ -192,7 +192,7 @@ namespace Lanbevel.Communication.MessageLayer
                         ICellSensingData stationData = new CellSensingData(dataReceived);
                         station.CalibrationMode = stationData.CalibrationMode;
                         station.CalibrationState = stationData.CalibrationState;
-                        station.VersionEF = (IVersionInfo)stationData.VersionEF.Clone();
+                        station.VersionEF = stationData.VersionEF != null ? (IVersionInfo)stationData.VersionEF.Clone() : null;
                         FireOnStationQuery(station);
                     }
                     else
