@@ -42,8 +42,8 @@ namespace Lanbevel.Communication.CommunicationCCT
             // or close can start meanwhile.
             EnalbeControls(false);
             #region install
-            // Both check boxes share radio group 0, so at most one is checked. Whenever Install is
-            // not checked, Deinstall is sent.
+            // Both check boxes share radio group 0, so at most one is checked. Deinstall is sent
+            // only when Deinstall is checked.
             if (chkInstall.Checked)
             {                
                 // ISNr and Address are stored as bytes, so these casts lose nothing.
@@ -51,7 +51,7 @@ namespace Lanbevel.Communication.CommunicationCCT
             }
             #endregion
             #region deinstall
-            else
+            else if (chkDeinstall.Checked)
             {
                 handsetInit.Deinstall(new ISNr((byte)data.ISNr), new Address((byte)data.Address));
             }
