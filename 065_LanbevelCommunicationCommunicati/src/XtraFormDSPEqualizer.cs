@@ -247,6 +247,21 @@ namespace Lanbevel.Communication.CommunicationCCT
             SelectPreset(newEQSettings);
         }
 
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+
+            // The live timer runs only while the dialog is shown in online mode.
+            if (!Visible)
+            {
+                timerOnline.Stop();
+            }
+            else if (chkOnline.Checked)
+            {
+                timerOnline.Start();
+            }
+        }
+
         #endregion
 
         #region repositoryItemTrackBarFrequency Event Handlers
@@ -621,6 +636,7 @@ namespace Lanbevel.Communication.CommunicationCCT
 
         private void InitializeComponent()
         {
+            this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(XtraFormDSPEqualizer));
             this.gridControlFrequencies = new DevExpress.XtraGrid.GridControl();
             this.gridViewFrequencies = new DevExpress.XtraGrid.Views.Grid.GridView();
@@ -642,7 +658,7 @@ namespace Lanbevel.Communication.CommunicationCCT
             this.bttnClose = new DevExpress.XtraEditors.SimpleButton();
             this.bttnApply = new DevExpress.XtraEditors.SimpleButton();
             this.lookAndFeel = new DevExpress.LookAndFeel.DefaultLookAndFeel();
-            this.timerOnline = new System.Windows.Forms.Timer();
+            this.timerOnline = new System.Windows.Forms.Timer(this.components);
             ((System.ComponentModel.ISupportInitialize)(this.gridControlFrequencies)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.gridViewFrequencies)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.repositoryItemTrackBarFrequency)).BeginInit();
