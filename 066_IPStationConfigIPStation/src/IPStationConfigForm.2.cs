@@ -27,11 +27,11 @@ namespace IPStationConfig.IPStation
         {
             // Raw Ethernet sending is switched on before the frame goes out through pcap.
             IPLibrary.SendRawEther = true;
-            int start = int.Parse(this.tbPlaceholderStart.Text);
-            int increment = int.Parse(this.tbPlaceholderIncrement.Text);
-            // Resets the {n} placeholder counter from the text boxes. int.Parse throws if they are
-            // not numeric.
-            Misc.SetPlaceholderValues(start, increment, 0);
+            string[] placeholderTexts = (string[])Invoke(new Func<string[]>(() => new[] { this.tbPlaceholderStart.Text, this.tbPlaceholderIncrement.Text }));
+            int start, increment;
+            // Resets the {n} placeholder counter from the text boxes, when they are numeric.
+            if (int.TryParse(placeholderTexts[0], out start) && int.TryParse(placeholderTexts[1], out increment))
+                Misc.SetPlaceholderValues(start, increment, 0);
             //broadcast
             byte[] buffer = new byte[]       
             { 255, 255, 255, 255, 255, 255,  //Dest MAC (broadcast MAC)          
@@ -461,9 +461,9 @@ namespace IPStationConfig.IPStation
                         {
                             var station = GetStationByRowHandle(handle);
                             if (station != null && station.StoredPassword != String.Empty)
-                                gvStations.SelectRow(i);
+                                gvStations.SelectRow(handle);
                             if (firstRow == -1)
-                                firstRow = i;
+                                firstRow = handle;
                         }
                     }
 
@@ -781,12 +781,17 @@ namespace IPStationConfig.IPStation
             try
             {
                 SetPingButton(false);
-                mePingError.ResetText();
+                Invoke(new Action(mePingError.ResetText));
 
-                string ip = tbPingTargetIP.Text.Replace(" ", string.Empty);
+                string ip = ((string)Invoke(new Func<string>(() => tbPingTargetIP.Text))).Replace(" ", string.Empty);
                 var ping = new Ping();
                 new PingOptions();
-                System.Net.IPAddress pingTarget = IPAddress.Parse(ip);
+                System.Net.IPAddress pingTarget;
+                if (!IPAddress.TryParse(ip, out pingTarget))
+                {
+                    AppendPingResult("invalid IP address");
+                    return;
+                }
                 // Sends four pings, one second apart. Each result is added to the output as it
                 // arrives.
                 for (int i = 0; i < 4; i++)
@@ -796,13 +801,12 @@ namespace IPStationConfig.IPStation
                     {
                         // A round trip reported as 0 or 1 ms is shown as 1 ms.
                         string pingtime = pResult.RoundtripTime <= 1 ? "1" : pResult.RoundtripTime.ToString();
-                        mePingError.Text = mePingError.Text + "time = " + pingtime + " ms";
+                        AppendPingResult("time = " + pingtime + " ms");
                     }
                     else
-                        mePingError.Text = mePingError.Text + pResult.Status;
+                        AppendPingResult(pResult.Status.ToString());
 
-                    mePingError.Text = mePingError.Text + "\r\n";
-                    Application.DoEvents();
+                    AppendPingResult("\r\n");
                     Thread.Sleep(1000);
                 }
             }
@@ -810,6 +814,16 @@ namespace IPStationConfig.IPStation
             {
                 SetPingButton(true);
             }
+        }
+
+        private void AppendPingResult(string text)
+        {
+            if (InvokeRequired)
+            {
+                Invoke(new Action<string>(AppendPingResult), text);
+                return;
+            }
+            mePingError.Text = mePingError.Text + text;
         }
 
         #endregion
