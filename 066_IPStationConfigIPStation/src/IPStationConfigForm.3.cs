@@ -122,7 +122,7 @@ namespace IPStationConfig.IPStation
 				// each field is then written to the visible column at the same index.
 				if(fields.GetLength(0) - 1 == gvStations.VisibleColumns.Count)
 				{
-					var lines = clipboardContent.Split('\n');
+					var lines = clipboardContent.TrimEnd('\n').Split('\n');
 
 					for(var l = 0; l < lines.GetLength(0); l++)
 					{
@@ -180,9 +180,17 @@ namespace IPStationConfig.IPStation
 			if(e.Modifiers == Keys.Control && e.KeyCode == Keys.C)
 			{
 				var s = GetStationByRowHandle(gvStations.FocusedRowHandle);
-				// Copies the focused cell's property as text; a null property value is not handled
-				// here.
-				Clipboard.SetText(s.GetType().GetProperty(gvStations.FocusedColumn.FieldName).GetValue(s, null).ToString());
+				// Copies the focused cell's property as text; a null or empty property value clears
+				// the clipboard.
+				var cellText = s.GetType().GetProperty(gvStations.FocusedColumn.FieldName).GetValue(s, null)?.ToString();
+				if(!string.IsNullOrEmpty(cellText))
+				{
+					Clipboard.SetText(cellText);
+				}
+				else
+				{
+					Clipboard.Clear();
+				}
 				e.SuppressKeyPress = true;
 			}
 
