@@ -741,7 +741,8 @@ namespace IPStationConfig.IPStation
             {
                 for (int i = 0; i < gvStations.Columns.Count; i++)
                 {
-                    gvStations.Columns[i].ColumnEdit = gvStations.Columns[i].Tag as RepositoryItem;
+                    if (gvStations.Columns[i].ColumnEdit == _RepositoryItemTextEditForExcelExport)
+                        gvStations.Columns[i].ColumnEdit = gvStations.Columns[i].Tag as RepositoryItem;
                 }
 
                 gcStations.Refresh();
