@@ -161,7 +161,6 @@ namespace IPStationConfig.IPStation
 					Component = gcStations
 				};
 				gvStations.OptionsPrint.AutoWidth = false;
-				link.CreateDocument();
 				link.Margins.Left = 25;
 				link.Margins.Right = 25;
 				link.Landscape = true;
@@ -169,6 +168,7 @@ namespace IPStationConfig.IPStation
 				footer.Content.Add("[Page #]");
 				footer.LineAlignment = BrickAlignment.Near;
 				link.PageHeaderFooter = new PageHeaderFooter(null, footer);
+				link.CreateDocument();
 				link.ShowPreview();
 				colStatus.Visible = true;
 				gvStations.FocusedRowHandle = focusedRowHandle;
