@@ -515,11 +515,12 @@ namespace IPStationConfig.IPStation
                         ChangeKeyOfStationsItem(item.MacAddress, newKey);
 
                         // An all-zero child MAC means the station has no child module. A child is
-                        // linked only when its MAC is still a key in the list.
+                        // linked when a station in the list carries its MAC.
+                        Station child = _ipLib.StationList.Values.FirstOrDefault(s => s.MacAddress == item.MacAddressChildModule);
                         if (item.MacAddressChildModule != "00:00:00:00:00:00" &&
-                            _ipLib.StationList.ContainsKey(item.MacAddressChildModule))
+                            child != null)
                         {
-                            _ipLib.StationList[item.MacAddressChildModule].MacAddressParent = item.MacAddress;
+                            child.MacAddressParent = item.MacAddress;
                         }
                     }
                 }
