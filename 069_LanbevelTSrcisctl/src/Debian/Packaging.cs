@@ -116,22 +116,28 @@ namespace Lanbevel.TS.rcis_ctl.Debian
             }
 
             var remoteTemp = await TempDirectory.MakeRemoteAsync();
+            var sudoInstalled = false;
+            try
+            {
+                await SshConnection.Instance.UploadFilesAsync(debFiles, remoteTemp.FullName, progress);
 
-            await SshConnection.Instance.UploadFilesAsync(debFiles, remoteTemp.FullName, progress);
+                // The package goes into the same temp directory after the upload and before dpkg runs;
+                // it is removed again once dpkg finishes.
+                await InstallLanbevelSudoAsync();
+                sudoInstalled = true;
 
-            // The package goes into the same temp directory after the upload and before dpkg runs;
-            // it is removed again once dpkg finishes.
-            await InstallLanbevelSudoAsync();
-
-            // install debian packages via dpkg
-            progress("Execute dpkg...");
-            await SshConnection.Instance.RunCommandViaShellStreamAsync(
-                $"{LinuxHelper.Sudo}DEBIAN_FRONTEND=noninteractive " +
-                $"dpkg --force-confold --force-confdef -iR {remoteTemp.FullName}", token, progress);
-
-            await RemoveLanbevelSudoAsync();
+                // install debian packages via dpkg
+                progress("Execute dpkg...");
+                await SshConnection.Instance.RunCommandViaShellStreamAsync(
+                    $"{LinuxHelper.Sudo}DEBIAN_FRONTEND=noninteractive " +
+                    $"dpkg --force-confold --force-confdef -iR {remoteTemp.FullName}", token, progress);
+            }
+            finally
+            {
+                if (sudoInstalled) await RemoveLanbevelSudoAsync();
+                await remoteTemp.RemoveAsync();
+            }
             progress("Installation finished");
-            await remoteTemp.RemoveAsync();
         }
 
         private static Renci.SshNet.ForwardedPortRemote httpProxyForwardedPort;
@@ -212,13 +218,17 @@ namespace Lanbevel.TS.rcis_ctl.Debian
                         var sudoSetEnvAllowed = !aptGetHelpOutput.Contains("sudo: sorry");
                         if (!sudoSetEnvAllowed) await InstallLanbevelSudoAsync();
 
-
-                        // execute apt-get command
-                        progressCallback($"Executing apt-get {AptGetCommand}...");
-                        await SshConnection.Instance.RunCommandViaShellStreamAsync($"export DEBIAN_FRONTEND=noninteractive; " +
-                            $"{sudo}apt-get {aptGetArguments} {aptGetOptions} {AptGetCommand}", token, progressCallback);
-                        
-                        if (!sudoSetEnvAllowed) await RemoveLanbevelSudoAsync();
+                        try
+                        {
+                            // execute apt-get command
+                            progressCallback($"Executing apt-get {AptGetCommand}...");
+                            await SshConnection.Instance.RunCommandViaShellStreamAsync($"export DEBIAN_FRONTEND=noninteractive; " +
+                                $"{sudo}apt-get {aptGetArguments} {aptGetOptions} {AptGetCommand}", token, progressCallback);
+                        }
+                        finally
+                        {
+                            if (!sudoSetEnvAllowed) await RemoveLanbevelSudoAsync();
+                        }
 
                         if (!token.IsCancellationRequested) progressCallback($"apt-get {AptGetCommand} finished");
                     }

@@ -126,6 +126,7 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
 
             var localTemp = await TempDirectory.MakeLocalAsync();
             var remoteTemp = await TempDirectory.MakeRemoteAsync();
+            var sudoInstalled = false;
 
             try
             {
@@ -292,9 +293,10 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
                             return false;
                         }
 
-                        // The lanbevel sudo setup is installed here and removed below. An
-                        // exception in between skips the removal.
+                        // The lanbevel sudo setup is installed here and removed below, or in the
+                        // finally block when an exception comes in between.
                         await Packaging.InstallLanbevelSudoAsync();
+                        sudoInstalled = true;
 
                         // remove existing, ignore errors
                         await SshConnection.Instance.RunCommandAsync($"{LinuxHelper.Sudo}rm {CsApp.VirtuoSisAppDirectory}/config/* ; sync", -1);
@@ -334,6 +336,7 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
                         }
 
                         await Packaging.RemoveLanbevelSudoAsync();
+                        sudoInstalled = false;
 
                         progress("Starting VirtuoSIS again...");
                         await Service.VirtuoSis.ControlStatusAsync(Service.Command.Start);
@@ -351,6 +354,7 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
             }
             finally
             {
+                if (sudoInstalled) await Packaging.RemoveLanbevelSudoAsync();
                 await localTemp.RemoveAsync();
                 await remoteTemp.RemoveAsync();
             }
