@@ -72,9 +72,9 @@ namespace Lanbevel.TS.rcis_ctl.Linux
             {
                 ipCommand = "/sbin/ip";
             }
-            // Takes one interface name per line from /sys/class/net; each entry is trimmed, so a
-            // trailing newline can leave an empty name in the list.
-            var currentInterfaces = Regex.Split(await SshConnection.Instance.RunCommandAsync("ls -1 /sys/class/net/", 1000), "\n").Select(s => s.Trim());
+            // Takes one interface name per line from /sys/class/net; each entry is trimmed, and
+            // empty names such as the one left by a trailing newline are skipped.
+            var currentInterfaces = Regex.Split(await SshConnection.Instance.RunCommandAsync("ls -1 /sys/class/net/", 1000), "\n").Select(s => s.Trim()).Where(s => s.Length > 0);
 
             // add new interfaces
             foreach (var name in currentInterfaces)
@@ -108,14 +108,13 @@ namespace Lanbevel.TS.rcis_ctl.Linux
                     intf.MacAddress = Regex.Match(ip_command_output, @"(ether )(.{17})").Groups[2].ToString();
                     intf.Ipv4Addresses.Clear();
                     intf.Ipv6Addresses.Clear();
-                    // The prefix is read as exactly two characters, so a one-digit prefix such as
-                    // "/8" also pulls in the character after it.
-                    foreach (Match m in Regex.Matches(ip_command_output, @"(inet )(.*)/(..)"))
+                    // The prefix is read as all the digits that follow the slash.
+                    foreach (Match m in Regex.Matches(ip_command_output, @"(inet )(.*)/(\d+)"))
                     {
                         var s = $"{m.Groups[2]}/{m.Groups[3]}";
                         if (!intf.Ipv4Addresses.Contains(s)) intf.Ipv4Addresses.Add(s);
                     }
-                    foreach (Match m in Regex.Matches(ip_command_output, @"(inet6 )(.*)/(..)"))
+                    foreach (Match m in Regex.Matches(ip_command_output, @"(inet6 )(.*)/(\d+)"))
                     {
                         var s = $"{m.Groups[2]}/{m.Groups[3]}";
                         if (!intf.Ipv6Addresses.Contains(s)) intf.Ipv6Addresses.Add(s);
