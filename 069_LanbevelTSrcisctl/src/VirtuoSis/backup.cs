@@ -79,11 +79,13 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
                 }
             }
 
+            bool downloaded = true;
             if (!String.IsNullOrEmpty(zipFile))
             {
-                // The app list and comment are added only after a successful download, so a failed
-                // download still counts as success and gives no message.
-                if (await SshConnection.Instance.DownloadFileAsync(remoteFile, zipFile, showProgress: false, progress: progress))
+                // The app list and comment are added only after a successful download. A failed
+                // download is reported and the backup fails.
+                downloaded = await SshConnection.Instance.DownloadFileAsync(remoteFile, zipFile, showProgress: false, progress: progress);
+                if (downloaded)
                 {
                     if (!String.IsNullOrEmpty(appsList))
                         await ZipHelper.AddTextFileToZipAsync(zipFile, "apps/apps.json", appsList, false);
@@ -111,6 +113,11 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
                 await SshConnection.Instance.RunCommandAsync($"chmod a+w {remoteFile}", -1);
             }
 
+            if (!downloaded)
+            {
+                progress("Backup failed: download of the backup file failed");
+                return false;
+            }
             progress("Backup successful");
 
             return true;
@@ -329,8 +336,8 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
                             await SshConnection.Instance.RunCommandAsync($"{LinuxHelper.Sudo}mkdir -p {CsApp.VirtuoSisAppDirectory}", -1);
                             await SshConnection.Instance.RunCommandAsync($"{LinuxHelper.Sudo}mkdir -p {CsApp.VirtuoSisAppDirectory}/config", -1);
                             await SshConnection.Instance.RunCommandAsync($"{LinuxHelper.Sudo}chown lanbevel: {CsApp.VirtuoSisAppDirectory}/config", -1);
-                            // Config is made world-writable before extracting into it.
-                            await SshConnection.Instance.RunCommandAsync($"{LinuxHelper.Sudo}chmod 777 {CsApp.VirtuoSisAppDirectory}/config", -1);
+                            // Config is made writable by its owner and group, not by others.
+                            await SshConnection.Instance.RunCommandAsync($"{LinuxHelper.Sudo}chmod 775 {CsApp.VirtuoSisAppDirectory}/config", -1);
                             await SshConnection.Instance.RunCommandAsync($"{unzip} \"*apps/config/*\" -d /usr/lib/i386-linux-gnu/lanbevel-sis/apps/config", 3600 * 1000);
                             await SshConnection.Instance.RunCommandAsync($"{LinuxHelper.Sudo}chown lanbevel: {CsApp.VirtuoSisAppDirectory}/config/* ; sync", -1);
                         }
