@@ -82,7 +82,7 @@ namespace Lanbevel.TS.rcis_ctl
         {
             using (ZipFile archive = new ZipFile(zipFile))
             {
-                if (overwrite)
+                if (overwrite && archive.ContainsEntry(textFileName))
                 {
                     await Task.Run(() => { archive.RemoveEntry(textFileName); });
                 }
