@@ -122,7 +122,6 @@ namespace Lanbevel.TS.rcis_ctl.Controls
             var result = await MetroDialogHelper.ShowDialogToAskUserYesNoAsync("Do you really want to delete all core dump files?", "Are you sure?");
             if (result == true)
             {
-                await SshConnection.Instance.RunCommandAsync("rm /var/tmp/*");
                 await SshConnection.Instance.RunCommandAsync("rm /var/tmp/cores/*");
 
                 // Refreshes the buttons at once instead of waiting up to 3 s for the next tick.
