@@ -79,7 +79,13 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 
 					// The first file in bin names the service, minus any .bat suffix, so dcs.bat
 					// gives dcs. bin must hold at least one file.
-					var bin = binDir.GetFiles()[0].Name;
+					var binFiles = binDir.GetFiles();
+					if (binFiles.Length == 0)
+					{
+						await MetroDialogHelper.ShowDialogToShowMessageAsync("bin folder contains no files", "Invalid Directory");
+						return;
+					}
+					var bin = binFiles[0].Name;
 					if (bin.EndsWith(".bat"))
 						bin = bin.Substring(0, bin.Length - ".bat".Length);
 					// Quoted only for shell commands. The upload paths below use the raw dir.Name
