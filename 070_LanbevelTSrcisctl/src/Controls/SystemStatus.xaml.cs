@@ -292,6 +292,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                 double memFree = 0;
                 double swapTotal = 0;
                 double swapCached = 0;
+                double swapFree = 0;
                 /// cutting needed because also whitespace displayed
                 var rLines = Regex.Split(result, "\n");
                 foreach (string line in rLines)
@@ -328,7 +329,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                                 swapCached = double.Parse(sVal) / 1024;
                                 break;
                             case "SwapFree":
-                                double swapFree = double.Parse(sVal) / 1024;
+                                swapFree = double.Parse(sVal) / 1024;
                                 break;
                         }
                     }
@@ -344,8 +345,8 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                 {
                     this.labelRam.ToolTip += string.Format(
                         "\r\nSwap: {0} ({1}%)",
-                        this.FormatMbGb(swapTotal, swapCached),
-                        (int)(swapCached * 100 / swapTotal * 100 / 100));
+                        this.FormatMbGb(swapTotal, swapTotal - swapFree),
+                        (int)((swapTotal - swapFree) * 100 / swapTotal * 100 / 100));
                 }
             }
 
