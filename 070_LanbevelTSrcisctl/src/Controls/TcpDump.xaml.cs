@@ -172,8 +172,8 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                 }
                 try
                 {
-                    // The button stays disabled if RunCaptureAsync returns false or throws. On the
-                    // sudo path RunCaptureAsync re-enables it itself.
+                    // The button stays disabled if RunCaptureAsync returns false, and is re-enabled
+                    // below if it throws. On the sudo path RunCaptureAsync re-enables it itself.
                     if(await RunCaptureAsync())
                     {
                         status.Content = $"Started";
@@ -186,6 +186,9 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                 }
                 catch (Exception ex)
                 {
+                    status.Content = ex.Message;
+                    buttonStartStop.IsEnabled = true;
+                    selectInterfacePanel.IsEnabled = true;
                     Support.Logging.Log.Exception(this, ex);                    
                 }
             }
