@@ -172,9 +172,13 @@ namespace Lanbevel.TS.rcis_ctl.Controls
         private async Task ExecSideLoadAsync(List<string> fileNames)
         {
             await IndicateProgressAsync(true, "Installing...");
+            try
+            {
             if (CheckFileExtension(fileNames))
             {
                 var localTemp = await TempDirectory.MakeLocalAsync();
+                try
+                {
 
                 foreach (var file in fileNames.Where(x => x.EndsWith(".csapp", StringComparison.OrdinalIgnoreCase)))
                 {
@@ -230,14 +234,21 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                     (MetroWindowEx.GetMainWindow() as MainWindow).FireConnectionChanged(true);
                 }
 
-                await localTemp.RemoveAsync();
+                }
+                finally
+                {
+                    await localTemp.RemoveAsync();
+                }
             }
             else
             {
                 AppendText("Unsupported file type selected");
             }
-
-            await IndicateProgressAsync(false, "Ready");
+            }
+            finally
+            {
+                await IndicateProgressAsync(false, "Ready");
+            }
         }
         #endregion
 
