@@ -301,6 +301,7 @@ namespace Lanbevel.TS.rcis_ctl.Controls
         async void UpdateVirtuoSIS(string fileName)
         {
             bool result;
+            MahApps.Metro.Controls.Dialogs.ProgressDialogController dialog = null;
 
             try {
                 // Disabling the box also stops Tick from polling during the update; the finally
@@ -400,12 +401,13 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                     }
                 }
 
-                MahApps.Metro.Controls.Dialogs.ProgressDialogController dialog = await MetroDialogHelper.ShowDialogToShowProgressAsync("", "Please wait...", null);
+                dialog = await MetroDialogHelper.ShowDialogToShowProgressAsync("", "Please wait...", null);
                 // Progress text from the update goes straight into the progress dialog.
                 result = await VirtuoSis.Version.UpdateAsync(fileName, (string progress) => {
                     dialog.SetMessage(progress);
                 }, isDowngrade);
                 MetroDialogHelper.SetProgressFinished(dialog, result ? "Finished" : "Update failed", result);
+                dialog = null;
 
                 // Raising a connection change resets and re-polls all controls.
                 if (fileName.EndsWith(".csapp", StringComparison.OrdinalIgnoreCase)) {
@@ -420,6 +422,12 @@ namespace Lanbevel.TS.rcis_ctl.Controls
 
                 var status = await this.Dispatcher.InvokeAsync(() => VirtuoSis.Service.VirtuoSis.GetStatusAsync());
 
+            } catch (Exception ex) {
+                Log.Exception(this, ex);
+                // A progress dialog still running cannot be closed by the user, so it is finished
+                // here.
+                if (dialog != null)
+                    MetroDialogHelper.SetProgressFinished(dialog, "Update failed", false);
             } finally {
                 SetIsEnabled(groupBox, true);
                 // Tick is run on the UI thread because it reads groupBox and updates bound values.
