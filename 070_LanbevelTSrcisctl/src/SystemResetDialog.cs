@@ -45,6 +45,11 @@ namespace Lanbevel.TS.rcis_ctl
         private string resultText = string.Empty;
 
         /// <summary>
+        /// Gibt an ob gerade eine Ausgabe der Shell verarbeitet wird
+        /// </summary>
+        private volatile bool handlingData = false;
+
+        /// <summary>
         /// Den Wert definiert "CIS-CTL" um per Frage "[y/n]" auf eine Antwort zu warten. Die Reaktion wird dann via "[Y]es" oder "[N]o" bestätigt.
         /// </summary>
         private string textYesNo = "[y/n]";
@@ -208,6 +213,11 @@ namespace Lanbevel.TS.rcis_ctl
         /// </summary>
         private async void ShellStream_DataReceived(object sender, ShellDataEventArgs e)
         {
+            // Only one invocation runs at a time; unread data stays buffered for the next event.
+            if (this.handlingData || this.shellStream == null)
+                return;
+            this.handlingData = true;
+
             // Reads everything buffered on the stream rather than only this event's chunk.
             // Terminal control characters and Linux line endings are normalised before any
             // matching.
@@ -219,7 +229,8 @@ namespace Lanbevel.TS.rcis_ctl
             if (!string.IsNullOrEmpty(readLine))
             {
                 // *schneidet den Bereich ab dem End-Indicator ab
-                if (readLine.Contains(SshConnection.Instance.ShellStreamEndIndicator))
+                bool processFinished = readLine.Contains(SshConnection.Instance.ShellStreamEndIndicator);
+                if (processFinished)
                     readLine = readLine.Substring(0, readLine.IndexOf(SshConnection.Instance.ShellStreamEndIndicator));
 
                 //*findet prozessstände * Beispiel: [ 85.1%]
@@ -265,6 +276,7 @@ namespace Lanbevel.TS.rcis_ctl
                         //##### Wait for user feedback
                         if (yesNo == true)
                         {
+                            this.progressDialogController = await this.Dispatcher.Invoke(() => MetroDialogHelper.ShowDialogToShowProgressAsync("", "Please wait..."));
                             this.shellStream.WriteLine("yes");
                             // Clearing the collected text stops the same question from being
                             // detected again on the next event.
@@ -287,7 +299,14 @@ namespace Lanbevel.TS.rcis_ctl
                         this.progressDialogController.SetMessage(this.resultText.Trim().TrimStart("yes".ToCharArray()).Trim());
                     }
                 }
+
+                // The end marker closes the stream, which ends the wait loop in
+                // RunCisCtlSystemResetAsync.
+                if (processFinished)
+                    SshConnection.Instance.CloseShellStream(ref this.shellStream);
             }
+
+            this.handlingData = false;
         }
         #endregion //Async Tasks
     }
