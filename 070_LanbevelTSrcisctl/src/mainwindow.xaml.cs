@@ -135,7 +135,7 @@ namespace Lanbevel.TS.rcis_ctl
 				// Backup mandatory settings
 				var host = Settings.Data.Host;
 				var username = Settings.Data.UsernameCrypt;
-				var lastPassword = loginWindow.passwordBox.Password;
+				var lastPassword = Dispatcher.Invoke(() => loginWindow.passwordBox.Password);
 				// The password is taken from the box rather than from Settings so that text typed
 				// but not yet written survives the re-read below.
 				var isChecked = Settings.Data.RememberCredentials;
