@@ -147,6 +147,21 @@ namespace Lanbevel.Tests
                 f.Device.IcxLicenseLocked = false;
             }
         }
+
+        [Fact]
+        public void UnansweredRequestTimesOutWhileOtherRequestsAreAnswered()
+        {
+            // Server 9 is not there; the requests to server 3 keep the protocol layer's timeout thread busy.
+            var pending = new Lanbevel.Communication.ProtocolLayer.ProtocolMessage(f.Layer.Settings, "09A800300001004B", @"\A09B80030000100.*", null, 0);
+            f.Layer.ProtocolLayer.ExecuteMessage(pending);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (!pending.ReceivedEvent.WaitOne(0) && watch.ElapsedMilliseconds < 10000)
+            {
+                Assert.NotNull(f.Layer.ISMessages.GetCPUObject(isNr));
+            }
+            Assert.True(pending.ReceivedEvent.WaitOne(0));
+            Assert.False(pending.MessageOK);
+        }
     }
 
     /// <summary>The rules the calls rest on, on the shipped interface definition files.</summary>
