@@ -165,6 +165,24 @@ namespace Lanbevel.Tests
             }
         }
 
+        /// <summary>A password given only as the number the server holds (no text) is taken.</summary>
+        [Fact]
+        public void SendWithNumericPassword()
+        {
+            f.Device.NVRecords.Clear();
+            var send = (IISSendMsgs)f.Layer.GetMessageGroup(typeof(IISSendMsgs));
+            var errors = new List<string>();
+            SendRecErrorEventHandler onError = (nr, e) => errors.Add(e.ToString());
+            send.OnSendRecError += onError;
+            string path = CctFile(ServerLine);
+            var servers = new List<IISPasswd> { new ISAndPassword(isNr, new Passwd((ushort)0x1234)) };
+            bool ok = Run(send, () => send.Execute(servers, Load(path), true, new ISVersionInfo(6, 30, 0), path, "", ""), errors);
+            send.OnSendRecError -= onError;
+            Assert.Equal("", string.Join(",", errors));
+            Assert.True(ok);
+            Assert.Equal(new byte[] { 0x08, 0x10, 0x03, 0, 0, 0 }, f.Device.NVRecords["4710"]);
+        }
+
         /// <summary>A wrong password stops the steps of that server before anything is written.</summary>
         [Fact]
         public void SendWithWrongPasswordWritesNothing()
