@@ -61,11 +61,11 @@ namespace Lanbevel.Tests
             finished.Set();
         }
 
-        /// <summary>The file for the server, with its version as the message layer reads it.</summary>
-        private FirmwareFiles Firmware(out GEHFile geh)
+        /// <summary>The file for the server (its lines: IntercomServerFile when not given), with its version as the message layer reads it.</summary>
+        private FirmwareFiles Firmware(out GEHFile geh, string[] lines = null)
         {
             string path = Path.Combine(Path.GetTempPath(), "firmwaredl-test.geh");
-            File.WriteAllLines(path, IntercomServerFile);
+            File.WriteAllLines(path, lines ?? IntercomServerFile);
             geh = new GEHFile();
             Assert.True(geh.Load(path));
             var file = new FirmwareFile(geh, path, true, true);
@@ -106,6 +106,23 @@ namespace Lanbevel.Tests
             Assert.False(successful);
             Assert.True(f.Device.InDownloadMode);
             Assert.Equal(0x45, f.Device.SoftwareVersion);
+        }
+
+        /// <summary>
+        /// A data record that does not follow the one before it (0100 after the header records up
+        /// to 00E0) starts a new line: the line of the header records is downloaded too, and the
+        /// restart starts 5.3.
+        /// </summary>
+        [Fact]
+        public void LineBeforeAnAddressGapIsDownloadedToo()
+        {
+            msgs.ExecuteDownload(Firmware(out _, IntercomServerFile.Take(5)
+                .Concat(new[] { ":100100003132333435363738393A3B3C3D3E3F4067", ":00000001FF" }).ToArray()));
+            Assert.True(finished.WaitOne(120000));
+            Assert.True(successful);
+            Assert.Equal(new byte[] { 0x65, 0x00, 0x11, 0x22 }, Enumerable.Range(0xFC00C0, 4).Select(a => f.Device.Firmware.TryGetValue(a, out byte b) ? b : (byte)0));
+            Assert.Equal(new byte[] { 0x31, 0x32 }, Enumerable.Range(0xFC0100, 2).Select(a => f.Device.Firmware[a]));
+            Assert.Equal(0x65, f.Device.SoftwareVersion);
         }
     }
 }
