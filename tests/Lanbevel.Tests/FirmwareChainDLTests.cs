@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -90,6 +91,128 @@ namespace Lanbevel.Tests
             {
                 msgs.OnFinished -= onFinished;
                 msgs.OnFirmwareDLError -= onError;
+            }
+        }
+
+        /// <summary>
+        /// The connected server and a second server of the network, both 5.5 (chain download, not
+        /// simultaneous), get 5.7 (simultaneous download) with a card file: the connected server is
+        /// updated first, in one chain with the other server, and comes in it last and once.
+        /// </summary>
+        [Fact]
+        public void ConnectedServerUpdatedFirstComesLastInItsChainOnce()
+        {
+            var msgs = (IISFirmwareDLMsgs)f.Layer.GetMessageGroup(typeof(IISFirmwareDLMsgs));
+            var finished = new ManualResetEvent(false);
+            var serversFinished = new List<byte>();
+            FinishedEventHandler onFinished = ok => finished.Set();
+            ISFinishedEventHandler onISFinished = (nr, percent, restart, progress, safeMode, validated, state, manual, type) =>
+            {
+                lock (serversFinished)
+                {
+                    serversFinished.Add(nr.Number);
+                }
+            };
+            var other = new IntercomServerDevice { Number = 4, ServerType = 0, SoftwareVersion = 0xA5 };
+            f.Device.ServerType = 0;
+            f.Device.SoftwareVersion = 0xA5;
+            f.Device.AddNetworkServer(other);
+            msgs.OnFinished += onFinished;
+            msgs.OnISFinished += onISFinished;
+            try
+            {
+                var serverGeh = new GEHFile();
+                Assert.True(serverGeh.Load(GehFiles.Write(Path.Combine(Path.GetTempPath(), "chain-server.geh"), 0x0E, 5, 7, true, false)));
+                var serverFile = new FirmwareFile(serverGeh, "chain-server.geh", true, true);
+                foreach (IISNr nr in new[] { isNr, new ISNr(4) })
+                {
+                    serverFile.Data.Add(new FirmwareDLData(new ISAndPassword(nr), Cards.CPUCard, new Address(0), f.Layer.ISMessages.GetCPUObject(nr).SoftwareVersion));
+                }
+                var cardGeh = new GEHFile();
+                Assert.True(cardGeh.Load(GehFiles.Write(Path.Combine(Path.GetTempPath(), "chain-card.geh"), 0x08, 3, 3, false, false)));
+                var cardFile = new FirmwareFile(cardGeh, "chain-card.geh", true, false);
+                cardFile.Data.Add(new FirmwareDLData(new ISAndPassword(isNr), Cards.GE16E, new Address(0x10), f.Layer.ISMessages.GetCPUObject(isNr).SoftwareVersion));
+
+                msgs.ExecuteDownload(new FirmwareFiles { serverFile, cardFile });
+
+                Assert.True(finished.WaitOne(120000));
+                // at the chain's end, then after the restarts the run puts off to its end
+                Assert.Equal(new byte[] { 4, 3, 4, 3 }, serversFinished);
+            }
+            finally
+            {
+                msgs.OnFinished -= onFinished;
+                msgs.OnISFinished -= onISFinished;
+                f.Device.NetworkServers.Remove(other);
+                f.Device.OtherOnlineServers.Remove(4);
+                f.Device.ServerType = 5;
+                f.Device.SoftwareVersion = 0x52;
+                f.Device.SoftwareSubVersion = 0x03;
+            }
+        }
+
+        /// <summary>
+        /// A server file for the connected server and 16 further servers of the network (18.2 to
+        /// 18.3, more than one chain holds) with a card file: the card is downloaded first, then
+        /// the servers in chains of at most 15, the connected server last.
+        /// </summary>
+        [Fact]
+        public void ServerChainsOfAFullNetworkComeAfterTheCards()
+        {
+            var msgs = (IISFirmwareDLMsgs)f.Layer.GetMessageGroup(typeof(IISFirmwareDLMsgs));
+            var finished = new ManualResetEvent(false);
+            var finishedInOrder = new List<string>();
+            FinishedEventHandler onFinished = ok => finished.Set();
+            ISFinishedEventHandler onISFinished = (nr, percent, restart, progress, safeMode, validated, state, manual, type) =>
+            {
+                lock (finishedInOrder)
+                {
+                    finishedInOrder.Add("IS " + nr.Number);
+                }
+            };
+            CardFinishedEventHandler onCardFinished = (nr, address, type, restart) =>
+            {
+                lock (finishedInOrder)
+                {
+                    finishedInOrder.Add("card " + nr.Number);
+                }
+            };
+            var others = Enumerable.Range(4, 16).Select(nr => new IntercomServerDevice { Number = (byte)nr, ServerType = 5 }).ToList();
+            others.ForEach(f.Device.AddNetworkServer);
+            msgs.OnFinished += onFinished;
+            msgs.OnISFinished += onISFinished;
+            msgs.OnCardFinished += onCardFinished;
+            try
+            {
+                var serverGeh = new GEHFile();
+                Assert.True(serverGeh.Load(GehFiles.Write(Path.Combine(Path.GetTempPath(), "chain-server.geh"), 0x0E, 18, 3, true, true)));
+                var serverFile = new FirmwareFile(serverGeh, "chain-server.geh", true, true);
+                foreach (IISNr nr in new[] { isNr }.Concat(others.Select(other => new ISNr(other.Number))))
+                {
+                    serverFile.Data.Add(new FirmwareDLData(new ISAndPassword(nr), Cards.CPUCard, new Address(0), f.Layer.ISMessages.GetCPUObject(nr).SoftwareVersion));
+                }
+                var cardGeh = new GEHFile();
+                Assert.True(cardGeh.Load(GehFiles.Write(Path.Combine(Path.GetTempPath(), "chain-card.geh"), 0x08, 3, 3, false, true)));
+                var cardFile = new FirmwareFile(cardGeh, "chain-card.geh", true, false);
+                cardFile.Data.Add(new FirmwareDLData(new ISAndPassword(isNr), Cards.GE16E, new Address(0x10), f.Layer.ISMessages.GetCPUObject(isNr).SoftwareVersion));
+
+                msgs.ExecuteDownload(new FirmwareFiles { serverFile, cardFile });
+
+                Assert.True(finished.WaitOne(120000));
+                Assert.Equal(new[] { "card 3" }.Concat(Enumerable.Range(4, 16).Select(nr => "IS " + nr)).Concat(new[] { "IS 3" }), finishedInOrder.Take(18));
+            }
+            finally
+            {
+                msgs.OnFinished -= onFinished;
+                msgs.OnISFinished -= onISFinished;
+                msgs.OnCardFinished -= onCardFinished;
+                foreach (var other in others)
+                {
+                    f.Device.NetworkServers.Remove(other);
+                    f.Device.OtherOnlineServers.Remove(other.Number);
+                }
+                f.Device.SoftwareVersion = 0x52;
+                f.Device.SoftwareSubVersion = 0x03;
             }
         }
     }
