@@ -215,5 +215,53 @@ namespace Lanbevel.Tests
                 f.Device.SoftwareSubVersion = 0x03;
             }
         }
+
+        /// <summary>
+        /// An ASC file for the GE16E cards of server 3 and of server 4, which is online but does not
+        /// answer: the card of server 3 is reported finished and not failed, the card of server 4
+        /// failed and not finished.
+        /// </summary>
+        [Fact]
+        public void AscDownloadReportsACardThatDidNotAnswerAsFailedOnly()
+        {
+            var msgs = (IISFirmwareDLMsgs)f.Layer.GetMessageGroup(typeof(IISFirmwareDLMsgs));
+            var finished = new ManualResetEvent(false);
+            var finishedCards = new List<string>();
+            var failedCards = new List<string>();
+            FinishedEventHandler onFinished = ok => finished.Set();
+            CardFinishedEventHandler onCardFinished = (nr, address, type, restart) => { lock (finishedCards) finishedCards.Add(nr.Number + " " + address.Number.ToString("X2")); };
+            CardEventHandler onCardFailure = (nr, address, type) => { lock (failedCards) failedCards.Add(nr.Number + " " + address.Number.ToString("X2")); };
+            msgs.OnFinished += onFinished;
+            msgs.OnCardFinished += onCardFinished;
+            msgs.OnCardFailure += onCardFailure;
+            f.Device.OtherOnlineServers.Add(4);
+            try
+            {
+                string path = Path.Combine(Path.GetTempPath(), "chain-card.asc");
+                File.WriteAllLines(path, new[] { "!000000000303", "00400000001020304F6F", "000000001FFF" });
+                var geh = new GEHFile();
+                Assert.True(geh.Load(path));
+                Assert.True(geh.IsGTEL_ASCFile);
+                var file = new FirmwareFile(geh, path, true, false);
+                IVersionInfo version = f.Layer.ISMessages.GetCPUObject(isNr).SoftwareVersion;
+                file.Data.Add(new FirmwareDLData(new ISAndPassword(isNr), Cards.GE16E, new Address(0x10), version));
+                file.Data.Add(new FirmwareDLData(new ISAndPassword(new ISNr(4)), Cards.GE16E, new Address(0x10), version));
+
+                msgs.ExecuteDownload(new FirmwareFiles { file });
+
+                Assert.True(finished.WaitOne(120000));
+            }
+            finally
+            {
+                f.Device.OtherOnlineServers.Remove(4);
+                msgs.OnFinished -= onFinished;
+                msgs.OnCardFinished -= onCardFinished;
+                msgs.OnCardFailure -= onCardFailure;
+            }
+            Assert.Contains("3 10", finishedCards);
+            Assert.DoesNotContain("4 10", finishedCards);
+            Assert.Contains("4 10", failedCards);
+            Assert.DoesNotContain("3 10", failedCards);
+        }
     }
 }
