@@ -175,6 +175,22 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void Scan_WithAPlaceholderStartThatIsNoNumber_StillListsTheStations()
+        {
+            string start = c.Ui(() => c.Get<TextEdit>("tbPlaceholderStart").Text);
+            c.Type("tbPlaceholderStart", "one");
+            try
+            {
+                c.Scan();
+            }
+            finally
+            {
+                c.Type("tbPlaceholderStart", start);
+            }
+            Assert.Equal(new[] { S1, S2, S3, S4 }, c.Rows.Select(s => s.MacAddress).OrderBy(m => m));
+        }
+
+        [Fact]
         public void DefaultValueButtons_FillTheSelectedRows_AndCtrlZRestoresACell()
         {
             c.Scan();
