@@ -315,6 +315,23 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void CopyOfACellWithoutValue_EmptiesTheClipboard()
+        {
+            c.Scan();
+            c.Rows[c.Row(S1)].HostName = null; // a station that reported no host name
+            c.Rows[c.Row(S1)].CallNr = "";
+            string[] copied = c.Ui(() => new[] { "colHostName", "colCallNr" }.Select(column =>
+            {
+                Clipboard.SetText("before");
+                c.View.FocusedRowHandle = c.Row(S1);
+                c.View.FocusedColumn = c.Column(column);
+                c.Call("gvStations_KeyDown", c.View, new KeyEventArgs(Keys.Control | Keys.C));
+                return Clipboard.GetText();
+            }).ToArray());
+            Assert.Equal(new[] { "", "" }, copied);
+        }
+
+        [Fact]
         public void PortPreset_IsClampedToAPort_AndTextIsRefused()
         {
             var e = new CancelEventArgs();
