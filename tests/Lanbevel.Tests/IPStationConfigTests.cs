@@ -377,6 +377,15 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void Ping_OfATextThatIsNoAddress_SaysSo()
+        {
+            c.Type("tbPingTargetIP", "ipstation-3");
+            c.Press("btPing");
+            IPStations.WaitFor(() => c.Ui(() => c.Get<MemoEdit>("mePingError").Text).Contains("invalid"), 10);
+            Assert.Equal("invalid IP address", c.Ui(() => c.Get<MemoEdit>("mePingError").Text));
+        }
+
+        [Fact]
         public void WriteAll_RefusesStationsWhoseSettingsWereNotRead()
         {
             c.Scan();
