@@ -462,6 +462,17 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void ExcelExport_CancelledAtTheFirstTry_KeepsTheColumnEditors()
+        {
+            var columns = c.View.Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().ToList();
+            columns.ForEach(col => col.Tag = null); // as before the first export
+            var editors = columns.Select(col => col.ColumnEdit).ToList();
+            c.Answers.Enqueue("Cancel");
+            c.Click("btntoEXCEL_ItemClick");
+            Assert.Equal(editors, columns.Select(col => col.ColumnEdit));
+        }
+
+        [Fact]
         public void PrintPreview_ShowsTheGridOnAPageWithoutAPrinter()
         {
             c.Scan();
