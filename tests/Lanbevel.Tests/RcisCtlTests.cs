@@ -212,6 +212,17 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void Backup_FailedDownloadIsNoSuccess()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "rcis-test-no-such-folder");
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            Run(Host, "start");
+            string output = Run(Host, "backup", Path.Combine(dir, "backup.zip"));
+            Assert.Contains("Backup failed", output);
+            Assert.DoesNotContain("Backup successful", output);
+        }
+
+        [Fact]
         public void Restore_ZipThenDirectoryWithOptions()
         {
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "rcis-test-restore")).FullName;
