@@ -152,6 +152,20 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void NetworkInterfaces_KeepWholePrefix()
+        {
+            Assert.Equal("Connected", SshConnection.Instance.Connect(Host, VirtuoSisBox.User, VirtuoSisBox.Password, "10"));
+            try
+            {
+                Lanbevel.TS.rcis_ctl.Linux.NetworkInterface.UpdateAsync().Wait();
+                var lo = Lanbevel.TS.rcis_ctl.Linux.NetworkInterface.Interfaces.Single(x => x.Name == "lo");
+                Assert.Equal(new[] { "127.0.0.1/8" }, lo.Ipv4Addresses);
+                Assert.Equal(new[] { "::1/128" }, lo.Ipv6Addresses);
+            }
+            finally { SshConnection.Instance.Disconnect(); }
+        }
+
+        [Fact]
         public void ClearPendingMacs_RunsThroughSudo()
         {
             File.WriteAllText(State("data/pending-macs"), "00:00:00:00:00:01\n00:00:00:00:00:02\n00:00:00:00:00:03\n");
