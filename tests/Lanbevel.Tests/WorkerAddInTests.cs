@@ -379,6 +379,32 @@ namespace Lanbevel.Tests
         }
 
         /// <summary>
+        /// A station that answers Query State with mode and state only (no EF version): the query ends
+        /// (the dialog is idle again, also after a second query) and the row shows no EF version.
+        /// </summary>
+        [Fact]
+        public void CellSensingQueryStateOfAStationAnsweringWithoutItsEFVersionFinishes()
+        {
+            device.Stations.Clear();
+            device.Stations[0x0101] = new Station { Address = 0x11, Type = 0x38, Version = 0x46, CellSensingState = 0x01, VersionEF = 0x22, AnswersVersionEF = false };
+            string state = null;
+            string[] read = null;
+            WaitForLink();
+            Drive<XtraFormCellSensing>(cct.CellSensing.Execute, form =>
+            {
+                var ds = GetData(form);
+                ClickForStations(form, "btnQueryState");
+                ClickForStations(form, "btnQueryState");
+                state = Field<object>(form, "dialogState").ToString();
+                read = ds.Stations.Select(r => r["CallNrText"] + " " + ((byte)(CalibrationStates)r["CalibrationState"]).ToString("X2") + " " + r["VersionEF"]).ToArray();
+                form.Close();
+            });
+
+            Assert.Equal("Normal", state);
+            Assert.Equal(new[] { "0101 00 " }, read);
+        }
+
+        /// <summary>
         /// A mouse click on the export button's text exports the stations in the current format and opens
         /// no menu; one on its arrow opens the format menu and exports nothing.
         /// </summary>

@@ -30,6 +30,9 @@ namespace IntercomServerStandIn
         public byte CellSensingMode { get; set; }
         public byte CellSensingState { get; set; } = 0xFF;
         public byte VersionEF { get; set; }
+
+        /// <summary>False for a station whose cell sensing answer ends after mode and state (no EF version).</summary>
+        public bool AnswersVersionEF { get; set; } = true;
     }
 
     public partial class IntercomServerDevice
@@ -109,7 +112,7 @@ namespace IntercomServerStandIn
             }
             Console.WriteLine("station " + m.Groups["cn"].Value + " cell sensing (ICX address " + m.Groups["av"].Value + ") " + (m.Groups["ca"].Success ? "mode set to " : "read: mode ")
                 + station.CellSensingMode.ToString("X2") + ", state " + station.CellSensingState.ToString("X2") + ", EF version " + station.VersionEF.ToString("X2"));
-            yield return Answer(m, m.Groups["tt"].Value, m.Groups["rn"].Value + ToHex(new[] { station.CellSensingMode, station.CellSensingState, station.VersionEF }));
+            yield return Answer(m, m.Groups["tt"].Value, m.Groups["rn"].Value + ToHex(new[] { station.CellSensingMode, station.CellSensingState, station.VersionEF }.Take(station.AnswersVersionEF ? 3 : 2)));
         }
 
         /// <summary>Loudness (92): 01 on, 00 off; no answer.</summary>
