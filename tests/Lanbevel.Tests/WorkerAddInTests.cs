@@ -147,6 +147,24 @@ namespace Lanbevel.Tests
             }
         }
 
+        /// <summary>The dialog opens with neither Install nor Deinstall chosen: Execute then sends nothing, the installed handset stays.</summary>
+        [Fact]
+        public void HandsetInitExecuteWithoutAChoiceLeavesTheHandsetInstalled()
+        {
+            IHandsetInit handsetInit = cct.HandsetInit;
+            IHandsetInitData station = handsetInit.DataList.NewDataObject();
+            station.ISNr = 3;
+            station.Address = 0x21;
+            handsetInit.DataList.Add(station);
+            device.InstalledHandsets.Add(0x21);
+            Drive<XtraFormHandsetInit>(handsetInit.Execute, form =>
+            {
+                Field<SimpleButton>(form, "bttnExecute").PerformClick();
+                form.Close();
+            });
+            Assert.Contains((byte)0x21, device.InstalledHandsets);
+        }
+
         /// <summary>Init sends ClearConfig to the desk of the call number typed in: the desk clears its lines and resets itself.</summary>
         [Fact]
         public void ControlDeskInitClearsTheConfigurationOfTheTypedDesk()
