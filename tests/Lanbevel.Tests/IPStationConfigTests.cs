@@ -175,6 +175,22 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void Scan_WithAPlaceholderStartThatIsNoNumber_StillListsTheStations()
+        {
+            string start = c.Ui(() => c.Get<TextEdit>("tbPlaceholderStart").Text);
+            c.Type("tbPlaceholderStart", "one");
+            try
+            {
+                c.Scan();
+            }
+            finally
+            {
+                c.Type("tbPlaceholderStart", start);
+            }
+            Assert.Equal(new[] { S1, S2, S3, S4 }, c.Rows.Select(s => s.MacAddress).OrderBy(m => m));
+        }
+
+        [Fact]
         public void DefaultValueButtons_FillTheSelectedRows_AndCtrlZRestoresACell()
         {
             c.Scan();
@@ -299,6 +315,23 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void CopyOfACellWithoutValue_EmptiesTheClipboard()
+        {
+            c.Scan();
+            c.Rows[c.Row(S1)].HostName = null; // a station that reported no host name
+            c.Rows[c.Row(S1)].CallNr = "";
+            string[] copied = c.Ui(() => new[] { "colHostName", "colCallNr" }.Select(column =>
+            {
+                Clipboard.SetText("before");
+                c.View.FocusedRowHandle = c.Row(S1);
+                c.View.FocusedColumn = c.Column(column);
+                c.Call("gvStations_KeyDown", c.View, new KeyEventArgs(Keys.Control | Keys.C));
+                return Clipboard.GetText();
+            }).ToArray());
+            Assert.Equal(new[] { "", "" }, copied);
+        }
+
+        [Fact]
         public void PortPreset_IsClampedToAPort_AndTextIsRefused()
         {
             var e = new CancelEventArgs();
@@ -341,6 +374,15 @@ namespace Lanbevel.Tests
             c.Press("btPing");
             IPStations.WaitFor(() => c.Get<MemoEdit>("mePingError").Text.Split('\n').Length > 4, 15);
             Assert.Equal(4, c.Get<MemoEdit>("mePingError").Text.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries).Count(l => l.StartsWith("time = ")));
+        }
+
+        [Fact]
+        public void Ping_OfATextThatIsNoAddress_SaysSo()
+        {
+            c.Type("tbPingTargetIP", "ipstation-3");
+            c.Press("btPing");
+            IPStations.WaitFor(() => c.Ui(() => c.Get<MemoEdit>("mePingError").Text).Contains("invalid"), 10);
+            Assert.Equal("invalid IP address", c.Ui(() => c.Get<MemoEdit>("mePingError").Text));
         }
 
         [Fact]
@@ -417,6 +459,17 @@ namespace Lanbevel.Tests
                 c.Click("btnto" + kind + "_ItemClick");
                 Assert.Contains(S1, File.ReadAllText(file));
             }
+        }
+
+        [Fact]
+        public void ExcelExport_CancelledAtTheFirstTry_KeepsTheColumnEditors()
+        {
+            var columns = c.View.Columns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().ToList();
+            columns.ForEach(col => col.Tag = null); // as before the first export
+            var editors = columns.Select(col => col.ColumnEdit).ToList();
+            c.Answers.Enqueue("Cancel");
+            c.Click("btntoEXCEL_ItemClick");
+            Assert.Equal(editors, columns.Select(col => col.ColumnEdit));
         }
 
         [Fact]

@@ -152,6 +152,20 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void NetworkInterfaces_KeepWholePrefix()
+        {
+            Assert.Equal("Connected", SshConnection.Instance.Connect(Host, VirtuoSisBox.User, VirtuoSisBox.Password, "10"));
+            try
+            {
+                Lanbevel.TS.rcis_ctl.Linux.NetworkInterface.UpdateAsync().Wait();
+                var lo = Lanbevel.TS.rcis_ctl.Linux.NetworkInterface.Interfaces.Single(x => x.Name == "lo");
+                Assert.Equal(new[] { "127.0.0.1/8" }, lo.Ipv4Addresses);
+                Assert.Equal(new[] { "::1/128" }, lo.Ipv6Addresses);
+            }
+            finally { SshConnection.Instance.Disconnect(); }
+        }
+
+        [Fact]
         public void ClearPendingMacs_RunsThroughSudo()
         {
             File.WriteAllText(State("data/pending-macs"), "00:00:00:00:00:01\n00:00:00:00:00:02\n00:00:00:00:00:03\n");
@@ -209,6 +223,17 @@ namespace Lanbevel.Tests
                 Assert.True(zip.ContainsEntry("1.flash") && zip.ContainsEntry("master.settings"));
                 Assert.StartsWith("Backup created using rcis-ctl", zip.Comment);
             }
+        }
+
+        [Fact]
+        public void Backup_FailedDownloadIsNoSuccess()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "rcis-test-no-such-folder");
+            if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            Run(Host, "start");
+            string output = Run(Host, "backup", Path.Combine(dir, "backup.zip"));
+            Assert.Contains("Backup failed", output);
+            Assert.DoesNotContain("Backup successful", output);
         }
 
         [Fact]

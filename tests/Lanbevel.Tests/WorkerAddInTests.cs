@@ -147,6 +147,24 @@ namespace Lanbevel.Tests
             }
         }
 
+        /// <summary>The dialog opens with neither Install nor Deinstall chosen: Execute then sends nothing, the installed handset stays.</summary>
+        [Fact]
+        public void HandsetInitExecuteWithoutAChoiceLeavesTheHandsetInstalled()
+        {
+            IHandsetInit handsetInit = cct.HandsetInit;
+            IHandsetInitData station = handsetInit.DataList.NewDataObject();
+            station.ISNr = 3;
+            station.Address = 0x21;
+            handsetInit.DataList.Add(station);
+            device.InstalledHandsets.Add(0x21);
+            Drive<XtraFormHandsetInit>(handsetInit.Execute, form =>
+            {
+                Field<SimpleButton>(form, "bttnExecute").PerformClick();
+                form.Close();
+            });
+            Assert.Contains((byte)0x21, device.InstalledHandsets);
+        }
+
         /// <summary>Init sends ClearConfig to the desk of the call number typed in: the desk clears its lines and resets itself.</summary>
         [Fact]
         public void ControlDeskInitClearsTheConfigurationOfTheTypedDesk()
@@ -376,6 +394,32 @@ namespace Lanbevel.Tests
             Assert.Equal(1, station.CellSensingMode);
             Assert.True(confirmed);
             Assert.True(readBack);
+        }
+
+        /// <summary>
+        /// A station that answers Query State with mode and state only (no EF version): the query ends
+        /// (the dialog is idle again, also after a second query) and the row shows no EF version.
+        /// </summary>
+        [Fact]
+        public void CellSensingQueryStateOfAStationAnsweringWithoutItsEFVersionFinishes()
+        {
+            device.Stations.Clear();
+            device.Stations[0x0101] = new Station { Address = 0x11, Type = 0x38, Version = 0x46, CellSensingState = 0x01, VersionEF = 0x22, AnswersVersionEF = false };
+            string state = null;
+            string[] read = null;
+            WaitForLink();
+            Drive<XtraFormCellSensing>(cct.CellSensing.Execute, form =>
+            {
+                var ds = GetData(form);
+                ClickForStations(form, "btnQueryState");
+                ClickForStations(form, "btnQueryState");
+                state = Field<object>(form, "dialogState").ToString();
+                read = ds.Stations.Select(r => r["CallNrText"] + " " + ((byte)(CalibrationStates)r["CalibrationState"]).ToString("X2") + " " + r["VersionEF"]).ToArray();
+                form.Close();
+            });
+
+            Assert.Equal("Normal", state);
+            Assert.Equal(new[] { "0101 00 " }, read);
         }
 
         /// <summary>
