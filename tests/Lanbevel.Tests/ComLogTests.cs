@@ -564,21 +564,13 @@ namespace Lanbevel.Tests
         [Fact]
         public void ScriptRules_LoopZeroSkipsGotoJumpsVariableKeepsWidth()
         {
-            var sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
-            var run = LoadScript("rules.clscript", "VARIABLE(V=0FF)\nLOOP(0)\nSEND(skipped)\nENDLOOP\nGOTO(END)\nSEND(jumped)\n:LABEL END\nVARIABLEADD(V,1)\nSEND([V])\nVARIABLEADD(V,-FF)\nSEND([V])\n", sent);
-            run.StartScript();
-            Assert.True(ComLogFixture.WaitFor(() => run.CurrentStatus == Script.Status.Ended));
-            Assert.Equal(new[] { "100", "001" }, sent);
+            Assert.Equal(new[] { "100", "001" }, RunScript("rules.clscript", "VARIABLE(V=0FF)\nLOOP(0)\nSEND(skipped)\nENDLOOP\nGOTO(END)\nSEND(jumped)\n:LABEL END\nVARIABLEADD(V,1)\nSEND([V])\nVARIABLEADD(V,-FF)\nSEND([V])\n"));
         }
 
         [Fact]
         public void ScriptRules_CommentRightAfterACommandKeepsIt()
         {
-            var sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
-            var run = LoadScript("comment.clscript", "SEND(0140)// first\nSEND(0150)//second\n", sent);
-            run.StartScript();
-            Assert.True(ComLogFixture.WaitFor(() => run.CurrentStatus == Script.Status.Ended));
-            Assert.Equal(new[] { "0140", "0150" }, sent);
+            Assert.Equal(new[] { "0140", "0150" }, RunScript("comment.clscript", "SEND(0140)// first\nSEND(0150)//second\n"));
         }
 
         [Fact]
@@ -593,6 +585,16 @@ namespace Lanbevel.Tests
             Assert.True(ComLogFixture.WaitFor(() => run.CurrentStatus == Script.Status.Ended));
             Thread.Sleep(700);
             Assert.Equal(new[] { "01", "02" }, sent.ToArray());
+        }
+
+        /// <summary>The sends of a script of the text, run to its end.</summary>
+        private string[] RunScript(string name, string text)
+        {
+            var sent = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            var run = LoadScript(name, text, sent);
+            run.StartScript();
+            Assert.True(ComLogFixture.WaitFor(() => run.CurrentStatus == Script.Status.Ended));
+            return sent.ToArray();
         }
 
         /// <summary>A script loaded from a file of the text, whose sends are queued in sent.</summary>

@@ -95,6 +95,26 @@ namespace Lanbevel.Tests
         }
 
         /// <summary>
+        /// A server file MAJOR.MINOR for the given servers and the 3.3 file for the GE16E card of
+        /// server 3, each server with its version, as the dialog hands them on.
+        /// </summary>
+        private FirmwareFiles ServerAndCardFiles(IEnumerable<IISNr> servers, byte major, byte minor, bool generation2)
+        {
+            var serverGeh = new GEHFile();
+            Assert.True(serverGeh.Load(GehFiles.Write(Path.Combine(Path.GetTempPath(), "chain-server.geh"), 0x0E, major, minor, true, generation2)));
+            var serverFile = new FirmwareFile(serverGeh, "chain-server.geh", true, true);
+            foreach (IISNr nr in servers)
+            {
+                serverFile.Data.Add(new FirmwareDLData(new ISAndPassword(nr), Cards.CPUCard, new Address(0), f.Layer.ISMessages.GetCPUObject(nr).SoftwareVersion));
+            }
+            var cardGeh = new GEHFile();
+            Assert.True(cardGeh.Load(GehFiles.Write(Path.Combine(Path.GetTempPath(), "chain-card.geh"), 0x08, 3, 3, false, generation2)));
+            var cardFile = new FirmwareFile(cardGeh, "chain-card.geh", true, false);
+            cardFile.Data.Add(new FirmwareDLData(new ISAndPassword(isNr), Cards.GE16E, new Address(0x10), f.Layer.ISMessages.GetCPUObject(isNr).SoftwareVersion));
+            return new FirmwareFiles { serverFile, cardFile };
+        }
+
+        /// <summary>
         /// The connected server and a second server of the network, both 5.5 (chain download, not
         /// simultaneous), get 5.7 (simultaneous download) with a card file: the connected server is
         /// updated first, in one chain with the other server, and comes in it last and once.
@@ -121,19 +141,7 @@ namespace Lanbevel.Tests
             msgs.OnISFinished += onISFinished;
             try
             {
-                var serverGeh = new GEHFile();
-                Assert.True(serverGeh.Load(GehFiles.Write(Path.Combine(Path.GetTempPath(), "chain-server.geh"), 0x0E, 5, 7, true, false)));
-                var serverFile = new FirmwareFile(serverGeh, "chain-server.geh", true, true);
-                foreach (IISNr nr in new[] { isNr, new ISNr(4) })
-                {
-                    serverFile.Data.Add(new FirmwareDLData(new ISAndPassword(nr), Cards.CPUCard, new Address(0), f.Layer.ISMessages.GetCPUObject(nr).SoftwareVersion));
-                }
-                var cardGeh = new GEHFile();
-                Assert.True(cardGeh.Load(GehFiles.Write(Path.Combine(Path.GetTempPath(), "chain-card.geh"), 0x08, 3, 3, false, false)));
-                var cardFile = new FirmwareFile(cardGeh, "chain-card.geh", true, false);
-                cardFile.Data.Add(new FirmwareDLData(new ISAndPassword(isNr), Cards.GE16E, new Address(0x10), f.Layer.ISMessages.GetCPUObject(isNr).SoftwareVersion));
-
-                msgs.ExecuteDownload(new FirmwareFiles { serverFile, cardFile });
+                msgs.ExecuteDownload(ServerAndCardFiles(new[] { isNr, new ISNr(4) }, 5, 7, false));
 
                 Assert.True(finished.WaitOne(120000));
                 // at the chain's end, then after the restarts the run puts off to its end
@@ -184,19 +192,7 @@ namespace Lanbevel.Tests
             msgs.OnCardFinished += onCardFinished;
             try
             {
-                var serverGeh = new GEHFile();
-                Assert.True(serverGeh.Load(GehFiles.Write(Path.Combine(Path.GetTempPath(), "chain-server.geh"), 0x0E, 18, 3, true, true)));
-                var serverFile = new FirmwareFile(serverGeh, "chain-server.geh", true, true);
-                foreach (IISNr nr in new[] { isNr }.Concat(others.Select(other => new ISNr(other.Number))))
-                {
-                    serverFile.Data.Add(new FirmwareDLData(new ISAndPassword(nr), Cards.CPUCard, new Address(0), f.Layer.ISMessages.GetCPUObject(nr).SoftwareVersion));
-                }
-                var cardGeh = new GEHFile();
-                Assert.True(cardGeh.Load(GehFiles.Write(Path.Combine(Path.GetTempPath(), "chain-card.geh"), 0x08, 3, 3, false, true)));
-                var cardFile = new FirmwareFile(cardGeh, "chain-card.geh", true, false);
-                cardFile.Data.Add(new FirmwareDLData(new ISAndPassword(isNr), Cards.GE16E, new Address(0x10), f.Layer.ISMessages.GetCPUObject(isNr).SoftwareVersion));
-
-                msgs.ExecuteDownload(new FirmwareFiles { serverFile, cardFile });
+                msgs.ExecuteDownload(ServerAndCardFiles(new[] { isNr }.Concat(others.Select(other => new ISNr(other.Number))), 18, 3, true));
 
                 Assert.True(finished.WaitOne(120000));
                 Assert.Equal(new[] { "card 3" }.Concat(Enumerable.Range(4, 16).Select(nr => "IS " + nr)).Concat(new[] { "IS 3" }), finishedInOrder.Take(18));
