@@ -1,4 +1,4 @@
-// Stand-in for DevExpress XtraGrid (not served), additions for IPStationConfig (part 066): a view's
+// Stand-in for DevExpress XtraGrid (not served), the view events that IPStationConfig (part 066) handles:
 // ShownEditor (a cell editor was placed on the grid) and LostFocus (its grid lost the focus).
 using System;
 using System.Windows.Forms;
