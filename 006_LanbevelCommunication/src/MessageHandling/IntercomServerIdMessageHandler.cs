@@ -30,7 +30,7 @@ namespace Lanbevel.Communication.MessageHandling
             if (message.MsgType == MessageType.Long && message.Task == "B8" && message.Type == "20")
             {
                 // If the Data starts with 00FF 40 it is a logon req command
-                if ((message.Data.StartsWith("00FF40")))
+                if ((message.Data.StartsWith(ComHubConnection.QueryIntercomServerAddressTemplate)))
                 {
                     // The receiver of this reply is stored as the IS id, and a later matching
                     // reply overwrites it.
