@@ -183,7 +183,7 @@ namespace Lanbevel.Communication.MessageLayer
         IPasswd Password { get; set; }
 
         /// <summary>
-        /// set the hardware serienumer of the intercomserver for identification later AP01 #1183
+        /// set the hardware serienumer of the intercomserver for identification later
         /// </summary>
         /// <remarks>value = 0 is a special value = as not set (initial value)</remarks>
         uint ISSerialNo { get; set; }
