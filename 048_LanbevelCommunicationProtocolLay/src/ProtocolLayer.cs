@@ -138,7 +138,7 @@ namespace Lanbevel.Communication.ProtocolLayer
             {
                 if (_client != null)
                 {
-                    return (ConnectionState) _client.ConnectionState;
+                    return _client.ConnectionState;
                 }
                 return ConnectionState.Disconnected;
             }
