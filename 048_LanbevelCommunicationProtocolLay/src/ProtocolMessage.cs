@@ -230,8 +230,7 @@ namespace Lanbevel.Communication.ProtocolLayer
                 recData.Retries = GetRequiredRetries();
             }
             // A timeout that ends the message by its receive condition counts as OK unless an
-            // acknowledgement is pending; otherwise the callers' MessageOK stands (was ||, which
-            // made every timed-out or unsent message OK).
+            // acknowledgement is pending; otherwise the callers' MessageOK stands.
             if (HasTimeoutEndsMessageReceiveCondition() && !needToSendStateMessage)
             {
                 MessageOK = true;
