@@ -457,8 +457,8 @@ namespace Lanbevel.Common.Cct
                         this.Card.Id = line.Data[1];
                         this.Card.Generation = line.Data[14];
                         this.Card.Feature = (CardFeatures)line.Data[15];
-                        this.Card.SoftwareVersion = line.Data[11];
-                        this.Card.SpecialSoftwareVersion = line.Data[10];
+                        this.Card.SoftwareVersion = line.Data[OffsetSoftwareVersion];
+                        this.Card.SpecialSoftwareVersion = line.Data[OffSetSpecialSoftwareVersion];
                     }
 
                     // Any comment line overwrites Comment here, without the data[1]==0 filter used
@@ -508,9 +508,7 @@ namespace Lanbevel.Common.Cct
                         }
 
                         this.Gep.CentralNumber = line.Data[OffsetCentralId];
-                        // This uses DefaultCall8Position2 as the server type offset. Its value of
-                        // 35 matches OffsetCentralType.
-                        this.Gep.ServerType = (IntercomServerTypes)line.Data[DefaultCall8Position2];
+                        this.Gep.ServerType = (IntercomServerTypes)line.Data[OffsetCentralType];
                         this.Gep.SoftwareVersion = line.Data[OffsetSoftwareVersion];
                         this.Gep.UpgradeChip = line.Data[OffsetUpgdareChip];
                         this.Gep.SpecialSoftwareVersion = line.Data[OffSetSpecialSoftwareVersion];
@@ -579,7 +577,7 @@ namespace Lanbevel.Common.Cct
                         {
                             this.Subscriber.SubscriberTag = line.Tag;
                             this.Subscriber.Id = line.Data[1];
-                            this.Subscriber.CentralNumber = line.Data[4];
+                            this.Subscriber.CentralNumber = line.Data[OffsetCentralId];
                             // The call number is little-endian at byte 8, while plan and template
                             // are big-endian at offsets that depend on the tag.
                             var callNumberPosition = DefaultCallPosition;
@@ -634,7 +632,7 @@ namespace Lanbevel.Common.Cct
                         {
                             this.WanInterface.SubscriberTag = line.Tag; // WAN, which kind of wan is not relevant anymore
                             this.WanInterface.Id = line.Data[1];
-                            this.WanInterface.CentralNumber = line.Data[4];
+                            this.WanInterface.CentralNumber = line.Data[OffsetCentralId];
                             this.WanInterface.WanRegionDescription = Device.LongTextToString(line.GetBytes(DefaultEE81Position, DefaultEE811Length)).Trim();
                             this.WanInterface.WanRegionNumber = line.Data[5];
                             // Offsets 66 and 67 are read directly and throw if the line is
