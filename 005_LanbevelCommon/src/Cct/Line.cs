@@ -145,16 +145,16 @@ namespace Lanbevel.Common.Cct
             {
                 // An out-of-range index throws, which is logged, and the result is -1. This can't
                 // be told apart from a valid word only because valid words are 0 to 0xFFFF.
-                int b1 = this.Data[dataIdx];
-                int b2 = this.Data[dataIdx + 1];
+                int firstByte = this.Data[dataIdx];
+                int secondByte = this.Data[dataIdx + 1];
                 if (lsbfirst)
                 {
-                    return b1 | (b2 << 8);
+                    return firstByte | (secondByte << 8);
                 }
 
                 // With lsbfirst false the first byte is the high byte. For example, bytes 12 34
                 // give 0x1234.
-                return (b1 << 8) | b2;
+                return (firstByte << 8) | secondByte;
             }
             catch (Exception ex)
             {
