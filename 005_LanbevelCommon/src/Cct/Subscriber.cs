@@ -59,12 +59,10 @@ namespace Lanbevel.Common.Cct
                 var idx = this.SubscriberInfo.Text.IndexOf(';');
                 if (idx > -1)
                 {
-                    var text = this.SubscriberInfo.Text.Substring(0, idx);
-                    this.Text = text;
+                    this.Text = this.SubscriberInfo.Text.Substring(0, idx);
                     if (this.SubscriberInfo.Text.Length > idx + 1)
                     {
-                        var extra = this.SubscriberInfo.Text.Substring(idx + 1);
-                        this.ExtraParameter = extra;
+                        this.ExtraParameter = this.SubscriberInfo.Text.Substring(idx + 1);
                     }
                 }
                 else
