@@ -30,8 +30,7 @@ namespace Lanbevel.Communication.Common.Cct
         /// </summary>
         public static bool IsControlDesk(string line)
         {
-            DataLineControlDesk temp = new DataLineControlDesk();
-            return temp.CheckLine(line);
+            return new DataLineControlDesk().CheckLine(line);
         }
 
         #endregion

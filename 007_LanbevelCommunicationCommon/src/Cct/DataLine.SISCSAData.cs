@@ -29,8 +29,7 @@ namespace Lanbevel.Communication.Common.Cct
 
         public static bool IsSisMaster(string line)
         {
-            DataLineSisCSAData temp = new DataLineSisCSAData();
-            return temp.CheckLine(line);
+            return new DataLineSisCSAData().CheckLine(line);
         }
 
         #endregion

@@ -30,8 +30,7 @@ namespace Lanbevel.Communication.Common.Cct
 
         public static bool IsSisMaster(string line)
         {
-            DataLineSisClientData temp = new DataLineSisClientData();
-            return temp.CheckLine(line);
+            return new DataLineSisClientData().CheckLine(line);
         }
 
         #endregion

@@ -33,8 +33,7 @@ namespace Lanbevel.Communication.Common.Cct
 
         public static bool IsSisConnection(string line)
         {
-            DataLineSisConnectionData temp = new DataLineSisConnectionData();
-            return temp.CheckLine(line);
+            return new DataLineSisConnectionData().CheckLine(line);
         }
 
         #endregion

@@ -28,8 +28,7 @@ namespace Lanbevel.Communication.Common.Cct
 
         public static bool IsSisMaster(string line)
         {
-            DataLineSisKeyMacData temp = new DataLineSisKeyMacData();
-            return temp.CheckLine(line);
+            return new DataLineSisKeyMacData().CheckLine(line);
         }
 
         #endregion

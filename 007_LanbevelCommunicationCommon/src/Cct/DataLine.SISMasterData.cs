@@ -33,8 +33,7 @@ namespace Lanbevel.Communication.Common.Cct
 
         public static bool IsSisMaster(string line)
         {
-            DataLineSisMasterData temp = new DataLineSisMasterData();
-            return temp.CheckLine(line);
+            return new DataLineSisMasterData().CheckLine(line);
         }
 
         #endregion

@@ -29,8 +29,7 @@ namespace Lanbevel.Communication.Common.Cct
 
         public static bool IsSisMaster(string line)
         {
-            DataLineSisTrunkData temp = new DataLineSisTrunkData();
-            return temp.CheckLine(line);
+            return new DataLineSisTrunkData().CheckLine(line);
         }
 
         #endregion

@@ -29,8 +29,7 @@ namespace Lanbevel.Communication.Common.Cct
 
         public static bool IsSisMaster(string line)
         {
-            DataLineSisVersionData temp = new DataLineSisVersionData();
-            return temp.CheckLine(line);
+            return new DataLineSisVersionData().CheckLine(line);
         }
 
         #endregion

@@ -674,8 +674,7 @@ namespace Lanbevel.Communication.Common.Cct
 
 		internal static bool CheckLine(string line)
 		{
-			bool retVal = line.StartsWith(KEYCONFIGDATA);
-			return retVal;
+			return line.StartsWith(KEYCONFIGDATA);
 		}
 		#endregion
 
@@ -755,8 +754,7 @@ namespace Lanbevel.Communication.Common.Cct
 
 		internal static bool CheckLine(string line)
 		{
-			bool retVal = line.StartsWith(CONFIGDATA);
-			return retVal;
+			return line.StartsWith(CONFIGDATA);
 		}
 		#endregion
 

@@ -320,8 +320,7 @@ namespace Lanbevel.Communication.Common.Cct.Download
         {
             // Four hex digits at positions 2-5, compared as text against "000C".."000F" when the
             // header data is read.
-            string part = dataLine.Substring(2, 4);
-            return part;
+            return dataLine.Substring(2, 4);
         }
 
         /// <summary>Get first address bytes from a dataline</summary>
@@ -354,8 +353,7 @@ namespace Lanbevel.Communication.Common.Cct.Download
             // The payload starts at position 9, after the marker, length, address and type fields.
             // The length field counts bytes, so it is doubled to get hex characters, e.g. 0x10
             // bytes gives 32 characters.
-            string result = dataLine.Substring(9, GetLength(dataLine) * 2);
-            return result;
+            return dataLine.Substring(9, GetLength(dataLine) * 2);
         }
 
         /// <summary>Get length from a dataline</summary>
