@@ -65,7 +65,7 @@ namespace Lanbevel.Communication.Common.Cct
                 // 185 + 2 + 2 + 2 + 2 + 1 = 194, enough for the four version bytes at 185, 187,
                 // 190 and 192; the character at 189 is skipped.
                 const int LenContainsSISVersion = 185 + 2 + 2 + 2 + 2 + 1;
-                if (line.Length >= LenContainsSISVersion && intercomServer.Type == (IntercomServerTypes)IntercomServerTypes.SIS)
+                if (line.Length >= LenContainsSISVersion && intercomServer.Type == IntercomServerTypes.SIS)
                 {
                     byte[] sisVersionBytes = new byte[4];
                     sisVersionBytes[0] = Convert.ToByte(line.Substring(185, 2), 16);

@@ -111,7 +111,7 @@ namespace Lanbevel.Communication.Common.Cct
                 // Two upper-case hex digits, so platform 10 becomes "0A", keeping the field width
                 // at 2.
                 string sisPlatformString= string.Format(
-                    "{0:X2}", (Byte)(Convert.ToByte(sisPlatform)));
+                    "{0:X2}", Convert.ToByte(sisPlatform));
 
                 // The prefix passed is "SISMAS=", 7 characters, which is also how many are removed
                 // below (9 - 2).
