@@ -123,16 +123,16 @@ namespace Lanbevel.Communication.Common.Cct
         /// <param name="isExData">True if extended fata, otherwise false.</param>
         public void AddLine(string line, IISNr isNr, IAddress address, byte tag, bool isExData)
         {
-            StringBuilder p = new StringBuilder(line);
-            p.Replace(" ", string.Empty);
-            p.Replace("/", string.Empty);
+            StringBuilder lineText = new StringBuilder(line);
+            lineText.Replace(" ", string.Empty);
+            lineText.Replace("/", string.Empty);
 
             uint key = this.GetKey(isNr, address, tag, isExData);
 
             // A second line with the same key is ignored, so the first line read for a key wins.
             if (!this.data.ContainsKey(key))
             {
-                this.data.Add(key, new StorageData(p.ToString(), isExData));
+                this.data.Add(key, new StorageData(lineText.ToString(), isExData));
             }
         }
 
@@ -160,9 +160,9 @@ namespace Lanbevel.Communication.Common.Cct
                     subStrPos = 7;
                 }
 
-                StringBuilder p = new StringBuilder(line.Substring(subStrPos));
-                p.Replace(" ", string.Empty);
-                p.Replace("/", string.Empty);
+                StringBuilder lineText = new StringBuilder(line.Substring(subStrPos));
+                lineText.Replace(" ", string.Empty);
+                lineText.Replace("/", string.Empty);
 
                 byte isNr;
                 // Server number, address and tag are read at fixed positions of the raw line
@@ -181,7 +181,7 @@ namespace Lanbevel.Communication.Common.Cct
 
                 if (!this.data.ContainsKey(key))
                 {
-                    this.data.Add(key, new StorageData(p.ToString(), false));
+                    this.data.Add(key, new StorageData(lineText.ToString(), false));
                 }
             }
             catch (Exception ex)
@@ -206,24 +206,24 @@ namespace Lanbevel.Communication.Common.Cct
             }
 
             bool isExData = line.Substring(0, 5) == "VIRT=";
-            StringBuilder p = new StringBuilder(line.Substring(subStrPos));
-            p.Replace(" ", string.Empty);
-            p.Replace("/", string.Empty);
+            StringBuilder lineText = new StringBuilder(line.Substring(subStrPos));
+            lineText.Replace(" ", string.Empty);
+            lineText.Replace("/", string.Empty);
 
             byte isNr;
-            Conversions.HexStringToByte(p.ToString().Substring(10, 2), out isNr);
+            Conversions.HexStringToByte(lineText.ToString().Substring(10, 2), out isNr);
 
             byte address;
-            Conversions.HexStringToByte(p.ToString().Substring(2, 2), out address);
+            Conversions.HexStringToByte(lineText.ToString().Substring(2, 2), out address);
 
             byte tag;
-            Conversions.HexStringToByte(p.ToString().Substring(0, 2), out tag);
+            Conversions.HexStringToByte(lineText.ToString().Substring(0, 2), out tag);
 
             key = this.GetKey(isNr, address, tag, isExData);
 
             if (!this.data.ContainsKey(key))
             {
-                this.data.Add(key, new StorageData(p.ToString(), isExData));
+                this.data.Add(key, new StorageData(lineText.ToString(), isExData));
             }
         }
 

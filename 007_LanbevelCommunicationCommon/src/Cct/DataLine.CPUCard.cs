@@ -89,24 +89,24 @@ namespace Lanbevel.Communication.Common.Cct
         /// </summary>
         internal bool UpdateLine(StorageData data, StorageIntercomServer intercomServer)
         {
-            StringBuilder temp = new StringBuilder(data.ToString(
+            StringBuilder lineText = new StringBuilder(data.ToString(
                 "DATA="
             ));
 
             // Edits are made on the prefixed text, so offsets match those used by ProcessLine.
-            if(temp.Length > (155 + 9))
+            if(lineText.Length > (155 + 9))
             {
-                temp.Remove(155, 9);
-                temp.Insert(155, Lanbevel.Utils.Functions.Conversions.MakeGEDPackage(intercomServer.SerialNr));
+                lineText.Remove(155, 9);
+                lineText.Insert(155, Lanbevel.Utils.Functions.Conversions.MakeGEDPackage(intercomServer.SerialNr));
 
-                temp.Remove(97, 2);
-                temp.Insert(97, Lanbevel.Utils.Functions.Conversions.ByteToHexString(intercomServer.CentralFlags));
+                lineText.Remove(97, 2);
+                lineText.Insert(97, Lanbevel.Utils.Functions.Conversions.ByteToHexString(intercomServer.CentralFlags));
                 // The prefix goes last, since removing it first would shift the offsets used
                 // above.
-                temp.Remove(0, ("DATA=").Length);
-                temp.Replace(" ", String.Empty);
-                temp.Replace("/", String.Empty);
-                data.Data = temp.ToString();
+                lineText.Remove(0, ("DATA=").Length);
+                lineText.Replace(" ", String.Empty);
+                lineText.Replace("/", String.Empty);
+                data.Data = lineText.ToString();
                 return true;
             }
 

@@ -115,19 +115,19 @@ namespace Lanbevel.Communication.Common.Cct
 
                 // The prefix passed is "SISMAS=", 7 characters, which is also how many are removed
                 // below (9 - 2).
-                StringBuilder temp = new StringBuilder(data.ToString(
+                StringBuilder lineText = new StringBuilder(data.ToString(
                     "SISMAS=40".Substring(0, 7)));
-                if (temp.Length >= SisConnectionObjectMinLength)
+                if (lineText.Length >= SisConnectionObjectMinLength)
                 {
-                    temp.Remove(47, 2);
-                    temp.Insert(47, sisPlatformString);
+                    lineText.Remove(47, 2);
+                    lineText.Insert(47, sisPlatformString);
 
                     // Removed after the insert so that offset 47 still counts from the prefixed
                     // start.
-                    temp.Remove(0, ("SISMAS=40").Length - 2);
-                    temp.Replace(" ", string.Empty);
-                    temp.Replace("/", string.Empty);
-                    data.Data = temp.ToString();
+                    lineText.Remove(0, ("SISMAS=40").Length - 2);
+                    lineText.Replace(" ", string.Empty);
+                    lineText.Replace("/", string.Empty);
+                    data.Data = lineText.ToString();
                     return true;
                 }
                 return false;

@@ -113,19 +113,19 @@ namespace Lanbevel.Communication.Common.Cct
                 string sisPlatformString = string.Format(
                     "{0:X2}", (Byte)(Int32)(sisPlatform));
                 
-                StringBuilder temp = new StringBuilder(data.ToString(
+                StringBuilder lineText = new StringBuilder(data.ToString(
                     this.datalineSisMaster.Substring(0, 7)));
-                if(temp.Length >= SisMasterObjectMinLength)
+                if(lineText.Length >= SisMasterObjectMinLength)
                 {
-                    temp.Remove(47, 2);
-                    temp.Insert(47, sisPlatformString);
+                    lineText.Remove(47, 2);
+                    lineText.Insert(47, sisPlatformString);
 
                     // 9 - 2 = 7 characters, the same length as the "SISMAS=" prefix passed to
                     // ToString.
-                    temp.Remove(0, (this.datalineSisMaster).Length - 2);
-                    temp.Replace(" ", string.Empty);
-                    temp.Replace("/", string.Empty);
-                    data.Data = temp.ToString();
+                    lineText.Remove(0, (this.datalineSisMaster).Length - 2);
+                    lineText.Replace(" ", string.Empty);
+                    lineText.Replace("/", string.Empty);
+                    data.Data = lineText.ToString();
                     return true;
                 }
                 return false;

@@ -426,36 +426,36 @@ namespace Lanbevel.Communication.Common.Cct
         public string WriteSisMasterDataLine(StorageData storageData)
         {
 
-            string p = storageData.ToString() + "/";
+            string lineText = storageData.ToString() + "/";
 
-            switch (GetDataLineTag(p))
+            switch (GetDataLineTag(lineText))
             {
                 case DataLineTag.SISMaster:
                     // The first two characters hold the tag, which the SIS prefix replaces because
                     // it already contains that tag.
-                    p = SismasLine + p.Substring(2);
+                    lineText = SismasLine + lineText.Substring(2);
                     break;
                 case DataLineTag.SISTrunk:
-                    p = SistruLine + p.Substring(2);
+                    lineText = SistruLine + lineText.Substring(2);
                     break;
                 case DataLineTag.SISClient:
-                    p = SiscliLine + p.Substring(2);
+                    lineText = SiscliLine + lineText.Substring(2);
                     break;
                 case DataLineTag.SISKeyMac:
-                    p = SiskeyLine + p.Substring(2);
+                    lineText = SiskeyLine + lineText.Substring(2);
                     break;
                 case DataLineTag.SISCSA:
-                    p = SiscsaLine + p.Substring(2);
+                    lineText = SiscsaLine + lineText.Substring(2);
                     break;
                 case DataLineTag.SISVersion:
-                    p = SisverLine + p.Substring(2);
+                    lineText = SisverLine + lineText.Substring(2);
                     break;
                 default:
-                    p = string.Empty;
+                    lineText = string.Empty;
                     break;
             }
 
-            return p;
+            return lineText;
         }
 
         /// <summary>
