@@ -574,11 +574,11 @@ namespace Lanbevel.Communication.Common.Cct
          {
              get
              {
-                 int val = 0;
+                 int parsedValue = 0;
                  // TypeValue is parsed as hex, and falls back to 0 when missing or malformed.
-                 if (int.TryParse(ExStationTypeHelper.AttributeValueIfNotNull(this.typeValue), NumberStyles.AllowHexSpecifier, null, out val))
+                 if (int.TryParse(ExStationTypeHelper.AttributeValueIfNotNull(this.typeValue), NumberStyles.AllowHexSpecifier, null, out parsedValue))
                  {
-                     return val;
+                     return parsedValue;
                  }
 
                  return 0;

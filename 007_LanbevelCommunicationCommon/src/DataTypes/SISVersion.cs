@@ -57,22 +57,22 @@ namespace Lanbevel.Communication.Common.DataTypes
 
                     minor = data.Substring(firstPeriodPos + 1, firstSpacePos - (firstPeriodPos + 1));
 
-                    var temp = string.Empty;
+                    var packageText = string.Empty;
                     // A '-' at index 5 or later cuts off the tail. An earlier '-', or none at all,
                     // keeps the rest of the string.
                     firstPeriodPos = data.IndexOf('-');
-                    temp = firstPeriodPos < 5 ? data.Substring(firstSpacePos + 1) : data.Substring(firstSpacePos + 1, firstPeriodPos - (firstSpacePos + 1));
+                    packageText = firstPeriodPos < 5 ? data.Substring(firstSpacePos + 1) : data.Substring(firstSpacePos + 1, firstPeriodPos - (firstSpacePos + 1));
 
                     // Anything from '+' on is dropped before the package number is read.
-                    var firstPlusPos = temp.IndexOf('+');
+                    var firstPlusPos = packageText.IndexOf('+');
                     if (firstPlusPos > -1)
                     {
-                        temp = temp.Substring(0, firstPlusPos);
+                        packageText = packageText.Substring(0, firstPlusPos);
                     }
 
-                    package = temp.Substring(4);
-                    int val;
-                    package = int.TryParse(package, out val) ? (Convert.ToInt32(package) + 127).ToString() : "0";
+                    package = packageText.Substring(4);
+                    int packageNumber;
+                    package = int.TryParse(package, out packageNumber) ? (Convert.ToInt32(package) + 127).ToString() : "0";
                     revision = "0";
                 }
                 else

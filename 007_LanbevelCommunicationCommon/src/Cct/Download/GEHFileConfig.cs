@@ -149,12 +149,12 @@ namespace Lanbevel.Communication.Common.Cct.Download
             }
             foreach (KeyValuePair<HeaderType, bool> pair in headerTypes)
             {
-                bool val = false;
-                if (!other.headerTypes.TryGetValue(pair.Key, out val))
+                bool otherValue = false;
+                if (!other.headerTypes.TryGetValue(pair.Key, out otherValue))
                 {
                     return 1;
                 }
-                if (pair.Value != val)
+                if (pair.Value != otherValue)
                 {
                     return 1;
                 }
