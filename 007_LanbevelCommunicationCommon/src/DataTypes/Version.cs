@@ -31,7 +31,7 @@ namespace Lanbevel.Communication.Common.DataTypes
             VersionInfo versInfo = new VersionInfo();
 
             Version.MajorMinorVersion(versInfo, softwareVersion);
-            Version.SubVersion(versInfo, (int)specialVersion);
+            Version.SubVersion(versInfo, specialVersion);
 
             return versInfo;
         }
@@ -80,7 +80,7 @@ namespace Lanbevel.Communication.Common.DataTypes
             if (data.Length == 4)
             {
                 Conversions.HexStringToByte(data.Substring(subVersionIndex, 2), out value);
-                Version.SubVersion(versInfo, (int)value);
+                Version.SubVersion(versInfo, value);
             }
 
             return versInfo;
@@ -235,7 +235,7 @@ namespace Lanbevel.Communication.Common.DataTypes
                 return false;
             }
 
-            Version.SubVersion(versInfo, (int)value);
+            Version.SubVersion(versInfo, value);
             return true;
         }
 
