@@ -445,10 +445,10 @@ namespace Lanbevel.Communication.Common.Cct
                 // If several packages carry the prefix, the last one wins.
                 for (var i = 0; i < amountOfPackages; i++)
                 {
-                    var str = LineReader.ReadString(line, ref offset);
-                    if (str.StartsWith(lanbevelSisPackage))
+                    var version = LineReader.ReadString(line, ref offset);
+                    if (version.StartsWith(lanbevelSisPackage))
                     {
-                        LanbevelSisVersion = str.Substring(lanbevelSisPackage.Length);
+                        LanbevelSisVersion = version.Substring(lanbevelSisPackage.Length);
                     }
                 }
             }
