@@ -489,7 +489,7 @@ namespace Lanbevel.Communication
             // (e.g. "1A" matches, "0A" does not) go to the ICX log queue and the TX debug log.
             if (LogRegex.IsMatch(m.Task))
             {
-                ComHubSingleton.Instance.EnqueueLogMessage(new LogMessageRegex(DateTime.Now, "ComADAPT_server", LogHelper.WorkStation, LogHelper.User, PriorityType.Debug, m.ToIcxString(), m.Task, m.Type, false));
+                ComHubSingleton.Instance.EnqueueLogMessage(new LogMessageRegex(DateTime.Now, LogHelper.Source, LogHelper.WorkStation, LogHelper.User, PriorityType.Debug, m.ToIcxString(), m.Task, m.Type, false));
                 Logger.DebugFormatExt("TX <{0}>: |{1}|", this.ConnectionName, m);
             }
         }
@@ -510,7 +510,7 @@ namespace Lanbevel.Communication
                     break;
 
                 case State.Open:
-                    LogHelper.Log(150002, PriorityType.Debug, "en", "Connection status <{0}>: {1}", this.ConnectionName, "Connection UP");
+                    LogHelper.Log(LogHelper.ComAdapterConnectionState, PriorityType.Debug, "en", "Connection status <{0}>: {1}", this.ConnectionName, "Connection UP");
                     this.ConnectionState = ConnectionState.Up;
                     // Called after the state is Up so that the query is queued while the link is
                     // open.
@@ -525,7 +525,7 @@ namespace Lanbevel.Communication
                     // The backing field is written directly, so the reset is not logged by the
                     // IntercomServerId setter.
                     this.intercomServerId = NoIntercomServerId;
-                    LogHelper.Log(150002, PriorityType.Debug, "en", "Connection status <{0}>: {1}", this.ConnectionName, "Connection DOWN");
+                    LogHelper.Log(LogHelper.ComAdapterConnectionState, PriorityType.Debug, "en", "Connection status <{0}>: {1}", this.ConnectionName, "Connection DOWN");
                     this.ConnectionState = ConnectionState.Failed;
                     break;
 

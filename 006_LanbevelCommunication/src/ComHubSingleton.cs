@@ -187,7 +187,7 @@ namespace Lanbevel.Communication
         public void Shutdown()
         {
             this.Dispose();
-            LogHelper.Log(150001, PriorityType.Debug, "en", "The application was stopped.");
+            LogHelper.Log(LogHelper.ComAdapterStopped, PriorityType.Debug, "en", "The application was stopped.");
         }
         
         /// <summary>
@@ -222,7 +222,7 @@ namespace Lanbevel.Communication
             this.OnSettingsChanged();
 
             Logger.Info("ComHub service hosts started.");
-            LogHelper.Log(150000, PriorityType.Debug, "en", "The application was started.");
+            LogHelper.Log(LogHelper.ComAdapterStarted, PriorityType.Debug, "en", "The application was started.");
         }
 
         /// <summary>

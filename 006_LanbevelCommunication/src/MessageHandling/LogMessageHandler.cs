@@ -41,7 +41,7 @@ namespace Lanbevel.Communication.MessageHandling
             if (TaskRegex.IsMatch(message.Task))
             {
                 // pass message to the Syslog
-                ComHubSingleton.Instance.EnqueueLogMessage(new LogMessageRegex(DateTime.Now, "ComADAPT_server", LogHelper.WorkStation, LogHelper.User, PriorityType.Debug, message.ToIcxString(), message.Task, message.Type, true));
+                ComHubSingleton.Instance.EnqueueLogMessage(new LogMessageRegex(DateTime.Now, LogHelper.Source, LogHelper.WorkStation, LogHelper.User, PriorityType.Debug, message.ToIcxString(), message.Task, message.Type, true));
             }
 
             // Every message is logged here, whether or not it was passed to the syslog above.
