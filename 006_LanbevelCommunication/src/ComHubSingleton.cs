@@ -82,11 +82,11 @@ namespace Lanbevel.Communication
             {
                 // When the process has no managed entry assembly, the version info of this
                 // assembly is logged instead.
-                Assembly a = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
+                Assembly assembly = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
 
                 if (Logger.IsInfoEnabled)
                 {
-                    FileVersionInfo info = FileVersionInfo.GetVersionInfo(a.Location);
+                    FileVersionInfo info = FileVersionInfo.GetVersionInfo(assembly.Location);
                     Logger.InfoFormat("\r\n---  FILEINFO ---\r\n{0}--- /FILEINFO ---", info);
                 }
             }
