@@ -61,8 +61,8 @@ namespace Lanbevel.Communication.Configuration {
             }
         }
         
-        [ConfigurationProperty(AdapterSettingsSection.MsmqThresholdPropertyName, IsRequired=false, DefaultValue=5000)]
-        [IntegerValidator(MinValue=0, MaxValue=100000)]
+        [ConfigurationProperty(AdapterSettingsSection.MsmqThresholdPropertyName, IsRequired=false, DefaultValue=DefaultMsmqThreshold)]
+        [IntegerValidator(MinValue=MinMsmqThreshold, MaxValue=MaxMsmqThreshold)]
         public int MsmqThreshold {
             get {
                 return ((int)(this[AdapterSettingsSection.MsmqThresholdPropertyName]));

@@ -106,8 +106,8 @@ namespace Lanbevel.Communication.Configuration {
             }
         }
         
-        [ConfigurationProperty(ConnectionElement.QueueIntervalPropertyName, IsRequired=false, DefaultValue=200)]
-        [IntegerValidator(MinValue=0, MaxValue=2000)]
+        [ConfigurationProperty(ConnectionElement.QueueIntervalPropertyName, IsRequired=false, DefaultValue=DefaultQueueInterval)]
+        [IntegerValidator(MinValue=MinQueueInterval, MaxValue=MaxQueueInterval)]
         public int QueueInterval {
             get {
                 return ((int)(this[ConnectionElement.QueueIntervalPropertyName]));
@@ -127,8 +127,8 @@ namespace Lanbevel.Communication.Configuration {
             }
         }
         
-        [ConfigurationProperty(ConnectionElement.RetriesPropertyName, IsRequired=false, DefaultValue=2)]
-        [IntegerValidator(MinValue=0, MaxValue=10)]
+        [ConfigurationProperty(ConnectionElement.RetriesPropertyName, IsRequired=false, DefaultValue=DefaultRetries)]
+        [IntegerValidator(MinValue=MinRetries, MaxValue=MaxRetries)]
         public int Retries {
             get {
                 return ((int)(this[ConnectionElement.RetriesPropertyName]));
@@ -138,8 +138,8 @@ namespace Lanbevel.Communication.Configuration {
             }
         }
         
-        [ConfigurationProperty(ConnectionElement.TimeoutPropertyName, IsRequired=false, DefaultValue=1000)]
-        [IntegerValidator(MinValue=1, MaxValue=10000)]
+        [ConfigurationProperty(ConnectionElement.TimeoutPropertyName, IsRequired=false, DefaultValue=DefaultTimeout)]
+        [IntegerValidator(MinValue=MinTimeout, MaxValue=MaxTimeout)]
         public int Timeout {
             get {
                 return ((int)(this[ConnectionElement.TimeoutPropertyName]));

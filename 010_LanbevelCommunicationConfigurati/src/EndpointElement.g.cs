@@ -34,8 +34,8 @@ namespace Lanbevel.Communication.Configuration {
             }
         }
         
-        [ConfigurationProperty(EndpointElement.PortPropertyName, IsRequired=false, DefaultValue=18000)]
-        [IntegerValidator(MinValue=1, MaxValue=65535)]
+        [ConfigurationProperty(EndpointElement.PortPropertyName, IsRequired=false, DefaultValue=DefaultPort)]
+        [IntegerValidator(MinValue=MinPort, MaxValue=MaxPort)]
         public int Port {
             get {
                 return ((int)(this[EndpointElement.PortPropertyName]));

@@ -25,8 +25,8 @@ namespace Lanbevel.Communication.Configuration {
         
         private const string ResponseTimeoutPropertyName = "ResponseTimeout";
         
-        [ConfigurationProperty(IdleElement.IntervalPropertyName, IsRequired=false, DefaultValue=60000)]
-        [IntegerValidator(MinValue=500, MaxValue=300000)]
+        [ConfigurationProperty(IdleElement.IntervalPropertyName, IsRequired=false, DefaultValue=DefaultInterval)]
+        [IntegerValidator(MinValue=MinInterval, MaxValue=MaxInterval)]
         public int Interval {
             get {
                 return ((int)(this[IdleElement.IntervalPropertyName]));
@@ -36,8 +36,8 @@ namespace Lanbevel.Communication.Configuration {
             }
         }
         
-        [ConfigurationProperty(IdleElement.ResponseTimeoutPropertyName, IsRequired=false, DefaultValue=3000)]
-        [IntegerValidator(MinValue=500, MaxValue=60000)]
+        [ConfigurationProperty(IdleElement.ResponseTimeoutPropertyName, IsRequired=false, DefaultValue=DefaultResponseTimeout)]
+        [IntegerValidator(MinValue=MinResponseTimeout, MaxValue=MaxResponseTimeout)]
         public int ResponseTimeout {
             get {
                 return ((int)(this[IdleElement.ResponseTimeoutPropertyName]));

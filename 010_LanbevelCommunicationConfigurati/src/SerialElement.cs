@@ -164,7 +164,7 @@ namespace Lanbevel.Communication.Configuration
         }
 
         [ConfigurationProperty(SpeedPropertyName, IsRequired = false, DefaultValue = DefaultSpeed)]
-        [IntegerListValidator(Speed150, Speed300, Speed600, Speed1200, Speed3600, Speed4800, Speed9600, 19200)]
+        [IntegerListValidator(Speed150, Speed300, Speed600, Speed1200, Speed3600, Speed4800, Speed9600, Speed19200)]
         public int Speed
         {
             get { return (int) this[SpeedPropertyName]; }
