@@ -202,14 +202,14 @@ namespace Lanbevel.Communication.Configuration.Editor
 
             // Spin limits are set here, not in the designer. The queue interval is 0..2000,
             // retries 0..10, timeout 1..10000 and the idle interval 1000..300000.
-            spnQueueInterval.Properties.MinValue = 0;
-            spnQueueInterval.Properties.MaxValue = 2000;
-            spnRetries.Properties.MinValue = 0;
-            spnRetries.Properties.MaxValue = 10;
-            spnTimeout.Properties.MinValue = 1;
-            spnTimeout.Properties.MaxValue = 10000;
-            spnInterval.Properties.MinValue = 1000;
-            spnInterval.Properties.MaxValue = 300000;
+            spnQueueInterval.Properties.MinValue = ConnectionElement.MinQueueInterval;
+            spnQueueInterval.Properties.MaxValue = ConnectionElement.MaxQueueInterval;
+            spnRetries.Properties.MinValue = ConnectionElement.MinRetries;
+            spnRetries.Properties.MaxValue = ConnectionElement.MaxRetries;
+            spnTimeout.Properties.MinValue = ConnectionElement.MinTimeout;
+            spnTimeout.Properties.MaxValue = ConnectionElement.MaxTimeout;
+            spnInterval.Properties.MinValue = ConnectionElement.MinIdleInterval;
+            spnInterval.Properties.MaxValue = ConnectionElement.MaxIdleInterval;
 
             try
             {

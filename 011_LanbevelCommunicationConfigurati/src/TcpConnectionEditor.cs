@@ -220,14 +220,14 @@ namespace Lanbevel.Communication.Configuration.Editor
 
 			// Valid ranges: queue interval 0 to 2000, timeout 1 to 10000, idle interval 1000 to
 			// 300000, response timeout 500 to 60000.
-			spnQueueInterval.Properties.MinValue = 0;
-			spnQueueInterval.Properties.MaxValue = 2000;
-			spnTimeout.Properties.MinValue = 1;
-			spnTimeout.Properties.MaxValue = 10000;
-			spnInterval.Properties.MinValue = 1000;
-			spnInterval.Properties.MaxValue = 300000;
-			spnResponseTimeout.Properties.MinValue = 500;
-			spnResponseTimeout.Properties.MaxValue = 60000;
+			spnQueueInterval.Properties.MinValue = ConnectionElement.MinQueueInterval;
+			spnQueueInterval.Properties.MaxValue = ConnectionElement.MaxQueueInterval;
+			spnTimeout.Properties.MinValue = ConnectionElement.MinTimeout;
+			spnTimeout.Properties.MaxValue = ConnectionElement.MaxTimeout;
+			spnInterval.Properties.MinValue = ConnectionElement.MinIdleInterval;
+			spnInterval.Properties.MaxValue = ConnectionElement.MaxIdleInterval;
+			spnResponseTimeout.Properties.MinValue = ConnectionElement.MinIdleResponse;
+			spnResponseTimeout.Properties.MaxValue = ConnectionElement.MaxIdleResponse;
 
 			try
 			{
