@@ -1959,7 +1959,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                   if (row.ISNr == isOn.ISNr.Number)
                   {
                      //Only for IS`s that are not loaded from a file modify status
-                     if (row.State == 1 || row.State == 5 || row.State == 4)
+                     if (row.State == (int)State.Offline || row.State == (int)State.Ok || row.State == (int)State.Failure)
                      {
                         tableISBase.SetState(isOn.ISNr, State.Reached, this.StateText(State.Reached));
                         this.SetISOverview(isOn.ISNr, State.Reached);
