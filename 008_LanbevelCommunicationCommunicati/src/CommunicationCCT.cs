@@ -1291,7 +1291,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                 // DoFinalizationWork closes it for them.
                 if (connected == false && silentConnect == false)
                 {
-                    DevExpress.LookAndFeel.Helpers.FormUserLookAndFeel fulaf = waitingDialog.LookAndFeel;
+                    DevExpress.LookAndFeel.Helpers.FormUserLookAndFeel lookAndFeel = waitingDialog.LookAndFeel;
                     // The handler is removed before closing, so closing the dialog cannot be
                     // mistaken for a user cancel.
                     waitingDialog.OnCancelWaitingDialog -= OnCancelWaitingDialogEventHandler;
@@ -1299,7 +1299,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     // show message box
                     if (communication.ConnectMessages.CancelConnectingByUser == false)
                     {
-                        ShowConnectErrorMsg(connectError, fulaf); 
+                        ShowConnectErrorMsg(connectError, lookAndFeel); 
                     }
 
                     // open configuration dialog
@@ -2830,9 +2830,9 @@ namespace Lanbevel.Communication.CommunicationCCT
 
                     // A trunk is cast to the shared base type, so the same switch serves both
                     // clients and trunks.
-                    SisSipBase obj =  sipType != (byte)SipType.SipClient ? ManageJsonData.Instance.GetMasterData().Trunks[index]
+                    SisSipBase sip =  sipType != (byte)SipType.SipClient ? ManageJsonData.Instance.GetMasterData().Trunks[index]
                                                                          : (SisSipBase)ManageJsonData.Instance.GetMasterData().Clients[index];
-                    return obj;
+                    return sip;
                 }
                 else
                     Logger.Error("Method \"GetSipTypeObject(int index, byte sipType = (byte) SipType.SipClient)\": ManageJsonData.Instance == null!");
@@ -2853,8 +2853,8 @@ namespace Lanbevel.Communication.CommunicationCCT
 
                 if (ManageJsonData.Instance != null)
                 {
-                    SisSipBase obj = this.GetSipTypeObject(index, sipType);
-                    if (obj == null)
+                    SisSipBase sip = this.GetSipTypeObject(index, sipType);
+                    if (sip == null)
                     {
                         Logger.Debug("Method \"GetSisMasterData_Sip_BaseData(int index, SisMasterData_Sip_BaseData sipBaseData, byte sipType = (byte)SipType.SipClient)\": SipType with index: " + index + " is null!");
                         return null;
@@ -2862,39 +2862,39 @@ namespace Lanbevel.Communication.CommunicationCCT
                     switch (sipBaseData)
                     {
                         case SisMasterData_Sip_BaseData.IntercomServerNr:
-                            return obj.IntercomServerNr;
+                            return sip.IntercomServerNr;
                         case SisMasterData_Sip_BaseData.Name:
-                            return obj.Name;
+                            return sip.Name;
                         case SisMasterData_Sip_BaseData.NetworkProtocol:
-                            return obj.NetworkProtocol;
+                            return sip.NetworkProtocol;
                         case SisMasterData_Sip_BaseData.Port:
-                            return obj.Port;
+                            return sip.Port;
                         case SisMasterData_Sip_BaseData.Nat:
-                            return obj.Nat;
+                            return sip.Nat;
                         case SisMasterData_Sip_BaseData.Srtp:
-                            return obj.Srtp;
+                            return sip.Srtp;
                         case SisMasterData_Sip_BaseData.PollingActive:
-                            return obj.PollingActive;
+                            return sip.PollingActive;
                         case SisMasterData_Sip_BaseData.PollingTime:
-                            return obj.PollingTime;
+                            return sip.PollingTime;
                         case SisMasterData_Sip_BaseData.DtmfMode:
-                            return obj.DtmfMode;
+                            return sip.DtmfMode;
                         case SisMasterData_Sip_BaseData.VolumeAdjustOutgoing:
-                            return obj.VolumeAdjustOutgoing;
+                            return sip.VolumeAdjustOutgoing;
                         case SisMasterData_Sip_BaseData.VolumeAdjustIncoming:
-                            return obj.VolumeAdjustIncoming;
+                            return sip.VolumeAdjustIncoming;
                         case SisMasterData_Sip_BaseData.EarlyMedia:
-                            return obj.EarlyMedia;
+                            return sip.EarlyMedia;
                         case SisMasterData_Sip_BaseData.InsecurePort:
-                            return obj.InsecurePort;
+                            return sip.InsecurePort;
                         case SisMasterData_Sip_BaseData.InsecureInvite:
-                            return obj.InsecureInvite;
+                            return sip.InsecureInvite;
                         case SisMasterData_Sip_BaseData.DialplanOutgoing:
-                            return obj.DialplanOutgoing;
+                            return sip.DialplanOutgoing;
                         case SisMasterData_Sip_BaseData.DialplanIncoming:
-                            return obj.DialplanIncoming;
+                            return sip.DialplanIncoming;
                         case SisMasterData_Sip_BaseData.Password:
-                            return obj.Password;
+                            return sip.Password;
                     }
                 }
                 Logger.Error("Method \"GetSisMasterData_Sip_BaseData(int index, SisMasterData_Sip_BaseData sipBaseData, byte sipType = (byte)SipType.SipClient)\": ManageJsonData.Instance == null!");
@@ -2914,8 +2914,8 @@ namespace Lanbevel.Communication.CommunicationCCT
                 }
                 if (ManageJsonData.Instance != null)
                 {
-                    SisSipBase obj = this.GetSipTypeObject(index, sipType);
-                    if (obj == null)
+                    SisSipBase sip = this.GetSipTypeObject(index, sipType);
+                    if (sip == null)
                     {
                         Logger.Debug("Method \"SetSisMasterData_Sip_BaseData(int index, SisMasterData_Sip_BaseData sipBaseData, object value, byte sipType = (byte)SipType.SipClient)\": SipType with index: " + index + " is null!");
                         return false;
@@ -2926,16 +2926,16 @@ namespace Lanbevel.Communication.CommunicationCCT
                             // The boxed value must match the field type exactly. For example, an
                             // int passed for this byte field throws InvalidCastException, and the
                             // method returns false.
-                            obj.IntercomServerNr = (byte)value;
+                            sip.IntercomServerNr = (byte)value;
                             break;
                         case SisMasterData_Sip_BaseData.Name:
-                            obj.Name = (string)value;
+                            sip.Name = (string)value;
                             break;
                         case SisMasterData_Sip_BaseData.NetworkProtocol:
-                            obj.NetworkProtocol = (string)value;
+                            sip.NetworkProtocol = (string)value;
                             break;
                         case SisMasterData_Sip_BaseData.Port:
-                            obj.Port = (int)value;
+                            sip.Port = (int)value;
                             break;
                         case SisMasterData_Sip_BaseData.Nat:
                             // An empty or null NAT value is stored as "no", so the getter never
@@ -2944,45 +2944,45 @@ namespace Lanbevel.Communication.CommunicationCCT
                             // if string is empty/null -> set to no
                             if (string.IsNullOrEmpty(nat))
                                 nat = "no";
-                            obj.Nat = nat;
+                            sip.Nat = nat;
                             break;
                         case SisMasterData_Sip_BaseData.Srtp:
-                            obj.Srtp = (bool)value;
+                            sip.Srtp = (bool)value;
                             break;
                         case SisMasterData_Sip_BaseData.PollingActive:
-                            obj.PollingActive = (bool)value;
+                            sip.PollingActive = (bool)value;
                             break;
                         case SisMasterData_Sip_BaseData.PollingTime:
-                            obj.PollingTime = (byte)value;
+                            sip.PollingTime = (byte)value;
                             break;
                         case SisMasterData_Sip_BaseData.DtmfMode:
-                            obj.DtmfMode = (string)value;
+                            sip.DtmfMode = (string)value;
                             break;
                         case SisMasterData_Sip_BaseData.VolumeAdjustOutgoing:
                             // Unboxing needs a boxed short. An int value throws, and the method
                             // returns false.
-                            obj.VolumeAdjustOutgoing = (short)value;
+                            sip.VolumeAdjustOutgoing = (short)value;
                             break;
                         case SisMasterData_Sip_BaseData.VolumeAdjustIncoming:
-                            obj.VolumeAdjustIncoming = (short)value;
+                            sip.VolumeAdjustIncoming = (short)value;
                             break;
                         case SisMasterData_Sip_BaseData.EarlyMedia:
-                            obj.EarlyMedia = (bool)value;
+                            sip.EarlyMedia = (bool)value;
                             break;
                         case SisMasterData_Sip_BaseData.InsecurePort:
-                            obj.InsecurePort = (bool)value;
+                            sip.InsecurePort = (bool)value;
                             break;
                         case SisMasterData_Sip_BaseData.InsecureInvite:
-                            obj.InsecureInvite = (bool)value;
+                            sip.InsecureInvite = (bool)value;
                             break;
                         case SisMasterData_Sip_BaseData.DialplanOutgoing:
-                            obj.DialplanOutgoing = (string)value;
+                            sip.DialplanOutgoing = (string)value;
                             break;
                         case SisMasterData_Sip_BaseData.DialplanIncoming:
-                            obj.DialplanIncoming = (string)value;
+                            sip.DialplanIncoming = (string)value;
                             break;
                         case SisMasterData_Sip_BaseData.Password:
-                            obj.Password = (string)value;
+                            sip.Password = (string)value;
                             break;
                         default:
                             return false;
@@ -3083,15 +3083,15 @@ namespace Lanbevel.Communication.CommunicationCCT
             }
             if (ManageJsonData.Instance != null)
             {
-                SisSipBase obj = this.GetSipTypeObject(index, sipType);
-                if (obj == null)
+                SisSipBase sip = this.GetSipTypeObject(index, sipType);
+                if (sip == null)
                 {
                     Logger.Debug("Method \"SisMasterData_Sip_AudioCodecsCount(int index, byte sipType = (byte)SipType.SipClient)\": SipType with index: " + index + " is null!");
                     return -1;
                 }
-                if (obj.AudioCodecs == null)
+                if (sip.AudioCodecs == null)
                     return -1;
-                return obj.AudioCodecs.Count;
+                return sip.AudioCodecs.Count;
             }
             else
                 Logger.Error("Method \"SisMasterData_Sip_AudioCodecsCount(int index, byte sipType = (byte)SipType.SipClient)\": ManageJsonData.Instance == null!");
@@ -3107,18 +3107,18 @@ namespace Lanbevel.Communication.CommunicationCCT
             }
             if (ManageJsonData.Instance != null)
             {
-                SisSipBase obj = this.GetSipTypeObject(index, sipType);
-                if (obj == null)
+                SisSipBase sip = this.GetSipTypeObject(index, sipType);
+                if (sip == null)
                 {
                     Logger.Debug("Method \"SisMasterData_Sip_AudioCodecsRemoveAll(int index, byte sipType = (byte)SipType.SipClient)\": SipType with index: " + index + " is null!");
                     return;
                 }
-                if (obj.AudioCodecs == null)
+                if (sip.AudioCodecs == null)
                 {
                     Logger.Debug("Method \"SisMasterData_Sip_AudioCodecsRemoveAll(int index, byte sipType = (byte)SipType.SipClient)\": obj.AudioCodecs == null!");
                     return;
                 }
-                obj.AudioCodecs.Clear();
+                sip.AudioCodecs.Clear();
             }
             else
                 Logger.Error("Method \"SisMasterData_Sip_AudioCodecsRemoveAll(int index, byte sipType = (byte)SipType.SipClient)\": ManageJsonData.Instance == null!");
@@ -3135,25 +3135,25 @@ namespace Lanbevel.Communication.CommunicationCCT
                 }
                 if (ManageJsonData.Instance != null)
                 {
-                    SisSipBase obj = this.GetSipTypeObject(indexSip, sipType);
-                    if (obj == null)
+                    SisSipBase sip = this.GetSipTypeObject(indexSip, sipType);
+                    if (sip == null)
                     {
                         Logger.Debug("Method \"GetSisMasterData_Sip_AudioCodec(int index, byte sipType = (byte)SipType.SipClient)\": SipType with index: " + indexSip + " is null!");
                         return String.Empty;
                     }
-                    if (obj.AudioCodecs == null)
+                    if (sip.AudioCodecs == null)
                     {
                         Logger.Debug("Method \"GetSisMasterData_Sip_AudioCodec(int index, byte sipType = (byte)SipType.SipClient)\": obj.AudioCodecs == null!");
                         return String.Empty;
                     }
                     // A negative codec index passes this check and throws on the indexer below.
                     // That is caught and returns empty.
-                    if (indexAudioCodec >= obj.AudioCodecs.Count)
+                    if (indexAudioCodec >= sip.AudioCodecs.Count)
                     {
                         Logger.Error("Method \"GetSisMasterData_Sip_AudioCodec(int index, byte sipType = (byte)SipType.SipClient)\": indexAudioCodec >= Current count of items in collection!");
                         return String.Empty;
                     }
-                    return obj.AudioCodecs[indexAudioCodec];
+                    return sip.AudioCodecs[indexAudioCodec];
                 }
                 else
                     Logger.Error("Method \"GetSisMasterData_Sip_AudioCodec(int index, byte sipType = (byte)SipType.SipClient)\": ManageJsonData.Instance == null!");
@@ -3173,16 +3173,16 @@ namespace Lanbevel.Communication.CommunicationCCT
                 }
                 if (ManageJsonData.Instance != null)
                 {
-                    SisSipBase obj = this.GetSipTypeObject(index, sipType);
-                    if (obj == null)
+                    SisSipBase sip = this.GetSipTypeObject(index, sipType);
+                    if (sip == null)
                     {
                         Logger.Debug("Method \"SisMasterData_Sip_AudioCodecAdd(int index, string audioCodec, byte sipType = (byte)SipType.SipClient)\": SipType with index: " + index + " is null!");
                         return false;
                     }
-                    if (obj.AudioCodecs == null)
-                        obj.AudioCodecs = new List<string>();
+                    if (sip.AudioCodecs == null)
+                        sip.AudioCodecs = new List<string>();
 
-                    obj.AudioCodecs.Add(audioCodec);
+                    sip.AudioCodecs.Add(audioCodec);
                     return true;
                 }
                 else

@@ -18,7 +18,7 @@ namespace Lanbevel.Communication.CommunicationCCT
 
         internal Object GetInstance(Type type)
         {
-            Object undefined = null;
+            Object instance = null;
             String assemblypath = GetAssemblyPath(this);
             foreach (WorkerObject worker in this)
             {
@@ -34,28 +34,28 @@ namespace Lanbevel.Communication.CommunicationCCT
                         System.Reflection.Assembly assembly = System.Reflection.Assembly.LoadFrom(assemblyfile);
                         // under Mono a type of the library that cannot load here (WPF, a 32-bit struct layout)
                         // makes every GetTypes after the first throw: take the types that did load
-                        Type[] assemblytypes;
-                        try { assemblytypes = assembly.GetTypes(); }
-                        catch (System.Reflection.ReflectionTypeLoadException ex) { assemblytypes = ex.Types.Where(t => t != null).ToArray(); }
-                        Type assemblytype = null;
-                        foreach (Type assemblytypex in assemblytypes)
+                        Type[] types;
+                        try { types = assembly.GetTypes(); }
+                        catch (System.Reflection.ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
+                        Type workerType = null;
+                        foreach (Type candidateType in types)
                         {
                             // Takes the first class in the library's type order that implements
                             // the interface, so a library with several implementations yields just
                             // one of them.
-                            if (assemblytypex.IsClass && assemblytypex.GetInterface(worker.InterfaceName) != null)
+                            if (candidateType.IsClass && candidateType.GetInterface(worker.InterfaceName) != null)
                             {
-                                assemblytype = assemblytypex;
+                                workerType = candidateType;
                                 break;
                             }
                         }
-                        if (assemblytype != null)
+                        if (workerType != null)
                         {
-                            Logger.Info("Create instance from object: " + assemblytype.FullName);
+                            Logger.Info("Create instance from object: " + workerType.FullName);
                             // under Mono a class with a field of a library missing here (WPF's) is listed by
                             // GetTypes but cannot be created: it counts as not loaded
-                            try { undefined = assembly.CreateInstance(assemblytype.FullName); }
-                            catch (TypeLoadException ex) { Logger.Warn("Cannot create " + assemblytype.FullName + " here: " + ex.Message); continue; }
+                            try { instance = assembly.CreateInstance(workerType.FullName); }
+                            catch (TypeLoadException ex) { Logger.Warn("Cannot create " + workerType.FullName + " here: " + ex.Message); continue; }
                             // Stops after the first created instance; if no entry matches, null is
                             // returned.
                             break;
@@ -63,7 +63,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     }
                 }
             }
-            return undefined;
+            return instance;
         }
 
         internal static WorkerObjects Load()
