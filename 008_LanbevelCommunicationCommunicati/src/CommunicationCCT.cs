@@ -2830,9 +2830,8 @@ namespace Lanbevel.Communication.CommunicationCCT
 
                     // A trunk is cast to the shared base type, so the same switch serves both
                     // clients and trunks.
-                    SisSipBase sip =  sipType != (byte)SipType.SipClient ? ManageJsonData.Instance.GetMasterData().Trunks[index]
+                    return sipType != (byte)SipType.SipClient ? ManageJsonData.Instance.GetMasterData().Trunks[index]
                                                                          : (SisSipBase)ManageJsonData.Instance.GetMasterData().Clients[index];
-                    return sip;
                 }
                 else
                     Logger.Error("Method \"GetSipTypeObject(int index, byte sipType = (byte) SipType.SipClient)\": ManageJsonData.Instance == null!");
