@@ -92,8 +92,8 @@ namespace Lanbevel.Communication.CommunicationCCT
             this.onlineOnlineIntercomServers = onlineIntercomServers;
             // listOfIntercomServer holds the same servers as the filtered online list and becomes
             // the pending list that the closing prompt works from.
-            IList<IISNr> list2 = (from intercomServer in this.onlineOnlineIntercomServers select intercomServer.ISNr).ToList<IISNr>();
-            this.listOfIntercomServer = new List<IISNr>(list2);
+            IList<IISNr> onlineServerNumbers = (from intercomServer in this.onlineOnlineIntercomServers select intercomServer.ISNr).ToList<IISNr>();
+            this.listOfIntercomServer = new List<IISNr>(onlineServerNumbers);
         }
 
         private void bttnRestart_Click(object sender, EventArgs e)
