@@ -98,12 +98,12 @@ namespace Lanbevel.Communication.Configuration
         {
             // Numbering starts at Count + 1 and skips names already taken. With two entries and
             // ICX_3 in use, the result is ICX_4.
-            int num = Count + 1;
+            int number = Count + 1;
 
             string name;
             do
             {
-                name = string.Format("{0}{1}", DefaultNamePrefix, num++);
+                name = string.Format("{0}{1}", DefaultNamePrefix, number++);
             }
             while (this[name] != null);
 

@@ -103,12 +103,12 @@ namespace Lanbevel.Communication.Configuration
         {
             // Numbering starts at Count + 1 and skips taken names. With one entry named ICX_IP_2,
             // the result is ICX_IP_3.
-            int num = Count + 1;
+            int number = Count + 1;
 
             string name;
             do
             {
-                name = string.Format("{0}{1}", DefaultNamePrefix, num++);
+                name = string.Format("{0}{1}", DefaultNamePrefix, number++);
             }
             while (this[name] != null);
 
