@@ -934,9 +934,9 @@ namespace Lanbevel.Communication.Configuration.Editor
                     System.Threading.ThreadPool.QueueUserWorkItem(state => QueryTunneledServer());
                 }
             }
-            catch (Exception e2)
+            catch (Exception exception)
             {
-                Logger.Error("Exception in MappedComAdapaterConfiguration.OnQueryState!", e2);
+                Logger.Error("Exception in MappedComAdapaterConfiguration.OnQueryState!", exception);
             }
         }
 
