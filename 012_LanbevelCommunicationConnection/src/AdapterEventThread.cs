@@ -56,11 +56,11 @@ namespace Lanbevel.Communication.Connection
                 gateClosed = !suspendDataManipulation.WaitOne(0);
                 if (!gateClosed && msg != null)
                 {
-                    byte[] temp;
+                    byte[] keptData;
                     if (msg.Length >= ReceiveBufferSize)
                     {
                         Logger.Fatal("Receive buffer too small, removing first incoming data!");
-                        temp = new byte[0];
+                        keptData = new byte[0];
                     }
                     else if (buffer.Length + msg.Length >= ReceiveBufferSize)
                     {
@@ -69,22 +69,22 @@ namespace Lanbevel.Communication.Connection
                         // Keeps only the newest old bytes, so old plus new is exactly
                         // ReceiveBufferSize. For example, 30000 buffered plus 5000 new keeps the
                         // last 27768 old bytes, giving 32768.
-                        temp = new byte[ReceiveBufferSize - msg.Length];
-                        Buffer.BlockCopy(buffer, buffer.Length - (ReceiveBufferSize - msg.Length), temp, 0,
+                        keptData = new byte[ReceiveBufferSize - msg.Length];
+                        Buffer.BlockCopy(buffer, buffer.Length - (ReceiveBufferSize - msg.Length), keptData, 0,
                             ReceiveBufferSize - msg.Length);
                     }
                     else
                     {
-                        temp = (byte[]) buffer.Clone();
+                        keptData = (byte[]) buffer.Clone();
                     }
 
                     var minLength = Math.Min(ReceiveBufferSize, msg.Length);
-                    buffer = new byte[temp.Length + minLength];
-                    Buffer.BlockCopy(temp, 0, buffer, 0, temp.Length);
+                    buffer = new byte[keptData.Length + minLength];
+                    Buffer.BlockCopy(keptData, 0, buffer, 0, keptData.Length);
                     // Only the last ReceiveBufferSize bytes of a message are kept. For example, a
                     // 40000 byte message keeps bytes 7232 to 39999, and any buffered data is
                     // dropped.
-                    Buffer.BlockCopy(msg, Math.Max(0, msg.Length - ReceiveBufferSize), buffer, temp.Length,
+                    Buffer.BlockCopy(msg, Math.Max(0, msg.Length - ReceiveBufferSize), buffer, keptData.Length,
                         minLength);
                 }
             }
