@@ -264,10 +264,10 @@ namespace Lanbevel.Communication.Configuration.Editor
         /// <param name="e">The event arguments</param>
         private void cmbNetAdapter_SelectedIndexChanged(object sender, EventArgs e)
         {
-            int myIndex = cmbNetAdapter.SelectedIndex;
-            if (myIndex >= 0 && myIndex < _netDevices.Count)
+            int selectedIndex = cmbNetAdapter.SelectedIndex;
+            if (selectedIndex >= 0 && selectedIndex < _netDevices.Count)
             {
-                SelectDevice(_netDevices[myIndex]);
+                SelectDevice(_netDevices[selectedIndex]);
             }
         }
 

@@ -756,11 +756,11 @@ namespace Lanbevel.Communication.Configuration.Editor
                     return 0;
                 }
 
-                // instring is true when x is longer. Then y's length bounds the loop, and after an
+                // When x is longer, y's length bounds the loop, and after an
                 // equal prefix the result is 1.
                 int min = x.Length;
-                bool instring = x.Length > y.Length;
-                min = instring ? y.Length : x.Length;
+                bool xIsLonger = x.Length > y.Length;
+                min = xIsLonger ? y.Length : x.Length;
 
                 for (int i = 0; i < min; i++)
                 {
@@ -771,7 +771,7 @@ namespace Lanbevel.Communication.Configuration.Editor
                     }
                 }
 
-                if (!instring)
+                if (!xIsLonger)
                 {
                     return -1;
                 }
