@@ -3339,8 +3339,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     ManageJsonData.Instance.GetMasterData().Clients != null &&
                     ManageJsonData.Instance.GetMasterData().Clients.Count > index)
                 {
-                    var ret = ManageJsonData.Instance.GetMasterData().Clients[index].SubscriberNumber;
-                    return ret;
+                    return ManageJsonData.Instance.GetMasterData().Clients[index].SubscriberNumber;
                 }
                 else
                     Logger.Debug("Method \"GetSisMasterData_SipClient_SubscriberNumber(int index)\": Object == null or index >= number of objects!");
@@ -3387,8 +3386,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     ManageJsonData.Instance.GetMasterData().Clients != null &&
                     ManageJsonData.Instance.GetMasterData().Clients.Count > index)
                 {
-                    var ret = ManageJsonData.Instance.GetMasterData().Clients[index].Address;
-                    return ret;
+                    return ManageJsonData.Instance.GetMasterData().Clients[index].Address;
                 }
                 else
                     Logger.Debug("Method \"GetSisMasterData_SipClient_Address(int index)\": Object == null or index >= number of objects!");
@@ -3435,8 +3433,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     ManageJsonData.Instance.GetMasterData().Trunks != null &&
                     ManageJsonData.Instance.GetMasterData().Trunks.Count > index)
                 {
-                    var ret = ManageJsonData.Instance.GetMasterData().Trunks[index].Id;
-                    return ret;
+                    return ManageJsonData.Instance.GetMasterData().Trunks[index].Id;
                 }
                 else
                     Logger.Debug("Method \"GetSisMasterData_SipTrunk_Id(int index)\": Object == null or index >= number of objects!");
@@ -3483,8 +3480,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     ManageJsonData.Instance.GetMasterData().Trunks != null &&
                     ManageJsonData.Instance.GetMasterData().Trunks.Count > index)
                 {
-                    var ret = ManageJsonData.Instance.GetMasterData().Trunks[index].Host;
-                    return ret;
+                    return ManageJsonData.Instance.GetMasterData().Trunks[index].Host;
                 }
                 else
                     Logger.Debug("Method \"GetSisMasterData_SipTrunk_Host(int index)\": Object == null or index >= number of objects!");
@@ -3531,8 +3527,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     ManageJsonData.Instance.GetMasterData().Trunks != null &&
                     ManageJsonData.Instance.GetMasterData().Trunks.Count > index)
                 {
-                    var ret = ManageJsonData.Instance.GetMasterData().Trunks[index].HostSecondary;
-                    return ret;
+                    return ManageJsonData.Instance.GetMasterData().Trunks[index].HostSecondary;
                 }
                 else
                     Logger.Debug("Method \"GetSisMasterData_SipTrunk_HostSecondary(int index)\": Object == null or index >= number of objects!");
@@ -3579,8 +3574,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     ManageJsonData.Instance.GetMasterData().Trunks != null &&
                     ManageJsonData.Instance.GetMasterData().Trunks.Count > index)
                 {
-                    var ret = ManageJsonData.Instance.GetMasterData().Trunks[index].RegistrationRequired;
-                    return ret;
+                    return ManageJsonData.Instance.GetMasterData().Trunks[index].RegistrationRequired;
                 }
                 else
                     Logger.Debug("Method \"GetSisMasterData_SipTrunk_RegistrationRequired(int index)\": Object == null or index >= number of objects!");
@@ -3627,8 +3621,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     ManageJsonData.Instance.GetMasterData().Trunks != null &&
                     ManageJsonData.Instance.GetMasterData().Trunks.Count > index)
                 {
-                    var ret = ManageJsonData.Instance.GetMasterData().Trunks[index].RegistrationUri;
-                    return ret;
+                    return ManageJsonData.Instance.GetMasterData().Trunks[index].RegistrationUri;
                 }
                 else
                     Logger.Debug("Method \"GetSisMasterData_SipTrunk_RegistrationUri(int index)\": Object == null or index >= number of objects!");
@@ -3675,8 +3668,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     ManageJsonData.Instance.GetMasterData().Trunks != null &&
                     ManageJsonData.Instance.GetMasterData().Trunks.Count > index)
                 {
-                    var ret = ManageJsonData.Instance.GetMasterData().Trunks[index].Username;
-                    return ret;
+                    return ManageJsonData.Instance.GetMasterData().Trunks[index].Username;
                 }
                 else
                     Logger.Debug("Method \"GetSisMasterData_SipTrunk_Username(int index)\": Object == null or index >= number of objects!");
@@ -3723,8 +3715,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     ManageJsonData.Instance.GetMasterData().Trunks != null &&
                     ManageJsonData.Instance.GetMasterData().Trunks.Count > index)
                 {
-                    var ret = ManageJsonData.Instance.GetMasterData().Trunks[index].FromUser;
-                    return ret;
+                    return ManageJsonData.Instance.GetMasterData().Trunks[index].FromUser;
                 }
                 else
                     Logger.Debug("Method \"GetSisMasterData_SipTrunk_FromUser(int index)\": Object == null or index >= number of objects!");
@@ -3771,8 +3762,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     ManageJsonData.Instance.GetMasterData().Trunks != null &&
                     ManageJsonData.Instance.GetMasterData().Trunks.Count > index)
                 {
-                    var ret = ManageJsonData.Instance.GetMasterData().Trunks[index].FromDomain;
-                    return ret;
+                    return ManageJsonData.Instance.GetMasterData().Trunks[index].FromDomain;
                 }
                 else
                     Logger.Debug("Method \"GetSisMasterData_SipTrunk_FromDomain(int index)\": Object == null or index >= number of objects!");
@@ -3819,8 +3809,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                     ManageJsonData.Instance.GetMasterData().Trunks != null &&
                     ManageJsonData.Instance.GetMasterData().Trunks.Count > index)
                 {
-                    var ret = ManageJsonData.Instance.GetMasterData().Trunks[index].ForceRinging;
-                    return ret;
+                    return ManageJsonData.Instance.GetMasterData().Trunks[index].ForceRinging;
                 }
                 else
                     Logger.Debug("Method \"GetSisMasterData_SipTrunk_ForceRinging(int index)\": Object == null or index >= number of objects!");
