@@ -13,7 +13,7 @@ namespace Lanbevel.ComLog
         private static readonly ILog Logger = LogManager.GetLogger(typeof(FormMain));
 
         // Events --------------------------------------------------------------------------------
-        // These delegates (but the byte-array one) stand again in FormMain.5.cs; that copy is built.
+        // These delegates (but the byte-array one) stand again in FormMain.EventLogReading.cs; that copy is built.
         #if DUPLICATE_DELEGATES
         public delegate void EventLogStringEventHandler(string text);
 
