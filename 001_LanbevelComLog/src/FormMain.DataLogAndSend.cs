@@ -345,8 +345,8 @@ namespace Lanbevel.ComLog
 
                 if (msg != null)
                 {
-                    string descriptionStr = "";
-                    decodedMessage = Lanbevel.IcxMessageStorage.MessageDefinition.DecodeData(Lanbevel.IcxMessageStorage.DataConverter.GetHexString(m.Data), out descriptionStr, msg, m.ChecksumBytes > 0);
+                    string parameterDescription = "";
+                    decodedMessage = Lanbevel.IcxMessageStorage.MessageDefinition.DecodeData(Lanbevel.IcxMessageStorage.DataConverter.GetHexString(m.Data), out parameterDescription, msg, m.ChecksumBytes > 0);
                     detailInfo += Environment.NewLine + "Decoded: " + decodedMessage;
                     detailInfo += Environment.NewLine + "Version: " + msg.VersionD + Environment.NewLine + "Regex: " + msg.RegexD;
                 }

@@ -165,20 +165,20 @@ namespace Lanbevel.ComLog
                     fromID = errorLogHandler.ReceivedLogId;
                     if(errorLogHandler.LogMessages != null)
                     {
-                        foreach(LogMessage msg2 in errorLogHandler.LogMessages)
+                        foreach(LogMessage logMessage in errorLogHandler.LogMessages)
                         {
                             if(errorLogHandler.Until != null)
                             {
                                 // Entries are expected in time order. The first entry after Until
                                 // ends both this batch and the outer loop, so later entries are
                                 // never shown.
-                                if(msg2.Timestamp > errorLogHandler.Until.Value)
+                                if(logMessage.Timestamp > errorLogHandler.Until.Value)
                                 {
                                     errorLogHandler.EndReadingEventLog = true;
                                     break;
                                 }
                             }
-                            AddDataLog(msg2, false);
+                            AddDataLog(logMessage, false);
                         }
                     }
                 }
@@ -751,9 +751,9 @@ namespace Lanbevel.ComLog
         {
             try
             {
-                ThreadStart thrSearchFindReplace = new ThreadStart(this.ClearEventLogWorkerThread);
-                Thread objSearchFindReplace = new Thread(thrSearchFindReplace);
-                objSearchFindReplace.Start();
+                ThreadStart workerStart = new ThreadStart(this.ClearEventLogWorkerThread);
+                Thread workerThread = new Thread(workerStart);
+                workerThread.Start();
             }
             catch(Exception ex)
             {
@@ -805,15 +805,15 @@ namespace Lanbevel.ComLog
                     // range directly.
                     if (this.frmEventLog.IsReadAllEventsCheckBoxChecked())
                     {
-                         ThreadStart thrSearchFindReplace = new ThreadStart(this.ReadAllEventLogsWorkerThread);
-                         Thread objSearchFindReplace = new Thread(thrSearchFindReplace);
-                         objSearchFindReplace.Start();                                           
+                         ThreadStart workerStart = new ThreadStart(this.ReadAllEventLogsWorkerThread);
+                         Thread workerThread = new Thread(workerStart);
+                         workerThread.Start();                                           
                     }
                     else
                     {
-                        ThreadStart thrSearchFindReplace = new ThreadStart(this.ReadEventLogWorkerThread);
-                        Thread objSearchFindReplace = new Thread(thrSearchFindReplace);
-                        objSearchFindReplace.Start();
+                        ThreadStart workerStart = new ThreadStart(this.ReadEventLogWorkerThread);
+                        Thread workerThread = new Thread(workerStart);
+                        workerThread.Start();
                     }
                 }
                 else

@@ -319,28 +319,28 @@ namespace Lanbevel.ComLog {
                 Logger.Error("Exception in method \"ClearEventLogWorkerThread\": " + ex);
             }
         }
-        private byte[] CalculateMD5HashForClearEventLog(byte[] param1, uint param2, uint param3) {
+        private byte[] CalculateMD5HashForClearEventLog(byte[] random64, uint passwordHash, uint requestValue) {
             try {
-                if(param1 == null) {
+                if(random64 == null) {
                     return null;
                 }
                 byte[] data = new byte[0x14];
-                byte[] buffer3 = BitConverter.GetBytes(param2);
+                byte[] passwordHashBytes = BitConverter.GetBytes(passwordHash);
                 if(BitConverter.IsLittleEndian) {
-                    Array.Reverse(buffer3);
+                    Array.Reverse(passwordHashBytes);
                 }
-                Buffer.BlockCopy(buffer3, 0, data, 0, 4);
-                byte[] buffer4 = BitConverter.GetBytes(param3);
+                Buffer.BlockCopy(passwordHashBytes, 0, data, 0, 4);
+                byte[] requestValueBytes = BitConverter.GetBytes(requestValue);
                 if(BitConverter.IsLittleEndian) {
-                    Array.Reverse(buffer4);
+                    Array.Reverse(requestValueBytes);
                 }
-                Buffer.BlockCopy(buffer4, 0, data, 4, 4);
-                Buffer.BlockCopy(param1, 0, data, 8, 8);
-                byte[] buffer5 = BitConverter.GetBytes(0xE54AB18A);
+                Buffer.BlockCopy(requestValueBytes, 0, data, 4, 4);
+                Buffer.BlockCopy(random64, 0, data, 8, 8);
+                byte[] secretBytes = BitConverter.GetBytes(0xE54AB18A);
                 if(BitConverter.IsLittleEndian) {
-                    Array.Reverse(buffer5);
+                    Array.Reverse(secretBytes);
                 }
-                Buffer.BlockCopy(buffer5, 0, data, 0x10, 4);
+                Buffer.BlockCopy(secretBytes, 0, data, 0x10, 4);
                 return EventLogUtils.CreateMD5Hash(data);
             } catch(Exception exception) {
                 Logger.Error("Exception in method \"CalculateMD5HashForClearEventLog\": " + exception);

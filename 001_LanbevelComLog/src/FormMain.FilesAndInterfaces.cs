@@ -172,12 +172,12 @@ namespace Lanbevel.ComLog
 
                     // GetTempFileName creates an empty .tmp file. Adding ".html" gives a second,
                     // separate name, and that .tmp file stays behind.
-                    string file1 = Path.GetTempFileName() + ".html";
-                    _ActiveDataForm.PrintCustomHtml(file1, false);
+                    string tempHtmlFile = Path.GetTempFileName() + ".html";
+                    _ActiveDataForm.PrintCustomHtml(tempHtmlFile, false);
 
                     excel = new ApplicationClass();
 
-                    excelWorkbook = excel.Workbooks.Open(file1, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+                    excelWorkbook = excel.Workbooks.Open(tempHtmlFile, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
 
                     object saveFileFormat = XlFileFormat.xlExcel9795;
                     // A name ending in ".xlsx" is saved as xlOpenXMLWorkbook. Every other name is
@@ -190,7 +190,7 @@ namespace Lanbevel.ComLog
                     excelWorkbook.SaveAs(file, saveFileFormat, Missing.Value, Missing.Value, false, false, XlSaveAsAccessMode.xlNoChange, XlSaveConflictResolution.xlLocalSessionChanges, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
 
                     // The temporary HTML file is deleted only when the save succeeded.
-                    File.Delete(file1);
+                    File.Delete(tempHtmlFile);
                 }
                 catch (Exception ex)
                 {
@@ -548,9 +548,9 @@ namespace Lanbevel.ComLog
 
         private void ShowCurrentInterfaceInfo()
         {
-            Interfaces.Interface AI = Settings.Current.Interfaces.ActiveInterface;
+            Interfaces.Interface activeInterface = Settings.Current.Interfaces.ActiveInterface;
             
-            switch (AI)
+            switch (activeInterface)
             {
                 case Interfaces.Interface.None:
                     SetConnectionInfo("No interface selected", StatusE.Unknown);

@@ -283,10 +283,10 @@ namespace Lanbevel.ComLog
                 xtraTabbedMdiManager.MouseUp -= new MouseEventHandler(xtraTabbedMdiManager1_MouseUp);
                 xtraTabbedMdiManager.SelectedPageChanged -= new EventHandler(xtraTabbedMdiManager_SelectedPageChanged);
                 xtraTabbedMdiManager.PageRemoved -= new MdiTabPageEventHandler(xtraTabbedMdiManager_PageRemoved);
-                IXtraTab tablement = xtraTabbedMdiManager;
-                if (tablement != null)
+                IXtraTab xtraTab = xtraTabbedMdiManager;
+                if (xtraTab != null)
                 {
-                    tablement.ViewInfo.SelectedPageChanging -= new ViewInfoTabPageChangingEventHandler(ViewInfo_SelectedPageChanging);
+                    xtraTab.ViewInfo.SelectedPageChanging -= new ViewInfoTabPageChangingEventHandler(ViewInfo_SelectedPageChanging);
                 }
             }
             
