@@ -91,9 +91,9 @@ namespace Lanbevel.ComLog
                 // Setting a timestamp from within the last second on a log event page leaves
                 // DeltaMs and the shared previous timestamp unchanged.
                 var now = DateTime.Now;
-                var t = now.Subtract(timestamp);
+                var age = now.Subtract(timestamp);
 
-                if (t.TotalSeconds <= 1 && IsLogEventPage)
+                if (age.TotalSeconds <= 1 && IsLogEventPage)
                     return;
 
                 // A timestamp older than the previous one resets the reference, so DeltaMs becomes

@@ -101,17 +101,17 @@ namespace Lanbevel.ComLog
         /// </summary>
         public static bool HasChanged()
         {
-            MemoryStream ms1 = new MemoryStream();
-            MemoryStream ms2 = new MemoryStream();
+            MemoryStream currentStream = new MemoryStream();
+            MemoryStream changedStream = new MemoryStream();
 
             XmlSerializer serializer = new XmlSerializer(typeof(Settings));
-            serializer.Serialize(ms1, Current);
-            serializer.Serialize(ms2, Changed);
+            serializer.Serialize(currentStream, Current);
+            serializer.Serialize(changedStream, Changed);
 
-            var result = !ms1.ToArray().SequenceEqual(ms2.ToArray());
+            var result = !currentStream.ToArray().SequenceEqual(changedStream.ToArray());
 
-            ms1.Close();
-            ms2.Close();
+            currentStream.Close();
+            changedStream.Close();
 
             return result;
         }

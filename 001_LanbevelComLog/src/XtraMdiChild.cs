@@ -820,7 +820,7 @@ namespace Lanbevel.ComLog
                             {
                                 HighlightSection highlight = highlightSections[i];
 
-                                string str = Misc.GetStringWithSpaces(e.DisplayText, highlight.Start, highlight.Length, false);
+                                string sectionText = Misc.GetStringWithSpaces(e.DisplayText, highlight.Start, highlight.Length, false);
                                 // The x offset is the rendered width of the text before the
                                 // section, spaces included. It is reduced by the padding
                                 // TextRenderer adds around a measured string.
@@ -831,9 +831,9 @@ namespace Lanbevel.ComLog
                                     startLength = 0;
                                 }
 
-                                float length = TextRenderer.MeasureText(str, e.Appearance.Font).Width;
+                                float length = TextRenderer.MeasureText(sectionText, e.Appearance.Font).Width;
                                 e.Graphics.FillRectangle(highlight.BackBrush, e.Bounds.X + (float)startLength + 2, e.Bounds.Y + 1, (float)length - 5, e.Bounds.Height);
-                                TextRenderer.DrawText(e.Graphics, str, e.Appearance.Font, new System.Drawing.Rectangle((int)(e.Bounds.X + startLength), (int)(e.Bounds.Y + 2), (int)(e.Bounds.Width - startLength), e.Bounds.Height), highlight.ForeColor.IsEmpty ? Color.Black : highlight.ForeColor, TextFormatFlags.WordEllipsis);
+                                TextRenderer.DrawText(e.Graphics, sectionText, e.Appearance.Font, new System.Drawing.Rectangle((int)(e.Bounds.X + startLength), (int)(e.Bounds.Y + 2), (int)(e.Bounds.Width - startLength), e.Bounds.Height), highlight.ForeColor.IsEmpty ? Color.Black : highlight.ForeColor, TextFormatFlags.WordEllipsis);
                             }
                         }
                         // A fully custom-drawn cell is marked handled so the grid does not draw
@@ -903,8 +903,8 @@ namespace Lanbevel.ComLog
 
                                     if (messageDefinition != null)
                                     {
-                                        string str;
-                                        e.Value = MessageDefinition.DecodeData(DataConverter.GetHexString(message.Data), out str, messageDefinition, message.ChecksumBytes > 0);
+                                        string parameterDescription;
+                                        e.Value = MessageDefinition.DecodeData(DataConverter.GetHexString(message.Data), out parameterDescription, messageDefinition, message.ChecksumBytes > 0);
                                     }
                                 }
                             }

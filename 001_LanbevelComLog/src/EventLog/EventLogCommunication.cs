@@ -216,21 +216,21 @@ namespace Lanbevel.ComLog.EventLog
 						// starts at character 24 (byte 12) and ends at the next "00".
 						if (response.Length > 24)
 						{
-							int len = response.IndexOf("00", 24, StringComparison.Ordinal);
+							int commentEnd = response.IndexOf("00", 24, StringComparison.Ordinal);
 							// At least two hex digits are needed; e.g. a terminator found at 28
 							// gives Substring(24, 4).
-							if (len > 25)
+							if (commentEnd > 25)
 							{
-								string ansGeraet = response.Substring(24, len - 24);
-								if (ansGeraet.Length >= 2)
+								string serverNameHex = response.Substring(24, commentEnd - 24);
+								if (serverNameHex.Length >= 2)
 								{
 									// Pads an odd digit count so the hex text is made of whole
 									// bytes.
-									if ((ansGeraet.Length % 2) > 0)
+									if ((serverNameHex.Length % 2) > 0)
 									{
-										ansGeraet += "0";
+										serverNameHex += "0";
 									}
-									serverName = EventLogUtils.HexStringToAscii(ansGeraet);
+									serverName = EventLogUtils.HexStringToAscii(serverNameHex);
 								}
 							}
 						}

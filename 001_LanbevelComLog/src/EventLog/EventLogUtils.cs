@@ -660,15 +660,15 @@ namespace Lanbevel.ComLog.EventLog
                 // Pattern "#NNN_yyyyMMdd_HHmmss.comlog" in local time. Example: server 7 →
                 // "#007_20240102_030405.comlog". Two exports within the same second get the same
                 // name.
-                var outpuFilefMame = "#" + intercomServerNo.ToString("D3") + "_" + actTime.Year.ToString("D4") + actTime.Month.ToString("D2") + actTime.Day.ToString("D2") + "_" + actTime.Hour.ToString("D2") + actTime.Minute.ToString("D2") + actTime.Second.ToString("D2") + ".comlog";
+                var outputFileName = "#" + intercomServerNo.ToString("D3") + "_" + actTime.Year.ToString("D4") + actTime.Month.ToString("D2") + actTime.Day.ToString("D2") + "_" + actTime.Hour.ToString("D2") + actTime.Minute.ToString("D2") + actTime.Second.ToString("D2") + ".comlog";
 
                 if (logEventClass == LogEventClasses.SystemClass)
                 {
-                    outpuFilefMame = "System_events_" + outpuFilefMame;
+                    outputFileName = "System_events_" + outputFileName;
                 }
                 else if (logEventClass == LogEventClasses.IcxClass)
                 {
-                    outpuFilefMame = "ICX_events_" + outpuFilefMame;
+                    outputFileName = "ICX_events_" + outputFileName;
                 }
                 else
                 {
@@ -677,7 +677,7 @@ namespace Lanbevel.ComLog.EventLog
                     return string.Empty;
                 }
 
-                return outpuFilefMame;
+                return outputFileName;
             }
             catch (Exception exception)
             {
