@@ -102,7 +102,7 @@ namespace Lanbevel.ComLog
                             _scriptFiles.Add(_scriptFilesNew[i]);
                         }
 
-                        if ((object)gridControlScripts.DataSource != _scriptFiles)
+                        if (gridControlScripts.DataSource != _scriptFiles)
                             this.gridControlScripts.DataSource = _scriptFiles;
 
                         // look for old selection:

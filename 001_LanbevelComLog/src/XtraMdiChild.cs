@@ -218,16 +218,16 @@ namespace Lanbevel.ComLog
         {
             if (this.timerDataUpdateTimeout == null)
             {
-                this.timerDataUpdateTimeout = new System.Timers.Timer((double)Settings.Current.General.GridRefreshInterval);
+                this.timerDataUpdateTimeout = new System.Timers.Timer(Settings.Current.General.GridRefreshInterval);
                 this.timerDataUpdateTimeout.AutoReset = false;
                 this.timerDataUpdateTimeout.Elapsed += new System.Timers.ElapsedEventHandler(_timerDataUpdateTimeout_Elapsed);
             }
             this.timerDataUpdateTimeout.Stop();
             // The interval is reapplied on each call, so a changed setting takes effect on the
             // next burst.
-            if (this.timerDataUpdateTimeout.Interval != ((double)Settings.Current.General.GridRefreshInterval))
+            if (this.timerDataUpdateTimeout.Interval != Settings.Current.General.GridRefreshInterval)
             {
-                this.timerDataUpdateTimeout.Interval = (double)Settings.Current.General.GridRefreshInterval;
+                this.timerDataUpdateTimeout.Interval = Settings.Current.General.GridRefreshInterval;
             }
             this.timerDataUpdateTimeout.Start();
 
@@ -745,7 +745,7 @@ namespace Lanbevel.ComLog
                                     int beginPos = match.Index;
                                     int length = match.Length;
 
-                                    highlightSections.Add(new HighlightSection(match.Index, match.Length, new System.Drawing.Drawing2D.LinearGradientBrush((Rectangle)e.Bounds, rule.BackColor, Color.White, 90, false), rule.ForeColor));
+                                    highlightSections.Add(new HighlightSection(match.Index, match.Length, new System.Drawing.Drawing2D.LinearGradientBrush(e.Bounds, rule.BackColor, Color.White, 90, false), rule.ForeColor));
 
                                     match = match.NextMatch();
                                 }
@@ -832,7 +832,7 @@ namespace Lanbevel.ComLog
                                 }
 
                                 float length = TextRenderer.MeasureText(sectionText, e.Appearance.Font).Width;
-                                e.Graphics.FillRectangle(highlight.BackBrush, e.Bounds.X + (float)startLength + 2, e.Bounds.Y + 1, (float)length - 5, e.Bounds.Height);
+                                e.Graphics.FillRectangle(highlight.BackBrush, e.Bounds.X + startLength + 2, e.Bounds.Y + 1, length - 5, e.Bounds.Height);
                                 TextRenderer.DrawText(e.Graphics, sectionText, e.Appearance.Font, new System.Drawing.Rectangle((int)(e.Bounds.X + startLength), (int)(e.Bounds.Y + 2), (int)(e.Bounds.Width - startLength), e.Bounds.Height), highlight.ForeColor.IsEmpty ? Color.Black : highlight.ForeColor, TextFormatFlags.WordEllipsis);
                             }
                         }
