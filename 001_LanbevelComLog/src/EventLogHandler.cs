@@ -132,7 +132,7 @@ namespace Lanbevel.ComLog
                 // The legacy header is 14 bytes (28 hex characters): length at byte 0, source at
                 // byte 2, next log id at bytes 5-8, seconds at bytes 9-12 and the fraction at byte
                 // 13.
-                if (cmd.Length < 28)
+                if (cmd.Length < EventLogCommon.MinLengthOfEventLogMessage)
                     return null;
                 byte totalMsgLength = Convert.ToByte(cmd.Substring(0, 2), 16);
                 byte sourceId = Convert.ToByte(cmd.Substring(4, 2), 16);
@@ -246,7 +246,7 @@ namespace Lanbevel.ComLog
            try
            {
                IList<LogMessage> logMsgs = new List<LogMessage>();
-               if (cmd.Length < 28){
+               if (cmd.Length < EventLogCommon.MinLengthOfEventLogMessage){
                    return null;
                }
                byte totalMsgLength = Convert.ToByte(cmd.Substring(0, 2), 16);
@@ -386,7 +386,7 @@ namespace Lanbevel.ComLog
            {
                // Needs at least 34 hex characters. The next log id is read from characters 26-33
                // (bytes 13-16).
-               if (cmd.Length < 28 + 6)
+               if (cmd.Length < EventLogCommon.MinLengthOfEventLogStatusMessage)
                    return false;
                // The result is not used. A non-hex first byte throws here and makes the method
                // return false.
@@ -631,7 +631,7 @@ namespace Lanbevel.ComLog
             {
                 // Short replies are rejected before the status parser, which itself needs 34
                 // characters.
-                if (cmd.Length < 28)
+                if (cmd.Length < EventLogCommon.MinLengthOfEventLogMessage)
                     return false;
                 UInt32 nextLogId=0;
                 parseResult = ParseEventLogStatus(cmd, out nextLogId);
@@ -653,7 +653,7 @@ namespace Lanbevel.ComLog
         {
             try
             {
-                if (cmd.Length < 28)
+                if (cmd.Length < EventLogCommon.MinLengthOfEventLogMessage)
                     return;
                 string msgId = cmd.Substring(6, 2);
                 // Header layout matches the log pages: id at bytes 5-8, seconds at 9-12, fraction
@@ -683,7 +683,7 @@ namespace Lanbevel.ComLog
             try
             {
                 // A short reply returns true, which ends the read loop instead of asking again.
-                if (cmd.Length < 28)
+                if (cmd.Length < EventLogCommon.MinLengthOfEventLogMessage)
                     return true;
                 string msgId = cmd.Substring(6, 2);
                 bool endReadingLog;
@@ -717,7 +717,7 @@ namespace Lanbevel.ComLog
             try
             {
                 // As above, a short or failing reply ends the read.
-                if (cmd.Length < 28)
+                if (cmd.Length < EventLogCommon.MinLengthOfEventLogMessage)
                     return true;
 
                 bool endReadingLog;

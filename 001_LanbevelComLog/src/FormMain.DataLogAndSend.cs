@@ -190,13 +190,13 @@ namespace Lanbevel.ComLog
         {
             try
             {
-                if (data.IndexOf(((char)0x02)) >= 0)
+                if (data.IndexOf(SerialIO.STX) >= 0)
                     rcvCount = rcvCount + 1;
 
-                data = data.Replace(((char)0x02).ToString(), string.Format("\n{0:000}:[STX]", rcvCount));
-                data = data.Replace(((char)0x03).ToString(), "[ETX]");
-                data = data.Replace(((char)0x06).ToString(), "[ACK]");
-                data = data.Replace(((char)0x15).ToString(), "[NAK]");
+                data = data.Replace(SerialIO.STX.ToString(), string.Format("\n{0:000}:[STX]", rcvCount));
+                data = data.Replace(SerialIO.ETX.ToString(), "[ETX]");
+                data = data.Replace(SerialIO.ACK.ToString(), "[ACK]");
+                data = data.Replace(SerialIO.NAK.ToString(), "[NAK]");
                 data = data.Replace(((char)0x05).ToString(), "[ENQ]");
                 data = data.Replace(((char)0x00).ToString(), "[NUL]");
 
@@ -767,7 +767,7 @@ namespace Lanbevel.ComLog
                         // Only entries with 0xA0 or 0xA1 at offset 1 are shown while ICx event
                         // logs are read. Rejected entries undo the counter bump that AddDataLog
                         // already made, so the message ids stay contiguous.
-                        if (m.Data == null || (m.Data[1] != 0xA0 && m.Data[1] != 0xA1))
+                        if (m.Data == null || (m.Data[1] != EventLogCommon.IcxLogEventType1 && m.Data[1] != EventLogCommon.IcxLogEventType2))
                         {
                             this.UpdateMessageCounter(m, false);
                             return;
@@ -839,12 +839,12 @@ namespace Lanbevel.ComLog
             {
                 return false;
             }
-            return (m.Data[1] == 0x90 ||
-                    m.Data[1] == 0x91 ||
-                    m.Data[1] == 0x92 ||
-                    m.Data[1] == 0xB0 ||
-                    m.Data[1] == 0xB1 ||
-                    m.Data[1] == 0xB2
+            return (m.Data[1] == EventLogCommon.SystemLogEventType1 ||
+                    m.Data[1] == EventLogCommon.SystemLogEventType2 ||
+                    m.Data[1] == EventLogCommon.SystemLogEventType3 ||
+                    m.Data[1] == EventLogCommon.SystemLogEventType4 ||
+                    m.Data[1] == EventLogCommon.SystemLogEventType5 ||
+                    m.Data[1] == EventLogCommon.SystemLogEventType6
                     );
         }
 

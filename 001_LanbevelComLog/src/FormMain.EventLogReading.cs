@@ -873,7 +873,7 @@ namespace Lanbevel.ComLog
           // The full range 0..1048575 (0xFFFFF, the 20-bit maximum) is passed, with the same value
           // as the element count.
           if (!this.ReadLogMessages(randomCommand, 1048575u, 0, 
-              1048575u))
+              EventLog.EventLogCommon.LogIdEnd))
           {
             this.UpdateInternals();
             return;
@@ -994,7 +994,7 @@ namespace Lanbevel.ComLog
 
                 #region "until"
                 // When no Until is given, untilID stays at the maximum ID (0xFFFFF).
-                untilID = 1048575u;
+                untilID = EventLog.EventLogCommon.LogIdEnd;
                 if(this.eventLogHandler.Until != null)
                 {
                     if(this.eventLogHandler.Until.Value > new DateTime(2000, 1, 1, 0, 0, 0))

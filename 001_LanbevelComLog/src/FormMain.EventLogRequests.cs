@@ -336,7 +336,7 @@ namespace Lanbevel.ComLog {
                 }
                 Buffer.BlockCopy(requestValueBytes, 0, data, 4, 4);
                 Buffer.BlockCopy(random64, 0, data, 8, 8);
-                byte[] secretBytes = BitConverter.GetBytes(0xE54AB18A);
+                byte[] secretBytes = BitConverter.GetBytes(EventLogCommon.EventLogSecret);
                 if(BitConverter.IsLittleEndian) {
                     Array.Reverse(secretBytes);
                 }

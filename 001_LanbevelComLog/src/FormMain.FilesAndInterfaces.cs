@@ -671,7 +671,7 @@ namespace Lanbevel.ComLog
             // empty Data array throws here and only reaches the log via the catch.
             try {
                 //NOTE: Filter out TcpIO
-                if (e.Data[0] == 241)
+                if (e.Data[0] == (byte)TcpIO.IpDataType.Idle)
                 {
                     return;
                 }

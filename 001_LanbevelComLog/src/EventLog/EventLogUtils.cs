@@ -36,7 +36,7 @@ namespace Lanbevel.ComLog.EventLog
 
         public static string GetDefaultServerName(byte[] data)
         {
-            if (data.Length < 40)
+            if (data.Length < EventLogCommon.MinLengthOfCpuObject)
             {
                 Logger.Info("Methode \"GetDefaultServerName\": Object ist too short!");
                 return string.Empty;
@@ -53,7 +53,7 @@ namespace Lanbevel.ComLog.EventLog
 
                 // Byte 39 holds the server type. Value 6 and anything above 10 give "Unknown";
                 // other values give, for example, type name + " 3" when the server number is 3.
-                switch (data[39])
+                switch (data[EventLogCommon.PosOfServerType])
                 {
                     case 0:
                     case 1:
@@ -64,7 +64,7 @@ namespace Lanbevel.ComLog.EventLog
                     case 7:
                     case 8:
                     case 9:
-                    case 10: return ((IntercomServerTypes)data[39]) + " " + Convert.ToString(ConnectedServerNo);
+                    case 10: return ((IntercomServerTypes)data[EventLogCommon.PosOfServerType]) + " " + Convert.ToString(ConnectedServerNo);
 
                     case 6:
                     default: return "Unknown";
@@ -405,7 +405,7 @@ namespace Lanbevel.ComLog.EventLog
                 var currentUtcPcTimeInSeconds = GetCurrentUtcPcTimeInSeconds();
                 // Moves server seconds (from 2000) onto the Unix count (from 1970). 946684799 is
                 // one second short of the exact 946684800.
-                var currentServerTime = (currentServerTimeInSeconds + 946684799 /*Seconds between PC Time 1.1.1970 and Intercom Time 1.1.2000*/);
+                var currentServerTime = (currentServerTimeInSeconds + EventLogCommon.DeltaInSeconds_1970_2000 /*Seconds between PC Time 1.1.1970 and Intercom Time 1.1.2000*/);
                 // The result is clamped to 0 when the server clock is ahead of the PC, so the
                 // offset is never negative.
                 return (uint) (currentUtcPcTimeInSeconds > currentServerTime ? currentUtcPcTimeInSeconds - currentServerTime : 0);
