@@ -258,7 +258,7 @@ namespace Lanbevel.ComLog.Connection
 
 				if (this.portIdleTimeoutEnabled)
 				{
-					this.timerPortIdle.Change(this.PortIdleTimeout, -1);
+					this.timerPortIdle.Change(this.PortIdleTimeout, Timeout.Infinite);
 				}
 				else
 				{
@@ -674,7 +674,7 @@ namespace Lanbevel.ComLog.Connection
 					this.nakReceived = false;
 					this.timeoutAck = false;
 					// safety! in case serial would not come back automatically...
-					this.timerPortIdle.Change(this.PortIdleTimeout, -1);
+					this.timerPortIdle.Change(this.PortIdleTimeout, Timeout.Infinite);
 
 					// suspend reading answers immediately
 					this.Status = ComStatus.Sending;
@@ -788,7 +788,7 @@ namespace Lanbevel.ComLog.Connection
 					if (this.suspendDataIo == false)
 					{
 						// re-trigger shut down timerPortIdle
-						this.timerPortIdle.Change(this.PortIdleTimeout, -1);
+						this.timerPortIdle.Change(this.PortIdleTimeout, Timeout.Infinite);
 					}
 					if (this.serialPort.IsOpen)
 					{
@@ -833,7 +833,7 @@ namespace Lanbevel.ComLog.Connection
 
 		private void SerialPortErrorReceived(object sender, System.IO.Ports.SerialErrorReceivedEventArgs e)
 		{
-			this.timerPortIdle.Change(this.PortIdleTimeout, -1);
+			this.timerPortIdle.Change(this.PortIdleTimeout, Timeout.Infinite);
 		}
 
 		private void TimeoutAckReceivedElapsed(object sender, ElapsedEventArgs e)
