@@ -353,7 +353,6 @@ namespace Lanbevel.ComLog
 
                 // needed first cross-thread call, tried to solve access error AccessViolationException in .Net 4.5.1
                 // originating from new FormMainAnalytic - looks like NOT realte with .Net 4.5.1
-                // BUG 14820 fix
                 this.BeginInvoke(new MethodInvoker(
                 () =>
                 {
