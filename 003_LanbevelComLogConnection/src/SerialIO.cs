@@ -270,9 +270,9 @@ namespace Lanbevel.ComLog.Connection
 						{
 							this.OpenSerial(false);
 						}
-						catch (Exception e1)
+						catch (Exception ex)
 						{
-							Logger.Error("Exception in property setter \"PortIdleTimeoutEnabled\": " + e1);
+							Logger.Error("Exception in property setter \"PortIdleTimeoutEnabled\": " + ex);
 						}
 					}
 				}
