@@ -184,9 +184,9 @@ namespace Lanbevel.ComLog.Scripting {
     /// </summary>
     public string ReplaceUnnamedByFix(Match m) {
       if (m.Value.StartsWith("[") && m.Value.EndsWith("]")) {
-        string val = m.Value.Substring(1, m.Value.Length - 2);
-        if (variables.ContainsKey(val)) {
-          return variables[val];
+        string variableName = m.Value.Substring(1, m.Value.Length - 2);
+        if (variables.ContainsKey(variableName)) {
+          return variables[variableName];
         }
         else {
           return m.Value;
@@ -291,26 +291,26 @@ namespace Lanbevel.ComLog.Scripting {
           return index + 1;
         }
 
-        var c = commandList[index];
+        var entry = commandList[index];
         if (Logger.IsDebugEnabled) {
-          Logger.DebugFormat("SCRIPT: script executing command: '{0}'", c);
+          Logger.DebugFormat("SCRIPT: script executing command: '{0}'", entry);
         }
 
         // Every case returns the next index to run; -1 ends the script.
-        switch (c.Command) {
+        switch (entry.Command) {
           case "SEND":
-            string msg = c.Params[0];
+            string msg = entry.Params[0];
             msg = ReplaceDefinesInMessage(msg);
             RaiseSendCallback(msg);
             nextCommand = index + 1;
             break;
           case "LOG":
-            RaiseLogCallback(c.Params[0]);
+            RaiseLogCallback(entry.Params[0]);
             nextCommand = index + 1;
             break;
           case "SLEEP":
             int delay = 0;
-            int.TryParse(c.Params[0], out delay);
+            int.TryParse(entry.Params[0], out delay);
             ScriptSleep(delay);
             nextCommand = index + 1;
             break;
@@ -325,7 +325,7 @@ namespace Lanbevel.ComLog.Scripting {
             // A label is matched as one command text, so the script line must read ":LABEL name"
             // with a single space and the name in upper case, because Command was upper-cased on
             // load.
-            while (labelIndex < commandList.Count && commandList[labelIndex].Command != ":LABEL " + c.Params[0]) {
+            while (labelIndex < commandList.Count && commandList[labelIndex].Command != ":LABEL " + entry.Params[0]) {
               ++labelIndex;
             }
             if (labelIndex < commandList.Count) {
@@ -340,7 +340,7 @@ namespace Lanbevel.ComLog.Scripting {
             int count = 1;
             // A non-numeric count makes TryParse set count to 0, so the loop body is skipped just
             // like LOOP(0).
-            int.TryParse(c.Params[0], out count);
+            int.TryParse(entry.Params[0], out count);
             nextCommand = index + 1;
             if (count == 0) {
               int depth = 0;
@@ -412,18 +412,18 @@ namespace Lanbevel.ComLog.Scripting {
             }
             break;
           case "VARIABLE":
-            AddVariableToDictionary(c.Params[0]);
+            AddVariableToDictionary(entry.Params[0]);
             nextCommand = index + 1;
             break;
           case "VARIABLEADD":
-            if (c.Params.Length > 1) {
-              AddToVariable(c.Params[0], c.Params[1]);
+            if (entry.Params.Length > 1) {
+              AddToVariable(entry.Params[0], entry.Params[1]);
             }
             nextCommand = index + 1;
             break;
           default:
-            if (!string.IsNullOrEmpty(c.Command)) {
-              Logger.ErrorFormat("SCRIPT: unknown command '{0}' ...", c);
+            if (!string.IsNullOrEmpty(entry.Command)) {
+              Logger.ErrorFormat("SCRIPT: unknown command '{0}' ...", entry);
             }
             nextCommand = index + 1;
             break;
