@@ -117,8 +117,8 @@ namespace Lanbevel.IcxMessageStorage
 
                 if (md != null)
                 {
-                    string sHangup;
-                    string messageText = MessageDefinition.DecodeData(text, out sHangup, md, false);
+                    string parameterDescription;
+                    string messageText = MessageDefinition.DecodeData(text, out parameterDescription, md, false);
 
                     // A decode that yields null or only whitespace falls back to the raw text, so
                     // callers never lose the original message.

@@ -99,9 +99,9 @@ namespace Lanbevel.IcxMessageStorage
             {
                 if (DecodeString != null)
                 {
-                    var tmp = DecodeString;
-                    FallbackParameters.OrderBy(x => x.Order).ForEach(x => { tmp = System.Text.RegularExpressions.Regex.Replace(tmp, @"(?<open>\'{0,1})\{" + x.Name + @"(:[^:\'}]+){0,1}(?<close>\'{0,1})\}", @"${open}{" + x.Order + @"}${close}"); }).ToList();
-                    return tmp;
+                    var translation = DecodeString;
+                    FallbackParameters.OrderBy(x => x.Order).ForEach(x => { translation = System.Text.RegularExpressions.Regex.Replace(translation, @"(?<open>\'{0,1})\{" + x.Name + @"(:[^:\'}]+){0,1}(?<close>\'{0,1})\}", @"${open}{" + x.Order + @"}${close}"); }).ToList();
+                    return translation;
                 }
                 return string.Empty;
             }

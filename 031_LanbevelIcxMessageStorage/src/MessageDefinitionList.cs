@@ -16,11 +16,11 @@ namespace Lanbevel.IcxMessageStorage
         {
             try
             {
-                var x = new XmlSerializer(typeof(List<MessageDefinition>));
+                var serializer = new XmlSerializer(typeof(List<MessageDefinition>));
                 List<MessageDefinition> messageDefinitions;
                 using (TextReader reader = new StreamReader(fileName))
                 {
-                    messageDefinitions = x.Deserialize(reader) as List<MessageDefinition>;
+                    messageDefinitions = serializer.Deserialize(reader) as List<MessageDefinition>;
                 }
 
                 return messageDefinitions;
@@ -36,10 +36,10 @@ namespace Lanbevel.IcxMessageStorage
         {
             try
             {
-                var x = new XmlSerializer(typeof(List<MessageDefinition>));
+                var serializer = new XmlSerializer(typeof(List<MessageDefinition>));
                 using (TextWriter writer = new StreamWriter(fileName))
                 {
-                    x.Serialize(writer, messages);
+                    serializer.Serialize(writer, messages);
                 }
             }
             catch (Exception e)
