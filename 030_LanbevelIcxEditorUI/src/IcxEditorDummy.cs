@@ -62,8 +62,8 @@ namespace Lanbevel.IcxEditor.UI
                     
                     // Any failure here, such as the container not being a GridControl or the
                     // focused view not a GridView, is swallowed so the overlay is still hidden.
-                    var v = ((DevExpress.XtraGrid.GridControl)this.EditorContainer).FocusedView as DevExpress.XtraGrid.Views.Grid.GridView;
-                    v.SetFocusedRowCellValue(v.FocusedColumn, icxEditorOverlay.Text);
+                    var gridView = ((DevExpress.XtraGrid.GridControl)this.EditorContainer).FocusedView as DevExpress.XtraGrid.Views.Grid.GridView;
+                    gridView.SetFocusedRowCellValue(gridView.FocusedColumn, icxEditorOverlay.Text);
                 }
                 catch 
                 {}

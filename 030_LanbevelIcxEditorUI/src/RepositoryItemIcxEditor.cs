@@ -87,8 +87,8 @@ namespace Lanbevel.IcxEditor.UI
             System.Drawing.Image img = null;
             try
             {
-                 System.IO.Stream str = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("DevExpress.CustomEditors.CustomEdit.bmp");
-                 img = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(str);
+                 System.IO.Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("DevExpress.CustomEditors.CustomEdit.bmp");
+                 img = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(stream);
             }
             catch
             {
