@@ -193,8 +193,8 @@ namespace Lanbevel.ComLog.EventLog
                     data[29]
                 };
 
-                var firstEventInSeconds = BitConverter.ToUInt32(bytes, 0);
-                return firstEventInSeconds;
+                var currentServerTimeInSeconds = BitConverter.ToUInt32(bytes, 0);
+                return currentServerTimeInSeconds;
             }
             catch (Exception exception)
             {
@@ -278,8 +278,8 @@ namespace Lanbevel.ComLog.EventLog
                 // Bit 0 is the validity flag (see IsTimeValid), so it is masked off. The remaining
                 // signed byte divided by 2 counts quarter hours. Example: 0x08 → 8/2 = 4 → 4 × 15
                 // min = 3600 s. 0xF8 (−8) → −3600 s.
-                var offsetToUtcInMinutes = ((sbyte)(value & 0xFE) / 2) * 15 /*in minutes*/ * 60; /*in seconds*/
-                return offsetToUtcInMinutes;
+                var offsetToUtcInSeconds = ((sbyte)(value & 0xFE) / 2) * 15 /*in minutes*/ * 60; /*in seconds*/
+                return offsetToUtcInSeconds;
             }
             catch (Exception exception)
             {

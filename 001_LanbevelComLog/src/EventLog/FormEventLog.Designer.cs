@@ -1139,7 +1139,7 @@ namespace Lanbevel.ComLog.EventLog
         {
             try
             {
-                DateTime dtOfFirstEventInServerTimeInSeconds = EventLogUtils.CalcDateTimeFromSeconds(
+                DateTime dtOfLastEventInServerTimeInSeconds = EventLogUtils.CalcDateTimeFromSeconds(
                     EventLogUtils.GetLastEventInSecondsFromData(data));
                 eventLogCategory.UtcFragmentInMsecOfLastEvent = data[27];
                 eventLogCategory.OffsetToUtcInSecondsOfLastEvent =
@@ -1149,7 +1149,7 @@ namespace Lanbevel.ComLog.EventLog
                     = EventLogUtils.CalculateLocalTime(
                         eventLogCategory.IsTimeOfLastEventValid,
                         eventLogCategory.IdOfFirstEvent >= eventLogCategory.IdOfLastColdstart,
-                        dtOfFirstEventInServerTimeInSeconds,
+                        dtOfLastEventInServerTimeInSeconds,
                         eventLogCategory.OffsetToUtcInSecondsOfLastEvent,
                         EventLogUtils.GetOffsetServerTimeToPcTimeInSeconds(data));
                 string dTOfLastEvent = EventLogUtils.FormatDateTimeToStringFromServerTimeInSeconds(
@@ -1168,11 +1168,11 @@ namespace Lanbevel.ComLog.EventLog
         {
             try
             {
-                DateTime dtOfFirstEventInServerTimeInSeconds = EventLogUtils.CalcDateTimeFromSeconds(
+                DateTime dtOfLastEventInServerTimeInSeconds = EventLogUtils.CalcDateTimeFromSeconds(
                     EventLogUtils.GetEventInSecondsFromData(data, 24));
-                string dtOfFirstEvent = EventLogUtils.FormatDateTimeToStringFromServerTimeInSeconds(
-                    dtOfFirstEventInServerTimeInSeconds);
-                eventLogCategory.DTOfLastEvent = dtOfFirstEvent;
+                string dtOfLastEvent = EventLogUtils.FormatDateTimeToStringFromServerTimeInSeconds(
+                    dtOfLastEventInServerTimeInSeconds);
+                eventLogCategory.DTOfLastEvent = dtOfLastEvent;
             }
             catch (Exception e)
             {
