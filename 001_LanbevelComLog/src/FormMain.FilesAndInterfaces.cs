@@ -298,15 +298,15 @@ namespace Lanbevel.ComLog
                 // The named box is deleted first, so the buttons are not added a second time to a
                 // box left over from an earlier call.
                 MessageBoxExManager.DeleteMessageBox("LoadDataMessageBox");
-                var MessageBox = MessageBoxExManager.CreateMessageBox("LoadDataMessageBox");
-                MessageBox.AddButton("Append new data", "Append");
-                MessageBox.AddButton("Load data in new tab", "NewTab");
-                MessageBox.AddButton("Cancel", "Cancel");
-                MessageBox.Icon = MessageBoxExIcon.Warning;
-                MessageBox.Caption = "Warning";
-                MessageBox.Text = string.Format("There is already some logged data...\r\nHow should the new data be loaded?");
-                MessageBox.TopMost = true;
-                var resultButton = MessageBox.Show(this);
+                var messageBox = MessageBoxExManager.CreateMessageBox("LoadDataMessageBox");
+                messageBox.AddButton("Append new data", "Append");
+                messageBox.AddButton("Load data in new tab", "NewTab");
+                messageBox.AddButton("Cancel", "Cancel");
+                messageBox.Icon = MessageBoxExIcon.Warning;
+                messageBox.Caption = "Warning";
+                messageBox.Text = string.Format("There is already some logged data...\r\nHow should the new data be loaded?");
+                messageBox.TopMost = true;
+                var resultButton = messageBox.Show(this);
                 return resultButton;
             }
             else

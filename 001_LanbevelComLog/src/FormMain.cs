@@ -603,10 +603,10 @@ namespace Lanbevel.ComLog
         this.xtraTabbedMdiManager.MouseUp += xtraTabbedMdiManager1_MouseUp;
         this.xtraTabbedMdiManager.SelectedPageChanged += xtraTabbedMdiManager_SelectedPageChanged;
         this.xtraTabbedMdiManager.PageRemoved += xtraTabbedMdiManager_PageRemoved;
-        var ixt = this.xtraTabbedMdiManager as DevExpress.XtraTab.IXtraTab;
-        if(ixt != null)
+        var xtraTab = this.xtraTabbedMdiManager as DevExpress.XtraTab.IXtraTab;
+        if(xtraTab != null)
         {
-          ixt.ViewInfo.SelectedPageChanging += ViewInfo_SelectedPageChanging;
+          xtraTab.ViewInfo.SelectedPageChanging += ViewInfo_SelectedPageChanging;
         }
         
       }
