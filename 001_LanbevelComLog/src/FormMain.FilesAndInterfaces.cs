@@ -306,8 +306,7 @@ namespace Lanbevel.ComLog
                 messageBox.Caption = "Warning";
                 messageBox.Text = string.Format("There is already some logged data...\r\nHow should the new data be loaded?");
                 messageBox.TopMost = true;
-                var resultButton = messageBox.Show(this);
-                return resultButton;
+                return messageBox.Show(this);
             }
             else
             {
