@@ -426,7 +426,7 @@ namespace Lanbevel.ComLog
 
                // A type byte of 0xBA at hex characters 2-3 selects the NvRam reply path. All
                // others are log replies.
-               bool logEventResponse = (Convert.ToByte(cmd.Substring(2, 2), 16) == 0xba ? EditNvRamResponse(cmdSource, cmd) : EditLogEventResponse(cmdSource, cmd));
+               bool logEventResponse = (Convert.ToByte(cmd.Substring(2, 2), 16) == (byte)MessageClasses.ResponseReadNvRam ? EditNvRamResponse(cmdSource, cmd) : EditLogEventResponse(cmdSource, cmd));
 
                // Only a reply that is recognised and parsed releases the waiting request.
                if (logEventResponse)
