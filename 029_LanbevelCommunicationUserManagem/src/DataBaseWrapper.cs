@@ -71,7 +71,7 @@ namespace Lanbevel.Communication.UserManagement
             {
                 // Checked before anything is created, so the result says whether the store existed
                 // before this call, not after.
-                bool flag = DatabaseExists(version);
+                bool existed = DatabaseExists(version);
                 // Only missing folders are created. The base folder is listed before the version
                 // folder beneath it.
                 new string[] {LanbevelAppDataFolder, userManagementDataBaseDirectory}.Where((string path) => !Directory.Exists(path)).ForEach(delegate(string path)
@@ -79,7 +79,7 @@ namespace Lanbevel.Communication.UserManagement
                     Directory.CreateDirectory(path);
                 });
                 DataStore = PrepareDataStore(userManagementDataBase);
-                return flag;
+                return existed;
             }
             catch (Exception e)
             {

@@ -150,7 +150,7 @@ namespace Lanbevel.Communication.UserManagement
                     syncInterval = ActiveDirectorySyncInterval.TwentyFourHours;
                 }
                 // Check first if the last synchronisation timestamp (LastSynchronizationTimeStamp) is valid
-                bool dateValidName = userManagementModule.LastSyncronizationTimeStamp.Year != 1;
+                bool isLastSyncValid = userManagementModule.LastSyncronizationTimeStamp.Year != 1;
 
                 UserManagementEditorSettings uMEditorSettings = new UserManagementEditorSettings
                 {
@@ -163,7 +163,7 @@ namespace Lanbevel.Communication.UserManagement
                     AllowPermissionSorting = true,
                     SyncInterval = syncInterval,
                     SyncTimeStart = TimeSpan.Parse(syncStartAsString),
-                    LastSync = dateValidName == true ? userManagementModule.LastSyncronizationTimeStamp : DateTime.Parse(lastSyncAsString)
+                    LastSync = isLastSyncValid == true ? userManagementModule.LastSyncronizationTimeStamp : DateTime.Parse(lastSyncAsString)
                 };
 
                 bool res = this.userManagementModule.ShowManagementDialog(uMEditorSettings, null, new Rect(x, y, width, heigt));
@@ -347,8 +347,8 @@ namespace Lanbevel.Communication.UserManagement
         {
             foreach (var permission in permissions)
             {
-                var tmpPermission = new Permission(permission.Name, permission.DisplayName, permission.Description);
-                role.AddPermission(tmpPermission);
+                var permissionCopy = new Permission(permission.Name, permission.DisplayName, permission.Description);
+                role.AddPermission(permissionCopy);
 
                 if (permission.Children != null)
                 {
@@ -385,32 +385,32 @@ namespace Lanbevel.Communication.UserManagement
 
                 foreach (var group in this.userManagementModule.CurrentUser.Groups)
                 {
-                    var tmpGroup = new Group(group.Name, group.Description);
+                    var groupCopy = new Group(group.Name, group.Description);
                     foreach (var role in group.Roles)
                     {
-                        var tmpRole = new Role(role.Name, role.Description);
-                        tmpGroup.AddRole(tmpRole);
+                        var roleCopy = new Role(role.Name, role.Description);
+                        groupCopy.AddRole(roleCopy);
 
                         foreach (var permission in role.Permissions)
                         {
-                            var tmpPermission = new Permission(permission.Name, permission.DisplayName, permission.Description);
-                            tmpRole.AddPermission(tmpPermission);
+                            var permissionCopy = new Permission(permission.Name, permission.DisplayName, permission.Description);
+                            roleCopy.AddPermission(permissionCopy);
                         }
                     }
 
-                    this.groups.Add(tmpGroup);
+                    this.groups.Add(groupCopy);
                 }
 
                 foreach (var currentUserRole in this.userManagementModule.CurrentUser.AllRoles)
                 {
-                    var tmpRole = new Role(currentUserRole.Name, currentUserRole.Description);
+                    var roleCopy = new Role(currentUserRole.Name, currentUserRole.Description);
 
                     foreach (var permission in currentUserRole.Permissions.Select(permission => new Permission(permission.Name, permission.DisplayName, permission.Description)))
                     {
-                        tmpRole.AddPermission(permission);
+                        roleCopy.AddPermission(permission);
                     }                    
 
-                    this.roles.Add(tmpRole);
+                    this.roles.Add(roleCopy);
                 }
 
                 return (Convert.ToInt32(UserManagementResult.LoggedIn));
