@@ -88,10 +88,10 @@ namespace Lanbevel.ISQuery
             var myIPBytes = Conversions.IPAddressStringToBytes(device.Address);
             var subnetMaskBytes = Conversions.IPAddressStringToBytes(device.Netmask);
 
-            var networkAddress1 = Conversions.ToNetworkAddress(checkAddressBytes, subnetMaskBytes);
-            var networkAddress2 = Conversions.ToNetworkAddress(myIPBytes, subnetMaskBytes);
+            var checkNetworkAddress = Conversions.ToNetworkAddress(checkAddressBytes, subnetMaskBytes);
+            var myNetworkAddress = Conversions.ToNetworkAddress(myIPBytes, subnetMaskBytes);
 
-            if (!networkAddress1.SequenceEqual(networkAddress2))
+            if (!checkNetworkAddress.SequenceEqual(myNetworkAddress))
             {
                 return false;
             }
@@ -103,7 +103,7 @@ namespace Lanbevel.ISQuery
             }
 
             // check against the network IP address
-            if (checkAddressBytes.SequenceEqual(networkAddress2))
+            if (checkAddressBytes.SequenceEqual(myNetworkAddress))
             {
                 return false;
             }
@@ -113,7 +113,7 @@ namespace Lanbevel.ISQuery
             for (var i = 0; i < 4; i++)
             {
                 notMask[i] = (byte) ~subnetMaskBytes[i];
-                broadcastBytes[i] = (byte) (networkAddress2[i] | notMask[i]);
+                broadcastBytes[i] = (byte) (myNetworkAddress[i] | notMask[i]);
             }
 
             // check against the broadcast IP address
