@@ -309,15 +309,15 @@ namespace Lanbevel.UserManagement.Client
         private void RemoveGroupExecuted(object sender, ExecutedRoutedEventArgs e)
         {
             var group = groupsView.FocusedRowData.Row as XpoGroup;
-            var userKeyText = MultiLang.Text("Lanbevel_UserManagment_UserDetailEditor_ConfirmDeleteGroup", group.Name);
+            var confirmText = MultiLang.Text("Lanbevel_UserManagment_UserDetailEditor_ConfirmDeleteGroup", group.Name);
 
-            if (CustomMessageBox.ShowDialog(userKeyText, MultiLang.Text("Lanbevel_UserManagment_Global_UserManagenement"), MessageBoxButton.YesNo, MessageBoxImage.None, MessageBoxResult.No, true, null, true, CustomMessageBoxId.Question) == MessageBoxResult.Yes)
+            if (CustomMessageBox.ShowDialog(confirmText, MultiLang.Text("Lanbevel_UserManagment_Global_UserManagenement"), MessageBoxButton.YesNo, MessageBoxImage.None, MessageBoxResult.No, true, null, true, CustomMessageBoxId.Question) == MessageBoxResult.Yes)
             {
                 // The event args take the Id before Delete, and GroupRemoved fires before the
                 // group leaves AllGroups, so handlers still find it in the collection.
-                var e2 = new GroupRemovedEventArgs(group.Id);
+                var groupRemovedEventArgs = new GroupRemovedEventArgs(group.Id);
                 group.Delete();
-                OnGroupRemoved(e2);
+                OnGroupRemoved(groupRemovedEventArgs);
                 AllGroups.Remove(group);
                 groupsGrid.RefreshData();
             }

@@ -233,8 +233,8 @@ namespace Lanbevel.UserManagement.Client
 		{
 			rolesView.FocusedRowData.Row.DoAs<object, XpoRole>(role =>
 			{
-				var res = CustomMessageBox.ShowDialog(MultiLang.Text("Lanbevel_UserManagment_RolesEditor_ConfirmDeleteRole", role.Name), MultiLang.Text("Lanbevel_UserManagment_Global_UserManagenement"), MessageBoxButton.YesNo, MessageBoxImage.None, MessageBoxResult.No, true, null, true, CustomMessageBoxId.Question);
-				if (res == MessageBoxResult.Yes)
+				var result = CustomMessageBox.ShowDialog(MultiLang.Text("Lanbevel_UserManagment_RolesEditor_ConfirmDeleteRole", role.Name), MultiLang.Text("Lanbevel_UserManagment_Global_UserManagenement"), MessageBoxButton.YesNo, MessageBoxImage.None, MessageBoxResult.No, true, null, true, CustomMessageBoxId.Question);
+				if (result == MessageBoxResult.Yes)
 				{
 					// The role is deleted in the session and also removed from the bound
 					// collection. The row filter hides deleted roles as well.
@@ -310,8 +310,8 @@ namespace Lanbevel.UserManagement.Client
 		private void RolesGridCustomRowFilter(object sender, RowFilterEventArgs e)
 		{
 			// Indices outside the collection produce null and hide the row, as do deleted roles.
-			var roleTest = this.AllRoles.Count > e.ListSourceRowIndex && e.ListSourceRowIndex > -1 ? AllRoles[e.ListSourceRowIndex] : null;
-			e.Visible = roleTest?.IsDeleted == false;
+			var role = this.AllRoles.Count > e.ListSourceRowIndex && e.ListSourceRowIndex > -1 ? AllRoles[e.ListSourceRowIndex] : null;
+			e.Visible = role?.IsDeleted == false;
 		}
 
 		private void RolesViewCellValueChanging(object sender, CellValueChangedEventArgs e)

@@ -230,9 +230,9 @@ namespace Lanbevel.UserManagement.Client
                 return;
             }
 
-            var line1 = MultiLang.Text("Lanbevel_UserManagment_UserDetailEditor_ConfirmDeleteUser", currentUser.Name);
+            var confirmText = MultiLang.Text("Lanbevel_UserManagment_UserDetailEditor_ConfirmDeleteUser", currentUser.Name);
             var title = MultiLang.Text("Lanbevel_UserManagment_Global_UserManagenement");
-            var result = CustomMessageBox.ShowDialog(line1, title, MessageBoxButton.YesNo, MessageBoxImage.None, MessageBoxResult.No, true, null, true, CustomMessageBoxId.Question);
+            var result = CustomMessageBox.ShowDialog(confirmText, title, MessageBoxButton.YesNo, MessageBoxImage.None, MessageBoxResult.No, true, null, true, CustomMessageBoxId.Question);
 
             if (result == MessageBoxResult.Yes)
             {

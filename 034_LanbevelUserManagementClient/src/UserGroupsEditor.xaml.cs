@@ -55,11 +55,11 @@ namespace Lanbevel.UserManagement.Client
                 e.Handled = true;
                 return;
             }
-            int v1;
-            unboundColumnDataSortMappings.TryGetValue(e.Value1, out v1);
-            int v2;
-            unboundColumnDataSortMappings.TryGetValue(e.Value2, out v2);
-            e.Result = v1.CompareTo(v2);
+            int sortOrder1;
+            unboundColumnDataSortMappings.TryGetValue(e.Value1, out sortOrder1);
+            int sortOrder2;
+            unboundColumnDataSortMappings.TryGetValue(e.Value2, out sortOrder2);
+            e.Result = sortOrder1.CompareTo(sortOrder2);
             e.Handled = true;
         }
 
