@@ -178,9 +178,9 @@ namespace Lanbevel.Utils.EventLog
 		/// <param name="ea">The <see cref="Lanbevel.Utils.EventLog.EventLogFullEventArgs"/> instance containing the event data.</param>
 		private static void OnEventLogFull(EventLogFullEventArgs ea)
 		{
-			var tmp = EventLogFull;
-			if (tmp != null)
-				tmp(null, ea);
+			var handler = EventLogFull;
+			if (handler != null)
+				handler(null, ea);
 		}
 		#endregion
 	}

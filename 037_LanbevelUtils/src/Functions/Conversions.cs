@@ -129,9 +129,9 @@ namespace Lanbevel.Utils.Functions
             if (!String.IsNullOrEmpty(ipAddress))
             {
                 String[] parts = ipAddress.Split('.');
-                for (int num = 0; num < parts.GetLength(0) && num < 4; num++)
+                for (int i = 0; i < parts.GetLength(0) && i < 4; i++)
                 {
-                    Byte.TryParse(parts[num], out result[num]);
+                    Byte.TryParse(parts[i], out result[i]);
                 }
             }
 
@@ -143,13 +143,13 @@ namespace Lanbevel.Utils.Functions
             StringBuilder result = new StringBuilder();
             if (ipBytes != null)
             {
-                for (int num = 0; num < ipBytes.GetLength(0) && num < 4; num++)
+                for (int i = 0; i < ipBytes.GetLength(0) && i < 4; i++)
                 {
-                    if (num > 0)
+                    if (i > 0)
                     {
                         result.Append(".");
                     }
-                    result.Append(ipBytes[num].ToString());
+                    result.Append(ipBytes[i].ToString());
                 }
             }
 
@@ -165,9 +165,9 @@ namespace Lanbevel.Utils.Functions
             if (!String.IsNullOrEmpty(macAddress))
             {
                 String[] parts = macAddress.Split(':');
-                for (int num = 0; num < parts.GetLength(0) && num < 6; num++)
+                for (int i = 0; i < parts.GetLength(0) && i < 6; i++)
                 {
-                    HexStringToByte(parts[num], out result[num]);
+                    HexStringToByte(parts[i], out result[i]);
                 }
             }
 
@@ -179,13 +179,13 @@ namespace Lanbevel.Utils.Functions
             StringBuilder result = new StringBuilder();
             if (macBytes != null)
             {
-                for (int num = 0; num < macBytes.GetLength(0) && num < 6; num++)
+                for (int i = 0; i < macBytes.GetLength(0) && i < 6; i++)
                 {
-                    if (num > 0)
+                    if (i > 0)
                     {
                         result.Append(":");
                     }
-                    result.Append(Conversions.ByteToHexString(macBytes[num]));
+                    result.Append(Conversions.ByteToHexString(macBytes[i]));
                 }
             }
 
@@ -201,9 +201,9 @@ namespace Lanbevel.Utils.Functions
 
             byte[] networkAddress = new byte[4];
 
-            for (int num = 0; num < 4; num++)
+            for (int i = 0; i < 4; i++)
             {
-                networkAddress[num] = (byte)(ipAddress[num] & subnetMask[num]);
+                networkAddress[i] = (byte)(ipAddress[i] & subnetMask[i]);
             }
 
             return networkAddress;

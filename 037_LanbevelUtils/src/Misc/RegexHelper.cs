@@ -127,9 +127,9 @@ namespace Lanbevel.Utils.Misc {
             // take any digit.
             int groupingZeroCount = digits.Length - 1;
             for (int i = 0; i < digits.Length; ++i, --groupingZeroCount) {
-                int val = digits[i];
+                int digit = digits[i];
                 // A zero digit allows nothing lower at that position, so it adds no alternative.
-                if (val == 0) {
+                if (digit == 0) {
                     continue;
                 }
                 if (i > 0) {
@@ -137,7 +137,7 @@ namespace Lanbevel.Utils.Misc {
                 }
                 // Repeats the higher digits of the bound exactly, as a prefix to the alternative.
                 regexBuilder.Append(String.Concat(digits.Take(i)));
-                if (val == 1) {
+                if (digit == 1) {
                     if (i > 0) {
                         regexBuilder.Append("0");
                     }
@@ -145,14 +145,14 @@ namespace Lanbevel.Utils.Misc {
                     if (i > 0) {
                         // The last digit may equal the bound's digit. Earlier positions must be
                         // one lower, because the equal case is covered by later alternatives.
-                        regexBuilder.AppendFormat("[0-{0}]", i == digits.Length - 1 ? val : val - 1);
+                        regexBuilder.AppendFormat("[0-{0}]", i == digits.Length - 1 ? digit : digit - 1);
                     } else {
                         // At the first position the digit is optional, so shorter numbers also
                         // match. For a leading 2 this gives "1?".
-                        if (val - 1 == 1) {
+                        if (digit - 1 == 1) {
                             regexBuilder.Append("1?");
                         } else {
-                            regexBuilder.AppendFormat("[1-{0}]?", i == digits.Length - 1 ? val : val - 1);
+                            regexBuilder.AppendFormat("[1-{0}]?", i == digits.Length - 1 ? digit : digit - 1);
                         }
                     }
                 }

@@ -19,8 +19,8 @@ namespace Lanbevel.Utils.Misc {
 
         private bool isDisposed = false;
 
-        private ManagementEventWatcher watcher1; //detect insert of new store
-        private ManagementEventWatcher watcher2; //needed to detect disconnect event
+        private ManagementEventWatcher addWatcher; //detect insert of new store
+        private ManagementEventWatcher removeWatcher; //needed to detect disconnect event
 
         /// <summary>
         /// If a watcher fails to start, the error is logged and the constructor still returns
@@ -44,17 +44,17 @@ namespace Lanbevel.Utils.Misc {
         protected virtual void Dispose(bool disposing) {
             if (!isDisposed) {
                 if (disposing) {
-                    if (watcher1 != null) {
-                        watcher1.Stop();
-                        watcher1.Dispose();
+                    if (addWatcher != null) {
+                        addWatcher.Stop();
+                        addWatcher.Dispose();
                     }
-                    watcher1 = null;
+                    addWatcher = null;
 
-                    if (watcher2 != null) {
-                        watcher2.Stop();
-                        watcher2.Dispose();
+                    if (removeWatcher != null) {
+                        removeWatcher.Stop();
+                        removeWatcher.Dispose();
                     }
-                    watcher2 = null;
+                    removeWatcher = null;
                 }
 
                 isDisposed = true;
@@ -82,14 +82,14 @@ namespace Lanbevel.Utils.Misc {
                 query.EventClassName = "__InstanceCreationEvent";
                 query.WithinInterval = new TimeSpan(0, 0, 3);
                 query.Condition = "TargetInstance ISA 'Win32_USBControllerdevice'";
-                watcher1 = new ManagementEventWatcher(scope, query);
-                watcher1.EventArrived += new EventArrivedEventHandler(OnUsbAdded);
-                watcher1.Start();
+                addWatcher = new ManagementEventWatcher(scope, query);
+                addWatcher.EventArrived += new EventArrivedEventHandler(OnUsbAdded);
+                addWatcher.Start();
             }
             catch (Exception ex) {
                 Logger.WarnExt("USB device watcher could not be started.", ex);
-                if (watcher1 != null) {
-                    watcher1.Stop();
+                if (addWatcher != null) {
+                    addWatcher.Stop();
                 }
             }
         }
@@ -98,18 +98,18 @@ namespace Lanbevel.Utils.Misc {
             try {
             ManagementScope scope = new ManagementScope("root\\CIMV2");
             scope.Options.EnablePrivileges = true;
-                WqlEventQuery query2 = new WqlEventQuery();
-                query2.EventClassName = "__InstanceDeletionEvent";
-                query2.WithinInterval = new TimeSpan(0, 0, 3);
-                query2.Condition = "TargetInstance ISA 'Win32_USBControllerdevice'";
-                watcher2 = new ManagementEventWatcher(scope, query2);
-                watcher2.EventArrived += new EventArrivedEventHandler(OnUsbRemoved);
-                watcher2.Start();
+                WqlEventQuery query = new WqlEventQuery();
+                query.EventClassName = "__InstanceDeletionEvent";
+                query.WithinInterval = new TimeSpan(0, 0, 3);
+                query.Condition = "TargetInstance ISA 'Win32_USBControllerdevice'";
+                removeWatcher = new ManagementEventWatcher(scope, query);
+                removeWatcher.EventArrived += new EventArrivedEventHandler(OnUsbRemoved);
+                removeWatcher.Start();
             }
             catch (Exception ex) {
                 Logger.WarnExt("USB device watcher could not be started.", ex);
-                if (watcher2 != null) {
-                    watcher2.Stop();
+                if (removeWatcher != null) {
+                    removeWatcher.Stop();
                 }
             }
         }

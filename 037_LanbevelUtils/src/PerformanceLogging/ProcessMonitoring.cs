@@ -48,11 +48,11 @@ namespace Lanbevel.Utils.PerformanceLogging
             try
             {
                 log4NetLogger = ((object[])param)[0] as ILog;
-                int tc = (int)((object[])param)[1];
-                int pr = (int)((object[])param)[2];
+                int topCount = (int)((object[])param)[1];
+                int periode = (int)((object[])param)[2];
 
                 StringBuilder stringBuilder = new StringBuilder();
-                stringBuilder.Append("Top " + tc + " Processes: ");
+                stringBuilder.Append("Top " + topCount + " Processes: ");
 
                 try
                 {
@@ -82,7 +82,7 @@ namespace Lanbevel.Utils.PerformanceLogging
                     }
                     // Sleeps for the sampling period; a longer period smooths the figures but
                     // delays the log entry.
-                    Thread.Sleep(pr);
+                    Thread.Sleep(periode);
                     ManagementObjectSearcher searcher2 = new ManagementObjectSearcher("root\\CIMV2", "SELECT IDProcess,Name,PercentProcessorTime,Timestamp_Sys100NS FROM Win32_PerfRawData_PerfProc_Process");
                     foreach (ManagementObject process in searcher2.Get())
                     {
@@ -110,7 +110,7 @@ namespace Lanbevel.Utils.PerformanceLogging
                     processList.Values.CopyTo(processArray, 0);
                     Array.Sort(processArray, new SortProcessesByCpu());
                     // werte alle Prozesse aus
-                    for (int i = 0, a = 0; a < tc && i < processArray.Length; i++)
+                    for (int i = 0, a = 0; a < topCount && i < processArray.Length; i++)
                     {
                         // Idle is skipped and does not count toward the top count, so it never
                         // takes a slot.

@@ -210,13 +210,13 @@ namespace Lanbevel.Utils.Security.ElevatedExecution
 
 			try
 			{
-				var asm1 = Assembly.Load(ElevatedExecutionAssemblyName);
+				var assembly = Assembly.Load(ElevatedExecutionAssemblyName);
 				var serializedParameters = parameter == null ? string.Empty : ElevatedRunner.SerializeBase64(parameter);
 
 				var psInfo = new ProcessStartInfo();
 				psInfo.WorkingDirectory = Environment.CurrentDirectory;
-				var codeBase1 = new Uri(asm1.GetName().CodeBase);
-				psInfo.FileName = codeBase1.LocalPath;
+				var codeBase = new Uri(assembly.GetName().CodeBase);
+				psInfo.FileName = codeBase.LocalPath;
 				psInfo.WindowStyle = ProcessWindowStyle.Hidden;
 				psInfo.Arguments = string.Format("\"{0}\" \"{1}\" \"{2}\"", ElevatedActionType.Module.Assembly.Location, ElevatedActionType.FullName, serializedParameters);
 				psInfo.Verb = "runas";
