@@ -414,10 +414,10 @@ namespace Lanbevel.UserManagement.DAO
         /// </returns>
         public bool HasAnyPermission(params string[] permissions)
         {
-            var uPerm = this.AllPermissions.Select(p => p.Name).ToList();
+            var permissionNames = this.AllPermissions.Select(p => p.Name).ToList();
             // Names are matched with case-sensitive ordinal equality. An empty argument list
             // returns false.
-            return permissions.Any(uPerm.Contains);
+            return permissions.Any(permissionNames.Contains);
         }
 
         /// <summary>
@@ -432,11 +432,11 @@ namespace Lanbevel.UserManagement.DAO
         /// </returns>
         public bool HasEveryPermission(params string[] permissions)
         {
-            var uPerm = this.AllPermissions.Select(p => p.Name).ToList();
+            var permissionNames = this.AllPermissions.Select(p => p.Name).ToList();
             // The count works only when the arguments hold no repeated names: Intersect yields
             // distinct names, so asking for "A", "A" returns false even when the user has "A". An
             // empty argument list returns true.
-            return uPerm.Intersect(permissions).Count() == permissions.Length;
+            return permissionNames.Intersect(permissions).Count() == permissions.Length;
         }
 
         /// <summary>
