@@ -79,19 +79,19 @@ namespace Lanbevel.MultiLanguage
                 if (controlInstance != null && !translatedKeys.Contains(translation.Key))
                 {
                     // We may only set the properties of the control we are currently to translate
-                    Boolean bOkayToSetProperty;
+                    Boolean okayToSetProperty;
                     if (this.singleComponentTranslation)
                     {
                         // Reference comparison: only the exact component instance passes, not
                         // another field of the same type.
-                        bOkayToSetProperty = this.ComponentToTranslate == controlInstance;
+                        okayToSetProperty = this.ComponentToTranslate == controlInstance;
                     }
                     else
                     {
-                        bOkayToSetProperty = true;
+                        okayToSetProperty = true;
                     }
 
-                    if (bOkayToSetProperty)
+                    if (okayToSetProperty)
                     {
                         SetProperty(controlInstance, translation, cultureFallback);
                         if (!mainTranslationIsMissing)

@@ -407,13 +407,13 @@ namespace Lanbevel.MultiLanguage
             var componentTranslator = new ComponentTranslator(component);
             componentTranslator.Translate(CreateCultureFallback(culture));
 
-            var ts = DateTime.Now - startTime;
+            var duration = DateTime.Now - startTime;
             // Only translations slower than 250 ms are logged.
-            if (Logger.IsDebugEnabled && ts.TotalMilliseconds > 250)
+            if (Logger.IsDebugEnabled && duration.TotalMilliseconds > 250)
             {
                 Logger.DebugFormat("Translation of {0} took {1} ms. Culture: {2}",
                           component.GetType().FullName,
-                          Math.Round(ts.TotalMilliseconds, 0),
+                          Math.Round(duration.TotalMilliseconds, 0),
                           Culture.Name);
             }
         }
@@ -462,7 +462,7 @@ namespace Lanbevel.MultiLanguage
         private static Dictionary<string, string> GetTranslations(List<Translation> translations,
                                                                   List<CultureInfo> fallback)
         {
-            var ret = new Dictionary<string, string>();
+            var result = new Dictionary<string, string>();
             foreach (Translation translation in translations)
             {
                 foreach (CultureInfo cultureInfo in fallback)
@@ -470,11 +470,11 @@ namespace Lanbevel.MultiLanguage
                     // The first culture in fallback order that has a value wins. A duplicate key
                     // among the translations makes Add throw.
                     if (!translation.Values.ContainsKey(cultureInfo)) continue;
-                    ret.Add(translation.Key, translation.Values[cultureInfo]);
+                    result.Add(translation.Key, translation.Values[cultureInfo]);
                     break;
                 }
             }
-            return ret;
+            return result;
         }
 
         private static CultureInfo CalculateNonNeutralCulture()
