@@ -185,7 +185,6 @@ namespace Lanbevel.Utils.Application.Registration
 
         private void GenProperty(PropertyInfo property)
         {
-            var _ = typeBuilder;
             var propName = PascalCase(property.Name);
             var serviceField = GenServiceField(propName + "Service", property.PropertyType);
             var compField = GenInstanceCompField(propName, property.PropertyType);
