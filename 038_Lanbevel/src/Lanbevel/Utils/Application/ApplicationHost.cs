@@ -686,10 +686,10 @@ namespace Lanbevel.Utils.Application {
 						app.Stop();
 					}
 				}
-				catch (Exception ex2) {
+				catch (Exception stopException) {
 					EventLogWriter.WriteToApplicationLogError(
 							ApplicationHelper.ProductName,
-							ex2.ToString(),
+							stopException.ToString(),
 							false);
 
 					this.CallbackApplicationShutdown(-1);

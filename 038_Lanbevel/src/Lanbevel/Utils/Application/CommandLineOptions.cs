@@ -191,14 +191,14 @@ namespace Lanbevel.Utils.Application
         public bool TryGetOption<T>(string optionName, out T value)
         {
             object objValue;
-            var ret = optionValues.TryGetValue(optionName, out objValue);
+            var found = optionValues.TryGetValue(optionName, out objValue);
             value = default(T);
-            if (ret)
+            if (found)
             {
                 value = (T) objValue;
             }
 
-            return ret;
+            return found;
         }
 
         public T GetOption<TOption, T>(Expression<Func<TOption, T>> exp) where TOption : ICommandLineOptions

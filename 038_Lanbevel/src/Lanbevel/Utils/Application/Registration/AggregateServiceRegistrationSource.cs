@@ -35,11 +35,11 @@ namespace Lanbevel.Utils.Application.Registration
         public IEnumerable<IComponentRegistration> RegistrationsFor(Service service,
             Func<Service, IEnumerable<IComponentRegistration>> registrationAccessor)
         {
-            var swt = service as IServiceWithType;
-            if (swt == null)
+            var serviceWithType = service as IServiceWithType;
+            if (serviceWithType == null)
                 yield break;
 
-            var type = swt.ServiceType;
+            var type = serviceWithType.ServiceType;
             if (!type.IsInterface)
                 yield break;
 
