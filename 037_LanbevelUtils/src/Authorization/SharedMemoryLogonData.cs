@@ -156,29 +156,29 @@ namespace Lanbevel.Utils.Authorization
         public void SetLogonData(string[] args)
         {
             Read();
-            string l = null;
-            string c = null;
-            bool codeFound = false;
-            bool credentialFound = false;
-            bool bLogOff = false;
-            string p = null;
+            string login = null;
+            string password = null;
+            bool loginFound = false;
+            bool passwordFound = false;
+            bool logOff = false;
+            string project = null;
             bool projectFound = false;
             foreach (var arg in args)
             {
                 if (arg == "-logoff")
                 {
-                    bLogOff = true;
+                    logOff = true;
                     break;
                 }
                 if (arg == "-login")
                 {
-                    codeFound = true;
+                    loginFound = true;
                     continue;
                     
                 }
                 if (arg == "-password")
                 {
-                    credentialFound = true;
+                    passwordFound = true;
                     continue;
                 }
                 if (arg == "-project")
@@ -187,37 +187,37 @@ namespace Lanbevel.Utils.Authorization
                     continue;
                 }
 
-                if (codeFound)
+                if (loginFound)
                 {
-                    l = arg;
-                    codeFound = false;
+                    login = arg;
+                    loginFound = false;
                     continue;
                 }
-                if (credentialFound)
+                if (passwordFound)
                 {
-                    c = arg;
-                    credentialFound = false;
+                    password = arg;
+                    passwordFound = false;
                     continue;
                 }
                 if (projectFound)
                 {
-                    p = arg;
+                    project = arg;
                     projectFound = false;
                     continue;
                 }
             }
 
-            if (bLogOff)
+            if (logOff)
             {
                 Version++;
                 Action = SharedMemoryAction.Logoff;
             }
-            else if (l != null)
+            else if (login != null)
             {
                 Version++;
-                Logon = l;
-                Password = c;
-                Project = p;
+                Logon = login;
+                Password = password;
+                Project = project;
                 Action = SharedMemoryAction.Logon;
             }
             else

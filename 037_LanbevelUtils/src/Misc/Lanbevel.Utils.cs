@@ -149,15 +149,15 @@ namespace Lanbevel.Utils.Misc
 			/// <returns>NetShare object for the new share</returns>
 			public static NetShare Create(string computerName, string path, ShareType type, string name, int maximumAllowed, string description, string password)
 			{
-				ManagementClass c = new ManagementClass(string.Format(@"\\{0}\root\cimv2:Win32_Share", computerName));
+				ManagementClass shareClass = new ManagementClass(string.Format(@"\\{0}\root\cimv2:Win32_Share", computerName));
 				try {
 					int ret;
 					// A negative limit passes null for MaximumAllowed, which Win32_Share.Create
 					// takes as no connection limit. Otherwise the number is sent as given.
 					if (maximumAllowed < 0) {
-						ret = Convert.ToInt32(c.InvokeMethod("Create", new object[7] { path, name, type, null, description, password, null }), CultureInfo.InvariantCulture);
+						ret = Convert.ToInt32(shareClass.InvokeMethod("Create", new object[7] { path, name, type, null, description, password, null }), CultureInfo.InvariantCulture);
 					} else {
-						ret = Convert.ToInt32(c.InvokeMethod("Create", new object[7] { path, name, type, maximumAllowed, description, password, null }), CultureInfo.InvariantCulture);
+						ret = Convert.ToInt32(shareClass.InvokeMethod("Create", new object[7] { path, name, type, maximumAllowed, description, password, null }), CultureInfo.InvariantCulture);
 					}
 					// Win32_Share methods return 0 on success. Any other code is turned into an
 					// exception by ThrowException.
@@ -168,7 +168,7 @@ namespace Lanbevel.Utils.Misc
 					// its current properties. The caller owns it and should dispose it.
 					return GetShare(computerName, name);
 				} finally {
-					c.Dispose();
+					shareClass.Dispose();
 				}
 			}
 
@@ -204,21 +204,21 @@ namespace Lanbevel.Utils.Misc
 			/// <returns></returns>
 			public static string[] GetShares(string computername)
 			{
-				ManagementClass c = new ManagementClass(string.Format(@"\\{0}\root\cimv2:Win32_Share", computername));
+				ManagementClass shareClass = new ManagementClass(string.Format(@"\\{0}\root\cimv2:Win32_Share", computername));
 				try {
 					ArrayList alShares = new ArrayList();
 					// Each enumerated instance is disposed right after its Name is read, so only
 					// the names outlive the loop.
-					foreach (ManagementObject o in c.GetInstances()) {
+					foreach (ManagementObject share in shareClass.GetInstances()) {
 						try {
-							alShares.Add(o.GetPropertyValue("Name"));
+							alShares.Add(share.GetPropertyValue("Name"));
 						} finally {
-							o.Dispose();
+							share.Dispose();
 						}
 					}
 					return (string[]) alShares.ToArray(typeof(string));
 				} finally {
-					c.Dispose();
+					shareClass.Dispose();
 				}
 			}
 
@@ -563,16 +563,16 @@ namespace Lanbevel.Utils.Misc.DataStorage
 					if (tempFileName == null) {
 						return content;
 					} else {
-						Microsoft.Win32.SafeHandles.SafeFileHandle f = tempFileName.ToFileHandle(EFileAccess.GenericRead, ECreationDisposition.OpenExisting);
-						using (MemoryStream m = new MemoryStream()) {
-							using (FileStream input = new FileStream(f, FileAccess.Read)) {
+						Microsoft.Win32.SafeHandles.SafeFileHandle fileHandle = tempFileName.ToFileHandle(EFileAccess.GenericRead, ECreationDisposition.OpenExisting);
+						using (MemoryStream memoryStream = new MemoryStream()) {
+							using (FileStream input = new FileStream(fileHandle, FileAccess.Read)) {
 								byte[] rbuff = new byte[1024];
 								int read;
 								while ((read = input.Read(rbuff, 0, 1024)) > 0) {
-									m.Write(rbuff, 0, read);
+									memoryStream.Write(rbuff, 0, read);
 								}
 							}
-							return m.ToArray();
+							return memoryStream.ToArray();
 						}
 					}
 				}

@@ -215,14 +215,14 @@ namespace Lanbevel.Utils.PerformanceLogging
             {
                 using (var curProcess = Process.GetCurrentProcess())
                 {
-                    long mem = curProcess.WorkingSet64;
-                    long vm = curProcess.PagedMemorySize64;
-                    long pb = curProcess.PrivateMemorySize64;
+                    long workingSet = curProcess.WorkingSet64;
+                    long pagedMemory = curProcess.PagedMemorySize64;
+                    long privateBytes = curProcess.PrivateMemorySize64;
 
                     // Logs only if working set or paged memory moved by more than 100 KB since the
                     // last logged values, and then at most once per 5000 ms.
-                    if (Math.Abs(lastProcessMem - mem) > 100 * 1024
-                      || Math.Abs(lastProcessVm - vm) > 100 * 1024)
+                    if (Math.Abs(lastProcessMem - workingSet) > 100 * 1024
+                      || Math.Abs(lastProcessVm - pagedMemory) > 100 * 1024)
                     {
                         if ((DateTime.Now.Ticks - lastLoggedMemoryTicks) / TimeSpan.TicksPerMillisecond > CheckInterval)
                         {
@@ -231,13 +231,13 @@ namespace Lanbevel.Utils.PerformanceLogging
                                 // All sizes are shown in KB, padded to 10 characters so columns
                                 // line up; for example 52428800 bytes is shown as "51200K".
                                 MemLog.Warn(new StringBuilder("Resource:Memory (Mem/MemPeak - PrivBytes - PageFile/PageFilePeak): ")
-                                    .Append((mem / 1024 + "K").PadLeft(10))
+                                    .Append((workingSet / 1024 + "K").PadLeft(10))
                                     .Append("/")
                                     .Append((curProcess.PeakWorkingSet64 / 1024 + "K").PadLeft(10))
                                     .Append(" - ")
-                                    .Append((pb / 1024 + "K").PadLeft(10))
+                                    .Append((privateBytes / 1024 + "K").PadLeft(10))
                                     .Append(" - ")
-                                    .Append((vm / 1024 + "K").PadLeft(10))
+                                    .Append((pagedMemory / 1024 + "K").PadLeft(10))
                                     .Append("/")
                                     .Append((curProcess.PeakPagedMemorySize64 / 1024 + "K").PadLeft(10))
                                     .Append("(Threads=").Append(curProcess.Threads.Count).Append("/Handles=").Append(curProcess.HandleCount).Append(")")
@@ -245,8 +245,8 @@ namespace Lanbevel.Utils.PerformanceLogging
                             }
                             // Baselines are updated only when an entry is written, so slow drift
                             // adds up until it passes 100 KB.
-                            lastProcessMem = mem;
-                            lastProcessVm = vm;
+                            lastProcessMem = workingSet;
+                            lastProcessVm = pagedMemory;
                             lastLoggedMemoryTicks = DateTime.Now.Ticks;
                         }
                     }

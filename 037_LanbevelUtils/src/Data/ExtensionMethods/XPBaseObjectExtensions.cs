@@ -92,11 +92,11 @@ namespace Lanbevel.Utils.Data.ExtensionMethods
             public TypeInfo(Type type, Session session) { 
                 ClassInfo = session.GetClassInfo(type);
 
-                var at = ClassInfo.Attributes.OfType<CloneUnityAttribute>().FirstOrDefault();
+                var cloneUnityAttribute = ClassInfo.Attributes.OfType<CloneUnityAttribute>().FirstOrDefault();
 
                 // The member named by CloneUnityAttribute identifies an object across sessions;
                 // source objects are matched to existing target objects by its value.
-                UnityMemberInfo = at == null ? null : ClassInfo.GetPersistentMember(at.UnityProperty);
+                UnityMemberInfo = cloneUnityAttribute == null ? null : ClassInfo.GetPersistentMember(cloneUnityAttribute.UnityProperty);
 
                 UniqueIndexedMembers = ClassInfo.PersistentProperties.OfType<XPMemberInfo>().Where(m => m.Attributes.OfType<IndexedAttribute>().Any(attr => attr.Unique)).ToList();
 

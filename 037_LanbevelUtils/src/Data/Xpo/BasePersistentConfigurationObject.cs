@@ -65,20 +65,20 @@ namespace Lanbevel.Utils.Data.Xpo
         /// The dictionaries are cleared first, because Add throws if a name is already present.
         /// </summary>
         private void Load() {
-            var ci = Session.GetClassInfo(this);
+            var classInfo = Session.GetClassInfo(this);
             configurationPropertyValues.Clear();
             configurationCollections.Clear();
-            foreach (var mi in ci.Members.Where(i => i.HasAttribute(typeof(ConfigurationPropertyAttribute)))) {
+            foreach (var mi in classInfo.Members.Where(i => i.HasAttribute(typeof(ConfigurationPropertyAttribute)))) {
                 if (mi.IsCollection) {
                     var value = mi.GetValue(this);
                     if (value is System.Collections.IEnumerable) {
-                        var col = value as System.Collections.IEnumerable;
+                        var collection = value as System.Collections.IEnumerable;
                         
-                        configurationCollections.Add(mi.Name, col.OfType<XPObject>().ToArray());
+                        configurationCollections.Add(mi.Name, collection.OfType<XPObject>().ToArray());
                         // A handler is added on every load and save and never removed, so one
                         // collection can raise the event several times for one change.
-                        if (col is XPBaseCollection) {
-                            (col as XPBaseCollection).ListChanged += (sen, ea) => RaiseCollectionChanged(mi.Name);
+                        if (collection is XPBaseCollection) {
+                            (collection as XPBaseCollection).ListChanged += (sen, ea) => RaiseCollectionChanged(mi.Name);
                         }
                     }
                 }

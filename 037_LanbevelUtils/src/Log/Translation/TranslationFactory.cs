@@ -42,14 +42,14 @@ namespace Lanbevel.Utils.Log.Translation
 			{
 				// When two definitions share a name, the first one in document order wins and each
 				// later one is logged and skipped.
-				string tn = transDef.TranslationName;
-				Logger.InfoFormatExt("I0620: Found translation: {0}", tn);
-				if (this.translationDefinitions.ContainsKey(tn))
+				string translationName = transDef.TranslationName;
+				Logger.InfoFormatExt("I0620: Found translation: {0}", translationName);
+				if (this.translationDefinitions.ContainsKey(translationName))
 				{
-					Logger.WarnFormatExt("Translation definition with name {0} already defined -> Ignored!", tn);
+					Logger.WarnFormatExt("Translation definition with name {0} already defined -> Ignored!", translationName);
 					continue;
 				}
-				this.translationDefinitions.Add(tn, transDef);
+				this.translationDefinitions.Add(translationName, transDef);
 			}
 		}
 
