@@ -289,9 +289,9 @@ namespace Lanbevel.Utils.Functions
 
             while (value > 0)
             {
-                int r = value % 10;     // get Rest value
+                int digit = value % 10;     // get Rest value
                 value /= 10;            // remove rightmost figure
-                hex += (ushort)(r * Math.Pow(16, i)); // add current value to the hex with base 16 exponent
+                hex += (ushort)(digit * Math.Pow(16, i)); // add current value to the hex with base 16 exponent
                 i++;
             }
 

@@ -419,7 +419,7 @@ namespace Lanbevel.Utils.Threading
 							// subtract the action's duration.
 							var start = DateTime.Now;
 
-							using (var c = context.ResetIntervalCanceller())
+							using (var intervalCanceller = context.ResetIntervalCanceller())
 							{
 								try
 								{
@@ -454,7 +454,7 @@ namespace Lanbevel.Utils.Threading
 									waitInterval = (waitInterval < TimeSpan.Zero) ? TimeSpan.Zero : waitInterval;
 
 									// ... until the next action should be done
-									using (var delayTask = Task.Delay(waitInterval, c.Token).WithCancellation(context, () => Logger.InfoFormatExt("[{0}] Interval cancelled", this.Name)))
+									using (var delayTask = Task.Delay(waitInterval, intervalCanceller.Token).WithCancellation(context, () => Logger.InfoFormatExt("[{0}] Interval cancelled", this.Name)))
 									{
 										await delayTask;
 									}
