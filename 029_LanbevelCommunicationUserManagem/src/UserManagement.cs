@@ -154,8 +154,8 @@ namespace Lanbevel.Communication.UserManagement
 
                 UserManagementEditorSettings uMEditorSettings = new UserManagementEditorSettings
                 {
-                    Height = (double)600,
-                    Width = (double)1200,
+                    Height = 600,
+                    Width = 1200,
                     UseActiveDirectory = useActiveDirectoryAsString != "0",
                     HideLanguageSelector = true,
                     WindowStyle = WindowStyle.ToolWindow,
