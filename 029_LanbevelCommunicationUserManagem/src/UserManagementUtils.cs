@@ -63,13 +63,11 @@ namespace Lanbevel.Communication.UserManagement
         {
             try
             {
-                var cfgFile = Path.Combine(
+                return Path.Combine(
                     Path.Combine(
                         Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), @"Lanbevel\CCT"),
                         GetCurrentCctVersionString()),
                     UserManagementCommon.AccountManagementCfgFile);
-
-                return cfgFile;
             }
             catch (Exception ex)
             {
@@ -90,9 +88,7 @@ namespace Lanbevel.Communication.UserManagement
                 return string.Empty;
             }
 
-            var versionString = CctVersion.Major + "." + CctVersion.Minor;
-
-            return versionString;
+            return CctVersion.Major + "." + CctVersion.Minor;
         }
 
         /// <summary>
