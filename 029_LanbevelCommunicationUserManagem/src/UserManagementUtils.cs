@@ -15,7 +15,7 @@ namespace Lanbevel.Communication.UserManagement
         /// <summary>
         /// Maps a display order id, read as seconds, onto a date-time in January 2015 so account
         /// entries still sort by it. For example 90061 seconds is 1 day, 1 h, 1 min, 1 s and gives
-        /// 2 Jan... wait, day 1 stays day 1, so 2015-01-01 01:01:01. Inputs of 31 days or more are
+        /// 2015-01-01 01:01:01, because day 1 stays day 1. Inputs of 31 days or more are
         /// out of range for January, and negative ones give invalid parts; both end up in the
         /// catch.
         /// </summary>
