@@ -205,7 +205,7 @@ namespace Lanbevel.Communication.UserManagement
                     this.settings = new CredentialsDialogSettings
                     {
                         AdminMode = false,
-                        AutoLogonTimeout = new Duration(TimeSpan.FromSeconds(5.0)),
+                        AutoLogonTimeout = new Duration(TimeSpan.FromSeconds(UserManagementCommon.AutoLogonTimeout)),
                         EnableAutoLogon = true,
                         AutoLogon = false,
                         EnableClose = true,
@@ -839,7 +839,7 @@ namespace Lanbevel.Communication.UserManagement
                     {
                         XPCollection<XpoUser> xpoUsers = new XPCollection<XpoUser>(session);
 
-                        if (xpoUsers.Count == 2)
+                        if (xpoUsers.Count == UserManagementCommon.CountOfDefaultUser)
                         {
                             this.AllowSilentLogin = true;
                             foreach (var user in xpoUsers.Where(user => user.Name != "master" && user.Name != "DefaultUser"))
