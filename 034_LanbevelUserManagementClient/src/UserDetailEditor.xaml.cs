@@ -160,7 +160,7 @@ namespace Lanbevel.UserManagement.Client
                 var encryptedPassword = (string)new EncryptionConverter().ConvertToStorageType(txtPassword.Text);
                 // The stored form must be non-empty and under 100 characters, so an empty password
                 // never passes.
-                valid = !string.IsNullOrEmpty(encryptedPassword) && encryptedPassword.Length < 100;
+                valid = !string.IsNullOrEmpty(encryptedPassword) && encryptedPassword.Length < FieldSizes.UserPasswordLength;
             }
 
             return valid;
@@ -326,7 +326,7 @@ namespace Lanbevel.UserManagement.Client
             // differ in length.
             var encryptedPassword = (string)new EncryptionConverter().ConvertToStorageType(e.Value);
 
-            if (string.IsNullOrEmpty(encryptedPassword) || encryptedPassword.Length > 100)
+            if (string.IsNullOrEmpty(encryptedPassword) || encryptedPassword.Length > FieldSizes.UserPasswordLength)
             {
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;

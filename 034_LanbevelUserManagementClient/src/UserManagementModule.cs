@@ -308,7 +308,7 @@ namespace Lanbevel.UserManagement.Client
 
                                     // The encoded form must fit a 100-character column; an empty
                                     // result is also refused.
-                                    if (string.IsNullOrEmpty(converted) || converted.Length > 100)
+                                    if (string.IsNullOrEmpty(converted) || converted.Length > FieldSizes.UserPasswordLength)
                                     {
                                         CustomMessageBox.ShowDialog(
                                             MultiLang.Text("Lanbevel_UserManagment_ChangePassword_PasswordNotValid"),
