@@ -157,7 +157,7 @@ namespace Lanbevel.UserManagement.DAO
 		}
 
 		[PersistentAttribute]
-		[Size(3999)]
+		[Size(FieldSizes.NameLength)]
 		public string Name
 		{
 			get

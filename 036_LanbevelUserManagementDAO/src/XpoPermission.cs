@@ -53,7 +53,7 @@ namespace Lanbevel.UserManagement.DAO
 			}
 		}
 
-		[Persistent, Size(3999)]
+		[Persistent, Size(FieldSizes.NameLength)]
 		public string Name
 		{
 			get
