@@ -214,7 +214,7 @@ namespace Lanbevel.Communication.MessageLayer
 		{
 			lock (lockObjectGetAccessSubscr)
 			{
-				SubscriberInfos sin = null;
+				SubscriberInfos subscriberInfos = null;
 
 				MethodInfo methodInfo = null;
 				object[] parameters = null;
@@ -241,7 +241,7 @@ namespace Lanbevel.Communication.MessageLayer
 				if ((rec != null) && (rec.Messages != null))
 				{
 					Boolean noneFound = true;
-					sin = new SubscriberInfos();
+					subscriberInfos = new SubscriberInfos();
 					foreach (byte[] answerBytes in rec.Messages)
 					{
 						// The answer is read in 4 byte records; a record counts as an access
@@ -255,7 +255,7 @@ namespace Lanbevel.Communication.MessageLayer
 								SubscriberInfo sinfo = new SubscriberInfo(answerBytes[i],
 																		  new Address(answerBytes[i + 1])
 																		 ,answerBytes[i + 2]);
-								sin.Add(sinfo);
+								subscriberInfos.Add(sinfo);
 								noneFound = false;
 							}
 							else
@@ -263,9 +263,9 @@ namespace Lanbevel.Communication.MessageLayer
 						}
 					}
 					// An answer without subscribers returns null rather than an empty collection.
-					if (sin.Count <= 0)
+					if (subscriberInfos.Count <= 0)
 					{
-						sin = null;
+						subscriberInfos = null;
 					}
 					if (noneFound)
 					{
@@ -276,7 +276,7 @@ namespace Lanbevel.Communication.MessageLayer
 				{
 					this.Error = mgi.Error;
 				}
-				return sin;
+				return subscriberInfos;
 			}
 		}
 
@@ -341,16 +341,16 @@ namespace Lanbevel.Communication.MessageLayer
 				parameters[2] = address;
 
 				IDataReceived rec = (IDataReceived)(methodInfo.Invoke(mgi, parameters));
-				DoorOpener dw = null;
+				DoorOpener doorOpener = null;
 				if ((rec != null) && rec.MessageCount() > 0)
 				{
-					dw = new DoorOpener(rec);
+					doorOpener = new DoorOpener(rec);
 				}
 				else
 				{
 					this.Error = mgi.Error;
 				}
-				return dw;
+				return doorOpener;
 			}
 		}
 

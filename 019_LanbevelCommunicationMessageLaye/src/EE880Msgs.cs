@@ -363,10 +363,10 @@ namespace Lanbevel.Communication.MessageLayer
 
                         // The length guard above ensures at least two bytes remain here. For
                         // example, a 10-byte reply yields an 8-byte buffer copied from offset 2.
-                        byte[] tmp = new byte[configMessage.Length - 2];
-                        System.Array.Copy(configMessage, 2, tmp, 0, configMessage.Length - 2);
+                        byte[] configData = new byte[configMessage.Length - 2];
+                        System.Array.Copy(configMessage, 2, configData, 0, configMessage.Length - 2);
 
-                        return receiveData.MessageToString(tmp);
+                        return receiveData.MessageToString(configData);
                     }
                     else
                     {
@@ -414,10 +414,10 @@ namespace Lanbevel.Communication.MessageLayer
                     // The two prefix bytes are dropped and the rest is converted as is.
                     if (configMessage.Length >= 4)
                     {
-                        byte[] tmp = new byte[configMessage.Length - 2];
-                        System.Array.Copy(configMessage, 2, tmp, 0, configMessage.Length - 2);
+                        byte[] configData = new byte[configMessage.Length - 2];
+                        System.Array.Copy(configMessage, 2, configData, 0, configMessage.Length - 2);
 
-                        return receiveData.MessageToString(tmp);
+                        return receiveData.MessageToString(configData);
                     }
                     else
                     {

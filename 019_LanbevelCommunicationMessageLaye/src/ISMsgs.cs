@@ -307,11 +307,11 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectGetOnlineISs)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
 
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return null;
@@ -320,7 +320,7 @@ namespace Lanbevel.Communication.MessageLayer
                 // This is set before sending so the handler records the number of the connected IS
                 // from this answer.
                 UpdateConnectedISNumber = true;
-                IDataReceived receive = (IDataReceived)handlePara.Invoke(this, parameters);
+                IDataReceived receive = (IDataReceived)methodInfo.Invoke(this, parameters);
                 IOnlineIntercomServers getOnlineISs = null;
                 if (receive != null)
                 {
@@ -339,10 +339,10 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectGetOnlineSubscribers)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return null;
@@ -371,7 +371,7 @@ namespace Lanbevel.Communication.MessageLayer
                     parameters[2] = LONG_MSG_LENGTH;
                 }
 
-                IDataReceived receive = (IDataReceived)handlePara.Invoke(this, parameters);
+                IDataReceived receive = (IDataReceived)methodInfo.Invoke(this, parameters);
 
                 IOnlineSubscribers getOnlineSubscribers = null;
                 if (receive != null)
@@ -392,11 +392,11 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectGetRemoteStation)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
 
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return null;
@@ -405,7 +405,7 @@ namespace Lanbevel.Communication.MessageLayer
                 parameters[0] = isNr;
                 parameters[1] = address;
 
-                IDataReceived receive = (IDataReceived)handlePara.Invoke(this, parameters);
+                IDataReceived receive = (IDataReceived)methodInfo.Invoke(this, parameters);
 
                 IRemoteStation remote = null;
                 // An answer object with no messages counts as no station.
@@ -590,11 +590,11 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectCPUObject)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
 
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return null;
@@ -602,7 +602,7 @@ namespace Lanbevel.Communication.MessageLayer
 
                 parameters[0] = isNr;
 
-                IDataReceived receive = (IDataReceived)handlePara.Invoke(this, parameters);
+                IDataReceived receive = (IDataReceived)methodInfo.Invoke(this, parameters);
 
                 ICPUObject cpuObject = null;
                 if (receive != null)
@@ -634,11 +634,11 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectComment)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
 
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return null;
@@ -647,7 +647,7 @@ namespace Lanbevel.Communication.MessageLayer
                 parameters[0] = isNr;
                 parameters[2] = address;
 
-                IDataReceived receive = (IDataReceived)handlePara.Invoke(this, parameters);
+                IDataReceived receive = (IDataReceived)methodInfo.Invoke(this, parameters);
 
                 IComment comment = null;
                 if (receive != null)
@@ -669,7 +669,7 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectGetAddressForCallNr)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
                 // The out values are null on every failure path.
                 isNr = null;
@@ -677,7 +677,7 @@ namespace Lanbevel.Communication.MessageLayer
 
 
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return false;
@@ -685,7 +685,7 @@ namespace Lanbevel.Communication.MessageLayer
 
                 parameters[1] = callNr;
 
-                IDataReceived receive = (IDataReceived)handlePara.Invoke(this, parameters);
+                IDataReceived receive = (IDataReceived)methodInfo.Invoke(this, parameters);
                 if (receive != null)
                 {
                     byte[] bytes = (byte[])receive.Messages[0];
@@ -713,11 +713,11 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectWriteCPUData)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
 
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return null;
@@ -727,7 +727,7 @@ namespace Lanbevel.Communication.MessageLayer
                 parameters[3] = position;
                 parameters[4] = dataToWrite;
 
-                return (IDataReceived)handlePara.Invoke(this, parameters);
+                return (IDataReceived)methodInfo.Invoke(this, parameters);
             }
         }
 
@@ -741,11 +741,11 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectWriteComment)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
 
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return null;
@@ -756,7 +756,7 @@ namespace Lanbevel.Communication.MessageLayer
                 // in the comment.
                 parameters[3] = comment.ToString(isNr);
 
-                return (IDataReceived)handlePara.Invoke(this, parameters);
+                return (IDataReceived)methodInfo.Invoke(this, parameters);
             }
         }
         
@@ -780,10 +780,10 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectGetInputAddresses)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return null;
@@ -801,11 +801,11 @@ namespace Lanbevel.Communication.MessageLayer
                 {
                     ReceiveConditions receiveConditions = new ReceiveConditions();
                     receiveConditions.Add((IReceiveCondition)(sendMessage.ConditionsReceive.GetCondition(0)).Clone());
-                    ReceiveConditions.Add(handlePara.Name, receiveConditions);
+                    ReceiveConditions.Add(methodInfo.Name, receiveConditions);
                 }
 
                 
-                IDataReceived receive = (IDataReceived)handlePara.Invoke(this, parameters);
+                IDataReceived receive = (IDataReceived)methodInfo.Invoke(this, parameters);
 
                 if (receive != null)
                 {
@@ -829,17 +829,17 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectGetStationInputDetails)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return null;
                 }
                 parameters[0] = isNr;
                 parameters[2] = inputAddress;
-                IDataReceived receive = (IDataReceived)handlePara.Invoke(this, parameters);
+                IDataReceived receive = (IDataReceived)methodInfo.Invoke(this, parameters);
 
                 if (receive != null)
                 {
@@ -863,17 +863,17 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectGetInputDetails)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return null;
                 }
                 parameters[0] = isNr;
                 parameters[2] = inputAddress;
-                IDataReceived receive = (IDataReceived)handlePara.Invoke(this, parameters);
+                IDataReceived receive = (IDataReceived)methodInfo.Invoke(this, parameters);
 
                 if (receive != null)
                 {
@@ -921,11 +921,11 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectCardFromSlot)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
 
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return null;
@@ -939,7 +939,7 @@ namespace Lanbevel.Communication.MessageLayer
                 parameters[2] = tagFrom;
                 parameters[3] = tagTo;
 
-                IDataReceived receive = (IDataReceived)handlePara.Invoke(this, parameters);
+                IDataReceived receive = (IDataReceived)methodInfo.Invoke(this, parameters);
 
                 IDownloadDataCard card = null;
                 if (receive != null)
@@ -961,11 +961,11 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectStationFromSlotPosition)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
 
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return null;
@@ -977,7 +977,7 @@ namespace Lanbevel.Communication.MessageLayer
                 parameters[0] = isNr;
                 parameters[1] = address;
 
-                IDataReceived receive = (IDataReceived)handlePara.Invoke(this, parameters);
+                IDataReceived receive = (IDataReceived)methodInfo.Invoke(this, parameters);
 
                 if (receive == null)
                 {
@@ -989,7 +989,7 @@ namespace Lanbevel.Communication.MessageLayer
                 // fails, the result is null.
                 parameters[2] = NV_STANDARD;
                 parameters[3] = (byte)63;
-                IDataReceived nvReceive = (IDataReceived)handlePara.Invoke(this, parameters);
+                IDataReceived nvReceive = (IDataReceived)methodInfo.Invoke(this, parameters);
 
                 IDownloadDataStation dataStation = null;
                 if (nvReceive != null)
@@ -1014,11 +1014,11 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectSoftwareVersion)
             {
-                MethodInfo handlePara;
+                MethodInfo methodInfo;
                 object[] parameters;
 
                 string methodName = MethodBase.GetCurrentMethod().Name;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out handlePara, out parameters))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, methodName, GetType(), out methodInfo, out parameters))
                 {
                     Error = CommunicationError.InterfaceFileError;
                     return null;
@@ -1051,7 +1051,7 @@ namespace Lanbevel.Communication.MessageLayer
                     parameters[6] = NV_STANDARD;
                 }
 
-                IDataReceived receive = (IDataReceived)handlePara.Invoke(this, parameters);
+                IDataReceived receive = (IDataReceived)methodInfo.Invoke(this, parameters);
                 
                 Common.DataTypes.VersionInfos versionInfos = null;
                 if (receive != null && receive.MessageCount() > 0)

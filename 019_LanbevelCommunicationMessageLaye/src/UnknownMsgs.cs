@@ -159,7 +159,7 @@ namespace Lanbevel.Communication.MessageLayer
                     {
                         foreach (ICMessage m in receive.Messages)
                         {
-                            string s = receive.MessageToString((byte[])m);
+                            string messageID = receive.MessageToString((byte[])m);
 
                             foreach (var u in userMessages)
                             {
@@ -167,7 +167,7 @@ namespace Lanbevel.Communication.MessageLayer
                                 // metacharacters in it are not taken literally.
                                 Regex r = new Regex(u.Value.Message);
 
-                                if (r.IsMatch(s))
+                                if (r.IsMatch(messageID))
                                 {
                                     OnUserMessageReceived(u.Value, receive.Clone(m));
                                     // Only the first matching user message is reported for each

@@ -91,26 +91,26 @@ namespace Lanbevel.Communication.MessageLayer
             // The state is reset before dispatch so the next packet is checked again.
             EventState = EventState.NotChecked;
 
-            MethodInfo m = null;
-            Object[] o = null;
+            MethodInfo methodInfo = null;
+            Object[] parameters = null;
 
             foreach (ICMessage msg in receive.Messages)
             {
-                string s = receive.MessageToString((byte[])msg);
-                IMessage message = InterfaceDefinition.GetEventMessage(s);
+                string messageID = receive.MessageToString((byte[])msg);
+                IMessage message = InterfaceDefinition.GetEventMessage(messageID);
 
                 if (message != null)
                 {
-                    m = null;
-                    o = null;
+                    methodInfo = null;
+                    parameters = null;
                     // Only used to find the handler; the parameters it returns are replaced by the
                     // message and the single received frame.
-                    if (InterfaceDefinition.GetMethodAndParams(MsgLayer, message.Name, this.GetType(), out m, out o))
+                    if (InterfaceDefinition.GetMethodAndParams(MsgLayer, message.Name, this.GetType(), out methodInfo, out parameters))
                     {
-                        o = new object[2];
-                        o[0] = message;
-                        o[1] = receive.Clone(msg);
-                        m.Invoke(this, o);
+                        parameters = new object[2];
+                        parameters[0] = message;
+                        parameters[1] = receive.Clone(msg);
+                        methodInfo.Invoke(this, parameters);
                     }
                 }
             }
@@ -176,11 +176,11 @@ namespace Lanbevel.Communication.MessageLayer
         {
             lock (lockObjectGetWANIntercomServers)
             {
-                MethodInfo m = null;
-                Object[] o = null;
+                MethodInfo methodInfo = null;
+                Object[] parameters = null;
 
                 IMessageGroupInternals messageGroupInternals;
-                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, MethodBase.GetCurrentMethod().Name, this.GetType(), out m, out o, out messageGroupInternals))
+                if (!InterfaceDefinition.GetMethodAndParams(MsgLayer, MethodBase.GetCurrentMethod().Name, this.GetType(), out methodInfo, out parameters, out messageGroupInternals))
                 {
                     Error = CommunicationError.InvalidParameters;
                     return null;
@@ -188,7 +188,7 @@ namespace Lanbevel.Communication.MessageLayer
 
                 // The request is passed to whatever message group the interface definition assigns
                 // to this method.
-                IDataReceived receive = (IDataReceived)m.Invoke(messageGroupInternals, o);
+                IDataReceived receive = (IDataReceived)methodInfo.Invoke(messageGroupInternals, parameters);
 
                 IWANIntercomServers result = null;
                 if (receive != null)
