@@ -792,7 +792,7 @@ namespace Lanbevel.Communication.MessageLayer
                 msg.SetParamValue(
                     new MessageParamValueByte("PRI", (byte)priority));
                 msg.SetParamValue(
-                    new MessageParamValueByte("LE", (byte)levelIndex));
+                    new MessageParamValueByte("LE", levelIndex));
 
                 // set the variable params by the user
                 msg.SetParamValue(

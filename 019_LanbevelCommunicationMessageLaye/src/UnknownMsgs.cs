@@ -71,7 +71,7 @@ namespace Lanbevel.Communication.MessageLayer
                     {
                         foreach (ReceivedEventHandler h in OnReceive.GetInvocationList())
                         {
-                            h.BeginInvoke(receive.Clone((ICMessage)m), EndAsyncReceive, null);
+                            h.BeginInvoke(receive.Clone(m), EndAsyncReceive, null);
                         }
                     }
                 }
