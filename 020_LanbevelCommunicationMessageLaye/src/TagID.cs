@@ -287,19 +287,19 @@ namespace Lanbevel.Communication.MessageLayer
 
       foreach (ITCode c1 in this)
       {
-        bool b = false;
+        bool found = false;
 
         foreach (ITCode c2 in other)
         {
           if (c1.CompareTo(c2) == 0)
           {
-            b = true;
+            found = true;
 
             break;
           }
         }
 
-        if (!b)
+        if (!found)
         {
           return 1;
         }
@@ -652,19 +652,19 @@ namespace Lanbevel.Communication.MessageLayer
 
       foreach (IISACOutput i1 in this)
       {
-        bool b = false;
+        bool found = false;
 
         foreach (IISACOutput i2 in other)
         {
           if (i1.CompareTo(i2, ignoreButtonRelayToggle) == 0)
           {
-            b = true;
+            found = true;
 
             break;
           }
         }
 
-        if (!b)
+        if (!found)
         {
           return 1;
         }

@@ -75,11 +75,11 @@ namespace Lanbevel.Communication.Transform
       upper = 0;
       lower = 0;
 
-      byte tmp = (byte)(cmd / 16);
-      upper = GetAsciiValue(tmp);
+      byte nibble = (byte)(cmd / 16);
+      upper = GetAsciiValue(nibble);
 
-      tmp = (byte)(cmd % 16);
-      lower = GetAsciiValue(tmp);
+      nibble = (byte)(cmd % 16);
+      lower = GetAsciiValue(nibble);
     }
 
     public static byte GetAsciiValue(byte nibble)
