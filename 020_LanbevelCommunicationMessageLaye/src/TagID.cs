@@ -393,7 +393,7 @@ namespace Lanbevel.Communication.MessageLayer
         b &= 0xf0;
         // set new bits
         b |= (byte)(value & 0x0f);
-        this.buttonRelayToggle = (byte)b;
+        this.buttonRelayToggle = b;
       }
     }
 
@@ -411,7 +411,7 @@ namespace Lanbevel.Communication.MessageLayer
         b &= 0x0f;
         // set new bits
         b |= (byte)((value & 0x0f) << 4);
-        this.buttonRelayToggle = (byte)b;
+        this.buttonRelayToggle = b;
       }
     }
 
