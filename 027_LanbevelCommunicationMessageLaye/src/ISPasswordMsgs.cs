@@ -206,7 +206,7 @@ namespace Lanbevel.Communication.MessageLayer
                     {
                         // A step returns its progress value, or 0 on failure; failures act only
                         // through Error and FurtherExecution.
-                        byte val = callback(step);
+                        byte progress = callback(step);
 
                         if (Error != CommunicationError.NoError)
                         {
@@ -221,7 +221,7 @@ namespace Lanbevel.Communication.MessageLayer
                             // until the last function was executed because maybe it has nothing to do now
                             // with the critical issue with success.
                             // read the IS again to ensure whether the last operation was OK or not
-                            val= callback(step);
+                            progress= callback(step);
 
                             furtherExecution = this.GetFurtherExecution(isNr, true);
 
@@ -246,7 +246,7 @@ namespace Lanbevel.Communication.MessageLayer
                             return;
                         }
 
-                        this.FireOnISProgress(isNr, val);
+                        this.FireOnISProgress(isNr, progress);
                     }
                     if (furtherExecution == FurtherExecution.Stop)
                     {

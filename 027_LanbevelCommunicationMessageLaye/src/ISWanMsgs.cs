@@ -329,10 +329,10 @@ namespace Lanbevel.Communication.MessageLayer
 
                 //find ISnumber, then check password.................................
                 //
-                IISPasswd in1 = new ISAndPassword(wanRegion.WanISNr);
+                IISPasswd intercomServer = new ISAndPassword(wanRegion.WanISNr);
                 // The password is checked before the current tunnel is closed, so a wrong password
                 // leaves the existing connection untouched.
-                if (!pwdCheck.CheckPassword(wanRegion, in1))
+                if (!pwdCheck.CheckPassword(wanRegion, intercomServer))
                 {
                     //password not OK; stop thread
                     FireOnFinished(false);
