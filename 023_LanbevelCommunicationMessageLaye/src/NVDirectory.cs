@@ -181,12 +181,12 @@ namespace Lanbevel.Communication.MessageLayer
                     // Line records start after a 3-byte header, beginning with the type byte at
                     // offset 0. Each record is 7 bytes in long messages and 4 bytes otherwise.
                     // Inside a record, offset 0 is the line number and offset 1 is the card.
-                    for (int story = 3; story < dataReceived.Length; story += messageLength)
+                    for (int recordOffset = 3; recordOffset < dataReceived.Length; recordOffset += messageLength)
                     {
-                        byte lineNr = dataReceived[story];
-                        IAddress card = new Address(dataReceived[story + 1]);
-                        string pretext = "";
-                        string context = "";
+                        byte lineNr = dataReceived[recordOffset];
+                        IAddress card = new Address(dataReceived[recordOffset + 1]);
+                        string crc = "";
+                        string lenSum = "";
 
                         // A record with both line and card equal to zero is treated as an empty
                         // slot and skipped.
@@ -196,8 +196,8 @@ namespace Lanbevel.Communication.MessageLayer
                             {
                                 // Long records carry two words, at record offsets 3 and 5, which
                                 // are stored as hex strings. In short records both stay empty.
-                                pretext = Conversions.UIntToHexString(Numbers.ToWord(dataReceived, story + 3));
-                                context = Conversions.UIntToHexString(Numbers.ToWord(dataReceived, story + 5));
+                                crc = Conversions.UIntToHexString(Numbers.ToWord(dataReceived, recordOffset + 3));
+                                lenSum = Conversions.UIntToHexString(Numbers.ToWord(dataReceived, recordOffset + 5));
                             }
 
                             // 1. storing Block Data
@@ -206,9 +206,9 @@ namespace Lanbevel.Communication.MessageLayer
                                 // Block lines are keyed by card and line only, without the server
                                 // number or extended flag. For example, card 0x12 and line 0x34
                                 // give 0x1234.
-                                var size = (((uint)card.Number << 8) + lineNr);
+                                var key = (((uint)card.Number << 8) + lineNr);
 
-                                isStorage.Block.AddLine(size, pretext, context, false);
+                                isStorage.Block.AddLine(key, crc, lenSum, false);
                             }
                             else // 2. storing normal Data
                             {
@@ -217,12 +217,12 @@ namespace Lanbevel.Communication.MessageLayer
                                 // = server number, bits 8–15 = card number and bits 0–7 = line
                                 // number. For example, an extended record for server 3, card 5,
                                 // line 2 gives 0x01030502.
-                                var size = ((uint)(extended ? 1 : 0) << 24) + (((uint)isStorage.Number.Number) << 16) + (((uint)card.Number) << 8) + lineNr;
+                                var key = ((uint)(extended ? 1 : 0) << 24) + (((uint)isStorage.Number.Number) << 16) + (((uint)card.Number) << 8) + lineNr;
 
-                                isStorage.AddLine(size, pretext, context, extended);
+                                isStorage.AddLine(key, crc, lenSum, extended);
                             }
                         }
-                    }// for story
+                    }// for recordOffset
                 }//foreach crnMessage
 
                 return isStorage;
