@@ -75,7 +75,7 @@ namespace Lanbevel.Communication.MessageLayer
                             // being 14. In that case only the version string is copied into the
                             // card's existing SisSoftwareVersion, filled from ToString when empty.
                             // Other SIS cards take the whole version object.
-                            if (sdSisCard.IsType == Lanbevel.Common.Defines.IntercomServerTypes.SIS && sdSisCard.Tag == 14)
+                            if (sdSisCard.IsType == Lanbevel.Common.Defines.IntercomServerTypes.SIS && sdSisCard.Tag == (byte)Cards.CPUCard)
                             {
                                 if (string.IsNullOrEmpty(version.SISVersionString))
                                     version.SISVersionString = version.ToString();
@@ -104,7 +104,7 @@ namespace Lanbevel.Communication.MessageLayer
 
                     // Tag 14 cards get their server type from the protocol instead of a sub-device
                     // version. Other cards keep the IsType they were created with.
-                    if (sdCard.Tag != 14)
+                    if (sdCard.Tag != (byte)Cards.CPUCard)
                         sdCard.SubSVOld = dCard.SWVersionSubDevice;
                     else
                         sdCard.IsType = (Lanbevel.Common.Defines.IntercomServerTypes)dCard.IntercomServerType;
