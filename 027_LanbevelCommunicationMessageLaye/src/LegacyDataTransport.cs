@@ -37,28 +37,28 @@ namespace Lanbevel.Communication.MessageLayer
                 return DataTransportResult.DT_ERROR_CHECK_PWD;
             }
 
-            FileStream sw = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+            FileStream fileStream = new FileStream(filePath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
             // The file is emptied only when it already has content and new messages arrived. A
             // reply without messages leaves the old file content in place.
-            if(sw.Length > 0 && dataReceived.Messages.Count > 0)
+            if(fileStream.Length > 0 && dataReceived.Messages.Count > 0)
             {
-                sw.SetLength(0);
+                fileStream.SetLength(0);
             }
 
-            BinaryWriter stream = new BinaryWriter(sw);
+            BinaryWriter writer = new BinaryWriter(fileStream);
             foreach(ICMessage element in dataReceived.Messages )
             {
                 //before we write anything to the file, we need to check first if the message matches with the file transfer of rule set pattern.
                 if (element.Data[0] == 0x11 &&
                     element.Data[1] == 0x03)
                 {
-                    byte[] data1 = new byte[element.Length - 4];
-                    Array.Copy(element.Data, 4, data1, 0, data1.Length);
-                    stream.Write(data1);
+                    byte[] fileData = new byte[element.Length - 4];
+                    Array.Copy(element.Data, 4, fileData, 0, fileData.Length);
+                    writer.Write(fileData);
                 }
             }
-            stream.Flush();
-            stream.Close();
+            writer.Flush();
+            writer.Close();
             return DataTransportResult.DT_SUCCESS;
         }
 
@@ -184,13 +184,13 @@ namespace Lanbevel.Communication.MessageLayer
                 // Get bytes of certificate file
                 byte[] buffer = File.ReadAllBytes(filePath);
 
-                StringBuilder sb2 = new StringBuilder();
+                StringBuilder fileHex = new StringBuilder();
                 foreach(byte b in buffer)
                 {
                     // File bytes are always two digits, so 0x0A becomes "0A".
-                    sb2.Append(((int)b).ToString("X").PadLeft(2, '0'));
+                    fileHex.Append(((int)b).ToString("X").PadLeft(2, '0'));
                 }
-                return sb.ToString() + sb2.ToString();
+                return sb.ToString() + fileHex.ToString();
             }
             catch(Exception ex)
             {
