@@ -1801,19 +1801,19 @@ namespace Lanbevel.Communication.MessageLayer
 
                 IDataReceived receive = ExecuteMessageReceiveCond(sendMessage, receiveMessage, ueberFlyAndDisturbMask);
 
-                NVDirData caller = null;
+                NVDirData nvDirData = null;
                 if (receive != null)
                 {
-                    caller = new NVDirData(receive, type, isNr);
+                    nvDirData = new NVDirData(receive, type, isNr);
                     // An empty directory gives null, the same as a failed read. This is what makes
                     // NVDirectoryReadDownload try the other format.
-                    if (caller.IsEmpty())
+                    if (nvDirData.IsEmpty())
                     {
                         return null;
                     }
 
                 }
-                return caller;
+                return nvDirData;
             }
         }
 
