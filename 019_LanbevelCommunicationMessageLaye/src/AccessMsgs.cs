@@ -1304,10 +1304,10 @@ namespace Lanbevel.Communication.MessageLayer
 
 		#region WaitForStateMessage
 
-		private ManualResetEvent waitForStateMessage = (ManualResetEvent)null;
-		private IStateMessage stateMessage = (IStateMessage)null;
+		private ManualResetEvent waitForStateMessage = null;
+		private IStateMessage stateMessage = null;
 
-		private CallNr setAccessCodesCallNr = (CallNr)null;
+		private CallNr setAccessCodesCallNr = null;
 
 		/// <summary>
 		/// Forwards a state message with the reader call number taken from bytes 4 and 5 of the raw
