@@ -158,7 +158,7 @@ namespace Lanbevel.Communication.MessageLayer
         /// <param name="sendRecError">Send or receive error occurred.</param>
         protected void FireOnSendRecError(ISSendRecError sendRecError)
         {
-            this.FireOnSendRecError((IISNr)null, sendRecError);
+            this.FireOnSendRecError(null, sendRecError);
         }
 
         /// <summary>Fires OnSendRecError event.</summary>
