@@ -1182,30 +1182,30 @@ namespace Lanbevel.Communication.MessageLayer
                     seqNr++;
                 }
 
-                IMessage msgllRg, msgllRgReceive;
-                if (!InterfaceDefinition.GetSendAndReceiveMessage("EndSendLegacyMasterData", out msgllRg, out msgllRgReceive))
+                IMessage msgEnd, msgEndReceive;
+                if (!InterfaceDefinition.GetSendAndReceiveMessage("EndSendLegacyMasterData", out msgEnd, out msgEndReceive))
                 {
                     Error = CommunicationError.CanNotGetSendOrReceiveMessage;
                     return false;
                 }
-                if (msgllRg == null)
+                if (msgEnd == null)
                 {
                     return false;
                 }
                 // The end message carries the sequence number after the last segment. For example,
                 // with three segments it carries 0004.
                 sq_nr = seqNr.ToString("X").PadLeft(4, '0');
-                msgllRg.SetParamValue(new MessageParamValueIS("IS", isNr));
-                msgllRg.SetParamValue(new MessageParamValueWord("TRID", trid));
-                msgllRg.SetParamValue(new MessageParamValueString("SEQUENCENR", sq_nr));
+                msgEnd.SetParamValue(new MessageParamValueIS("IS", isNr));
+                msgEnd.SetParamValue(new MessageParamValueWord("TRID", trid));
+                msgEnd.SetParamValue(new MessageParamValueString("SEQUENCENR", sq_nr));
 
-                if (msgllRgReceive != null)
+                if (msgEndReceive != null)
                 {
-                    msgllRgReceive.SetParamValue(new MessageParamValueIS("IS", isNr));
-                    msgllRgReceive.SetParamValue(new MessageParamValueWord("TRID", trid));
+                    msgEndReceive.SetParamValue(new MessageParamValueIS("IS", isNr));
+                    msgEndReceive.SetParamValue(new MessageParamValueWord("TRID", trid));
                 }
 
-                IDataReceived resSendEnd = ExecuteMessageReceiveCond(msgllRg, msgllRgReceive);
+                IDataReceived resSendEnd = ExecuteMessageReceiveCond(msgEnd, msgEndReceive);
                 if (resSendEnd == null)
                 {
                     return false;
