@@ -844,8 +844,8 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
 		{
 			if (Storage != null)
 			{
-				ISNr isNature = new ISNr(masterRow.ISNr);
-				var storageIntercomServer = Storage.IntercomServers.FirstOrDefault(storageIS => storageIS.Number.CompareTo(isNature) == 0);
+				ISNr masterISNr = new ISNr(masterRow.ISNr);
+				var storageIntercomServer = Storage.IntercomServers.FirstOrDefault(storageIS => storageIS.Number.CompareTo(masterISNr) == 0);
 				if (storageIntercomServer == null)
 				{
 					return false;
