@@ -937,7 +937,7 @@ namespace Lanbevel.Communication.MessageLayer
         {
           intercomServer = isPasswd;
           // Progress for this server's finish events: the 2nd of 4 servers gives 50.
-          var tmpISProgress = (byte)((currISCount * 100) / sendIsList.Count);
+          var serverProgress = (byte)((currISCount * 100) / sendIsList.Count);
           ClearFurtherExecution();
           var furtherExecution = FurtherExecution.Continue;
 
@@ -1036,14 +1036,14 @@ namespace Lanbevel.Communication.MessageLayer
           {
             SetTotalProgressbar(currISCount++, totalServers);
             FireOnISFail(isPasswd.Number);
-            FireOnISFinished(isPasswd.Number, tmpISProgress);
+            FireOnISFinished(isPasswd.Number, serverProgress);
           }
           else
           {
             SetTotalProgressbar(currISCount++, totalServers);
             if (step.SendRecError != ISSendRecError.ReInitConfig)
             {
-              FireOnISDataSended(isPasswd.Number, tmpISProgress);
+              FireOnISDataSended(isPasswd.Number, serverProgress);
             }
           }
         }
