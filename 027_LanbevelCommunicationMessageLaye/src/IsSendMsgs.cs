@@ -1280,7 +1280,7 @@ namespace Lanbevel.Communication.MessageLayer
       {
         var failedControlDesks = sendData.Step.FailedControlDesks;
 
-        foreach (var arg in sendData.ControlDesk.ConfigData)
+        foreach (var configLine in sendData.ControlDesk.ConfigData)
         {
           int tryCount = 0;
           bool write = false;
@@ -1288,7 +1288,7 @@ namespace Lanbevel.Communication.MessageLayer
           // the desk and marks it failed.
           while (tryCount < 3 && write == false)
           {
-            write = MessageLayer.EE880Messages.WriteConfigData(sendData.ControlDesk.CallNr, arg.Value.Index, arg.Value.Line);
+            write = MessageLayer.EE880Messages.WriteConfigData(sendData.ControlDesk.CallNr, configLine.Value.Index, configLine.Value.Line);
             ++tryCount;
           }
 
@@ -1299,7 +1299,7 @@ namespace Lanbevel.Communication.MessageLayer
               failedControlDesks.Add(sendData.ControlDesk);
             }
             Logger.DebugFormat("SendEE880Data failed because write failed for message: {0}; {1}; {2}",
-                                sendData.ControlDesk.CallNr, arg.Value.Index, arg.Value.Line);
+                                sendData.ControlDesk.CallNr, configLine.Value.Index, configLine.Value.Line);
             return false;
           }
 
