@@ -1286,7 +1286,7 @@ namespace Lanbevel.Communication.MessageLayer
           bool write = false;
           // Each config line gets up to 3 write attempts; the first line that still fails stops
           // the desk and marks it failed.
-          while (tryCount < 3 && write == false)
+          while (tryCount < EE880_RETRIES && write == false)
           {
             write = MessageLayer.EE880Messages.WriteConfigData(sendData.ControlDesk.CallNr, configLine.Value.Index, configLine.Value.Line);
             ++tryCount;
