@@ -486,7 +486,7 @@ namespace Lanbevel.Communication.MessageLayer
                 {
                     string line = master;
                     //line: 2000010A10xxnnnn
-                    if (line.Length < 24)
+                    if (line.Length < MINIMAL_LENGTH_OF_SIS_OBJECT)
                     {
                         Logger.Error("SIS object \"" + line + "\" is too short!");
                         return;

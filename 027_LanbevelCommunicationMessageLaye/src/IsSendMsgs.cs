@@ -741,8 +741,8 @@ namespace Lanbevel.Communication.MessageLayer
             }
 
             //Calculate max data packages
-            int dataPackages = data.Length / 230;
-            if (data.Length > dataPackages * 230)
+            int dataPackages = data.Length / MAX_LENGTH_SIS_MASTER_DATA;
+            if (data.Length > dataPackages * MAX_LENGTH_SIS_MASTER_DATA)
             {
               dataPackages++;
             }
@@ -753,19 +753,19 @@ namespace Lanbevel.Communication.MessageLayer
             {
               for (int i = 0; i < dataPackages; i++)
               {
-                string dataPackage = data.Substring(0, 230);
+                string dataPackage = data.Substring(0, MAX_LENGTH_SIS_MASTER_DATA);
                 dataPackageArray[i] = dataPackage;
 
                 // Once at most two packets' worth is left, the rest goes into the next slot and
                 // the loop stops; with 500 characters the slots hold 230, 230 and 40.
-                if (data.Length <= (2 * 230))
+                if (data.Length <= (2 * MAX_LENGTH_SIS_MASTER_DATA))
                 {
-                  data = data.Substring(230);
+                  data = data.Substring(MAX_LENGTH_SIS_MASTER_DATA);
                   dataPackageArray[++i] = data;
                   break;
                 }
 
-                data = data.Substring(230);
+                data = data.Substring(MAX_LENGTH_SIS_MASTER_DATA);
               }
             }
             else
