@@ -203,7 +203,7 @@ namespace Lanbevel.Communication.MessageLayer
                             // Type 10 marks a server that also acts as a SIS master. Each such
                             // server is queued only once, even though this check runs after every
                             // step.
-                            if (step.CPUObject.ISType == 10 && !receiveSisMasters.Contains(iccISPasswd))
+                            if (step.CPUObject.ISType == (byte)IntercomServerTypes.SIS && !receiveSisMasters.Contains(iccISPasswd))
                             {
                                 UInt32 iSSerialNo = 0;
                                 try

@@ -855,7 +855,7 @@ namespace Lanbevel.Communication.MessageLayer
                 {
                     // For ISType 10 the SIS software version is used, and the managed restart
                     // steps compare this value against 2.5.1.
-                    isToRestart.VersionInfo = cpu.ISType == 10 ? cpu.SoftwareVersionSIS : cpu.SoftwareVersion;
+                    isToRestart.VersionInfo = cpu.ISType == (byte)IntercomServerTypes.SIS ? cpu.SoftwareVersionSIS : cpu.SoftwareVersion;
                 }
 
 				return (byte) isToRestart.ProgressStep;
