@@ -18,7 +18,7 @@ namespace Lanbevel.Communication.Transform
     public static byte[] ByteArray2TwoAsciiArray(byte[] cmd, bool calcChecksum)
     {
       // Befehl sonderkodieren
-      byte[] et = null;
+      byte[] encoded = null;
 
       // Dezimalzahl für die CHKS-Bildung wegspeichern
       byte upperAsciiValue, lowerAsciiValue;
@@ -28,19 +28,19 @@ namespace Lanbevel.Communication.Transform
       if (calcChecksum)
       {
         // Two characters per input byte plus two for the checksum, e.g. 3 bytes give 8 characters.
-        et = new byte[cmd.Length * 2 + 2];
+        encoded = new byte[cmd.Length * 2 + 2];
       }
       else
       {
-        et = new byte[cmd.Length * 2];
+        encoded = new byte[cmd.Length * 2];
       }
 
       // Byte Array konvertieren
       for (int i = 0; i < cmd.Length; i++)
       {
         Byte2TwoAscii(cmd[i], out upperAsciiValue, out lowerAsciiValue);
-        et[j++] = upperAsciiValue;
-        et[j++] = lowerAsciiValue;
+        encoded[j++] = upperAsciiValue;
+        encoded[j++] = lowerAsciiValue;
         // Checksumme wird aus dem orginal gebildet
         checksum += (cmd[i]);
       }
@@ -53,11 +53,11 @@ namespace Lanbevel.Communication.Transform
         checksum = (ushort)(0xffff - checksum);
         // Checksumme kodieren
         Byte2TwoAscii((byte)(checksum % 256), out upperAsciiValue, out lowerAsciiValue);
-        et[j++] = upperAsciiValue;
-        et[j++] = lowerAsciiValue;
+        encoded[j++] = upperAsciiValue;
+        encoded[j++] = lowerAsciiValue;
       }
 
-      return et;
+      return encoded;
     }
 
     /// <summary>
