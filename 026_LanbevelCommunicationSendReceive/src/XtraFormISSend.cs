@@ -143,12 +143,12 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
                         continue;
                     }
 
-                    ICPUObject isObj = isSend.GetCPUObject(isNr);
+                    ICPUObject cpuObject = isSend.GetCPUObject(isNr);
                     // When no CPU object is known for the server the type check is skipped and the
                     // server is sent anyway.
-                    if (isObj != null)
+                    if (cpuObject != null)
                     {
-                        byte type = isObj.ISType;
+                        byte type = cpuObject.ISType;
 
                         if (type != (byte)isType)
                         {

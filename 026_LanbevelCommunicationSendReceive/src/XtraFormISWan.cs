@@ -304,10 +304,10 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
     {
       if (gridViewISs.IsDataRow(gridViewISs.FocusedRowHandle))
       {
-        DataSetISWan.ISWanRow drv = (DataSetISWan.ISWanRow)gridViewISs.GetDataRow(gridViewISs.FocusedRowHandle);
-        if (drv != null)
+        DataSetISWan.ISWanRow row = (DataSetISWan.ISWanRow)gridViewISs.GetDataRow(gridViewISs.FocusedRowHandle);
+        if (row != null)
         {
-          return drv.GetRegion(this);
+          return row.GetRegion(this);
         }
       }
       return null;
