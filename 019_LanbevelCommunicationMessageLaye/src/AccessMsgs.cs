@@ -114,10 +114,10 @@ namespace Lanbevel.Communication.MessageLayer
 
 			MethodInfo methodInfo = null;
 			object[] parameters = null;
-			foreach (ICMessage b in receive.Messages)
+			foreach (ICMessage receivedMessage in receive.Messages)
 			{
-				string sData = receive.MessageToString(b);
-				IMessage msg = this.InterfaceDefinition.GetEventMessage(sData);
+				string messageID = receive.MessageToString(receivedMessage);
+				IMessage msg = this.InterfaceDefinition.GetEventMessage(messageID);
 
 				if (msg == null)
 				{
@@ -132,7 +132,7 @@ namespace Lanbevel.Communication.MessageLayer
 					// exactly (IMessage, IDataReceived).
 					parameters = new object[2];
 					parameters[0] = msg;
-					parameters[1] = receive.Clone(b);
+					parameters[1] = receive.Clone(receivedMessage);
 
 					methodInfo.Invoke(this, parameters);
 				}
