@@ -207,7 +207,7 @@ namespace Lanbevel.Communication.MessageLayer
       get
       {
         // Memory size is bit 1 of the flags byte.
-        return (MemSize)(((byte)this.paramsStruct.flags & 0x02) >> 1);
+        return (MemSize)(((byte)this.paramsStruct.flags & (byte)ERX00Flags.MemSize) >> 1);
       }
       set
       {
