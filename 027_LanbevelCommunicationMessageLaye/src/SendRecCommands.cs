@@ -101,15 +101,15 @@ namespace Lanbevel.Communication.MessageLayer
             // Any command in the list means a password has to be set afterwards.
             setPasswordNeeded = Count > 0;
 
-            foreach (SendRecCommand src in this)
+            foreach (SendRecCommand cmd in this)
             {
                 try
                 {
                     IBlockNr blockNr = null;
-                    if (src.ExecCmd(isNr, src, sendRecData, out blockNr) == false)
+                    if (cmd.ExecCmd(isNr, cmd, sendRecData, out blockNr) == false)
                     {
                         // Command failed
-                        bool retWasTrue = false;
+                        bool retrySucceeded = false;
                         // Check further execution
                         FurtherExecution furtherExecution = sendRecExec.GetFurtherExecution(isNr, true, true);
                         // A failed command is retried once, and only after Retry or Continue.
@@ -117,9 +117,9 @@ namespace Lanbevel.Communication.MessageLayer
                             (furtherExecution == FurtherExecution.Continue))
                         {
                             // Retry command after Retry or Continue
-                            retWasTrue = src.ExecCmd(isNr, src, sendRecData, out blockNr);
+                            retrySucceeded = cmd.ExecCmd(isNr, cmd, sendRecData, out blockNr);
                         }
-                        if (retWasTrue == false)
+                        if (retrySucceeded == false)
                         {
                             // Further execution should be checked again
                             furtherExecution = sendRecExec.GetFurtherExecution(isNr, true, true);
@@ -131,7 +131,7 @@ namespace Lanbevel.Communication.MessageLayer
                             }
                             Logger.ErrorFormat(
                                 "Failed to execute command in intercom server {0} with key {1}. Receive failed",
-                                isNr.Number, src.Key);
+                                isNr.Number, cmd.Key);
 
                             return SendRecCmdExecuteResult.Error;
                         }
@@ -148,7 +148,7 @@ namespace Lanbevel.Communication.MessageLayer
                             return SendRecCmdExecuteResult.Canceled;
                         }
                     }
-                    restartNeeded |= src.RestartNeeded;
+                    restartNeeded |= cmd.RestartNeeded;
                     // Fire progress event when necessary (calculated progress is changed since last fired)
                     progress.Current = (byte)(progress.Start + (progress.Step * i));
                     if (lastProgress != progress.Current)
