@@ -1403,7 +1403,6 @@ byte CheckVerificationNumber(IsToRestart isToRestart)
 						}
 						
 						// 0xB2 is the ReadAfterWrite answer flag. If received firmware notice, that we have written the verification nr but can't read it because the firmware was not started.
-						// Issue RSDMS-1948
 						if (message[0] == 0x00 && message[6] != isToRestart.VerifyNr && message[6] != 0x00)
 						{
 							Logger.Error("CheckVerificationNr is wrong, verificationNr doesn't match or is 0. Received VerificationNr=0x" + message[6].ToString("X2"));
