@@ -2,7 +2,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 {
     partial class XtraFormISFirmwareDL
     {
-#if DUPLICATE_MEMBERS // XtraFormISFirmwareDL.cs declares components and XtraFormISFirmwareDL.6.cs holds Dispose
+#if DUPLICATE_MEMBERS // XtraFormISFirmwareDL.cs declares components and XtraFormISFirmwareDL.Selection.cs holds Dispose
         /// <summary>
         /// Variable nécessaire au concepteur.
         /// </summary>
