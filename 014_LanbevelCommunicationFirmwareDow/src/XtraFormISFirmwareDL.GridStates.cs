@@ -265,7 +265,6 @@ namespace Lanbevel.Communication.FirmwareDownload
 			// updated in every case.
 			if (state == State.Failure || state == State.FailureGetData)
 			{
-				// MRSYS-15133
 				State isState = dsFirmware.IntercomServers.GetState(isNr);
 
 				if (isState == State.ErrorSTAGE || isState == State.WrongPassword)
@@ -294,7 +293,6 @@ namespace Lanbevel.Communication.FirmwareDownload
 			// ErrorSTAGE or WrongPassword in the grid row.
 			if (state == State.Failure || state == State.FailureGetData)
 			{
-				// MRSYS-15133
 				State isState = dsFirmware.IntercomServers.GetState(isNr);
 
 				if (isState == State.ErrorSTAGE || isState == State.WrongPassword)
@@ -544,7 +542,6 @@ namespace Lanbevel.Communication.FirmwareDownload
 		#region ISFirmwareDL-Events
 		private CommunicationErrorResponse OnCommunicationError(IISNr isNr)
 		{
-			// MRSYS-14341
 			return (CommunicationErrorResponse)isFirmwareDL.Connect.Reconnect(isNr);
 		}
 

@@ -208,7 +208,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                      this.dsFirmware.IntercomServers != null)
                 {
                     Lanbevel.Communication.CommunicationCCT.State isState = this.dsFirmware.IntercomServers.GetState(isNr);
-                    //According to MKS2823, the downloaded unit now has state "Updated".
+                    //The downloaded unit now has state "Updated".
                     if (restartNeeded == false)
                     // This should happen as soon as firmware download was successfull even if restart is needed.
                     //     But the Version of the intercom server does not reflect the IS-Software Version here.
@@ -590,7 +590,6 @@ namespace Lanbevel.Communication.FirmwareDownload
                 // Restarting become Updated, and every other state becomes Finished.
                 switch (isState)
                 {
-                    //throws exception MKS861, MKS863
                     case Lanbevel.Communication.CommunicationCCT.State.Error:
                     case Lanbevel.Communication.CommunicationCCT.State.Canceled:
                         break;
@@ -608,7 +607,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                                     case Lanbevel.Communication.CommunicationCCT.State.AddDownloaded:
                                         break;
                                     default:
-                                        //MKS:2832 This change resolves a bitrotten "<Progress> 100" in System.xml
+                                        //This change resolves a bitrotten "<Progress> 100" in System.xml
                                         switch (isState)
                                         {
                                             case Lanbevel.Communication.CommunicationCCT.State.WaitForRestart:
