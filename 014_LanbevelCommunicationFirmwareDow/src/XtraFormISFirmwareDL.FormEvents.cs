@@ -665,11 +665,11 @@ namespace Lanbevel.Communication.FirmwareDownload {
                         FirmwareFile fwFile = null;
                         // This is the same number-0 server row that Load created for offline mode.
                         var isnr =  new ISNr(0);
-                        var newInfo = dsFirmware.IntercomServers.GetISRow(isnr);
+                        var isRow = dsFirmware.IntercomServers.GetISRow(isnr);
                         dsFirmware.IntercomServers.SetState(isnr, State.Selected, StateText(State.Selected));
                         SetISOverview(isnr, State.Selected);
 
-                        IVersionInfo info = Lanbevel.Communication.Common.DataTypes.Version.GetSoftwareVersionFromText(newInfo.Version, false);
+                        IVersionInfo info = Lanbevel.Communication.Common.DataTypes.Version.GetSoftwareVersionFromText(isRow.Version, false);
 
                         IVersionInfo newSoftwareVersion = gehFileData.GEHFile.NewSoftwareVersion;
                         dsFirmware.IntercomServers.SetVersionNew(isnr, newSoftwareVersion);
@@ -677,7 +677,7 @@ namespace Lanbevel.Communication.FirmwareDownload {
                         // by the file data.
                         fwFile = new FirmwareFile((GEHFile)gehFileData.GEHFile.Clone(), gehFileData.FileNameFull, gehFileData.Loaded, true);
 
-                        FirmwareDLData data = newInfo.CreateDownloadData();
+                        FirmwareDLData data = isRow.CreateDownloadData();
 
                         fwFile.Data.Add(data);
 

@@ -196,43 +196,43 @@ namespace Lanbevel.Communication.FirmwareDownload
 		private TypeValueState GetValueState(State state)
 		{
 			// States not listed below, such as Unknown, show as Ready.
-			TypeValueState t = TypeValueState.Ok;
+			TypeValueState valueState = TypeValueState.Ok;
 
 			switch (state)
 			{
 				case State.Error:
-					t = TypeValueState.Failure;
+					valueState = TypeValueState.Failure;
 					break;
 				case State.Warning:
-					t = TypeValueState.Warning;
+					valueState = TypeValueState.Warning;
 					break;
 				case State.Failure:
 				case State.WrongPassword:
 				case State.ErrorSTAGE:
 				case State.FailureGetData:
-					t = TypeValueState.Failure;
+					valueState = TypeValueState.Failure;
 					break;
 				case State.SentHeader:
 				case State.Finished:
-					t = TypeValueState.Ok;
+					valueState = TypeValueState.Ok;
 					break;
 				case State.InOffline:
 				case State.Restarting:
 				case State.DisVersion:
 				case State.Continue:
-					t = TypeValueState.Work;
+					valueState = TypeValueState.Work;
 					break;
 				case State.Skipped:
 				case State.NoAnswer:
 				case State.SafeMode:
-					t = TypeValueState.Offline;
+					valueState = TypeValueState.Offline;
 					break;
 				case State.Password:
-					t = TypeValueState.Prepared;
+					valueState = TypeValueState.Prepared;
 					break;
 			}
 
-			return t;
+			return valueState;
 		}
 
 		#region SetGrid

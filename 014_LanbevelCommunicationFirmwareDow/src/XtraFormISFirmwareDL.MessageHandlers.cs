@@ -724,14 +724,14 @@ namespace Lanbevel.Communication.FirmwareDownload
 
                     if (usingGEHFileData.DataRows.Count > 0)
                     {
-                        foreach (IDataRow isRow in usingGEHFileData.DataRows)
+                        foreach (IDataRow dataRow in usingGEHFileData.DataRows)
                         {
                             // A row is taken if it is queued, or if the previous run did not end
                             // successfully, in which case every row of the file is retried.
-                            if ((isRow.State == (int)Lanbevel.Communication.CommunicationCCT.State.QueuedForDownload) ||
+                            if ((dataRow.State == (int)Lanbevel.Communication.CommunicationCCT.State.QueuedForDownload) ||
                                 this.successfulDownload == false)
                             {
-                                bool isSubprocessor = isRow.SubProcessor;
+                                bool isSubprocessor = dataRow.SubProcessor;
                                 //Subprocessor of AG9000 not yet supported for firmware download
                                 if (usingGEHFileData.GEHFileData.GEHFile.FileType != Lanbevel.Communication.Common.Cct.Download.DownloadFileType.SIS &&
                                     HeaderType != Lanbevel.Communication.Common.Cct.Download.HeaderType.IntercomServerAG5000BOS &&
@@ -743,7 +743,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                                 // For GTEL ASC files, and for rows without a new version, version
                                 // stays null, so the compatibility check below passes
                                 // automatically.
-                                if ((!usingGEHFileData.GEHFileData.GEHFile.IsGTEL_ASCFile) && (isRow.VersionNew.Length > 0))
+                                if ((!usingGEHFileData.GEHFileData.GEHFile.IsGTEL_ASCFile) && (dataRow.VersionNew.Length > 0))
                                 {
                                     // The versions need to be parsed individually at this point.
                                     // Problem with parsing an IS version and parsing a station version, is that the string for an IS gets split into
@@ -751,15 +751,15 @@ namespace Lanbevel.Communication.FirmwareDownload
                                     // simply parse the string to become a version number.
                                     if (usingGEHFileData.GEHFileData.GEHFile.FileType == Lanbevel.Communication.Common.Cct.Download.DownloadFileType.SIS)
                                     {
-                                        version = Lanbevel.Communication.Common.DataTypes.SISVersion.GetSoftwareVersionFromDisplayString(isRow.VersionNew);
+                                        version = Lanbevel.Communication.Common.DataTypes.SISVersion.GetSoftwareVersionFromDisplayString(dataRow.VersionNew);
                                     }
-                                    else if (isRow is DataSetISFirmwareDL.IntercomServersRow)
+                                    else if (dataRow is DataSetISFirmwareDL.IntercomServersRow)
                                     {
-                                        version = Lanbevel.Communication.Common.DataTypes.ISVersion.GetISSoftwareVersionFromOldText(((DataSetISFirmwareDL.IntercomServersRow)isRow).Type, isRow.VersionNew, isSubprocessor);
+                                        version = Lanbevel.Communication.Common.DataTypes.ISVersion.GetISSoftwareVersionFromOldText(((DataSetISFirmwareDL.IntercomServersRow)dataRow).Type, dataRow.VersionNew, isSubprocessor);
                                     }
                                     else
                                     {
-                                        version = Lanbevel.Communication.Common.DataTypes.Version.GetSoftwareVersionFromText(isRow.VersionNew, isSubprocessor);
+                                        version = Lanbevel.Communication.Common.DataTypes.Version.GetSoftwareVersionFromText(dataRow.VersionNew, isSubprocessor);
                                     }
                                 }
 
@@ -803,7 +803,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                                     Lanbevel.Communication.MessageLayer.FirmwareDLData data;
                                     if (usingGEHFileData.GEHFileData.GEHFile.FileType == Lanbevel.Communication.Common.Cct.Download.DownloadFileType.SIS)
                                     {
-                                        data = isRow.CreateDownloadData();
+                                        data = dataRow.CreateDownloadData();
                                         // An SIS row that cannot produce download data is skipped,
                                         // and the error display is turned on.
                                         if (data == null)
@@ -814,7 +814,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                                     }
                                     else
                                     {
-                                        data = isRow.CreateDownloadData();
+                                        data = dataRow.CreateDownloadData();
                                         data.SubProcessor = isSubprocessor;
                                     }
 
@@ -823,11 +823,11 @@ namespace Lanbevel.Communication.FirmwareDownload
                                         // For files that are not server files, the owning server's
                                         // current version is attached only when that server itself
                                         // has no new version queued.
-                                        DataSetISFirmwareDL.IntercomServersRow isRow2 = dsFirmware.IntercomServers.GetISRow(data.ISPasswd.Number);
-                                        if (isRow2 != null)
+                                        DataSetISFirmwareDL.IntercomServersRow intercomServerRow = dsFirmware.IntercomServers.GetISRow(data.ISPasswd.Number);
+                                        if (intercomServerRow != null)
                                         {
-                                            Lanbevel.Communication.Common.DataTypes.IVersionInfo isVersionOld = Lanbevel.Communication.Common.DataTypes.ISVersion.GetISSoftwareVersionFromOldText(isRow2.Type, isRow2.Version, false);
-                                            if (isRow2.VersionNew.Length <= 0)
+                                            Lanbevel.Communication.Common.DataTypes.IVersionInfo isVersionOld = Lanbevel.Communication.Common.DataTypes.ISVersion.GetISSoftwareVersionFromOldText(intercomServerRow.Type, intercomServerRow.Version, false);
+                                            if (intercomServerRow.VersionNew.Length <= 0)
                                             {
                                                 data.ISVersionOld = isVersionOld;
                                             }
