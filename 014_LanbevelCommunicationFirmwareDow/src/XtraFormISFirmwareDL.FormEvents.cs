@@ -816,8 +816,7 @@ namespace Lanbevel.Communication.FirmwareDownload {
             // The result compares the given version against 1.5.4 using only the software part of
             // the version.
             IVersionInfo limit = new ISVersionInfo(1, 5, 4);
-            bool required = ISVersion.Compare(versInfo, limit, VersionCheckOption.SoftwareOnly);
-            return required;
+            return ISVersion.Compare(versInfo, limit, VersionCheckOption.SoftwareOnly);
         }
 
         /// <summary>
