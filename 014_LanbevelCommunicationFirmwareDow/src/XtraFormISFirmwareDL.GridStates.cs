@@ -501,7 +501,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 			dsFirmware.SisMasters.SetProgress(item.SerialNr, 0);
 
 			//if the first or the second sis-master is not available stop the whole process
-			if (item.DownloadState == 255)
+			if (item.DownloadState == Common.Cct.Download.SisDownloadState.StateFileLost)
 			{
 				isFirmwareDLMsgs_OnFinished(false);
 			}
@@ -861,7 +861,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 					// Rows with tag 14 update both the server row and the Sis-Master row and set
 					// sisType. The order of rows matters: cards listed after such a row are added
 					// with its type, and cards before it are added with Unknown.
-					if (row.Tag == 14)
+					if (row.Tag == (byte)Cards.CPUCard)
 					{
 						dsFirmware.IntercomServers.Update(this, row);
 
@@ -869,7 +869,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 
 						dsFirmware.SisMasters.Update(this, row);
 					}
-					else if (row.Online != Tristate.False || row.Tag == 21)
+					else if (row.Online != Tristate.False || row.Tag == (byte)Cards.S0)
 					{
 						dsFirmware.Cards.Add(this, row, dsMasterData.Cards, sisType);
 					}
