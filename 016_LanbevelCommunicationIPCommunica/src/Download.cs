@@ -459,20 +459,20 @@ namespace Lanbevel.Communication.IPCommunication
                     {
                         // The case is folded and then a-f are shifted to follow '9', so
                         // subtracting '0' gives 10-15. Other characters are not validated.
-                        byte val1 = (byte)(char.ToLower(line[(i * 2) + 1]));
-                        if (val1 >= 'a')
+                        byte highDigit = (byte)(char.ToLower(line[(i * 2) + 1]));
+                        if (highDigit >= 'a')
                         {
-                            val1 -= (byte)('a' - '0' - 10);
+                            highDigit -= (byte)('a' - '0' - 10);
                         }
 
-                        byte val2 = (byte)(char.ToLower(line[(i * 2) + 2]));
-                        if (val2 >= 'a')
+                        byte lowDigit = (byte)(char.ToLower(line[(i * 2) + 2]));
+                        if (lowDigit >= 'a')
                         {
-                            val2 -= (byte)('a' - '0' - 10);
+                            lowDigit -= (byte)('a' - '0' - 10);
                         }
 
                         // Both verified a-f as lower-case, so get value via 0-9 as upper bound in hex notation.
-                        int value = ((val1 - '0') * 16) + (val2 - '0');
+                        int value = ((highDigit - '0') * 16) + (lowDigit - '0');
 
                         // Pair 0 is not used. Pairs 1 and 2 form the 16-bit record address, high
                         // byte first. Pair 3 is the record type. The last pair is excluded by the
@@ -816,15 +816,15 @@ namespace Lanbevel.Communication.IPCommunication
         /// <returns>the checksum as byte value.</returns>
         private byte CalcLineCheckSum(byte[] data)
         {
-            uint tmp = 0;
+            uint sum = 0;
             for (int i = 0; i < data.Length; i++)
             {
-                tmp += data[i];
+                sum += data[i];
             }
 
             // Returns the two's complement of the low byte of the sum, which is 0 exactly when all
             // bytes sum to 0 modulo 256.
-            return (byte)(-(tmp & 0xFF));
+            return (byte)(-(sum & 0xFF));
         }
 
         /// <summary>
@@ -834,15 +834,15 @@ namespace Lanbevel.Communication.IPCommunication
         /// <returns>a 16 bit checksum computed from the parameter</returns>
         private ushort CalcWordCheckSum(byte[] data)
         {
-            ushort tmp = 0;
+            ushort sum = 0;
             // Sums little-endian words from byte 4, stopping before the last two bytes: a 21-byte
             // line adds the words starting at bytes 4 to 18, 8 words in all.
             for (int i = 4; i < data.Length - 2; i += 2)
             {
-                tmp += (ushort)(data[i] + (data[i + 1] << 8));
+                sum += (ushort)(data[i] + (data[i + 1] << 8));
             }
 
-            return tmp;
+            return sum;
         }
 
         /// <summary>
