@@ -793,13 +793,13 @@ public class IPLibrary
           String key = e.Mac + "|" + e.MessageType + "|" + e.InfoType;
           if (waitobjects.ContainsKey (key))
           {
-            EventWaitHandle val = waitobjects[key] as EventWaitHandle;
-            if (val != null)
+            EventWaitHandle waitHandle = waitobjects[key] as EventWaitHandle;
+            if (waitHandle != null)
             {
               if (waitobjectsreplydata.ContainsKey (key))
                 waitobjectsreplydata[key] = e.Data;
 
-              val.Set ();
+              waitHandle.Set ();
             }
             // Setting Handled stops Pcap_OnReceivePacket from also dispatching the packet to the
             // Handle... methods and HandleAnyReply.
@@ -2377,8 +2377,8 @@ public class IPLibrary
 
       // This opens the upload for the module; the reply byte 44 must be 0x90 before any data is
       // sent.
-      byte[] val = new byte[] { 0xa0, (byte)moduleId, 0x00, 0x00, 0x00 };
-      byte[] returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, val,
+      byte[] cmd = new byte[] { 0xa0, (byte)moduleId, 0x00, 0x00, 0x00 };
+      byte[] returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, cmd,
                                    THREAD_END_WAIT_TIME, IPPackets.MessageType.DownloadReply);
       if (returnValues == null || returnValues[44] != 0x90)
       {
@@ -2391,18 +2391,18 @@ public class IPLibrary
       for (uint addr = 0; addr < d.MaxAddress; )
       {
         byte[] bin = d.GetDataBin (addr, 128);  // 64byte or better double-word?, MAX = 128
-        val = new byte[bin.Length + 6];
-        Array.Copy (bin, 0, val, 6, bin.Length);
-        val[0] = 0xa1;
+        cmd = new byte[bin.Length + 6];
+        Array.Copy (bin, 0, cmd, 6, bin.Length);
+        cmd[0] = 0xa1;
         // Each chunk header is 0xa1, then the chunk length (at most 128, so it fits in one byte),
         // then the start address big-endian in bytes 2..5.
-        val[1] = (byte)bin.Length;
-        val[2] = (byte)((addr >> 24) & 0xff);
-        val[3] = (byte)((addr >> 16) & 0xff);
-        val[4] = (byte)((addr >> 8) & 0xff);
-        val[5] = (byte)((addr >> 0) & 0xff);
+        cmd[1] = (byte)bin.Length;
+        cmd[2] = (byte)((addr >> 24) & 0xff);
+        cmd[3] = (byte)((addr >> 16) & 0xff);
+        cmd[4] = (byte)((addr >> 8) & 0xff);
+        cmd[5] = (byte)((addr >> 0) & 0xff);
 
-        returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, val,
+        returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, cmd,
                               THREAD_END_WAIT_TIME, IPPackets.MessageType.DownloadReply);
         if (returnValues != null && returnValues[44] == 0x90)
           addr = (uint)((returnValues[46] << 24) + (returnValues[47] << 16) + (returnValues[48] << 8) + returnValues[49]);
@@ -2420,9 +2420,9 @@ public class IPLibrary
         Thread.Sleep (1); // sonst wirft Outlook einen Fehler - Netzwerkauslastung
       }
 
-      val = new byte[] { 0xa2, 0x00, 0x00, 0x00, 0x00 };  // upload fertig
+      cmd = new byte[] { 0xa2, 0x00, 0x00, 0x00, 0x00 };  // upload fertig
 
-      returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, val,
+      returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, cmd,
                               THREAD_END_WAIT_TIME, IPPackets.MessageType.DownloadReply);
       // Closing the upload with 0xa2 must be answered with 0x90, or the module is not restarted.
       if (returnValues == null || returnValues[44] != 0x90)
