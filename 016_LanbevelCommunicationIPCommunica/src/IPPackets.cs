@@ -892,12 +892,12 @@ namespace Lanbevel.Communication.IPCommunication
                 targetIP[0],targetIP[1],targetIP[2],targetIP[3],
                 // fixed UDP part
                 0, 17 ,(byte)((data.GetLength(0) >> 8) & 255), (byte)(data.GetLength(0) & 255)};
-            var temp = new byte[psHDR.Length + data.Length];
-            System.Array.Copy(psHDR, 0, temp, 0, psHDR.Length);
-            System.Array.Copy(data, 0, temp, psHDR.Length, data.Length);
+            var pseudoHeaderAndData = new byte[psHDR.Length + data.Length];
+            System.Array.Copy(psHDR, 0, pseudoHeaderAndData, 0, psHDR.Length);
+            System.Array.Copy(data, 0, pseudoHeaderAndData, psHDR.Length, data.Length);
             // Uses the same one's complement sum as the IP header over pseudo header plus
             // datagram.
-            ushort chkSum = GenerateIPChecksum(temp);
+            ushort chkSum = GenerateIPChecksum(pseudoHeaderAndData);
             // calculate checksum
             return chkSum;
         }
