@@ -897,9 +897,7 @@ namespace Lanbevel.Communication.IPCommunication
             System.Array.Copy(data, 0, pseudoHeaderAndData, psHDR.Length, data.Length);
             // Uses the same one's complement sum as the IP header over pseudo header plus
             // datagram.
-            ushort chkSum = GenerateIPChecksum(pseudoHeaderAndData);
-            // calculate checksum
-            return chkSum;
+            return GenerateIPChecksum(pseudoHeaderAndData);
         }
 
         /// <summary>
