@@ -64,13 +64,13 @@ namespace Lanbevel.Communication.IPStationCommunication
             upper = 0;
             lower = 0;
 
-            byte hiNibble = (byte)(cmd / 0x10);
+            byte nibble = (byte)(cmd / 0x10);
 
-            upper = GetAsciiValue(hiNibble);
+            upper = GetAsciiValue(nibble);
 
-            hiNibble = (byte)(cmd % 0x10);
+            nibble = (byte)(cmd % 0x10);
 
-            lower = GetAsciiValue(hiNibble);
+            lower = GetAsciiValue(nibble);
         }
 
         /// <summary>
