@@ -12,8 +12,7 @@ namespace Lanbevel.Communication.IPStationCommunication
         /// </summary>
         public static string ByteArray2String(byte[] bytes)
         {
-            string tagId = Encoding.UTF8.GetString(ByteArray2TwoAsciiArray(bytes, false));
-            return tagId;
+            return Encoding.UTF8.GetString(ByteArray2TwoAsciiArray(bytes, false));
         }
 
         public static byte[] ByteArray2TwoAsciiArray(byte[] cmd, bool calcChecksum)
