@@ -70,7 +70,7 @@ namespace Lanbevel.Communication.IPStationCommunication
             this.WritePacket(station, new byte[]
             {
                 TableReaderMessages.READER,
-                (byte)LED,
+                LED,
                 (byte)led
             }, false);
 
@@ -90,7 +90,7 @@ namespace Lanbevel.Communication.IPStationCommunication
             this.WritePacket(station, new byte[]
             {
                 TableReaderMessages.READER,
-                (byte)READERMODE,
+                READERMODE,
                 (byte)readerMode
             }, false);
 
@@ -108,7 +108,7 @@ namespace Lanbevel.Communication.IPStationCommunication
             byte[] response = this.WritePacket(station, new byte[]
             {
                 TableReaderMessages.READER,
-                (byte)READERMODE,
+                READERMODE,
                 (byte)0x00 // 0 indicates reading of readerMode
             }, true);
 
