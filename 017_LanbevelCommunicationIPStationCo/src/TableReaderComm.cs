@@ -275,10 +275,10 @@ namespace Lanbevel.Communication.IPStationCommunication
         /// <summary>
         /// This thread will toggle the LED-color on the station.
         /// </summary>
-        /// <param name="obj">Station to toggle the LED on.</param>
-        private void LEDToggleThread(object obj)
+        /// <param name="coreStation">Station to toggle the LED on.</param>
+        private void LEDToggleThread(object coreStation)
         {
-            IPStation station = new IPStation((Lanbevel.Communication.IPCommunication.Station)obj);
+            IPStation station = new IPStation((Lanbevel.Communication.IPCommunication.Station)coreStation);
             SetLED(station, ReaderLED.Green);
             // Green is shown for LEDTOGGLETAGREAD ms (500), then the reader goes back to blue.
             Thread.Sleep(LEDTOGGLETAGREAD);
