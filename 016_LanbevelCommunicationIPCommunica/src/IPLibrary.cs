@@ -225,14 +225,14 @@ public class IPLibrary
 
     public static byte[] GetMacAddress (string deviceName)
     {
-      string s = GetMacAddressString (deviceName);
-      if (!string.IsNullOrEmpty (s))
+      string macText = GetMacAddressString (deviceName);
+      if (!string.IsNullOrEmpty (macText))
       {
-        string[] arr = s.Split (':');
-        byte[] b = new byte[6];
+        string[] octets = macText.Split (':');
+        byte[] mac = new byte[6];
         for (int i = 0; i < 6; i++)
-          b[i] = byte.Parse (arr[i], System.Globalization.NumberStyles.HexNumber);
-        return b;
+          mac[i] = byte.Parse (octets[i], System.Globalization.NumberStyles.HexNumber);
+        return mac;
       }
       else
         return new byte[6];
@@ -265,14 +265,14 @@ public class IPLibrary
 
     public static byte[] GetIPAddress (string deviceName)
     {
-      string s = GetIPAddressString (deviceName);
-      if (!string.IsNullOrEmpty (s))
+      string ipText = GetIPAddressString (deviceName);
+      if (!string.IsNullOrEmpty (ipText))
       {
-        string[] arr = s.Split ('.');
-        byte[] b = EmptyIP;
+        string[] octets = ipText.Split ('.');
+        byte[] ip = EmptyIP;
         for (int i = 0; i < 4; i++)
-          b[i] = byte.Parse (arr[i]);
-        return b;
+          ip[i] = byte.Parse (octets[i]);
+        return ip;
       }
       else
         return EmptyIP;
@@ -303,11 +303,11 @@ public class IPLibrary
       String ipAddressAndSubnetMask = GetSubnetMaskString (deviceName);
       if (!string.IsNullOrEmpty (ipAddressAndSubnetMask))
       {
-        string[] arr = ipAddressAndSubnetMask.Split ('.');
-        byte[] b = EmptyIP;
+        string[] octets = ipAddressAndSubnetMask.Split ('.');
+        byte[] mask = EmptyIP;
         for (int i = 0; i < 4; i++)
-          b[i] = byte.Parse (arr[i]);
-        return b;
+          mask[i] = byte.Parse (octets[i]);
+        return mask;
       }
       else
         return EmptyIP;
@@ -910,9 +910,9 @@ public class IPLibrary
 
     public Station FindIPStationByMac (byte[] mac)
     {
-      string s = Station.MacToString (mac);
+      string macText = Station.MacToString (mac);
       foreach (KeyValuePair<string, Station> pair in StationList)
-        if (pair.Value.MacAddress.CompareTo (s) == 0)
+        if (pair.Value.MacAddress.CompareTo (macText) == 0)
           return pair.Value;
       return null;
     }
@@ -1554,15 +1554,15 @@ public class IPLibrary
           for (int encountered = 0; encountered < StationList.Count; encountered++)
           {
             // if Keys are queried by the arpquery then the size will be larger than 17
-            var k = StationList.Keys.ElementAt (encountered);
+            var stationKey = StationList.Keys.ElementAt (encountered);
             // Only keys longer than 17 characters contain an IP part and take part in the prefix
             // match.
-            if (k.Length > 17)
+            if (stationKey.Length > 17)
             {
               String key = this.GetStationKeyLong (data, false);
-              if (k.StartsWith (key, StringComparison.Ordinal))
+              if (stationKey.StartsWith (key, StringComparison.Ordinal))
               {
-                station = StationList[k];
+                station = StationList[stationKey];
                 return station;
               }
             }
@@ -1581,13 +1581,13 @@ public class IPLibrary
         {
           for (int encountered = 0; encountered < StationList.Count; encountered++)
           {
-            var k = StationList.Keys.ElementAt (encountered);
-            if (k.Length > 17)
+            var stationKey = StationList.Keys.ElementAt (encountered);
+            if (stationKey.Length > 17)
             {
               String key = this.GetStationKeyLong (data, false);
-              if (k.StartsWith (key, StringComparison.Ordinal))
+              if (stationKey.StartsWith (key, StringComparison.Ordinal))
               {
-                station = StationList[k];
+                station = StationList[stationKey];
                 return station;
               }
             }
