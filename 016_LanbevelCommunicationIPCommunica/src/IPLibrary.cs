@@ -2372,8 +2372,8 @@ public class IPLibrary
 
     public void DectUpload (Station station, int moduleId, string fileName, Download.ProgressCallback progressCallback)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_DECT);
-      d.ReadFile (fileName);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_DECT);
+      download.ReadFile (fileName);
 
       // This opens the upload for the module; the reply byte 44 must be 0x90 before any data is
       // sent.
@@ -2388,9 +2388,9 @@ public class IPLibrary
 
       // The loop is driven by the address the station returns (reply bytes 46..49, big-endian),
       // not by the chunk size, so a station can make the tool resend or skip ahead.
-      for (uint addr = 0; addr < d.MaxAddress; )
+      for (uint addr = 0; addr < download.MaxAddress; )
       {
-        byte[] bin = d.GetDataBin (addr, 128);  // 64byte or better double-word?, MAX = 128
+        byte[] bin = download.GetDataBin (addr, 128);  // 64byte or better double-word?, MAX = 128
         cmd = new byte[bin.Length + 6];
         Array.Copy (bin, 0, cmd, 6, bin.Length);
         cmd[0] = 0xa1;
@@ -2415,7 +2415,7 @@ public class IPLibrary
 
         if (progressCallback != null)
           progressCallback (this, new Download.ProgressCallbackEventArgs (0,
-                                                                     d.MaxAddress, addr));
+                                                                     download.MaxAddress, addr));
 
         Thread.Sleep (1); // sonst wirft Outlook einen Fehler - Netzwerkauslastung
       }
@@ -2436,71 +2436,71 @@ public class IPLibrary
 
     public void BlackfinSetMac (Station station, Byte[] mac_adress)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_BLACKFIN_SET_MAC);
-      d.SetDectEEPROMData (mac_adress);
-      Station[] ss = new Station[1];
-      ss[0] = station;
-      FirmwareUpload (ss, d, null);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_BLACKFIN_SET_MAC);
+      download.SetDectEEPROMData (mac_adress);
+      Station[] ipStations = new Station[1];
+      ipStations[0] = station;
+      FirmwareUpload (ipStations, download, null);
     }
 
     public void DectDebug (Station station, int dect_module, Boolean activate, CallbackDectDebug callback)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_DEBUG);
-      d.SetDectModule (dect_module);
-      d.SetDectDebug (activate);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_DEBUG);
+      download.SetDectModule (dect_module);
+      download.SetDectDebug (activate);
       // dect_module must be 0 or 1, because the callback array has two slots.
       callbackDectDebugDelegate[dect_module] = callback;
 
-      Station[] ss = new Station[1];
-      ss[0] = station;
-      FirmwareUpload (ss, d, null);
+      Station[] ipStations = new Station[1];
+      ipStations[0] = station;
+      FirmwareUpload (ipStations, download, null);
     }
 
     public void DectWriteEEPROM (Station station, int dect_module, Byte[] data)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_EPROM_WRITE);
-      d.SetDectModule (dect_module);
-      d.SetDectEEPROMData (data);
-      Station[] ss = new Station[1];
-      ss[0] = station;
-      FirmwareUpload (ss, d, null);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_EPROM_WRITE);
+      download.SetDectModule (dect_module);
+      download.SetDectEEPROMData (data);
+      Station[] ipStations = new Station[1];
+      ipStations[0] = station;
+      FirmwareUpload (ipStations, download, null);
     }
 
     CallbackEEPROM_ReadData callbackEEPROMReadDataDelegate;
     public void DectReadEEPROM (Station station, int dect_module, Byte[] data, CallbackEEPROM_ReadData callback)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_EPROM_READ);
-      d.SetDectModule (dect_module);
-      d.SetDectEEPROMData (data);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_EPROM_READ);
+      download.SetDectModule (dect_module);
+      download.SetDectEEPROMData (data);
 
       this.callbackEEPROMReadDataDelegate = callback;
 
-      Station[] ss = new Station[1];
-      ss[0] = station;
-      FirmwareUpload (ss, d, null);
+      Station[] ipStations = new Station[1];
+      ipStations[0] = station;
+      FirmwareUpload (ipStations, download, null);
     }
 
     public void WriteConfigLookupTable (Station station, Byte[] data)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_ARI_EPEI_WRITE);
-      d.SetDectEEPROMData (data);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_ARI_EPEI_WRITE);
+      download.SetDectEEPROMData (data);
       // The whole buffer length becomes the maximum address, so the full table is written.
-      d.SetMaxAdress ((uint)data.Length);
-      Station[] ss = new Station[1];
-      ss[0] = station;
-      FirmwareUpload (ss, d, null);
+      download.SetMaxAdress ((uint)data.Length);
+      Station[] ipStations = new Station[1];
+      ipStations[0] = station;
+      FirmwareUpload (ipStations, download, null);
     }
 
     CallbackARIEPEI_ReadData callbackARIEPEIReadDataDelegate;
     public void ReadLookupTable (Station station, Byte[] data, UInt32 block, CallbackARIEPEI_ReadData callback)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_ARI_EPEI_READ);
-      d.SetDectEEPROMData (data);
-      d.SetMaxAdress (block);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_ARI_EPEI_READ);
+      download.SetDectEEPROMData (data);
+      download.SetMaxAdress (block);
       this.callbackARIEPEIReadDataDelegate = callback;
-      Station[] ss = new Station[1];
-      ss[0] = station;
-      FirmwareUpload (ss, d, null);
+      Station[] ipStations = new Station[1];
+      ipStations[0] = station;
+      FirmwareUpload (ipStations, download, null);
     }
 
     public void DectRestart (Station station, int dect_module, DownloadStationType which_one)
