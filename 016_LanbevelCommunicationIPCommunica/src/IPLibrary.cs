@@ -1013,25 +1013,25 @@ public class IPLibrary
       // Add, which FindAllDevs swallows.
       RegistryKey adaptersList, networkKey = Registry.LocalMachine.OpenSubKey ("SYSTEM\\CurrentControlSet\\control\\Network");
       int subkeyCount = networkKey.SubKeyCount;
-      string[] s1 = networkKey.GetSubKeyNames ();
+      string[] networkSubKeyNames = networkKey.GetSubKeyNames ();
       for (int i = 0; i < subkeyCount; i++)
       {
-        adaptersList = networkKey.OpenSubKey (s1[i]);
+        adaptersList = networkKey.OpenSubKey (networkSubKeyNames[i]);
         if (adaptersList != null)
         {
-          string[] s2 = adaptersList.GetSubKeyNames ();
-          if (s2.Length > 0)
+          string[] adapterGuids = adaptersList.GetSubKeyNames ();
+          if (adapterGuids.Length > 0)
           {
-            for (int j = 0; j < s2.Length; j++)
+            for (int j = 0; j < adapterGuids.Length; j++)
             {
-              RegistryKey key = adaptersList.OpenSubKey (s2[j]);
+              RegistryKey key = adaptersList.OpenSubKey (adapterGuids[j]);
               if (key != null)
               {
-                RegistryKey key1 = key.OpenSubKey ("connection");
-                if (key1 != null)
+                RegistryKey connectionKey = key.OpenSubKey ("connection");
+                if (connectionKey != null)
                 {
-                  object strval = key1.GetValue ("Name");
-                  adapterfriendlynames.Add (s2[j], strval.ToString ());
+                  object friendlyName = connectionKey.GetValue ("Name");
+                  adapterfriendlynames.Add (adapterGuids[j], friendlyName.ToString ());
                 }
               }
             }
@@ -2340,9 +2340,9 @@ public class IPLibrary
 
         if (callbackEEPROMReadDataDelegate != null)
         {
-          byte[] pl = new byte[payloadLength];
-          Array.Copy (data, 50, pl, 0, payloadLength);
-          callbackEEPROMReadDataDelegate (module_id, addr, pl);
+          byte[] payload = new byte[payloadLength];
+          Array.Copy (data, 50, payload, 0, payloadLength);
+          callbackEEPROMReadDataDelegate (module_id, addr, payload);
         }
       }
     }

@@ -262,24 +262,24 @@ namespace Lanbevel.Communication.IPCommunication
                             // Credentials take 38 bytes: 6 hash bytes, then up to 32 ASCII name
                             // bytes. Shorter names leave zero padding, and LogonHashCode must hold
                             // at least 6 bytes.
-                            byte[] arr = new byte[38];
+                            byte[] credentials = new byte[38];
                             if (!string.IsNullOrEmpty(station.LogonUserName))
                             {
                                 
                                 // Array.Copy throws when LogonHashCode is null or shorter than 6
                                 // bytes; the catch then ends the run.
-                                Array.Copy(station.LogonHashCode, 0, arr, 0, 6);
+                                Array.Copy(station.LogonHashCode, 0, credentials, 0, 6);
                                 int length = Math.Min(station.LogonUserName.Length, 32);
-                                Array.Copy(new ASCIIEncoding().GetBytes(station.LogonUserName.Substring(0, length)), 0, arr, 6, length);
+                                Array.Copy(new ASCIIEncoding().GetBytes(station.LogonUserName.Substring(0, length)), 0, credentials, 6, length);
                             }
                             else
                             {
-                                for (int i = 0; i < arr.Length; i++)
+                                for (int i = 0; i < credentials.Length; i++)
                                 {
-                                    arr[i] = 0;
+                                    credentials[i] = 0;
                                 }
                             }
-                            paket = IPPackets.BuildWriteInfoPacket(macAddress, Station.StringToMac(station.MacAddress), ipAddress, Station.StringToIP(station.IPAddressOld), IPPackets.InfoType.Credentials, arr, IPLibrary.SendRawEther);
+                            paket = IPPackets.BuildWriteInfoPacket(macAddress, Station.StringToMac(station.MacAddress), ipAddress, Station.StringToIP(station.IPAddressOld), IPPackets.InfoType.Credentials, credentials, IPLibrary.SendRawEther);
                             IPLibrary.SendPacket(pcap, paket, "set credentials");
 
                             if (station.CardType == IPPackets.CardType.WI_BS || station.CardType == IPPackets.CardType.WI_CO)
