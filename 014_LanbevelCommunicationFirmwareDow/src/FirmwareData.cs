@@ -227,11 +227,11 @@ namespace Lanbevel.Communication.FirmwareDownload
             {
                 foreach (IDataRow item in GetSelectedRows())
                 {
-                    IVersionInfo version1 = SISVersion.GetSoftwareVersionFromDisplayString(item.Version);
-                    if (version1 != null)
+                    IVersionInfo installedVersion = SISVersion.GetSoftwareVersionFromDisplayString(item.Version);
+                    if (installedVersion != null)
                     {
-                        IVersionInfo version2 = SISVersion.GetSoftwareVersionFromDisplayString(item.VersionNew);
-                        if ((version2 == null) || (VersionInfo.Compare(version1, version2, dlVersionSelect) == true))
+                        IVersionInfo newVersion = SISVersion.GetSoftwareVersionFromDisplayString(item.VersionNew);
+                        if ((newVersion == null) || (VersionInfo.Compare(installedVersion, newVersion, dlVersionSelect) == true))
                         {
                             retList.Add(item);
                         }
