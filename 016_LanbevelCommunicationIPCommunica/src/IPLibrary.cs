@@ -1967,23 +1967,23 @@ public class IPLibrary
           // (2013-06-20): Only the plugged in Station can change the Mac-Address last byte
           if (StationList.Count == 1 && StationList.ContainsKey ("00:0C:AB:00:00:00"))
           {
-            const string key5 = "00:0C:AB:00:00:00";
-            var key6 = Lanbevel.Utils.Functions.Conversions.MacAddressBytesToString (new byte[] { data[6], data[7], data[8], data[9], data[10], data[11] });
+            const string placeholderKey = "00:0C:AB:00:00:00";
+            var newMacKey = Lanbevel.Utils.Functions.Conversions.MacAddressBytesToString (new byte[] { data[6], data[7], data[8], data[9], data[10], data[11] });
 
             // square station
             // 1.1 renew the new key to station-list
-            StationList.Add (key6, StationList[key5]);
+            StationList.Add (newMacKey, StationList[placeholderKey]);
             // 1.2 copy the new mac-address into the station
-            StationList[key6].MacAddress = key6;
+            StationList[newMacKey].MacAddress = newMacKey;
             // 1.3 delete the old entry from the station - square station stays in store!
-            StationList.Remove (key5);
+            StationList.Remove (placeholderKey);
 
             // square station
-            if (StationListOld.Count == 1 && StationListOld.ContainsKey (key5))
+            if (StationListOld.Count == 1 && StationListOld.ContainsKey (placeholderKey))
             {
-              StationListOld.Add (key6, StationListOld[key5]);
-              StationListOld[key6].MacAddress = key6;
-              StationListOld.Remove (key5);
+              StationListOld.Add (newMacKey, StationListOld[placeholderKey]);
+              StationListOld[newMacKey].MacAddress = newMacKey;
+              StationListOld.Remove (placeholderKey);
             }
           }
         }

@@ -2137,29 +2137,29 @@ namespace Lanbevel.Communication.IPCommunication
             // Exact type match, so subclasses of CheckModifiedAttribute are ignored.
             if (attribute.GetType() == typeof(CheckModifiedAttribute))
             {
-              // The keys use the gated getters. While locked, key2 becomes MAC + "" + "0".
-              string key1 = this.MacAddress;
-              string key2 = this.MacAddress + this.IPAddress + this.FirstPort;
+              // The keys use the gated getters. While locked, longKey becomes MAC + "" + "0".
+              string macKey = this.MacAddress;
+              string longKey = this.MacAddress + this.IPAddress + this.FirstPort;
               // With exactly one saved entry, that entry's own keys are used, so the lookup always
               // finds it whatever this station's MAC or address is.
               if (this.StationListOld != null && this.StationListOld.Count == 1)
               {
-                key1 = this.StationListOld.Values.ElementAt(0).MacAddress;
-                key2 = this.StationListOld.Values.ElementAt(0).MacAddress + this.StationListOld.Values.ElementAt(0).IPAddress + this.StationListOld.Values.ElementAt(0).FirstPort;
+                macKey = this.StationListOld.Values.ElementAt(0).MacAddress;
+                longKey = this.StationListOld.Values.ElementAt(0).MacAddress + this.StationListOld.Values.ElementAt(0).IPAddress + this.StationListOld.Values.ElementAt(0).FirstPort;
               }
 
 
               // A station with no saved entry under either key is never reported as modified.
-              if (this.StationListOld != null && (this.StationListOld.ContainsKey(key1) || this.StationListOld.ContainsKey(key2)))
+              if (this.StationListOld != null && (this.StationListOld.ContainsKey(macKey) || this.StationListOld.ContainsKey(longKey)))
               {
-                if (this.StationListOld.ContainsKey(key1))
+                if (this.StationListOld.ContainsKey(macKey))
                 {
-                  if (this.FieldChanged(theProperty.Name, this.StationListOld[key1]))
+                  if (this.FieldChanged(theProperty.Name, this.StationListOld[macKey]))
                     return true;
                 }
-                if (this.StationListOld.ContainsKey(key2))
+                if (this.StationListOld.ContainsKey(longKey))
                 {
-                  if (this.FieldChanged(theProperty.Name, this.StationListOld[key2]))
+                  if (this.FieldChanged(theProperty.Name, this.StationListOld[longKey]))
                     return true;
                 }
               }
