@@ -391,7 +391,7 @@ namespace Lanbevel.Communication.FirmwareDownload
       {
         foreach (DataSetISFirmwareDL.IntercomServersRow row in dsFirmware.IntercomServers)
         {
-          if (CanSelectRow((State)row.State))
+          if (CanSelectRow(row.State))
             list.Add(new ISNr(row.ISNr));
         }
       }
@@ -409,7 +409,7 @@ namespace Lanbevel.Communication.FirmwareDownload
             DataSetISFirmwareDL.IntercomServersRow row = (DataSetISFirmwareDL.IntercomServersRow)gridViewISs.GetDataRow(selectedRows[i]);
             // Selected rows are filtered by the same rule as the no-selection case, so an explicit
             // selection never adds a row that is not selectable.
-            if (CanSelectRow((State)row.State))
+            if (CanSelectRow(row.State))
               list.Add(new ISNr(row.ISNr));
           }
         }

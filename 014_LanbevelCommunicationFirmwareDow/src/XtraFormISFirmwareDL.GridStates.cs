@@ -455,7 +455,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 		{
 			DataSetISFirmwareDL.StationsRow row = dsFirmware.Stations.SetState(isNr, address, stationType, subStation, extendedClient, state, StateText(state));
 			// With no matching station row, extended type 0 is passed.
-			SetISOverview(DeviceTypes.Stations, isNr, address, state, stationType, subStation, row == null ? (byte)0 : (byte)row.ExStationType);
+			SetISOverview(DeviceTypes.Stations, isNr, address, state, stationType, subStation, row == null ? (byte)0 : row.ExStationType);
 		}
 
 		/// <summary>
