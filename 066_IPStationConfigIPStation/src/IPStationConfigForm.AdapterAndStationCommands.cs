@@ -407,8 +407,8 @@ namespace IPStationConfig.IPStation
 		{
 			if(gvStations.SelectedRowsCount <= 0)
 				return;
-			var sp = new SetPasswordForm();
-			if(sp.ShowDialog() != DialogResult.OK)
+			var passwordForm = new SetPasswordForm();
+			if(passwordForm.ShowDialog() != DialogResult.OK)
 				return;
 			try
 			{
@@ -441,7 +441,7 @@ namespace IPStationConfig.IPStation
 				Cursor = Cursors.Default;
 			}
 
-			string newPassword = sp.Password;
+			string newPassword = passwordForm.Password;
 			
 			try
 			{

@@ -355,7 +355,7 @@ namespace IPStationConfig.IPStation
             // has to enable them again, as the empty-list check does.
             SetEnableStateOfMenuButtons(false);
 
-            ArrayList tmpWriteData = new ArrayList();
+            ArrayList stationsToWrite = new ArrayList();
 
             switch (WriteSettingsType)
             {
@@ -365,12 +365,12 @@ namespace IPStationConfig.IPStation
                         if (!item.Value.SettingsRead)
                         {
                             MessageBox.Show("Missing data for one or more stations...\r\ncannot continue!\r\n\r\nPlease (re-)load the missing data!", "Missing Information", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            tmpWriteData.Clear();
+                            stationsToWrite.Clear();
                             // This break leaves only the foreach. The cleared list then makes the
                             // empty check below abort the whole write.
                             break;
                         }
-                        tmpWriteData.Add(item.Value);
+                        stationsToWrite.Add(item.Value);
                     }
                     break;
 
@@ -383,10 +383,10 @@ namespace IPStationConfig.IPStation
                             if (!item.Value.SettingsRead)
                             {
                                 MessageBox.Show("Missing data for one or more modified stations...\r\ncannot continue!\r\n\r\nPlease (re-)load the missing data!", "Missing Information", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                tmpWriteData.Clear();
+                                stationsToWrite.Clear();
                                 break;
                             }
-                            tmpWriteData.Add(item.Value);
+                            stationsToWrite.Add(item.Value);
                         }
                     }
                     break;
@@ -394,14 +394,14 @@ namespace IPStationConfig.IPStation
                 case WriteSettingsTypeE.Selected:
                     if (gvStations.GetSelectedRows() != null)
                     {
-                        foreach (int i in gvStations.GetSelectedRows())
+                        foreach (int rowHandle in gvStations.GetSelectedRows())
                         {
                             // A negative handle is a group row, not a station, so it is skipped.
-                            if (i < 0 || i == Int32.MinValue)
+                            if (rowHandle < 0 || rowHandle == Int32.MinValue)
                             {
                                 continue;
                             }
-                            string key = GetDictionaryKey(gvStations, i);
+                            string key = GetDictionaryKey(gvStations, rowHandle);
                             if (_ipLib.StationList.ContainsKey(key))
                             {
                                 Station station = _ipLib.StationList[key];
@@ -411,12 +411,12 @@ namespace IPStationConfig.IPStation
                                     {
                                         MessageBox.Show("Missing data for one or more selected stations...\r\ncannot continue!\r\n\r\nPlease (re-)load the missing data!",
                                             "Missing Information", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                        tmpWriteData.Clear();
+                                        stationsToWrite.Clear();
                                         // This break leaves only the selected-rows loop; the
                                         // cleared list stops the write.
                                         break;
                                     }
-                                    tmpWriteData.Add(station);
+                                    stationsToWrite.Add(station);
                                 }
                             }
                             else
@@ -427,7 +427,7 @@ namespace IPStationConfig.IPStation
                     }
                     break;
             }
-            Station[] writeData = (Station[])tmpWriteData.ToArray(typeof(Station));
+            Station[] writeData = (Station[])stationsToWrite.ToArray(typeof(Station));
 
             // An empty list covers both nothing to write and missing settings, and in both cases
             // the buttons are enabled again.
@@ -438,24 +438,24 @@ namespace IPStationConfig.IPStation
             }
 
             //Convert to dictionary
-            Dictionary<string, Station> tmpStationList = _ipLib.StationList.Select((t, i) => _ipLib.StationList.ElementAt(i)).ToDictionary(pair => pair.Key, pair => pair.Value);
+            Dictionary<string, Station> stationListCopy = _ipLib.StationList.Select((t, i) => _ipLib.StationList.ElementAt(i)).ToDictionary(pair => pair.Key, pair => pair.Value);
 
             //Check for any QuerySettings changes from CR30 v3.x (change mac-address/ip-address/port) => create a new entry...
             if (writeData.Length != 0 && _currentQueryAction == CurrentQueryAction.QueryRemoteStations)
             {
-                for (int i = 0; i < tmpStationList.Count; i++)
+                for (int i = 0; i < stationListCopy.Count; i++)
                 {
-                    KeyValuePair<string, Station> pair = tmpStationList.ElementAt(i);
-                    Station tmpParam = pair.Value;
+                    KeyValuePair<string, Station> pair = stationListCopy.ElementAt(i);
+                    Station newParam = pair.Value;
                     // Each station is compared with the first entry of its old copy, so
                     // StationListOld must hold at least one entry here.
-                    Station oldParam = tmpParam.StationListOld.Values.ElementAt(0);
-                    if (tmpParam.MacAddress != oldParam.MacAddress ||
-                        tmpParam.IPAddress != oldParam.IPAddress ||
-                        tmpParam.FirstPort != oldParam.FirstPort)
+                    Station oldParam = newParam.StationListOld.Values.ElementAt(0);
+                    if (newParam.MacAddress != oldParam.MacAddress ||
+                        newParam.IPAddress != oldParam.IPAddress ||
+                        newParam.FirstPort != oldParam.FirstPort)
                     {
                         //if new parameter set...
-                        string key = tmpParam.MacAddress + tmpParam.IPAddress + tmpParam.FirstPort;
+                        string key = newParam.MacAddress + newParam.IPAddress + newParam.FirstPort;
                         string keyold = oldParam.MacAddress + oldParam.IPAddress + oldParam.FirstPort;
                         if (_ipLib.StationList.ContainsKey(keyold))
                         {
@@ -464,10 +464,10 @@ namespace IPStationConfig.IPStation
                             // the unit still answers on it until the write takes effect.
                             _ipLib.StationList.Add(key, _ipLib.StationList[keyold]);
                             _ipLib.StationList.Remove(keyold);
-                            tmpParam = _ipLib.StationList[key];
-                            if (tmpParam != null)
+                            newParam = _ipLib.StationList[key];
+                            if (newParam != null)
                             {
-                                tmpParam.InternalCommunicationIpAddress = oldParam.IPAddress;
+                                newParam.InternalCommunicationIpAddress = oldParam.IPAddress;
                             }
                         }
                     }
@@ -492,13 +492,13 @@ namespace IPStationConfig.IPStation
                 _dicOldIPAddress.Clear();
             }
         }
-        private void RunWriteSettings(object objWriteData)
+        private void RunWriteSettings(object writeData)
         {
             try
             {
-                Station[] objstation = (Station[])objWriteData;
+                Station[] stations = (Station[])writeData;
                 //Call Write Settings data in Background thread...
-                _ipLib.WriteSettings(objstation, true);
+                _ipLib.WriteSettings(stations, true);
                 _dicOldFirstPort.Clear();
                 _dicOldIPAddress.Clear();
             }

@@ -60,19 +60,19 @@ namespace IPStationConfig.IPStation
 			// undo all changes in current row
 			if(e.Modifiers == (Keys.Control | Keys.Shift) && e.KeyCode == Keys.Z)
 			{
-				var s = GetStationByRowHandle(gvStations.FocusedRowHandle);
-				var sOld = GetStationOldByRowHandle(gvStations.FocusedRowHandle);
+				var station = GetStationByRowHandle(gvStations.FocusedRowHandle);
+				var stationOld = GetStationOldByRowHandle(gvStations.FocusedRowHandle);
 
 				// Every public property marked with CheckModifiedAttribute is restored from the
 				// old copy of the same station, so the whole row returns to its last loaded or
 				// queried state.
-				foreach(PropertyInfo p in s.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.SetProperty))
+				foreach(PropertyInfo property in station.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.SetProperty))
 				{
-					foreach(var att in p.GetCustomAttributes(false))
+					foreach(var attribute in property.GetCustomAttributes(false))
 					{
-						if(att.GetType() == typeof(CheckModifiedAttribute) && p.CanWrite)
+						if(attribute.GetType() == typeof(CheckModifiedAttribute) && property.CanWrite)
 						{
-							p.SetValue(s, sOld.GetType().GetProperty(p.Name).GetValue(sOld, null), null);
+							property.SetValue(station, stationOld.GetType().GetProperty(property.Name).GetValue(stationOld, null), null);
 						}
 					}
 				}
@@ -83,19 +83,19 @@ namespace IPStationConfig.IPStation
 			// undo change in current cell
 			if(e.Modifiers == (Keys.Control) && e.KeyCode == Keys.Z)
 			{
-				var s = GetStationByRowHandle(gvStations.FocusedRowHandle);
-				var sOld = GetStationOldByRowHandle(gvStations.FocusedRowHandle);
+				var station = GetStationByRowHandle(gvStations.FocusedRowHandle);
+				var stationOld = GetStationOldByRowHandle(gvStations.FocusedRowHandle);
 
 
 				// Only the focused column's property is restored, and only if it carries
 				// CheckModifiedAttribute; other columns are left as edited.
-				var p = s.GetType().GetProperty(gvStations.FocusedColumn.FieldName);
+				var property = station.GetType().GetProperty(gvStations.FocusedColumn.FieldName);
 
-				foreach(var att in p.GetCustomAttributes(false))
+				foreach(var attribute in property.GetCustomAttributes(false))
 				{
-					if(att.GetType() == typeof(CheckModifiedAttribute))
+					if(attribute.GetType() == typeof(CheckModifiedAttribute))
 					{
-						p.SetValue(s, sOld.GetType().GetProperty(p.Name).GetValue(sOld, null), null);
+						property.SetValue(station, stationOld.GetType().GetProperty(property.Name).GetValue(stationOld, null), null);
 					}
 				}
 				e.Handled = true;
@@ -179,10 +179,10 @@ namespace IPStationConfig.IPStation
 			// Copy in GridView
 			if(e.Modifiers == Keys.Control && e.KeyCode == Keys.C)
 			{
-				var s = GetStationByRowHandle(gvStations.FocusedRowHandle);
+				var station = GetStationByRowHandle(gvStations.FocusedRowHandle);
 				// Copies the focused cell's property as text; a null or empty property value clears
 				// the clipboard.
-				var cellText = s.GetType().GetProperty(gvStations.FocusedColumn.FieldName).GetValue(s, null)?.ToString();
+				var cellText = station.GetType().GetProperty(gvStations.FocusedColumn.FieldName).GetValue(station, null)?.ToString();
 				if(!string.IsNullOrEmpty(cellText))
 				{
 					Clipboard.SetText(cellText);
@@ -211,24 +211,24 @@ namespace IPStationConfig.IPStation
 
 			if(view.IsFilterRow(view.FocusedRowHandle) == false)
 			{
-				var s_key = GetDictionaryKey(view, view.FocusedRowHandle);
+				var key = GetDictionaryKey(view, view.FocusedRowHandle);
 
-				if(_ipLib.StationList.ContainsKey(s_key))
+				if(_ipLib.StationList.ContainsKey(key))
 				{
-					Station iPStation = _ipLib.StationList[s_key];
+					Station station = _ipLib.StationList[key];
 					// some special additions in list box
 					if(view.FocusedColumn == this.colBootMode)
 					{
 
 						// Stations in boot mode 1 or 2 get only the two boot choices in the
 						// drop-down, replacing whatever items the editor held before.
-						if(iPStation.BootMode == 1 || iPStation.BootMode == 2)
+						if(station.BootMode == 1 || station.BootMode == 2)
 						{
-							var cb = (ComboBoxEdit)view.ActiveEditor;
+							var comboBox = (ComboBoxEdit)view.ActiveEditor;
 							// ReSharper disable PossibleNullReferenceException
 							// ReSharper disable once AssignNullToNotNullAttribute
-							cb.Properties.Items.Clear();
-							cb.Properties.Items.AddRange(new object[] { "Boot as IoIP", "Boot as SIP" });
+							comboBox.Properties.Items.Clear();
+							comboBox.Properties.Items.AddRange(new object[] { "Boot as IoIP", "Boot as SIP" });
 						}
 					}
 				}
@@ -414,26 +414,26 @@ namespace IPStationConfig.IPStation
 				{
 					// save xml
 					var serializer = new XmlSerializer(typeof(ArrayList), new Type[] { typeof(Station) });
-					var stm = new MemoryStream();
-					var sl = new ArrayList();
-					foreach(Station st in _ipLib.StationList.Values)
+					var stream = new MemoryStream();
+					var stations = new ArrayList();
+					foreach(Station station in _ipLib.StationList.Values)
 					{
-						sl.Add(st);
+						stations.Add(station);
 					}
-					serializer.Serialize(stm, sl);
-					stm.Seek(0, SeekOrigin.Begin);
+					serializer.Serialize(stream, stations);
+					stream.Seek(0, SeekOrigin.Begin);
 
-					var d = new XmlDocument { PreserveWhitespace = true };
-					d.Load(stm);
-					stm.Close();
+					var doc = new XmlDocument { PreserveWhitespace = true };
+					doc.Load(stream);
+					stream.Close();
 
 					// Both password elements are encrypted in the XML document after serializing,
 					// so the file never stores them as plain text; loading must call Decrypt
 					// before deserializing.
-					Program.Encrypt(d, "Password");
-					Program.Encrypt(d, "LogonPassword");
+					Program.Encrypt(doc, "Password");
+					Program.Encrypt(doc, "LogonPassword");
 
-					d.Save(filename);
+					doc.Save(filename);
 					Global.Settings.MruRecentSettings.AddEntry(filename);
 				}
 				catch(Exception ex)
@@ -456,18 +456,18 @@ namespace IPStationConfig.IPStation
 				{
 					// save xml
 					var serializer = new XmlSerializer(typeof(ArrayList), new Type[] { typeof(Station) });
-					var stm = new MemoryStream();
-					serializer.Serialize(stm, _ipLib.StationList.Values);
-					stm.Seek(0, SeekOrigin.Begin);
+					var stream = new MemoryStream();
+					serializer.Serialize(stream, _ipLib.StationList.Values);
+					stream.Seek(0, SeekOrigin.Begin);
 
-					var d = new XmlDocument { PreserveWhitespace = true };
-					d.Load(stm);
-					stm.Close();
+					var doc = new XmlDocument { PreserveWhitespace = true };
+					doc.Load(stream);
+					stream.Close();
 
-					Program.Encrypt(d, "Password");
-					Program.Encrypt(d, "LogonPassword");
+					Program.Encrypt(doc, "Password");
+					Program.Encrypt(doc, "LogonPassword");
 
-					d.Save(filename);
+					doc.Save(filename);
 					Global.Settings.MruRecentSettings.AddEntry(filename);
 				}
 				catch(Exception ex)
@@ -495,14 +495,14 @@ namespace IPStationConfig.IPStation
 			// (Cancel); an empty list always loads by replacement.
 			if(_ipLib.StationList != null && _ipLib.StationList.Count > 0)
 			{
-				var dr =
+				var answer =
 					MessageBox.Show("Some station-data is already loaded...\r\nWould you like to merge the existing data with the data stored in the file?",
 						"Merge Data?", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
-				if(dr == DialogResult.Yes)
+				if(answer == DialogResult.Yes)
 				{
 					LoadSettingsMerge(filename);
 				}
-				else if(dr == DialogResult.No)
+				else if(answer == DialogResult.No)
 				{
 					LoadSettingsLoad(filename);
 				}
@@ -525,20 +525,20 @@ namespace IPStationConfig.IPStation
 				Program.Decrypt(doc);
 
 
-				var stm = new MemoryStream();
-				doc.Save(stm);
-				stm.Seek(0, SeekOrigin.Begin);
+				var stream = new MemoryStream();
+				doc.Save(stream);
+				stream.Seek(0, SeekOrigin.Begin);
 
 				// Deserialize from xml file
 				var serializer = new XmlSerializer(typeof(ArrayList), new Type[] { typeof(Station) });
-				var sl = serializer.Deserialize(stm) as ArrayList;
+				var stations = serializer.Deserialize(stream) as ArrayList;
 
 
 				try
 				{
 					_ipLib.StationList = new Dictionary<string, Station>();
 					_ipLib.StationList.Clear();
-					foreach(Station station in sl)
+					foreach(Station station in stations)
 					{
 						// A duplicate MAC address in the file throws here; the empty catch keeps
 						// the stations added so far and the rest of the file is dropped.
@@ -559,7 +559,7 @@ namespace IPStationConfig.IPStation
 				{
 				}
 
-				stm.Close();
+				stream.Close();
 
 				// The old copy must be taken after loading, since undo and modified marks compare
 				// against it.
@@ -595,23 +595,23 @@ namespace IPStationConfig.IPStation
 						// Current and old stations are paired by position in the dictionaries, not
 						// by key; each station keeps at most one old entry keyed by MAC, IP and
 						// first port.
-						var s = _ipLib.StationList.Values.ElementAt(i);
-						if(s != null && _ipLib.StationListOld.Values.Count > 0)
+						var station = _ipLib.StationList.Values.ElementAt(i);
+						if(station != null && _ipLib.StationListOld.Values.Count > 0)
 						{
-							var sOld = _ipLib.StationListOld.Values.ElementAt(i);
+							var stationOld = _ipLib.StationListOld.Values.ElementAt(i);
 							// set old setting for the other station
-							if(sOld != null && sOld.MacAddress.CompareTo(LanbevelDefaultMac) != 0)
+							if(stationOld != null && stationOld.MacAddress.CompareTo(LanbevelDefaultMac) != 0)
 							{
-								if(s.StationListOld == null)
+								if(station.StationListOld == null)
 								{
-									s.StationListOld = new Dictionary<string, Station>();
+									station.StationListOld = new Dictionary<string, Station>();
 								}
 								// we give another connection a unique key, to be able to find it again ..
-								var key = sOld.MacAddress + sOld.IPAddress + sOld.FirstPort;
-								if(!s.StationListOld.ContainsKey(key))
+								var key = stationOld.MacAddress + stationOld.IPAddress + stationOld.FirstPort;
+								if(!station.StationListOld.ContainsKey(key))
 								{
-									s.StationListOld.Clear();
-									s.StationListOld.Add(key, sOld);
+									station.StationListOld.Clear();
+									station.StationListOld.Add(key, stationOld);
 								}
 							}
 						}
@@ -621,11 +621,11 @@ namespace IPStationConfig.IPStation
 				{
 					// PROBLEM is, that the Dictionary is indexed by Mac and usually for  two identical Stations (UPS and Idle) 
 
-					foreach(var s in _ipLib.StationList.Values)
+					foreach(var station in _ipLib.StationList.Values)
 					{
 						// Outside remote queries every station shares the same old dictionary,
 						// keyed by MAC address.
-						s.StationListOld = _ipLib.StationListOld;
+						station.StationListOld = _ipLib.StationListOld;
 					}
 				}
 			}
@@ -652,17 +652,17 @@ namespace IPStationConfig.IPStation
 				// ReSharper disable once AssignNullToNotNullAttribute
 				Program.Decrypt(doc);
 
-				var stm = new MemoryStream();
+				var stream = new MemoryStream();
 				// ReSharper disable once PossibleNullReferenceException
-				doc.Save(stm);
-				stm.Seek(0, SeekOrigin.Begin);
+				doc.Save(stream);
+				stream.Seek(0, SeekOrigin.Begin);
 
 				var serializer = new XmlSerializer(typeof(ArrayList), new Type[] { typeof(Station) });
-				var sl = serializer.Deserialize(stm) as ArrayList;
+				var stations = serializer.Deserialize(stream) as ArrayList;
 
 				// A differing station count only asks for confirmation; declining returns before
 				// anything is merged, though the file is still added to the recent list.
-				var cntDiff = sl.Count - _ipLib.StationList.Count;
+				var cntDiff = stations.Count - _ipLib.StationList.Count;
 				if(cntDiff > 0)
 				{
 					if(
@@ -683,7 +683,7 @@ namespace IPStationConfig.IPStation
 				}
 
 				// merge into _ipLib.StationList
-				foreach(Station station in sl)
+				foreach(Station station in stations)
 				{
 					if(_ipLib.StationList.ContainsKey(station.MacAddress))
 					{
@@ -798,17 +798,17 @@ namespace IPStationConfig.IPStation
 
 				Invalidate();
 
-				var s_path = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Lanbevel\\IPStationConfig";
+				var layoutFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Lanbevel\\IPStationConfig";
 				// load saved layout
 				try
 				{
 					// A saved grid layout is restored only when its major and minor version equal
 					// the running program's, since the columns may differ between versions.
-					var ci = new Version(Assembly.GetExecutingAssembly().GetVersion(VersionType.Simple));
-					var cp = new Version(Global.Settings.ProgramVersion);
-					if(cp.Major == ci.Major && cp.Minor == ci.Minor)
+					var runningVersion = new Version(Assembly.GetExecutingAssembly().GetVersion(VersionType.Simple));
+					var savedVersion = new Version(Global.Settings.ProgramVersion);
+					if(savedVersion.Major == runningVersion.Major && savedVersion.Minor == runningVersion.Minor)
 					{
-						gvStations.RestoreLayoutFromXml(s_path + "\\gridLayout.xml");
+						gvStations.RestoreLayoutFromXml(layoutFolder + "\\gridLayout.xml");
 						UpdateShowBandToolbarButtons();
 					}
 				}

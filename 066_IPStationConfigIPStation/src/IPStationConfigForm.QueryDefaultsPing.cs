@@ -132,12 +132,12 @@ namespace IPStationConfig.IPStation
             if (pcap == null)
             {
                 adapterList = IPLibrary.FindAllDevs();
-                var str = new object[adapterList.Count];
+                var adapterNames = new object[adapterList.Count];
                 for (int i = 0; i <= adapterList.Count - 1; i++)
                 {
-                    str[i] = adapterList[i].ToString();
+                    adapterNames[i] = adapterList[i].ToString();
                 }
-                barListItemAdapters.Strings.AddRange(str);
+                barListItemAdapters.Strings.AddRange(adapterNames);
             }
             if (barListItemAdapters.Strings.Count > 0)
             {
@@ -262,18 +262,18 @@ namespace IPStationConfig.IPStation
             SetDatasource(stations, false);
         }
 
-        private bool IsCommendDefaultMacAddress(IReadOnlyList<string> array)
+        private bool IsCommendDefaultMacAddress(IReadOnlyList<string> macParts)
         {
             try
             {
-                if (array.Count != 6)
+                if (macParts.Count != 6)
                 {
                     return false;
                 }
-                var macArray = string.Join(string.Empty, array.ToArray());
+                var joinedMac = string.Join(string.Empty, macParts.ToArray());
                 // The six parts are joined without separators before being compared with
                 // CommendDefaultMacWithoutColon.
-                return macArray == CommendDefaultMacWithoutColon;
+                return joinedMac == CommendDefaultMacWithoutColon;
             }
             catch (Exception ex)
             {
@@ -580,17 +580,17 @@ namespace IPStationConfig.IPStation
             if (gvStations.SelectedRowsCount <= 0) return;
 
             // prepare IP string
-            string[] arr = tbDefaultIP.Text.Replace(" ", "").Split(new Char[] { '.' });
+            string[] octets = tbDefaultIP.Text.Replace(" ", "").Split(new Char[] { '.' });
             string ip = "";
             // The last octet is parsed on its own so it can be increased for each selected row.
-            // Byte.Parse throws for values above 255, and arr[3] throws if the text has fewer than
+            // Byte.Parse throws for values above 255, and octets[3] throws if the text has fewer than
             // four parts.
-            int lastbyte = Byte.Parse(arr[3]);
+            int lastbyte = Byte.Parse(octets[3]);
             for (int i = 0; i < 3; i++)
             {
-                int t = Byte.Parse(arr[i]);
-                if ((t >= 0) && (t <= 255))
-                    ip = ip + t.ToString() + ".";
+                int octet = Byte.Parse(octets[i]);
+                if ((octet >= 0) && (octet <= 255))
+                    ip = ip + octet.ToString() + ".";
             }
             // update grid view
             try
@@ -796,15 +796,15 @@ namespace IPStationConfig.IPStation
                 // arrives.
                 for (int i = 0; i < 4; i++)
                 {
-                    PingReply pResult = ping.Send(pingTarget);
-                    if (pResult.Status == IPStatus.Success)
+                    PingReply reply = ping.Send(pingTarget);
+                    if (reply.Status == IPStatus.Success)
                     {
                         // A round trip reported as 0 or 1 ms is shown as 1 ms.
-                        string pingtime = pResult.RoundtripTime <= 1 ? "1" : pResult.RoundtripTime.ToString();
+                        string pingtime = reply.RoundtripTime <= 1 ? "1" : reply.RoundtripTime.ToString();
                         AppendPingResult("time = " + pingtime + " ms");
                     }
                     else
-                        AppendPingResult(pResult.Status.ToString());
+                        AppendPingResult(reply.Status.ToString());
 
                     AppendPingResult("\r\n");
                     Thread.Sleep(1000);

@@ -59,7 +59,7 @@ namespace IPStationConfig.IPStation
 					sharedMemory = MemoryMappedFile.CreateMMF("Local\\sharedMemoryIPStationConfig", MemoryMappedFile.FileAccess.ReadWrite, 8);
 				}
 
-				Assembly _assembly = Assembly.GetExecutingAssembly();
+				Assembly assembly = Assembly.GetExecutingAssembly();
 
 				// Get current Product-Key
 				Int32 nCustomerId = -1;
@@ -79,8 +79,8 @@ namespace IPStationConfig.IPStation
 				try
 				{
 					SplashScreen.ShowSplashScreen();
-					SplashScreen.SetCopyright(((AssemblyCopyrightAttribute)Attribute.GetCustomAttribute(_assembly, typeof(AssemblyCopyrightAttribute))).Copyright);
-					SplashScreen.SetTrademark(((AssemblyTrademarkAttribute)Attribute.GetCustomAttribute(_assembly, typeof(AssemblyTrademarkAttribute))).Trademark);
+					SplashScreen.SetCopyright(((AssemblyCopyrightAttribute)Attribute.GetCustomAttribute(assembly, typeof(AssemblyCopyrightAttribute))).Copyright);
+					SplashScreen.SetTrademark(((AssemblyTrademarkAttribute)Attribute.GetCustomAttribute(assembly, typeof(AssemblyTrademarkAttribute))).Trademark);
 					// DoEvents lets the splash screen paint before startup goes on.
 					System.Windows.Forms.Application.DoEvents();
 					SplashScreen.SetStatus("Loading...");
@@ -117,25 +117,25 @@ namespace IPStationConfig.IPStation
 			{
 				try
 				{
-					IntPtr handler;
+					IntPtr windowHandle;
 					lock (typeof(IPStationConfigForm))
 					{
 						// The first instance writes its window handle through OnHandleCreated. A
 						// zero handle means no window is raised.
-						handler = MemoryMappedFile.ReadHandle("Local\\sharedMemoryIPStationConfig");
+						windowHandle = MemoryMappedFile.ReadHandle("Local\\sharedMemoryIPStationConfig");
 					}
-					if (handler != IntPtr.Zero)
+					if (windowHandle != IntPtr.Zero)
 					{
-						if (Win32.IsIconic(handler))
-							Win32.ShowWindow(handler, SW_SHOWNORMAL);
+						if (Win32.IsIconic(windowHandle))
+							Win32.ShowWindow(windowHandle, SW_SHOWNORMAL);
 						else
-							Win32.ShowWindow(handler, SW_RESTORE);
+							Win32.ShowWindow(windowHandle, SW_RESTORE);
 
 						// update the window 
-						Win32.UpdateWindow(handler);
+						Win32.UpdateWindow(windowHandle);
 
 						// set it to the top window  
-						Win32.SetForegroundWindow(handler);                               
+						Win32.SetForegroundWindow(windowHandle);                               
 					}
 				}
 				catch (Exception ex)
