@@ -238,7 +238,7 @@ namespace IPStationConfig.IPStation
 				}
 			}
 
-			#region fix selected text in target edit box after up/down keys (ticket 34174)
+			#region fix selected text in target edit box after up/down keys
 			// After moving up or down, the selection is reapplied with a negative length, so the
 			// caret sits at the start of the old selection with the text selected back to it.
 			if(lastKeyCode == Keys.Down || lastKeyCode == Keys.Up)
@@ -548,7 +548,7 @@ namespace IPStationConfig.IPStation
 						// address, so no address shows as modified right after loading.
 						station.IPAddress = station.IPAddressReal;
 						station.IPAddressOld = station.IPAddressReal;
-						#region ticket #15896 Load -Requested password warning
+						#region Load -Requested password warning
 						// The loaded password is kept as the stored password so a later check can
 						// compare against what the file held.
 						station.StoredPassword = station.Password;
@@ -692,7 +692,7 @@ namespace IPStationConfig.IPStation
 						// matched the device.
 						_ipLib.StationList[station.MacAddress] = station;
 						_ipLib.StationList[station.MacAddress].StationListOld = _ipLib.StationListOld;
-						#region ticket #15896 Load -Requested password warning
+						#region Load -Requested password warning
 						_ipLib.StationList[station.MacAddress].StoredPassword = _ipLib.StationListOld[station.MacAddress].StoredPassword;
 						#endregion
 						// if passwords match, let's keep it 
