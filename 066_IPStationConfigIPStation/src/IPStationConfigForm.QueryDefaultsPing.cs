@@ -785,7 +785,6 @@ namespace IPStationConfig.IPStation
 
                 string ip = ((string)Invoke(new Func<string>(() => tbPingTargetIP.Text))).Replace(" ", string.Empty);
                 var ping = new Ping();
-                new PingOptions();
                 System.Net.IPAddress pingTarget;
                 if (!IPAddress.TryParse(ip, out pingTarget))
                 {
