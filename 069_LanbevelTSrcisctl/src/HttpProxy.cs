@@ -27,8 +27,8 @@ namespace Lanbevel.TS.rcis_ctl
 				Log.Debug(HttpProxy.proxyServer, $"creating proxy on port {Port}");
 				HttpProxy.proxyServer = new ProxyServer();
 				// Bound to loopback only, so the proxy accepts local connections only.
-				ExplicitProxyEndPoint item = new ExplicitProxyEndPoint(IPAddress.Loopback, Port, false);
-				HttpProxy.proxyServer.AddEndPoint(item);
+				ExplicitProxyEndPoint endPoint = new ExplicitProxyEndPoint(IPAddress.Loopback, Port, false);
+				HttpProxy.proxyServer.AddEndPoint(endPoint);
 				HttpProxy.proxyServer.Start();
 				Log.Debug(HttpProxy.proxyServer, "proxy started successfully");
 			}

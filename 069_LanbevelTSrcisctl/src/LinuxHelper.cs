@@ -89,13 +89,13 @@ namespace Lanbevel.TS.rcis_ctl
 		public static string TrimBackCharacters(string oldString)
 		{
 			string result = oldString;
-			int num = result.IndexOf("\b");
+			int backspaceIndex = result.IndexOf("\b");
 			// Each backspace removes itself and the character before it; a backspace at index 0
 			// ends the loop and stays in the text.
-			while (num > 0)
+			while (backspaceIndex > 0)
 			{
-				result = result.Substring(0, num - 1) + result.Substring(num + 1);
-				num = result.IndexOf("\b");
+				result = result.Substring(0, backspaceIndex - 1) + result.Substring(backspaceIndex + 1);
+				backspaceIndex = result.IndexOf("\b");
 			}
 			return result;
 		}

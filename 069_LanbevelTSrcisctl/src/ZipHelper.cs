@@ -44,10 +44,10 @@ namespace Lanbevel.TS.rcis_ctl
                     {
                         // Gives the share of the current entry as 0 to 100. For example, 300 of
                         // 1200 bytes gives 25.
-                        int p = (int)(((double)eventArgs.BytesTransferred / eventArgs.TotalBytesToTransfer) * 100);
-                        if (p > percent_current) {
-                            percent_current = p;
-                            progress(string.Format("Extracting zip file: {0}%", p));
+                        int percent = (int)(((double)eventArgs.BytesTransferred / eventArgs.TotalBytesToTransfer) * 100);
+                        if (percent > percent_current) {
+                            percent_current = percent;
+                            progress(string.Format("Extracting zip file: {0}%", percent));
                         }
                     };
                     // The password is set before extraction so it applies to every entry read by

@@ -111,13 +111,13 @@ namespace Lanbevel.TS.rcis_ctl.Linux
                     // The prefix is read as all the digits that follow the slash.
                     foreach (Match m in Regex.Matches(ip_command_output, @"(inet )(.*)/(\d+)"))
                     {
-                        var s = $"{m.Groups[2]}/{m.Groups[3]}";
-                        if (!intf.Ipv4Addresses.Contains(s)) intf.Ipv4Addresses.Add(s);
+                        var address = $"{m.Groups[2]}/{m.Groups[3]}";
+                        if (!intf.Ipv4Addresses.Contains(address)) intf.Ipv4Addresses.Add(address);
                     }
                     foreach (Match m in Regex.Matches(ip_command_output, @"(inet6 )(.*)/(\d+)"))
                     {
-                        var s = $"{m.Groups[2]}/{m.Groups[3]}";
-                        if (!intf.Ipv6Addresses.Contains(s)) intf.Ipv6Addresses.Add(s);
+                        var address = $"{m.Groups[2]}/{m.Groups[3]}";
+                        if (!intf.Ipv6Addresses.Contains(address)) intf.Ipv6Addresses.Add(address);
                     }
 
                     // A missing or non-numeric ifindex file throws here; the interface keeps

@@ -22,21 +22,21 @@ namespace Lanbevel.TS.rcis_ctl.Linux
         public static LinuxPlatform Detect()
         {
             Log.Debug(SshConnection.Instance, "Try to detect Platform");
-            var _distribution = Distribution.GetDistributionAsync(true).Result;
-            if (_distribution.Id.Equals("debian") || _distribution.Id.Equals("ubuntu"))
+            var distribution = Distribution.GetDistributionAsync(true).Result;
+            if (distribution.Id.Equals("debian") || distribution.Id.Equals("ubuntu"))
             {
                 Log.Debug(SshConnection.Instance, "Seems to be Debian or Ubuntu");
                 // On Debian or Ubuntu, the result is VirtuoSis only when the package is installed
                 // at version 3.2 or later.
-                var _package = Version.GetLanbevelSisPackageInfoAsync().Result;
-                if (_package.IsInstalled && _package.CompareVersionAsync("ge", "3.2").Result)
+                var package = Version.GetLanbevelSisPackageInfoAsync().Result;
+                if (package.IsInstalled && package.CompareVersionAsync("ge", "3.2").Result)
                 {
                     Log.Debug(SshConnection.Instance, "Found VirtuoSIS installation");
                     return LinuxPlatform.VirtuoSis;
                 }
                 return LinuxPlatform.Debian;
             }
-            if (_distribution.MachineHardwareName.Equals("ppc") &&
+            if (distribution.MachineHardwareName.Equals("ppc") &&
                 SshConnection.Instance.FileExists("/media/storage") &&
                 SshConnection.Instance.FileExists("/usr/bin/ipkg", true) &&
                 SshConnection.Instance.FileExists("/home/ICXServer", true))
@@ -53,7 +53,7 @@ namespace Lanbevel.TS.rcis_ctl.Linux
             }
             // The armv7l check alone is not enough; an iss directory under /home/lanbevel or /root
             // must also be present.
-            if (_distribution.MachineHardwareName.Equals("armv7l"))
+            if (distribution.MachineHardwareName.Equals("armv7l"))
             {
                 if (SshConnection.Instance.FileExists("/home/lanbevel/iss") ||
                     SshConnection.Instance.FileExists("/root/iss"))

@@ -23,7 +23,7 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
 
         public static async Task<List<CsApp>> GetCsApps()
         {
-            List<CsApp> tmp = new List<CsApp>();
+            List<CsApp> apps = new List<CsApp>();
             string appDirectory = VirtuoSisAppDirectory;
             if (SshConnection.Instance.Platform == Linux.LinuxPlatform.VoipServ)
                 appDirectory = VoipServAppDirectory;
@@ -35,15 +35,15 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
                 {
                     // Each output line is treated as one file name. A trailing newline would give
                     // an empty name that is still read.
-                    foreach (string m in Regex.Split(manifests, "\n"))
+                    foreach (string manifestFile in Regex.Split(manifests, "\n"))
                     {
                         string manifest = await SshConnection.Instance.GetContentOfFileAsync(
-                            string.Format("{0}/{1}", appDirectory, m));
-                        tmp.Add(Parse(manifest));
+                            string.Format("{0}/{1}", appDirectory, manifestFile));
+                        apps.Add(Parse(manifest));
                     }
                 }
             }
-            return tmp;
+            return apps;
         }
 
         /// <summary>
@@ -51,41 +51,41 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
         /// without a semicolon, or that start with one, are skipped. Unknown keys are ignored, and
         /// logfilepath may repeat.
         /// </summary>
-        private static CsApp Parse(string Manifest)
+        private static CsApp Parse(string manifest)
         {
-            CsApp retval = new CsApp();
-            retval.LogFilePath = new List<string>();
-            foreach (string l in Regex.Split(Manifest, "\n"))
+            CsApp app = new CsApp();
+            app.LogFilePath = new List<string>();
+            foreach (string line in Regex.Split(manifest, "\n"))
             {
-                int p = l.IndexOf(";");
-                if (p > 0)
+                int separatorIndex = line.IndexOf(";");
+                if (separatorIndex > 0)
                 {
-                    string k = l.Substring(0, p);
-                    string v = l.Substring(p + 1);
-                    switch (k)
+                    string key = line.Substring(0, separatorIndex);
+                    string value = line.Substring(separatorIndex + 1);
+                    switch (key)
                     {
                         case "name":
-                            retval.Name = v;
+                            app.Name = value;
                             break;
                         case "packagename":
-                            retval.PackageName = v;
+                            app.PackageName = value;
                             break;
                         case "execname":
-                            retval.ExecName = v;
+                            app.ExecName = value;
                             break;
                         case "version":
-                            retval.Version = v;
+                            app.Version = value;
                             break;
                         case "logfilepath":
-                            retval.LogFilePath.Add(v);
+                            app.LogFilePath.Add(value);
                             break;
                         case "configfilepath":
-                            retval.ConfigFilePath = v;
+                            app.ConfigFilePath = value;
                             break;
                     }
                 }
             }
-            return retval;
+            return app;
         }
     }
 }

@@ -60,26 +60,26 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
 
         public async Task<string> GetStatusAsync()
         {
-            string v = string.Empty;
+            string output = string.Empty;
             // Wheezy uses runit's sv, whose words "run" and "down" are mapped to systemd's
             // "active" and "inactive". The text from the colon onward is then cut off.
             if ((await Debian.Distribution.GetDistributionAsync()).IsDebian(Debian.Distribution.DebianVersion.Wheezy))
             {
-                v = (await SshConnection.Instance.RunCommandAsync(
+                output = (await SshConnection.Instance.RunCommandAsync(
                     string.Format("{0}sv status {1}", LinuxHelper.Sudo, Name)))
                     .Replace("run", "active")
                     .Replace("down", "inactive");
-                if (v.IndexOf(":") > 0)
-                    v = v.Substring(0, v.IndexOf(":"));
+                if (output.IndexOf(":") > 0)
+                    output = output.Substring(0, output.IndexOf(":"));
             }
             else
             {
-                v = await SshConnection.Instance.RunCommandAsync(
+                output = await SshConnection.Instance.RunCommandAsync(
                     string.Format("systemctl is-active {0}", Name));
             }
             // Title-cased so callers can compare it with the State names. IsInStateAsync ignores
             // case as well.
-            Status = System.Globalization.CultureInfo.InvariantCulture.TextInfo.ToTitleCase(v);
+            Status = System.Globalization.CultureInfo.InvariantCulture.TextInfo.ToTitleCase(output);
             return Status;
         }
         public async Task ControlStatusAsync(Command command)

@@ -51,10 +51,10 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
 
                 // The "TrUe" marker is echoed only when cis-ctl exits with status zero. Because
                 // stderr is merged into the output, the whole text can be shown when it fails.
-                string v = await SshConnection.Instance.RunCommandAsync($"cis-ctl backup -f {remoteFile} 2>&1 && echo TrUe", 3600 * 1000);
-                if (!v.Contains("TrUe"))
+                string output = await SshConnection.Instance.RunCommandAsync($"cis-ctl backup -f {remoteFile} 2>&1 && echo TrUe", 3600 * 1000);
+                if (!output.Contains("TrUe"))
                 {
-                    progress($"Backup failed: {v}");
+                    progress($"Backup failed: {output}");
                     return false;
                 }
             }
@@ -249,12 +249,12 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
                         command += SkipAutoBackup ? " --skip-auto-backup" : String.Empty;
                         // The file name is escaped so it stays literal inside the double-quoted
                         // shell argument.
-                        string ret = await SshConnection.Instance.RunCommandAsync(
+                        string output = await SshConnection.Instance.RunCommandAsync(
                             $"cis-ctl {command} \"{remoteTemp.FullName}/{EscapeForDoubleQuotes(Path.GetFileName(directoryOrZipFile))}\" 2>&1 && echo TrUe"
                             , 3600 * 1000);
-                        if (!ret.Contains("TrUe"))
+                        if (!output.Contains("TrUe"))
                         {
-                            progress($"Restore failed: {ret}");
+                            progress($"Restore failed: {output}");
                             return false;
                         }
                         // Gives the service time to come back up: 5 s plus 3 s per instance, so
@@ -264,7 +264,7 @@ namespace Lanbevel.TS.rcis_ctl.VirtuoSis
                         // Prints cis-ctl output without the marker. A "TrUe" that is not preceded
                         // by a newline would make IndexOf return -1 and throw, which the outer
                         // catch reports.
-                        progress(ret.Substring(0, ret.IndexOf("\nTrUe")));
+                        progress(output.Substring(0, output.IndexOf("\nTrUe")));
                     }
                     else
                     {
