@@ -116,17 +116,17 @@ namespace Lanbevel.TS.rcis_ctl
 
             // Files directly in the starting directory are not included, only those in its
             // subdirectories; an unreadable subtree is logged and skipped.
-            foreach (string d in Directory.GetDirectories(directory))
+            foreach (string subdirectory in Directory.GetDirectories(directory))
             {
                 try
                 {
-                    DirectoryInfo actualDirectory = new DirectoryInfo(d);
+                    DirectoryInfo actualDirectory = new DirectoryInfo(subdirectory);
                     files.AddRange(actualDirectory.GetFiles(search));
-                    files.AddRange(getFilesFromDirectory(d, search));
+                    files.AddRange(getFilesFromDirectory(subdirectory, search));
                 }
                 catch (Exception e)
                 {
-                    Log.Error(null, string.Format("Error in path '{0}'", d));
+                    Log.Error(null, string.Format("Error in path '{0}'", subdirectory));
                     Log.Exception(null, e);
                 }
             }

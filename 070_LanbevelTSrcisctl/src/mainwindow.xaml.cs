@@ -201,7 +201,7 @@ namespace Lanbevel.TS.rcis_ctl
 			/* For additional command line arguments see: https://github.com/xamarin/XamarinComponents/tree/master/XPlat/Mono.Options */
 
 			// Parse command line arguments
-			var p = new OptionSet()
+			var optionSet = new OptionSet()
 			{
 				{ "u|user=", "username",
 				  v => Settings.Data.UsernameCrypt = v },
@@ -216,7 +216,7 @@ namespace Lanbevel.TS.rcis_ctl
 			List<string> extra = null;
 			try
 			{
-				extra = p.Parse(Environment.GetCommandLineArgs());
+				extra = optionSet.Parse(Environment.GetCommandLineArgs());
 			}
 			catch (OptionException ex)
 			{

@@ -61,12 +61,12 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                 {
                     var dialog = await MetroDialogHelper.ShowDialogToShowProgressAsync("", "Please wait...");
                     // Progress text from the backup is forwarded to the progress dialog.
-                    bool b = await VirtuoSis.Backup.BackupAsync(LocalFile, delegate (string progress)
+                    bool succeeded = await VirtuoSis.Backup.BackupAsync(LocalFile, delegate (string progress)
                     {
                         dialog.SetMessage(progress);
                     }, false, ForceV1Backup);
                     // The dialog shows "Finished" or "Backup failed" based on the backup result.
-                    MetroDialogHelper.SetProgressFinished(dialog, b ? "Finished" : "Backup failed", b, 5);
+                    MetroDialogHelper.SetProgressFinished(dialog, succeeded ? "Finished" : "Backup failed", succeeded, 5);
                 }
             }
             finally

@@ -353,26 +353,26 @@ namespace Lanbevel.TS.rcis_ctl.Controls
             /// disk status are partitially blocking and not easy portable - so we use df
             string diskstatus = await SshConnection.Instance.RunCommandAsync("df | grep ^/dev", 500);
             List<Disk> disks = new List<Disk>();
-            foreach (string i in Regex.Split(diskstatus, "\n"))
+            foreach (string line in Regex.Split(diskstatus, "\n"))
             {
                 // Columns follow df's default layout: filesystem, 1K-blocks, used, available,
                 // use%, mount point. Runs of spaces produce empty entries, which are dropped
                 // before indexing.
-                List<string> col = Regex.Split(i, " ").Where(x => !string.IsNullOrEmpty(x)).ToList();
+                List<string> columns = Regex.Split(line, " ").Where(x => !string.IsNullOrEmpty(x)).ToList();
                 try
                 {
                     // Index 5 is the mount point, so at least six columns are required. Shorter
                     // lines, such as the empty one after the final newline, are skipped.
-                    if (col.Count > 5)
+                    if (columns.Count > 5)
                     {
                         Disk disk = new Disk();
                         // The division is long division, so the result truncates to whole MB. For
                         // example, 1500 KB becomes 1 MB.
-                        disk.SizeTotalInMb = long.Parse(col[1]) / 1024;
-                        disk.SizeUsedInMb = long.Parse(col[2]) / 1024;
-                        disk.SizeAvailableInMb = long.Parse(col[3]) / 1024;
-                        disk.UsePercent = col[4];
-                        disk.MountPath = col[5];
+                        disk.SizeTotalInMb = long.Parse(columns[1]) / 1024;
+                        disk.SizeUsedInMb = long.Parse(columns[2]) / 1024;
+                        disk.SizeAvailableInMb = long.Parse(columns[3]) / 1024;
+                        disk.UsePercent = columns[4];
+                        disk.MountPath = columns[5];
                         disks.Add(disk);
                     }
                 }

@@ -111,9 +111,9 @@ namespace Lanbevel.TS.rcis_ctl.Controls
             {
                 selectInterface.Items.Clear();
                 await Linux.NetworkInterface.UpdateAsync();
-                foreach (var i in Linux.NetworkInterface.Interfaces.Where(x => x.IsUp == true).OrderBy(x => x.IfIndex))
+                foreach (var networkInterface in Linux.NetworkInterface.Interfaces.Where(x => x.IsUp == true).OrderBy(x => x.IfIndex))
                 {
-                    selectInterface.Items.Add(i.Name);
+                    selectInterface.Items.Add(networkInterface.Name);
                 }
 
                 if (selectInterface.Items.Count > 0)

@@ -287,12 +287,12 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                         remoteUpdateDialog.SetTitle("Upgrading...");
 
                         // Upgrade (in non dry run)
-                        var result2 = await Packaging.RunAptGetCommandViaProxyAsync("upgrade", cancellationTokenSourceApt.Token, false, (progress) =>
+                        var upgradedPackages = await Packaging.RunAptGetCommandViaProxyAsync("upgrade", cancellationTokenSourceApt.Token, false, (progress) =>
                         {
                             AppendText(progress);
                         });
 
-                        if (!string.IsNullOrEmpty(result2) && !cancellationTokenSourceApt.Token.IsCancellationRequested)
+                        if (!string.IsNullOrEmpty(upgradedPackages) && !cancellationTokenSourceApt.Token.IsCancellationRequested)
                         {
                             result = await MetroDialogHelper.ShowDialogToAskUserYesNoAsync(string.Format("Installed packages:\r\n{0}\r\n\r\nDo you want to reboot your VirtuoSIS machine now?", toBeInstalled), "Upgrade complete");
                         }

@@ -120,9 +120,9 @@ namespace Lanbevel.TS.rcis_ctl.Controls
         /// </summary>
         private bool CheckFileExtension(string[] fileNames)
         {
-            foreach (string s in fileNames)
+            foreach (string fileName in fileNames)
             {
-                string test = s.ToLower();
+                string test = fileName.ToLower();
                 if (!test.EndsWith(".deb") && !test.EndsWith(".gex"))
                     return false;
             }
