@@ -95,24 +95,24 @@ namespace Lanbevel.Utils.Wpf
           // calls are made.
           Thread.Sleep(50); //avoid overheading
 
-          LoadAction l;
+          LoadAction queuedLoad;
           var dict = new Dictionary<Dispatcher, Dictionary<DispatcherPriority, IList<Action>>>();
 
           // Drains the queue until Dequeue returns null, grouping actions by the dispatcher of
           // their target.
           do
           {
-            l = LoadActions.Dequeue();
-            if (l != null)
+            queuedLoad = LoadActions.Dequeue();
+            if (queuedLoad != null)
             {
-              var a = l.Action;
-              if (!dict.ContainsKey(l.Dispatcher))
-                dict[l.Dispatcher] = new Dictionary<DispatcherPriority, IList<Action>>();
-              if (!dict[l.Dispatcher].ContainsKey(l.Priority))
-                dict[l.Dispatcher][l.Priority] = new List<Action>();
-              dict[l.Dispatcher][l.Priority].Add(a);
+              var loadAction = queuedLoad.Action;
+              if (!dict.ContainsKey(queuedLoad.Dispatcher))
+                dict[queuedLoad.Dispatcher] = new Dictionary<DispatcherPriority, IList<Action>>();
+              if (!dict[queuedLoad.Dispatcher].ContainsKey(queuedLoad.Priority))
+                dict[queuedLoad.Dispatcher][queuedLoad.Priority] = new List<Action>();
+              dict[queuedLoad.Dispatcher][queuedLoad.Priority].Add(loadAction);
             }
-          } while (l != null);
+          } while (queuedLoad != null);
           dict.ForEach(pair => pair.Value.ForEach(pair2 =>
           {
             // Actions run on the target's own dispatcher because they set properties on UI

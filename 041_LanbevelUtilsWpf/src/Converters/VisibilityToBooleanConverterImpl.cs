@@ -29,17 +29,17 @@ namespace Lanbevel.Utils.Wpf.Converters
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            bool flag = false;
+            bool visible = false;
             if (value is bool)
             {
-                flag = (bool)value;
+                visible = (bool)value;
             }
             else if (value is bool?)
             {
-                flag = ((bool?)value).GetValueOrDefault(false);
+                visible = ((bool?)value).GetValueOrDefault(false);
             }
 
-            return (flag ? Visibility.Visible : Visibility.Collapsed);
+            return (visible ? Visibility.Visible : Visibility.Collapsed);
         }
     }
 }

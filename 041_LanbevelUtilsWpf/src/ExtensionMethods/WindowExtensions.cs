@@ -465,7 +465,7 @@ namespace Lanbevel.Utils.Wpf.ExtensionMethods
 
                // TPM_RETURNCMD makes the call return the chosen command ID instead of sending it.
                // A result of 0 means the menu was dismissed.
-               int num = NativeMethods.TrackPopupMenuEx(
+               int command = NativeMethods.TrackPopupMenuEx(
                   hMenu,
                   TPM_RETURNCMD,
                   (int)ms.X,
@@ -473,14 +473,14 @@ namespace Lanbevel.Utils.Wpf.ExtensionMethods
                   hWnd,
                   IntPtr.Zero);
 
-               if (num == 0)
+               if (command == 0)
                {
                   return;
                }
 
                // Posting WM_SYSCOMMAND with the chosen ID lets the window run the command as if it
                // were picked from its own system menu.
-               NativeMethods.PostMessage(hWnd, WM_SYSCOMMAND, new IntPtr(num), IntPtr.Zero);
+               NativeMethods.PostMessage(hWnd, WM_SYSCOMMAND, new IntPtr(command), IntPtr.Zero);
             });
       #endregion
 
