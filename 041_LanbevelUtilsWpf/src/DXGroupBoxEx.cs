@@ -183,7 +183,7 @@ namespace Lanbevel.Utils.Wpf
 
         void CollapseContent()
         {
-            ((object) Content).DoAs<object, FrameworkElement>(delegate(FrameworkElement content)
+            Content.DoAs<object, FrameworkElement>(delegate(FrameworkElement content)
                                                 {
                                                     // Height is captured only while no animation is
                                                     // running. A collapse that interrupts an expand
@@ -244,7 +244,7 @@ namespace Lanbevel.Utils.Wpf
 
         void ExpandContent()
         {
-            ((object) Content).DoAs<object, FrameworkElement>(delegate(FrameworkElement content)
+            Content.DoAs<object, FrameworkElement>(delegate(FrameworkElement content)
                                                 {
                                                     // Runs only when the content is collapsed (Height 0)
                                                     // or has no explicit height. On the first template

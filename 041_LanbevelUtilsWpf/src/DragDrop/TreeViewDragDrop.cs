@@ -153,7 +153,7 @@ namespace Lanbevel.Utils.Wpf.DragDrop {
                         // DoDragDrop blocks until the drop completes. DropTargetPreviewDrop runs
                         // meanwhile and sets target, so target is read only after the call
                         // returns. A Move result means the drop landed on an item.
-                        if (draggedItem != null && System.Windows.DragDrop.DoDragDrop(sourceItemsControl, (object)sourceItemsControl.SelectedValue, DragDropEffects.Move) == DragDropEffects.Move) {
+                        if (draggedItem != null && System.Windows.DragDrop.DoDragDrop(sourceItemsControl, sourceItemsControl.SelectedValue, DragDropEffects.Move) == DragDropEffects.Move) {
                             if (target != null && draggedItem != target) {
                                 // Both values are TreeViewItem containers, not the bound data
                                 // items.
