@@ -365,10 +365,10 @@ namespace Lanbevel.TS.rcis_ctl
 				this.Title = string.Format("{0}@{1} - {2}", SshConnection.Instance.Username, SshConnection.Instance.Host, App.GetName());
 
 				// A saved session matching host and user lends its description as a title prefix.
-				var info = Settings.Data.SavedSessions.FirstOrDefault(s => s.Host.Equals(SshConnection.Instance.Host) && s.UsernameCrypt.Equals(SshConnection.Instance.Username));
-				if(info != null)
+				var session = Settings.Data.SavedSessions.FirstOrDefault(s => s.Host.Equals(SshConnection.Instance.Host) && s.UsernameCrypt.Equals(SshConnection.Instance.Username));
+				if(session != null)
 				{
-					this.Title = string.Format("{0} - {1}", info.Description, this.Title);
+					this.Title = string.Format("{0} - {1}", session.Description, this.Title);
 				}
 			}
 			else

@@ -257,9 +257,9 @@ namespace Lanbevel.TS.rcis_ctl.Controls
                 {
                     this.labelOs.Text = distro.Name;
                     this.labelOsVersion.Text = distro.Version;
-                    var sb = string.Format("Kernel: {0}\r\nArchitecture: {1}",
+                    var osToolTip = string.Format("Kernel: {0}\r\nArchitecture: {1}",
                         distro.KernelVersion, distro.MachineHardwareName);
-                    this.panelOs.ToolTip = sb;
+                    this.panelOs.ToolTip = osToolTip;
                     this.panelOs.Visibility = System.Windows.Visibility.Visible;
                 }
                 if (distro.IsVmwareToolsInstalled)
