@@ -760,10 +760,10 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
 				// get row and get "Status" column
 				int statusCode = 0;
 				// The value is read from the row under the mouse, not from the focused row.
-				object obj = gridViewLibrary.GetRowCellValue(hi.RowHandle, colStatus);
-				if (obj != null)
+				object statusValue = gridViewLibrary.GetRowCellValue(hi.RowHandle, colStatus);
+				if (statusValue != null)
 				{
-					int.TryParse(obj.ToString(), out statusCode);
+					int.TryParse(statusValue.ToString(), out statusCode);
 					// Only codes above 1 get a tooltip. Lower codes show none, even though the
 					// lookup holds empty texts for them.
 					if (statusCode > 1)

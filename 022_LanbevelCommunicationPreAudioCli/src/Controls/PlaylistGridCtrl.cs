@@ -342,18 +342,18 @@ namespace Lanbevel.Communication.PreAudioClient.Controls {
 			if (gridHitInfo.HitTest == GridHitTest.RowCell) {
 				// The tooltip object is keyed by hit type plus row handle, so moving to another
 				// row makes the controller treat it as a new tooltip.
-				object o = gridHitInfo.HitTest.ToString() + gridHitInfo.RowHandle.ToString();
+				object key = gridHitInfo.HitTest.ToString() + gridHitInfo.RowHandle.ToString();
 				int status = 0;
 				// The status is read from gridViewPlaylist even though the hit was calculated on
 				// the view under the mouse, so this assumes that view is the main one.
-				object val = gridViewPlaylist.GetRowCellValue(gridHitInfo.RowHandle, colStatus);
-				if (val != null) {
-					int.TryParse(val.ToString(), out status);
+				object statusValue = gridViewPlaylist.GetRowCellValue(gridHitInfo.RowHandle, colStatus);
+				if (statusValue != null) {
+					int.TryParse(statusValue.ToString(), out status);
 					// Only statuses above 1 get a tooltip; None and OK map to empty messages. A
 					// non-numeric cell leaves status at 0, so nothing is shown.
 					if (status > 1) {
 						string text = GetMessageForStatus((PlaylistStatus)status);
-						info = new ToolTipControlInfo(o, text);
+						info = new ToolTipControlInfo(key, text);
 						e.Info = info;
 					}
 				}
@@ -362,24 +362,24 @@ namespace Lanbevel.Communication.PreAudioClient.Controls {
 
 		void gridViewLibrary_CustomColumnDisplayText(object sender, CustomColumnDisplayTextEventArgs e) {
 
-			int val = 0;
+			int cellValue = 0;
 			// CustomColumnDisplayText only changes what is shown; the underlying raw value is used
 			// for sorting and filtering.
 			if (e.Column == colCardType) {
-				val = 0;
-				if (Int32.TryParse(e.Value.ToString(), out val)) {
-					CardItem item = new CardItem((PreAudioCardType)val);
+				cellValue = 0;
+				if (Int32.TryParse(e.Value.ToString(), out cellValue)) {
+					CardItem item = new CardItem((PreAudioCardType)cellValue);
 					e.DisplayText = item.ToString();
 				}
 			} else if (e.Column == colTotalDestinationSize) {
 				// Sizes that do not fit in Int32, or values that fail to parse, keep the default
 				// text.
-				if (Int32.TryParse(e.Value.ToString(), out val)) {
-					e.DisplayText = FormatHelper.GetFileSizeString(val);
+				if (Int32.TryParse(e.Value.ToString(), out cellValue)) {
+					e.DisplayText = FormatHelper.GetFileSizeString(cellValue);
 				}
 			} else if (e.Column == colTotalLength) {
-				if (Int32.TryParse(e.Value.ToString(), out val)) {
-					e.DisplayText = FormatHelper.GetPlaytimeString(val);
+				if (Int32.TryParse(e.Value.ToString(), out cellValue)) {
+					e.DisplayText = FormatHelper.GetPlaytimeString(cellValue);
 				}
 			}
 		}

@@ -296,7 +296,7 @@ namespace Lanbevel.PreAudioClient.Support
             ushort i = 0; // 0x000 m*256 +
 
             byte[] bytes = null;
-            byte[] bytes1 = null;
+            byte[] recordBytes = null;
 
             var value = new StringBuilder(32);
             var data = "";
@@ -308,13 +308,13 @@ namespace Lanbevel.PreAudioClient.Support
             // The end address of the block is header 0x100 + 0xF00 table + data - 1. For example,
             // 4096 bytes of data give 0x1FFF. Three of its bytes follow the 4-byte checksum, and 9
             // bytes of FF complete the 16-byte record.
-            var bytes2 = Numbers.ToBytes(GeneralHeaderSize + 0x0f00 + dataSize - 1, false);
-            value.Append(Conversions.BytesToHexString(bytes2, 1, 3));
+            var endAddressBytes = Numbers.ToBytes(GeneralHeaderSize + 0x0f00 + dataSize - 1, false);
+            value.Append(Conversions.BytesToHexString(endAddressBytes, 1, 3));
             value.Append('F', 18);
             data = string.Format("{0}{1}00{2}", "10", Conversions.BytesToHexString(bytes), value);
 
-            bytes1 = Conversions.HexStringToBytes(data);
-            data = string.Format(":{0}{1}", data, GetCheckSumStr(bytes1));
+            recordBytes = Conversions.HexStringToBytes(data);
+            data = string.Format(":{0}{1}", data, GetCheckSumStr(recordBytes));
             // Ends the block record line, which WriteGEHBlockLine writes without a line break.
             writer.WriteLine();
 
@@ -337,8 +337,8 @@ namespace Lanbevel.PreAudioClient.Support
                 data = string.Format("{0}{1}00{2}", "10",
                     Conversions.BytesToHexString(bytes), value);
 
-                bytes1 = Conversions.HexStringToBytes(data);
-                data = string.Format(":{0}{1}", data, GetCheckSumStr(bytes1));
+                recordBytes = Conversions.HexStringToBytes(data);
+                data = string.Format(":{0}{1}", data, GetCheckSumStr(recordBytes));
                 //write
                 writer.WriteLine(data);
                 WriteToDebugFile(data);
@@ -357,8 +357,8 @@ namespace Lanbevel.PreAudioClient.Support
             data = string.Format("{0}{1}00{2}", "10",
                 Conversions.BytesToHexString(bytes), value);
 
-            bytes1 = Conversions.HexStringToBytes(data);
-            data = string.Format(":{0}{1}", data, GetCheckSumStr(bytes1));
+            recordBytes = Conversions.HexStringToBytes(data);
+            data = string.Format(":{0}{1}", data, GetCheckSumStr(recordBytes));
             writer.WriteLine(data);
             WriteToDebugFile(data);
             value.Remove(0, value.Length);
@@ -376,8 +376,8 @@ namespace Lanbevel.PreAudioClient.Support
             data = string.Format("{0}{1}00{2}{3}", "10",
                 Conversions.BytesToHexString(bytes), value, maxBlockSize);
 
-            bytes1 = Conversions.HexStringToBytes(data);
-            data = string.Format(":{0}{1}", data, GetCheckSumStr(bytes1));
+            recordBytes = Conversions.HexStringToBytes(data);
+            data = string.Format(":{0}{1}", data, GetCheckSumStr(recordBytes));
             writer.WriteLine(data);
             WriteToDebugFile(data);
             value.Remove(0, value.Length);
@@ -394,8 +394,8 @@ namespace Lanbevel.PreAudioClient.Support
             data = string.Format("{0}{1}00{2}", "10",
                 Conversions.BytesToHexString(bytes), value);
 
-            bytes1 = Conversions.HexStringToBytes(data);
-            data = string.Format(":{0}{1}", data, GetCheckSumStr(bytes1));
+            recordBytes = Conversions.HexStringToBytes(data);
+            data = string.Format(":{0}{1}", data, GetCheckSumStr(recordBytes));
             writer.WriteLine(data);
             WriteToDebugFile(data);
             value.Remove(0, value.Length);
@@ -413,8 +413,8 @@ namespace Lanbevel.PreAudioClient.Support
             data = string.Format("{0}{1}00{2}", "10",
                 Conversions.BytesToHexString(bytes), value);
 
-            bytes1 = Conversions.HexStringToBytes(data);
-            data = string.Format(":{0}{1}", data, GetCheckSumStr(bytes1));
+            recordBytes = Conversions.HexStringToBytes(data);
+            data = string.Format(":{0}{1}", data, GetCheckSumStr(recordBytes));
             writer.WriteLine(data);
             WriteToDebugFile(data);
             value.Remove(0, value.Length);
@@ -434,30 +434,30 @@ namespace Lanbevel.PreAudioClient.Support
         {
             // Records carry 16 bytes each and 16-bit addresses. Each 64 KiB segment is started by
             // its own extended linear address record.
-            ushort num;
+            ushort bytesRead;
             byte[] bytes = null;
-            byte number2 = 0;
+            byte segmentNumber = 0;
             byte[] buffer = new byte[0x10];
-            bool flag = false;
+            bool segmentEndReached = false;
 
-            byte[] bytes1 = null;
+            byte[] recordBytes = null;
             string data = string.Empty;
             bool first = true;
 
             try
             {
                 //data
-                while ((num = (ushort)dataStream.Read(buffer, 0, buffer.Length)) > 0)
+                while ((bytesRead = (ushort)dataStream.Read(buffer, 0, buffer.Length)) > 0)
                 {
                     // The record just before this one was at 0xFFF0, so the next segment number is
                     // written and the address starts again at 0.
-                    if (flag)
+                    if (segmentEndReached)
                     {
-                        number2 = (byte)(number2 + 1);
+                        segmentNumber = (byte)(segmentNumber + 1);
 
                         //reset the address and write a block line
                         restOfAddress = 0x00;
-                        WriteGEHBlockLine(writer, number2);
+                        WriteGEHBlockLine(writer, segmentNumber);
                     }
 
                     bytes = Numbers.ToBytes(restOfAddress, false);
@@ -465,8 +465,8 @@ namespace Lanbevel.PreAudioClient.Support
                         Conversions.BytesToHexString(bytes),
                         Conversions.BytesToHexString(buffer));
 
-                    bytes1 = Conversions.HexStringToBytes(data);
-                    data = string.Format(":{0}{1}", data, GetCheckSumStr(bytes1));
+                    recordBytes = Conversions.HexStringToBytes(data);
+                    data = string.Format(":{0}{1}", data, GetCheckSumStr(recordBytes));
 
                     // Line breaks go before records instead of after them, so the output never
                     // ends with an empty line.
@@ -480,8 +480,8 @@ namespace Lanbevel.PreAudioClient.Support
                     WriteToDebugFile(data);
 
                     //last address of the 64k segment reached
-                    flag = restOfAddress == 0xfff0;
-                    restOfAddress = (ushort)(restOfAddress + num);
+                    segmentEndReached = restOfAddress == 0xfff0;
+                    restOfAddress = (ushort)(restOfAddress + bytesRead);
 
                     writer.Flush();
                     first = false;
@@ -647,10 +647,10 @@ namespace Lanbevel.PreAudioClient.Support
                         // SetLength grows the stream, but the position stays at the end of the old
                         // data, so the Write that follows appends the file bytes.
                         dataStream.SetLength(dataStream.Length + selectedDataFileLength);
-                        var array = new byte[selectedDataFileLength];
+                        var fileBytes = new byte[selectedDataFileLength];
 
-                        fileStream.Read(array, 0, (int)selectedDataFileLength);
-                        dataStream.Write(array, 0, (int)selectedDataFileLength);
+                        fileStream.Read(fileBytes, 0, (int)selectedDataFileLength);
+                        dataStream.Write(fileBytes, 0, (int)selectedDataFileLength);
 
                         headerDataLength += selectedDataFileLength;
                     }
@@ -829,21 +829,21 @@ namespace Lanbevel.PreAudioClient.Support
                     numberHeader--;
 
                     //getting count, how much fills the file 256 byte units
-                    ushort numbers = Numbers.ToWord(new byte[] { headerBuffer[2], headerBuffer[3] }, 0, true);
+                    ushort sectorCount = Numbers.ToWord(new byte[] { headerBuffer[2], headerBuffer[3] }, 0, true);
                     //seek the start of the file
                     stream.Seek(numberHeader * 256, System.IO.SeekOrigin.Begin);
 
                     //get data from fileaccording to header param
-                    var array = new byte[numbers * 256];
-                    stream.Read(array, 0, numbers * 256);
+                    var audioData = new byte[sectorCount * 256];
+                    stream.Read(audioData, 0, sectorCount * 256);
 
                     //build stream from audio data
-                    System.IO.Stream stream2 = new MemoryStream(array);
+                    System.IO.Stream audioStream = new MemoryStream(audioData);
 
                     //create new audiofile from header and new data
-                    if (stream2 != null && stream2.Length > 0)
+                    if (audioStream != null && audioStream.Length > 0)
                     {
-                        dummyDLAudioFile = new DLAudioFile(headerBuffer, stream2);
+                        dummyDLAudioFile = new DLAudioFile(headerBuffer, audioStream);
 
                         // The name from the header is replaced with the playlist name and the Id,
                         // so rebuilt files are named uniformly.
