@@ -15,26 +15,26 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
         public CRC32()
         {
             // 创建数据表       
-            long temp = 0;
+            long crc = 0;
             
             for (int i = 0; i < 256; i++)
             {
-                temp = i;
+                crc = i;
                 for (int j = 8; j > 0; j--)
                 {
-                    if ((temp & 1) == 1)
+                    if ((crc & 1) == 1)
                     {
-                        temp = ((temp >> 1) ^ Poly);
+                        crc = ((crc >> 1) ^ Poly);
                     }
                     else
                     {
-                        temp >>= 1;
+                        crc >>= 1;
                     }
                 }
 
                 // Each entry is the CRC of one byte value after eight shift-and-xor steps. For
                 // example, pTable[0] is 0 and pTable[1] is 0x77073096.
-                pTable[i] = temp;
+                pTable[i] = crc;
             }
         }
         /// <summary>    
@@ -68,7 +68,7 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
                     {
                         // Divide-and-mask is an unsigned right shift by 8. The low byte of the
                         // CRC, xored with the data byte, selects the table entry.
-                        crc32 = (((crc32 & 0xffffff00)) / 0x100) & 0xffffff ^ pTable[(long)(buffer[i] ^ crc32 & 0xff)];
+                        crc32 = (((crc32 & 0xffffff00)) / 0x100) & 0xffffff ^ pTable[buffer[i] ^ crc32 & 0xff];
                     }
                 }
 
