@@ -229,7 +229,7 @@ namespace Lanbevel.Communication.PreAudioClient.Dialogs
             {
                 // For example 300 of 1200 allocated gives 25. Any result under 1, including 0
                 // used, is raised to 1 so the bar never looks empty.
-                double percent = ((double)_flashAllocationSize / (double)_flashTotalSize) * 100;
+                double percent = ((double)_flashAllocationSize / _flashTotalSize) * 100;
                 if (percent < 1)
                     percent = 1;
                 //Update Progress bar

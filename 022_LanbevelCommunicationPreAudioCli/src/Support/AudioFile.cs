@@ -177,7 +177,7 @@ namespace Lanbevel.Communication.PreAudioClient.Support
                     props.Channels = (uint)wave.FmtClass.Channels;
                     props.Duration = time.TotalSeconds;
                     props.PcmSize = wave.DataClass.DataSize;
-                    props.Samples = (uint)wave.FmtClass.SamplesPerSec;
+                    props.Samples = wave.FmtClass.SamplesPerSec;
                     // This is the RIFF size, which is the file length minus 8, not the exact file
                     // length.
                     props.Size = wave.RiffClass.RiffSize;

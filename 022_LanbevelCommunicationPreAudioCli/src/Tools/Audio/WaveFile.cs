@@ -228,7 +228,7 @@ namespace Lanbevel.Communication.PreAudioClient.Tools.Audio
                 long remaining = Math.Max(0L, s.Length - s.Position);
                 // The cast to int is safe here because the value never exceeds the stream length
                 // that a byte array could hold.
-                return reader.ReadBytes((int)Math.Min((long)size, remaining));
+                return reader.ReadBytes((int)Math.Min(size, remaining));
             }
             // For a non-seekable stream the length is unknown, so the body is copied in 80 KB
             // blocks until size bytes have been read or the stream ends. A truncated chunk
@@ -240,7 +240,7 @@ namespace Lanbevel.Communication.PreAudioClient.Tools.Audio
                 // overflow while it is being decremented.
                 long left = size;
                 int n;
-                while (left > 0 && (n = reader.Read(block, 0, (int)Math.Min((long)block.Length, left))) > 0)
+                while (left > 0 && (n = reader.Read(block, 0, (int)Math.Min(block.Length, left))) > 0)
                 {
                     ms.Write(block, 0, n);
                     left -= n;
@@ -598,7 +598,7 @@ namespace Lanbevel.Communication.PreAudioClient.Tools.Audio
             public Riff( uint riffSize )
             {
                 riffId = (new byte[] { (byte)'R', (byte)'I', (byte)'F', (byte)'F' });
-                this.riffSize = (UInt32)riffSize; 
+                this.riffSize = riffSize; 
                 riffFormat = new byte[] { (byte)'W', (byte)'A', (byte)'V', (byte)'E' };
             }
 
@@ -736,7 +736,7 @@ namespace Lanbevel.Communication.PreAudioClient.Tools.Audio
                 fmtId = defaultFmtId;
                 // A size of 16 means a plain PCM fmt body with no extra parameters.
                 FmtSize = 16;
-                AudioFormat = (ushort)WAVE_FORMAT_PCM;
+                AudioFormat = WAVE_FORMAT_PCM;
                 Channels = numChannels;
                 SamplesPerSec = sampleRate;
                 BitsPerSample = bitsPerSample;
