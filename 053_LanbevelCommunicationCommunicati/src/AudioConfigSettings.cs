@@ -141,8 +141,7 @@ namespace Lanbevel.Communication.CommunicationCCT
         // Master rows get no default entry.
         if (!row.IsMaster)
         {
-          // The casts truncate: an index above 65535 or a default above 255 wraps silently.
-          this.volumes.Add(new Volume((ushort)row.VolumeIndex, (byte)row.DefaultValue));
+          this.volumes.Add(new Volume(row.VolumeIndex, row.DefaultValue));
         }
       }
 
