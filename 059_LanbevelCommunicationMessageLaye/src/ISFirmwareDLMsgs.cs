@@ -1651,7 +1651,7 @@ namespace Lanbevel.Communication.MessageLayer
                     // The remaining progress is split evenly across the cards. For example, going
                     // from 36 to 60 with 4 cards gives 6 per card. With no cards the division
                     // yields infinity, but the loop below never runs.
-                    var progressStep = (double)((progressDivider-currentProgress)/step.NVDirData.DownloadData.Cards.Count);
+                    var progressStep = (progressDivider-currentProgress)/step.NVDirData.DownloadData.Cards.Count;
                     foreach (IDownloadDataCard card in step.NVDirData.DownloadData.Cards)
                     {
                         bool subscriberCard = false;
@@ -1870,7 +1870,7 @@ namespace Lanbevel.Communication.MessageLayer
                     double currentProgress = step.Progress;
                     // The progress still left up to 100 is spread over all cards and stations.
                     // With 0 items the step is infinity, but then neither loop runs.
-                    var progressStep = (double) ((100d - currentProgress)/itemCount);
+                    var progressStep = (100d - currentProgress)/itemCount;
                     byte lastProgress = 0;
 
                     foreach (StorageCardData card in step.DownloadData.Cards)
