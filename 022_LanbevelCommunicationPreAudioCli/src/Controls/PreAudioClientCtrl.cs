@@ -2253,13 +2253,13 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
             }
 
 
-            var p = _dsPreAudio.PreAudioPlaylist.AddNewPlaylist(name, description, cardType, isOrgaNode, parentKey);
+            var playlist = _dsPreAudio.PreAudioPlaylist.AddNewPlaylist(name, description, cardType, isOrgaNode, parentKey);
 
-            if (p != null)
+            if (playlist != null)
             {
-                AddPlaylistNode(p.Name, p.Key, isOrgaNode, parentKey);
+                AddPlaylistNode(playlist.Name, playlist.Key, isOrgaNode, parentKey);
                 _playlistCount++;
-                return p.Key;
+                return playlist.Key;
             }
 
             return Guid.Empty;
@@ -2272,11 +2272,11 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
 
         private Guid AddFileToLibrary(string fileName, PreAudioFileType fileType, uint sampleRate, uint bits, int size, int pcmSize, double length, uint checkSum, uint channels)
         {
-            var f = _dsPreAudio.PreAudioLibrary.AddFile(fileName, fileName, (int)fileType, sampleRate, bits, size, pcmSize, length, checkSum, channels);
+            var fileRow = _dsPreAudio.PreAudioLibrary.AddFile(fileName, fileName, (int)fileType, sampleRate, bits, size, pcmSize, length, checkSum, channels);
 
-            if (f != null)
+            if (fileRow != null)
             {
-                return f.Key;
+                return fileRow.Key;
             }
 
             return Guid.Empty;
@@ -2284,9 +2284,9 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
 
         private bool UpdateFile(Guid fileKey, PreAudioFileType fileType, uint sampleRate, uint bits, int size, int pcmSize, double length, uint checkSum, uint channels)
         {
-            var f = _dsPreAudio.PreAudioLibrary.UpdateFile(fileKey, (int)fileType, sampleRate, bits, size, pcmSize, length, checkSum, channels);
+            var fileRow = _dsPreAudio.PreAudioLibrary.UpdateFile(fileKey, (int)fileType, sampleRate, bits, size, pcmSize, length, checkSum, channels);
 
-            return f != null;
+            return fileRow != null;
         }
 
         private bool RemoveFileFromLibrary(Guid fileKey)
@@ -2651,8 +2651,7 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
 
         private TreeListNode GetFocusedNode()
         {
-            var f = mainTreeList?.FocusedNode;
-            return f;
+            return mainTreeList?.FocusedNode;
         }
 
         /// <summary>
@@ -2744,10 +2743,10 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
             if (e.Control && (e.KeyCode == Keys.V) && (mainTreeList.Selection.Count > 0))
             {
                 // Only the first selected node decides where pasted data goes.
-                var f = mainTreeList.Selection[0];
-                if (f.GetValue(0) is PreAudioNodeObject)
+                var node = mainTreeList.Selection[0];
+                if (node.GetValue(0) is PreAudioNodeObject)
                 {
-                    var nodeObj = (PreAudioNodeObject)f.GetValue(0);
+                    var nodeObj = (PreAudioNodeObject)node.GetValue(0);
                     var iData = Clipboard.GetDataObject();
                     if (nodeObj != null && iData != null)
                     {

@@ -395,10 +395,10 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
 
             protected override void WndProc(ref System.Windows.Forms.Message m)
             {
-                int a = m.Msg;
+                int msg = m.Msg;
                 // Graph notifications are drained first. Every message, including this one, still
                 // goes to the base form afterwards.
-                if (a == WMGraphNotify) // Notify
+                if (msg == WMGraphNotify) // Notify
                 {
                     HandleGraphEvent();
                 }
