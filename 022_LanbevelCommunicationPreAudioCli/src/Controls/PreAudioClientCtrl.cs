@@ -385,15 +385,15 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
         {
             try
             {
-                var path1 = Path.Combine(_config.AudioClientPath, DSPreAudio.PreAudioClientXml);
-                var path2 = Path.Combine(_config.LibRootPath, DSPreAudio.PreAudioClientXml);
+                var clientXmlPath = Path.Combine(_config.AudioClientPath, DSPreAudio.PreAudioClientXml);
+                var libRootXmlPath = Path.Combine(_config.LibRootPath, DSPreAudio.PreAudioClientXml);
 
                 if (!Directory.Exists(_config.AudioClientPath))
                     Directory.CreateDirectory(_config.AudioClientPath);
-                File.Copy(path1, path2, true);
+                File.Copy(clientXmlPath, libRootXmlPath, true);
 
                 XmlDocument doc = new XmlDocument();
-                doc.Load(path2);
+                doc.Load(libRootXmlPath);
 
                 XmlNodeList migrationChannels = doc.GetElementsByTagName("Channels");
 
@@ -410,7 +410,7 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
                     node.ParentNode.RemoveChild(node);                    
                 }
 
-                doc.Save(path2);
+                doc.Save(libRootXmlPath);
             }
             catch (Exception e)
             {
@@ -1001,17 +1001,17 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
         {
             try
             {
-                var path1 = Path.Combine(_config.AudioClientPath, DSPreAudio.PreAudioClientXml);
-                var path2 = Path.Combine(_config.LibRootPath, DSPreAudio.PreAudioClientXml);
+                var clientXmlPath = Path.Combine(_config.AudioClientPath, DSPreAudio.PreAudioClientXml);
+                var libRootXmlPath = Path.Combine(_config.LibRootPath, DSPreAudio.PreAudioClientXml);
 
                 if (!Directory.Exists(_config.AudioClientPath))
                     Directory.CreateDirectory(_config.AudioClientPath);
-                File.Copy(path2, path1, true);
+                File.Copy(libRootXmlPath, clientXmlPath, true);
 
-                if (File.Exists(path1))
+                if (File.Exists(clientXmlPath))
                 {
                     XmlDocument doc = new XmlDocument();
-                    doc.Load(path1);
+                    doc.Load(clientXmlPath);
 
                     XmlNodeList sizeElements = doc.GetElementsByTagName("PCMSize");
                     XmlNodeList migrationChannels = doc.GetElementsByTagName("Channels");
@@ -1038,9 +1038,9 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
                                     }
                                     else if (filename.Length >= 4)
                                     {
-                                        var file_prop = AudioFile.GetFileProperties(Path.Combine(Path.Combine(_config.LibRootPath, _config.FilesDirName), filename));
+                                        var fileProperties = AudioFile.GetFileProperties(Path.Combine(Path.Combine(_config.LibRootPath, _config.FilesDirName), filename));
 
-                                        channelsElement.InnerText = file_prop.Channels.ToString();
+                                        channelsElement.InnerText = fileProperties.Channels.ToString();
                                         if (channelsElement.InnerText.CompareTo("0") == 0)
                                         {
                                             channelsElement.InnerText = "2";
@@ -1057,10 +1057,10 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
 
 
                             // The file is saved after every entry, as well as once at the end.
-                            doc.Save(path1);
+                            doc.Save(clientXmlPath);
                         }
                     }
-                    doc.Save(path1);
+                    doc.Save(clientXmlPath);
                 }
 
             }
@@ -1954,19 +1954,19 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
                                         {
                                             // write a temporary file to get a file path
                                             filePath = Path.Combine(resultPackage, "Package");
-                                            var exten = "g722";
+                                            var extension = "g722";
                                             // Quality 8 gives .g722 and every other value gives
                                             // .g722e, the same pairing used when streams are
                                             // written on import.
                                             if (destQuality == destQuality_8kHz)
                                             {
-                                                exten = "g722";
+                                                extension = "g722";
                                             }
                                             else
                                             {
-                                                exten = "g722e";
+                                                extension = "g722e";
                                             }
-                                            filePath = Path.Combine(filePath, AudioConverter.GetNewFileName(convertedFile, exten));
+                                            filePath = Path.Combine(filePath, AudioConverter.GetNewFileName(convertedFile, extension));
                                             Stream outFile = new FileStream(filePath, FileMode.Create);
                                             AudioConverter.PCMToG722(inputStream, outFile, destQuality);
                                             outFile.Flush();

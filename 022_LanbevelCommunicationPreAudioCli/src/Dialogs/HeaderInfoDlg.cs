@@ -236,8 +236,7 @@ namespace Lanbevel.Communication.PreAudioClient.Dialogs
                 progressFlashAlloc.Position = (int)percent;
 
                 //Update lbSize
-                string str = string.Format("{0} / {1}", FormatHelper.GetFileSizeString(_flashAllocationSize), FormatHelper.GetFileSizeString(_flashTotalSize));
-                lbSize.Text = str;                
+                lbSize.Text = string.Format("{0} / {1}", FormatHelper.GetFileSizeString(_flashAllocationSize), FormatHelper.GetFileSizeString(_flashTotalSize));
             }
         }
         /// <summary>
@@ -271,18 +270,18 @@ namespace Lanbevel.Communication.PreAudioClient.Dialogs
                 if (e.Column.FieldName == "ID")
                 {
                     e.Handled = true;
-                    int int1 = int.Parse(e.Value1.ToString());
-                    int int2 = int.Parse(e.Value2.ToString());
-                    e.Result = Comparer.Default.Compare(int1, int2);
+                    int id1 = int.Parse(e.Value1.ToString());
+                    int id2 = int.Parse(e.Value2.ToString());
+                    e.Result = Comparer.Default.Compare(id1, id2);
                 }
                 else if (e.Column.FieldName == "Size")
                 {
                     e.Handled = true;
                     // Size is text such as "12.5 KB"; only the number before the first space is
                     // compared, so values in different units are compared by number alone.
-                    double dbl1 = double.Parse(e.Value1.ToString().Split(' ')[0]);
-                    double dbl2 = double.Parse(e.Value2.ToString().Split(' ')[0]);
-                    e.Result = Comparer.Default.Compare(dbl1, dbl2);
+                    double size1 = double.Parse(e.Value1.ToString().Split(' ')[0]);
+                    double size2 = double.Parse(e.Value2.ToString().Split(' ')[0]);
+                    e.Result = Comparer.Default.Compare(size1, size2);
                 }
             }
             catch (Exception ex)

@@ -65,7 +65,7 @@ namespace Lanbevel.Communication.PreAudioClient.Support
                 byte[] buf = null;
                 byte[] out_buf = new byte[256];
                 const int kMaxCaptureSamples = 1024;
-                int byte_num = 0;
+                int byteCount = 0;
                 int in_size = 0;
 
                 
@@ -78,42 +78,42 @@ namespace Lanbevel.Communication.PreAudioClient.Support
                     buf = binReader.ReadBytes(kMaxCaptureSamples);
 
                     //Byte num
-                    byte_num = buf.Length;
+                    byteCount = buf.Length;
                     
                     //преобразование к числу, не выше определенного порога "Max"
-                    for (int i = 0; i < byte_num - 1; i += 2)
+                    for (int i = 0; i < byteCount - 1; i += 2)
                     {
-                        short buf_tmp = (short)(buf[i] + buf[i + 1] * 256);
+                        short sample = (short)(buf[i] + buf[i + 1] * 256);
                         // Dividing by max, which is 1.0, leaves the sample value unchanged.
-                        buf_tmp = (short)(buf_tmp / max);
-                        buf[i + 1] = (byte)(buf_tmp >> 8);
-                        buf[i] = (byte)(buf_tmp & 0xff);
+                        sample = (short)(sample / max);
+                        buf[i + 1] = (byte)(sample >> 8);
+                        buf[i] = (byte)(sample & 0xff);
                     }
                     
-                    for (int i = 0; i < byte_num - 1; i += 2)
+                    for (int i = 0; i < byteCount - 1; i += 2)
                     {
-                        short buf_tmp = (short)(buf[i] + buf[i + 1] * 256);
+                        short sample = (short)(buf[i] + buf[i + 1] * 256);
                         // S1 holds the previous input sample and S2 the previous output. The
                         // filter state carries over between blocks, so block boundaries introduce
                         // no clicks.
-                        double tmp = a0 * buf_tmp + a1 * S1 + a2 * S2;
-                        S1 = buf_tmp;
-                        S2 = tmp;
+                        double filtered = a0 * sample + a1 * S1 + a2 * S2;
+                        S1 = sample;
+                        S2 = filtered;
                         // The cast wraps instead of clamping if the filtered value leaves the
                         // 16-bit range.
-                        buf_tmp = (short)tmp;
-                        buf[i + 1] = (byte)(buf_tmp >> 8);
-                        buf[i] = (byte)(buf_tmp & 0xff);
+                        sample = (short)filtered;
+                        buf[i + 1] = (byte)(sample >> 8);
+                        buf[i] = (byte)(sample & 0xff);
                     }
 
                     Lanbevel.Communication.PreAudioClient.Tools.Wrapper.PcmToG722(buf, buf.Length/2, out_buf);
                     // The G.722 output is a quarter of the input size: 1024 PCM bytes give 256
                     // bytes. An odd trailing byte is counted but not filtered.
-                    binWriter.Write(out_buf, 0, byte_num/4);
+                    binWriter.Write(out_buf, 0, byteCount/4);
 
                     in_size++;
                     
-                } while (byte_num == kMaxCaptureSamples);
+                } while (byteCount == kMaxCaptureSamples);
                 
                 result = true;
                 
@@ -158,7 +158,7 @@ namespace Lanbevel.Communication.PreAudioClient.Support
 
                 byte[] out_buf = new byte[1024];
                 int bufSize = 256;
-                int byte_num = 0;
+                int byteCount = 0;
                 int iterationCount = 0;
 
                 
@@ -170,12 +170,12 @@ namespace Lanbevel.Communication.PreAudioClient.Support
                     byte[] buf = binReader.ReadBytes(bufSize);
 
                     //Byte num
-                    byte_num = buf.Length;
-                    Lanbevel.Communication.PreAudioClient.Tools.Wrapper.G722ToPcm(buf, byte_num, out_buf);
-                    binWriter.Write(out_buf, 0, byte_num * 4);
+                    byteCount = buf.Length;
+                    Lanbevel.Communication.PreAudioClient.Tools.Wrapper.G722ToPcm(buf, byteCount, out_buf);
+                    binWriter.Write(out_buf, 0, byteCount * 4);
 
                     iterationCount++;
-                } while (byte_num == bufSize);
+                } while (byteCount == bufSize);
 
                 // pcmStream is rewound so that it can be passed straight to PCMtoWave, so it must
                 // be seekable. Neither stream is closed here.

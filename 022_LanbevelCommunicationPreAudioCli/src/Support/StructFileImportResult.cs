@@ -60,42 +60,42 @@ namespace Lanbevel.Communication.PreAudioClient.Support
         {
             get
             {
-                string strRes;
+                string text;
                 // For the listed error codes the text comes from Error alone, so a message stored
                 // through the setter shows only for other codes.
                 switch (Error)
                 {
                     case FileImportError.NoError:
-                        strRes = "OK";
+                        text = "OK";
                         break;
                     case FileImportError.GeneralError:
-                        strRes = MultiLang.Text("FileImportResult.TextGeneralError.Text");
+                        text = MultiLang.Text("FileImportResult.TextGeneralError.Text");
                         break;
                     case FileImportError.CRCAlreadyExists:
-                        strRes = MultiLang.Text("FileImportResult.CRCAlreadyExists.Text");
+                        text = MultiLang.Text("FileImportResult.CRCAlreadyExists.Text");
                         break;
                     case FileImportError.FileAlreadyExists:
-                        strRes = MultiLang.Text("FileImportResult.FileAlreadyExists.Text");
+                        text = MultiLang.Text("FileImportResult.FileAlreadyExists.Text");
                         break;
                     case FileImportError.WrongFileType:
-                        strRes = MultiLang.Text("FileImportResult.WrongFileType.Text");
+                        text = MultiLang.Text("FileImportResult.WrongFileType.Text");
                         break;
                     default:
                         // Only an empty string falls back to the Unknown text; a null message is
                         // returned as null.
                         if (_message != String.Empty)
                         {
-                            strRes = _message;
+                            text = _message;
                         }
                         else
                         {
-                            strRes = strRes = MultiLang.Text("FileImportResult.Unknown.Text");
+                            text = MultiLang.Text("FileImportResult.Unknown.Text");
                         }
 
                         break;
                 }
 
-                return strRes;
+                return text;
             }
 
             set { _message = value; }

@@ -128,9 +128,9 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
                         byte[] data1 = new byte[SRC_OUT.Length * 2];
                         for (int i = 0; i < SRC_OUT.Length; i++)
                         {
-                            int v31 = (int)Math.Max(short.MinValue, Math.Min(short.MaxValue, SRC_OUT[i] * 0x8000));
-                            data1[i * 2] = (byte)(v31 & 0xff);
-                            data1[i * 2 + 1] = (byte)((v31 >> 8) & 0xff);
+                            int sample = (int)Math.Max(short.MinValue, Math.Min(short.MaxValue, SRC_OUT[i] * 0x8000));
+                            data1[i * 2] = (byte)(sample & 0xff);
+                            data1[i * 2 + 1] = (byte)((sample >> 8) & 0xff);
                         }
 
                         ws.Write(data1);

@@ -776,8 +776,8 @@ namespace Lanbevel.Communication.PreAudioClient.Tools.Audio
                 BinaryReader binReader = new BinaryReader(inStream);
                 fmt.FmtId = binReader.ReadBytes(4);
 
-                string aString = new System.Text.ASCIIEncoding().GetString(fmt.FmtId);
-                if (aString == "fmt ")
+                string chunkId = new System.Text.ASCIIEncoding().GetString(fmt.FmtId);
+                if (chunkId == "fmt ")
                 {
                     fmt.FmtSize = binReader.ReadUInt32();
                     fmt.AudioFormat = binReader.ReadUInt16();
