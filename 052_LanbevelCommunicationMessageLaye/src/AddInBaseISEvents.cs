@@ -841,9 +841,9 @@ namespace Lanbevel.Communication.MessageLayer
             if (cpuObject == null || cpuObject.SoftwareVersion == null)
                 return false;
 
-            var vIS = new ISVersionInfo(generation, major, minor);
+            var requiredVersion = new ISVersionInfo(generation, major, minor);
 
-            return ISVersion.Compare(cpuObject.SoftwareVersion, vIS, versionCheckOption);
+            return ISVersion.Compare(cpuObject.SoftwareVersion, requiredVersion, versionCheckOption);
         }
     }
 }
