@@ -1308,18 +1308,18 @@ namespace Lanbevel.Communication.CellSensing
         private void SelectionChangedHandling()
         {
             ICellSensingDatas selectedStations = GetSelectedStations();
-            string info1 = " (" + selectedStations.Count.ToString() + ")";
+            string selectedCountText = " (" + selectedStations.Count.ToString() + ")";
             int countValid = 0;
             foreach (ICellSensingData station in selectedStations)
             {
                 if (station.CalibrationState != CalibrationStates.Invalid) countValid++;
             }
-            string info2 = " (" + countValid.ToString() + ")";
+            string validCountText = " (" + countValid.ToString() + ")";
             hasSelection = selectedStations.Count > 0;
             hasValidSelection = countValid > 0;
-            btnQueryState.Text = MultiLang.Text("XtraFormCellSensing.btnQueryState.Text") + info1;
-            btnToggleMode.Text = MultiLang.Text("XtraFormCellSensing.btnToggleMode.Text") + info2;
-            btnSendMode.Text = MultiLang.Text("XtraFormCellSensing.btnSendMode.Text") + info2;
+            btnQueryState.Text = MultiLang.Text("XtraFormCellSensing.btnQueryState.Text") + selectedCountText;
+            btnToggleMode.Text = MultiLang.Text("XtraFormCellSensing.btnToggleMode.Text") + validCountText;
+            btnSendMode.Text = MultiLang.Text("XtraFormCellSensing.btnSendMode.Text") + validCountText;
             EnableControls(DialogState);
         }
         /// <summary>
