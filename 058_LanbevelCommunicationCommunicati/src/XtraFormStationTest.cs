@@ -421,9 +421,9 @@ namespace Lanbevel.Communication.CommunicationCCT
         {
             // Values outside the short range throw here; values outside 0..VolumeMax cancel the
             // change.
-            int tmpInt = Convert.ToInt16(e.NewValue.ToString());
+            int volume = Convert.ToInt16(e.NewValue.ToString());
 
-            if ((tmpInt < 0) || (tmpInt > destClient.VolumeMax))
+            if ((volume < 0) || (volume > destClient.VolumeMax))
             {
                 e.Cancel = true;
             }
