@@ -63,7 +63,7 @@ namespace Lanbevel.Communication.MessageLayer
 						}
 
 						string decryptData;
-						string dataTemp = GEHFile.GetData(data);
+						string recordData = GEHFile.GetData(data);
 						byte length = GEHFile.GetLength(data);						
 						bool skip = false;
 
@@ -79,7 +79,7 @@ namespace Lanbevel.Communication.MessageLayer
 							//Bei einem Single-DL (mico 2) erfolgt die Pruefung woanders
 							uint audioPackageChecksum = 0;
 							Functions.Conversions.HexStringToUInt32(
-								dataTemp.Substring(0, 8), out audioPackageChecksum);
+								recordData.Substring(0, 8), out audioPackageChecksum);
 							loadedGEHData.AudioPackageChecksum = audioPackageChecksum;
 						}
 
@@ -89,7 +89,7 @@ namespace Lanbevel.Communication.MessageLayer
 						{
 							if ((isDLClass.SkipLongSequences) &&
 								(dlClassConnected.SkipLongSequences) &&
-								(CouldBeSkipped(dataTemp)))
+								(CouldBeSkipped(recordData)))
 							{
 								skip = true;
 							}
@@ -100,21 +100,21 @@ namespace Lanbevel.Communication.MessageLayer
 								(!isDLClass.IsAudioChainDownload))
 							{
 								// Kein Chain-AP-DL-> NICHT verschluesseln
-								loadedGEHDataLine.AddDataValue(dataTemp, skip);
+								loadedGEHDataLine.AddDataValue(recordData, skip);
 							}
 							else
 							{
-								loadedGEHDataLine.AddDataValue(GEHFile.Encrypt(dataTemp,
+								loadedGEHDataLine.AddDataValue(GEHFile.Encrypt(recordData,
 									restOfAddress),	skip);
 							}
 							
-							decryptData = dataTemp;
+							decryptData = recordData;
 						}
 						else 
 						{
 							// DataEncrypted records are already encrypted; they are decrypted only for
 							// skip check and checksum, then sent as they are.
-							decryptData = GEHFile.Decrypt(dataTemp, restOfAddress);
+							decryptData = GEHFile.Decrypt(recordData, restOfAddress);
 
 							if ((isDLClass.SkipLongSequences) &&
 								(dlClassConnected.SkipLongSequences) &&
@@ -123,7 +123,7 @@ namespace Lanbevel.Communication.MessageLayer
 								skip = true;
 							}
 
-							loadedGEHDataLine.AddDataValue(dataTemp, skip);
+							loadedGEHDataLine.AddDataValue(recordData, skip);
 						}
 
 						if (loadedGEHData.IsChecksumRow)
@@ -266,9 +266,9 @@ namespace Lanbevel.Communication.MessageLayer
 			ushort checksum = 0;
 			for (int i = 0; i < checksumLine.Length; i+=4)
 			{
-				ushort tempUInt16 = 0;
-				Functions.Conversions.HexStringToUInt(checksumLine.Substring(i, 4), out tempUInt16);
-				checksum += Functions.Numbers.SwitchBytes(tempUInt16);
+				ushort word = 0;
+				Functions.Conversions.HexStringToUInt(checksumLine.Substring(i, 4), out word);
+				checksum += Functions.Numbers.SwitchBytes(word);
 			}
 			return checksum;
 		}

@@ -4020,15 +4020,15 @@ namespace Lanbevel.Communication.MessageLayer
             }
             if (preAudioCurrentAddress.Length == 4)
             {
-                var c_Address = Conversions.BytesToHexString(preAudioCurrentAddress, 1, 3);
-                var c_blockNumber = Conversions.BytesToHexString(preAudioCurrentAddress, 0, 1);
+                var cardAddress = Conversions.BytesToHexString(preAudioCurrentAddress, 1, 3);
+                var cardBlockNumber = Conversions.BytesToHexString(preAudioCurrentAddress, 0, 1);
                 var blockNumberHex = Conversions.ByteToHexString(blockNumber);
-                var dataAddress3 = Conversions.BytesToHexString(dataAddress, 0, 3);
+                var dataAddressHex = Conversions.BytesToHexString(dataAddress, 0, 3);
                 // The 4-byte status holds the block number in byte 0 and the next write address in
                 // bytes 1 to 3. Both must match what is about to be sent.
-                if (c_Address != dataAddress3 || c_blockNumber != blockNumberHex)
+                if (cardAddress != dataAddressHex || cardBlockNumber != blockNumberHex)
                 {
-                    var log = string.Format("Own Address = {0} Card Address = {1}", blockNumberHex + dataAddress3, c_blockNumber + c_Address);
+                    var log = string.Format("Own Address = {0} Card Address = {1}", blockNumberHex + dataAddressHex, cardBlockNumber + cardAddress);
                     Logger.Error("ISPreAudioClientMsgs :: CheckCurrentPreAudioDataAddress() NextAddress Missmatch! " + log);
                     return false;
                 }
@@ -4071,10 +4071,10 @@ namespace Lanbevel.Communication.MessageLayer
         /// </summary>
         private byte[] GetBlockAddress(byte firstAddress, ushort restOfAddress)
         {
-            var tmpData = Conversions.ByteToHexString(firstAddress);
+            var firstAddressHex = Conversions.ByteToHexString(firstAddress);
             // This joins 1 address byte and the 2 bytes of restOfAddress into a 3-byte address.
-            var tmpData2 = Conversions.BytesToHexString(Numbers.ToBytes(restOfAddress));
-            return Conversions.HexStringToBytes(tmpData + tmpData2);
+            var restOfAddressHex = Conversions.BytesToHexString(Numbers.ToBytes(restOfAddress));
+            return Conversions.HexStringToBytes(firstAddressHex + restOfAddressHex);
         }
 
         /// <summary>
