@@ -211,13 +211,13 @@ namespace Lanbevel.PreAudioClient.Support
         {
             // This is the Intel HEX checksum, the two's complement of the byte sum. The byte sum
             // wraps modulo 256. For example, 10 00 00 sums to 0x10, and 256 - 16 = 240 gives "F0".
-            ushort subtrahend = 256;
-            byte minuend = 0;
+            ushort minuend = 256;
+            byte byteSum = 0;
             for (int i = 0; i < bytes.Length; i++)
-                minuend += bytes[i];
+                byteSum += bytes[i];
             // The result can be 256 when the sum is 0, so only element [1] of the converted value
             // is used as the checksum byte.
-            return Conversions.ByteToHexString(Numbers.ToBytes((ushort)(subtrahend - minuend))[1]);
+            return Conversions.ByteToHexString(Numbers.ToBytes((ushort)(minuend - byteSum))[1]);
         }
 
 
@@ -802,7 +802,7 @@ namespace Lanbevel.PreAudioClient.Support
             if (stream == null)
                 return;
 
-            DLAudioFile dummyDLAudioFile = null;
+            DLAudioFile dlAudioFile = null;
 
             // The stream is expected to start with the 120-entry header table of 32 bytes each.
             stream.Seek(0, System.IO.SeekOrigin.Begin);
@@ -843,14 +843,14 @@ namespace Lanbevel.PreAudioClient.Support
                     //create new audiofile from header and new data
                     if (audioStream != null && audioStream.Length > 0)
                     {
-                        dummyDLAudioFile = new DLAudioFile(headerBuffer, audioStream);
+                        dlAudioFile = new DLAudioFile(headerBuffer, audioStream);
 
                         // The name from the header is replaced with the playlist name and the Id,
                         // so rebuilt files are named uniformly.
-                        dummyDLAudioFile.FileName = $"{Name}_{dummyDLAudioFile.Id}";
+                        dlAudioFile.FileName = $"{Name}_{dlAudioFile.Id}";
 
                         //add audiofile to the playlist
-                        _files.Add(dummyDLAudioFile);
+                        _files.Add(dlAudioFile);
                     }
                 }
             }
