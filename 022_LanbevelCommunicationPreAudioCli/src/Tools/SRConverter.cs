@@ -51,8 +51,8 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
                             int sum = 0;
                             for (int c = 0; c < numOfChannels; c++)
                             {
-                                short v = (short)(data[(i + c) * 2] + (data[(i + c) * 2 + 1] << 8));
-                                sum += v;
+                                short sample = (short)(data[(i + c) * 2] + (data[(i + c) * 2 + 1] << 8));
+                                sum += sample;
                             }
                             // Channels are averaged, then scaled to the range [-1, 1) by dividing
                             // by 32768.
@@ -60,7 +60,7 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
                         }                       
                         SRconverterWrapper.Convert();
                        
-                        byte[] data1 = new byte[SRC_OUT.Length * 2];
+                        byte[] outData = new byte[SRC_OUT.Length * 2];
                         for (int i = 0; i < SRC_OUT.Length; i++)
                         {
                             // 裁剪 
@@ -68,12 +68,12 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
                                 SRC_OUT[i] = 0.99;
                             if (SRC_OUT[i] < -0.99)
                                 SRC_OUT[i] = -0.99;
-                            short v = (short)(SRC_OUT[i] * 0x8000);
-                            data1[i * 2] = (byte)(v & 0xff);
-                            data1[i * 2 + 1] = (byte)((v >> 8) & 0xff);
+                            short sample = (short)(SRC_OUT[i] * 0x8000);
+                            outData[i * 2] = (byte)(sample & 0xff);
+                            outData[i * 2 + 1] = (byte)((sample >> 8) & 0xff);
                         }
 
-                        ws.Write(data1);
+                        ws.Write(outData);
 
                     } while (rs.BaseStream.Position < rs.BaseStream.Length);
                 }
@@ -119,21 +119,21 @@ namespace Lanbevel.Communication.PreAudioClient.Tools
 
                         for (int i = 0; i < data.Length / 2; i++)
                         {
-                            short v = (short)(data[i * 2] + (data[i * 2 + 1] << 8));
-                            SRC_IN[i] = (double)v / 0x8000;
+                            short sample = (short)(data[i * 2] + (data[i * 2 + 1] << 8));
+                            SRC_IN[i] = (double)sample / 0x8000;
                         }
 
                         SRconverterWrapper.Convert();
 
-                        byte[] data1 = new byte[SRC_OUT.Length * 2];
+                        byte[] outData = new byte[SRC_OUT.Length * 2];
                         for (int i = 0; i < SRC_OUT.Length; i++)
                         {
                             int sample = (int)Math.Max(short.MinValue, Math.Min(short.MaxValue, SRC_OUT[i] * 0x8000));
-                            data1[i * 2] = (byte)(sample & 0xff);
-                            data1[i * 2 + 1] = (byte)((sample >> 8) & 0xff);
+                            outData[i * 2] = (byte)(sample & 0xff);
+                            outData[i * 2 + 1] = (byte)((sample >> 8) & 0xff);
                         }
 
-                        ws.Write(data1);
+                        ws.Write(outData);
 
                     } while (rs.BaseStream.Position < rs.BaseStream.Length);
                 }

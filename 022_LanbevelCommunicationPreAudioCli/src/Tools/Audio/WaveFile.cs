@@ -423,8 +423,8 @@ namespace Lanbevel.Communication.PreAudioClient.Tools.Audio
         /// </summary>
         private void WriteDebugStream(Stream readStream)
         {
-            Stream s1 = new FileStream(Path.GetTempFileName(), FileMode.Create);
-            TextWriter s2 = new StreamWriter(@"C:\Temp\Stream.txt");
+            Stream tempFile = new FileStream(Path.GetTempFileName(), FileMode.Create);
+            TextWriter textFile = new StreamWriter(@"C:\Temp\Stream.txt");
             long pos = readStream.Position;
 
             int bufSize = 256;
@@ -435,14 +435,14 @@ namespace Lanbevel.Communication.PreAudioClient.Tools.Audio
                 for (int i = 0; i < bytesRead; i++)
                 {
                     char c = Convert.ToChar(bytes[i]);
-                    s2.Write(c);
+                    textFile.Write(c);
                 }
-                s2.Flush();
-                s1.Write(bytes, 0, bytesRead);
+                textFile.Flush();
+                tempFile.Write(bytes, 0, bytesRead);
                 bytesRead = readStream.Read(bytes, 0, bufSize);
             }
-            s1.Close();
-            s2.Close();
+            tempFile.Close();
+            textFile.Close();
 
             readStream.Position = pos;
         }
