@@ -60,7 +60,6 @@ namespace Lanbevel.Communication.CommunicationCCT
             LicenseIDs licId = (LicenseIDs)(detailRow.LicenseID / 100);
             LicenseRuntimes licRuntime = (LicenseRuntimes)(detailRow.LicenseID % 100);
 
-            // HACK for Bug 9114
             IntercomServerTypes isType = dsLicenses.IntercomServers.GetISType(isNr);
             // Whether the server takes the product is worked out from the server type and the card
             // revision, as for a licence attached from the pool.
@@ -135,7 +134,7 @@ namespace Lanbevel.Communication.CommunicationCCT
                                 (LicenseIDs)(detailRow.LicenseID / 100), (LicenseRuntimes)(detailRow.LicenseID % 100)) &
                             AllowedActions.Deactivate) != 0)
                         {
-                            // test for Bug 9114 - We allow temp tables to go deactive automatically on sisServer (ursalic-migration)
+                            // We allow temp tables to go deactive automatically on sisServer (ursalic-migration)
                             if (!isTempLicenseOfUrsalicLicenseInPreRuntimeISType &&
                                 detailRow.ActiveState != (ushort)ActiveStates.Deactivated &&
                                 detailRow.ActiveState != (ushort)ActiveStates.Deactivated_by_other_LicSys &&
