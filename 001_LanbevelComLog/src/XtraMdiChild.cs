@@ -218,16 +218,16 @@ namespace Lanbevel.ComLog
         {
             if (this.timerDataUpdateTimeout == null)
             {
-                this.timerDataUpdateTimeout = new System.Timers.Timer((double)Settings.Current.General.GridRefreshInterval);
+                this.timerDataUpdateTimeout = new System.Timers.Timer(Settings.Current.General.GridRefreshInterval);
                 this.timerDataUpdateTimeout.AutoReset = false;
                 this.timerDataUpdateTimeout.Elapsed += new System.Timers.ElapsedEventHandler(_timerDataUpdateTimeout_Elapsed);
             }
             this.timerDataUpdateTimeout.Stop();
             // The interval is reapplied on each call, so a changed setting takes effect on the
             // next burst.
-            if (this.timerDataUpdateTimeout.Interval != ((double)Settings.Current.General.GridRefreshInterval))
+            if (this.timerDataUpdateTimeout.Interval != Settings.Current.General.GridRefreshInterval)
             {
-                this.timerDataUpdateTimeout.Interval = (double)Settings.Current.General.GridRefreshInterval;
+                this.timerDataUpdateTimeout.Interval = Settings.Current.General.GridRefreshInterval;
             }
             this.timerDataUpdateTimeout.Start();
 
@@ -745,7 +745,7 @@ namespace Lanbevel.ComLog
                                     int beginPos = match.Index;
                                     int length = match.Length;
 
-                                    highlightSections.Add(new HighlightSection(match.Index, match.Length, new System.Drawing.Drawing2D.LinearGradientBrush((Rectangle)e.Bounds, rule.BackColor, Color.White, 90, false), rule.ForeColor));
+                                    highlightSections.Add(new HighlightSection(match.Index, match.Length, new System.Drawing.Drawing2D.LinearGradientBrush(e.Bounds, rule.BackColor, Color.White, 90, false), rule.ForeColor));
 
                                     match = match.NextMatch();
                                 }
@@ -820,7 +820,7 @@ namespace Lanbevel.ComLog
                             {
                                 HighlightSection highlight = highlightSections[i];
 
-                                string str = Misc.GetStringWithSpaces(e.DisplayText, highlight.Start, highlight.Length, false);
+                                string sectionText = Misc.GetStringWithSpaces(e.DisplayText, highlight.Start, highlight.Length, false);
                                 // The x offset is the rendered width of the text before the
                                 // section, spaces included. It is reduced by the padding
                                 // TextRenderer adds around a measured string.
@@ -831,9 +831,9 @@ namespace Lanbevel.ComLog
                                     startLength = 0;
                                 }
 
-                                float length = TextRenderer.MeasureText(str, e.Appearance.Font).Width;
-                                e.Graphics.FillRectangle(highlight.BackBrush, e.Bounds.X + (float)startLength + 2, e.Bounds.Y + 1, (float)length - 5, e.Bounds.Height);
-                                TextRenderer.DrawText(e.Graphics, str, e.Appearance.Font, new System.Drawing.Rectangle((int)(e.Bounds.X + startLength), (int)(e.Bounds.Y + 2), (int)(e.Bounds.Width - startLength), e.Bounds.Height), highlight.ForeColor.IsEmpty ? Color.Black : highlight.ForeColor, TextFormatFlags.WordEllipsis);
+                                float length = TextRenderer.MeasureText(sectionText, e.Appearance.Font).Width;
+                                e.Graphics.FillRectangle(highlight.BackBrush, e.Bounds.X + startLength + 2, e.Bounds.Y + 1, length - 5, e.Bounds.Height);
+                                TextRenderer.DrawText(e.Graphics, sectionText, e.Appearance.Font, new System.Drawing.Rectangle((int)(e.Bounds.X + startLength), (int)(e.Bounds.Y + 2), (int)(e.Bounds.Width - startLength), e.Bounds.Height), highlight.ForeColor.IsEmpty ? Color.Black : highlight.ForeColor, TextFormatFlags.WordEllipsis);
                             }
                         }
                         // A fully custom-drawn cell is marked handled so the grid does not draw
@@ -903,8 +903,8 @@ namespace Lanbevel.ComLog
 
                                     if (messageDefinition != null)
                                     {
-                                        string str;
-                                        e.Value = MessageDefinition.DecodeData(DataConverter.GetHexString(message.Data), out str, messageDefinition, message.ChecksumBytes > 0);
+                                        string parameterDescription;
+                                        e.Value = MessageDefinition.DecodeData(DataConverter.GetHexString(message.Data), out parameterDescription, messageDefinition, message.ChecksumBytes > 0);
                                     }
                                 }
                             }

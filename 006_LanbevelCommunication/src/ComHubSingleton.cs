@@ -82,11 +82,11 @@ namespace Lanbevel.Communication
             {
                 // When the process has no managed entry assembly, the version info of this
                 // assembly is logged instead.
-                Assembly a = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
+                Assembly assembly = Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly();
 
                 if (Logger.IsInfoEnabled)
                 {
-                    FileVersionInfo info = FileVersionInfo.GetVersionInfo(a.Location);
+                    FileVersionInfo info = FileVersionInfo.GetVersionInfo(assembly.Location);
                     Logger.InfoFormat("\r\n---  FILEINFO ---\r\n{0}--- /FILEINFO ---", info);
                 }
             }
@@ -187,7 +187,7 @@ namespace Lanbevel.Communication
         public void Shutdown()
         {
             this.Dispose();
-            LogHelper.Log(150001, PriorityType.Debug, "en", "The application was stopped.");
+            LogHelper.Log(LogHelper.ComAdapterStopped, PriorityType.Debug, "en", "The application was stopped.");
         }
         
         /// <summary>
@@ -222,7 +222,7 @@ namespace Lanbevel.Communication
             this.OnSettingsChanged();
 
             Logger.Info("ComHub service hosts started.");
-            LogHelper.Log(150000, PriorityType.Debug, "en", "The application was started.");
+            LogHelper.Log(LogHelper.ComAdapterStarted, PriorityType.Debug, "en", "The application was started.");
         }
 
         /// <summary>

@@ -202,14 +202,14 @@ namespace Lanbevel.Communication.Configuration.Editor
 
             // Spin limits are set here, not in the designer. The queue interval is 0..2000,
             // retries 0..10, timeout 1..10000 and the idle interval 1000..300000.
-            spnQueueInterval.Properties.MinValue = 0;
-            spnQueueInterval.Properties.MaxValue = 2000;
-            spnRetries.Properties.MinValue = 0;
-            spnRetries.Properties.MaxValue = 10;
-            spnTimeout.Properties.MinValue = 1;
-            spnTimeout.Properties.MaxValue = 10000;
-            spnInterval.Properties.MinValue = 1000;
-            spnInterval.Properties.MaxValue = 300000;
+            spnQueueInterval.Properties.MinValue = ConnectionElement.MinQueueInterval;
+            spnQueueInterval.Properties.MaxValue = ConnectionElement.MaxQueueInterval;
+            spnRetries.Properties.MinValue = ConnectionElement.MinRetries;
+            spnRetries.Properties.MaxValue = ConnectionElement.MaxRetries;
+            spnTimeout.Properties.MinValue = ConnectionElement.MinTimeout;
+            spnTimeout.Properties.MaxValue = ConnectionElement.MaxTimeout;
+            spnInterval.Properties.MinValue = ConnectionElement.MinIdleInterval;
+            spnInterval.Properties.MaxValue = ConnectionElement.MaxIdleInterval;
 
             try
             {
@@ -756,11 +756,11 @@ namespace Lanbevel.Communication.Configuration.Editor
                     return 0;
                 }
 
-                // instring is true when x is longer. Then y's length bounds the loop, and after an
+                // When x is longer, y's length bounds the loop, and after an
                 // equal prefix the result is 1.
                 int min = x.Length;
-                bool instring = x.Length > y.Length;
-                min = instring ? y.Length : x.Length;
+                bool xIsLonger = x.Length > y.Length;
+                min = xIsLonger ? y.Length : x.Length;
 
                 for (int i = 0; i < min; i++)
                 {
@@ -771,7 +771,7 @@ namespace Lanbevel.Communication.Configuration.Editor
                     }
                 }
 
-                if (!instring)
+                if (!xIsLonger)
                 {
                     return -1;
                 }

@@ -225,14 +225,14 @@ public class IPLibrary
 
     public static byte[] GetMacAddress (string deviceName)
     {
-      string s = GetMacAddressString (deviceName);
-      if (!string.IsNullOrEmpty (s))
+      string macText = GetMacAddressString (deviceName);
+      if (!string.IsNullOrEmpty (macText))
       {
-        string[] arr = s.Split (':');
-        byte[] b = new byte[6];
+        string[] octets = macText.Split (':');
+        byte[] mac = new byte[6];
         for (int i = 0; i < 6; i++)
-          b[i] = byte.Parse (arr[i], System.Globalization.NumberStyles.HexNumber);
-        return b;
+          mac[i] = byte.Parse (octets[i], System.Globalization.NumberStyles.HexNumber);
+        return mac;
       }
       else
         return new byte[6];
@@ -265,14 +265,14 @@ public class IPLibrary
 
     public static byte[] GetIPAddress (string deviceName)
     {
-      string s = GetIPAddressString (deviceName);
-      if (!string.IsNullOrEmpty (s))
+      string ipText = GetIPAddressString (deviceName);
+      if (!string.IsNullOrEmpty (ipText))
       {
-        string[] arr = s.Split ('.');
-        byte[] b = EmptyIP;
+        string[] octets = ipText.Split ('.');
+        byte[] ip = EmptyIP;
         for (int i = 0; i < 4; i++)
-          b[i] = byte.Parse (arr[i]);
-        return b;
+          ip[i] = byte.Parse (octets[i]);
+        return ip;
       }
       else
         return EmptyIP;
@@ -303,11 +303,11 @@ public class IPLibrary
       String ipAddressAndSubnetMask = GetSubnetMaskString (deviceName);
       if (!string.IsNullOrEmpty (ipAddressAndSubnetMask))
       {
-        string[] arr = ipAddressAndSubnetMask.Split ('.');
-        byte[] b = EmptyIP;
+        string[] octets = ipAddressAndSubnetMask.Split ('.');
+        byte[] mask = EmptyIP;
         for (int i = 0; i < 4; i++)
-          b[i] = byte.Parse (arr[i]);
-        return b;
+          mask[i] = byte.Parse (octets[i]);
+        return mask;
       }
       else
         return EmptyIP;
@@ -793,13 +793,13 @@ public class IPLibrary
           String key = e.Mac + "|" + e.MessageType + "|" + e.InfoType;
           if (waitobjects.ContainsKey (key))
           {
-            EventWaitHandle val = waitobjects[key] as EventWaitHandle;
-            if (val != null)
+            EventWaitHandle waitHandle = waitobjects[key] as EventWaitHandle;
+            if (waitHandle != null)
             {
               if (waitobjectsreplydata.ContainsKey (key))
                 waitobjectsreplydata[key] = e.Data;
 
-              val.Set ();
+              waitHandle.Set ();
             }
             // Setting Handled stops Pcap_OnReceivePacket from also dispatching the packet to the
             // Handle... methods and HandleAnyReply.
@@ -910,9 +910,9 @@ public class IPLibrary
 
     public Station FindIPStationByMac (byte[] mac)
     {
-      string s = Station.MacToString (mac);
+      string macText = Station.MacToString (mac);
       foreach (KeyValuePair<string, Station> pair in StationList)
-        if (pair.Value.MacAddress.CompareTo (s) == 0)
+        if (pair.Value.MacAddress.CompareTo (macText) == 0)
           return pair.Value;
       return null;
     }
@@ -1013,25 +1013,25 @@ public class IPLibrary
       // Add, which FindAllDevs swallows.
       RegistryKey adaptersList, networkKey = Registry.LocalMachine.OpenSubKey ("SYSTEM\\CurrentControlSet\\control\\Network");
       int subkeyCount = networkKey.SubKeyCount;
-      string[] s1 = networkKey.GetSubKeyNames ();
+      string[] networkSubKeyNames = networkKey.GetSubKeyNames ();
       for (int i = 0; i < subkeyCount; i++)
       {
-        adaptersList = networkKey.OpenSubKey (s1[i]);
+        adaptersList = networkKey.OpenSubKey (networkSubKeyNames[i]);
         if (adaptersList != null)
         {
-          string[] s2 = adaptersList.GetSubKeyNames ();
-          if (s2.Length > 0)
+          string[] adapterGuids = adaptersList.GetSubKeyNames ();
+          if (adapterGuids.Length > 0)
           {
-            for (int j = 0; j < s2.Length; j++)
+            for (int j = 0; j < adapterGuids.Length; j++)
             {
-              RegistryKey key = adaptersList.OpenSubKey (s2[j]);
+              RegistryKey key = adaptersList.OpenSubKey (adapterGuids[j]);
               if (key != null)
               {
-                RegistryKey key1 = key.OpenSubKey ("connection");
-                if (key1 != null)
+                RegistryKey connectionKey = key.OpenSubKey ("connection");
+                if (connectionKey != null)
                 {
-                  object strval = key1.GetValue ("Name");
-                  adapterfriendlynames.Add (s2[j], strval.ToString ());
+                  object friendlyName = connectionKey.GetValue ("Name");
+                  adapterfriendlynames.Add (adapterGuids[j], friendlyName.ToString ());
                 }
               }
             }
@@ -1554,15 +1554,15 @@ public class IPLibrary
           for (int encountered = 0; encountered < StationList.Count; encountered++)
           {
             // if Keys are queried by the arpquery then the size will be larger than 17
-            var k = StationList.Keys.ElementAt (encountered);
+            var stationKey = StationList.Keys.ElementAt (encountered);
             // Only keys longer than 17 characters contain an IP part and take part in the prefix
             // match.
-            if (k.Length > 17)
+            if (stationKey.Length > 17)
             {
               String key = this.GetStationKeyLong (data, false);
-              if (k.StartsWith (key, StringComparison.Ordinal))
+              if (stationKey.StartsWith (key, StringComparison.Ordinal))
               {
-                station = StationList[k];
+                station = StationList[stationKey];
                 return station;
               }
             }
@@ -1581,13 +1581,13 @@ public class IPLibrary
         {
           for (int encountered = 0; encountered < StationList.Count; encountered++)
           {
-            var k = StationList.Keys.ElementAt (encountered);
-            if (k.Length > 17)
+            var stationKey = StationList.Keys.ElementAt (encountered);
+            if (stationKey.Length > 17)
             {
               String key = this.GetStationKeyLong (data, false);
-              if (k.StartsWith (key, StringComparison.Ordinal))
+              if (stationKey.StartsWith (key, StringComparison.Ordinal))
               {
-                station = StationList[k];
+                station = StationList[stationKey];
                 return station;
               }
             }
@@ -1967,23 +1967,23 @@ public class IPLibrary
           // (2013-06-20): Only the plugged in Station can change the Mac-Address last byte
           if (StationList.Count == 1 && StationList.ContainsKey ("00:0C:AB:00:00:00"))
           {
-            const string key5 = "00:0C:AB:00:00:00";
-            var key6 = Lanbevel.Utils.Functions.Conversions.MacAddressBytesToString (new byte[] { data[6], data[7], data[8], data[9], data[10], data[11] });
+            const string placeholderKey = "00:0C:AB:00:00:00";
+            var newMacKey = Lanbevel.Utils.Functions.Conversions.MacAddressBytesToString (new byte[] { data[6], data[7], data[8], data[9], data[10], data[11] });
 
             // square station
             // 1.1 renew the new key to station-list
-            StationList.Add (key6, StationList[key5]);
+            StationList.Add (newMacKey, StationList[placeholderKey]);
             // 1.2 copy the new mac-address into the station
-            StationList[key6].MacAddress = key6;
+            StationList[newMacKey].MacAddress = newMacKey;
             // 1.3 delete the old entry from the station - square station stays in store!
-            StationList.Remove (key5);
+            StationList.Remove (placeholderKey);
 
             // square station
-            if (StationListOld.Count == 1 && StationListOld.ContainsKey (key5))
+            if (StationListOld.Count == 1 && StationListOld.ContainsKey (placeholderKey))
             {
-              StationListOld.Add (key6, StationListOld[key5]);
-              StationListOld[key6].MacAddress = key6;
-              StationListOld.Remove (key5);
+              StationListOld.Add (newMacKey, StationListOld[placeholderKey]);
+              StationListOld[newMacKey].MacAddress = newMacKey;
+              StationListOld.Remove (placeholderKey);
             }
           }
         }
@@ -2340,9 +2340,9 @@ public class IPLibrary
 
         if (callbackEEPROMReadDataDelegate != null)
         {
-          byte[] pl = new byte[payloadLength];
-          Array.Copy (data, 50, pl, 0, payloadLength);
-          callbackEEPROMReadDataDelegate (module_id, addr, pl);
+          byte[] payload = new byte[payloadLength];
+          Array.Copy (data, 50, payload, 0, payloadLength);
+          callbackEEPROMReadDataDelegate (module_id, addr, payload);
         }
       }
     }
@@ -2372,13 +2372,13 @@ public class IPLibrary
 
     public void DectUpload (Station station, int moduleId, string fileName, Download.ProgressCallback progressCallback)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_DECT);
-      d.ReadFile (fileName);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_DECT);
+      download.ReadFile (fileName);
 
       // This opens the upload for the module; the reply byte 44 must be 0x90 before any data is
       // sent.
-      byte[] val = new byte[] { 0xa0, (byte)moduleId, 0x00, 0x00, 0x00 };
-      byte[] returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, val,
+      byte[] cmd = new byte[] { 0xa0, (byte)moduleId, 0x00, 0x00, 0x00 };
+      byte[] returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, cmd,
                                    THREAD_END_WAIT_TIME, IPPackets.MessageType.DownloadReply);
       if (returnValues == null || returnValues[44] != 0x90)
       {
@@ -2388,21 +2388,21 @@ public class IPLibrary
 
       // The loop is driven by the address the station returns (reply bytes 46..49, big-endian),
       // not by the chunk size, so a station can make the tool resend or skip ahead.
-      for (uint addr = 0; addr < d.MaxAddress; )
+      for (uint addr = 0; addr < download.MaxAddress; )
       {
-        byte[] bin = d.GetDataBin (addr, 128);  // 64byte or better double-word?, MAX = 128
-        val = new byte[bin.Length + 6];
-        Array.Copy (bin, 0, val, 6, bin.Length);
-        val[0] = 0xa1;
+        byte[] bin = download.GetDataBin (addr, 128);  // 64byte or better double-word?, MAX = 128
+        cmd = new byte[bin.Length + 6];
+        Array.Copy (bin, 0, cmd, 6, bin.Length);
+        cmd[0] = 0xa1;
         // Each chunk header is 0xa1, then the chunk length (at most 128, so it fits in one byte),
         // then the start address big-endian in bytes 2..5.
-        val[1] = (byte)bin.Length;
-        val[2] = (byte)((addr >> 24) & 0xff);
-        val[3] = (byte)((addr >> 16) & 0xff);
-        val[4] = (byte)((addr >> 8) & 0xff);
-        val[5] = (byte)((addr >> 0) & 0xff);
+        cmd[1] = (byte)bin.Length;
+        cmd[2] = (byte)((addr >> 24) & 0xff);
+        cmd[3] = (byte)((addr >> 16) & 0xff);
+        cmd[4] = (byte)((addr >> 8) & 0xff);
+        cmd[5] = (byte)((addr >> 0) & 0xff);
 
-        returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, val,
+        returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, cmd,
                               THREAD_END_WAIT_TIME, IPPackets.MessageType.DownloadReply);
         if (returnValues != null && returnValues[44] == 0x90)
           addr = (uint)((returnValues[46] << 24) + (returnValues[47] << 16) + (returnValues[48] << 8) + returnValues[49]);
@@ -2415,14 +2415,14 @@ public class IPLibrary
 
         if (progressCallback != null)
           progressCallback (this, new Download.ProgressCallbackEventArgs (0,
-                                                                     d.MaxAddress, addr));
+                                                                     download.MaxAddress, addr));
 
         Thread.Sleep (1); // sonst wirft Outlook einen Fehler - Netzwerkauslastung
       }
 
-      val = new byte[] { 0xa2, 0x00, 0x00, 0x00, 0x00 };  // upload fertig
+      cmd = new byte[] { 0xa2, 0x00, 0x00, 0x00, 0x00 };  // upload fertig
 
-      returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, val,
+      returnValues = SendDataAndWaitForReply (IPPackets.MessageType.Download, station, cmd,
                               THREAD_END_WAIT_TIME, IPPackets.MessageType.DownloadReply);
       // Closing the upload with 0xa2 must be answered with 0x90, or the module is not restarted.
       if (returnValues == null || returnValues[44] != 0x90)
@@ -2436,71 +2436,71 @@ public class IPLibrary
 
     public void BlackfinSetMac (Station station, Byte[] mac_adress)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_BLACKFIN_SET_MAC);
-      d.SetDectEEPROMData (mac_adress);
-      Station[] ss = new Station[1];
-      ss[0] = station;
-      FirmwareUpload (ss, d, null);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_BLACKFIN_SET_MAC);
+      download.SetDectEEPROMData (mac_adress);
+      Station[] ipStations = new Station[1];
+      ipStations[0] = station;
+      FirmwareUpload (ipStations, download, null);
     }
 
     public void DectDebug (Station station, int dect_module, Boolean activate, CallbackDectDebug callback)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_DEBUG);
-      d.SetDectModule (dect_module);
-      d.SetDectDebug (activate);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_DEBUG);
+      download.SetDectModule (dect_module);
+      download.SetDectDebug (activate);
       // dect_module must be 0 or 1, because the callback array has two slots.
       callbackDectDebugDelegate[dect_module] = callback;
 
-      Station[] ss = new Station[1];
-      ss[0] = station;
-      FirmwareUpload (ss, d, null);
+      Station[] ipStations = new Station[1];
+      ipStations[0] = station;
+      FirmwareUpload (ipStations, download, null);
     }
 
     public void DectWriteEEPROM (Station station, int dect_module, Byte[] data)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_EPROM_WRITE);
-      d.SetDectModule (dect_module);
-      d.SetDectEEPROMData (data);
-      Station[] ss = new Station[1];
-      ss[0] = station;
-      FirmwareUpload (ss, d, null);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_EPROM_WRITE);
+      download.SetDectModule (dect_module);
+      download.SetDectEEPROMData (data);
+      Station[] ipStations = new Station[1];
+      ipStations[0] = station;
+      FirmwareUpload (ipStations, download, null);
     }
 
     CallbackEEPROM_ReadData callbackEEPROMReadDataDelegate;
     public void DectReadEEPROM (Station station, int dect_module, Byte[] data, CallbackEEPROM_ReadData callback)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_EPROM_READ);
-      d.SetDectModule (dect_module);
-      d.SetDectEEPROMData (data);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_EPROM_READ);
+      download.SetDectModule (dect_module);
+      download.SetDectEEPROMData (data);
 
       this.callbackEEPROMReadDataDelegate = callback;
 
-      Station[] ss = new Station[1];
-      ss[0] = station;
-      FirmwareUpload (ss, d, null);
+      Station[] ipStations = new Station[1];
+      ipStations[0] = station;
+      FirmwareUpload (ipStations, download, null);
     }
 
     public void WriteConfigLookupTable (Station station, Byte[] data)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_ARI_EPEI_WRITE);
-      d.SetDectEEPROMData (data);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_ARI_EPEI_WRITE);
+      download.SetDectEEPROMData (data);
       // The whole buffer length becomes the maximum address, so the full table is written.
-      d.SetMaxAdress ((uint)data.Length);
-      Station[] ss = new Station[1];
-      ss[0] = station;
-      FirmwareUpload (ss, d, null);
+      download.SetMaxAdress ((uint)data.Length);
+      Station[] ipStations = new Station[1];
+      ipStations[0] = station;
+      FirmwareUpload (ipStations, download, null);
     }
 
     CallbackARIEPEI_ReadData callbackARIEPEIReadDataDelegate;
     public void ReadLookupTable (Station station, Byte[] data, UInt32 block, CallbackARIEPEI_ReadData callback)
     {
-      Download d = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_ARI_EPEI_READ);
-      d.SetDectEEPROMData (data);
-      d.SetMaxAdress (block);
+      Download download = new Download (DownloadStationType.DOWNLOAD_STATION_DECT_ARI_EPEI_READ);
+      download.SetDectEEPROMData (data);
+      download.SetMaxAdress (block);
       this.callbackARIEPEIReadDataDelegate = callback;
-      Station[] ss = new Station[1];
-      ss[0] = station;
-      FirmwareUpload (ss, d, null);
+      Station[] ipStations = new Station[1];
+      ipStations[0] = station;
+      FirmwareUpload (ipStations, download, null);
     }
 
     public void DectRestart (Station station, int dect_module, DownloadStationType which_one)

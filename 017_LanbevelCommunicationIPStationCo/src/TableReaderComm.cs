@@ -70,7 +70,7 @@ namespace Lanbevel.Communication.IPStationCommunication
             this.WritePacket(station, new byte[]
             {
                 TableReaderMessages.READER,
-                (byte)LED,
+                LED,
                 (byte)led
             }, false);
 
@@ -90,7 +90,7 @@ namespace Lanbevel.Communication.IPStationCommunication
             this.WritePacket(station, new byte[]
             {
                 TableReaderMessages.READER,
-                (byte)READERMODE,
+                READERMODE,
                 (byte)readerMode
             }, false);
 
@@ -108,7 +108,7 @@ namespace Lanbevel.Communication.IPStationCommunication
             byte[] response = this.WritePacket(station, new byte[]
             {
                 TableReaderMessages.READER,
-                (byte)READERMODE,
+                READERMODE,
                 (byte)0x00 // 0 indicates reading of readerMode
             }, true);
 
@@ -275,10 +275,10 @@ namespace Lanbevel.Communication.IPStationCommunication
         /// <summary>
         /// This thread will toggle the LED-color on the station.
         /// </summary>
-        /// <param name="obj">Station to toggle the LED on.</param>
-        private void LEDToggleThread(object obj)
+        /// <param name="coreStation">Station to toggle the LED on.</param>
+        private void LEDToggleThread(object coreStation)
         {
-            IPStation station = new IPStation((Lanbevel.Communication.IPCommunication.Station)obj);
+            IPStation station = new IPStation((Lanbevel.Communication.IPCommunication.Station)coreStation);
             SetLED(station, ReaderLED.Green);
             // Green is shown for LEDTOGGLETAGREAD ms (500), then the reader goes back to blue.
             Thread.Sleep(LEDTOGGLETAGREAD);

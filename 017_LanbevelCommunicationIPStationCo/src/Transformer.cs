@@ -12,8 +12,7 @@ namespace Lanbevel.Communication.IPStationCommunication
         /// </summary>
         public static string ByteArray2String(byte[] bytes)
         {
-            string tagId = Encoding.UTF8.GetString(ByteArray2TwoAsciiArray(bytes, false));
-            return tagId;
+            return Encoding.UTF8.GetString(ByteArray2TwoAsciiArray(bytes, false));
         }
 
         public static byte[] ByteArray2TwoAsciiArray(byte[] cmd, bool calcChecksum)
@@ -64,13 +63,13 @@ namespace Lanbevel.Communication.IPStationCommunication
             upper = 0;
             lower = 0;
 
-            byte hiNibble = (byte)(cmd / 0x10);
+            byte nibble = (byte)(cmd / 0x10);
 
-            upper = GetAsciiValue(hiNibble);
+            upper = GetAsciiValue(nibble);
 
-            hiNibble = (byte)(cmd % 0x10);
+            nibble = (byte)(cmd % 0x10);
 
-            lower = GetAsciiValue(hiNibble);
+            lower = GetAsciiValue(nibble);
         }
 
         /// <summary>

@@ -114,10 +114,10 @@ namespace Lanbevel.Communication.MessageLayer
 
 			MethodInfo methodInfo = null;
 			object[] parameters = null;
-			foreach (ICMessage b in receive.Messages)
+			foreach (ICMessage receivedMessage in receive.Messages)
 			{
-				string sData = receive.MessageToString(b);
-				IMessage msg = this.InterfaceDefinition.GetEventMessage(sData);
+				string messageID = receive.MessageToString(receivedMessage);
+				IMessage msg = this.InterfaceDefinition.GetEventMessage(messageID);
 
 				if (msg == null)
 				{
@@ -132,7 +132,7 @@ namespace Lanbevel.Communication.MessageLayer
 					// exactly (IMessage, IDataReceived).
 					parameters = new object[2];
 					parameters[0] = msg;
-					parameters[1] = receive.Clone(b);
+					parameters[1] = receive.Clone(receivedMessage);
 
 					methodInfo.Invoke(this, parameters);
 				}
@@ -214,7 +214,7 @@ namespace Lanbevel.Communication.MessageLayer
 		{
 			lock (lockObjectGetAccessSubscr)
 			{
-				SubscriberInfos sin = null;
+				SubscriberInfos subscriberInfos = null;
 
 				MethodInfo methodInfo = null;
 				object[] parameters = null;
@@ -241,7 +241,7 @@ namespace Lanbevel.Communication.MessageLayer
 				if ((rec != null) && (rec.Messages != null))
 				{
 					Boolean noneFound = true;
-					sin = new SubscriberInfos();
+					subscriberInfos = new SubscriberInfos();
 					foreach (byte[] answerBytes in rec.Messages)
 					{
 						// The answer is read in 4 byte records; a record counts as an access
@@ -255,7 +255,7 @@ namespace Lanbevel.Communication.MessageLayer
 								SubscriberInfo sinfo = new SubscriberInfo(answerBytes[i],
 																		  new Address(answerBytes[i + 1])
 																		 ,answerBytes[i + 2]);
-								sin.Add(sinfo);
+								subscriberInfos.Add(sinfo);
 								noneFound = false;
 							}
 							else
@@ -263,9 +263,9 @@ namespace Lanbevel.Communication.MessageLayer
 						}
 					}
 					// An answer without subscribers returns null rather than an empty collection.
-					if (sin.Count <= 0)
+					if (subscriberInfos.Count <= 0)
 					{
-						sin = null;
+						subscriberInfos = null;
 					}
 					if (noneFound)
 					{
@@ -276,7 +276,7 @@ namespace Lanbevel.Communication.MessageLayer
 				{
 					this.Error = mgi.Error;
 				}
-				return sin;
+				return subscriberInfos;
 			}
 		}
 
@@ -341,16 +341,16 @@ namespace Lanbevel.Communication.MessageLayer
 				parameters[2] = address;
 
 				IDataReceived rec = (IDataReceived)(methodInfo.Invoke(mgi, parameters));
-				DoorOpener dw = null;
+				DoorOpener doorOpener = null;
 				if ((rec != null) && rec.MessageCount() > 0)
 				{
-					dw = new DoorOpener(rec);
+					doorOpener = new DoorOpener(rec);
 				}
 				else
 				{
 					this.Error = mgi.Error;
 				}
-				return dw;
+				return doorOpener;
 			}
 		}
 
@@ -1304,10 +1304,10 @@ namespace Lanbevel.Communication.MessageLayer
 
 		#region WaitForStateMessage
 
-		private ManualResetEvent waitForStateMessage = (ManualResetEvent)null;
-		private IStateMessage stateMessage = (IStateMessage)null;
+		private ManualResetEvent waitForStateMessage = null;
+		private IStateMessage stateMessage = null;
 
-		private CallNr setAccessCodesCallNr = (CallNr)null;
+		private CallNr setAccessCodesCallNr = null;
 
 		/// <summary>
 		/// Forwards a state message with the reader call number taken from bytes 4 and 5 of the raw

@@ -741,8 +741,8 @@ namespace Lanbevel.Communication.MessageLayer
             }
 
             //Calculate max data packages
-            int dataPackages = data.Length / 230;
-            if (data.Length > dataPackages * 230)
+            int dataPackages = data.Length / MAX_LENGTH_SIS_MASTER_DATA;
+            if (data.Length > dataPackages * MAX_LENGTH_SIS_MASTER_DATA)
             {
               dataPackages++;
             }
@@ -753,19 +753,19 @@ namespace Lanbevel.Communication.MessageLayer
             {
               for (int i = 0; i < dataPackages; i++)
               {
-                string dataPackage = data.Substring(0, 230);
+                string dataPackage = data.Substring(0, MAX_LENGTH_SIS_MASTER_DATA);
                 dataPackageArray[i] = dataPackage;
 
                 // Once at most two packets' worth is left, the rest goes into the next slot and
                 // the loop stops; with 500 characters the slots hold 230, 230 and 40.
-                if (data.Length <= (2 * 230))
+                if (data.Length <= (2 * MAX_LENGTH_SIS_MASTER_DATA))
                 {
-                  data = data.Substring(230);
+                  data = data.Substring(MAX_LENGTH_SIS_MASTER_DATA);
                   dataPackageArray[++i] = data;
                   break;
                 }
 
-                data = data.Substring(230);
+                data = data.Substring(MAX_LENGTH_SIS_MASTER_DATA);
               }
             }
             else
@@ -937,7 +937,7 @@ namespace Lanbevel.Communication.MessageLayer
         {
           intercomServer = isPasswd;
           // Progress for this server's finish events: the 2nd of 4 servers gives 50.
-          var tmpISProgress = (byte)((currISCount * 100) / sendIsList.Count);
+          var serverProgress = (byte)((currISCount * 100) / sendIsList.Count);
           ClearFurtherExecution();
           var furtherExecution = FurtherExecution.Continue;
 
@@ -1036,14 +1036,14 @@ namespace Lanbevel.Communication.MessageLayer
           {
             SetTotalProgressbar(currISCount++, totalServers);
             FireOnISFail(isPasswd.Number);
-            FireOnISFinished(isPasswd.Number, tmpISProgress);
+            FireOnISFinished(isPasswd.Number, serverProgress);
           }
           else
           {
             SetTotalProgressbar(currISCount++, totalServers);
             if (step.SendRecError != ISSendRecError.ReInitConfig)
             {
-              FireOnISDataSended(isPasswd.Number, tmpISProgress);
+              FireOnISDataSended(isPasswd.Number, serverProgress);
             }
           }
         }
@@ -1280,15 +1280,15 @@ namespace Lanbevel.Communication.MessageLayer
       {
         var failedControlDesks = sendData.Step.FailedControlDesks;
 
-        foreach (var arg in sendData.ControlDesk.ConfigData)
+        foreach (var configLine in sendData.ControlDesk.ConfigData)
         {
           int tryCount = 0;
           bool write = false;
           // Each config line gets up to 3 write attempts; the first line that still fails stops
           // the desk and marks it failed.
-          while (tryCount < 3 && write == false)
+          while (tryCount < EE880_RETRIES && write == false)
           {
-            write = MessageLayer.EE880Messages.WriteConfigData(sendData.ControlDesk.CallNr, arg.Value.Index, arg.Value.Line);
+            write = MessageLayer.EE880Messages.WriteConfigData(sendData.ControlDesk.CallNr, configLine.Value.Index, configLine.Value.Line);
             ++tryCount;
           }
 
@@ -1299,7 +1299,7 @@ namespace Lanbevel.Communication.MessageLayer
               failedControlDesks.Add(sendData.ControlDesk);
             }
             Logger.DebugFormat("SendEE880Data failed because write failed for message: {0}; {1}; {2}",
-                                sendData.ControlDesk.CallNr, arg.Value.Index, arg.Value.Line);
+                                sendData.ControlDesk.CallNr, configLine.Value.Index, configLine.Value.Line);
             return false;
           }
 

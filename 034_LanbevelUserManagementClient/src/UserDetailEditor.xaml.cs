@@ -160,7 +160,7 @@ namespace Lanbevel.UserManagement.Client
                 var encryptedPassword = (string)new EncryptionConverter().ConvertToStorageType(txtPassword.Text);
                 // The stored form must be non-empty and under 100 characters, so an empty password
                 // never passes.
-                valid = !string.IsNullOrEmpty(encryptedPassword) && encryptedPassword.Length < 100;
+                valid = !string.IsNullOrEmpty(encryptedPassword) && encryptedPassword.Length < FieldSizes.UserPasswordLength;
             }
 
             return valid;
@@ -230,9 +230,9 @@ namespace Lanbevel.UserManagement.Client
                 return;
             }
 
-            var line1 = MultiLang.Text("Lanbevel_UserManagment_UserDetailEditor_ConfirmDeleteUser", currentUser.Name);
+            var confirmText = MultiLang.Text("Lanbevel_UserManagment_UserDetailEditor_ConfirmDeleteUser", currentUser.Name);
             var title = MultiLang.Text("Lanbevel_UserManagment_Global_UserManagenement");
-            var result = CustomMessageBox.ShowDialog(line1, title, MessageBoxButton.YesNo, MessageBoxImage.None, MessageBoxResult.No, true, null, true, CustomMessageBoxId.Question);
+            var result = CustomMessageBox.ShowDialog(confirmText, title, MessageBoxButton.YesNo, MessageBoxImage.None, MessageBoxResult.No, true, null, true, CustomMessageBoxId.Question);
 
             if (result == MessageBoxResult.Yes)
             {
@@ -326,7 +326,7 @@ namespace Lanbevel.UserManagement.Client
             // differ in length.
             var encryptedPassword = (string)new EncryptionConverter().ConvertToStorageType(e.Value);
 
-            if (string.IsNullOrEmpty(encryptedPassword) || encryptedPassword.Length > 100)
+            if (string.IsNullOrEmpty(encryptedPassword) || encryptedPassword.Length > FieldSizes.UserPasswordLength)
             {
                 e.IsValid = false;
                 e.ErrorType = DevExpress.XtraEditors.DXErrorProvider.ErrorType.Critical;

@@ -1651,7 +1651,7 @@ namespace Lanbevel.Communication.MessageLayer
                     // The remaining progress is split evenly across the cards. For example, going
                     // from 36 to 60 with 4 cards gives 6 per card. With no cards the division
                     // yields infinity, but the loop below never runs.
-                    var progressStep = (double)((progressDivider-currentProgress)/step.NVDirData.DownloadData.Cards.Count);
+                    var progressStep = (progressDivider-currentProgress)/step.NVDirData.DownloadData.Cards.Count;
                     foreach (IDownloadDataCard card in step.NVDirData.DownloadData.Cards)
                     {
                         bool subscriberCard = false;
@@ -1870,7 +1870,7 @@ namespace Lanbevel.Communication.MessageLayer
                     double currentProgress = step.Progress;
                     // The progress still left up to 100 is spread over all cards and stations.
                     // With 0 items the step is infinity, but then neither loop runs.
-                    var progressStep = (double) ((100d - currentProgress)/itemCount);
+                    var progressStep = (100d - currentProgress)/itemCount;
                     byte lastProgress = 0;
 
                     foreach (StorageCardData card in step.DownloadData.Cards)
@@ -4020,15 +4020,15 @@ namespace Lanbevel.Communication.MessageLayer
             }
             if (preAudioCurrentAddress.Length == 4)
             {
-                var c_Address = Conversions.BytesToHexString(preAudioCurrentAddress, 1, 3);
-                var c_blockNumber = Conversions.BytesToHexString(preAudioCurrentAddress, 0, 1);
+                var cardAddress = Conversions.BytesToHexString(preAudioCurrentAddress, 1, 3);
+                var cardBlockNumber = Conversions.BytesToHexString(preAudioCurrentAddress, 0, 1);
                 var blockNumberHex = Conversions.ByteToHexString(blockNumber);
-                var dataAddress3 = Conversions.BytesToHexString(dataAddress, 0, 3);
+                var dataAddressHex = Conversions.BytesToHexString(dataAddress, 0, 3);
                 // The 4-byte status holds the block number in byte 0 and the next write address in
                 // bytes 1 to 3. Both must match what is about to be sent.
-                if (c_Address != dataAddress3 || c_blockNumber != blockNumberHex)
+                if (cardAddress != dataAddressHex || cardBlockNumber != blockNumberHex)
                 {
-                    var log = string.Format("Own Address = {0} Card Address = {1}", blockNumberHex + dataAddress3, c_blockNumber + c_Address);
+                    var log = string.Format("Own Address = {0} Card Address = {1}", blockNumberHex + dataAddressHex, cardBlockNumber + cardAddress);
                     Logger.Error("ISPreAudioClientMsgs :: CheckCurrentPreAudioDataAddress() NextAddress Missmatch! " + log);
                     return false;
                 }
@@ -4071,10 +4071,10 @@ namespace Lanbevel.Communication.MessageLayer
         /// </summary>
         private byte[] GetBlockAddress(byte firstAddress, ushort restOfAddress)
         {
-            var tmpData = Conversions.ByteToHexString(firstAddress);
+            var firstAddressHex = Conversions.ByteToHexString(firstAddress);
             // This joins 1 address byte and the 2 bytes of restOfAddress into a 3-byte address.
-            var tmpData2 = Conversions.BytesToHexString(Numbers.ToBytes(restOfAddress));
-            return Conversions.HexStringToBytes(tmpData + tmpData2);
+            var restOfAddressHex = Conversions.BytesToHexString(Numbers.ToBytes(restOfAddress));
+            return Conversions.HexStringToBytes(firstAddressHex + restOfAddressHex);
         }
 
         /// <summary>

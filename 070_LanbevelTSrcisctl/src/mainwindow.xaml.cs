@@ -201,7 +201,7 @@ namespace Lanbevel.TS.rcis_ctl
 			/* For additional command line arguments see: https://github.com/xamarin/XamarinComponents/tree/master/XPlat/Mono.Options */
 
 			// Parse command line arguments
-			var p = new OptionSet()
+			var optionSet = new OptionSet()
 			{
 				{ "u|user=", "username",
 				  v => Settings.Data.UsernameCrypt = v },
@@ -216,7 +216,7 @@ namespace Lanbevel.TS.rcis_ctl
 			List<string> extra = null;
 			try
 			{
-				extra = p.Parse(Environment.GetCommandLineArgs());
+				extra = optionSet.Parse(Environment.GetCommandLineArgs());
 			}
 			catch (OptionException ex)
 			{
@@ -365,10 +365,10 @@ namespace Lanbevel.TS.rcis_ctl
 				this.Title = string.Format("{0}@{1} - {2}", SshConnection.Instance.Username, SshConnection.Instance.Host, App.GetName());
 
 				// A saved session matching host and user lends its description as a title prefix.
-				var info = Settings.Data.SavedSessions.FirstOrDefault(s => s.Host.Equals(SshConnection.Instance.Host) && s.UsernameCrypt.Equals(SshConnection.Instance.Username));
-				if(info != null)
+				var session = Settings.Data.SavedSessions.FirstOrDefault(s => s.Host.Equals(SshConnection.Instance.Host) && s.UsernameCrypt.Equals(SshConnection.Instance.Username));
+				if(session != null)
 				{
-					this.Title = string.Format("{0} - {1}", info.Description, this.Title);
+					this.Title = string.Format("{0} - {1}", session.Description, this.Title);
 				}
 			}
 			else

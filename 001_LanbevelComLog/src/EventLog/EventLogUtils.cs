@@ -36,7 +36,7 @@ namespace Lanbevel.ComLog.EventLog
 
         public static string GetDefaultServerName(byte[] data)
         {
-            if (data.Length < 40)
+            if (data.Length < EventLogCommon.MinLengthOfCpuObject)
             {
                 Logger.Info("Methode \"GetDefaultServerName\": Object ist too short!");
                 return string.Empty;
@@ -53,7 +53,7 @@ namespace Lanbevel.ComLog.EventLog
 
                 // Byte 39 holds the server type. Value 6 and anything above 10 give "Unknown";
                 // other values give, for example, type name + " 3" when the server number is 3.
-                switch (data[39])
+                switch (data[EventLogCommon.PosOfServerType])
                 {
                     case 0:
                     case 1:
@@ -64,7 +64,7 @@ namespace Lanbevel.ComLog.EventLog
                     case 7:
                     case 8:
                     case 9:
-                    case 10: return ((IntercomServerTypes)data[39]) + " " + Convert.ToString(ConnectedServerNo);
+                    case 10: return ((IntercomServerTypes)data[EventLogCommon.PosOfServerType]) + " " + Convert.ToString(ConnectedServerNo);
 
                     case 6:
                     default: return "Unknown";
@@ -193,8 +193,8 @@ namespace Lanbevel.ComLog.EventLog
                     data[29]
                 };
 
-                var firstEventInSeconds = BitConverter.ToUInt32(bytes, 0);
-                return firstEventInSeconds;
+                var currentServerTimeInSeconds = BitConverter.ToUInt32(bytes, 0);
+                return currentServerTimeInSeconds;
             }
             catch (Exception exception)
             {
@@ -278,8 +278,8 @@ namespace Lanbevel.ComLog.EventLog
                 // Bit 0 is the validity flag (see IsTimeValid), so it is masked off. The remaining
                 // signed byte divided by 2 counts quarter hours. Example: 0x08 → 8/2 = 4 → 4 × 15
                 // min = 3600 s. 0xF8 (−8) → −3600 s.
-                var offsetToUtcInMinutes = ((sbyte)(value & 0xFE) / 2) * 15 /*in minutes*/ * 60; /*in seconds*/
-                return offsetToUtcInMinutes;
+                var offsetToUtcInSeconds = ((sbyte)(value & 0xFE) / 2) * 15 /*in minutes*/ * 60; /*in seconds*/
+                return offsetToUtcInSeconds;
             }
             catch (Exception exception)
             {
@@ -405,7 +405,7 @@ namespace Lanbevel.ComLog.EventLog
                 var currentUtcPcTimeInSeconds = GetCurrentUtcPcTimeInSeconds();
                 // Moves server seconds (from 2000) onto the Unix count (from 1970). 946684799 is
                 // one second short of the exact 946684800.
-                var currentServerTime = (currentServerTimeInSeconds + 946684799 /*Seconds between PC Time 1.1.1970 and Intercom Time 1.1.2000*/);
+                var currentServerTime = (currentServerTimeInSeconds + EventLogCommon.DeltaInSeconds_1970_2000 /*Seconds between PC Time 1.1.1970 and Intercom Time 1.1.2000*/);
                 // The result is clamped to 0 when the server clock is ahead of the PC, so the
                 // offset is never negative.
                 return (uint) (currentUtcPcTimeInSeconds > currentServerTime ? currentUtcPcTimeInSeconds - currentServerTime : 0);
@@ -660,15 +660,15 @@ namespace Lanbevel.ComLog.EventLog
                 // Pattern "#NNN_yyyyMMdd_HHmmss.comlog" in local time. Example: server 7 →
                 // "#007_20240102_030405.comlog". Two exports within the same second get the same
                 // name.
-                var outpuFilefMame = "#" + intercomServerNo.ToString("D3") + "_" + actTime.Year.ToString("D4") + actTime.Month.ToString("D2") + actTime.Day.ToString("D2") + "_" + actTime.Hour.ToString("D2") + actTime.Minute.ToString("D2") + actTime.Second.ToString("D2") + ".comlog";
+                var outputFileName = "#" + intercomServerNo.ToString("D3") + "_" + actTime.Year.ToString("D4") + actTime.Month.ToString("D2") + actTime.Day.ToString("D2") + "_" + actTime.Hour.ToString("D2") + actTime.Minute.ToString("D2") + actTime.Second.ToString("D2") + ".comlog";
 
                 if (logEventClass == LogEventClasses.SystemClass)
                 {
-                    outpuFilefMame = "System_events_" + outpuFilefMame;
+                    outputFileName = "System_events_" + outputFileName;
                 }
                 else if (logEventClass == LogEventClasses.IcxClass)
                 {
-                    outpuFilefMame = "ICX_events_" + outpuFilefMame;
+                    outputFileName = "ICX_events_" + outputFileName;
                 }
                 else
                 {
@@ -677,7 +677,7 @@ namespace Lanbevel.ComLog.EventLog
                     return string.Empty;
                 }
 
-                return outpuFilefMame;
+                return outputFileName;
             }
             catch (Exception exception)
             {

@@ -165,20 +165,20 @@ namespace Lanbevel.ComLog
                     fromID = errorLogHandler.ReceivedLogId;
                     if(errorLogHandler.LogMessages != null)
                     {
-                        foreach(LogMessage msg2 in errorLogHandler.LogMessages)
+                        foreach(LogMessage logMessage in errorLogHandler.LogMessages)
                         {
                             if(errorLogHandler.Until != null)
                             {
                                 // Entries are expected in time order. The first entry after Until
                                 // ends both this batch and the outer loop, so later entries are
                                 // never shown.
-                                if(msg2.Timestamp > errorLogHandler.Until.Value)
+                                if(logMessage.Timestamp > errorLogHandler.Until.Value)
                                 {
                                     errorLogHandler.EndReadingEventLog = true;
                                     break;
                                 }
                             }
-                            AddDataLog(msg2, false);
+                            AddDataLog(logMessage, false);
                         }
                     }
                 }
@@ -751,9 +751,9 @@ namespace Lanbevel.ComLog
         {
             try
             {
-                ThreadStart thrSearchFindReplace = new ThreadStart(this.ClearEventLogWorkerThread);
-                Thread objSearchFindReplace = new Thread(thrSearchFindReplace);
-                objSearchFindReplace.Start();
+                ThreadStart workerStart = new ThreadStart(this.ClearEventLogWorkerThread);
+                Thread workerThread = new Thread(workerStart);
+                workerThread.Start();
             }
             catch(Exception ex)
             {
@@ -805,15 +805,15 @@ namespace Lanbevel.ComLog
                     // range directly.
                     if (this.frmEventLog.IsReadAllEventsCheckBoxChecked())
                     {
-                         ThreadStart thrSearchFindReplace = new ThreadStart(this.ReadAllEventLogsWorkerThread);
-                         Thread objSearchFindReplace = new Thread(thrSearchFindReplace);
-                         objSearchFindReplace.Start();                                           
+                         ThreadStart workerStart = new ThreadStart(this.ReadAllEventLogsWorkerThread);
+                         Thread workerThread = new Thread(workerStart);
+                         workerThread.Start();                                           
                     }
                     else
                     {
-                        ThreadStart thrSearchFindReplace = new ThreadStart(this.ReadEventLogWorkerThread);
-                        Thread objSearchFindReplace = new Thread(thrSearchFindReplace);
-                        objSearchFindReplace.Start();
+                        ThreadStart workerStart = new ThreadStart(this.ReadEventLogWorkerThread);
+                        Thread workerThread = new Thread(workerStart);
+                        workerThread.Start();
                     }
                 }
                 else
@@ -873,7 +873,7 @@ namespace Lanbevel.ComLog
           // The full range 0..1048575 (0xFFFFF, the 20-bit maximum) is passed, with the same value
           // as the element count.
           if (!this.ReadLogMessages(randomCommand, 1048575u, 0, 
-              1048575u))
+              EventLog.EventLogCommon.LogIdEnd))
           {
             this.UpdateInternals();
             return;
@@ -994,7 +994,7 @@ namespace Lanbevel.ComLog
 
                 #region "until"
                 // When no Until is given, untilID stays at the maximum ID (0xFFFFF).
-                untilID = 1048575u;
+                untilID = EventLog.EventLogCommon.LogIdEnd;
                 if(this.eventLogHandler.Until != null)
                 {
                     if(this.eventLogHandler.Until.Value > new DateTime(2000, 1, 1, 0, 0, 0))

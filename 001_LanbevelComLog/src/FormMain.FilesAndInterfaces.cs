@@ -172,12 +172,12 @@ namespace Lanbevel.ComLog
 
                     // GetTempFileName creates an empty .tmp file. Adding ".html" gives a second,
                     // separate name, and that .tmp file stays behind.
-                    string file1 = Path.GetTempFileName() + ".html";
-                    _ActiveDataForm.PrintCustomHtml(file1, false);
+                    string tempHtmlFile = Path.GetTempFileName() + ".html";
+                    _ActiveDataForm.PrintCustomHtml(tempHtmlFile, false);
 
                     excel = new ApplicationClass();
 
-                    excelWorkbook = excel.Workbooks.Open(file1, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+                    excelWorkbook = excel.Workbooks.Open(tempHtmlFile, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
 
                     object saveFileFormat = XlFileFormat.xlExcel9795;
                     // A name ending in ".xlsx" is saved as xlOpenXMLWorkbook. Every other name is
@@ -190,7 +190,7 @@ namespace Lanbevel.ComLog
                     excelWorkbook.SaveAs(file, saveFileFormat, Missing.Value, Missing.Value, false, false, XlSaveAsAccessMode.xlNoChange, XlSaveConflictResolution.xlLocalSessionChanges, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
 
                     // The temporary HTML file is deleted only when the save succeeded.
-                    File.Delete(file1);
+                    File.Delete(tempHtmlFile);
                 }
                 catch (Exception ex)
                 {
@@ -298,16 +298,15 @@ namespace Lanbevel.ComLog
                 // The named box is deleted first, so the buttons are not added a second time to a
                 // box left over from an earlier call.
                 MessageBoxExManager.DeleteMessageBox("LoadDataMessageBox");
-                var MessageBox = MessageBoxExManager.CreateMessageBox("LoadDataMessageBox");
-                MessageBox.AddButton("Append new data", "Append");
-                MessageBox.AddButton("Load data in new tab", "NewTab");
-                MessageBox.AddButton("Cancel", "Cancel");
-                MessageBox.Icon = MessageBoxExIcon.Warning;
-                MessageBox.Caption = "Warning";
-                MessageBox.Text = string.Format("There is already some logged data...\r\nHow should the new data be loaded?");
-                MessageBox.TopMost = true;
-                var resultButton = MessageBox.Show(this);
-                return resultButton;
+                var messageBox = MessageBoxExManager.CreateMessageBox("LoadDataMessageBox");
+                messageBox.AddButton("Append new data", "Append");
+                messageBox.AddButton("Load data in new tab", "NewTab");
+                messageBox.AddButton("Cancel", "Cancel");
+                messageBox.Icon = MessageBoxExIcon.Warning;
+                messageBox.Caption = "Warning";
+                messageBox.Text = string.Format("There is already some logged data...\r\nHow should the new data be loaded?");
+                messageBox.TopMost = true;
+                return messageBox.Show(this);
             }
             else
             {
@@ -548,9 +547,9 @@ namespace Lanbevel.ComLog
 
         private void ShowCurrentInterfaceInfo()
         {
-            Interfaces.Interface AI = Settings.Current.Interfaces.ActiveInterface;
+            Interfaces.Interface activeInterface = Settings.Current.Interfaces.ActiveInterface;
             
-            switch (AI)
+            switch (activeInterface)
             {
                 case Interfaces.Interface.None:
                     SetConnectionInfo("No interface selected", StatusE.Unknown);
@@ -671,7 +670,7 @@ namespace Lanbevel.ComLog
             // empty Data array throws here and only reaches the log via the catch.
             try {
                 //NOTE: Filter out TcpIO
-                if (e.Data[0] == 241)
+                if (e.Data[0] == (byte)TcpIO.IpDataType.Idle)
                 {
                     return;
                 }

@@ -196,43 +196,43 @@ namespace Lanbevel.Communication.FirmwareDownload
 		private TypeValueState GetValueState(State state)
 		{
 			// States not listed below, such as Unknown, show as Ready.
-			TypeValueState t = TypeValueState.Ok;
+			TypeValueState valueState = TypeValueState.Ok;
 
 			switch (state)
 			{
 				case State.Error:
-					t = TypeValueState.Failure;
+					valueState = TypeValueState.Failure;
 					break;
 				case State.Warning:
-					t = TypeValueState.Warning;
+					valueState = TypeValueState.Warning;
 					break;
 				case State.Failure:
 				case State.WrongPassword:
 				case State.ErrorSTAGE:
 				case State.FailureGetData:
-					t = TypeValueState.Failure;
+					valueState = TypeValueState.Failure;
 					break;
 				case State.SentHeader:
 				case State.Finished:
-					t = TypeValueState.Ok;
+					valueState = TypeValueState.Ok;
 					break;
 				case State.InOffline:
 				case State.Restarting:
 				case State.DisVersion:
 				case State.Continue:
-					t = TypeValueState.Work;
+					valueState = TypeValueState.Work;
 					break;
 				case State.Skipped:
 				case State.NoAnswer:
 				case State.SafeMode:
-					t = TypeValueState.Offline;
+					valueState = TypeValueState.Offline;
 					break;
 				case State.Password:
-					t = TypeValueState.Prepared;
+					valueState = TypeValueState.Prepared;
 					break;
 			}
 
-			return t;
+			return valueState;
 		}
 
 		#region SetGrid
@@ -265,7 +265,6 @@ namespace Lanbevel.Communication.FirmwareDownload
 			// updated in every case.
 			if (state == State.Failure || state == State.FailureGetData)
 			{
-				// MRSYS-15133
 				State isState = dsFirmware.IntercomServers.GetState(isNr);
 
 				if (isState == State.ErrorSTAGE || isState == State.WrongPassword)
@@ -294,7 +293,6 @@ namespace Lanbevel.Communication.FirmwareDownload
 			// ErrorSTAGE or WrongPassword in the grid row.
 			if (state == State.Failure || state == State.FailureGetData)
 			{
-				// MRSYS-15133
 				State isState = dsFirmware.IntercomServers.GetState(isNr);
 
 				if (isState == State.ErrorSTAGE || isState == State.WrongPassword)
@@ -457,7 +455,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 		{
 			DataSetISFirmwareDL.StationsRow row = dsFirmware.Stations.SetState(isNr, address, stationType, subStation, extendedClient, state, StateText(state));
 			// With no matching station row, extended type 0 is passed.
-			SetISOverview(DeviceTypes.Stations, isNr, address, state, stationType, subStation, row == null ? (byte)0 : (byte)row.ExStationType);
+			SetISOverview(DeviceTypes.Stations, isNr, address, state, stationType, subStation, row == null ? (byte)0 : row.ExStationType);
 		}
 
 		/// <summary>
@@ -503,7 +501,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 			dsFirmware.SisMasters.SetProgress(item.SerialNr, 0);
 
 			//if the first or the second sis-master is not available stop the whole process
-			if (item.DownloadState == 255)
+			if (item.DownloadState == Common.Cct.Download.SisDownloadState.StateFileLost)
 			{
 				isFirmwareDLMsgs_OnFinished(false);
 			}
@@ -544,7 +542,6 @@ namespace Lanbevel.Communication.FirmwareDownload
 		#region ISFirmwareDL-Events
 		private CommunicationErrorResponse OnCommunicationError(IISNr isNr)
 		{
-			// MRSYS-14341
 			return (CommunicationErrorResponse)isFirmwareDL.Connect.Reconnect(isNr);
 		}
 
@@ -864,7 +861,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 					// Rows with tag 14 update both the server row and the Sis-Master row and set
 					// sisType. The order of rows matters: cards listed after such a row are added
 					// with its type, and cards before it are added with Unknown.
-					if (row.Tag == 14)
+					if (row.Tag == (byte)Cards.CPUCard)
 					{
 						dsFirmware.IntercomServers.Update(this, row);
 
@@ -872,7 +869,7 @@ namespace Lanbevel.Communication.FirmwareDownload
 
 						dsFirmware.SisMasters.Update(this, row);
 					}
-					else if (row.Online != Tristate.False || row.Tag == 21)
+					else if (row.Online != Tristate.False || row.Tag == (byte)Cards.S0)
 					{
 						dsFirmware.Cards.Add(this, row, dsMasterData.Cards, sisType);
 					}

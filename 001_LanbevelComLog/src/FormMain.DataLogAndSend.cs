@@ -102,7 +102,7 @@ namespace Lanbevel.ComLog
                             _scriptFiles.Add(_scriptFilesNew[i]);
                         }
 
-                        if ((object)gridControlScripts.DataSource != _scriptFiles)
+                        if (gridControlScripts.DataSource != _scriptFiles)
                             this.gridControlScripts.DataSource = _scriptFiles;
 
                         // look for old selection:
@@ -190,13 +190,13 @@ namespace Lanbevel.ComLog
         {
             try
             {
-                if (data.IndexOf(((char)0x02)) >= 0)
+                if (data.IndexOf(SerialIO.STX) >= 0)
                     rcvCount = rcvCount + 1;
 
-                data = data.Replace(((char)0x02).ToString(), string.Format("\n{0:000}:[STX]", rcvCount));
-                data = data.Replace(((char)0x03).ToString(), "[ETX]");
-                data = data.Replace(((char)0x06).ToString(), "[ACK]");
-                data = data.Replace(((char)0x15).ToString(), "[NAK]");
+                data = data.Replace(SerialIO.STX.ToString(), string.Format("\n{0:000}:[STX]", rcvCount));
+                data = data.Replace(SerialIO.ETX.ToString(), "[ETX]");
+                data = data.Replace(SerialIO.ACK.ToString(), "[ACK]");
+                data = data.Replace(SerialIO.NAK.ToString(), "[NAK]");
                 data = data.Replace(((char)0x05).ToString(), "[ENQ]");
                 data = data.Replace(((char)0x00).ToString(), "[NUL]");
 
@@ -345,15 +345,14 @@ namespace Lanbevel.ComLog
 
                 if (msg != null)
                 {
-                    string descriptionStr = "";
-                    decodedMessage = Lanbevel.IcxMessageStorage.MessageDefinition.DecodeData(Lanbevel.IcxMessageStorage.DataConverter.GetHexString(m.Data), out descriptionStr, msg, m.ChecksumBytes > 0);
+                    string parameterDescription = "";
+                    decodedMessage = Lanbevel.IcxMessageStorage.MessageDefinition.DecodeData(Lanbevel.IcxMessageStorage.DataConverter.GetHexString(m.Data), out parameterDescription, msg, m.ChecksumBytes > 0);
                     detailInfo += Environment.NewLine + "Decoded: " + decodedMessage;
                     detailInfo += Environment.NewLine + "Version: " + msg.VersionD + Environment.NewLine + "Regex: " + msg.RegexD;
                 }
 
                 // needed first cross-thread call, tried to solve access error AccessViolationException in .Net 4.5.1
                 // originating from new FormMainAnalytic - looks like NOT realte with .Net 4.5.1
-                // BUG 14820 fix
                 this.BeginInvoke(new MethodInvoker(
                 () =>
                 {
@@ -767,7 +766,7 @@ namespace Lanbevel.ComLog
                         // Only entries with 0xA0 or 0xA1 at offset 1 are shown while ICx event
                         // logs are read. Rejected entries undo the counter bump that AddDataLog
                         // already made, so the message ids stay contiguous.
-                        if (m.Data == null || (m.Data[1] != 0xA0 && m.Data[1] != 0xA1))
+                        if (m.Data == null || (m.Data[1] != EventLogCommon.IcxLogEventType1 && m.Data[1] != EventLogCommon.IcxLogEventType2))
                         {
                             this.UpdateMessageCounter(m, false);
                             return;
@@ -839,12 +838,12 @@ namespace Lanbevel.ComLog
             {
                 return false;
             }
-            return (m.Data[1] == 0x90 ||
-                    m.Data[1] == 0x91 ||
-                    m.Data[1] == 0x92 ||
-                    m.Data[1] == 0xB0 ||
-                    m.Data[1] == 0xB1 ||
-                    m.Data[1] == 0xB2
+            return (m.Data[1] == EventLogCommon.SystemLogEventType1 ||
+                    m.Data[1] == EventLogCommon.SystemLogEventType2 ||
+                    m.Data[1] == EventLogCommon.SystemLogEventType3 ||
+                    m.Data[1] == EventLogCommon.SystemLogEventType4 ||
+                    m.Data[1] == EventLogCommon.SystemLogEventType5 ||
+                    m.Data[1] == EventLogCommon.SystemLogEventType6
                     );
         }
 
