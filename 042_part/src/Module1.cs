@@ -2383,9 +2383,9 @@ internal partial class Module1
 						catch (OutOfMemoryException)
 						{
 							// If the doubling reallocation runs out of memory, it falls back to
-							// adding room for just two more slots (8 bytes). The recorded size
-							// still increases by 4 here.
-							IntPtr newBlock = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr((int)(*__pexit_list_size * 4u + 8u)));
+							// adding room for just four more slots (16 bytes), as the recorded
+							// size increases by 4 here.
+							IntPtr newBlock = Marshal.ReAllocHGlobal(new IntPtr(begin), new IntPtr((int)(*__pexit_list_size * 4u + 16u)));
 							// end is rebuilt from the old offset, because the block may have moved
 							// and the old pointers no longer point into it.
 							end = (delegate*<void>*)((byte*)newBlock.ToPointer() + ((byte*)end - (byte*)begin));
