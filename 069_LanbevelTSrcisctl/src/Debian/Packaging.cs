@@ -147,7 +147,7 @@ namespace Lanbevel.TS.rcis_ctl.Debian
             if (!SshConnection.Instance.isConnected)
             {
                 progressCallback("No connection");
-                return string.Empty;
+                return null;
             }
 
             // The outer finally stops the proxy and port forwarding on every exit path, including
@@ -238,7 +238,7 @@ namespace Lanbevel.TS.rcis_ctl.Debian
                 {
                     progressCallback(e.Message);
                     Log.Exception(null, e);
-                    return string.Empty;
+                    return null;
                 }
             }
             finally
@@ -298,7 +298,7 @@ namespace Lanbevel.TS.rcis_ctl.Debian
             }
 
             // apt-get update
-            await RunAptGetCommandViaProxyAsync("update", token, false, progressCallback);
+            if (await RunAptGetCommandViaProxyAsync("update", token, false, progressCallback) == null) return false;
             if (token.IsCancellationRequested)
             {
                 progressCallback("Cancelled");
@@ -306,7 +306,7 @@ namespace Lanbevel.TS.rcis_ctl.Debian
             }
 
             // apt-get upgrade
-            await RunAptGetCommandViaProxyAsync("upgrade", token, false, progressCallback);
+            if (await RunAptGetCommandViaProxyAsync("upgrade", token, false, progressCallback) == null) return false;
             if (token.IsCancellationRequested)
             {
                 progressCallback("Cancelled");
@@ -314,7 +314,7 @@ namespace Lanbevel.TS.rcis_ctl.Debian
             }
 
             // apt-get dist-upgrade
-            await RunAptGetCommandViaProxyAsync("dist-upgrade", token, false, progressCallback);
+            if (await RunAptGetCommandViaProxyAsync("dist-upgrade", token, false, progressCallback) == null) return false;
             if (token.IsCancellationRequested)
             {
                 progressCallback("Cancelled");
@@ -326,7 +326,7 @@ namespace Lanbevel.TS.rcis_ctl.Debian
             await SshConnection.Instance.RunCommandAsync($"{LinuxHelper.Sudo}sed -i 's/{fromVersion.ToString().ToLowerInvariant()}/{toVersion.ToString().ToLowerInvariant()}/g' /etc/apt/sources.list");
 
             // apt-get update
-            await RunAptGetCommandViaProxyAsync("update", token, false, progressCallback);
+            if (await RunAptGetCommandViaProxyAsync("update", token, false, progressCallback) == null) return false;
             if (token.IsCancellationRequested)
             {
                 progressCallback("Cancelled");
@@ -334,7 +334,7 @@ namespace Lanbevel.TS.rcis_ctl.Debian
             }
 
             // apt-get upgrade
-            await RunAptGetCommandViaProxyAsync("upgrade", token, false, progressCallback);
+            if (await RunAptGetCommandViaProxyAsync("upgrade", token, false, progressCallback) == null) return false;
             if (token.IsCancellationRequested)
             {
                 progressCallback("Cancelled");
@@ -342,9 +342,9 @@ namespace Lanbevel.TS.rcis_ctl.Debian
             }
 
             // apt-get dist-upgrade
-            await RunAptGetCommandViaProxyAsync("dist-upgrade", token, false, progressCallback);
+            if (await RunAptGetCommandViaProxyAsync("dist-upgrade", token, false, progressCallback) == null) return false;
 
-            // Success is decided only by the release reported after the final dist-upgrade.
+            // Once the final dist-upgrade has run, success is decided by the release reported after it.
             var newVersion = await Distribution.GetDistributionAsync(true);
             return newVersion.IsDebian(toVersion);
         }
