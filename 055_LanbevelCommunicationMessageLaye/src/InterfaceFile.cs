@@ -81,8 +81,7 @@ namespace Lanbevel.Communication.MessageLayer
         }
 
         /// <summary>
-        /// Deletes any existing file first and then writes the XML without encryption, so ReadFile
-        /// cannot read the result directly.
+        /// Deletes any existing file first and then writes the XML encrypted, as ReadFile reads it.
         /// </summary>
         public static void Write(MessageInterface messageInterface, InterfaceFile interfaceFile)
         {
@@ -95,6 +94,7 @@ namespace Lanbevel.Communication.MessageLayer
             StreamWriter writer = new StreamWriter(messageInterface.InterfaceFile);
             serializer.Serialize(writer, interfaceFile.InterfaceDefinition);
             writer.Close();
+            FileEncryption.Encrypt(messageInterface.InterfaceFile, messageInterface.InterfaceFile);
         }
     }
 }

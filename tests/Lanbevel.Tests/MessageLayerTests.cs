@@ -184,6 +184,17 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void WrittenInterfaceFileLoadsAgain()
+        {
+            var interfaces = new MessageInterfacesFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MessageDefinitions", "MessageInterfaces.cci"));
+            var source = new InterfaceFile(interfaces.GetInterface(typeof(IISMsgs).Assembly.GetType("Lanbevel.Communication.MessageLayer.ISMsgs")));
+            var copy = new MessageInterface { InterfaceName = "Lanbevel.Communication.MessageLayer.ISMsgs", InterfaceFile = Path.GetTempFileName() };
+            InterfaceFile.Write(copy, source);
+            Assert.Equal("StartEvent", new InterfaceFile(copy).InterfaceDefinition.GetEventMessage("09C800E009").Name);
+            File.Delete(copy.InterfaceFile);
+        }
+
+        [Fact]
         public void ReceiveConditionsCheckExpressionsUnlessTimeoutOrAckBased()
         {
             Assert.True(new ReceiveCondition("..B8.*").DoesExpressionCheck());
