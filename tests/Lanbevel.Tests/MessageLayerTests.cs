@@ -184,6 +184,14 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void ProtocolSettingsReloadOnceWhenReloadRequired()
+        {
+            Lanbevel.ComAdapter.Client.ComAdapterClientSettings.RequiresReload = true;
+            Lanbevel.Communication.ProtocolLayer.Settings.ProtocolSettings.Init();
+            Assert.False(Lanbevel.ComAdapter.Client.ComAdapterClientSettings.RequiresReload);
+        }
+
+        [Fact]
         public void WrittenInterfaceFileLoadsAgain()
         {
             var interfaces = new MessageInterfacesFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MessageDefinitions", "MessageInterfaces.cci"));

@@ -87,7 +87,8 @@ namespace Lanbevel.Communication.ProtocolLayer.Settings
             if (ComAdapterClientSettings.RequiresReload)
             {
                 // This nested reload runs without the migration check; the outer call still does
-                // the check afterwards.
+                // the check afterwards. Cleared first so the nested reload does not reload again.
+                ComAdapterClientSettings.RequiresReload = false;
                 ReloadConfiguration(false);
             }
 
