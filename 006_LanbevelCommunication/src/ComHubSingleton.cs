@@ -45,7 +45,7 @@ namespace Lanbevel.Communication
         /// <summary>The comhub singleton</summary>
         private static ComHubSingleton comHub;
 
-#if MESSAGE_FORWARDER // MSMQ forwarder of another version (037 Log/MessageForwarder.cs is left out); never created here
+#if MESSAGE_FORWARDER // MSMQ forwarder of another version (037 Log/MessageForwarder.cs is left out); created by OnSettingsChanged
         /// <summary>The message forwarder</summary>
         private static MessageForwarder messageForwarder;
 #endif
@@ -164,18 +164,20 @@ namespace Lanbevel.Communication
 
         /// <summary>
         /// Called by a <see cref="ISettingsChangeListener"/> on settings changes.
-        /// Logs the settings, renews an existing message forwarder and updates connections.
+        /// Logs the settings, creates or renews the message forwarder and updates connections.
         /// </summary>
         public void OnSettingsChanged()
         {
             Logger.InfoFormatExt("{0}{1}{0}{2}{3}", Environment.NewLine, "---  SETTINGS ---", AdapterSettings.ComAdapterSettingsString, "--- /SETTINGS ---");
-            // Only an existing forwarder is renewed with the new reporter host; none is created
-            // here.
+            // The forwarder is created on the first call and renewed with the new reporter host
+            // on each later one; the old one is disposed.
 #if MESSAGE_FORWARDER
             if (messageForwarder != null)
             {
-                messageForwarder = new MessageForwarder(AdapterSettings.ReporterHost);
+                messageForwarder.Dispose();
             }
+
+            messageForwarder = new MessageForwarder(AdapterSettings.ReporterHost);
 #endif
 
             this.UpdateConnections();
