@@ -126,7 +126,7 @@ namespace Lanbevel.Communication.FirmwareDownload {
             }
             else if (xtraTabLists.SelectedTabPage == xtraTabSisMasters)
             {
-                gridView = gridViewStations;
+                gridView = gridViewSisMasters;
             }
             else
             {

@@ -233,6 +233,35 @@ namespace Lanbevel.Tests
             Assert.Equal(new[] { "3.2", "3.2 3.3", "3.2 3.3", "3.2 3.3 3.4", "3.2" }, picked);
         }
 
+        /// <summary>Exclude on the SIS masters tab excludes the focused SIS master (a SIS server's), selected for download.</summary>
+        [Fact]
+        public void ExcludeOnTheSisMastersTabExcludesTheFocusedMaster()
+        {
+            byte serverType = device.ServerType;
+            device.ServerType = IntercomServerDevice.SisServerType;
+            State state = State.Selected;
+            try
+            {
+                Run(form => Data(form).IntercomServers.Count > 0 && Click(form, "btnGetData"),
+                    form => Idle(form) && Data(form).SisMasters.Count > 0,
+                    form =>
+                    {
+                        Field<DevExpress.XtraTab.XtraTabControl>(form, "xtraTabLists").SelectedTabPage = Field<DevExpress.XtraTab.XtraTabPage>(form, "xtraTabSisMasters");
+                        Field<DevExpress.XtraGrid.Views.Grid.GridView>(form, "gridViewSisMasters").FocusedRowHandle = 0;
+                        Data(form).SisMasters[0].State = State.Selected;
+                        Click(form, "btnDownloadExclude");
+                        state = Data(form).SisMasters[0].State;
+                        return true;
+                    });
+            }
+            finally
+            {
+                device.ServerType = serverType;
+            }
+
+            Assert.Equal(State.Excluded, state);
+        }
+
         /// <summary>The list of used files keeps the newest eight, also when two were used at the same time.</summary>
         [Fact]
         public void UsedFilesKeepsTheNewestEightWithTwoOfTheSameTime()
