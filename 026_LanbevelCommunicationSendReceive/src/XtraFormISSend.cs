@@ -185,8 +185,8 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
                 showFailedControlDesks = true;
                 SetProgress(0);
                 Working = true;
-                // Set before sending so OnFinished treats this completion as a send and does not
-                // chain into a restart.
+                // Set before sending so OnFinished treats this completion as a send and, on
+                // success, chains into the restart.
                 action = Action.Send;
 
                 // Strips the five characters of the ".cctx" extension, so "site.cctx" gives the
@@ -256,10 +256,10 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
                 // without being called twice.
                 UnregisterOnEvents();
 
-                // After a restart pass, success starts another restart through OnRunRestart, and
-                // only failure updates the controls here; after a send, the controls are updated
+                // After a send, success starts the restart through OnRunRestart, and only failure
+                // updates the controls here; after a restart pass, the controls are updated
                 // either way.
-                if (action == Action.Restart)
+                if (action == Action.Send)
                 {
                     if (!successful)
                         SetProgress(100);

@@ -158,6 +158,38 @@ namespace Lanbevel.Tests
             Assert.Equal(new byte[] { 0x08, 0x31, 0x03, 0, 0x56, 0x78 }, device.ExtendedRecords["2131"]);
             Assert.False(device.ExtendedRecords.ContainsKey("2231") || device.NVRecords.ContainsKey("2131"));
         }
+
+        /// <summary>A successful send is followed by one restart of the server it was sent to, and the dialog comes to rest.</summary>
+        [Fact]
+        public void SendWorkerRestartsTheServerOnceAfterTheSend()
+        {
+            string path = CctFile("DATA=0E00 0810 0300 0000 0000 5203 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 1234 0005 0000 0000 0000 0000 0100/",
+                "DATA=4710 0810 0300 0000/");
+            int restarts = device.Restarts;
+            bool sent = false;
+
+            Play(() => cct.IsSend.Execute(path, "project.cct", dir), form =>
+            {
+                if (form is XtraFormPasswordRequest)
+                {
+                    Type(form, "txtPassword", Password);
+                    Click(form, "bttnOk");
+                }
+                else if (form is XtraFormISSend && !Working(form))
+                {
+                    if (sent)
+                    {
+                        form.Close();
+                        return true;
+                    }
+                    sent = true;
+                    Click(form, "bttnSend");
+                }
+                return false;
+            });
+
+            Assert.Equal(restarts + 1, device.Restarts);
+        }
     }
 
     [Collection("communicationcct")]
