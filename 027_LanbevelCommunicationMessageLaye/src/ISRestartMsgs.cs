@@ -1155,26 +1155,26 @@ namespace Lanbevel.Communication.MessageLayer
 
 					// The reported countdown replaces the current one only while it is still
 					// running, so a wait time of zero stays zero and ends in the restarted branch
-					// below.
+					// below, unless the server asks for user interaction.
 					if (isToRestart.CurrentWaitTime > 0)
 					{
 						isToRestart.CurrentWaitTime = timeToRestart;
 					}
 
-					if ((verificationMode == 0) || (restartMode == 0) || (isToRestart.CurrentWaitTime == 0))
+					if ((restartMode != 0) && (isToRestart.CurrentWaitTime == 0) && (verificationMode == 1))
+					{
+						Logger.DebugFormat("Restart was interrupted because user input is needed. IS: {0}", isToRestart.ISNr);
+						isToRestart.ManagedRestartResult = ManagedRestartResult.WaitForUserInteraction;
+
+						return (byte)(isToRestart.ProgressStep * 3);
+					}
+					else if ((verificationMode == 0) || (restartMode == 0) || (isToRestart.CurrentWaitTime == 0))
 					{
 						Logger.DebugFormat("Restart was executed for IS: {0}", isToRestart.ISNr);
 						FireOnManagedRestartRestarting(isToRestart.ISNr);
 						isToRestart.RestartStepFinished = true;
 						isToRestart.ManagedRestartResult = ManagedRestartResult.Ok;
 						isToRestart.CurrentWaitTime = 0;
-
-						return (byte)(isToRestart.ProgressStep * 3);
-					}
-					else if ((restartMode != 0) && (isToRestart.CurrentWaitTime == 0) && (verificationMode == 1))
-					{
-						Logger.DebugFormat("Restart was interrupted because user input is needed. IS: {0}", isToRestart.ISNr);
-						isToRestart.ManagedRestartResult = ManagedRestartResult.WaitForUserInteraction;
 
 						return (byte)(isToRestart.ProgressStep * 3);
 					}
