@@ -438,9 +438,9 @@ namespace Lanbevel.Communication.Connection
             {
                 lock (processDataLock)
                 {
-                    // The text read from the port is converted back to bytes as UTF-8. The lock
-                    // keeps this from overlapping with Close.
-                    ProcessReceivedData(Encoding.UTF8.GetBytes(port.ReadExisting()));
+                    // The text read from the port is converted back to bytes with the port's
+                    // encoding. The lock keeps this from overlapping with Close.
+                    ProcessReceivedData(port.Encoding.GetBytes(port.ReadExisting()));
                 }
             }
             catch (InvalidOperationException ex)
