@@ -395,7 +395,10 @@ namespace Lanbevel.ComLog.Connection
 				this.serialPort.DataBits = this.dataBits;
                 this.serialPort.StopBits = this.stopBits;
 				this.serialPort.Parity = this.parity;
+				// removed first: the port keeps its handlers when it is closed and opened again
+				this.serialPort.DataReceived -= this.SerialPortDataReceived;
 				this.serialPort.DataReceived += this.SerialPortDataReceived;
+				this.serialPort.ErrorReceived -= this.SerialPortErrorReceived;
 				this.serialPort.ErrorReceived += this.SerialPortErrorReceived;
 				this.serialPort.Open();
 				this.comStatus = ComStatus.Open;

@@ -665,6 +665,39 @@ namespace Lanbevel.Tests
             }
         }
 
+        /// <summary>Needs socat and modemlines.so, as above.</summary>
+        [Fact]
+        public void Serial_PortClosedWhenIdleAndOpenedAgainHasOneDataHandler()
+        {
+            string dir = Temp("pty-idle");
+            if (Directory.Exists(dir))
+            {
+                Directory.Delete(dir, true);
+            }
+            Directory.CreateDirectory(dir);
+            var socat = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("socat", $"pty,raw,echo=0,link={dir}/device pty,raw,echo=0,link={dir}/comlog") { UseShellExecute = false });
+            try
+            {
+                Assert.True(ComLogFixture.WaitFor(() => File.Exists(dir + "/comlog") && File.Exists(dir + "/device")));
+                var io = new SerialIO();
+                io.SetSerialParams(dir + "/comlog", "19200,7,E,1");
+                io.OpenSerial(false);
+                // "Close when idle" on: the idle timer closes the port; off: the port is opened again
+                io.PortIdleTimeout = 100;
+                io.PortIdleTimeoutEnabled = true;
+                Assert.True(ComLogFixture.WaitFor(() => !io.SerialPort.IsOpen));
+                io.PortIdleTimeoutEnabled = false;
+                Assert.True(io.SerialPort.IsOpen);
+                var handlers = (EventHandlerList)typeof(Component).GetProperty("Events", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(io.SerialPort);
+                Assert.Single(handlers[typeof(System.IO.Ports.SerialPort).GetField("data_received", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(io.SerialPort)].GetInvocationList());
+                io.CloseSerial();
+            }
+            finally
+            {
+                socat.Kill();
+            }
+        }
+
         [Fact]
         public void Send_MessageAndDeviceAnswerAppearInGrid()
         {
