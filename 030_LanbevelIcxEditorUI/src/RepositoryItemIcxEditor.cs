@@ -146,16 +146,11 @@ namespace Lanbevel.IcxEditor.UI
             RepositoryItemIcxEditor.MainIcxEditor = mainIcxEditor;
         }
         /// <summary>
-        /// Disposing any one item disposes the shared main editor and clears it for every other
-        /// item.
+        /// The shared main editor stays: disposing any one item, such as the grid's copy of it,
+        /// leaves it to every other item.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (disposing && mainIcxEditor != null)
-            {
-                mainIcxEditor.Dispose();
-                mainIcxEditor = null;
-            }
             base.Dispose(disposing);
         }
     }

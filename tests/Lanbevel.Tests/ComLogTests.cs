@@ -207,6 +207,20 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void IcxEditorItem_DisposedCopyLeavesTheSharedEditor()
+        {
+            Assert.False(f.Ui(() =>
+            {
+                var shared = new Lanbevel.IcxEditor.UI.Editor();
+                var column = new Lanbevel.IcxEditor.UI.RepositoryItemIcxEditor(shared);
+                var copy = new Lanbevel.IcxEditor.UI.RepositoryItemIcxEditor();
+                copy.Assign(column);
+                copy.Dispose();
+                return shared.IsDisposed || Lanbevel.IcxEditor.UI.RepositoryItemIcxEditor.MainIcxEditor != shared;
+            }));
+        }
+
+        [Fact]
         public void Tabs_NewRenameCloseOthersCloseAll()
         {
             f.Call("barButtonItem13_ItemClick", null, null);
