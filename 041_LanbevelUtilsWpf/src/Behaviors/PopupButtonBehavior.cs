@@ -116,7 +116,7 @@ namespace Lanbevel.Utils.Wpf.Behaviors
         /// </summary>
         private void PopupClosed(object sender, EventArgs e)
         {
-            AssociatedObject.IsChecked = false;
+            if (AssociatedObject != null) AssociatedObject.IsChecked = false;
         }
     }
 }
