@@ -82,8 +82,8 @@ namespace Lanbevel.Tests
         }
 
         private const string GehHeader = ":06 0014 7E06 0300 0001 0200 0512 03 ; card firmware";
-        // Plain (type 00) header record at 00E0 (index 000E): firmware type 05, firmware class 2A.
-        private const string GehRecord = ":1000E00005000000000000000000002A00000000E1";
+        // Plain (type 00) header record at 00E0 (index 000E): type check 0000, firmware type 05, firmware class 2A.
+        private const string GehRecord = ":1000E00000000500000000000000002A00000000E1";
 
         [Fact]
         public void LoadGeh_ReadsHeaderAndRecords()

@@ -29,7 +29,7 @@ namespace Lanbevel.Tests
             ":020000040000FA",
             ":1000C0006500112233445566778899AABBCCDDEED2",
             ":1000D0000000000000000000000000000000000020",
-            ":1000E0000E00000000000000000000000000000002",
+            ":1000E00000000E0000000000000000000000000002",
             ":00000001FF"
         };
 
@@ -93,6 +93,15 @@ namespace Lanbevel.Tests
             {
                 msgs.OnISSWVersion -= onVersion;
             }
+        }
+
+        /// <summary>Header line 000E starts with the two type check bytes: the firmware type 0E after them makes the file CPU card firmware of generation 1.</summary>
+        [Fact]
+        public void CpuCardFirmwareTypeFollowsTheTypeCheckBytes()
+        {
+            Firmware(out GEHFile geh);
+            Assert.True(geh.GehFileHeaderData.IsCPUCardGEHFile);
+            Assert.Equal(ISGeneration.Generation1, geh.GehFileHeaderData.ISGeneration);
         }
 
         /// <summary>A cancel while the servers go into download mode ends the whole run unsuccessfully, without the restart.</summary>

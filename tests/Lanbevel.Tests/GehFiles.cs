@@ -22,7 +22,7 @@ namespace Lanbevel.Tests
                 data[i] = (byte)(i * 7 + 1);
             }
             data[0xC0] = (byte)((minor << 5) | major);
-            data[0xE0] = serverFirmware ? (byte)0x0E : downloadType;
+            data[0xE2] = serverFirmware ? (byte)0x0E : downloadType;
             uint sizeMax = generation2 ? 0x200000u : 0x10000u;
             for (int i = 0; i < 4; i++)
             {

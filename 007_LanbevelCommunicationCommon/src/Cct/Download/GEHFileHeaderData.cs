@@ -136,10 +136,10 @@ namespace Lanbevel.Communication.Common.Cct.Download
                 }
                 else if (lineIndex.CompareTo("000E") == 0)
                 {
-                    ParseGEHHeaderSingleByte(lineData, ref firmwareType, ref offset);
-                    ParseGEHHeaderSingleByte(lineData, ref firmwareTypeSub, ref offset);
                     ParseGEHHeaderSingleByte(lineData, ref firmwareTypeCheck[1], ref offset);
                     ParseGEHHeaderSingleByte(lineData, ref firmwareTypeCheck[0], ref offset);
+                    ParseGEHHeaderSingleByte(lineData, ref firmwareType, ref offset);
+                    ParseGEHHeaderSingleByte(lineData, ref firmwareTypeSub, ref offset);
                     ParseGEHHeaderSingleByte(lineData, ref stationType, ref offset);
                     ParseGEHHeaderSingleByte(lineData, ref stationTypeSub, ref offset);
                     ParseGEHHeaderSingleByte(lineData, ref cardTypeSub, ref offset);
