@@ -262,6 +262,15 @@ namespace Lanbevel.Tests
             Assert.Equal(State.Excluded, state);
         }
 
+        /// <summary>A row version with one letter after major.minor (module "L") is read with that letter as its sub version.</summary>
+        [Fact]
+        public void VersionWithOneLetterAfterItIsRead()
+        {
+            var version = Lanbevel.Communication.Common.DataTypes.Version.GetSoftwareVersionFromText("5.3 L", false);
+            Assert.NotNull(version);
+            Assert.Equal(12, version.SubVersion);
+        }
+
         /// <summary>The list of used files keeps the newest eight, also when two were used at the same time.</summary>
         [Fact]
         public void UsedFilesKeepsTheNewestEightWithTwoOfTheSameTime()

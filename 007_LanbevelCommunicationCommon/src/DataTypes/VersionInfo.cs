@@ -354,13 +354,13 @@ namespace Lanbevel.Communication.Common.DataTypes
                 this.Major = Convert.ToByte(verparts[0]);
                 this.Minor = Convert.ToByte(verparts[1]);
 
-                // When exactly one word follows the version, parts[index + 2] is out of range, so
-                // the catch returns false. Major and Minor stay set.
+                // When exactly one word follows the version (a letter or "?"), there is no number
+                // after it and the sub version comes from that word alone.
                 if (parts.Length >= index + 2)
                 {
                     // MetaBuild is the default, and a known keyword replaces it.
                     this.SubVersionType = SubVersionType.MetaBuild;
-                    this.SubVersion = Convert.ToInt32(parts[index + 2]);
+                    this.SubVersion = parts.Length > index + 2 ? Convert.ToInt32(parts[index + 2]) : 0;
                     if (string.Compare(parts[index + 1], "Build", StringComparison.Ordinal) == 0)
                     {
                         this.SubVersionType = SubVersionType.Build;
