@@ -207,6 +207,20 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void IcxEditorItem_DisposedCopyLeavesTheSharedEditor()
+        {
+            Assert.False(f.Ui(() =>
+            {
+                var shared = new Lanbevel.IcxEditor.UI.Editor();
+                var column = new Lanbevel.IcxEditor.UI.RepositoryItemIcxEditor(shared);
+                var copy = new Lanbevel.IcxEditor.UI.RepositoryItemIcxEditor();
+                copy.Assign(column);
+                copy.Dispose();
+                return shared.IsDisposed || Lanbevel.IcxEditor.UI.RepositoryItemIcxEditor.MainIcxEditor != shared;
+            }));
+        }
+
+        [Fact]
         public void Tabs_NewRenameCloseOthersCloseAll()
         {
             f.Call("barButtonItem13_ItemClick", null, null);
@@ -661,6 +675,39 @@ namespace Lanbevel.Tests
                 f.Ui(() => pause.Checked = true);
                 Settings.Current.Interfaces.ActiveInterface = Interfaces.Interface.Tcp;
                 f.Field<SerialIO>("_serialIO").CloseSerial();
+                socat.Kill();
+            }
+        }
+
+        /// <summary>Needs socat and modemlines.so, as above.</summary>
+        [Fact]
+        public void Serial_PortClosedWhenIdleAndOpenedAgainHasOneDataHandler()
+        {
+            string dir = Temp("pty-idle");
+            if (Directory.Exists(dir))
+            {
+                Directory.Delete(dir, true);
+            }
+            Directory.CreateDirectory(dir);
+            var socat = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("socat", $"pty,raw,echo=0,link={dir}/device pty,raw,echo=0,link={dir}/comlog") { UseShellExecute = false });
+            try
+            {
+                Assert.True(ComLogFixture.WaitFor(() => File.Exists(dir + "/comlog") && File.Exists(dir + "/device")));
+                var io = new SerialIO();
+                io.SetSerialParams(dir + "/comlog", "19200,7,E,1");
+                io.OpenSerial(false);
+                // "Close when idle" on: the idle timer closes the port; off: the port is opened again
+                io.PortIdleTimeout = 100;
+                io.PortIdleTimeoutEnabled = true;
+                Assert.True(ComLogFixture.WaitFor(() => !io.SerialPort.IsOpen));
+                io.PortIdleTimeoutEnabled = false;
+                Assert.True(io.SerialPort.IsOpen);
+                var handlers = (EventHandlerList)typeof(Component).GetProperty("Events", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(io.SerialPort);
+                Assert.Single(handlers[typeof(System.IO.Ports.SerialPort).GetField("data_received", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(io.SerialPort)].GetInvocationList());
+                io.CloseSerial();
+            }
+            finally
+            {
                 socat.Kill();
             }
         }
