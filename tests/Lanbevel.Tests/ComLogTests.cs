@@ -136,6 +136,18 @@ namespace Lanbevel.Tests
 
         private static string Temp(string name) => Path.Combine(Path.GetTempPath(), "comlogtest_" + name);
 
+        /// <summary>A socat pty pair in a fresh folder: <c>dir/comlog</c> for ComLog, <c>dir/device</c> for the device side.</summary>
+        private static System.Diagnostics.Process PtyPair(string name, out string dir)
+        {
+            dir = Temp(name);
+            if (Directory.Exists(dir))
+            {
+                Directory.Delete(dir, true);
+            }
+            Directory.CreateDirectory(dir);
+            return System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("socat", $"pty,raw,echo=0,link={dir}/device pty,raw,echo=0,link={dir}/comlog") { UseShellExecute = false });
+        }
+
         /// <summary>The rows shown on a tab (an event-log tab keeps its rows when the log switches back).</summary>
         private bool TabHasRow(XtraMdiChild tab, string hex) => ComLogFixture.WaitFor(() => f.Ui(() => ((BindingList<LogMessage>)tab.DataSource).Any(r => r.Data != null && IntercomServerDevice.ToHex(r.Data) == hex)));
 
@@ -635,14 +647,8 @@ namespace Lanbevel.Tests
         [Fact]
         public void Serial_ResumeSendAnswerAndRawData()
         {
-            string dir = Temp("pty");
-            if (Directory.Exists(dir))
-            {
-                Directory.Delete(dir, true);
-            }
-            Directory.CreateDirectory(dir);
             var pause = f.Field<DevExpress.XtraBars.BarCheckItem>("barCheckItemSuspendDataIO");
-            var socat = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("socat", $"pty,raw,echo=0,link={dir}/device pty,raw,echo=0,link={dir}/comlog") { UseShellExecute = false });
+            var socat = PtyPair("pty", out string dir);
             try
             {
                 Assert.True(ComLogFixture.WaitFor(() => File.Exists(dir + "/comlog") && File.Exists(dir + "/device")));
@@ -683,13 +689,7 @@ namespace Lanbevel.Tests
         [Fact]
         public void Serial_PortClosedWhenIdleAndOpenedAgainHasOneDataHandler()
         {
-            string dir = Temp("pty-idle");
-            if (Directory.Exists(dir))
-            {
-                Directory.Delete(dir, true);
-            }
-            Directory.CreateDirectory(dir);
-            var socat = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("socat", $"pty,raw,echo=0,link={dir}/device pty,raw,echo=0,link={dir}/comlog") { UseShellExecute = false });
+            var socat = PtyPair("pty-idle", out string dir);
             try
             {
                 Assert.True(ComLogFixture.WaitFor(() => File.Exists(dir + "/comlog") && File.Exists(dir + "/device")));

@@ -121,7 +121,8 @@ namespace Lanbevel.Tests
         /// <summary>
         /// Send: the .cct file's records of the server are written, the records it lacks deleted; the
         /// extended line goes to the server's extended client (written with NVRecordWrite as the send
-        /// writes every line), its record the file lacks is deleted with NVRamWriteEx.
+        /// writes every line), its record the file lacks is deleted with NVRamWriteEx. The server is
+        /// then restarted once.
         /// </summary>
         [Fact]
         public void SendWorkerWritesTheFilesRecordsToTheServer()
@@ -131,6 +132,7 @@ namespace Lanbevel.Tests
             device.ExtendedRecords["2231"] = new byte[] { 0x08, 0x31, 0x03, 0 };
             string path = CctFile("DATA=0E00 0810 0300 0000 0000 5203 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 1234 0005 0000 0000 0000 0000 0100/",
                 "DATA=4710 0810 0300 0000/", "VIRT=2131 0831 0300 5678/");
+            int restarts = device.Restarts;
             bool sent = false;
 
             Play(() => cct.IsSend.Execute(path, "project.cct", dir), form =>
@@ -157,37 +159,7 @@ namespace Lanbevel.Tests
             Assert.False(device.NVRecords.ContainsKey("2109"));
             Assert.Equal(new byte[] { 0x08, 0x31, 0x03, 0, 0x56, 0x78 }, device.ExtendedRecords["2131"]);
             Assert.False(device.ExtendedRecords.ContainsKey("2231") || device.NVRecords.ContainsKey("2131"));
-        }
-
-        /// <summary>A successful send is followed by one restart of the server it was sent to, and the dialog comes to rest.</summary>
-        [Fact]
-        public void SendWorkerRestartsTheServerOnceAfterTheSend()
-        {
-            string path = CctFile("DATA=0E00 0810 0300 0000 0000 5203 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 1234 0005 0000 0000 0000 0000 0100/",
-                "DATA=4710 0810 0300 0000/");
-            int restarts = device.Restarts;
-            bool sent = false;
-
-            Play(() => cct.IsSend.Execute(path, "project.cct", dir), form =>
-            {
-                if (form is XtraFormPasswordRequest)
-                {
-                    Type(form, "txtPassword", Password);
-                    Click(form, "bttnOk");
-                }
-                else if (form is XtraFormISSend && !Working(form))
-                {
-                    if (sent)
-                    {
-                        form.Close();
-                        return true;
-                    }
-                    sent = true;
-                    Click(form, "bttnSend");
-                }
-                return false;
-            });
-
+            // a successful send is followed by one restart of the server, and the dialog comes to rest
             Assert.Equal(restarts + 1, device.Restarts);
         }
     }
