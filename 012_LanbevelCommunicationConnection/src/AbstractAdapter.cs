@@ -145,21 +145,36 @@ namespace Lanbevel.Communication.Connection
             {
                 try
                 {
+                    byte[] received = null;
+                    byte[] sent = null;
                     lock (lockObject)
                     {
+                        // Only the queues are used under the lock; the handlers run after it is
+                        // released, so the enqueuing threads never wait for a handler.
                         if (receivedDataQueue.Count > 0)
                         {
-                            InternalRaiseReceivedEvent(receivedDataQueue.Dequeue());
-                            continue;
+                            received = receivedDataQueue.Dequeue();
                         }
-
-                        if (sentDataQueue.Count > 0)
+                        else if (sentDataQueue.Count > 0)
                         {
-                            InternalRaiseSentEvent(sentDataQueue.Dequeue());
-                            continue;
+                            sent = sentDataQueue.Dequeue();
                         }
+                        else
+                        {
+                            enqueueNotifier.Reset();
+                        }
+                    }
 
-                        enqueueNotifier.Reset();
+                    if (received != null)
+                    {
+                        InternalRaiseReceivedEvent(received);
+                        continue;
+                    }
+
+                    if (sent != null)
+                    {
+                        InternalRaiseSentEvent(sent);
+                        continue;
                     }
 
                     enqueueNotifier.WaitOne();

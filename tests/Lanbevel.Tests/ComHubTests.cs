@@ -150,6 +150,33 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void Tcp_AReceiveHandlerThatWaitsForAnotherThreadsWritesDoesNotBlockThem()
+        {
+            var received = new ConcurrentQueue<IMessage>();
+            using (var client = ComHub.Client(received))
+            {
+                Assert.True(client.UseConnection("ICX_IP_1", false));
+                Assert.True(ComHub.Wait(() => received.Any(m => m.Task == "B8"), 10));
+                var connection = ((Dictionary<string, ComHubConnection>)typeof(ComHubSingleton).GetProperty("Connections", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(ComHubSingleton.Instance))["ICX_IP_1"].Connection;
+                bool? writesDone = null;
+                EventHandler<DataEventArgs<string>> handler = null;
+                handler = (s, e) =>
+                {
+                    connection.DataReceived -= handler;
+                    // a handler waiting for three writes of another thread (as one waiting for the UI thread does)
+                    var writer = new Thread(() => { for (int i = 0; i < 3; i++) connection.Write("05A1000300112233"); });
+                    writer.Start();
+                    writesDone = writer.Join(5000);
+                };
+                connection.DataReceived += handler;
+                ComHub.Device.SendWatchdog(0x2345, 0x0001);
+                Assert.True(ComHub.Wait(() => writesDone != null, 15));
+                Assert.True(writesDone);
+            }
+        }
+
+        [Fact]
         public void Serial_MessageGoesOverV24AndTheAnswerComesBack()
         {
             var received = new ConcurrentQueue<IMessage>();
