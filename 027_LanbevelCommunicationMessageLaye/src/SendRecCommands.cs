@@ -160,9 +160,10 @@ namespace Lanbevel.Communication.MessageLayer
                 }
                 catch (Exception ex)
                 {
-                    // A command that throws is logged and skipped. The counter does not advance,
-                    // so the progress does not move for it.
+                    // A command that throws is logged and ends the run with Error, as a command
+                    // that fails does, so the caller does not take the transfer as complete.
                     Logger.Error("Exception in SendRecCommands.Execute.", ex);
+                    return SendRecCmdExecuteResult.Error;
                 }
             }
             return SendRecCmdExecuteResult.Ok;
