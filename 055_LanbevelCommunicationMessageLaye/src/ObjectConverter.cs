@@ -105,11 +105,11 @@ namespace Lanbevel.Communication.MessageLayer
                 case "CALLNR":
                     if (messageParam.Value.Length > 0)
                     {
-                        UInt16 uint16Value = 0;
-                        Conversions.HexStringToUInt(messageParam.Value, out uint16Value);
-                        // Always builds a 16-bit call number, unlike the factory, which takes 32
-                        // bits for values of more than two bytes.
-                        value = new CallNr(uint16Value);
+                        uint uint32Value = 0;
+                        Conversions.HexStringToUInt32(messageParam.Value, out uint32Value);
+                        // Read as 32 bits, so values of more than two bytes give the longer call
+                        // number, as in the factory.
+                        value = new CallNr(uint32Value);
                     }
                     else
                         value = new CallNr();

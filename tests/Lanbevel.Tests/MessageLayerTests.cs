@@ -184,6 +184,14 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void CallNumberParameterOfThreeBytesKeepsItsValue()
+        {
+            var parameters = new MessageParams { ObjectConverter = new ObjectConverter() };
+            parameters.Add(new MessageParam { Id = "CN", Type = "CALLNR", Value = "123456" });
+            Assert.Equal(0x123456u, ((ICallNr)parameters.GetMethodParameters()[0]).Number);
+        }
+
+        [Fact]
         public void ProtocolSettingsReloadOnceWhenReloadRequired()
         {
             Lanbevel.ComAdapter.Client.ComAdapterClientSettings.RequiresReload = true;
