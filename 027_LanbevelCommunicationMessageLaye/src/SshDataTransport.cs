@@ -206,9 +206,8 @@ namespace Lanbevel.Communication.MessageLayer
                     sshCmd = sshClient.CreateCommand(command, System.Text.Encoding.UTF8);
                     if (sshCmd != null)
                     {
-                        // The command is run synchronously first, so ExitStatus is known before
-                        // the asynchronous run whose callback writes the file.
-                        sshCmd.Execute();
+                        // The command runs once, asynchronously; its callback checks ExitStatus
+                        // and writes the file.
                         sshCmd.BeginExecute(DoRequestCompletion);
                         if (sshCmd.ExitStatus > 0)
                         {
