@@ -173,6 +173,8 @@ namespace Lanbevel.Utils.ServiceModel
         {
             if (!isDisposed)
             {
+                // Set first, so the Closed event of the channel closed below starts no new runner.
+                isDisposed = true;
                 StopReconnectionRunner();
 
                 if (factory != null)
@@ -201,9 +203,6 @@ namespace Lanbevel.Utils.ServiceModel
 
                 stopReconnect?.Dispose();
             }
-
-            // The flag is set outside the check, so later calls skip all cleanup.
-            isDisposed = true;
         }
 
         protected void StartReconnect()
