@@ -98,9 +98,9 @@ namespace Lanbevel.IcxMessageStorage
 
         public static string DecodeCustomText(string text)
         {
-            // Uses the first registered storage; if none exists, GetMessageAndHelpStorage returns
-            // null and dereferencing it throws before the try of the overload runs.
-            return DecodeCustomText(text, GetMessageAndHelpStorage(0).MessageStorage);
+            // Uses the first registered storage; if none exists, no messages are passed and the
+            // overload returns the text unchanged.
+            return DecodeCustomText(text, GetMessageAndHelpStorage(0)?.MessageStorage);
         }
 
         public static string DecodeCustomText(string text, BindingList<MessageDefinition> messages)

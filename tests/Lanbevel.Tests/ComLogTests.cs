@@ -737,5 +737,21 @@ namespace Lanbevel.Tests
             Assert.True(loaded.WaitOne(5000));
             Assert.False(storage.LoadMessagesAndHelpInProgress);
         }
+
+        [Fact]
+        public void DecodeCustomText_BeforeAnyStorageIsLoadedGivesTheTextBack()
+        {
+            // a domain of its own: the form of this class has loaded the process's storage
+            var domain = AppDomain.CreateDomain("nostorage", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(() => AppDomain.CurrentDomain.SetData("text", Lanbevel.IcxMessageStorage.ManageMessagesAndHelpStorages.DecodeCustomText("0140000100020080")));
+                Assert.Equal("0140000100020080", domain.GetData("text"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
     }
 }
