@@ -97,8 +97,7 @@ namespace Lanbevel.MultiLanguage
         }
 
         /// <summary>
-        /// "fr" yields "Deutsch" rather than the reverse of
-        /// Comwin2CultureName.
+        /// The reverse of Comwin2CultureName.
         /// </summary>
         public static string CultureName2Comwin(string cultureName)
         {
@@ -112,7 +111,7 @@ namespace Lanbevel.MultiLanguage
                 return EnglishLong;
 
             if (cultureName.ToUpper() == FrenchShort.ToUpper())
-                return GermanLong;
+                return FrenchLong;
 
             if (cultureName.ToUpper() == NetherlandsShort.ToUpper())
                 return NetherlandsLong;
