@@ -650,9 +650,9 @@ namespace Lanbevel.Utils.Wpf
         [PublicAPI]
         private DataTemplate GetPrintingTemplate()
         {
-            // The extension is taken from RawHelp, not from HelpFile. A null RawHelp makes
-            // GetExtension return null, and the call then throws.
-            switch (Path.GetExtension(RawHelp).ToUpperInvariant())
+            // The extension is taken from RawHelp, or from HelpFile, the file printed, while
+            // RawHelp is null.
+            switch (Path.GetExtension(RawHelp ?? HelpFile).ToUpperInvariant())
             {
                 case ".TXT":
                     return FindResource("textPrintDetailTemplate") as DataTemplate;
