@@ -489,8 +489,8 @@ namespace Lanbevel.Utils.Wpf.ExtensionMethods
       private static void ShowInternal(this Window window, Window child, Action showAction)
       {
          // Owner and icon are captured first and restored in finally, even when showAction throws.
-         // For ShowDialog the restore runs after the dialog closes; for Show it runs as soon as
-         // Show returns.
+         // For ShowDialog the restore runs after the dialog closes; a child that Show left open
+         // keeps them until it closes.
          ImageSource iconCache = child.Icon;
          Window oldOwner = child.Owner;
          try
@@ -506,8 +506,19 @@ namespace Lanbevel.Utils.Wpf.ExtensionMethods
          }
          finally
          {
-            child.Owner = oldOwner;
-            child.Icon = iconCache;
+            if (child.IsVisible)
+            {
+               child.Closed += (sender, e) =>
+               {
+                  child.Owner = oldOwner;
+                  child.Icon = iconCache;
+               };
+            }
+            else
+            {
+               child.Owner = oldOwner;
+               child.Icon = iconCache;
+            }
          }
       }
       #endregion
