@@ -112,11 +112,12 @@ namespace Lanbevel.Utils.Wpf.Behaviors
 
         /// <summary>
         /// Closing for any reason, including an outside click, keeps the button's check state in
-        /// line with the popup.
+        /// line with the popup. A close with the pointer over the button leaves the state to the
+        /// button's own toggle, so a click on the checked button closes the popup for good.
         /// </summary>
         private void PopupClosed(object sender, EventArgs e)
         {
-            if (AssociatedObject != null) AssociatedObject.IsChecked = false;
+            if (AssociatedObject != null && AssociatedObject.InputHitTest(Mouse.GetPosition(AssociatedObject)) == null) AssociatedObject.IsChecked = false;
         }
     }
 }
