@@ -265,13 +265,11 @@ namespace IPStationConfig.IPStation
         {
             foreach (GridColumn column in gcStations.Views[0].Columns)
             {
-                // The view info reflects only the rows that are currently laid out, so a row
-                // scrolled out of view may not be found.
-                GridViewInfo gridView = gvStations.GetViewInfo() as GridViewInfo;
-                GridCellInfo gridCell = gridView?.GetGridCellInfo(rowHandle, column);
-                // A cell counts as changed only when it is painted OrangeRed. The appearance set
-                // by the grid's styling is what marks it as edited.
-                if (gridCell != null && gridCell.Appearance.BackColor == Color.OrangeRed)
+                // A cell counts as changed when its value differs from the one last read, the test
+                // that paints it OrangeRed; it is read from the row's data, which every row has.
+                Station station = gvStations.GetRow(rowHandle) as Station;
+                Station stationOld = station == null ? null : GetStationOldByRowHandle(rowHandle);
+                if (stationOld != null && station.FieldChanged(column.FieldName, stationOld))
                 {
                     return true;
                 }

@@ -49,7 +49,7 @@ namespace IPStationConfig.IPStation
 
 		/// <summary>
 		/// Paints a cell whose value differs from the one last read from the station in the
-		/// changed colour; IsStationParamModified finds edited rows by that colour.
+		/// changed colour; IsStationParamModified finds edited rows by the same test.
 		/// </summary>
 		private void gvStations_RowCellStyle(object sender, RowCellStyleEventArgs e)
 		{
