@@ -198,12 +198,12 @@ namespace IPStationConfig.IPStation
 			// Edit grid
 			if(gvStations.SelectedRowsCount <= 0)
 				return;
-			int placeholderValue = int.Parse(tbPlaceholderStart.Text);
-			int increment = int.Parse(tbPlaceholderIncrement.Text);
+			int placeholderValue, increment;
 			// The placeholder counter starts at the start value and steps by the increment. With
 			// start 100 and increment 1, successive stations could get 100, 101 and so on in
-			// selection order. int.Parse throws on non-numeric text in either box.
-			IPCommunication.Misc.SetPlaceholderValues(placeholderValue, increment, 0);
+			// selection order. With non-numeric text in either box the counter is left as it is.
+			if(int.TryParse(tbPlaceholderStart.Text, out placeholderValue) && int.TryParse(tbPlaceholderIncrement.Text, out increment))
+				IPCommunication.Misc.SetPlaceholderValues(placeholderValue, increment, 0);
 			foreach(var gridRowHandle in gvStations.GetSelectedRows())
 			{
 				// int.MinValue is the grid's invalid row handle. It is also excluded by the >= 0
@@ -225,9 +225,9 @@ namespace IPStationConfig.IPStation
 				return;
 			// This uses the same counter setup as the call-number button, so the two buttons
 			// number independently of each other.
-			int placeholderValue = int.Parse(tbPlaceholderStart.Text);
-			int increment = int.Parse(tbPlaceholderIncrement.Text);
-			IPCommunication.Misc.SetPlaceholderValues(placeholderValue, increment, 0);
+			int placeholderValue, increment;
+			if(int.TryParse(tbPlaceholderStart.Text, out placeholderValue) && int.TryParse(tbPlaceholderIncrement.Text, out increment))
+				IPCommunication.Misc.SetPlaceholderValues(placeholderValue, increment, 0);
 			foreach(var gridRowHandle in gvStations.GetSelectedRows())
 			{
 				if(gridRowHandle >= 0 && gridRowHandle != int.MinValue)

@@ -232,6 +232,28 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void DefaultCallNrAndDescription_WithAnEmptyPlaceholderStart_StillFillTheSelectedRow()
+        {
+            c.Scan();
+            c.Select(S1);
+            string start = c.Ui(() => c.Get<TextEdit>("tbPlaceholderStart").Text);
+            c.Type("tbPlaceholderStart", "");
+            c.Type("tbDefaultCallNr", "77");
+            c.Type("tbDefaultDesc", "Door");
+            try
+            {
+                c.Press("btSetDefaultCallNr");
+                c.Press("btSetDefaultDesc");
+            }
+            finally
+            {
+                c.Type("tbPlaceholderStart", start);
+            }
+            Station s = c.Rows[c.Row(S1)];
+            Assert.Equal(new[] { "77", "Door" }, new[] { s.CallNr, s.Description });
+        }
+
+        [Fact]
         public void GridEditors_RefuseATypedPortOutOfRange_AndTheFocusGoesWhereTheUserPutsIt()
         {
             c.Scan();
