@@ -211,10 +211,12 @@ namespace Lanbevel.Communication.UserManagement
                 permissionCategory?.Permissions.Add(xpoPerm);
 
                 // A node with children becomes a category whose CategoryPermission is the
-                // permission itself, and its children are filed under that new category.
+                // permission itself, and its children are filed under that category. A migration
+                // reuses the category of that name that the database already holds.
                 if (perm.Children != null)
                 {
-                    var newXpoQPermCat = new XpoPermissionCategory(session){ Name = perm.Name, CategoryPermission = xpoPerm};
+                    var newXpoQPermCat = (migrate ? new XPCollection<XpoPermissionCategory>(session).FirstOrDefault(category => category.Name == perm.Name) : null)
+                        ?? new XpoPermissionCategory(session){ Name = perm.Name, CategoryPermission = xpoPerm};
 
                     var creationTimeStamp = UserManagementUtils.BuildCreationTimeStamp(perm.DisplayOrderId);
 
@@ -270,8 +272,8 @@ namespace Lanbevel.Communication.UserManagement
 
                             permToMigrate.UpdateCreationTimeStamp(creationTimeStamp);
 
-                            // This recursion builds a fresh category object for every node that
-                            // has children, on every run.
+                            // This recursion files the node under its category, reusing a
+                            // stored category for every node that has children.
                             ApplyPermissionCategory(session, role, permToMigrate, perm, permissionCategory, true);
 
                             // Saved after the category is applied, so the Category set for a leaf
