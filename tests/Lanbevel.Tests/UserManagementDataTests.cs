@@ -237,6 +237,25 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void MigrationFrom50_StoredCategory_IsReusedNotDuplicated()
+        {
+            var session = Open();
+            var menu = Permission(session, "3448");
+            var menuCategory = new XpoPermissionCategory(session) { Name = "3448", CategoryPermission = menu };
+            Permission(session, "3369").Category = menuCategory;
+            new XpoRole(session) { Name = "DefaultRole" }.Permissions.Add(menu);
+            session.CommitChanges();
+
+            var tree = new Lanbevel.Communication.UserManagement.Permission("3448", "3448", true, "menu", 1);
+            tree.AddChildrenPermission(new Lanbevel.Communication.UserManagement.Permission("3369", "3369", true, "send", 2));
+            new Lanbevel.Communication.UserManagement.MigrationFrom50(session, new List<Lanbevel.Communication.UserManagement.Permission> { tree }).DoMigrationWork();
+            session.CommitChanges();
+
+            var category = Assert.Single(new XPCollection<XpoPermissionCategory>(Open()), c => c.Name == "3448");
+            Assert.Equal(new[] { "3369" }, category.Permissions.Select(p => p.Name));
+        }
+
+        [Fact]
         public void GroupClonedToSecondSession_SourceRolesStillReportChanges()
         {
             var session = Open();
