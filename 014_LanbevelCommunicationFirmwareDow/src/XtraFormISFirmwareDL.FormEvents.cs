@@ -731,6 +731,9 @@ namespace Lanbevel.Communication.FirmwareDownload {
                 }
                 if (selectedISs.Count > 0)
                 {
+                    // The wait time must be a number from 0 to 65535. Other text throws before
+                    // anything changes, and that exception is only logged, so no restart starts.
+                    ushort waitForTimeout = Convert.ToUInt16(txtWaitTime.Text);
                     dsFirmware.ResetVersion(selectedISs);
                     gehFilesInUse.Clear();
 
@@ -739,9 +742,6 @@ namespace Lanbevel.Communication.FirmwareDownload {
                     // restart.
                     DialogState = DialogStates.Restarting;
 
-                    // The wait time must be a number from 0 to 65535. Other text throws, and that
-                    // exception is only logged, so no restart starts.
-                    ushort waitForTimeout = Convert.ToUInt16(txtWaitTime.Text);
                     CurrentRestartHost = RestartHost.Station;
                     isRestartMsgs.Execute(selectedISs, checkManualRestart.Checked, true, waitForTimeout,
                         RestartHost.Station, chkRestartGracefully.Checked,

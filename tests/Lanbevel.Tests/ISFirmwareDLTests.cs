@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -260,6 +261,29 @@ namespace Lanbevel.Tests
             }
 
             Assert.Equal(State.Excluded, state);
+        }
+
+        /// <summary>A restart asked for while the wait time is no number starts none and leaves the dialog as it was.</summary>
+        [Fact]
+        public void RestartWithAWaitTimeThatIsNoNumberLeavesTheDialogIdle()
+        {
+            bool idle = false;
+            Run(form => Data(form).IntercomServers.Count > 0,
+                form =>
+                {
+                    State old = Data(form).IntercomServers[0].State;
+                    Data(form).IntercomServers[0].State = State.Downloaded;
+                    Field<TextEdit>(form, "txtWaitTime").Text = "x";
+                    form.GetType().GetMethod("Restart", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null);
+                    idle = Idle(form);
+                    // back as it was either way, so that the dialog closes without asking
+                    Data(form).IntercomServers[0].State = old;
+                    PropertyInfo state = form.GetType().GetProperty("DialogState", BindingFlags.Instance | BindingFlags.NonPublic);
+                    state.SetValue(form, Enum.Parse(state.PropertyType, "Normal"));
+                    return true;
+                });
+
+            Assert.True(idle);
         }
 
         /// <summary>A row version with one letter after major.minor (module "L") is read with that letter as its sub version.</summary>
