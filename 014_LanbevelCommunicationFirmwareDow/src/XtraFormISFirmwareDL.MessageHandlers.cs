@@ -769,9 +769,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                                    (version != null) &&
                                    (XtraFormISFirmwareDL.IsISDownloadable(version) == false))
                                 {
-                                    // break, not continue: the first intercom server row that is
-                                    // too old stops processing of the remaining rows of this file.
-                                    break;
+                                    continue;
                                 }
 
                                 Lanbevel.Communication.Common.DataTypes.IVersionInfo isVersion;
@@ -835,7 +833,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                                     }
                                     else if (XtraFormISFirmwareDL.IsISDownloadable(data.ISVersionOld) == false)
                                     {
-                                        break;
+                                        continue;
                                     }
                                     firmwareFile.Data.Add(data);
                                 }

@@ -286,6 +286,36 @@ namespace Lanbevel.Tests
             Assert.True(idle);
         }
 
+        /// <summary>
+        /// A server file applied to three servers of the first generation, the second of them
+        /// below 1.6 (not downloadable): the third is downloaded all the same.
+        /// </summary>
+        [Fact]
+        public void ServerAfterOneBelowOneSixIsDownloaded()
+        {
+            byte serverType = device.ServerType;
+            device.ServerType = 0;
+            device.AddNetworkServer(new IntercomServerDevice { Number = 4, ServerType = 0, SoftwareVersion = 0xA5 });
+            var third = new IntercomServerDevice { Number = 5, ServerType = 0 };
+            device.AddNetworkServer(third);
+            OfferFiles(GehFiles.Write(Path.Combine(dir, "server.geh"), 0x0E, 18, 3, true, false));
+            try
+            {
+                Run(form => Data(form).IntercomServers.Count == 3 && Click(form, "btnGetData"),
+                    form => Idle(form) && Data(form).Cards.Count > 0,
+                    form => Choose(form, "server.geh"),
+                    form => Click(form, "btnDownloadApply"),
+                    form => Click(form, "btnDownload"),
+                    form => Idle(form) && Data(form).IntercomServers.FindByISNr(5).Version == "18.3");
+            }
+            finally
+            {
+                device.ServerType = serverType;
+            }
+
+            Assert.Equal(0x72, third.SoftwareVersion);
+        }
+
         /// <summary>A row version with one letter after major.minor (module "L") is read with that letter as its sub version.</summary>
         [Fact]
         public void VersionWithOneLetterAfterItIsRead()
