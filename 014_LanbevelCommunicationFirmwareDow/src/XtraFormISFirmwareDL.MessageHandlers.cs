@@ -522,8 +522,11 @@ namespace Lanbevel.Communication.FirmwareDownload
 
             try
             {
-                // Unlike the other restart handlers, this one does not check InvokeRequired, so it
-                // touches the grid on whichever thread raised the event.
+                if (this.InvokeRequired)
+                {
+                    Lanbevel.Utils.SafeInvokeHelper.Invoke(this, System.Reflection.MethodInfo.GetCurrentMethod(), new object[] { isNr });
+                    return;
+                }
                 SetISProgress(isNr, 100); // Destroys other progress values
                 SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.ManagedRestartRestartCanceled);
             }
