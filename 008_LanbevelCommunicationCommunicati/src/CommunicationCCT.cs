@@ -5018,12 +5018,19 @@ namespace Lanbevel.Communication.CommunicationCCT
                 if (String.IsNullOrEmpty(cctFilePath) || File.Exists(cctFilePath) == false)
                     return (int)ReturnValues.NoFileWasSpecified;
                  
-                // OpenWrite with a new writer starts a new Zip stream at offset 0. The archive
-                // does not keep its existing entries, and it holds only this one file.
-                using (var stream = File.OpenWrite(cctxArchivePath))
+                // A Zip stream cannot be appended to: the archive is written anew, with the entries
+                // it held (read into memory first) before this file, which replaces an entry of
+                // its name.
+                using (var oldArchive = File.Exists(cctxArchivePath) ? ArchiveFactory.Open(new MemoryStream(File.ReadAllBytes(cctxArchivePath))) : null)
+                using (var stream = File.Create(cctxArchivePath))
                 {
                     using (var writer = SharpCompress.Writers.WriterFactory.Open(stream, SharpCompress.Common.ArchiveType.Zip, SharpCompress.Common.CompressionType.LZMA))
                     {
+                        if (oldArchive != null)
+                            foreach (var entry in oldArchive.Entries)
+                                if (entry.IsDirectory == false && entry.Key != partOfFilePath.Replace("\\", "/"))
+                                    using (var entryStream = entry.OpenEntryStream())
+                                        writer.Write(entry.Key, entryStream, entry.LastModifiedTime);
                         writer.Write(partOfFilePath, cctFilePath);
                     }
                 }

@@ -197,6 +197,25 @@ namespace Lanbevel.Tests
                 return new StreamReader(client.GetStream()).ReadLine();
         });
 
+        /// <summary>A file added to a .cctx archive joins the files the archive holds.</summary>
+        [Fact]
+        public void FileAddedToACctxArchiveKeepsItsOtherFiles()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "cctx-" + Guid.NewGuid().ToString("N"));
+            string folder = Directory.CreateDirectory(Path.Combine(root, "project")).FullName;
+            File.WriteAllText(Path.Combine(folder, "project.cct"), "VERS=6.30");
+            File.WriteAllText(Path.Combine(root, "added.txt"), "added");
+            string archive = Path.Combine(root, "project.cctx");
+            Assert.Equal(0, cct.CreateCctxArchive(archive, folder));
+            Assert.Equal(0, cct.AddFileToCctxArchive(archive, Path.Combine(root, "added.txt"), "notes/added.txt"));
+
+            Assert.Equal(0, cct.ExtractFileFromCctxArchive(archive, "project.cct", root));
+            Assert.Equal(0, cct.ExtractFileFromCctxArchive(archive, "notes/added.txt", root));
+            Assert.Equal("VERS=6.30", File.ReadAllText(Path.Combine(root, "project.cct")));
+            Assert.Equal("added", File.ReadAllText(Path.Combine(root, "notes", "added.txt")));
+            Directory.Delete(root, true);
+        }
+
         /// <summary>029's user management writes its settings into the tool's data folder (Major.Minor), which the start has made.</summary>
         [Fact]
         public void UserManagementSettingsLandInTheDataFolder()
