@@ -248,6 +248,39 @@ namespace Lanbevel.Tests
             Assert.True(File.Exists(other), "the export emptied the chosen folder");
         }
 
+        /// <summary>A playlist whose second file (G.722) has gone from the library is not offered for download with the first file alone.</summary>
+        [Fact]
+        public void PlaylistWithAFileGoneFromTheLibraryIsNotDownloaded()
+        {
+            string first = WriteTone(Path.Combine(dir, "first.wav"), 1000), second = Path.Combine(dir, "second.g722");
+            File.WriteAllBytes(second, new byte[16000]);
+            DLPlaylist download = null;
+            RunClient(main =>
+            {
+                if (!(main is ClientMainForm))
+                {
+                    return false;
+                }
+                var control = Field<PreAudioClientCtrl>(main, "preAudioClientCtrl");
+                var playlist = NewPlaylistWith(control, first);
+                Guid secondKey = control.ImportFiles(new[] { second }, false, false, false).Single().FileKey;
+                control.CopyLibFilesToPlaylist(new List<Guid> { secondKey }, playlist.Key);
+                uint id = 1;
+                foreach (DataRow link in playlist.LinkList.Rows)
+                {
+                    link["Enabled"] = true;
+                    link["ID"] = id++;
+                    link["Client"] = "1";
+                }
+                var config = Field<PreAudioConfig>(control, "_config");
+                File.Delete(Path.Combine(config.LibRootPath, config.FilesDirName, Field<DSPreAudio>(control, "_dsPreAudio").PreAudioLibrary.GetFileName(secondKey)));
+                typeof(PreAudioClientCtrl).GetMethod("FocusPlaylistNode", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { playlist.Key });
+                download = control.GetDownloadPlaylist();
+                return true;
+            });
+            Assert.Null(download);
+        }
+
         #region the client and its transfer dialog
 
         /// <summary>

@@ -2003,6 +2003,9 @@ namespace Lanbevel.Communication.PreAudioClient.Controls
 
                             dlg.OnProcessCancel += processDlg_OnProcessCancel;
                             dlg.ShowDialog(this);
+                            // A failure of the background action is handled as one of this method.
+                            if (dlg.Error != null)
+                                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(dlg.Error).Throw();
                         }
                     }
                 }

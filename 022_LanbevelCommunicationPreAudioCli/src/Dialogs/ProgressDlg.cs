@@ -54,6 +54,11 @@ namespace Lanbevel.Communication.PreAudioClient.Dialogs
         /// </summary>
         public System.Action BackgroundAction { get; set; }
 
+        /// <summary>
+        /// The exception the background action threw, or null when it returned normally.
+        /// </summary>
+        public Exception Error { get; private set; }
+
         protected override void OnShown(EventArgs e)
         {
             base.OnShown(e);
@@ -74,6 +79,7 @@ namespace Lanbevel.Communication.PreAudioClient.Dialogs
         private void backgroundActionWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Runs on the UI thread, because RunWorkerAsync was called from it in OnShown.
+            Error = e.Error;
             Close();
         }
 
