@@ -74,6 +74,14 @@ namespace Lanbevel.Tests
         }
 
         [Fact]
+        public void WriteProject_WithoutReadProject_Fails()
+        {
+            string written = Path.Combine(dir, "written.cct");
+            Assert.False(new CCTProject().Write(written));
+            Assert.False(File.Exists(written));
+        }
+
+        [Fact]
         public void LoadCct_ShortDataLine_Fails()
         {
             var file = new CCTFile(null);

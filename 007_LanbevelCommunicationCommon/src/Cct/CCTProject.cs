@@ -58,16 +58,20 @@ namespace Lanbevel.Communication.Common.Cct
             }
         }
 
-        public void Write(string fileName)
+        /// <summary>
+        /// False when no file has been read or the file could not be saved.
+        /// </summary>
+        public bool Write(string fileName)
         {
             try
             {
                 // Throws and logs when no file has been read.
-                this.File.Save(fileName, true);
+                return this.File.Save(fileName, true);
             }
             catch (Exception ex)
             {
                 Logger.Error("Exception in CCTProject.Write()", ex);
+                return false;
             }
         }
 
