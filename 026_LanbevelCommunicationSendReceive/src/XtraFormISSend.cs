@@ -561,8 +561,8 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
             RestartOption.StartIndividual = chkIndividual.Checked;
             RestartOption.StartOnActiveState = true;
             // The wait time is stored as the default for later restarts; text that is not a number
-            // throws here while the form closes.
-            RestartOption.MaxWaitTime = (ushort)(string.IsNullOrEmpty(txtWaitTime.Text) ? 0 : Convert.ToUInt16(txtWaitTime.Text));
+            // counts as no wait time, as an empty field does.
+            RestartOption.MaxWaitTime = ushort.TryParse(txtWaitTime.Text, out ushort waitTime) ? waitTime : (ushort)0;
 
             ShowISTypeColumn(false);
 

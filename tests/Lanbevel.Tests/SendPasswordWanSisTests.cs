@@ -162,6 +162,30 @@ namespace Lanbevel.Tests
             // a successful send is followed by one restart of the server, and the dialog comes to rest
             Assert.Equal(restarts + 1, device.Restarts);
         }
+
+        /// <summary>A wait time that is no number does not keep the dialog from closing: it is kept as no wait time.</summary>
+        [Fact]
+        public void SendDialogClosesWithAWaitTimeThatIsNoNumber()
+        {
+            string path = CctFile();
+            Exception closing = null;
+            Play(() => cct.IsSend.Execute(path, "project.cct", dir), form =>
+            {
+                if (!(form is XtraFormISSend))
+                {
+                    return false;
+                }
+                Type(form, "txtWaitTime", "1x");
+                closing = Record.Exception(() => form.Close());
+                if (closing != null)
+                {
+                    Type(form, "txtWaitTime", "0"); // the form still open closes at the end of the run
+                }
+                return true;
+            });
+            Assert.Null(closing);
+            Assert.Equal(0, cct.IsSend.IsRestartOption.MaxWaitTime);
+        }
     }
 
     [Collection("communicationcct")]
