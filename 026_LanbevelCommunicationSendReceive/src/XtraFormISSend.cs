@@ -385,6 +385,12 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
                     return;
                 }
 
+                // The field allows at most four digits, so the value always fits a ushort. Text
+                // that is not a number throws before any handler is registered, which is caught and
+                // logged below: no restart is started, and the dialog, still busy from the send,
+                // shows the failure.
+                ushort restartWaitTimeInSeconds = string.IsNullOrEmpty(txtWaitTime.Text) ? (ushort)0 : Convert.ToUInt16(txtWaitTime.Text); //Maximum waittime for isRestart timeout.
+
                 // Progress and errors come from the restart messages, while the password check
                 // still goes through the send messages.
                 BaseMsgs = isRestartMsgs;
@@ -392,17 +398,13 @@ namespace Lanbevel.Communication.SendReceiveRestartPwd
                 RegisterOnEvents();
                 Working = true;
 
-
-                // The field allows at most four digits, so the value always fits a ushort. Text
-                // that is not a number throws, which is caught and logged below, and no restart is
-                // started.
-                ushort restartWaitTimeInSeconds = string.IsNullOrEmpty(txtWaitTime.Text) ? (ushort)0 : Convert.ToUInt16(txtWaitTime.Text); //Maximum waittime for isRestart timeout.
                 CurrentRestartHost = RestartHost.None;
                 IsRestartInternal.Restart(isNrs, chkIndividual.Checked, readISInfo, restartWaitTimeInSeconds, RestartHost.None, chkRestartGracefully.Checked, true);
             }
             catch (Exception ex)
             {
                 Logger.Error("Exception in methode \"Restart\"!", ex);
+                UpdateControlState(false);
             }
         }
 

@@ -163,26 +163,50 @@ namespace Lanbevel.Tests
             Assert.Equal(restarts + 1, device.Restarts);
         }
 
-        /// <summary>A wait time that is no number does not keep the dialog from closing: it is kept as no wait time.</summary>
+        /// <summary>
+        /// A wait time that is no number starts no restart after the send and leaves the dialog idle,
+        /// and it does not keep the dialog from closing: it is kept as no wait time.
+        /// </summary>
         [Fact]
         public void SendDialogClosesWithAWaitTimeThatIsNoNumber()
         {
-            string path = CctFile();
+            string path = CctFile("DATA=0E00 0810 0300 0000 0000 5203 0000 0000 0000 0000 0000 0000 0000 0000 0000 0000 1234 0005 0000 0000 0000 0000 0100/");
+            int restarts = device.Restarts;
+            DateTime sent = DateTime.MaxValue;
+            bool stuck = false;
             Exception closing = null;
             Play(() => cct.IsSend.Execute(path, "project.cct", dir), form =>
             {
-                if (!(form is XtraFormISSend))
+                if (form is XtraFormPasswordRequest)
                 {
-                    return false;
+                    Type(form, "txtPassword", Password);
+                    Click(form, "bttnOk");
                 }
-                Type(form, "txtWaitTime", "1x");
-                closing = Record.Exception(() => form.Close());
-                if (closing != null)
+                else if (form is XtraFormISSend && (!Working(form) || (stuck = DateTime.Now > sent.AddSeconds(20))))
                 {
-                    Type(form, "txtWaitTime", "0"); // the form still open closes at the end of the run
+                    if (stuck)
+                    {
+                        // a dialog left busy would refuse to close
+                        typeof(XtraFormISBase).GetField("working", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, false);
+                    }
+                    if (sent == DateTime.MaxValue)
+                    {
+                        sent = DateTime.Now;
+                        Type(form, "txtWaitTime", "1x");
+                        Click(form, "bttnSend");
+                        return false;
+                    }
+                    closing = Record.Exception(() => form.Close());
+                    if (closing != null)
+                    {
+                        Type(form, "txtWaitTime", "0"); // the form still open closes at the end of the run
+                    }
+                    return true;
                 }
-                return true;
+                return false;
             });
+            Assert.False(stuck, "the dialog stayed busy after the send");
+            Assert.Equal(restarts, device.Restarts);
             Assert.Null(closing);
             Assert.Equal(0, cct.IsSend.IsRestartOption.MaxWaitTime);
         }
