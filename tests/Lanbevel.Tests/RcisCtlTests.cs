@@ -145,6 +145,27 @@ namespace Lanbevel.Tests
             Assert.Equal("master (2 instances)", Run(Host, "master-state").Trim());
         }
 
+        /// <summary>The box login, in place of the SIS master's fixed one that ConnectionDetails gives.</summary>
+        private class BoxLogin : Lanbevel.Communication.MessageLayer.IConnectionDetails
+        {
+            public Lanbevel.Communication.Common.DataTypes.ConnectionDetailsServer GetConnectionDetailsServer() => new Lanbevel.Communication.Common.DataTypes.ConnectionDetailsServer("127.0.0.1", VirtuoSisBox.Port);
+            public string GetUser() => VirtuoSisBox.User;
+            public string GetPassword() => VirtuoSisBox.Password;
+            public byte GetServerID() => 0;
+        }
+
+        [Fact]
+        public void SshRequest_RunsItsCommandOnce()
+        {
+            // cis-cct, the SIS master's configuration service, as a stand-in that counts its runs.
+            File.WriteAllText(Path.Combine(VirtuoSisBox.Dir, "bin/cis-cct"), "#!/bin/bash\necho \"$*\" >> ~/vs/cis-cct.runs\necho '{}'\n");
+            Sh($"chmod 755 {VirtuoSisBox.Dir}/bin/cis-cct; rm -f {State("cis-cct.runs")}");
+            string file = Path.GetTempFileName();
+            var result = new Lanbevel.Communication.MessageLayer.SshDataTransport().Request(new BoxLogin(), Lanbevel.Communication.MessageLayer.DataTransportConstants.CisCctReadConfig, file);
+            Assert.Equal(Lanbevel.Communication.MessageLayer.DataTransportResult.OkSsh, result);
+            Assert.Equal(new[] { "read-config" }, File.ReadAllLines(State("cis-cct.runs")));
+        }
+
         [Fact]
         public void NetworkConfig_ListsAddresses()
         {
