@@ -522,8 +522,11 @@ namespace Lanbevel.Communication.FirmwareDownload
 
             try
             {
-                // Unlike the other restart handlers, this one does not check InvokeRequired, so it
-                // touches the grid on whichever thread raised the event.
+                if (this.InvokeRequired)
+                {
+                    Lanbevel.Utils.SafeInvokeHelper.Invoke(this, System.Reflection.MethodInfo.GetCurrentMethod(), new object[] { isNr });
+                    return;
+                }
                 SetISProgress(isNr, 100); // Destroys other progress values
                 SetState(isNr, Lanbevel.Communication.CommunicationCCT.State.ManagedRestartRestartCanceled);
             }
@@ -769,9 +772,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                                    (version != null) &&
                                    (XtraFormISFirmwareDL.IsISDownloadable(version) == false))
                                 {
-                                    // break, not continue: the first intercom server row that is
-                                    // too old stops processing of the remaining rows of this file.
-                                    break;
+                                    continue;
                                 }
 
                                 Lanbevel.Communication.Common.DataTypes.IVersionInfo isVersion;
@@ -835,7 +836,7 @@ namespace Lanbevel.Communication.FirmwareDownload
                                     }
                                     else if (XtraFormISFirmwareDL.IsISDownloadable(data.ISVersionOld) == false)
                                     {
-                                        break;
+                                        continue;
                                     }
                                     firmwareFile.Data.Add(data);
                                 }
